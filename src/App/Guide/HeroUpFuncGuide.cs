@@ -1,0 +1,41 @@
+using System.Collections.Generic;
+using Dalnoro.App.Award;
+using Dalnoro.App.NewGuide;
+using Dalnoro.App.UI;
+using Dalnoro.App.User;
+using Dalnoro.Defined;
+using Dalnoro.Enums;
+using Dalnoro.Module;
+using UnityEngine;
+using Dalnoro.App.Bag;
+using Dalnoro.App.Property;
+using Dalnoro.App.Activity;
+using Dalnoro.Hotfix;
+using Dalnoro.App;
+using Dalnoro.App.HelpTip;
+
+namespace Dalnoro.App.Guide
+{
+    public class HeroUpFuncGuide : CommonFuncGuide
+    {
+        public HeroUpFuncGuide(uint id) : base(id)
+        {
+        }
+
+        public override bool IsCheckCanStart()
+        {
+            List<HeroInfo> list = HeroManager.GetList();
+            // Only for accounts with at most 20 heroes; any hero with advanced above 1 shows the
+            // player already knows upgrading.
+            if (list.Count > 20) { return false; }
+            for (int i = 0; i < list.Count; i++)
+            {
+                if (list[i].advanced > 1)
+                {
+                    return false;
+                }
+            }
+            return base.IsCheckCanStart();
+        }
+    }
+}

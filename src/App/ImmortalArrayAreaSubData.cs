@@ -1,0 +1,38 @@
+using Meldera.Sproto;
+using System.Collections.Generic;
+using System;
+using UnityEngine;
+using Dalnoro.App;
+using Dalnoro.App.Common;
+using Dalnoro.App.Deco;
+using Dalnoro.App.Fight;
+using Dalnoro.App.Item;
+using Dalnoro.App.Net;
+using Dalnoro.App.Property;
+using Dalnoro.App.User;
+using Dalnoro.App.Utility;
+using Dalnoro.Defined;
+using Dalnoro.StdLib;
+using Dalnoro.World;
+using Dalnoro.View;
+using Dalnoro.Tools;
+using Dalnoro.Enums;
+using Dalnoro.App.TimeDate;
+using Dalnoro.App.Cliops;
+using Dalnoro.App.Cliops.Container;
+
+namespace Dalnoro.App
+{
+    /// <summary>
+    /// Players and fight log of one camp in one area, each with its own cache time.
+    /// </summary>
+    public class ImmortalArrayAreaSubData
+    {
+        public int camp;
+        public uint areaId;
+        public DateTime PlayerCacheTime;
+        public DateTime fightLogCacheTime;
+        public List<ImmortalArrayPlayerData> players = new List<ImmortalArrayPlayerData>();
+        public List<ImmortalArrayFightLog> fightLog = new List<ImmortalArrayFightLog>();
+    }
+}

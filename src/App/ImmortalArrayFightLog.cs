@@ -1,0 +1,42 @@
+using Meldera.Sproto;
+using System;
+using UnityEngine;
+using Dalnoro.App;
+using Dalnoro.App.Common;
+using Dalnoro.App.Deco;
+using Dalnoro.App.Fight;
+using Dalnoro.App.Item;
+using Dalnoro.App.Net;
+using Dalnoro.App.Property;
+using Dalnoro.App.User;
+using Dalnoro.App.Utility;
+using Dalnoro.Defined;
+using Dalnoro.StdLib;
+using Dalnoro.World;
+using Dalnoro.View;
+using Dalnoro.Tools;
+using Dalnoro.Enums;
+using Dalnoro.App.TimeDate;
+using Dalnoro.App.Cliops;
+using Dalnoro.App.Cliops.Container;
+
+namespace Dalnoro.App
+{
+    /// <summary>
+    /// One fight record between two players, with win flag, damage and score gained.
+    /// </summary>
+    public class ImmortalArrayFightLog
+    {
+        public DateTime time;
+        public ImmortalPlayerInfo attacker;
+        public ImmortalPlayerInfo target;
+        public uint roleId;
+        public bool isWin;
+        public long campScore;
+        public long damage;
+        public uint[] vcr;
+        public bool isBoss;
+        public uint camp;
+        public uint type;
+    }
+}

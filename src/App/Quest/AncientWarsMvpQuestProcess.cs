@@ -1,0 +1,61 @@
+namespace Dalnoro.App.Quest
+{
+    using Qingame.Utils;
+    using UnityEngine;
+    using Dalnoro.App.AncientWars;
+    using Dalnoro.App.User;
+    using Dalnoro.Defined;
+
+    /// <summary>
+    /// Counts one step for each ancient wars boss win where the local player is the MVP.
+    /// </summary>
+    public class AncientWarsMvpQuestProcess : BaseQuestProcess
+    {
+        private Coroutine _coroutine;
+
+        public override void Init(QuestInfo info)
+        {
+            base.Init(info);
+            // Any subscription is removed before the delayed add, so Init called twice leaves a
+            // single handler.
+            AncientWarsManager.OnWinPush -= this.OnWinPush;
+            if (this._coroutine != null)
+            {
+                Tick.StopCoroutineInvoke(this._coroutine);
+                this._coroutine = null;
+            }
+            this._coroutine = Tick.StartCoroutineInvoke(this.DelayAdd());
+        }
+
+        //因为会放在相同事件，会影响事件触发的先后顺序，延迟添加
+        //延迟添加原生不会注册该事件，会引成错误，用Hotfix缓解该问题
+        private System.Collections.IEnumerator DelayAdd()
+        {
+            // Waits one frame so this handler is added after the others on the same event.
+            yield return null;
+            AncientWarsManager.OnWinPush -= this.OnWinPush;
+            AncientWarsManager.OnWinPush += this.OnWinPush;
+        }
+
+        private void OnWinPush(uint camp, uint index)
+        {
+            var info = AncientWarsManager.GetBossInfo((byte)camp, index);
+            // A boss with no MVP adds nothing.
+            if (info.mvp != null && info.mvp.userId == UserManager.roleId)
+            {
+                this.SetProcessComplete(this.Info.CurrentStep + 1);
+            }
+        }
+
+        public override void Destroy()
+        {
+            base.Destroy();
+            AncientWarsManager.OnWinPush -= this.OnWinPush;
+            if (this._coroutine != null)
+            {
+                Tick.StopCoroutineInvoke(this._coroutine);
+                this._coroutine = null;
+            }
+        }
+    }
+}

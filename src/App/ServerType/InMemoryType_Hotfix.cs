@@ -1,0 +1,5 @@
+using Dalnoro.Hotfix;
+
+namespace Dalnoro.App.ServerType
+{
+}

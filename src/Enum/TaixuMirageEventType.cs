@@ -1,0 +1,23 @@
+namespace Dalnoro.Enum
+{	
+    /// <summary>
+    /// 特殊事件
+    /// </summary>
+	public class TaixuMirageEventType
+    {
+        //增加积分
+        public const byte AddPoint = 1;
+
+        //立即选择交战
+        public const byte Select = 2;
+
+        //直接增加宝箱个数
+        public const byte AddBox = 3;
+
+        //直接获胜
+        public const byte DirectWin = 4;
+        
+	    //增加货郎
+        public const byte GoodShop = 5;
+    }
+}

@@ -1,0 +1,6 @@
+namespace Dalnoro.Enums
+{
+    class HomeworldEnum
+        {
+    }
+}

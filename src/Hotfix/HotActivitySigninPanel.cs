@@ -1,0 +1,32 @@
+using Base.Event;
+using Base.UI;
+using BaseGame.Defined;
+using UnityEngine;
+using VoxelBusters.DebugPRO;
+using Dalnoro.App.Activity;
+using Dalnoro.App.Base;
+using Dalnoro.App.Cache;
+using Dalnoro.App.Common;
+using Dalnoro.App.FuncPush;
+using Dalnoro.App.Quest;
+using Dalnoro.App.Redpoint;
+using Dalnoro.App.UI;
+using Dalnoro.Biz;
+using Dalnoro.Defined;
+using Dalnoro.Module;
+using Dalnoro.Mount;
+using wxb;
+
+namespace Dalnoro.Hotfix
+{
+    [AutoInitAndRelease]
+    [ReplaceType(typeof(ActivitySigninPanel))]
+    class HotActivitySigninPanel
+    {
+        /// <summary>
+        /// Holds the original Awake. No replacement method is declared here, so this field is not
+        /// invoked in the code shown.
+        /// </summary>
+        private static wxb.Hotfix __Hotfix_Awake;
+    }
+}

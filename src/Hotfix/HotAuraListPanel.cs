@@ -1,0 +1,83 @@
+using Dalnoro.Attribute;
+using Dalnoro.Common;
+using Dalnoro.Proto;
+using Dalnoro.App.Server;
+using Dalnoro.App.Property;
+using Dalnoro.App.UI;
+using Dalnoro.App.Home;
+using Dalnoro.Defined;
+using Dalnoro.App.Audio;
+using Dalnoro.Util;
+using Dalnoro.Common.Log;
+using Dalnoro.Defined.Qingame;
+using Dalnoro.App.UtilBridge.Char;
+using UnityEngine.SceneManagement;
+using UnityEngine;
+using Dalnoro.App.Position;
+using Dalnoro.Task;
+using Dalnoro.Quest;
+using Mogo.Quest.Objects;
+using Dalnoro.App.PlayEmoji;
+using Dalnoro.App.Util;
+using Dalnoro.App.Pet;
+using Dalnoro.App.DeadlyTrain;
+using Dalnoro.Enums;
+using Dalnoro.App.Preset;
+using Dalnoro.App.Hero;
+using Dalnoro.App.Equips;
+using Dalnoro.App.NPer.Timing;
+using Dalnoro.App.NPer.UI;
+using Debug = Dalnoro.Debug.Debug;
+using Dalnoro.Module;
+using Dalnoro.App.HotDeadlyTrain;
+using Dalnoro.Defined.Sproto;
+using Dalnoro.Mount;
+
+namespace Dalnoro.Hotfix
+{
+    [ReplaceType(typeof(AuraListPanel))]
+    [AutoInitAndRelease]
+    public static class HotAuraListPanel
+    {
+        /// <summary>
+        /// Sort order: higher openNum first, then fewer needCamp entries, then lower id. Example:
+        /// openNum 2 sorts before openNum 0.
+        /// </summary>
+        [ReplaceFunction]
+        private static int ListSort(AuraListPanel panel, AuraListItemInfo x, AuraListItemInfo y)
+        {
+            if (x.openNum < y.openNum)
+            {
+                return 1;
+            }
+            else if (x.openNum > y.openNum)
+            {
+                return -1;
+            }
+            else
+            {
+                // needCamp must not be null for either item, or Length throws.
+                if (x.def.needCamp.Length > y.def.needCamp.Length)
+                {
+                    return 1;
+                }
+                if (x.def.needCamp.Length < y.def.needCamp.Length)
+                {
+                    return -1;
+                }
+                if (x.def.id > y.def.id)
+                {
+                    return 1;
+                }
+                else if (x.def.id < y.def.id)
+                {
+                    return -1;
+                }
+                else
+                {
+                    return 0;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,68 @@
+using System.Collections.Generic;
+using Dalnoro.App.Property;
+using Dalnoro.Enums;
+using Dalnoro.Defined;
+using Dalnoro.Game.UI;
+using Dalnoro.Attribute;
+using UnityEngine;
+using Dalnoro.App.Server;
+using Dalnoro.Util.Security;
+using Dalnoro.App.Audio;
+using Dalnoro.Proto;
+using Dalnoro.Common;
+using Dalnoro.Util;
+using Dalnoro.App.Home;
+using Dalnoro.Defined.Qingame;
+using Dalnoro.App.UI;
+using Dalnoro.App.UtilBridge.Char;
+using UnityEngine.SceneManagement;
+using Debug = Dalnoro.Game.Debug;
+using Dalnoro.App.Hero;
+using Dalnoro.Common.Log;
+using Dalnoro.Quest;
+using Mogo.Quest.Objects;
+using Dalnoro.App.PlayEmoji;
+using Dalnoro.App.Pet;
+using Dalnoro.App.Notify.UI;
+using Dalnoro.Defined.Sproto;
+using Dalnoro.App.Equips;
+using Dalnoro.App.Partition;
+using Startup = Dalnoro.Util.HotfixStartup;
+using Dalnoro.Module;
+
+namespace Dalnoro.Hotfix
+{
+    [AutoInitAndRelease]
+    [ReplaceType(typeof(BagInformationGet))]
+    class HotBagInformationGet
+    {
+        private static wxb.Hotfix __Hotfix_Init;
+
+        /// <summary>
+        /// The original Init runs first; this then hides pool items beyond the number of sources
+        /// and relays out.
+        /// </summary>
+        [ReplaceFunction]
+        public static void Init(BagInformationGet source, object obj)
+        {
+            __Hotfix_Init.Invoke(source, obj);
+            var _sourceList = ClassPrivateTool.GetPrivateField(source, "_sourceList") as List<SourceDataDefinition>;
+            var _itemList = ClassPrivateTool.GetPrivateField(source, "_itemList") as List<GetBagWayItem>;
+            var _grid = ClassPrivateTool.GetPrivateField(source, "_grid") as UIGrid;
+            var _sv = ClassPrivateTool.GetPrivateField(source, "_sv") as UIScrollView;
+            if (_sourceList != null && _sourceList.Count > 0)
+            {
+                // Items from index Count onward were left from a longer earlier list; hiding them
+                // keeps stale rows out of the grid.
+                for (int i = _sourceList.Count; i < _itemList.Count; i++)
+                {
+                    _itemList[i].gameObject.SetActive(false);
+                }
+            }
+            // Reposition and scroll reset run even with no sources, so the view stays laid out.
+            _grid.Reposition();
+            _sv.ResetPosition();
+
+        }
+    }
+}

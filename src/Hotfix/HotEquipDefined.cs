@@ -1,0 +1,14 @@
+using wxb;
+using Dalnoro.Defined;
+
+namespace Dalnoro.Hotfix
+{
+    /// <summary>
+    /// Registers the replacement without overriding any member.
+    /// </summary>
+    [AutoInitAndRelease]
+    [ReplaceType(typeof(EquipDefined))]
+    public class HotEquipDefined
+    {
+    }
+}

@@ -1,0 +1,22 @@
+using Dalnoro.Attribute;
+using Dalnoro.Defined;
+using Dalnoro.Game;
+using Dalnoro.Util.Security;
+using Dalnoro.Util;
+
+namespace Dalnoro.Hotfix
+{
+    [ReplaceType(typeof(HarmoniousDefined))]
+    [AutoInitAndRelease]
+    internal class HotHarmoniousDefined
+    {
+        /// <summary>
+        /// Left empty so this table is skipped.
+        /// </summary>
+        [ReplaceFunction]
+        static void Initialize(HarmoniousDefined def, byte[] bytes)
+        {
+           
+        }
+    }
+}

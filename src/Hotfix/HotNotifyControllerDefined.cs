@@ -1,0 +1,29 @@
+using Dalnoro.App.Notify;
+using Dalnoro.Defined;
+using Dalnoro.Enums;
+using Dalnoro.App.Lang;
+using Dalnoro.App.User;
+using ProjectV;
+using Dalnoro.Logic;
+using Dalnoro.Exception;
+
+using UnityEngine;
+using wxb;
+using Dalnoro.Helper;
+
+namespace Dalnoro.Hotfix
+{
+    /// <summary>
+    /// Replaces NotifyControllerDefined loading; the empty body leaves the definition untouched by
+    /// the passed bytes.
+    /// </summary>
+    [ReplaceType(typeof(NotifyControllerDefined))]
+    [AutoInitAndRelease]
+    class HotNotifyControllerDefined
+    {
+        [ReplaceFunction]
+        static void Initialize(NotifyControllerDefined def, byte[] bytes)
+        {
+        }
+    }
+}

@@ -1,0 +1,62 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using wxb;
+using Qarth;
+using Dalnoro.App;
+using Dalnoro.Defined;
+using Dalnoro.App.UI;
+using Dalnoro.Mount;
+using Dalnoro.App.Loader;
+using Dalnoro.App.Formation;
+using Dalnoro.Networking.Sproto;
+
+namespace Dalnoro.Hotfix
+{
+    [AutoInitAndRelease]
+    [ReplaceType(typeof(Dalnoro.Module.PetListPanel))]
+    public class HotPetListPanel
+    {
+        private static HotfixCurrencyLoopScrollView _sv;
+        static wxb.Hotfix __Hotfix_Awake;
+
+        [ReplaceFunction]
+        static void Awake(Dalnoro.Module.PetListPanel panel)
+        {
+            __Hotfix_Awake.Invoke(panel);
+
+            // The old PetListSV is destroyed so the hotfix loop scroll view alone drives the list.
+            var sv = panel.transform.Find("ScrollView").GetComponent<PetListSV>();
+            if (sv != null)
+            {
+                GameObject.Destroy(sv);
+            }
+
+            GameObject prefab = panel.transform.GetComponent<PrefabMount>().GetGameObject("PetNewItem").gameObject;
+            var container = prefab.AddComponent<HotfixCurrencyLoopBaseItem>();
+            container.hotfixName = "PetNewItem";
+            // One column of 120 by 120 cells. _sv is never assigned in the code shown, so it must
+            // be set before Awake runs.
+            _sv.ConfigScrollView(prefab, ArrangeDirection.VERTICAL, 120f, 120f, 0.0f, constraintCount: 1, initialCenter: false);
+        }
+        [ReplaceFunction]
+        static void RefreshUI(Dalnoro.Module.PetListPanel panel)
+        {
+            // Sorts PetNewManager.petList in place; a null list shows an empty view.
+            var list = PetNewManager.petList;
+            var petList = new List<HotfixCurrencyLoopBaseInfo>();
+            if (list != null)
+            {
+                list.Sort(PetNewInfo.OnSort);
+                for (int i = 0; i < list.Count; i++)
+                {
+                    HotfixCurrencyLoopBaseInfo newPet = new HotfixCurrencyLoopBaseInfo();
+                    newPet.hotfixExtendedDict = new Dictionary<string, object>();
+                    newPet.hotfixExtendedDict["petInfo"] = list[i];
+                    petList.Add(newPet);
+                }
+            }
+            _sv.Init(petList);
+        }
+    }
+}

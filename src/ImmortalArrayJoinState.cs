@@ -1,0 +1,17 @@
+using UnityEngine;
+using Dalnoro;
+using wxb;
+using Dalnoro.Mount;
+using Dalnoro.Module;
+using Dalnoro.Notify;
+using Dalnoro.GameData.Net.Game;
+
+/// <summary>
+/// Join states for ImmortalArray stored as plain ints.
+/// </summary>
+public class ImmortalArrayJoinState
+{
+    public const int None = 0;
+    public const int Join1 = 1;
+    public const int Join2 = 2;
+}

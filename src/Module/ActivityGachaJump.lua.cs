@@ -1,0 +1,301 @@
+ using System.Collections.Generic;using System;using UnityEngine;using UnityEngine.EventSystems;using ActivityCapsuleToy;
+ using Duels;using System.Linq;using Qingame;using Qingame.proto;using Qingame.Utils;using Qingame.Components;using JetBrains.Annotations;using Dalnoro.FrontEnd;using Dalnoro.Utils;
+ using Dalnoro.Zero;using Game.Attributes;using Game.UIM;using WarpHarp;using Dalnoro.App.Activity;using Dalnoro.Enums;using Dalnoro.Defined;using Dalnoro.Defined.Define;using Dalnoro.App.Utils;using Dalnoro.App.Pet;
+ using Dalnoro.App.UI;using Dalnoro.App.Graph;using Dalnoro.Mount;using Dalnoro.App.Egg;using Dalnoro.App.User;using Anypet;using UnityEngine.Rendering;using Dalnoro.Utils.Pool;using Dalnoro.App.Task;using Hero.Drawer;
+ using Dalnoro.App.Chat;using Dalnoro.App.NGUI;using Platform.Pay;using hw.Hotfix;using hw;using Dalnoro.App.Arena;using Dalnoro.Enums.Save;using Dalnoro.TimeSchedule;using hot;
+ using Dalnoro.App.Markot;using Dalnoro.App.Backpack;using Dalnoro.Enums.Backpack;using Dalnoro.App.Role;using Dalnoro.App.Summon;using Dalnoro.App.Battle;using Dalnoro.App;using Dalnoro.App.Drawer;using Dalnoro.Aurora;using game.runtime;
+ using Dalnoro.Config;using Dalnoro.Statistics;using Dalnoro.Animating;using Dalnoro.App.Equip;using Dalnoro.App.Cache;using Dalnoro.App.Enums;using Dalnoro.App.Property;using Dalnoro.App.Math;
+
+ using Dalnoro.Hotfix;
+ using Dalnoro.UI;using Dalnoro.App.Loader;
+
+ namespace Dalnoro.Module
+ {
+	 /// <summary>
+	 /// Activity panel that sends the player to a draw through the definition's goto id, opens a
+	 /// small shop window, and shows the remaining time plus a resource bar for the title items.
+	 /// </summary>
+	 internal class ActivityGachaJumpPanel:IGameHotFixActivityPanelInterface { 
+
+ 
+ 		private GameObject _jumpBtn;
+ 
+ 		private GameObject _storeBtn;
+ 
+
+ 
+ 		private GameObject _helpBtn;
+ 
+ 		
+ 
+ 
+ 		private UILabel _timeLabel;
+ 
+ 
+ 		private ItemIconLoad _iconShow;
+ 
+ 		private UIPreviewLoader _btnImg; 
+ 
+ 		public override void Awake() { 
+
+ 
+ 			this._storeBtn = base.transform.Find("storeBtn").gameObject;
+ 
+ 			this._jumpBtn = base.transform.Find("GoToBtn").gameObject;
+ 
+
+ 
+ 			this._helpBtn = base.transform.Find("helpBtn").gameObject;
+ 
+ 			
+ 
+ 
+			this._timeLabel = base.transform.Find("TimeLabel").GetComponent<UILabel>();
+ 
+			this._iconShow = base.transform.Find("storeBtn/Icon").AddComponent<ItemIconLoad>();
+ 
+			this._btnImg = base.transform.Find("GoToBtn/Texture").AddComponent<UIPreviewLoader>(); 
+ 
+		}
+ 
+
+		public override void CompleteBg(GameObject go) { 
+
+ 
+		}
+ 
+
+		public override void CompleteTitle(GameObject go) { 
+
+ 
+		}
+ 
+
+ 		public override void ActivityListInfoToReset() { 
+ 
+ 		}
+ 
+
+		/// <summary>
+		/// Only the first title item is used for the store button icon. paramString must parse as a
+		/// uint to pick the preview texture; otherwise the texture keeps whatever it last loaded.
+		/// </summary>
+		public override void Init(ActivityInfo info) {
+			  this._iconShow.Clear();
+			  bool flag = info != null && info.definition != null;
+			  if (flag)
+			  {
+				  bool flag2 = info.definition.titleItemId != null && info.definition.titleItemId.Length != 0;
+				  if (flag2)
+				  {
+					  this._iconShow.Init(info.definition.titleItemId[0]);
+				  }
+				  uint tag;
+				  if (!string.IsNullOrEmpty(info.definition.paramString) && uint.TryParse(info.definition.paramString, out tag))
+				  {
+					  this._btnImg.Init("Preview/Activity", tag, false, null, false);
+				  }
+			  }
+			  // Runs even when info or its definition is null, so ResInit does its own checks on
+			  // base.activityInfo.
+			  this.ResInit();
+		}
+ 
+ 		private void ResInit() { 
+
+ 
+ 			Transform transform = base.transform.Find("ResourcesToolBar");
+ 
+ 			bool flag = transform != null;
+ 
+ 			if (flag) { 
+ 
+ 				// A toolbar is shown only when the activity lists title items; otherwise it is
+ 				// hidden, not left over from a previous activity.
+ 				bool flag2 = base.activityInfo != null && base.activityInfo.definition.titleItemId != null && base.activityInfo.definition.titleItemId.Length > 0;
+ 
+ 				if (flag2) { 
+ 
+ 					transform.gameObject.SetActive(true);
+ 
+ 					transform.transform.localPosition = new Vector3(500f, 316f);
+ 
+ 					List<ResourcesBarItemInfo> list = ComponentUtil.CreateResourceBar(base.activityInfo.definition.titleItemId);
+ 
+ 					ResourcesToolBarInfo data = new ResourcesToolBarInfo {
+ 
+ 					parent = transform.gameObject,
+ 					infoList = list
+ 					};
+ 
+ 					uint[] relationIds = base.activityInfo.definition.relationIds;
+ 
+ 					bool flag3 = relationIds != null;
+ 
+ 					if (flag3) { 
+ 
+ 						// Relation ids are paired with toolbar entries by index, so only the
+ 						// shorter of the two lists is walked. For example, 3 resources and 2
+ 						// relation ids give add buttons on the first two entries only.
+ 						int num = Math.Min(list.Count, relationIds.Length);
+ 
+ 						for (int i = 0; i < num; i++) { 
+
+ 
+ 							uint relationId = relationIds[i];
+ 
+ 							ActivityInfo acinfo = ActivityManager.GetActivityInfo(relationId);
+ 
+ 							// The add button opens the exchange panel only for a related activity
+ 							// of type "shop" that has child entries. Other entries keep the
+ 							// default button behaviour.
+ 							bool flag4 = acinfo != null && acinfo.definition.type == "shop" && acinfo.definition.childList != null && acinfo.definition.childList.Count > 0;
+ 
+ 							if (flag4) { 
+
+ 
+ 
+								// acinfo is declared inside the loop, so each closure captures
+								// that iteration's activity and not the last one.
+								list[i].addButtonBack = delegate(uint id)
+								{
+
+ 
+									UIManager.ShowModule(HotfixUIModuleName.ActivityShopResourcesExchangePanel, acinfo, false, null, null, AnimationOrTween.Direction.Toggle, true, false, 0);
+
+									
+								};
+
+ 
+							} 
+ 
+						} 
+ 
+					} 
+
+ 
+					// The widget key is built from the panel name, so each panel gets its own
+					// toolbar instance.
+					UIManager.ShowWidget("ResourcesToolBar", base.panel.name + "ResourcesToolBar", data, "c", 0f, 0f, null, UIManager.UpdateAbovePosition);
+ 
+
+ 
+				} else { 
+ 
+					transform.gameObject.SetActive(false);
+ 
+				} 
+ 
+			} 
+ 
+		}
+ 
+
+ 		public override void OnDestory() { 
+
+ 
+		}
+
+		public override void Start() { 
+
+		}
+
+		/// <summary>
+		/// Each removal here must match a Combine in OnEnable. Otherwise repeated enable and
+		/// disable cycles would stack handlers and fire a click more than once.
+		/// </summary>
+		public override void OnDisable() { 
+ 
+			Tick.RemoveSecondsInvoke(new Action(RefreshTime));
+ 
+
+ 
+			UIEventListener.Get(this._jumpBtn).onClick = (UIEventListener.VoidDelegate)Delegate.Remove(UIEventListener.Get(this._jumpBtn).onClick, new UIEventListener.VoidDelegate(OnClickGoToGacha));
+ 
+
+ 
+			UIEventListener.Get(this._helpBtn).onClick = (UIEventListener.VoidDelegate)Delegate.Remove(UIEventListener.Get(this._helpBtn).onClick, new UIEventListener.VoidDelegate(OnClickHelp));
+ 
+			UIEventListener.Get(this._storeBtn).onClick = (UIEventListener.VoidDelegate)Delegate.Remove(UIEventListener.Get(this._storeBtn).onClick, new UIEventListener.VoidDelegate(OnClickGoToStore));
+ 
+
+		}
+
+		public override void OnEnable() { 
+ 
+			Tick.AddSecondsInvoke(new Action(RefreshTime));
+ 
+
+ 
+			UIEventListener.Get(this._jumpBtn).onClick = (UIEventListener.VoidDelegate)Delegate.Combine(UIEventListener.Get(this._jumpBtn).onClick, new UIEventListener.VoidDelegate(OnClickGoToGacha));
+ 
+
+ 
+			UIEventListener.Get(this._helpBtn).onClick = (UIEventListener.VoidDelegate)Delegate.Combine(UIEventListener.Get(this._helpBtn).onClick, new UIEventListener.VoidDelegate(OnClickHelp));
+ 
+			UIEventListener.Get(this._storeBtn).onClick = (UIEventListener.VoidDelegate)Delegate.Combine(UIEventListener.Get(this._storeBtn).onClick, new UIEventListener.VoidDelegate(OnClickGoToStore));
+ 
+
+		}
+
+ 
+ 		public void OnClickGoToGacha(GameObject btn) { 
+
+ 
+			// A goto id of 0 means no target, so the click does nothing.
+			bool flag = base.activityInfo != null && base.activityInfo.definition != null && base.activityInfo.definition.panelGoToId > 0U;
+ 
+			if (flag) { 
+ 
+				PanelGoToUtil.GoTo(base.activityInfo.definition.panelGoToId, null);
+ 
+			} 
+ 
+		}
+
+ 		public void OnClickGoToStore(GameObject btn) { 
+
+ 
+			UIManager.ShowModule(HotfixUIModuleName.ActivitySmallWindowShopPanel, base.activityInfo, false, null, null, AnimationOrTween.Direction.Toggle, true, false, 0);
+ 
+		}
+ 
+		public void OnClickHelp(GameObject btn) { 
+
+ 
+			bool flag = base.activityInfo != null && base.activityInfo.definition != null;
+ 
+			if (flag) { 
+
+				UIManager.ShowModule("DesPanel", new string[]
+				{
+				LangDefined.GetText("活动说明"),
+				base.activityInfo.definition.des
+				}, false, null, null, AnimationOrTween.Direction.Toggle, true, false, 0);
+ 
+			} 
+ 
+		}
+ 
+
+ 
+ 		public void RefreshTime() { 
+
+ 
+			bool flag = base.activityInfo == null;
+ 
+			if (!flag) { 
+
+				string text = string.Empty;
+ 
+				ActivityManager.GetActivityTimeDes(out text, base.activityInfo, true);
+ 
+				this._timeLabel.text = text;
+ 
+			} 
+ 
+		} 
+ 
+	} 
+ 
+}

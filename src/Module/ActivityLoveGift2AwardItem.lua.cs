@@ -1,0 +1,80 @@
+ using System.Collections.Generic;using System;using UnityEngine;using UnityEngine.EventSystems;using ActivityCapsuleToy;
+ using Duels;using System.Linq;using Qingame;using Qingame.proto;using Qingame.Utils;using Qingame.Components;using JetBrains.Annotations;using Dalnoro.FrontEnd;using Dalnoro.Utils;
+ using Dalnoro.Zero;using Game.Attributes;using Game.UIM;using WarpHarp;using Dalnoro.App.Activity;using Dalnoro.Enums;using Dalnoro.Defined;using Dalnoro.Defined.Define;using Dalnoro.App.Utils;using Dalnoro.App.Pet;
+ using Dalnoro.App.UI;using Dalnoro.App.Graph;using Dalnoro.Mount;using Dalnoro.App.Egg;using Dalnoro.App.User;using Anypet;using UnityEngine.Rendering;using Dalnoro.Utils.Pool;using Dalnoro.App.Task;using Hero.Drawer;
+ using Dalnoro.App.Chat;using Dalnoro.App.NGUI;using Platform.Pay;using hw.Hotfix;using hw;using Dalnoro.App.Arena;using Dalnoro.Enums.Save;using Dalnoro.TimeSchedule;using hot;
+ using Dalnoro.App.Markot;using Dalnoro.App.Backpack;using Dalnoro.Enums.Backpack;using Dalnoro.App.Role;using Dalnoro.App.Summon;using Dalnoro.App.Battle;using Dalnoro.App;using Dalnoro.App.Drawer;using Dalnoro.Aurora;using game.runtime;
+ using Dalnoro.Config;using Dalnoro.Statistics;using Dalnoro.Animating;using Dalnoro.App.Equip;using Dalnoro.App.Cache;using Dalnoro.App.Enums;using Dalnoro.App.Property;using Dalnoro.App.Math;
+
+ using Dalnoro.Hotfix;
+
+ namespace Dalnoro.Module
+ {
+	 /// <summary>
+	 /// One prize cell. Its icon is taken from the pool on enable and returned on disable, so Init
+	 /// must only run while the cell is enabled.
+	 /// </summary>
+	 public class ActivityLoveGift2AwardItem : IGameHotFixItemInterface{
+ 
+ 		private CommonIcon icon;
+ 
+ 		private UILabel namelabel;
+ 
+ 		public override void Awake() { 
+
+ 
+			this.namelabel = base.transform.Find("nameLabel").GetComponent<UILabel>();
+ 
+		}
+ 
+		public void Init (ActivityInfo info, ActivityLoveGiftDefinition def ) { 
+ 
+			// Only the first reward entry is shown; getList must hold at least one entry.
+			UIUtil.UpdateIcon(this.icon, def.getList.list[0].id, def.getList.list[0].type, (long)def.getList.list[0].count, false, true, 0, this.icon.gameObject, Dalnoro.Enums.TipsTriggerType.Click, 2);
+ 
+			ActivityLoveGiftInfo loveGiftInfo = HotfixActivityManager.activityLoveGiftHandler.GetInfo(info);
+			int index = loveGiftInfo.GetInfoList().FindIndex((ActivityLoveGiftSubInfo p) => p.subId == def.subId);
+			// A prize is marked taken when its position in the server order is before step. A
+			// subId that is not found gives -1, so an empty list is excluded on purpose.
+			this.icon.isSelect = index < loveGiftInfo.step && loveGiftInfo.GetInfoList().Count != 0;
+ 			this.namelabel.text = ItemDefined.GetInstance().GetItemName(def.getList.list[0].id);
+ 		}
+
+		public override void Start() { 
+
+		}
+
+		public override void OnDestory() { 
+
+		}
+
+		public override void OnDisable() { 
+ 
+			bool flag = this.icon != null;
+ 
+			if (flag) { 
+
+				// The icon goes back to the pool and is cleared, so OnEnable fetches a fresh one.
+				GameObjectPoolManager.ManualDropToCache(this.icon, true);
+ 
+				this.icon = null;
+ 
+			} 
+ 
+		}
+
+		public override void OnEnable() { 
+ 
+			bool flag = this.icon == null;
+ 
+			if (flag) { 
+
+				this.icon = GameObjectPoolManager.iconCache.AddComponent(base.transform.Find("Icon").gameObject);
+ 
+			} 
+ 
+		} 
+ 
+	} 
+ 
+}

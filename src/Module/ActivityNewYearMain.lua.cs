@@ -1,0 +1,123 @@
+ using System.Collections.Generic;using System;using UnityEngine;using UnityEngine.EventSystems;using ActivityCapsuleToy;
+ using Duels;using System.Linq;using Qingame;using Qingame.proto;using Qingame.Utils;using Qingame.Components;using JetBrains.Annotations;using Dalnoro.FrontEnd;using Dalnoro.Utils;
+ using Dalnoro.Zero;using Game.Attributes;using Game.UIM;using WarpHarp;using Dalnoro.App.Activity;using Dalnoro.Enums;using Dalnoro.Defined;using Dalnoro.Defined.Define;using Dalnoro.App.Utils;using Dalnoro.App.Pet;
+ using Dalnoro.App.UI;using Dalnoro.App.Graph;using Dalnoro.Mount;using Dalnoro.App.Egg;using Dalnoro.App.User;using Anypet;using UnityEngine.Rendering;using Dalnoro.Utils.Pool;using Dalnoro.App.Task;using Hero.Drawer;
+ using Dalnoro.App.Chat;using Dalnoro.App.NGUI;using Platform.Pay;using hw.Hotfix;using hw;using Dalnoro.App.Arena;using Dalnoro.Enums.Save;using Dalnoro.TimeSchedule;using hot;
+ using Dalnoro.App.Markot;using Dalnoro.App.Backpack;using Dalnoro.Enums.Backpack;using Dalnoro.App.Role;using Dalnoro.App.Summon;using Dalnoro.App.Battle;using Dalnoro.App;using Dalnoro.App.Drawer;using Dalnoro.Aurora;using game.runtime;
+ using Dalnoro.Config;using Dalnoro.Statistics;using Dalnoro.Animating;using Dalnoro.App.Equip;using Dalnoro.App.Cache;using Dalnoro.App.Enums;using Dalnoro.App.Property;using Dalnoro.App.Math;
+
+ using Dalnoro.Hotfix;
+
+ namespace Dalnoro.Module
+ {
+	 /// <summary>
+	 /// Tabs come from the current cycle's relation ids, keeping only the activities that exist and
+	 /// are open now.
+	 /// </summary>
+	 internal class ActivityNewYearMainTabGroup : ActivityValentineDayTabGroup{
+ 
+ 		public override List<ActivityInfo> GetActivityList() { 
+
+ 
+			List<ActivityInfo> list = new List<ActivityInfo>();
+ 
+			bool flag = this._currentCycleInfo != null && this._currentCycleInfo.definition != null && this._currentCycleInfo.definition.relationIds != null && this._currentCycleInfo.definition.relationIds.Length > 0;
+ 
+			if (flag) { 
+				uint[] Ids = this._currentCycleInfo.definition.relationIds;
+
+				foreach(var Id in Ids)
+				{
+					ActivityInfo activityInfo = ActivityManager.GetActivityInfo(Id);
+					bool flag2 = activityInfo != null && ActivityManager.GetActivityOpenState(activityInfo) == ActivityOpenState.Open;
+					if (flag2)
+					{
+						list.Add(activityInfo);
+					}
+				}
+ 			} 
+
+ 			return list;
+ 		} 
+ 		
+		/// <summary>
+		/// The event name must match the _eventName set in PreSetData, or the panel will not react
+		/// to tab clicks.
+		/// </summary>
+		public override void DispatchEvent(ActivityTabItem item)
+		{
+			HotfixEventUtil.DispatchEvent("ActivityNewYearClick", item);
+		}
+	} 
+ 
+	 public class ActivityNewYearMainPanel:ActivityValentineDayPanel { 
+
+		protected override void PreSetData()
+		{
+			this._isShowItem = false;
+			this._eventName = "ActivityNewYearClick";
+			this._hotfixName = typeof(ActivityNewYearMainTabGroup).Name;
+			this._bgId = DynamicBgFixedId.BaseActivity;
+			this._moduleName = HotfixUIModuleName.ActivityNewYearMainPanel;
+		}
+ 
+ 		public override void Init(object obj = null, bool isResume = false) { 
+
+			this._loader.Init("Dynamic/Bg", this._bgId, true, null);
+ 
+			int selectId;
+ 
+			// An int or a numeric string selects a tab by id; anything else is treated as an
+			// ActivityInfo, which may be null.
+			bool flag = obj is int;
+ 
+			if (flag) { 
+
+				selectId = (int)obj;
+ 
+				(this._item.panel as ActivityNewYearMainTabGroup).Init(selectId);
+ 
+				return;
+ 
+			} 
+
+ 
+			bool flag2 = obj is string;
+ 
+			if (flag2) { 
+
+				// Convert.ToInt32 throws on a string that is not numeric.
+				selectId = Convert.ToInt32(obj);
+ 
+				(this._item.panel as ActivityNewYearMainTabGroup).Init(selectId);
+ 
+				return;
+ 
+			} 
+
+			ActivityInfo info = obj as ActivityInfo;
+ 
+			(this._item.panel as ActivityNewYearMainTabGroup).Init(info);
+ 
+		}
+ 
+		protected override void SelectItemChange(ActivityInfo info)
+		{
+			base.SelectItemChange(info);
+			// Activities without title items fall back to a bar showing items 1 and 2.
+			if (info.definition.titleItemId != null && info.definition.titleItemId.Length != 0)
+			{
+				base.AddBar(info.definition.titleItemId,false);
+			}
+			else
+			{
+				base.AddBar(new uint[]
+				{
+				1U,
+				2U
+				}, false);
+			}
+		}
+	} 
+ 
+}

@@ -1,0 +1,208 @@
+using Qingame;
+using System.Collections.Generic;
+using System;
+using UnityEngine;
+using Dalnoro.App.OtherWorld;
+using Dalnoro.App.UI;
+using Dalnoro.Defined;
+using Dalnoro.Mount;
+using UnityEditor;
+using Dalnoro.Attribute;
+using Dalnoro.Defined;
+using Dalnoro.Mount;
+using Dalnoro.Util;
+using Dalnoro.Hotfix;
+using Dalnoro.App.Cache;
+using Qingame.Utils;
+using Dalnoro.App.Fight;
+using Dalnoro.App.Role;
+using Dalnoro.App.Property;
+using Dalnoro.App.Guardian;
+using Dalnoro.App.Property.Enums;
+using Qingame.Json;
+using Dalnoro.App.Tactics;
+using Dalnoro.TipsSystem;
+using Dalnoro.Util.Diamond;
+using Dalnoro.App.Scenario;
+using Qingame.Logs;
+using HighlightingSystem;
+using Dalnoro.Item;
+using Dalnoro.Util.Base;
+using Dalnoro.App.Prerequisite;
+using Dalnoro.Input;
+using Qingame.QAnim;
+using Qingame.QAnim.Statuses;
+using Dalnoro.App.Message;
+using Dalnoro.App.User;
+using Dalnoro.App.TimeDate;
+using Dalnoro.Enums;
+using Dalnoro.Sproto.Protocol;
+using Qingame.QAnim.Events;
+using Dalnoro.Util.Fight;
+using Qingame.QAnim.Actions;
+using System.Reflection;
+using Dalnoro.App.Mail.Enums;
+using Dalnoro.App.Mail;
+using Dalnoro.App.Monster;
+using Dalnoro.App.Battle;
+using Dalnoro.App.Effect;
+using Dalnoro.App.Business;
+using Dalnoro.App.Formation;
+using Dalnoro.App.Tutorial;
+using Dalnoro.App.Quest;
+using Qingame_2018.x.Qingame.Sproto;
+using LuaInterface;
+using Dalnoro.App.Rank;
+using Dalnoro.App.Friend;
+using Dalnoro.App.Monster.Mapped;
+using Dalnoro.App.Activity;
+using Qingame.Utils.Assets;
+using Dalnoro.App.Procedure;
+using Qingame.Sproto;
+using Dalnoro.TipsSystem.ChatEmoji;
+using Dalnoro.Util.Plot;
+using Dalnoro.Util.UIContainerView;
+using Dalnoro.App.Cache.Derivative;
+using Dalnoro.Util.Other;
+using Dalnoro.App.ScreenEffect;
+using DG.Tweening;
+using UnityEngine.Rendering.PostProcessing;
+using Qingame.Sproto.Protocol;
+using Dalnoro.App.Collect;
+using Dalnoro.App.Transfer;
+using Dalnoro.Util.AntiCheat;
+using Hotfix_LT.Script.TinyStatusMachine;
+using Qingame.Json.GulDan;
+using Dalnoro.App.Town;
+using Dalnoro.App.Gift;
+using Dalnoro.App.HomeSage;
+using Dalnoro.App.Pet.Toucher;
+using Dalnoro.App.ApolloAPI;
+using Hotfix_LT.Script.HeadNotifyAct;
+using AssetsLoad;
+using Dalnoro.App.Chat;
+using Dalnoro.App;
+using Dalnoro.Module;
+
+namespace Dalnoro.Module
+{
+    /// <summary>
+    /// One row of the rank reward list, showing a rank badge and the awards for that rank. The
+    /// scroll view reuses rows, so Init may be called again with a different definition.
+    /// </summary>
+    public class OtherWorldRankAwardItem : Dalnoro.Hotfix.IGameHotFixLoopItemInterface
+    {
+        private Transform transform
+        {
+            get { return gameObject.transform; }
+        }
+        RankGroup _rankGroup;
+        UIGrid _grid;
+        ListCache<CommonIcon> icons = new ListCache<CommonIcon>(null);
+        OtherWorldPrizeSubDefinition _def;
+        public override void Awake()
+        {
+            _grid = transform.Find("AwardGrid").GetComponent<UIGrid>();
+            // RankGroup is added at runtime, not found on the prefab, so Awake must run only once
+            // per row object.
+            _rankGroup = transform.Find("RankGroup").AddComponent<Dalnoro.Mount.RankGroup>();
+        }
+
+        /// <summary>
+        /// Reuses icons that already exist before taking new ones from the pool. Icons past the
+        /// award count are hidden, not freed, so a recycled row keeps at most as many icons as the
+        /// longest list it has shown.
+        /// </summary>
+        private void RefreshAwardList()
+        {
+
+            for (int i = 0; i < _def.award.list.Count; i++)
+            {
+                AwardInfoDefinition aDef = _def.award.list[i];
+                if (icons.Count > i)
+                {
+                    CommonIcon icon = icons[i];
+                    UIUtil.UpdateIconShow(icon, aDef.id, aDef.type, aDef.count, false, icon.gameObject);
+                }
+                else
+                {
+                    CommonIcon icon = Dalnoro.App.Cache.GameObjectPoolManager.iconCache.AddComponent(_grid.gameObject);
+                    icons.Add(icon);
+                    UIUtil.UpdateIconShow(icon, aDef.id, aDef.type, aDef.count, false, icon.gameObject);
+                }
+            }
+            List<CommonIcon> list = icons.GetList();
+            // Starts at the award count. For example, 2 awards on a row that once showed 4 hides
+            // icons 2 and 3.
+            for (int i = _def.award.list.Count; i < list.Count; i++)
+            {
+                if (list[i] != null)
+                {
+                    list[i].gameObject.SetActive(false);
+                }
+            }
+            _grid.Reposition();
+        }
+        /// <summary>
+        /// Clears _def first, so a recycled row whose info has no "def" entry shows nothing rather
+        /// than the previous row's rewards. Init reads info.hotfixExtendedDict without a null check
+        /// on info, so obj must be a HotfixCurrencyLoopBaseInfo.
+        /// </summary>
+        public override void Init(System.Object obj)
+        {
+            App.UI.HotfixCurrencyLoopBaseInfo info = obj as App.UI.HotfixCurrencyLoopBaseInfo;
+            _def = null;
+            object defObject;
+            if (info.hotfixExtendedDict != null)
+            {
+                if (info.hotfixExtendedDict.TryGetValue("def", out defObject))
+                {
+                    _def = defObject as OtherWorldPrizeSubDefinition;
+                }
+            }
+        }
+
+        public override void OnEnable()
+        {
+        }
+        public override void OnDisable()
+        {
+            // Lets the list cache release its icons when the row is disabled.
+            icons.OnDisable();
+        }
+
+        public override void OnItemSelected(bool flag)
+        {
+        }
+
+        public override void PlayStartTween(float delay, float time)
+        {
+        }
+
+        public override void RefreshUI()
+        {
+            if (_def != null)
+            {
+                UInt32 order = _def.param1.ToUInt32();
+                // 999 in param1 marks the entry for players who are not ranked. It shows a text
+                // label in place of a rank number.
+                if (order == 999)
+                {
+                    _rankGroup.InitStr(Dalnoro.Defined.LangDefined.GetText("未上榜"));
+                }
+                else
+                {
+                    _rankGroup.Init(order);
+                }
+                RefreshAwardList();
+            }
+        }
+
+        public override void Start()
+        {
+        }
+        public override void OnDestory()
+        {
+        }
+    }
+}

@@ -1,0 +1,58 @@
+using System.Collections.Generic;
+using Dalnoro.Defined;
+using Dalnoro.Defined.Hotfix;
+
+namespace Dalnoro.Module
+{
+    /// <summary>
+    /// Caches filtered hero lists per faction; the cache key is the faction only, not group or
+    /// activity.
+    /// </summary>
+    class SelectHeroData
+    {
+        Dictionary<int, List<ActivityGhostGachaGroupDefintion>> _dic;
+
+        public SelectHeroData()
+        {
+            _dic = new Dictionary<int, List<ActivityGhostGachaGroupDefintion>>();
+        }
+
+        private void Init()
+        {
+
+        }
+
+        public List<ActivityGhostGachaGroupDefintion> SelectIndex(int camp, uint group, uint activityId)
+        {
+            var list0 = HotfixActivityDefined.GetActivityGhostGroupDefintion(activityId, group);
+            if (list0 == null || list0.Count <= 0)
+            {
+                return null;
+            }
+
+            // Only the first call per faction builds the list; later calls return the cached one
+            // even if group or activityId differ.
+            if (!_dic.ContainsKey(camp))
+            {
+                var list = new List<ActivityGhostGachaGroupDefintion>();
+                for (int i = 0; i < list0.Count; i++)
+                {
+                    var def = list0[i];
+                    var unitDef = UnitDefined.GetInstance().GetUnitDefinition(def.unitId);
+                    // Entries whose unit definition is missing are dropped from every faction.
+                    if (unitDef != null)
+                    {
+                        // Faction 0 means no filter, matching the first tab.
+                        if (camp == 0 || unitDef.camp == camp)
+                        {
+                            list.Add(def);
+                        }
+                    }
+                }
+                _dic[camp] = list;
+            }
+
+            return _dic[camp];
+        }
+    }
+}

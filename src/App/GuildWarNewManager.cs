@@ -30,6 +30,14 @@ namespace Dalnoro.App
     [AutoInitAndRelease]
     public static class GuildWarNewManager
     {
+        // 界面按阶段比较 GetStatus()：报名期选据点，布阵期指派镇守，会战期
+        public static class GuildWarNewStatus
+        {
+            public const int AssignPos = (int)GuildWarNewStatusType.Sign;
+            public const int AssignRole = (int)GuildWarNewStatusType.FormationOn;
+            public const int Fight = (int)GuildWarNewStatusType.Fight;
+        }
+
         public static uint guildId;
         public static string guildName;
         public static int currentPos;
@@ -1016,7 +1024,7 @@ namespace Dalnoro.App
                 });
         }
 
-        public static void ChangeFort(GuildWarNewUserInfo sourceUser, int pos, GuildWarNewUserInfo targetInfo)
+        public static void ChangeFort(GuildWarNewUserInfo sourceUser, int pos, GuildWarNewUserInfo targetInfo = null)
         {
             if (GetStatus() != (int)GuildWarNewStatusType.FormationOn)
             {

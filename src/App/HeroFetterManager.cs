@@ -1,5 +1,5 @@
-using Meldera;
-using Meldera.Sproto;
+using Qingame;
+using Qingame.Sproto;
 using System.Collections.Generic;
 using System;
 using UnityEngine;
@@ -18,7 +18,7 @@ using Dalnoro.World;
 using Dalnoro.View;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Meldera.Utils;
+using Qingame.Utils;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.Cliops;
 using Dalnoro.App.Cliops.Container;
@@ -316,7 +316,7 @@ namespace Dalnoro.App
         /// <summary>
         /// 解锁羁绊信息推送
         /// </summary>
-        private static void Push_AddInfo(Meldera.Sproto.SpRpcResult obj)
+        private static void Push_AddInfo(Qingame.Sproto.SpRpcResult obj)
         {
             if (obj.Data != null && obj.Data["Id"] != null)
             {
@@ -361,7 +361,7 @@ namespace Dalnoro.App
             SocketConnection.SendAsyncDiscRetry("c4359", (SpObject)null, OnReqInit, null);
         }
 
-        private static void OnReqInit(Meldera.Sproto.SpRpcResult obj)
+        private static void OnReqInit(Qingame.Sproto.SpRpcResult obj)
         {
             // Both lists are cleared even when the reply carries no data, leaving the manager
             // empty without firing OnReqInitBack.

@@ -636,7 +636,7 @@ namespace Dalnoro.App
                 };
                 // A uid of 0 matches the helper slot marker used in formations.
                 info.uid = 0;
-                HotHeroInfo.SetHeroLegendAddHero(info);
+                HotHeroInfo.SetHeroLegendAddHero(info, true);
                 addHeroTemp = info;
                 addHeromMonsterId = monsterId;
                 return addHeroTemp;
@@ -701,7 +701,7 @@ namespace Dalnoro.App
         /// <summary>
         /// 是否能挑战这一关
         /// </summary>
-        public static Boolean CanFightLevel(HeroLegendLevelNodeDefintion _def, Boolean showTips)
+        public static Boolean CanFightLevel(HeroLegendLevelNodeDefintion _def, Boolean showTips = false)
         {
             var _ret = true;
             HeroLegendNode lastFight = null;

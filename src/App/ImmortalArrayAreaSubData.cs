@@ -1,4 +1,4 @@
-using Meldera.Sproto;
+using Qingame.Sproto;
 using System.Collections.Generic;
 using System;
 using UnityEngine;

@@ -1,4 +1,4 @@
-using Meldera.Sproto;
+using Qingame.Sproto;
 using System;
 using UnityEngine;
 using Dalnoro.App;

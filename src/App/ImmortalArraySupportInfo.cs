@@ -1,5 +1,5 @@
-using Meldera;
-using Meldera.Sproto;
+using Qingame;
+using Qingame.Sproto;
 using System;
 using UnityEngine;
 using Dalnoro.App;

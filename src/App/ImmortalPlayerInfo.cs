@@ -1,4 +1,4 @@
-using Meldera.Sproto;
+using Qingame.Sproto;
 using UnityEngine;
 using Dalnoro.App;
 using Dalnoro.App.Common;

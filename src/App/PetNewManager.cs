@@ -22,7 +22,7 @@ namespace Dalnoro.App
         private static List<AwardInfoDefinition> _tempPetCostList = new List<AwardInfoDefinition>();
         private static List<uint> _awardPetList = new List<uint>();
 
-        public static bool IsCanLevel(PetNewInfo info, uint num, bool needTips)
+        public static bool IsCanLevel(PetNewInfo info, uint num, bool needTips = false)
         {
             if (info == null)
             {

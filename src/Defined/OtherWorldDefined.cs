@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Qingame;
 using Qingame.Utils;
+using Dalnoro.Hotfix;
 
 namespace Dalnoro.Defined
 {

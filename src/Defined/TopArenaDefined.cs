@@ -14,6 +14,8 @@ namespace Dalnoro.Defined
         const string robot = "topArenaRobot";
         const string rankScore = "topArenaScoreRatio";
         const string serverGroup = "topArenaServerGroup";
+        //排名奖励类型：1 段位奖励，2 排名奖励
+        public const uint CURRENT_SITUATION_TOP = 2;
 
         private List<TopArenaDailyPrizeDefinition> dailyPrizeList = new List<TopArenaDailyPrizeDefinition>();
         private List<TopArenaRankPrizeDefinition> rankPrizeList = new List<TopArenaRankPrizeDefinition>();
@@ -261,7 +263,7 @@ namespace Dalnoro.Defined
         /// matches ranks 1..10; with rankMin 0, a nonzero rankMax matches ranks at or beyond it,
         /// e.g. rankMax 11 matches 11 and above; with both 0, any rank matches.
         /// </summary>
-        public TopArenaScoreRatioDefinition GetRankRatioDefByScoreAndRank(uint score, uint rank)
+        public TopArenaScoreRatioDefinition GetRankRatioDefByScoreAndRank(uint score, uint rank = 0)
         {
             foreach(TopArenaScoreRatioDefinition _def in rankScoreList)
             {

@@ -1,4 +1,4 @@
-using Meldera.Utils;
+using Qingame.Utils;
 using Dalnoro.App.Utils;
 using System;
 

@@ -1,4 +1,4 @@
-using Meldera.Utils;
+using Qingame.Utils;
 namespace Dalnoro.Defined
 {
     /// <summary>

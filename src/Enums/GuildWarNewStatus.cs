@@ -25,5 +25,8 @@ namespace Dalnoro.Enums
         /// </summary>
         public const int Fight = 4;     // '战斗小局期',
         public const int End = 5;       // '节点结束 ',
+        public const int Sign = Enroll;
+        public const int Action = Fight;
+        public const int Over = End;
     }
 }

@@ -9,6 +9,14 @@ namespace Dalnoro.Enums
         /// 日常-转职系统-职业介绍
         /// </summary>
         public const string ChooseDesPanel = "ChooseDesPanel";
+        // Client modules that the hot-fix opens by these names.
+        public const string DesPanel = "DesPanel";
+        public const string AwardExchangePanel = "AwardExchangePanel";
+        public const string ResourcesToolBar = "ResourcesToolBar";
+        public const string FightSettingPanel2 = "FightSettingPanel2";
+        public const string CanSetStateAlertPanel = "CanSetStateAlertPanel";
+        public const string DefaultConfirmAlertPanel = "DefaultConfirmAlertPanel";
+        public const string AdventureResultPanel = "AdventureResultPanel";
         /// <summary>
         /// These names are public static fields that are neither const nor readonly, so any code
         /// can reassign them while the game runs, and every reader sees the current value. Unlike

@@ -25,6 +25,7 @@ using Qingame.Xlua;
 using XLua;
 using wxb;
 using Dalnoro.App.Faeries;
+using Qingame.Sproto;
 
 namespace Dalnoro.Hotfix {
 

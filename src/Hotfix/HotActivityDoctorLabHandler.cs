@@ -1,9 +1,9 @@
-using Meldera.Sproto;
+using Qingame.Sproto;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using Dalnoro.App.Activity;
-using Meldera.Utils;
+using Qingame.Utils;
 using wxb;
 
 namespace Dalnoro.Hotfix

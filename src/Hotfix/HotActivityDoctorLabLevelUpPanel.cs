@@ -1,4 +1,4 @@
-using Meldera.Utils;
+using Qingame.Utils;
 using System.Reflection;
 using UnityEngine;
 using Dalnoro.App.UI;

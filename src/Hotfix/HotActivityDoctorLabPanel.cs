@@ -9,6 +9,7 @@ using Dalnoro.Framework;
 using Dalnoro.Module;
 using Dalnoro.Mount;
 using wxb;
+using Dalnoro.Enums;
 
 namespace Dalnoro.Hotfix
 {

@@ -5,14 +5,11 @@ using Dalnoro.App.UI;
 using UnityEngine;
 using Dalnoro.Mount;
 using Dalnoro.Defined;
-using UILabel = UILabel;
 using System.Collections.Generic;
 using System.Reflection;
 using Dalnoro.Core;
-using UIScrollView = UIScrollView;
 using Dalnoro.App.Popup;
 using Dalnoro.Enums;
-using UITable = UITable;
 
 namespace Dalnoro.Hotfix
 {

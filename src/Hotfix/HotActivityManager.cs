@@ -882,7 +882,7 @@ namespace Dalnoro.Hotfix
         /// Sends claim request c3202. Param1 and Param2 are left out when empty or zero. The
         /// get-reward panel opens before the request, and the item list shows on success.
         /// </summary>
-        public static void HotfixReqGetActivityAward(uint activityId, uint subId, bool isShowGet, string param1 = null, int param2 = 0)
+        public static void HotfixReqGetActivityAward(uint activityId, uint subId, bool isShowGet = true, string param1 = null, int param2 = 0)
         {
             Action<SpRpcResult> callback = delegate (SpRpcResult sp)
             {

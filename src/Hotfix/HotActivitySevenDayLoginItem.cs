@@ -1,7 +1,6 @@
 using wxb;
 using UnityEngine;
 using Dalnoro.Defined;
-using UILabel = UILabel;
 using Dalnoro.Core;
 using Dalnoro.Module;
 using Dalnoro.App.UI;

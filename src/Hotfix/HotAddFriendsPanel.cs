@@ -6,7 +6,6 @@ using Dalnoro;
 using Qingame.Defined;
 using Qingame;
 using Dalnoro.App;
-using UIBehaviour = UnityEngine.EventSystems.UIBehaviour;
 using Object = UnityEngine.Object;
 using UnityEngine;
 using Dalnoro.App.Award;

@@ -59,7 +59,7 @@ namespace Dalnoro.Hotfix
 					{
 						var serverDate = TimeManager.GetServerLocalDateTime();
 						// The birth date is ageDay days before the server date.
-						var bDate = serverDate.AddDays(-Meldera.Account.AccountManager.ageDay);
+						var bDate = serverDate.AddDays(-Qingame.Account.AccountManager.ageDay);
 
 						// If the birth date is 29 February and the server year is not divisible by
 						// 4, 28 February is used so the DateTime below is valid.
@@ -217,14 +217,14 @@ namespace Dalnoro.Hotfix
 		{
 			if (ChannelManager.loginType == "qin")
 			{
-				if (Meldera.Account.AccountManager.authState == 0 || Meldera.Account.AccountManager.ageDay == 0)
+				if (Qingame.Account.AccountManager.authState == 0 || Qingame.Account.AccountManager.ageDay == 0)
 				{
 					return "无实名信息";
 				}
 				else
 				{
 					return string.Empty
-					+ "年龄天数:" + Meldera.Account.AccountManager.ageDay.ToString() + "\n";
+					+ "年龄天数:" + Qingame.Account.AccountManager.ageDay.ToString() + "\n";
 				}
 			}
 			else

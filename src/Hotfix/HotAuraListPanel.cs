@@ -1,4 +1,4 @@
-using Dalnoro.Attribute;
+using wxb;
 using Dalnoro.Common;
 using Dalnoro.Proto;
 using Dalnoro.App.Server;

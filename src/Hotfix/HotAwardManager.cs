@@ -8,6 +8,7 @@ using Dalnoro.Defined;
 using Dalnoro.Channel;
 using wxb;
 using Dalnoro.App.User;
+using Dalnoro.Enums;
 
 namespace Dalnoro.Hotfix
 {

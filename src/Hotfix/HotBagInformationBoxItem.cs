@@ -15,7 +15,7 @@ using Dalnoro.Place;
 using Dalnoro.Enums.Sproto;
 using Text = Dalnoro.Enums.Sproto.Text;
 using Dalnoro.MScene;
-using Dalnoro.Attribute;
+using wxb;
 using Dalnoro.App.Notify;
 using ErrorCode = Dalnoro.Enums.Sproto.ErrorCode;
 using Dalnoro.Common;

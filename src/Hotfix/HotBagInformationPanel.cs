@@ -2,7 +2,7 @@ using Dalnoro.Util.Security;
 using Dalnoro.App.Property;
 using Dalnoro.Enums;
 using Dalnoro.Defined;
-using Dalnoro.Attribute;
+using wxb;
 using Dalnoro.Game.UI;
 using UnityEngine;
 using Dalnoro.App.Server;

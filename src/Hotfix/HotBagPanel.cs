@@ -86,7 +86,7 @@ namespace Dalnoro.Hotfix
         static void HotfixAddRedPoint(BagPanel panel)
         {
             NotifyInfo data = new NotifyInfo();
-            var type = (int)(HotfixMessageTipsEnum.BagGemUpgrade);
+            var type = (int)(HotfixNotifyType.GemstoneBag);
             var tab = panel.GetPrivateField("_tab") as TabBar;
             // Tab 7 carries the gem-upgrade red dot. If the Notify child is absent, the lookup
             // throws, and Awake's catch absorbs it.

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Dalnoro.Attribute;
+using wxb;
 using Dalnoro.Defined;
 using Dalnoro.Game;
 using Dalnoro.Util.Security;

@@ -14,6 +14,7 @@ using Dalnoro.App.UI;
 using Dalnoro.App.Award;
 using Qingame.Sproto;
 using wxb;
+using Dalnoro.App.Version;
 
 namespace Dalnoro.Hotfix
 {

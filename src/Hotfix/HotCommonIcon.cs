@@ -10,7 +10,7 @@ using Dalnoro.Game.UI;
 using Dalnoro.App.Setting;
 using Dalnoro.App.Cache;
 using Dalnoro.App.Sound;
-using Dalnoro.Attribute;
+using wxb;
 using Dalnoro.App.Notify.UI;
 using Dalnoro.Defined.Sproto;
 using Dalnoro.Game.Audio;

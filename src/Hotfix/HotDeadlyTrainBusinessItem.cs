@@ -4,7 +4,7 @@ using Dalnoro.App.Property;
 using Dalnoro.Enums;
 using Dalnoro.Defined;
 using Dalnoro.Game.UI;
-using Dalnoro.Attribute;
+using wxb;
 using UnityEngine;
 using Dalnoro.App.Server;
 using Dalnoro.Util.Security;

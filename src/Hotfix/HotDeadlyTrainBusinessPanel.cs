@@ -2,7 +2,7 @@ using Dalnoro.App.Property;
 using Dalnoro.Enums;
 using Dalnoro.Defined;
 using Dalnoro.Game.UI;
-using Dalnoro.Attribute;
+using wxb;
 using UnityEngine;
 using Dalnoro.App.Server;
 using Dalnoro.Util.Security;
@@ -103,6 +103,28 @@ namespace Dalnoro.Hotfix
             
             __Hotfix_OnDisable.Invoke(source);
             _panel = null;
+        }
+
+        // 购买成功后商品列表已变，重新加载界面
+        private static void OnBuyBusinessComplete()
+        {
+            if (_panel != null)
+            {
+                _panel.Init();
+            }
+        }
+
+        // 选择变化后刷新每个商品的勾选状态
+        public static void UpdateAllItem()
+        {
+            if (_panel == null)
+            {
+                return;
+            }
+            foreach (var item in _panel.GetComponentsInChildren<DeadlyTrainBusinessItem>())
+            {
+                item.RefreshUI();
+            }
         }
         
     }

@@ -45,7 +45,7 @@ namespace Dalnoro.Hotfix
             __Hotfix_StartDialog_2?.Invoke(null, dialogId, onComplete, heroTexReplace);
         }
 
-        public static void StartDialogCantSkip(uint dialogId, Action onComplete , Dictionary<uint, uint> heroTexReplace = null)
+        public static void StartDialogCantSkip(uint dialogId, Action onComplete = null, Dictionary<uint, uint> heroTexReplace = null)
         {
             canSkip = false;
             __Hotfix_StartDialog_2.Invoke(null, new uint[] { dialogId}, onComplete, heroTexReplace);

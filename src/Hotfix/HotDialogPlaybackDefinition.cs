@@ -1,8 +1,8 @@
-using Meldera.Utils;
-using Meldera.Text;
+using Qingame.Utils;
+using Qingame.Text;
 using Dalnoro.App.Sound;
 using Dalnoro.App.Util;
-using Meldera.Extensions;
+using Qingame.Extensions;
 using Dalnoro.Defined;
 
 namespace Dalnoro.Hotfix
@@ -16,7 +16,7 @@ namespace Dalnoro.Hotfix
 		/// value untouched.
 		/// </summary>
 		[wxb.ReplaceFunction]
-		public static void ParseExtend(DialogPlaybackDefinition source, Meldera.Utils.BS2Info bS2Info, int[] node)
+		public static void ParseExtend(DialogPlaybackDefinition source, Qingame.Utils.BS2Info bS2Info, int[] node)
 		{
 			string value;
 			if (bS2Info.TryGetValue(node, "preId", out value))

@@ -1,7 +1,7 @@
-using Meldera.Text;
-using Meldera.Utils;
+using Qingame.Text;
+using Qingame.Utils;
 using Dalnoro.App.Item;
-using Meldera.IO;
+using Qingame.IO;
 using Google.ProtocolBuffers;
 
 namespace Dalnoro.Hotfix

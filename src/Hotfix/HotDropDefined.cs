@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using Meldera.Text;
-using Meldera.Utils;
+using Qingame.Text;
+using Qingame.Utils;
 using Dalnoro.App.Item;
-using Meldera.IO;
+using Qingame.IO;
 using Google.ProtocolBuffers;
 
 namespace Dalnoro.Hotfix

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Meldera.Sproto;
+using Qingame.Sproto;
 using Dalnoro.App.Duplicate;
 using Dalnoro.Defined;
 using Dalnoro.Defined.Constant;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Dalnoro.Defined;
-using Meldera.Utils;
-using Meldera.Text;
+using Qingame.Utils;
+using Qingame.Text;
 
 namespace Dalnoro.Hotfix
 {

@@ -1,6 +1,6 @@
 using Dalnoro.Defined;
-using Meldera.Utils;
-using Meldera.Text;
+using Qingame.Utils;
+using Qingame.Text;
 
 namespace Dalnoro.Hotfix
 {

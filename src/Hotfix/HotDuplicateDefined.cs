@@ -1,8 +1,8 @@
-using Meldera.Text;
-using Meldera.Utils;
+using Qingame.Text;
+using Qingame.Utils;
 using System.Collections.Generic;
 using Dalnoro.Module;
-using Meldera.IO;
+using Qingame.IO;
 using Google.ProtocolBuffers;
 
 namespace Dalnoro.Hotfix

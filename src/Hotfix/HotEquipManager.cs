@@ -296,7 +296,7 @@ namespace Dalnoro.Hotfix {
         [ReplaceFunction]
         public static bool ReqMagicChangeSave(HeroInfo heroInfo)
         {
-            return HotfixEquipManager.HotfixReqMagicChangeSave(heroInfo);
+            return HotfixEquipManager.HotfixReqMagicChangeSave(heroInfo, 1);
         }
 
 

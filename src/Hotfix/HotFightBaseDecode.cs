@@ -179,7 +179,7 @@ namespace Dalnoro.Hotfix
 
         public static List<FightLogInfoEx> logInfoExList = new List<FightLogInfoEx>();
 
-        public static FightLogInfoEx GetEx(FightLogInfo fightLog, bool isAdd)
+        public static FightLogInfoEx GetEx(FightLogInfo fightLog, bool isAdd = false)
         {
             // FindLast returns the most recent extension for a log that appears more than once.
             FightLogInfoEx info = logInfoExList.FindLast(p => p.fightLog == fightLog);

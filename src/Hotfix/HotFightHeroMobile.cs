@@ -5,8 +5,8 @@ using Dalnoro.Enums;
 using Dalnoro.Module;
 using UnityEngine;
 
-using LogUtil = Meldera.Utils.LogUtil;
-using TransformUtil = Meldera.Utils.TransformUtil;
+using LogUtil = Qingame.Utils.LogUtil;
+using TransformUtil = Qingame.Utils.TransformUtil;
 using Dalnoro.App.Faeries;
 using Dalnoro.App.Effect;
 

@@ -2,7 +2,7 @@ using Dalnoro.App.Fight;
 
 namespace Dalnoro.Hotfix
 {
-    using Meldera.Sproto;
+    using Qingame.Sproto;
     using System.Collections;
 
     [wxb.AutoInitAndRelease]

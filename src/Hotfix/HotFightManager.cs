@@ -11,7 +11,7 @@ using Dalnoro.App.User;
 
 namespace Dalnoro.Hotfix
 {
-    using Meldera.Sproto;
+    using Qingame.Sproto;
 
     [wxb.AutoInitAndRelease]
     [wxb.ReplaceType(typeof(FightManager))]

@@ -5,9 +5,9 @@ using Dalnoro.Defined;
 using System.Collections.Generic;
 using Dalnoro.App.Scene;
 using System.Collections;
-using Meldera.Utils;
+using Qingame.Utils;
 using Dalnoro.App.Effect;
-using Meldera;
+using Qingame;
 using Spine;
 using Spine.Unity;
 

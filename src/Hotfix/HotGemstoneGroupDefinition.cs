@@ -96,7 +96,7 @@ namespace Dalnoro.Hotfix
         /// stores whatever TryGetValue leaves in info.
         /// </summary>
         [wxb.ReplaceFunction]
-        public static void ParseExtend(GemstoneGroupDefinition def, Meldera.Utils.BS2Info bS2Info, int[] node)
+        public static void ParseExtend(GemstoneGroupDefinition def, Qingame.Utils.BS2Info bS2Info, int[] node)
         {
             string info;
             bS2Info.TryGetValue(node, "quality", out info);

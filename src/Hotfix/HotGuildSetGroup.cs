@@ -13,6 +13,7 @@ using Dalnoro.Enums;
 using Dalnoro.Module;
 using Dalnoro.User;
 using wxb;
+using Dalnoro.App;
 
 namespace Dalnoro.Hotfix
 {

@@ -1,4 +1,4 @@
-using Dalnoro.Attribute;
+using wxb;
 using Dalnoro.Defined;
 using Dalnoro.Game;
 using Dalnoro.Util.Security;

@@ -1,4 +1,4 @@
-using Meldera.Loader;
+using Qingame.Loader;
 using UnityEngine;
 using Dalnoro.App.Loader;
 using Dalnoro.App.UI;

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Meldera.Sproto;
+using Qingame.Sproto;
 using Dalnoro.App;
 using Dalnoro.App.User;
 using Dalnoro.App.WebRequest;

@@ -478,7 +478,7 @@ namespace Dalnoro.Hotfix
             {
                 // The panel opens only when the check allows it; otherwise a floating tip is
                 // shown.
-                HotOneClickLevelUpResult result = HotfixHeroUtil.CanOneClickLevelUp(HItem);
+                OneClickLevelUpData<HeroInfo> result = HotfixHeroUtil.CanOneClickLevelUp(HItem);
                 if (result.canLevelUp)
                 {
                     UIManager.ShowModule(HotfixUIModuleName.OneClickLevelUpPanel, HItem);

@@ -153,7 +153,7 @@ namespace Dalnoro.Hotfix
             // so a reopened panel does not show it hidden.
             if (_rankCoroutine != null)
             {
-                Meldera.Utils.Tick.StopCoroutineInvoke(_rankCoroutine);
+                Qingame.Utils.Tick.StopCoroutineInvoke(_rankCoroutine);
                 _rankCoroutine = null;
             }
 
@@ -332,7 +332,7 @@ namespace Dalnoro.Hotfix
 
                 if (_rankCoroutine != null)
                 {
-                    Meldera.Utils.Tick.StopCoroutineInvoke(_rankCoroutine);
+                    Qingame.Utils.Tick.StopCoroutineInvoke(_rankCoroutine);
                     _rankCoroutine = null;
                 }
             }
@@ -538,10 +538,10 @@ namespace Dalnoro.Hotfix
                         // 1.
                         if (_rankCoroutine != null)
                         {
-                            Meldera.Utils.Tick.StopCoroutineInvoke(_rankCoroutine);
+                            Qingame.Utils.Tick.StopCoroutineInvoke(_rankCoroutine);
                             _rankCoroutine = null;
                         }
-                        _rankCoroutine = Meldera.Utils.Tick.StartCoroutineInvoke(HotfixHeroRankUp());
+                        _rankCoroutine = Qingame.Utils.Tick.StartCoroutineInvoke(HotfixHeroRankUp());
                         return;
                     }
                     else

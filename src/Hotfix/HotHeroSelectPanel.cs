@@ -283,5 +283,17 @@ namespace Dalnoro.Hotfix
 
             Dalnoro.Module.LockFormationUtil.OnBack -= OnLockFormationBack;
         }
+
+        // 锁定阵容变化后重绘打开中的英雄选择项
+        static void OnLockFormationBack()
+        {
+            if (_panel != null)
+            {
+                foreach (var item in _panel.GetComponentsInChildren<Dalnoro.Module.HeroSelectItem>())
+                {
+                    item.RefreshUI();
+                }
+            }
+        }
     }
 }

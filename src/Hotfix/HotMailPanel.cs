@@ -10,9 +10,9 @@ using Dalnoro.Module;
 using Dalnoro.Sproto;
 using Dalnoro.App.Util;
 using System.Linq;
-using Meldera.Utils;
-using Meldera;
-using Meldera.Extend;
+using Qingame.Utils;
+using Qingame;
+using Qingame.Extend;
 using wxb;
 
 namespace Dalnoro.Hotfix

@@ -1,5 +1,5 @@
 using Dalnoro.Defined;
-using Meldera.Utils;
+using Qingame.Utils;
 using wxb;
 using Dalnoro.App.Equipment;
 

@@ -430,13 +430,13 @@ namespace Dalnoro.Hotfix
         [ReplaceFunction]
         static void OnRightButton(SealLandSelectPanel source, GameObject go)
         {
-            ((source.transform.Find("Extend").GetComponent<HotfixItem>().panel as SealLandSelectExtend).InitTween(true));
+            (source.transform.Find("Extend").GetComponent<HotfixItem>().panel as SealLandSelectExtend).InitTween(true);
         }
 
         [ReplaceFunction]
         static void OnLeftButton(SealLandSelectPanel source, GameObject go)
         {
-            ((source.transform.Find("Extend").GetComponent<HotfixItem>().panel as SealLandSelectExtend).InitTween(false));
+            (source.transform.Find("Extend").GetComponent<HotfixItem>().panel as SealLandSelectExtend).InitTween(false);
         }
         #endregion
     }

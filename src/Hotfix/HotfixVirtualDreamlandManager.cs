@@ -42,7 +42,7 @@ namespace Dalnoro.Hotfix
         /// Sweeping needs a level past dreamLandWipeLevel and, when the award has a daily limit,
         /// fewer uses than that limit, e.g. limit 3 and 3 uses blocks it.
         /// </summary>
-        public static bool CanFight(bool showTips)
+        public static bool CanFight(bool showTips = true)
         {
             if (VirtualDreamlandManager.info == null)
                 return false;

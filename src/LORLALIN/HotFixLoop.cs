@@ -785,7 +785,7 @@ namespace LORLALIN
                     for (int i = 0; i < activityListByType.Count; i++)
                     {
                         ActivityInfo activityInfo2 = activityListByType[i];
-                        if (HotActivityManager.HotfixNotNarrowActivityOpenRange(activityInfo2.definition) == HotfixActivityTimeIntervalType.Operating)
+                        if (HotActivityManager.HotfixNotNarrowActivityOpenRange(activityInfo2.definition) == ActivityShowState.Show)
                         {
                             activityInfo = activityInfo2;
                         }

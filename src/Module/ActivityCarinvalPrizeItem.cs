@@ -7,7 +7,7 @@ using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.App.Loader;
-using Meldera.Loader;
+using Qingame.Loader;
 using System;
 using Dalnoro.App.Misc;
 using Dalnoro.Hotfix;

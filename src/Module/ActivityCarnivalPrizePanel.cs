@@ -1,6 +1,6 @@
 using CSharpAgent;
 using MonoLink;
-using Meldera.Utils;
+using Qingame.Utils;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -4,6 +4,7 @@ using Dalnoro.App.UI;
 using Dalnoro.App.Utils;
 using Dalnoro.Channel;
 using Dalnoro.Defined;
+using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.UI;
 

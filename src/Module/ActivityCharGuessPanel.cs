@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using hot;
-using Meldera.Utils;
+using Qingame.Utils;
 using UnityEngine;
 using Dalnoro.App;
 using Dalnoro.App.Activity;
@@ -11,6 +11,7 @@ using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
+using Dalnoro.App.UI;
 
 namespace Dalnoro.Module
 {

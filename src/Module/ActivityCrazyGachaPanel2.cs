@@ -15,7 +15,7 @@ using Dalnoro.CellData;
 using Dalnoro.Mount;
 using Dalnoro.Defined;
 using Dalnoro.Protocol;
-using Meldera.Proto.Messages;
+using Qingame.Proto.Messages;
 using Dalnoro.App.Resource;
 using Dalnoro.Sound;
 namespace Dalnoro.Module
@@ -161,8 +161,8 @@ namespace Dalnoro.Module
             // Called once straight away so the countdown shows at once instead of after the first
             // tick. Remove before add so a repeated Init never registers the callback twice.
             SecondsInvoke();
-            Meldera.Utils.Tick.RemoveSecondsInvoke(SecondsInvoke);
-            Meldera.Utils.Tick.AddSecondsInvoke(SecondsInvoke);
+            Qingame.Utils.Tick.RemoveSecondsInvoke(SecondsInvoke);
+            Qingame.Utils.Tick.AddSecondsInvoke(SecondsInvoke);
             RefreshTab();
         }
         private void RefreshTab()
@@ -238,11 +238,11 @@ namespace Dalnoro.Module
         }
         public override void OnDestory()
         {
-            Meldera.Utils.Tick.RemoveSecondsInvoke(SecondsInvoke);
+            Qingame.Utils.Tick.RemoveSecondsInvoke(SecondsInvoke);
         }
         public override void OnDisable()
         {
-            Meldera.Utils.Tick.RemoveSecondsInvoke(SecondsInvoke);
+            Qingame.Utils.Tick.RemoveSecondsInvoke(SecondsInvoke);
             if(_helpButton!=null)
             {
                 UIEventListener.Get(_helpButton.gameObject).onClick -= OnHelpClick;

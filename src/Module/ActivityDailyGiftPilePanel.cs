@@ -10,6 +10,7 @@ using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
+using Dalnoro.Enums;
 
 namespace Dalnoro.Module
 {

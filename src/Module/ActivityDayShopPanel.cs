@@ -55,8 +55,8 @@ namespace Dalnoro.Module
 
         void RefreshUI()
         {
-            DayShopGroupData group1 = data.GetGroup(1);
-            DayShopDefinition def1 = group1.GetDef(2);
+            DayShopData.Group group1 = data.GetGroup(1);
+            ActivityDayShopDefintion def1 = group1.GetDef(2);
             
 
             // The description is shown raw here, not passed through LangDefined.GetText as the

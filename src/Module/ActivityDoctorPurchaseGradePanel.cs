@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Meldera.Utils;
+using Qingame.Utils;
 using Dalnoro.App.Activity;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;

@@ -297,12 +297,12 @@ namespace Dalnoro.Module
                 // Layer rewards are scanned in child-list order; the scan stops at the first layer
                 // above the current one, so it assumes the list is sorted by layer and later
                 // entries are never checked.
-                if (def.type == ActivityDragonPrizeDefined.TYPE_9 && data.CanGetAward(def.layer))
+                if (def.type == DragonPrizeHelper.Layer && data.CanGetAward(def.layer))
                 {
                     flag = true;
                     break;
                 }
-                else if (def.type == ActivityDragonPrizeDefined.TYPE_9 && def.layer > data.CurLayer)
+                else if (def.type == DragonPrizeHelper.Layer && def.layer > data.CurLayer)
                 {
                     break;
                 }
@@ -355,7 +355,7 @@ namespace Dalnoro.Module
             for (int i = 0; i < data.ActivityInfo.definition.childList.Count; i++)
             {
                 ActivityDragonPrizeDefinition def = data.ActivityInfo.definition.childList[i] as ActivityDragonPrizeDefinition;
-                if (def.type == ActivityDragonPrizeDefined.TYPE_9 && def.layer == data.CurLayer)
+                if (def.type == DragonPrizeHelper.Layer && def.layer == data.CurLayer)
                 {
                     curLayerCell = def;
                     curLayerExtIcon.Init(HotfixAssetChildPath.IconDragonPrize, def.icon);
@@ -601,12 +601,12 @@ namespace Dalnoro.Module
                     // While the collect-all state is pending, the map refresh is put off until the
                     // merge effect ends, so the merged pearl appears after the combine animation
                     // rather than before.
-                    if (def.type != ActivityDragonPrizeDefined.TYPE_4 || !data.ShowCollectAll)
+                    if (def.type != DragonPrizeHelper.EventFragment || !data.ShowCollectAll)
                     {
                         RefreshItems();
                     }
                     RefreshBuff();
-                    if (def.type == ActivityDragonPrizeDefined.TYPE_2)
+                    if (def.type == DragonPrizeHelper.EventEnd)
                     {
                         AlertInfo info = new AlertInfo();
                         info.title = LangDefined.GetText("提示");
@@ -617,7 +617,7 @@ namespace Dalnoro.Module
                     {
                         PropertyFlyAnim(def.awards[0].id, def.awards[0].type, def.awards[0].count, 45, 45, item.transform.localPosition);
                     }
-                    else if (def.type == ActivityDragonPrizeDefined.TYPE_4 || def.type == ActivityDragonPrizeDefined.TYPE_8)
+                    else if (def.type == DragonPrizeHelper.EventFragment || def.type == DragonPrizeHelper.Treasure)
                     {
                         int index;
                         // Before the merge, the flying fragment uses the live count; on the merge
@@ -703,7 +703,7 @@ namespace Dalnoro.Module
                             break;
                         uint ret = joinResultList[0];
                         ActivityDragonPrizeDefinition def = handler.GetDef(activityInfo, ret);
-                        if (def.type == ActivityDragonPrizeDefined.TYPE_2)
+                        if (def.type == DragonPrizeHelper.EventEnd)
                         {
                             RefreshRedPoint();
                             RefreshNextButton();

@@ -72,7 +72,7 @@ namespace Dalnoro.Module
             // after it is reused.
             if (_coroutine != null)
             {
-                Meldera.Utils.Tick.StopCoroutineInvoke(_coroutine);
+                Qingame.Utils.Tick.StopCoroutineInvoke(_coroutine);
                 _coroutine = null;
             }
             _tween.ResetToEnd();
@@ -85,10 +85,10 @@ namespace Dalnoro.Module
         {
             if(_coroutine!=null)
             {
-                Meldera.Utils.Tick.StopCoroutineInvoke(_coroutine);
+                Qingame.Utils.Tick.StopCoroutineInvoke(_coroutine);
                 _coroutine = null;
             }
-            _coroutine = Meldera.Utils.Tick.StartCoroutineInvoke(CoroutineInvoke(flag));
+            _coroutine = Qingame.Utils.Tick.StartCoroutineInvoke(CoroutineInvoke(flag));
         }
         private IEnumerator CoroutineInvoke(bool flag)
         {
@@ -139,7 +139,7 @@ namespace Dalnoro.Module
         {
             if(_coroutine!=null)
             {
-                Meldera.Utils.Tick.StopCoroutineInvoke(_coroutine);
+                Qingame.Utils.Tick.StopCoroutineInvoke(_coroutine);
                 _coroutine = null;
             }
         }
@@ -147,7 +147,7 @@ namespace Dalnoro.Module
         {
             if (_coroutine != null)
             {
-                Meldera.Utils.Tick.StopCoroutineInvoke(_coroutine);
+                Qingame.Utils.Tick.StopCoroutineInvoke(_coroutine);
                 _coroutine = null;
             }
             // Stopping the coroutine here means OnRefresh is never called for an animation cut

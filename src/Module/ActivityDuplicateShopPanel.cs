@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Meldera.Loader;
-using Meldera.Utils;
+using Qingame.Loader;
+using Qingame.Utils;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Data;
 using Dalnoro.Defined;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Meldera.Utils;
+using Qingame.Utils;
 using UnityEngine;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Cache;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using NGUI_CLASS;
-using Meldera.Utils;
+using Qingame.Utils;
 using UnityEngine;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Cache;

@@ -36,8 +36,8 @@ namespace Dalnoro.Module
             SecondsInvoke();
             // Removing before adding keeps exactly one subscription when Init runs more than once
             // while enabled.
-            Meldera.Utils.Tick.RemoveSecondsInvoke(SecondsInvoke);
-            Meldera.Utils.Tick.AddSecondsInvoke(SecondsInvoke);
+            Qingame.Utils.Tick.RemoveSecondsInvoke(SecondsInvoke);
+            Qingame.Utils.Tick.AddSecondsInvoke(SecondsInvoke);
         }
 
         private void OnGotoClick(GameObject go)
@@ -47,7 +47,7 @@ namespace Dalnoro.Module
 
         public override void OnDisable()
         {
-            Meldera.Utils.Tick.RemoveSecondsInvoke(SecondsInvoke);
+            Qingame.Utils.Tick.RemoveSecondsInvoke(SecondsInvoke);
 
             UIEventListener.Get(_gotoButton).onClick -= OnGotoClick;
         }

@@ -364,7 +364,7 @@ namespace Dalnoro.Module
                     _container.SetActive(false);
                     _container.SetActive(true);
                     // After 1.5 seconds the effect closes, the rewards show and the slot redraws.
-                    Meldera.Utils.Tick.AddTimeoutInvoke(EffectTimeoutInvoke, 1.5f);
+                    Qingame.Utils.Tick.AddTimeoutInvoke(EffectTimeoutInvoke, 1.5f);
                 }
             }
         }
@@ -653,7 +653,7 @@ namespace Dalnoro.Module
                         list.Add(table);
                     }
 
-                    string custom = Meldera.Utils.JsonUtil.jsonEncode(list);
+                    string custom = Qingame.Utils.JsonUtil.jsonEncode(list);
 
                     // Opens reward collection before the request so the rewards it returns can be
                     // shown on OnDrawComplete.

@@ -12,7 +12,7 @@ using Dalnoro.Mount;
 using Dalnoro.Network;
 using Dalnoro.Utils;
 using DalnoroGame;
-using Tick = Meldera.Utils.Tick;
+using Tick = Qingame.Utils.Tick;
 
 namespace Dalnoro.Module
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Meldera.Hotfix.Task;
+using Qingame.Hotfix.Task;
 using UnityEngine;
 using Spine.Unity;
 using Dalnoro.Networking;
@@ -8,7 +8,7 @@ using Dalnoro.Hotfix;
 using Dalnoro.Defined;
 using Dalnoro.App.Activity;
 using Dalnoro.Mount;
-using Meldera.Utils;
+using Qingame.Utils;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Prefs;
 using Dalnoro.App.UI;

@@ -4,11 +4,12 @@ using UnityEngine;
 using Dalnoro.Enums;
 using Dalnoro.App.Loader;
 using Dalnoro.App.UI;
-using Meldera.Utils;
+using Qingame.Utils;
 using Dalnoro.App.Cache;
 using Dalnoro.Defined.Hotfix;
 using Dalnoro.Mount;
 using Dalnoro.Module;
+using Dalnoro.App.Activity;
 
 namespace Dalnoro.Module
 {

@@ -1,6 +1,6 @@
 using UnityEngine;
-using Meldera.Loader;
-using Meldera.Utils;
+using Qingame.Loader;
+using Qingame.Utils;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;

@@ -3,7 +3,7 @@ using Dalnoro.App.UI;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
-using Meldera.Utils;
+using Qingame.Utils;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

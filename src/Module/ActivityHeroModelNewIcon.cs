@@ -2,13 +2,13 @@ using Dalnoro.App.UI;
 using System;
 using Dalnoro.Hotfix;
 using System.Collections.Generic;
-using Meldera.Utils;
+using Qingame.Utils;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Notify;
 using UnityEngine;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
-using Meldera;
+using Qingame;
 using Dalnoro.App.UI;
 
 namespace Dalnoro.Module

@@ -11,10 +11,10 @@ using Dalnoro.UI;
 using UnityEngine;
 using Dalnoro.Mount;
 using Dalnoro.App.Loader;
-using Meldera.Loader;
-using Meldera.Utils;
+using Qingame.Loader;
+using Qingame.Utils;
 using Dalnoro.Enums;
-using Meldera.Common.Log;
+using Qingame.Common.Log;
 using SimpleJSON;
 
 namespace Dalnoro.Module 

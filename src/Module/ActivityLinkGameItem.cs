@@ -3,7 +3,7 @@ using Dalnoro.Hotfix;
 using Dalnoro.App.Loader;
 using System;
 using Dalnoro.Mount;
-using Meldera.Utils;
+using Qingame.Utils;
 using System.Collections;
 
 

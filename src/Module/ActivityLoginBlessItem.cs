@@ -70,7 +70,7 @@ namespace Dalnoro.Module
             tweenAlpha.gameObject.SetActive(false);
         }
 
-        public void Play(float delay)
+        public void Play(float delay = 0)
         {
             tweenAlpha.gameObject.SetActive(true);
             // Activate before resetting and setting the delay, so a staggered Play starts cleanly

@@ -15,6 +15,8 @@ using Dalnoro.App.Property;
 using Dalnoro.App.TimeDate;
 using Dalnoro.Channel;
 using Dalnoro.Hotfix;
+using Dalnoro.App.Activity;
+using Dalnoro.App.Loader;
 
 namespace Dalnoro.Module
 {

@@ -107,7 +107,7 @@
 			// Activities without title items fall back to a bar showing items 1 and 2.
 			if (info.definition.titleItemId != null && info.definition.titleItemId.Length != 0)
 			{
-				base.AddBar(info.definition.titleItemId,false);
+				base.AddBar(info.definition.titleItemId);
 			}
 			else
 			{
@@ -115,7 +115,7 @@
 				{
 				1U,
 				2U
-				}, false);
+				});
 			}
 		}
 	} 

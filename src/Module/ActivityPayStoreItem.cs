@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using Meldera.Defined;
-using Meldera.Net;
-using Meldera.Net.NetMessage;
-using Meldera.UI.Panel;
+using Qingame.Defined;
+using Qingame.Net;
+using Qingame.Net.NetMessage;
+using Qingame.UI.Panel;
 using UnityEngine;
 using Dalnoro;
 using Dalnoro.App.Activity;
@@ -25,8 +25,8 @@ using Dalnoro.App.Utils;
 using Dalnoro.Hotfix;
 using Dalnoro.Loader;
 using Dalnoro.Ui.Hotfix;
-using Meldera;
-using Meldera.Utils;
+using Qingame;
+using Qingame.Utils;
 using Dalnoro.App.Award;
 
 namespace Dalnoro.Module

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using Meldera.Net;
-using Meldera.Net.NetMessage;
+using Qingame.Net;
+using Qingame.Net.NetMessage;
 using UnityEngine;
 using Dalnoro;
 using Dalnoro.App.Activity;
@@ -9,7 +9,7 @@ using Dalnoro.Defined;
 using Dalnoro.Utils;
 using Dalnoro.Loader;
 using Dalnoro.UI.ItemAction;
-using Meldera.Utils;
+using Qingame.Utils;
 using Dalnoro.Hotfix;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix.Utils;

@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
-using Meldera.Net;
+using Qingame.Net;
 using UnityEngine;
 using Dalnoro.App.Activity;
 using Dalnoro.Loader;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Meldera.Utils;
+using Qingame.Utils;
 using Dalnoro.App.TimeDate;
 using Dalnoro.Ui.Hotfix;
 using Dalnoro.Hotfix;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using Dalnoro.App.Activity;
 using Dalnoro.App.UI;
 using Dalnoro.App.Quest;
-using Meldera.Utils;
+using Qingame.Utils;
 using Dalnoro.App.Util;
 using Dalnoro.Hotfix;
 using Dalnoro.Defined;

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Meldera.ConfigData;
-using Meldera.Utils;
+using Qingame.ConfigData;
+using Qingame.Utils;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Rank;

@@ -1,4 +1,4 @@
-using Meldera.ConfigData;
+using Qingame.ConfigData;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Rank;
 using Dalnoro.App.UI;

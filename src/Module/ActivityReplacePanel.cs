@@ -320,7 +320,7 @@ namespace Dalnoro.Module
                 ActivityReplaceCostItem item = GetHeroItem(i);
                 // Each definition's first hero cost is shown on its button. This assumes
                 // heroCost.list is not empty for every definition in hero-select mode.
-                item.Init(def.heroCost.list[0], def);
+                item.Init(def.heroCost.list[0], def, null);
                 // _tabList is filled in the same order as _heroList, so a hero button's selectDef
                 // can be turned back into an index for RefreshDefList.
                 _tabList.Add(def);

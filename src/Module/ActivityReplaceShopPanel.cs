@@ -254,9 +254,9 @@ namespace Dalnoro.Module
         {
             if (index < _itemList.Count)
             {
-                ActivityReplaceShopItem item = _itemList[index];
-                item.gameObject.SetActive(true);
-                return item;
+                ActivityReplaceShopItem reused = _itemList[index];
+                reused.gameObject.SetActive(true);
+                return reused;
             }
 
             // A new view is created from the prefab. Its hotfix panel is set up only if the prefab

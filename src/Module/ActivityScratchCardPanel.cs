@@ -5,6 +5,7 @@ using Hotfix.src.ScriptAssets.Defined;
 using Qingame.Utils;
 using UnityEngine;
 using Dalnoro.App.Activity;
+using Dalnoro.App;
 using Dalnoro.App.Cache;
 using Dalnoro.App.HotfixPlayerPrefs;
 using Dalnoro.App.Property;

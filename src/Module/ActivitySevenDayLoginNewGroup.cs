@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using Meldera;
-using Meldera.Proto;
+using Qingame;
+using Qingame.Proto;
 using UnityEngine;
-using Meldera.Utils;
+using Qingame.Utils;
 using Dalnoro.Defined;
 using Dalnoro.App.UI;
 using Dalnoro.App.Loader;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Meldera.Utils;
+using Qingame.Utils;
 using Dalnoro.App;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Arena;
@@ -441,7 +441,7 @@ namespace Dalnoro.Module
 
         public void OnTestFightClickGo(FightParam fightParam)
         {
-            HotfixActivityManager.activityTimeLimitBossHandler.ReqFight(base.activityInfo, isTest: true);
+            HotfixActivityManager.activityTimeLimitBossHandler.ReqFight(base.activityInfo, test: true);
         }
 
         private void OnClickRankAwardBtn(UnityEngine.GameObject go)

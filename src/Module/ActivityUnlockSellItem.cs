@@ -15,7 +15,6 @@ using Dalnoro.Hotfix;
 using Dalnoro.Mount;
 using Dalnoro.Sdk.Packet;
 using Dalnoro.Utils;
-using UIEventListener = global::UIEventListener;
 
 namespace Dalnoro.Module
 {

@@ -18,7 +18,7 @@ using Dalnoro.App.Property;
 using Dalnoro.UI;
 using Dalnoro.Server.Msg.Activity;
 using Dalnoro.App.Utils;
-using Meldera.Utils;
+using Qingame.Utils;
 
 namespace Dalnoro.Module
 {

@@ -45,8 +45,8 @@ namespace Dalnoro.Module {
             for (int i = 0; i < _bossGroup.childCount; i++) {
                 HotfixItem hotfixItem= _bossGroup.Find("Boss"+i).AddComponent<HotfixItem>();
                 hotfixItem.InitWithHotfixName(typeof(AncientWarsBattlefieldSmallBoss).Name);
-                AncientWarsBattlefieldSmallBoss boss = hotfixItem.panel as AncientWarsBattlefieldSmallBoss;
-                _bossList.Add(boss);
+                AncientWarsBattlefieldSmallBoss smallBoss = hotfixItem.panel as AncientWarsBattlefieldSmallBoss;
+                _bossList.Add(smallBoss);
             }
 
             _mapButton = transform.Find("MapButton").gameObject;

@@ -97,7 +97,7 @@ namespace Dalnoro.Module
                 UIUtil.AddTitle(_titleShow, titleId.ToUInt32(), false, size:2, depth:1);
                 string honorId;
                 _rankInfo.passHotData.TryGetValue("HonorId", out honorId);
-                HotfixUIUtil.AddHonor(_honorShow, honorId.ToUInt32(), false, size:2, depth:1);
+                HotfixUIUtil.AddHonor(_honorShow, honorId.ToUInt32(), false, 2, 1);
                 if (_selfRankBg != null)
                 {
                     // The highlight is shown only on the local player's row. It is set both ways

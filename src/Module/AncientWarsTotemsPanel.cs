@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Meldera.Utils;
+using Qingame.Utils;
 using UnityEngine;
 using Dalnoro.App.AncientWars;
 using Dalnoro.App.Cache;

@@ -109,13 +109,13 @@ namespace Dalnoro.Module
         public override void OnDisable()
         {
             // Paired with OnEnable to keep exactly one frame callback registered.
-            Meldera.Utils.Tick.RemoveFrameInvoke(UpdateTick);
+            Qingame.Utils.Tick.RemoveFrameInvoke(UpdateTick);
             redPoints = null;
         }
 
         public override void OnEnable()
         {
-            Meldera.Utils.Tick.AddFrameInvoke(UpdateTick);
+            Qingame.Utils.Tick.AddFrameInvoke(UpdateTick);
         }
 
         public override void Start()

@@ -2,6 +2,7 @@ using System;
 using Dalnoro.App.UI;
 using Dalnoro.App.Version;
 using Dalnoro.Enums;
+using Dalnoro.Hotfix;
 
 namespace Dalnoro.Module
 {

@@ -1,4 +1,4 @@
-using Meldera.Utils;
+using Qingame.Utils;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;

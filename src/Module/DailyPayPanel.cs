@@ -7,7 +7,7 @@ using Dalnoro.App.Utils;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Meldera.Utils;
+using Qingame.Utils;
 using System;
 using UnityEngine;
 

@@ -8,8 +8,8 @@ using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
 using Dalnoro.Sproto;
-using Meldera;
-using Meldera.Utils;
+using Qingame;
+using Qingame.Utils;
 using Dalnoro.App.Util;
 
 namespace Dalnoro.Module

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using LuaDelegate;
-using Meldera;
+using Qingame;
 using UnityEngine;
 using Random = UnityEngine.Random;
-using Meldera.Extensions;
+using Qingame.Extensions;
 using Dalnoro.App;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Award;

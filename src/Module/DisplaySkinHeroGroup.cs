@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ClientLibrary;
-using Meldera.Common;
+using Qingame.Common;
 using UnityEngine;
 using Dalnoro.App;
 using Dalnoro.App.UI;

@@ -1,5 +1,5 @@
 using ClientLibrary;
-using Meldera.Common;
+using Qingame.Common;
 using UnityEngine;
 using Dalnoro.App;
 using Dalnoro.App.Property;

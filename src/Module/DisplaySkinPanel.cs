@@ -1,4 +1,4 @@
-using Meldera.Common;
+using Qingame.Common;
 using UnityEngine;
 using Dalnoro.App;
 using Dalnoro.App.Loader;

@@ -77,7 +77,7 @@ namespace Dalnoro.Module
         public void RefreshFight(FightSettingInfo info)
         {
             // Aura comes out of the same call as the power, so the two always match.
-            int fightPower = FairArenaManager.GetFightPower(info, out List<HeroInfo> aura);
+            long fightPower = FairArenaManager.GetFightPower(info, out List<HeroInfo> aura);
             _fightLabel.text = fightPower.ToString();
 
             _auraItem.Init(aura);

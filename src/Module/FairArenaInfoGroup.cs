@@ -451,7 +451,7 @@ namespace Dalnoro.Module
         void OnFormationClick(GameObject go)
         {
             var def = FairArenaManager.levelDef;
-            if (FairArenaManager.GetFormation((uint)FightWayType.FightWayType51) == null || def == null || def.teamNum == 1)
+            if (FairArenaManager.GetFormation((int)FightWayType.FightWayType51) == null || def == null || def.teamNum == 1)
             {
                 FightParam param = new FightParam((uint)FightWayType.FightWayType51);
                 param.sceneDef = FairArenaManager.sceneDef;
@@ -507,7 +507,7 @@ namespace Dalnoro.Module
         /// </summary>
         void OnGetClick(GameObject go)
         {
-            if (FairArenaManager.GetFormation((uint)FightWayType.FightWayType51) == null)
+            if (FairArenaManager.GetFormation((int)FightWayType.FightWayType51) == null)
             {
                 UIManager.ShowAlert("DefaultConfirmAlertPanel", LangDefined.GetText("必须先设置自己的防守阵容，才能参与"), o => { SiveFormation1(); });
                 return;

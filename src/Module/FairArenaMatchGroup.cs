@@ -1,5 +1,5 @@
 using System;
-using Meldera.Utils;
+using Qingame.Utils;
 using UnityEngine;
 using Dalnoro;
 using Dalnoro.App;

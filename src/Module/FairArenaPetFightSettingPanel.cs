@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Meldera.Utils;
+using Qingame.Utils;
 using UnityEngine;
 using Dalnoro.App.Loader;
 using Dalnoro.App.UI;

@@ -262,7 +262,7 @@ namespace Dalnoro.Module
 		/// <param name="info"></param>
 		/// <param name="index"></param>
 		/// <param name="isAdd"></param>
-		public void SetPet(PetNewInfo info, int index, bool isAdd, bool needInsertToData, bool needShowTips = true)
+		public void SetPet(PetNewInfo info, int index, bool isAdd, bool needInsertToData = true, bool needShowTips = true)
 		{
 			if (isAdd)
 			{

@@ -12,7 +12,7 @@ using Dalnoro.Enums;
 using Dalnoro.Model;
 using Dalnoro.Mount;
 using System.Collections.Generic;
-using Meldera.Sproto;
+using Qingame.Sproto;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Util;
 

@@ -2,6 +2,7 @@ using Dalnoro.App.UI;
 using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.Defined;
+using Dalnoro.Hotfix;
 
 namespace Dalnoro.Module
 {

@@ -11,7 +11,7 @@ using Dalnoro.App.Util;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using MelderaInvokeSystem = Meldera.Utils.Tick;
+using MelderaInvokeSystem = Qingame.Utils.Tick;
 
 namespace Dalnoro.Module 
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Meldera.Utils;
+using Qingame.Utils;
 using Dalnoro.Hotfix;
 using Dalnoro.App.Unit;
 using Dalnoro.App.Loader;

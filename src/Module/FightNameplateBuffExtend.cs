@@ -1,5 +1,5 @@
 using UnityEngine;
-using Meldera;
+using Qingame;
 using Dalnoro.Hotfix;
 using Dalnoro.App.FightOperator;
 using Dalnoro.App.Loader;

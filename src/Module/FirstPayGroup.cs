@@ -1,6 +1,6 @@
 using System; 
 using System.Collections.Generic;
-using Meldera.Utils;
+using Qingame.Utils;
 using Dalnoro.App.Activity;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.UI;

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Meldera;
-using Meldera.Handler;
-using Meldera.tlbb.unified;
-using Meldera.Utils;
+using Qingame;
+using Qingame.Handler;
+using Qingame.tlbb.unified;
+using Qingame.Utils;
 using UnityEngine;
 using Dalnoro.App.UI;
 using Dalnoro.App.Util;

@@ -9,6 +9,7 @@ using Dalnoro.Enums;
 using UnityEngine;
 using Qingame.ClassExtension;
 using Dalnoro.Defined;
+using Dalnoro.Hotfix;
 
 namespace Dalnoro.Module {
     /// <summary>

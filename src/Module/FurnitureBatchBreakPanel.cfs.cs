@@ -26,8 +26,8 @@ public class FurnitureBatchBreakPanel : FurnitureSelectPanel
 	public GameObject fiterBtn;
 	public UILabel fiterLabel;
 	public List<GameObject> fiterBtns;
-	public UnityEngine.UIScrollView returnSv;
-	public UnityEngine.UIGrid returnGrid;
+	public UIScrollView returnSv;
+	public UIGrid returnGrid;
 	public GameObject dropMenu;
 	public GameObject mask;
 	public int filter = 0;

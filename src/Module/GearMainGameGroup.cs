@@ -1,4 +1,4 @@
-using Meldera.Utils;
+using Qingame.Utils;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -77,7 +77,7 @@ namespace Dalnoro.Module
             HotNewPetQualityEnum.SetQualitySprite(_rarity, Info.definition.quality);
             // The flag marks a pet that is already in the line-up.
             _flag.SetActive(isSelect);
-            HotCommonIcon.Init<PetNewInfo>(_icon, Info);
+            HotCommonIcon.Init(_icon, Info);
             _icon.SetSize(100, 100);
             Transform transform = gameObject.transform;
             // PetDependShow exists only in some prefab variants, so it is looked up on each

@@ -18,6 +18,7 @@ using Dalnoro.App.UI.UnityUI.OverlayCanvas;
 using Dalnoro.Hotfix.Guide;
 using Qingame.Utils;
 using System.Collections;
+using Dalnoro.App.Gear;
 
 namespace Dalnoro.Module
 {

@@ -50,7 +50,7 @@ namespace Dalnoro.Module
             {
                 // Switching to another boss cancels any pending retry that was scheduled for the
                 // previous level.
-                Utils.Tick.RemoveTimeoutInvoke(TimeoutInvoke);
+                Qingame.Utils.Tick.RemoveTimeoutInvoke(TimeoutInvoke);
                 if (HotfixGuildManager.duplicateBossHandler.HasRank(_currentDef.levelId))
                 {
                     RefreshRankUI();
@@ -59,7 +59,7 @@ namespace Dalnoro.Module
                 {
                     // The list fills when OnRequestDuplicateDpsRank fires, which only happens
                     // while this view is enabled and subscribed.
-                    HotfixGuildManager.duplicateBossHandler.RequestDuplicateDpsRankList(_currentDef.levelId, (uint)GuildHuntRankType.Hurt);
+                    HotfixGuildManager.duplicateBossHandler.RequestDuplicateDpsRankList(_currentDef.levelId, (byte)GuildHuntRankType.Hurt);
                 }
             }
         }
@@ -118,7 +118,7 @@ namespace Dalnoro.Module
             // requests.
             HotfixGuildManager.duplicateBossHandler.OnRequestDuplicateDpsRank -= OnRequestDuplicateDpsRank;
             HotfixGuildManager.duplicateBossHandler.OnGuildDuplicateFinish -= OnGuildDuplicateFinish;
-            Utils.Tick.RemoveTimeoutInvoke(TimeoutInvoke);
+            Qingame.Utils.Tick.RemoveTimeoutInvoke(TimeoutInvoke);
         }
 
         //----------------------------------继承方法--------------------------
@@ -138,12 +138,12 @@ namespace Dalnoro.Module
             {
                 // Only one retry is ever pending, because each battle result replaces the earlier
                 // timer.
-                Utils.Tick.RemoveTimeoutInvoke(TimeoutInvoke);
+                Qingame.Utils.Tick.RemoveTimeoutInvoke(TimeoutInvoke);
                 if (!HotfixGuildManager.duplicateBossHandler.HasRank(_currentDef.levelId))
                 {
                     // After a battle, if no cached rank exists, the list is requested again after
                     // a delay of 2 on the tick timer.
-                    Utils.Tick.AddTimeoutInvoke(TimeoutInvoke, 2);
+                    Qingame.Utils.Tick.AddTimeoutInvoke(TimeoutInvoke, 2);
                 }
             }
         }
@@ -156,7 +156,7 @@ namespace Dalnoro.Module
             {
                 if (!HotfixGuildManager.duplicateBossHandler.HasRank(_currentDef.levelId))
                 {
-                    HotfixGuildManager.duplicateBossHandler.RequestDuplicateDpsRankList(_currentDef.levelId, (uint)GuildHuntRankType.Hurt);
+                    HotfixGuildManager.duplicateBossHandler.RequestDuplicateDpsRankList(_currentDef.levelId, (byte)GuildHuntRankType.Hurt);
                 }
             }
         }

@@ -94,9 +94,9 @@ namespace Dalnoro.Module
                 RefreshList();
             }
 
-            Utils.Tick.RemoveSecondsInvoke(SecondsInvoke);
+            Qingame.Utils.Tick.RemoveSecondsInvoke(SecondsInvoke);
             // Remove first so that reopening the panel never registers the per-second tick twice.
-            Utils.Tick.AddSecondsInvoke(SecondsInvoke);
+            Qingame.Utils.Tick.AddSecondsInvoke(SecondsInvoke);
             RefreshTime();
         }
 
@@ -175,7 +175,7 @@ namespace Dalnoro.Module
                 _timeLabel.text = LangDefined.GetText("已过期");
                 // Once expired, the tick stops itself; Init adds it again if the panel is
                 // reopened.
-                Utils.Tick.RemoveSecondsInvoke(SecondsInvoke);
+                Qingame.Utils.Tick.RemoveSecondsInvoke(SecondsInvoke);
             }
         }
 
@@ -190,7 +190,7 @@ namespace Dalnoro.Module
 
         public override void OnDisable()
         {
-            Utils.Tick.RemoveSecondsInvoke(SecondsInvoke);
+            Qingame.Utils.Tick.RemoveSecondsInvoke(SecondsInvoke);
             HotfixGuildManager.redPackeHandler.OnRedInfoBack -= OnRedInfoBack;
         }
 

@@ -4,7 +4,7 @@ using Dalnoro.App.UI;
 using Dalnoro.Enums;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
-using Meldera.Utils;
+using Qingame.Utils;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

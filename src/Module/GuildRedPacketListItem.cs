@@ -5,7 +5,7 @@ using Dalnoro.App.TimeDate;
 using Dalnoro.Enums;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
-using Meldera.Utils;
+using Qingame.Utils;
 using System;
 using UnityEngine;
 

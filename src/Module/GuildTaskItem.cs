@@ -1,5 +1,5 @@
 using System;
-using Meldera.Utils;
+using Qingame.Utils;
 using Dalnoro.App;
 using Dalnoro.App.Cache;
 using Dalnoro.App.Quest;

@@ -7,7 +7,8 @@ using Dalnoro.Hotfix;
 using Dalnoro.App.TimeDate;
 using Dalnoro.Defined;
 using Dalnoro.App.Util;
-using Meldera.Utils;
+using Qingame.Utils;
+using Dalnoro.App.User;
 
 namespace Dalnoro.Module
 {

@@ -6,7 +6,7 @@ using Dalnoro.Hotfix;
 using System.Collections.Generic;
 using Dalnoro.Mount;
 using Dalnoro.Enums;
-using Meldera.Utils;
+using Qingame.Utils;
 
 namespace Dalnoro.Module
 {

@@ -1,4 +1,4 @@
-using Meldera.Utils;
+using Qingame.Utils;
 using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.App;

@@ -7,7 +7,7 @@ using Dalnoro.App.UI;
 using Dalnoro.Hotfix;
 using Dalnoro.App.TimeDate;
 using Dalnoro.Defined;
-using Meldera.Utils;
+using Qingame.Utils;
 using Dalnoro.App.Fight;
 using Dalnoro.Enums;
 

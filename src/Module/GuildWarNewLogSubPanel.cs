@@ -4,6 +4,7 @@ using UnityEngine;
 using Dalnoro.App;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
+using Dalnoro.App.Guild;
 
 namespace Dalnoro.Module
 {
@@ -47,7 +48,7 @@ namespace Dalnoro.Module
             if (index >= _list.Count)
             {
                 gameObj.SetActive(false);
-                Meldera.Utils.Debugger.Log("超出索引：Index:" + index + " " + _list.Count);
+                Qingame.Utils.Debugger.Log("超出索引：Index:" + index + " " + _list.Count);
             }
             else
             {

@@ -80,7 +80,7 @@ namespace Dalnoro.Module
 
         public override void Init(object obj = null, bool isResume = false)
         {
-            GuildWarNewStatus status = GuildWarNewManager.GetStatus();
+            int status = GuildWarNewManager.GetStatus();
             // Records that the entry was clicked once and dispatches the change with 0.
             HotfixPlayerPrefsUtil.SetCLickOnceType("App.GuildWarMasterClick");
             NotifyManager.DispatchNotify(NotifyTypes.GuildWarMasterChange, 0);

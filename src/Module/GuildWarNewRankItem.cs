@@ -8,7 +8,6 @@ using Dalnoro.Hotfix;
 using Dalnoro.Mount;
 using Dalnoro.Util;
 using UnityEngine;
-using UILabel = global::UILabel;
 
 namespace Dalnoro.Module
 {

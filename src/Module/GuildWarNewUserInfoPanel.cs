@@ -63,7 +63,7 @@ namespace Dalnoro.Module
             if(_info != null)
             {
                 UIUtil.AddTitle(_titleShowExtend, _info.titleId, false, (byte)PlayerTitleType.GUILD_WAR_NEW, 1);
-                HotfixUIUtil.AddHonor(_honorShowExtend, _info.honorId, false, (uint)PlayerHonorType.GUILD_WAR_NEW, 1);
+                HotfixUIUtil.AddHonor(_honorShowExtend, _info.honorId, false, (byte)PlayerHonorType.GUILD_WAR_NEW, 1);
                 _nameLabel.text = _info.userInfo.nickName;
                 _idLabel.text = _info.userInfo.userId.ToString();
                 _playerHeadIcon.Init(_info.userInfo.headId, _info.userInfo.headBorderId, _info.userInfo.headPath, (byte)PlayerHeadIcon.OptionalRightTopType.LEVEL);

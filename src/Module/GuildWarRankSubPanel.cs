@@ -4,8 +4,6 @@ using Dalnoro.App.Rank;
 using Dalnoro.App.UI;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using UIGrid = global::UIGrid;
-using UIPanel = global::UIPanel;
 
 namespace Dalnoro.Module
 {

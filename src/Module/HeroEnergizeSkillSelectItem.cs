@@ -13,7 +13,7 @@ using Dalnoro.App.Mgr;
 using Dalnoro.App.Platform;
 using Dalnoro.App;
 using Dalnoro.App.Loader;
-using Meldera.Loader;
+using Qingame.Loader;
 
 namespace Dalnoro.Module
 {

@@ -6,6 +6,7 @@ using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Module;
+using Dalnoro.App.Cache;
 
 namespace Dalnoro.Module
 {

@@ -1,4 +1,4 @@
-using Meldera.Utils;
+using Qingame.Utils;
 using UnityEngine;
 using Dalnoro.App;
 using Dalnoro.App.Property;

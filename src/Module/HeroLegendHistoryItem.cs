@@ -1,4 +1,4 @@
-using Meldera.Utils;
+using Qingame.Utils;
 using System.Text;
 using UnityEngine;
 using UnityEngine.SceneManagement;

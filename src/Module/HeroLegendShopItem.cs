@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UnityEngine;
 using Qingame;
 using Dalnoro.App;
 using Dalnoro.App.UI;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UnityEngine;
 using Google.Protobuf.Collections;
 using Qingame;
 using Qingame.Utils;

@@ -123,7 +123,7 @@ namespace Dalnoro.Module
                     // until the next Init.
                     if (gameObject.activeInHierarchy)
                     {
-                        coroutine = Meldera.Utils.Tick.StartCoroutineInvoke(DelayRefershUI());
+                        coroutine = Qingame.Utils.Tick.StartCoroutineInvoke(DelayRefershUI());
                     }
                 }
             }
@@ -258,7 +258,7 @@ namespace Dalnoro.Module
         {
             if (coroutine != null)
             {
-                Meldera.Utils.Tick.StopCoroutineInvoke(coroutine);
+                Qingame.Utils.Tick.StopCoroutineInvoke(coroutine);
             }
 
             for (int i = 0; i < _items.Count; i++)

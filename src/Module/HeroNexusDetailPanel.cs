@@ -1,5 +1,5 @@
-using Meldera;
-using Meldera.Utils;
+using Qingame;
+using Qingame.Utils;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Meldera.Sproto;
+using Qingame.Sproto;
 using Dalnoro.App.Hero;
 using Dalnoro.App.Item;
 using Dalnoro.App.Pass;

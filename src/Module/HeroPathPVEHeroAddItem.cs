@@ -4,6 +4,7 @@ using Dalnoro.App.HeroPathPVE;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
+using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
 

@@ -10,6 +10,8 @@ namespace Dalnoro.Module
     /// </summary>
     class HeroPathSkillTipsSkin : IGameHotFixTipsSkinInterface
     {
+        public enum TipsTriggerType : byte { TYPE_HERO_SKILL = 2 }
+
         public HeroPathSupportDefinition Info;
         private UIWidget bg;
         private UILabel nameLabel;

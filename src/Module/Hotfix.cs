@@ -1,5 +1,5 @@
 using LitJson;
-using Meldera.Sproto;
+using Qingame.Sproto;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Dalnoro.App;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Equip;
 using Dalnoro.App.Fight;

@@ -35,7 +35,7 @@ namespace Dalnoro.Module
             // start and end are the first and last rank of the tier, shown as a range.
             _rankGroup.InitTwo((uint)def.start,(uint)def.end);
             // The three reward arrays are read by matching index.
-            _awardIconList2.Init(def.rewardId,def.rewardTypes,def.rewardCount);
+            _awardIconList2.Init(def.rewardId,def.rewardTypes,def.rewardCount, false);
         }
 
         public override void OnDestory()

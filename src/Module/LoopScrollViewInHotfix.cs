@@ -117,12 +117,12 @@ namespace Dalnoro.Module
             scrollView = transform.GetComponent<UIScrollView>();
             if (scrollView == null)
             {
-                Meldera.Utils.Debugger.Log("配置有误，必须要有UIScrollView组件");
+                Qingame.Utils.Debugger.Log("配置有误，必须要有UIScrollView组件");
                 return;
             }
             if (transform.Find("Grid") == null)
             {
-                Meldera.Utils.Debugger.Log("配置有误，必须要有Grid子级容器");
+                Qingame.Utils.Debugger.Log("配置有误，必须要有Grid子级容器");
                 return;
             }
             UIGrid grid = transform.Find("Grid").GetComponent<UIGrid>();
@@ -186,12 +186,12 @@ namespace Dalnoro.Module
 
         public override void OnEnable()
         {
-            Meldera.Utils.Tick.AddFrameInvoke(Update);
+            Qingame.Utils.Tick.AddFrameInvoke(Update);
         }
 
         public override void OnDisable()
         {
-            Meldera.Utils.Tick.RemoveFrameInvoke(Update);
+            Qingame.Utils.Tick.RemoveFrameInvoke(Update);
             // The coroutine runs on the HotfixItem component, so it must be stopped through that
             // component.
             if (_restrictWithinBoundsCoroutine != null)

@@ -33,7 +33,8 @@ using Dalnoro.App.Property.Module;
 using Dalnoro.SceneObject;
 using Dalnoro.App.Property;
 using Dalnoro.Enums;
-using static Meldera.Sproto.SelfSkill;
+using Dalnoro.App.User;
+using static Qingame.Sproto.SelfSkill;
 
 namespace Dalnoro.Module
 {

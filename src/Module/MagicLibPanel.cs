@@ -34,7 +34,7 @@ using Dalnoro.App.Property.Module;
 using Dalnoro.SceneObject;
 using Dalnoro.App.Property;
 using Dalnoro.Enums;
-using static Meldera.Sproto.SelfSkill;
+using static Qingame.Sproto.SelfSkill;
 
 namespace Dalnoro.Module
 {

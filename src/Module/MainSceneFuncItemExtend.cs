@@ -190,7 +190,7 @@ namespace Dalnoro.Module
 					var time = (FairArenaManager.endTime - currTime);
 					long sec = (long) time.TotalSeconds;
 
-					if (!FairArenaManager.IsOpenTime())
+					if (!FairArenaManager.IsOpenTime(false))
 					{
 						// Outside the open window the countdown is forced to zero even if an end
 						// time remains.

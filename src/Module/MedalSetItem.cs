@@ -11,6 +11,7 @@ using Dalnoro.Mount;
 using Dalnoro.NetWorkModel.Proxy;
 using Dalnoro.UI;
 using Dalnoro.Utils;
+using Dalnoro.Hotfix;
 
 namespace Dalnoro.Module
 {

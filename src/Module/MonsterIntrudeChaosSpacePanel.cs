@@ -1,5 +1,5 @@
-using Meldera.Sproto;
-using Meldera.Utils;
+using Qingame.Sproto;
+using Qingame.Utils;
 using System;
 using UnityEngine;
 using Dalnoro.App;

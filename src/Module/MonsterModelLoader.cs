@@ -103,7 +103,7 @@ namespace Dalnoro.Module
         /// <summary>
         /// Does nothing until the model has loaded and has a skeleton animation state.
         /// </summary>
-        public void AddAnimListener(AnimationState.TrackEntryDelegate action)
+        public void AddAnimListener(Spine.AnimationState.TrackEntryDelegate action)
         {
             if (_animator != null && _animator.state != null)
             {
@@ -111,7 +111,7 @@ namespace Dalnoro.Module
             }
         }
 
-        public void RemoveAnimListener(AnimationState.TrackEntryDelegate action)
+        public void RemoveAnimListener(Spine.AnimationState.TrackEntryDelegate action)
         {
             if (_animator != null && _animator.state != null)
             {

@@ -10,10 +10,6 @@ using Dalnoro.Enums;
 
 using Dalnoro.Hotfix;
 
-using TweenPosition = TweenPosition;
-
-using TransformExtend = TransformExtend;
-
 using Debugger = Qingame.Utils.Debugger;
 
 using Tick = Qingame.Utils.Tick;

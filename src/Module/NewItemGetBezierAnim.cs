@@ -14,12 +14,6 @@ using Dalnoro.Hotfix;
 
 using Qingame.Utils;
 
-using TransformExtend = TransformExtend;
-
-using TweenPosition = TweenPosition;
-
-using ClassPrivateTool = ClassPrivateTool;
-
 using Debugger = Qingame.Utils.Debugger;
 
 namespace Dalnoro.Module

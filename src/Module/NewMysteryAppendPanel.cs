@@ -1,6 +1,6 @@
 using System;
-using Meldera.Sproto;
-using Meldera.Utils;
+using Qingame.Sproto;
+using Qingame.Utils;
 using System.Collections;
 using Dalnoro.App.Fight;
 using Dalnoro.App.UI;

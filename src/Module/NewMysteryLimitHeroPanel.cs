@@ -14,7 +14,7 @@ using Dalnoro.Mount;
 
 namespace Dalnoro.Module
 {
-	[HotfixPanel(ModuleName = global::Dalnoro.Enums.HotfixUIModuleName.NewMysteryLimitHeroPanel, HotfixPath = "Hotfix/UI/panel/NewMysteryLimitHeroPanel.prefab")]
+	[HotfixPanel(ModuleName = "NewMysteryLimitHeroPanel", HotfixPath = "Hotfix/UI/panel/NewMysteryLimitHeroPanel.prefab")]
 	internal class NewMysteryLimitHeroPanel : IGameHotFixPanelInterface
 	{
 		List<NewMysteryLimitHeroItem> list = new List<NewMysteryLimitHeroItem>();

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Meldera.Collections;
+using Qingame.Collections;
 using Dalnoro;
 using Dalnoro.App;
 using Dalnoro.App.Cache;

@@ -21,6 +21,7 @@ using Dalnoro.Hotfix;
 using Dalnoro.Mount;
 using Dalnoro.Mount.Assets;
 using Dalnoro.Utils;
+using Dalnoro.App.Loader;
 
 namespace Dalnoro.Module
 {
@@ -105,7 +106,7 @@ namespace Dalnoro.Module
 			else if (ProjectSetting.IsRobot((int)memberInfo.userId))
 			{
 				ArenaDefenceInfo defendInfo;
-				if (handler.TryToGetDefendTemp((int)memberInfo.userId, out defendInfo))
+				if (handler.TryToGetDefendTemp((uint)memberInfo.userId, out defendInfo))
 				{
 					RefreshForamtion(defendInfo);
 				}

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Meldera.Sproto;
+using Qingame.Sproto;
 using UnityEngine;
 using Dalnoro.App.Arena;
 using Dalnoro.App.Fight;

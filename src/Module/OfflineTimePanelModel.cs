@@ -1,5 +1,5 @@
-using Meldera;
-using Meldera.Sproto;
+using Qingame;
+using Qingame.Sproto;
 using UnityEngine;
 using Dalnoro.App.Pass;
 using Dalnoro.App.User;

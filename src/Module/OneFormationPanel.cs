@@ -1,5 +1,5 @@
 using System;
-using Meldera.Sproto;
+using Qingame.Sproto;
 using Dalnoro.App.Arena;
 using Dalnoro.App.Fight;
 using Dalnoro.App.Loader;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using Meldera.Sproto;
-using Meldera.Utils;
+using Qingame.Sproto;
+using Qingame.Utils;
 using Dalnoro.App.Activity;
 using Dalnoro.App.EventSystem;
 using Dalnoro.App.Property;

@@ -10,7 +10,7 @@ using Dalnoro.Enums;
 using Dalnoro.Mount;
 using Dalnoro.Hotfix;
 using Dalnoro.App.Util;
-using Meldera.Collections;
+using Qingame.Collections;
 using System;
 using Dalnoro.App.Property;
 using Dalnoro.App.Pet;

@@ -1,4 +1,4 @@
-using Meldera.PoolManager;
+using Qingame.PoolManager;
 using UnityEngine;
 using Dalnoro.App.OtherWorld;
 using Dalnoro.Enums;

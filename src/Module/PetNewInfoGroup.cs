@@ -759,7 +759,7 @@ namespace Dalnoro.Module
         /// </summary>
         private void RefreshPetInfo()
         {
-            _qualityLabel.SetQualitySprite(_currentPetInfo.definition.quality, true);
+            HotNewPetQualityEnum.SetQualitySprite(_qualityLabel, _currentPetInfo.definition.quality, true);
             _nameLabel.text = _def.name;
 
             if (_currentPetInfo.petAdvanceDef != null)

@@ -5,7 +5,6 @@ using Dalnoro.Defined;
 using Dalnoro.App.Fight;
 using Dalnoro.App.UI;
 using System;
-using Protocol = Protocol;
 
 namespace Dalnoro.Module{
     /// <summary>

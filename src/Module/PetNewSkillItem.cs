@@ -4,6 +4,7 @@ using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Global;
 using Dalnoro.Hotfix;
+using Dalnoro.Enums;
 
 namespace Dalnoro.Module {
   /// <summary>

@@ -12,7 +12,6 @@ using Dalnoro.Enums;
 using Dalnoro.App.AtlasBuildIn;
 using Dalnoro.Hotfix.UI.UIUtil;
 using Dalnoro.App.ItemDropBackHandle;
-using UIGrid = global::UIGrid;
 using Dalnoro.Util;
 using Dalnoro.Mount;
 using Dalnoro.App.SnowZone;
@@ -228,7 +227,7 @@ namespace Dalnoro.Module
                     {
                         var temp = define.rewardList[i];
                         if (temp.type == (byte)WalletType.CustomizeShow &&
-                            ItemDefined.GetInstance().GetItemSection(temp.id) == HotItemConst.PlayerTitle)
+                            ItemDefined.GetInstance().GetItemSection(temp.id) == Dalnoro.Enum.HotfixItemSection.Title)
                         {
                             return temp.id;
                         }
@@ -399,9 +398,9 @@ namespace Dalnoro.Module
                     state = 2;
                     break;
                 case RankTypeEnum.RankTypeProtectNewFirstRank:
-                    HotfixTopArenaHandler handler = HotfixArenaManager.topArenaHandler;
+                    TopArenaHandler handler = HotfixArenaManager.topArenaHandler;
                     bool flag1 = handler.IsCompOnce();
-                    bool flag2 = handler.GetCurStep() == HotfixTopArenaHandler.LOCK;
+                    bool flag2 = handler.GetCurStep() == TopArenaHandler.LOCK;
                     // The top-arena board opens only after one full competition and while the step
                     // is not LOCK.
                     state = !flag1 || flag2 ? 2 : 1;

@@ -14,6 +14,7 @@ using Dalnoro.Hotfix;
 using System;
 using Dalnoro.App.FriendTeam;
 using UnityEngine;
+using Dalnoro.App.Loader;
 
 namespace Dalnoro.Module
 {

@@ -163,7 +163,7 @@ namespace Dalnoro.Module
 				this.none.SetActive(false);
 				this.playerHeadIcon.Init(rankAwardInfo.headImgId, rankAwardInfo.headBorder, string.Empty, 1);
 				UIUtil.AddTitle(this._titleShow, rankAwardInfo.titleId, false, 2, 1);
-				HotfixUIUtil.AddHonor(this._honorShow, rankAwardInfo.honorId, false, 2, 1u);
+				HotfixUIUtil.AddHonor(this._honorShow, rankAwardInfo.honorId, false, 2, 1);
 				this.nickname.text = rankAwardInfo.nickname;
 				this.levelLabel.text = rankAwardInfo.level.ToString();
 				this.detailsBtn.SetActive(true);

@@ -290,7 +290,7 @@ namespace Dalnoro.Module
                 if (isTopInfo)
                 {
                     bool isLiked = RankSystemManager.IsLiked(rankInfo.userId, rankInfo.type);
-                    likeBtn.Init(isLiked ? LikeIcon.State.LIKED : LikeIcon.State.UNLIKE);
+                    likeBtn.Init(isLiked ? LikeIcon.State.Liked : LikeIcon.State.Noraml);
 
                     if (_redPoint != null)
                     {

@@ -251,7 +251,7 @@ namespace Dalnoro.Module
                 if (isInTopThree)
                 {
                     bool isLiked = RankSystemManager.IsLiked(rankInfo.userId, rankInfo.type);
-                    likeBtn.Init(isLiked ? LikeIcon.State.Hand : LikeIcon.State.Normal);
+                    likeBtn.Init(isLiked ? LikeIcon.State.Liked : LikeIcon.State.Noraml);
                     if (_redPoint != null)
                     {
                         // The red point shows only while likes remain and this entry has not been

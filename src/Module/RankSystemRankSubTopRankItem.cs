@@ -271,7 +271,7 @@ namespace Dalnoro.Module
             if (valid)
             {
                 var liked = RankSystemManager.IsLiked(rankInfo.userId,(uint)rankInfo.type);
-                likeBtn.Init(liked ? LikeIcon.State.already : LikeIcon.State.normal);
+                likeBtn.Init(liked ? LikeIcon.State.Liked : LikeIcon.State.Noraml);
                 if(_redPoint != null)
                     _redPoint.gameObject.SetActive(RankSystemManager.GetLeftLikeTimes()>0 && !liked);
             }

@@ -120,7 +120,7 @@ namespace Dalnoro.Module
             UIEventListener.Get(likeBtn.gameObject).onClick -= OnClickLikeBtn;
             UIEventListener.Get(_anim.gameObject).onClick -= OnClickLikeBtn;
             UIEventListener.Get(DetailBtn).onClick -= OnClickDetailBtn;
-            Meldera.Utils.Tick.RemoveTimeoutInvoke(ShowGetList);
+            Qingame.Utils.Tick.RemoveTimeoutInvoke(ShowGetList);
             UserManager.OnUserInfoResult -= OnUserInfoResult;
         }
 
@@ -202,7 +202,7 @@ namespace Dalnoro.Module
                 _anim.SetActive(true);
                 // The reward list appears 0.7 s after the animation starts. RefreshUI and
                 // OnDisable cancel it.
-                Meldera.Utils.Tick.AddTimeoutInvoke(ShowGetList, 0.7f);
+                Qingame.Utils.Tick.AddTimeoutInvoke(ShowGetList, 0.7f);
             }
             else
             {
@@ -240,7 +240,7 @@ namespace Dalnoro.Module
 
             // Cancels a pending reward popup and resets the animation, so a refreshed row starts
             // idle.
-            Meldera.Utils.Tick.RemoveTimeoutInvoke(ShowGetList);
+            Qingame.Utils.Tick.RemoveTimeoutInvoke(ShowGetList);
             _anim.SetActive(false);
             likeBtn.gameObject.SetActive(true);
 
@@ -296,7 +296,7 @@ namespace Dalnoro.Module
             if (enableLike)
             {
                 var islike = RankSystemManager.IsLiked(rankInfo.userId, (uint)rankInfo.type);
-                likeBtn.Init(islike ? LikeIcon.State.LIKED : LikeIcon.State.NORMAL);
+                likeBtn.Init(islike ? LikeIcon.State.Liked : LikeIcon.State.Noraml);
 
                 if (_redPoint != null)
                 {

@@ -1,4 +1,4 @@
-using Meldera;
+using Qingame;
 using Dalnoro.App.Activity;
 using Dalnoro.App.UI;
 using Dalnoro.Hotfix;

@@ -32,6 +32,7 @@ using Dalnoro.Defined;
 using Dalnoro.IOS;
 using Dalnoro.Manager;
 using Dalnoro.Map;
+using Dalnoro.Enums;
 
 namespace Dalnoro.Module
 {

@@ -1,7 +1,7 @@
-using Meldera;
-using Meldera.Proto;
+using Qingame;
+using Qingame.Proto;
 using UnityEngine;
-using Meldera.Utils;
+using Qingame.Utils;
 using Dalnoro.Defined;
 using Dalnoro.App.UI;
 using Dalnoro.App.Loader;

@@ -1,12 +1,13 @@
 using System.Collections;
 using System.Collections.Generic;
-using Meldera.Utils;
+using Qingame.Utils;
 using UnityEngine;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Misc;
 using Dalnoro.App.UI;
-using Meldera.Scripts.CommonLogic;
+using Qingame.Scripts.CommonLogic;
+using Dalnoro.Hotfix;
 
 namespace Dalnoro.Module {
     /// <summary>

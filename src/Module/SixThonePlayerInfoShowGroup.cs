@@ -6,10 +6,12 @@ using Dalnoro.App.ThroneNew;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
+using Dalnoro.App.Util;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Utils;
+using Dalnoro.Mount;
 using UnityEngine;
 
 namespace Dalnoro.Module

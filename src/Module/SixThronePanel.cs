@@ -7,10 +7,12 @@ using System.Collections.Generic;
 using UnityEngine;
 using Qingame.Utils;
 using Dalnoro.App.User;
+using Dalnoro.App.Util;
 using Dalnoro.App.Award;
 using Dalnoro.Defined;
 using Dalnoro.Utils;
 using Dalnoro.App.ThroneNew;
+using Dalnoro.App.TimeDate;
 
 namespace Dalnoro.Module
 {
@@ -397,7 +399,7 @@ namespace Dalnoro.Module
             // from inside the confirmation callback.
             if (CostManager.VerifyBlueDiamond(cost))
             {
-                UIManager.ShowAlert(HotfixUIPanelName.DefaultConfirmAlertPanel,
+                UIManager.ShowAlert(HotfixUIModuleName.DefaultConfirmAlertPanel,
                                   string.Format(LangDefined.GetText("是否消耗{0}{1}清除挑战冷却时间"), cost, ItemDefined.GetInstance().GetItemName(ItemId.GOLD_DIAMOND)),
                                   o =>
                                   {

@@ -1,4 +1,4 @@
-using Meldera;
+using Qingame;
 using Dalnoro.App;
 using Dalnoro.App.Cache;
 using Dalnoro.App.UI;

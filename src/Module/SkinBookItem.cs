@@ -6,6 +6,7 @@ using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
+using Dalnoro.App;
 namespace Dalnoro.Module
 {
     /// <summary>

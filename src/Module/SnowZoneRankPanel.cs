@@ -10,6 +10,7 @@ using Dalnoro.Enums;
 using Qingame.Sproto;
 using Dalnoro.App.Util;
 using Dalnoro.Defined;
+using Dalnoro.Hotfix;
 
 namespace Dalnoro.Module
 {

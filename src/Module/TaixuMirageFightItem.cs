@@ -6,6 +6,7 @@ using Dalnoro.Mount;
 using Qingame.Utils;
 using UnityEngine;
 using Dalnoro.App.TaixuMirage;
+using Dalnoro.Enum;
 namespace Dalnoro.Module
 {
     /// <summary>

@@ -1,5 +1,5 @@
-using Meldera.UI;
-using Meldera.Utils;
+using Qingame.UI;
+using Qingame.Utils;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -7,6 +7,7 @@ namespace Dalnoro.Module
     using Qingame.Scripts.Utils.Extension;
     using Qingame.Utils;
     using System.Collections.Generic;
+    using Dalnoro.App.UI;
     /// <summary>
     /// Pool of fly-in icons, one per child of this object; PlayAnim(index, ...) drives the child at
     /// that index.

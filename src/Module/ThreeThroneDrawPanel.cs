@@ -1,4 +1,4 @@
-using Meldera.Utils;
+using Qingame.Utils;
 using UnityEngine;
 using Dalnoro.App;
 using Dalnoro.App.ThroneNew;
@@ -111,7 +111,7 @@ namespace Dalnoro.Module {
 		}
 
 		private void RefreshTime() {
-			throneBtn.SetBtnStateByCurManager(ThroneNewManager.curHandler);
+			ThroneNewHelper.SetBtnStateByCurManager(throneBtn, ThroneNewManager.curHandler);
 
 			if (ThroneNewManager.curHandler is ThreeThroneNewSplitHandler) {//3国
 

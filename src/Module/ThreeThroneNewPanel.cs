@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Meldera.Defined;
-using Meldera.Enums;
-using Meldera.Utils;
+using Qingame.Defined;
+using Qingame.Enums;
+using Qingame.Utils;
 using UnityEngine;
 using Dalnoro.App;
 using Dalnoro.App.Events;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Meldera.Utils;
+using Qingame.Utils;
 using Dalnoro.App;
 using Dalnoro.App.ThreeThrone;
 using Dalnoro.Enums;

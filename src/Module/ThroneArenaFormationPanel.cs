@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Meldera;
+using Qingame;
 using UnityEngine;
 using Dalnoro.App;
 using Dalnoro.App.Fight;

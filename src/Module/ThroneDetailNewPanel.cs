@@ -8,12 +8,11 @@ using Dalnoro.App.Loader;
 using Dalnoro.App.ThroneNew;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
+using Dalnoro.App.Util;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Modules.Module;
-using StringExtend = global::StringExtend;
-using TransformExtend = hot.TransformExtend;
 
 namespace Dalnoro.Module
 {

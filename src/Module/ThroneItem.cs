@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using Meldera.Utils;
+using Qingame.Utils;
 using Dalnoro.App.ThreeThrone;
 using Dalnoro.Enums;
 using Dalnoro.App.User;

@@ -3,7 +3,7 @@ using Proto.Data;
 using Dalnoro.App.UI;
 using Dalnoro.Hotfix;
 using UnityEngine;
-using Meldera.Utils;
+using Qingame.Utils;
 using Dalnoro.App.Util;
 using Dalnoro.App.ThroneNew;
 using Platform;

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Meldera.Utils;
+using Qingame.Utils;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Net;
 using Dalnoro.App.NotifyCenter;

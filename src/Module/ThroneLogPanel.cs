@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Meldera.Utils;
+using Qingame.Utils;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Net;
 using Dalnoro.App.NotifyCenter;

@@ -9,7 +9,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using Proto.Data;
 using Dalnoro.App.ThroneNew;
-using Meldera.Utils;
+using Qingame.Utils;
 using Module.Shop;
 using System;
 using dalnoro.Consts;

@@ -1,6 +1,6 @@
 using System;
-using Meldera.Defined;
-using Meldera.Utils;
+using Qingame.Defined;
+using Qingame.Utils;
 using UnityEngine;
 using Dalnoro.App.Award;
 using Dalnoro.App.Loader;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Meldera.Utils;
+using Qingame.Utils;
 using UnityEngine;
 using Dalnoro.App;
 using Dalnoro.App.Fight;

@@ -1,4 +1,4 @@
-using Meldera;
+using Qingame;
 using Dalnoro.App.Notify;
 using Dalnoro.App.UI;
 using Dalnoro.App.TimeDate;

@@ -9,6 +9,7 @@ using Dalnoro.App.Duplicate;
 using Qingame.Utils;
 using Dalnoro.Hotfix;
 using Dalnoro.Utils;
+using Dalnoro.App.Loader;
 
 namespace Dalnoro.Module
 {

@@ -189,7 +189,7 @@ namespace Dalnoro.Module
             userInfo.passHotData.TryGetValue("TitleId", out string value);
             UIUtil.AddTitle(title, value.ToUInt32(), showTips: false, 2, 1);
             userInfo.passHotData.TryGetValue("HonorId", out string value2);
-            HotfixUIUtil.AddHonor(_honorShow, value2.ToUInt32(), showTips: false, 2, 1);
+            HotfixUIUtil.AddHonor(_honorShow, value2.ToUInt32(), false, 2, 1);
         }
 
         private void OnUserInfoBack(UserInfo userInfo)
@@ -336,7 +336,7 @@ namespace Dalnoro.Module
         private void OnDefenceInfoErro(uint userId)
         {
             // Even on an error reply, a cached single-team defence is still shown if one exists.
-            if (userId == _userId && HotfixArenaManager.topArenaHandler.TryGetOpponentDefenseInfo(_userId, out _info, showError: true, 43))
+            if (userId == _userId && HotfixArenaManager.topArenaHandler.TryGetOpponentDefenseInfo(_userId, out _info, true, 43))
             {
                 _fightPowerLabel.text = _info.fightPower.ToString();
             }
@@ -448,7 +448,7 @@ namespace Dalnoro.Module
                     HotfixArenaManager.topArenaHandler.ReqFormation(_userId, fightWayArr);
                 }
             }
-            else if (HotfixArenaManager.topArenaHandler.TryGetOpponentDefenseInfo(_userId, out _info, showError: true, 43))
+            else if (HotfixArenaManager.topArenaHandler.TryGetOpponentDefenseInfo(_userId, out _info, true, 43))
             {
                 _fightPowerLabel.text = _info.fightPower.ToString();
             }

@@ -67,12 +67,12 @@ namespace Dalnoro.Module
 
         public override void Awake()
         {
-            player1 = transform.Find("Player1");
-            player2 = transform.Find("Player2");
-            winner = transform.Find("Win");
-            line1 = transform.Find("Line1/Line");
-            line2 = transform.Find("Line2/Line");
-            battleLine = transform.Find("BattleLine");
+            player1 = base.transform.Find("Player1");
+            player2 = base.transform.Find("Player2");
+            winner = base.transform.Find("Win");
+            line1 = base.transform.Find("Line1/Line");
+            line2 = base.transform.Find("Line2/Line");
+            battleLine = base.transform.Find("BattleLine");
             defaultIcon1 = player1.Find("DefaultIcon");
             defaultIcon2 = player2.Find("DefaultIcon");
             suppoted1 = player1.Find("Panel/Supported").gameObject;

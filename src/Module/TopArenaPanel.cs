@@ -16,9 +16,9 @@ using Dalnoro.App.Util;
 using Dalnoro.Mount;
 using Dalnoro.App;
 using Dalnoro.Enums;
-using Meldera.Utils;
+using Qingame.Utils;
 using Dalnoro.Defined;
-using Meldera.Sproto;
+using Qingame.Sproto;
 using Dalnoro.App.Fight;
 using Dalnoro.App.TimeDate;
 
@@ -531,7 +531,7 @@ namespace Dalnoro.Module
         {
             //打开设置 设置的是初次挑战时的 布阵人数限制
             int AdvanceScore = HotfixArenaManager.topArenaHandler.personalInfo.Score;
-            TopArenaRankRatioDefinition rankRatio = TopArenaDefined.GetInstance().GetRankRatioDefByScoreAndRank((uint)AdvanceScore);
+            TopArenaScoreRatioDefinition rankRatio = TopArenaDefined.GetInstance().GetRankRatioDefByScoreAndRank((uint)AdvanceScore);
             // rankRatio is not null-checked; a score with no ratio definition throws here.
             if (rankRatio.teamNum == 1)
             {

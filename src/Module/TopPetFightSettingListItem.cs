@@ -10,7 +10,6 @@ using Dalnoro.App.Loader;
 using Dalnoro.Qingame.Loader;
 using Dalnoro.App.Util;
 using Dalnoro.Mount;
-using Protocol = Protocol;
 
 namespace Dalnoro.Module{
     /// <summary>

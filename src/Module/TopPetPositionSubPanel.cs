@@ -3,6 +3,7 @@ using UnityEngine;
 using _Chronograph = System.Diagnostics.Stopwatch;
 using Dalnoro.Hotfix;
 using Dalnoro.App;
+using Dalnoro.App.Arena;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.App.UI;
@@ -14,7 +15,6 @@ using Dalnoro.Qingame.Loader;
 using Dalnoro.App.Util;
 using Dalnoro.Mount;
 using Dalnoro.App.Guide;
-using Protocol = Protocol;
 
 namespace Dalnoro.Module{
     /// <summary>

@@ -11,7 +11,6 @@ using Dalnoro.App.StoryText;
 using Dalnoro.Qingame.Loader;
 using Dalnoro.App.Util;
 using Dalnoro.Mount;
-using Protocol = Protocol;
 namespace Dalnoro.Module{
     /// <summary>
     /// Wrapper that creates the position panel on its child node and forwards Init to it.

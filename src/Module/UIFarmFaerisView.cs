@@ -6,7 +6,7 @@ using Dalnoro.App.Faeries;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
-using Meldera.Utils;
+using Qingame.Utils;
 using hot;
 
 namespace Dalnoro.Module

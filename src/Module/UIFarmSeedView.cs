@@ -2,7 +2,7 @@ using Dalnoro.App;
 using Dalnoro.App.TimeDate;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
-using Meldera.Utils;
+using Qingame.Utils;
 
 namespace Dalnoro.Module
 {

@@ -5,6 +5,7 @@ using Dalnoro.Hotfix;
 using UnityEngine;
 using Qingame.Utils;
 using Dalnoro.Defined;
+using Dalnoro.App.UI;
 
 namespace Dalnoro.Module
 {

@@ -1,4 +1,4 @@
-using Meldera.Utils;
+using Qingame.Utils;
 using UnityEngine;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;

@@ -1,4 +1,4 @@
-using Meldera;
+using Qingame;
 
 using System.Collections.Generic;
 
@@ -19,12 +19,12 @@ using Dalnoro.App.Award;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Duplicate;
 using System;
-using Meldera.Utils;
+using Qingame.Utils;
 using Dalnoro.Game.Sound;
 using Dalnoro.App.FriendTeam;
 using Dalnoro.App.Arena;
 using Dalnoro.App.Cache;
-using Meldera.Sproto;
+using Qingame.Sproto;
 
 namespace Dalnoro.Module
 {

@@ -744,7 +744,7 @@ namespace Dalnoro.Module
                     Dalnoro.App.UI.UIManager.ShowModule("FightSettingPanel2", new Dalnoro.App.Fight.FightParam()
                     {
                         isSaveMode = true,
-                        fightWayType = HotUnitFightWayType.TOP_ARENA
+                        fightWayType = Dalnoro.Enum.HotfixFightWayType.TopAreanaFight
                     });
             }
         }

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Qingame.Sproto;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
+using Dalnoro.App.Gacha;
 
 namespace Dalnoro.App.Activity
 {

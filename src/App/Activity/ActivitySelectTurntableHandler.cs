@@ -8,6 +8,7 @@ using Dalnoro.App.Property;
 using Dalnoro.Defined;
 using Dalnoro.Logic;
 using Dalnoro.Utils;
+using Dalnoro.App.TimeDate;
 
 namespace Dalnoro.App.Activity
 {

@@ -210,7 +210,7 @@ namespace Dalnoro.App.Activity
         /// A trial fight (test) sends the chosen lineup as JSON with join param 1. A ranked fight
         /// first checks the daily quota and sends param 3 with no lineup.
         /// </summary>
-        public void ReqFight(ActivityInfo activityInfo, bool test)
+        public void ReqFight(ActivityInfo activityInfo, bool test = false)
         {
             if (test)
             {

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Meldera.Client;
-using Meldera.Sproto;
-using Meldera.Utils;
+using Qingame.Client;
+using Qingame.Sproto;
+using Qingame.Utils;
 using Dalnoro.App.Duplicate;
 using Dalnoro.App.Fight;
 using Dalnoro.App.FriendTeam;

@@ -831,6 +831,8 @@ namespace Dalnoro.App.Arena
         {
             return fightRecordInfos;
         }
+        // The step of a week with no contest, when the top-arena board stays shut.
+        public const int LOCK = 0;
         /// <summary>
         /// 0.闲置 1.战斗中 2.展示阶段
         /// </summary>

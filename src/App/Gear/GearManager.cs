@@ -163,7 +163,7 @@ namespace Dalnoro.App.Gear
 			return kitsList.Find((GearKitsInfo p) => p.boxId == boxId);
 		}
 
-		public static bool IsOpen(bool flag)
+		public static bool IsOpen(bool flag = true)
 		{
 			if (!LevelOpenVerify.IsOpen(FuncFixedId.GearTheCross, flag))
 			{
@@ -961,7 +961,7 @@ namespace Dalnoro.App.Gear
 		/// Passing getUid 0 and userId 0 lists all rooms into roomList. A non-zero userId searches
 		/// into searchRoomList. A non-zero getUid fetches one room and stores it in roomInfo.
 		/// </summary>
-		public static void ReqGetRoomInfo(uint getUid, uint userId, bool isRefresh = false)
+		public static void ReqGetRoomInfo(uint getUid = 0, uint userId = 0, bool isRefresh = false)
 		{
 			Action<SpRpcResult> callback = delegate (SpRpcResult result)
 			{

@@ -700,7 +700,7 @@ namespace Dalnoro.App.MonsterIntrude
             SocketConnection.SendAsyncDiscRetry("c4392", spTable, action);
         }
 
-        public static bool CanReqFightWorldBoss(bool showTips)
+        public static bool CanReqFightWorldBoss(bool showTips = false)
         {
             DateTime serverTime = TimeManager.GetServerLocalDateTime();
 

@@ -1,5 +1,5 @@
 using Dalnoro.App.Notify;
-using Meldera.Utils;
+using Qingame.Utils;
 using Dalnoro.App.Activity;
 using Dalnoro.App.TimeDate;
 

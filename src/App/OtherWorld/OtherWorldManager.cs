@@ -1366,7 +1366,7 @@ namespace Dalnoro.App.OtherWorld
             SocketConnection.SendAsyncDiscRetry("c4502", new SpTable("BoxId", id), onSetTips, null);
         }
 
-        public static bool IsShowShop(bool tips)
+        public static bool IsShowShop(bool tips = false)
         {
             if (!IsOpen(false))
             {
@@ -1390,7 +1390,7 @@ namespace Dalnoro.App.OtherWorld
             return true;
         }
 
-        public static bool IsOpen(bool tips)
+        public static bool IsOpen(bool tips = true)
         {
             if (!LevelOpenVerify.IsOpen(FuncFixedId.OtherWorld, tips))
             {

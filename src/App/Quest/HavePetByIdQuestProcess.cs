@@ -15,8 +15,8 @@ namespace Dalnoro.App.Quest
             uint.TryParse(info.processParam.para2, out _id);
 
             // Removing before adding keeps a second Init from registering the handler twice.
-            Utils.HotfixEventUtil.RemoveEventListener("NewPetAwardPetsGet", NewPetAwardEvent);
-            Utils.HotfixEventUtil.AddEventListener("NewPetAwardPetsGet", NewPetAwardEvent);
+            Dalnoro.Utils.HotfixEventUtil.RemoveEventListener("NewPetAwardPetsGet", NewPetAwardEvent);
+            Dalnoro.Utils.HotfixEventUtil.AddEventListener("NewPetAwardPetsGet", NewPetAwardEvent);
 
             //监听pet是否兑换
             PetNewManager.OnPetExchange -= OnPetExchange;
@@ -35,7 +35,7 @@ namespace Dalnoro.App.Quest
         public override void Destroy()
         {
             base.Destroy();
-            Utils.HotfixEventUtil.RemoveEventListener("NewPetAwardPetsGet", NewPetAwardEvent);
+            Dalnoro.Utils.HotfixEventUtil.RemoveEventListener("NewPetAwardPetsGet", NewPetAwardEvent);
 
             PetNewManager.OnPetExchange -= OnPetExchange;
         }

@@ -20,15 +20,15 @@ namespace Dalnoro.App.Quest
             PetNewManager.OnOneClickLevelUp -= OnOneClickLevelUp;
             PetNewManager.OnPetExchange -= OnPetExchange;
 
-            Utils.HotfixEventUtil.RemoveEventListener("NewPetLevelUpEvent", NewPetLevelUpEvent);
-            Utils.HotfixEventUtil.RemoveEventListener("NewPetAwardPetsGet", NewPetAwardEvent);
-            Utils.HotfixEventUtil.RemoveEventListener("NewPetReqListEvent", NewPetReqListEvent);
+            Dalnoro.Utils.HotfixEventUtil.RemoveEventListener("NewPetLevelUpEvent", NewPetLevelUpEvent);
+            Dalnoro.Utils.HotfixEventUtil.RemoveEventListener("NewPetAwardPetsGet", NewPetAwardEvent);
+            Dalnoro.Utils.HotfixEventUtil.RemoveEventListener("NewPetReqListEvent", NewPetReqListEvent);
 
             PetNewManager.OnOneClickLevelUp += OnOneClickLevelUp;
             PetNewManager.OnPetExchange += OnPetExchange;
-            Utils.HotfixEventUtil.AddEventListener("NewPetAwardPetsGet", NewPetAwardEvent);
-            Utils.HotfixEventUtil.AddEventListener("NewPetLevelUpEvent", NewPetLevelUpEvent);
-            Utils.HotfixEventUtil.AddEventListener("NewPetReqListEvent", NewPetReqListEvent);
+            Dalnoro.Utils.HotfixEventUtil.AddEventListener("NewPetAwardPetsGet", NewPetAwardEvent);
+            Dalnoro.Utils.HotfixEventUtil.AddEventListener("NewPetLevelUpEvent", NewPetLevelUpEvent);
+            Dalnoro.Utils.HotfixEventUtil.AddEventListener("NewPetReqListEvent", NewPetReqListEvent);
 
             // Checks right away from the already loaded pet list.
             SetStep();
@@ -59,9 +59,9 @@ namespace Dalnoro.App.Quest
             base.Destroy();
             PetNewManager.OnOneClickLevelUp -= OnOneClickLevelUp;
             PetNewManager.OnPetExchange -= OnPetExchange;
-            Utils.HotfixEventUtil.RemoveEventListener("NewPetAwardPetsGet", NewPetAwardEvent);
-            Utils.HotfixEventUtil.RemoveEventListener("NewPetLevelUpEvent", NewPetLevelUpEvent);
-            Utils.HotfixEventUtil.RemoveEventListener("NewPetReqListEvent", NewPetReqListEvent);
+            Dalnoro.Utils.HotfixEventUtil.RemoveEventListener("NewPetAwardPetsGet", NewPetAwardEvent);
+            Dalnoro.Utils.HotfixEventUtil.RemoveEventListener("NewPetLevelUpEvent", NewPetLevelUpEvent);
+            Dalnoro.Utils.HotfixEventUtil.RemoveEventListener("NewPetReqListEvent", NewPetReqListEvent);
         }
 
         private void NewPetAwardEvent(object obj)

@@ -1230,7 +1230,7 @@ namespace Dalnoro.App.SnowZone
                 FightManager.LookFight(info1);
             }
 
-            HotFightBaseDecode.fightWayType = (uint)FightWayType.PillarCup;
+            HotFightBaseDecode.fightWayType = (int)FightWayType.PillarCup;
             DispatchFightOver();
         }
         /// <summary>

@@ -2,6 +2,7 @@ namespace Dalnoro.App.TaixuMirage
 {
     public enum TaiXuMirageMineFightType
     {
+        None = 0,
         /// <summary>
         /// Later members number on implicitly: Slave is 2 and SaveOther is 3.
         /// </summary>

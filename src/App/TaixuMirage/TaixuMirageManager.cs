@@ -19,6 +19,11 @@ using Dalnoro.Utils;
 
 namespace Dalnoro.App.TaixuMirage {
 	public static class TaixuMirageManager {
+		//今日不再提示的存档键
+		public enum PrefsEnumeration : byte {
+			ContinueFightConfirmNoAlert = 124,
+			FightConfirmNoAlert = 125,
+		}
 		public static List<uint> heroList = new List<uint>();
 		public static List<TaixuMirageMasterInfo> masterList = new List<TaixuMirageMasterInfo>();
 		static List<TaixuMirageMasterInfo> masterEnableList = new List<TaixuMirageMasterInfo>();

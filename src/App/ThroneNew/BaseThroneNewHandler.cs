@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Meldera.Sproto;
+using Qingame.Sproto;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Defined;

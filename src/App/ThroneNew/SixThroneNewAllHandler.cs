@@ -6,6 +6,7 @@ namespace Dalnoro.App.ThroneNew
     using Dalnoro.Defined;
     using Dalnoro.Enums;
     using Dalnoro.App.Arena;
+    using Dalnoro.App.Report;
     using Dalnoro.App.Net;
     using Dalnoro.App.Property;
     using Dalnoro.App.Scene;

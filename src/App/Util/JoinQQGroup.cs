@@ -8,6 +8,7 @@ using Dalnoro.App.TDCommonlyData;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
+using Dalnoro.App.Version;
 
 namespace Dalnoro.App.Util
 {

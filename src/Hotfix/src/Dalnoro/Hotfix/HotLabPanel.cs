@@ -91,7 +91,7 @@ namespace Hotfix.src.Dalnoro.Hotfix
                     OnUseItem(211, number);
                     UIManager.HideModule(HotfixUIModuleName.BatchUse2Panel, true);
                 };
-                HotfixUIModuleName idModule = HotfixUIModuleName.BatchUse2Panel;
+                string idModule = HotfixUIModuleName.BatchUse2Panel;
                 BatchUse2PanelOpenParm openParm = new BatchUse2PanelOpenParm();
                 openParm.itemId = 211;
                 openParm.min = 1;
@@ -132,7 +132,7 @@ namespace Hotfix.src.Dalnoro.Hotfix
                     OnUseItem(212,number);
                     UIManager.HideModule(HotfixUIModuleName.BatchUse2Panel, true);
                 };
-                HotfixUIModuleName idModule = HotfixUIModuleName.BatchUse2Panel;
+                string idModule = HotfixUIModuleName.BatchUse2Panel;
                 BatchUse2PanelOpenParm openParm = new BatchUse2PanelOpenParm();
                 openParm.itemId = 212;
                 openParm.min = 1;

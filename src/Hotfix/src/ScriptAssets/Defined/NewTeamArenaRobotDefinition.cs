@@ -141,7 +141,7 @@ namespace Hotfix.src.ScriptAssets.Defined
             // used instead.
             if (def.headBorder == 0)
             {
-                def.headBorder = Dalnoro.Defined.ProjectDefined.GetInstance().headBorderId;
+                def.headBorder = global::Dalnoro.Defined.ProjectDefined.GetInstance().headBorderId;
             }
 
             return def;

@@ -1,0 +1,150 @@
+// The example host: does the client's part on the stand-ins.
+// It loads the built hot-fix (Hotfix.dll, beside this program) through the wxb loader, starts LORLALIN.HotFixLoop as the
+// client does, steps a few frames answering each server request with an empty success (the stand-in server holds no
+// game), opens one screen and prints what it shows, then shuts the hot-fix down. The hot-fix's own log lines (Debug)
+// come out as they happen. Run: dotnet run --project host/Host.csproj [-- ModuleName]
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Dalnoro.App.Net;
+using Dalnoro.App.UI;
+using Dalnoro.Hotfix;
+using Qingame.Sproto;
+using UnityEngine;
+
+namespace Host
+{
+    public static class Program
+    {
+        const int Frames = 10;
+        const float FrameTime = 1f / 30f;
+        // The screen of step 4: shown at sign-in when the user agreement has changed, before the main scene.
+        const string DefaultScreen = "UserAgreementUpdatePanel";
+
+        static int failures;
+
+        public static int Main(string[] args)
+        {
+            string screen = args.Length > 0 ? args[0] : DefaultScreen;
+            Assembly hotfix = null;
+            IGameHotFixInterface loop = null;
+
+            bool started = Run("1. load the hot-fix through the wxb loader", () =>
+            {
+                hotfix = Assembly.LoadFrom(Path.Combine(AppContext.BaseDirectory, "Hotfix.dll"));
+                List<string> problems = wxb.HotfixLoader.Load(hotfix);
+                Console.WriteLine("loaded " + hotfix.FullName + "; problems (patches the client stand-in lacks): " + problems.Count);
+            });
+            started = started && Run("2. create LORLALIN.HotFixLoop, Start, InitAppHandler(true)", () =>
+            {
+                loop = (IGameHotFixInterface)Activator.CreateInstance(hotfix.GetType("LORLALIN.HotFixLoop", true));
+                loop.Start();
+                loop.InitAppHandler(true);
+                AnswerRequests();
+            });
+            if (started)
+            {
+                Run("3. step " + Frames + " frames", () =>
+                {
+                    for (int i = 0; i < Frames; i++)
+                    {
+                        EngineLoop.Step(FrameTime);
+                        loop.Update();
+                        AnswerRequests();
+                    }
+                    Console.WriteLine("time " + Time.time.ToString("0.000") + " s, frame " + Time.frameCount);
+                });
+                Run("4. open " + screen, () => ShowScreen(screen));
+                Run("5. WireBreakingAndReDrawing", () =>
+                {
+                    loop.WireBreakingAndReDrawing();
+                    AnswerRequests();
+                });
+                Run("5. OnDestroy", () => loop.OnDestroy());
+            }
+            if (hotfix != null)
+            {
+                Run("5. release the hot-fix", () => wxb.HotfixLoader.Release());
+            }
+            Console.WriteLine(failures == 0 ? "host: done, no exception" : "host: " + failures + " step(s) failed");
+            return failures == 0 ? 0 : 1;
+        }
+
+        // Runs one step; an exception is printed with its place and counted, and the run goes on where it can.
+        static bool Run(string step, Action action)
+        {
+            Console.WriteLine("== " + step);
+            try
+            {
+                action();
+                return true;
+            }
+            catch (Exception e)
+            {
+                failures++;
+                Console.WriteLine("host: step failed: " + (e is TargetInvocationException && e.InnerException != null ? e.InnerException : e));
+                return false;
+            }
+        }
+
+        // The host's side of the connection: each request the hot-fix sent gets an empty success.
+        static void AnswerRequests()
+        {
+            foreach (SocketConnection.Request request in SocketConnection.Pending.ToArray())
+            {
+                Console.WriteLine("request #" + request.Session + " " + request.Command + " " + request.Table + " -> empty success");
+                SocketConnection.Answer(request, new SpRpcResult(new SpObject()));
+            }
+        }
+
+        static void ShowScreen(string screen)
+        {
+            int tips = UIManager.ShownFloatTips.Count;
+            int alerts = UIManager.ShownAlerts.Count;
+            UIManager.ShowModule(screen);
+            EngineLoop.Step(FrameTime);
+            AnswerRequests();
+            UIModuleProxy module = UIManager.GetModule(screen);
+            HotfixPanel view = module.GetComponent<HotfixPanel>();
+            Console.WriteLine(screen + " (" + (view != null && view.panel != null ? view.panel.GetType().FullName : "no hot-fix panel")
+                + "), " + (module.gameObject.activeInHierarchy ? "shown" : "hidden") + ", what it shows:");
+            PrintTree(module.transform, "  ");
+            for (int i = tips; i < UIManager.ShownFloatTips.Count; i++)
+            {
+                Console.WriteLine("  float tip: " + UIManager.ShownFloatTips[i]);
+            }
+            for (int i = alerts; i < UIManager.ShownAlerts.Count; i++)
+            {
+                Console.WriteLine("  alert " + UIManager.ShownAlerts[i].Key + ": " + UIManager.ShownAlerts[i].Value.message);
+            }
+        }
+
+        // Each child: its name, components, whether hidden, and a label's text.
+        static void PrintTree(Transform parent, string indent)
+        {
+            foreach (Transform child in parent)
+            {
+                List<string> parts = new List<string>();
+                foreach (Component c in child.gameObject.GetComponents<Component>())
+                {
+                    if (!(c is Transform))
+                    {
+                        parts.Add(c.GetType().Name);
+                    }
+                }
+                string line = indent + child.name + (parts.Count > 0 ? " [" + string.Join(", ", parts) + "]" : "");
+                if (!child.gameObject.activeSelf)
+                {
+                    line += " (hidden)";
+                }
+                foreach (UILabel label in child.gameObject.GetComponents<UILabel>())
+                {
+                    line += " \"" + label.text + "\"";
+                }
+                Console.WriteLine(line);
+                PrintTree(child, indent + "  ");
+            }
+        }
+    }
+}

@@ -1,0 +1,52 @@
+// Stand-in for the client's UI component ActivityDoctorLabMainGroup: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Dalnoro.App.Activity
+{
+    public class ActivityDoctorLabMainGroup : MonoBehaviour
+    {
+        private void OnClickReward(object p1)
+        {
+        }
+
+        private void RefreshPreview(object p1, object p2)
+        {
+        }
+
+        private void RefreshState()
+        {
+        }
+
+        private void ShowRedNotify(object p1)
+        {
+        }
+
+        private ActivityDoctorLabData _activityData;
+
+        private ActivityInfo _activityInfo;
+
+        private ActivityDoctorLabRewardShowItem _rewardPreview;
+
+        private ActivityDoctorLabRewardShowSv _rewardShowSv;
+
+        private GameObject _taskBtn;
+
+        private UILabel _timeLabel;
+
+        public virtual void Awake()
+        {
+            InitFields();
+        }
+
+        // The prefab's parts, found by the fields' names.
+        private void InitFields()
+        {
+            _rewardPreview = transform.Find("rewardPreview").GetComponent<ActivityDoctorLabRewardShowItem>();
+            _rewardShowSv = transform.Find("rewardShowSv").GetComponent<ActivityDoctorLabRewardShowSv>();
+            _taskBtn = transform.Find("taskBtn").gameObject;
+            _timeLabel = transform.Find("timeLabel").GetComponent<UILabel>();
+        }
+    }
+}

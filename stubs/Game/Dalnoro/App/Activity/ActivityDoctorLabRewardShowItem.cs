@@ -1,0 +1,34 @@
+// Stand-in for the client's UI component ActivityDoctorLabRewardShowItem: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+using Dalnoro.Defined;
+using UnityEngine;
+
+namespace Dalnoro.App.Activity
+{
+    public class ActivityDoctorLabRewardShowItem : MonoBehaviour
+    {
+        public virtual void OnReceiveAward(bool isSuper)
+        {
+        }
+
+        public virtual void OnGetActivityAwardEvent(uint id, uint subId, string type)
+        {
+        }
+
+        public virtual void RefreshIcon(UIGrid grid, List<ActivityDoctorLabRewardIcon> list, ActivityDoctorLabDefinition def, bool isSuper)
+        {
+        }
+
+        public virtual void RefreshUI()
+        {
+        }
+
+        public ActivityDoctorLabRewardShowItemInfo Info;
+        public bool isPreview;
+
+        public void Init(ActivityDoctorLabRewardShowItemInfo p1)
+        {
+        }
+    }
+}

@@ -1,0 +1,25 @@
+// Stand-in for the client's config table ActivityExtendDefined: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+
+namespace Dalnoro.App.Activity
+{
+    public class ActivityExtendDefined
+    {
+        private static readonly ActivityExtendDefined _instance = new ActivityExtendDefined();
+
+        public static ActivityExtendDefined GetInstance()
+        {
+            return _instance;
+        }
+
+        public virtual void Initializeactivity_doctorExtend(byte[] bytes)
+        {
+        }
+
+        public virtual ActivityDoctorLabExtendDefinition GetDoctorLabExtendDef(uint id)
+        {
+            return default;
+        }
+    }
+}

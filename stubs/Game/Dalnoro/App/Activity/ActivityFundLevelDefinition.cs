@@ -1,0 +1,18 @@
+// Stand-in for the client's activity child definition ActivityFundLevelDefinition: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+using Dalnoro.Defined;
+
+namespace Dalnoro.App.Activity
+{
+    public class ActivityFundLevelDefinition : BaseChildActivityDefinition
+    {
+        public override void ParseExtend(BS2Info bS2Info, int[] node)
+        {
+        }
+
+        public uint awarId;
+        public uint diamondReward;
+        public uint level;
+    }
+}

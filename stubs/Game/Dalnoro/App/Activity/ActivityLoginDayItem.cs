@@ -1,0 +1,31 @@
+// Stand-in for the client's UI component ActivityLoginDayItem: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Dalnoro.App.Activity
+{
+    public class ActivityLoginDayItem : MonoBehaviour
+    {
+        public ActivityLoginDayInfo Info;
+
+        private UILabel _desLabel;
+
+        private UISprite _getButton;
+
+        private GameObject _getedButton;
+
+        public virtual void Awake()
+        {
+            InitFields();
+        }
+
+        // The prefab's parts, found by the fields' names.
+        private void InitFields()
+        {
+            _desLabel = transform.Find("desLabel").GetComponent<UILabel>();
+            _getButton = transform.Find("getButton").GetComponent<UISprite>();
+            _getedButton = transform.Find("getedButton").gameObject;
+        }
+    }
+}

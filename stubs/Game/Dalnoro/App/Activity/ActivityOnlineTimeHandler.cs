@@ -1,0 +1,83 @@
+// Stand-in for the client's ActivityOnlineTimeHandler: the handler of the online-time activity (awards for time spent online each day).
+using System;
+using System.Collections.Generic;
+using Dalnoro.Defined;
+using Qingame.Sproto;
+
+namespace Dalnoro.App.Activity
+{
+    public class ActivityOnlineTimeHandler : BaseActivityHandler
+    {
+        // Seconds online today, as the server last reported them in the activity step.
+        public long GetDayOnlineLength(ActivityInfo info)
+        {
+            return info == null ? 0 : info.step;
+        }
+
+        // The first online-time row not yet claimed, and the activity it belongs to.
+        public ActivityOnlineTimeDefinition GetOnlineDef(out ActivityInfo info)
+        {
+            info = ActivityManager.GetActivityInfoByteType("onlineTime");
+            if (info == null)
+            {
+                return null;
+            }
+            foreach (BaseChildActivityDefinition child in info.definition.childList)
+            {
+                ActivityOnlineTimeDefinition def = child as ActivityOnlineTimeDefinition;
+                if (def != null && !ActivityManager.IsGetAwardOver(info, def))
+                {
+                    return def;
+                }
+            }
+            return null;
+        }
+
+        public bool IsCanGet(ActivityInfo info, ActivityOnlineTimeDefinition def)
+        {
+            return info != null && def != null && GetDayOnlineLength(info) >= def.onlineTime && !ActivityManager.IsGetAwardOver(info, def);
+        }
+
+        public override void Reset()
+        {
+        }
+
+        public override void InitJson(ActivityInfo info, string json)
+        {
+        }
+
+        public override bool InitGotJson(ActivityInfo info, string gotJson)
+        {
+            return false;
+        }
+
+        public override void JoinActivity(SpRpcResult sp, ActivityInfo info, uint subId, int? param, int? param2, List<uint> joinResultList, int paramResult1, bool flag, object inside)
+        {
+        }
+
+        public override void OnActivityPush(ActivityInfo info, SpRpcResult obj)
+        {
+        }
+
+        public override void AddGetAward(ActivityInfo info, uint subId, string param1 = null)
+        {
+        }
+
+        public override int GetNotifyType(ActivityDefinition info)
+        {
+            return 0;
+        }
+
+        public override void Initialize(ActivityInfo activityInfo)
+        {
+        }
+
+        public override void OnLoginOut()
+        {
+        }
+
+        public override void OnlyRefresh(SpObject spobj, ActivityInfo info)
+        {
+        }
+    }
+}

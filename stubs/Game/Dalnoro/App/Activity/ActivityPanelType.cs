@@ -1,0 +1,12 @@
+// Stand-in for the client's enum ActivityPanelType: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+
+namespace Dalnoro.App.Activity
+{
+    public enum ActivityPanelType
+    {
+        Modern,
+        KillMons,
+    }
+}

@@ -1,0 +1,62 @@
+// Stand-in for the client's activity handler ActivityPayPrizeHandler: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+using Dalnoro.Defined;
+using Qingame.Sproto;
+
+namespace Dalnoro.App.Activity
+{
+    public class ActivityPayPrizeHandler : BaseActivityHandler
+    {
+        public override void Reset()
+        {
+        }
+
+        public override void InitJson(ActivityInfo info, string json)
+        {
+        }
+
+        public override bool InitGotJson(ActivityInfo info, string gotJson)
+        {
+            return false;
+        }
+
+        public override void JoinActivity(SpRpcResult sp, ActivityInfo info, uint subId, int? param, int? param2, List<uint> joinResultList, int paramResult1, bool flag, object inside)
+        {
+        }
+
+        public override void OnActivityPush(ActivityInfo info, SpRpcResult obj)
+        {
+        }
+
+        public override void AddGetAward(ActivityInfo info, uint subId, string param1 = null)
+        {
+        }
+
+        public override int GetNotifyType(ActivityDefinition info)
+        {
+            return 0;
+        }
+
+        public override void Initialize(ActivityInfo activityInfo)
+        {
+        }
+
+        public override void OnLoginOut()
+        {
+        }
+
+        public override void OnlyRefresh(SpObject spobj, ActivityInfo info)
+        {
+        }
+
+        public ActivityPayPrizeRewardInfo GetRewardInfo(uint id)
+        {
+            ActivityPayPrizeRewardInfo info;
+            _rewardInfoDic.TryGetValue(id, out info);
+            return info;
+        }
+
+        private Dictionary<uint, ActivityPayPrizeRewardInfo> _rewardInfoDic = new Dictionary<uint, ActivityPayPrizeRewardInfo>();
+    }
+}

@@ -1,0 +1,14 @@
+// Stand-in for the client's UI component ActivityPilePrizeTimesItem: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Dalnoro.App.Activity
+{
+    public class ActivityPilePrizeTimesItem : MonoBehaviour
+    {
+        public virtual void Awake()
+        {
+        }
+    }
+}

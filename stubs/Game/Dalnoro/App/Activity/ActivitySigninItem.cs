@@ -1,0 +1,11 @@
+// Stand-in for the client's UI component ActivitySigninItem: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Dalnoro.App.Activity
+{
+    public class ActivitySigninItem : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,24 @@
+// Stand-in for the client's novice reward group: the rewards it lists; nothing is drawn.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Dalnoro.App.Activity
+{
+    public class NoviceBaseGroup : MonoBehaviour
+    {
+        // The client reaches the same list under both names.
+        private List<NoviceInfo> _currentList = new List<NoviceInfo>();
+        private List<NoviceInfo> currentList;
+
+        public void SetList(List<NoviceInfo> list)
+        {
+            _currentList = list ?? new List<NoviceInfo>();
+            RefreshInfo();
+        }
+
+        public void RefreshInfo()
+        {
+            currentList = _currentList;
+        }
+    }
+}

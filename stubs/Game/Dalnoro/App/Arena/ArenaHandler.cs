@@ -1,0 +1,53 @@
+// Stand-in for the client's ArenaHandler: the arena state of the player and the opponents the server sent.
+using System;
+using System.Collections.Generic;
+using Dalnoro.App.Duplicate;
+using Qingame.Sproto;
+
+namespace Dalnoro.App.Arena
+{
+    public class ArenaHandler
+    {
+        public Action OnMyInfoComplete;
+        public ArenaPlayerInfo myPlayerInfo;
+        public List<ArenaPlayerInfo> opponentList = new List<ArenaPlayerInfo>();
+        public bool hasSetDefence;
+        public DateTime endTime;
+        public int opponentRequests;
+
+        public bool HasSetDefence()
+        {
+            return hasSetDefence;
+        }
+
+        // Seconds left in the season.
+        public long LeftTime()
+        {
+            return Math.Max(0, (long)(endTime - DateTime.Now).TotalSeconds);
+        }
+
+        public uint GetOpponentFightPower(ArenaPlayerInfo info)
+        {
+            return info != null ? (uint)info.fightPower : 0;
+        }
+
+        public List<ArenaPlayerInfo> ParseOpponentList(SpRpcResult result)
+        {
+            return opponentList;
+        }
+
+        public void DirectRequestOpponentListToServer(bool isRematching = false)
+        {
+            opponentRequests++;
+        }
+
+        public ArenaPlayerInfo ParseRobotToOpponent(ArenaPlayerInfo info, uint robotId)
+        {
+            return info;
+        }
+
+        private static void ShowPanel(List<DuplicateDropBoxInfo> infoList, BattleResultInfo resultInfo)
+        {
+        }
+    }
+}

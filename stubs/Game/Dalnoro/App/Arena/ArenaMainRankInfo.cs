@@ -1,0 +1,12 @@
+// Stand-in for the client's ArenaMainRankInfo: a UI part that keeps what it is given; drawing does nothing.
+using UnityEngine;
+
+namespace Dalnoro.App.Arena
+{
+    public class ArenaMainRankInfo : MonoBehaviour
+    {
+        public void RefresuUI()
+        {
+        }
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-in for the client's UI component ArenaMainRankItem: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+using Dalnoro.App.User;
+using UnityEngine;
+
+namespace Dalnoro.App.Arena
+{
+    public class ArenaMainRankItem : MonoBehaviour
+    {
+        public virtual void OnUserInfoResult(UserInfo obj)
+        {
+        }
+
+        public uint Info;
+    }
+}

@@ -1,0 +1,66 @@
+// Stand-in for the client's ChampionHandler: the champion arena state of the player.
+using System;
+using System.Collections.Generic;
+using Dalnoro.App.Duplicate;
+using Dalnoro.App.Fight;
+using Dalnoro.App.Pet;
+using Dalnoro.App.Property;
+using Qingame.Sproto;
+
+namespace Dalnoro.App.Arena
+{
+    public class ChampionHandler
+    {
+        public Action OnFormationSave;
+        public ArenaPlayerInfo myPlayerInfo;
+        public List<int> formationIds = new List<int>();
+        public List<HeroInfo> tempHeroList = new List<HeroInfo>();
+        public List<PetInfo> tempPetInfo = new List<PetInfo>();
+        public DateTime startTime;
+        public DateTime matchEndTime;
+        public bool isOpen;
+        public int realTimeFightPower;
+
+        public bool IsOpen(bool showTips)
+        {
+            return isOpen;
+        }
+
+        public void ClearTempHeros()
+        {
+            tempHeroList.Clear();
+            tempPetInfo.Clear();
+        }
+
+        public void Init()
+        {
+        }
+
+        private void LoadHeroList(FightSettingInfo info1, FightSettingInfo info2, FightSettingInfo info3)
+        {
+        }
+
+        public int GetRealTimeFightPower()
+        {
+            return realTimeFightPower;
+        }
+
+        public bool VerifyEnterFight(Action callBack)
+        {
+            if (!isOpen)
+            {
+                return false;
+            }
+            callBack?.Invoke();
+            return true;
+        }
+
+        private void OnAreaSelfRankChanged(SpRpcResult spRpcResult)
+        {
+        }
+
+        public void ShowPanel(List<DuplicateDropBoxInfo> infoList, BattleResultInfo resultInfo)
+        {
+        }
+    }
+}

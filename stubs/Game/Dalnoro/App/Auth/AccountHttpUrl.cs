@@ -1,0 +1,9 @@
+// Stand-in for the client's AccountHttpUrl: holds what it is given.
+
+namespace Dalnoro.App.Auth
+{
+    public class AccountHttpUrl
+    {
+        public static uint login;
+    }
+}

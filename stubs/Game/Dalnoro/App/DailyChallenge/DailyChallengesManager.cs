@@ -1,0 +1,65 @@
+// Stand-in for the client's DailyChallengesManager: the daily challenge records and open types.
+using System;
+using System.Collections.Generic;
+using Dalnoro.App.Duplicate;
+using Dalnoro.Defined;
+using Dalnoro.Enums;
+
+namespace Dalnoro.App.DailyChallenge
+{
+    public static class DailyChallengesManager
+    {
+        public static Action<BattleResultInfo, int> OnMopUpEvent;
+        public static Action OnGetRecordInfoEvent;
+        public static LevelDefinition fightLevelDefinition;
+        public static List<DailyChallengeType> openTypes = new List<DailyChallengeType>();
+        public static Dictionary<int, DailyChallengeRecordInfo> records = new Dictionary<int, DailyChallengeRecordInfo>();
+        public static Dictionary<int, int> leftTimes = new Dictionary<int, int>();
+        public static HashSet<uint> passLevels = new HashSet<uint>();
+
+        public static List<DailyChallengeType> GetDailyChallengeTypes()
+        {
+            return new List<DailyChallengeType>((DailyChallengeType[])System.Enum.GetValues(typeof(DailyChallengeType)));
+        }
+
+        public static List<DailyChallengeType> GetAllOpenDailyChallengeType()
+        {
+            return new List<DailyChallengeType>(openTypes);
+        }
+
+        public static DailyChallengeRecordInfo GetBestRecordInfo(int sectionId)
+        {
+            return records.TryGetValue(sectionId, out DailyChallengeRecordInfo info) ? info : null;
+        }
+
+        public static bool IsHasTimes()
+        {
+            foreach (int times in leftTimes.Values)
+            {
+                if (times > 0)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        public static bool GetIsPass(uint levelId)
+        {
+            return passLevels.Contains(levelId);
+        }
+
+        public static void GetDailyChallengesRatio(BattleResultInfo duplicateResultInfo, int sectionId, int levelId)
+        {
+        }
+
+        public static int GetFightWayTypeBySectionId(uint sectionId)
+        {
+            return (int)sectionId;
+        }
+
+        public static void ReqMopUp(int sectionId, int levelId, int times)
+        {
+        }
+    }
+}

@@ -1,0 +1,24 @@
+// Stand-in for the client's UI component DeadlyTrainBusinessItem: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Dalnoro.App.DeadlyTrain
+{
+    public class DeadlyTrainBusinessItem : MonoBehaviour
+    {
+        public virtual void OnDestroy()
+        {
+        }
+
+        public virtual void RefreshUI()
+        {
+        }
+
+        public virtual void OnItemClick(GameObject go)
+        {
+        }
+
+        public DeadlyTrainBusinessInfo Info;
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for the client's AdventureDropProcess: tracks the progress of one quest.
+using Dalnoro.App.Quest;
+
+namespace Dalnoro.App.Duplicate
+{
+    public class AdventureDropProcess : BaseQuestProcess
+    {
+        public void OnTakeAutoPlayAward(DuplicateAutoPlayInfo obj)
+        {
+        }
+    }
+}

@@ -1,0 +1,147 @@
+// Stand-in for the client's AdventureHandler: the adventure levels passed, the level being fought and the auto-play.
+using System;
+using System.Collections.Generic;
+using Dalnoro.Defined;
+
+namespace Dalnoro.App.Duplicate
+{
+    public class AdventureHandler
+    {
+        public Action<BattleResultInfo> OnAdventureFinish;
+        public Action<DuplicateAutoPlayInfo> OnAdventureSwpet;
+        public Action<DuplicateAutoPlayInfo> OnTakeAutoPlayAward;
+        public Action OnRequestAutoPlayInfo;
+        public Action OnChooseLevelToAutoFight;
+
+        public DuplicateAutoPlayInfo duplicateAutoPlayInfo = new DuplicateAutoPlayInfo();
+        // Passed levels and their status, by (section, difficulty, level).
+        public Dictionary<(uint, uint, uint), byte> levelStatus = new Dictionary<(uint, uint, uint), byte>();
+        public List<LevelDefinition> levelList = new List<LevelDefinition>();
+        public int fastFightFreeTime;
+        public int usedFastFightTime;
+        public bool isPrepareToEnter;
+        private LevelDefinition _currentFight;
+
+        public LevelDefinition GetCurrentFightingDefinition()
+        {
+            return _currentFight;
+        }
+
+        public void SetCurrentFightDefinition(LevelDefinition def)
+        {
+            _currentFight = def;
+        }
+
+        public void EnterAdventure(LevelDefinition def, bool isSkip)
+        {
+            _currentFight = def;
+        }
+
+        public void RequestPrepareToEnter()
+        {
+            isPrepareToEnter = true;
+        }
+
+        public byte GetLevelStatus(uint sectionId, byte difficulty, uint levelId)
+        {
+            return levelStatus.TryGetValue((sectionId, difficulty, levelId), out byte status) ? status : (byte)0;
+        }
+
+        public bool GetLevelIsPass(uint sectionId, uint difficulty, uint levelId)
+        {
+            return GetLevelStatus(sectionId, (byte)difficulty, levelId) != 0;
+        }
+
+        public bool CheckIsCanFight(uint sectionId, uint difficulty, uint levelId)
+        {
+            return levelList.Count == 0 || GetLevelIsPass(sectionId, difficulty, levelId) || GetNextIndex() == IndexOf(sectionId, difficulty, levelId);
+        }
+
+        public bool IsCanSwept(uint sectionId, byte difficulty, uint levelId)
+        {
+            return GetLevelIsPass(sectionId, difficulty, levelId);
+        }
+
+        public List<LevelDefinition> GetAdventureLevelList()
+        {
+            return levelList.FindAll(p => GetLevelIsPass(p.sectionId, p.difficulty, p.id));
+        }
+
+        public LevelDefinition GetNextLevel(LevelDefinition def)
+        {
+            int index = levelList.IndexOf(def);
+            return index >= 0 && index + 1 < levelList.Count ? levelList[index + 1] : null;
+        }
+
+        public LevelDefinition GetLastCanFightLevelDefinition(uint difficulty)
+        {
+            LevelDefinition last = null;
+            foreach (LevelDefinition def in levelList)
+            {
+                if (def.difficulty == difficulty)
+                {
+                    last = def;
+                    if (!GetLevelIsPass(def.sectionId, def.difficulty, def.id))
+                    {
+                        break;
+                    }
+                }
+            }
+            return last;
+        }
+
+        private int IndexOf(uint sectionId, uint difficulty, uint levelId)
+        {
+            return levelList.FindIndex(p => p.sectionId == sectionId && p.difficulty == difficulty && p.id == levelId);
+        }
+
+        private int GetNextIndex()
+        {
+            return levelList.FindIndex(p => !GetLevelIsPass(p.sectionId, p.difficulty, p.id));
+        }
+
+        public void ChooseLevelToAutoFight(uint fortId, uint levelId, byte difficulty)
+        {
+            duplicateAutoPlayInfo.ChooseLevelToAutoFight(fortId, levelId, difficulty);
+            OnChooseLevelToAutoFight?.Invoke();
+        }
+
+        public void GetDuplicateAutoPlayInfo()
+        {
+            OnRequestAutoPlayInfo?.Invoke();
+        }
+
+        public void TakeAutoPlayAward(bool isDouble)
+        {
+            OnTakeAutoPlayAward?.Invoke(duplicateAutoPlayInfo);
+            duplicateAutoPlayInfo.ClearDropAward();
+        }
+
+        private void AdventureSweptServer(uint fortId, byte difficulty, uint levelId, int count, bool isFree = false)
+        {
+        }
+
+        public void SweptAwayLevel(uint fortId, byte difficulty, uint levelId, int count, bool isFree = false)
+        {
+            if (IsCanSwept(fortId, difficulty, levelId))
+            {
+                AdventureSweptServer(fortId, difficulty, levelId, count, isFree);
+            }
+        }
+
+        public int GetFastFightFreeTime()
+        {
+            return fastFightFreeTime;
+        }
+
+        public int GetLeftFastFightFreeTime()
+        {
+            return Math.Max(0, fastFightFreeTime - usedFastFightTime);
+        }
+
+        public float GetDropInfoRatio(AwardInfoDefinition dropInfo)
+        {
+            return 1f;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for the client's BaseFightEffect: a UI component; its parts are filled on Awake and its patched methods have plain bodies.
+using UnityEngine;
+
+namespace Dalnoro.App.Effect
+{
+    public class BaseFightEffect : MonoBehaviour
+    {
+        public void Replay()
+        {
+        }
+    }
+}

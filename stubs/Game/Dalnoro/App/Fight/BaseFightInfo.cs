@@ -1,0 +1,13 @@
+// Stand-in for the client's BaseFightInfo: holds the fields the hot-fix reads.
+using System.Collections.Generic;
+
+namespace Dalnoro.App.Fight
+{
+    public class BaseFightInfo
+    {
+        public int infoType;
+        public void Reset()
+        { }
+        public List<BaseFightInfo> subList = new List<BaseFightInfo>();
+    }
+}

@@ -1,0 +1,54 @@
+// Stand-in for the client's FightManager: keeps what it is given and hands it back.
+using System;
+using System.Collections.Generic;
+using System.Text;
+using Dalnoro.App.Scene;
+using Dalnoro.Defined;
+using Qingame.Sproto;
+
+namespace Dalnoro.App.Fight
+{
+    public class FightManager
+    {
+        public static List<ShowHeroInfo> GetEnemyListByFightWayType(int fightWayType)
+        { return default; }
+        public static void DebugLog(StringBuilder sb, SpObject data)
+        { }
+        public static void FightHandle(BaseFightInfo baseInfo, Action<BaseFightInfo> callBack)
+        { }
+        public static void RemoveLookFight()
+        { }
+        public static bool isTimeSkip { get; set; }
+        public static void AddFirstWaveToList(LevelDefinition p0)
+        { }
+        public static void AddLookFight()
+        { }
+        public static void DispatchErrorFightSubSettlement(SpRpcResult p0)
+        { }
+        public static void DispatchFightSkip()
+        { }
+        public static void DispatchFightSubSettlement(int p0, object p1)
+        { }
+        public static FightLogHandler fightLogHandler = new FightLogHandler();
+        public static FightSettingHandler fightSetting = new FightSettingHandler();
+        public static int fightTime;
+        public static FormationHandler formationHandler = new FormationHandler();
+        public static bool isShowName;
+        public static bool isSuspend;
+        public static void LookFight(SceneFightInfo p0)
+        { }
+        public static PetFightSettingHandler petFightSettingHandler = new PetFightSettingHandler();
+        public static FightStatisticsHandler statisticsHandler = new FightStatisticsHandler();
+        public static FightParam tempFightParam;
+
+        public static class FightType
+        {
+            public const int GuildDuplicate = 1;
+        }
+
+        public static class FormationBuiler
+        {
+            public const int IMMORTAL_ARRAY_FIGHT_1_INDEX = 1;
+        }
+    }
+}

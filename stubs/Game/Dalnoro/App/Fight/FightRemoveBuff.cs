@@ -1,0 +1,11 @@
+// Stand-in for the client's FightRemoveBuff: holds the fields the hot-fix reads.
+using Dalnoro.App.Unit;
+
+namespace Dalnoro.App.Fight
+{
+    public class FightRemoveBuff
+    {
+        public int uid;
+        public FightUnitMobile unit;
+    }
+}

@@ -1,0 +1,27 @@
+// Stand-in for the client's FightUnitManager: keeps what it is given and hands it back.
+using System;
+using System.Collections.Generic;
+using Dalnoro;
+using Dalnoro.App.Unit;
+
+namespace Dalnoro.App.Fight
+{
+    public class FightUnitManager
+    {
+        public static uint GetFightUnitSkinId(uint skillId, FightUnitMobile unit)
+        { return default; }
+        public static void AddToFight(FightHeroMobile p0)
+        { }
+        public static float BasicProportion;
+        public static void Clear()
+        { }
+        public static object GetUnitByPlace(object p0)
+        { return default; }
+        public static List<FightUnitMobile> list = new List<FightUnitMobile>();
+        public static event Action<FightUnitMobile> OnAIStateInvoke;
+        public static event Action<FightLogInfo> OnUnitCreate;
+        public static event Action<FightHpChangeInfo> OnUnitHurt;
+        public static event Action<FightBaseMobile> OnUnitOrderChange;
+        public static object scalingRatio;
+    }
+}

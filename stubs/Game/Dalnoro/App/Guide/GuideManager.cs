@@ -1,0 +1,153 @@
+// Stand-in for the client's GuideManager: the guide progress values and the function guides, kept as they are set.
+using System;
+using System.Collections.Generic;
+using Qingame.Sproto;
+using UnityEngine;
+
+namespace Dalnoro.App.Guide
+{
+    public static class GuideManager
+    {
+        public static Action<string> OnClickGuideButton;
+        public static Action OnGuideFirstSkillOver;
+        public static Action<uint, uint> OnGuideUpdate;
+
+        public static BaseFuncGuideGroup currentFuncGuide;
+        public static bool isGuiding;
+        public static bool stopOpenGuide;
+        public static bool isHideLevelUp;
+        public static uint playingFuncGuideId;
+        public static List<uint> _newTempHintGuideCompleteList = new List<uint>();
+        public static GuideQueueInfo currentGuideInfo;
+        public static string currentPath;
+
+        private static List<BaseFuncGuideGroup> _mainCityFuncGuideMap = new List<BaseFuncGuideGroup>();
+        private static Dictionary<uint, uint> _guideValues = new Dictionary<uint, uint>();
+        private static HashSet<uint> _completeFuncGuides = new HashSet<uint>();
+        private static HashSet<uint> _openGuides = new HashSet<uint>();
+        private static bool _maskSkip;
+
+        public static void AddFuncGuide(BaseFuncGuideGroup guide)
+        {
+            _mainCityFuncGuideMap.Add(guide);
+        }
+
+        private static void AddOtherGuide()
+        {
+        }
+
+        public static uint GetGuideValue(uint typeId)
+        {
+            return _guideValues.TryGetValue(typeId, out uint value) ? value : 0;
+        }
+
+        public static bool IsGuideComplete(long typeId, long value = 1)
+        {
+            return GetGuideValue((uint)typeId) >= value;
+        }
+
+        public static void SetGuideValueToServer(uint typeId, uint value)
+        {
+            DispatchGuideUpdate(typeId, value);
+        }
+
+        private static void DispatchGuideUpdate(uint typeId, uint value)
+        {
+            _guideValues[typeId] = value;
+            OnGuideUpdate?.Invoke(typeId, value);
+        }
+
+        private static void OnSetGuideFromServer(SpRpcResult result)
+        {
+        }
+
+        public static void SetGuideOpen(uint id)
+        {
+            _openGuides.Add(id);
+        }
+
+        public static bool IsGuideOpen(uint id)
+        {
+            return _openGuides.Contains(id);
+        }
+
+        public static bool IsFuncGuideComplete(uint id)
+        {
+            return _completeFuncGuides.Contains(id);
+        }
+
+        public static void SetFuncGuideComplete(uint id)
+        {
+            _completeFuncGuides.Add(id);
+        }
+
+        // Starts the first main-city function guide that may start; true when one started.
+        public static bool CheckFuncGuideStart(bool force = false)
+        {
+            if (stopOpenGuide || (isGuiding && !force))
+            {
+                return false;
+            }
+            foreach (BaseFuncGuideGroup guide in _mainCityFuncGuideMap)
+            {
+                if (!IsFuncGuideComplete(guide.id) && guide.IsCheckCanStart())
+                {
+                    currentFuncGuide = guide;
+                    playingFuncGuideId = guide.id;
+                    isGuiding = true;
+                    guide.Start();
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        public static void StopMaskSkip()
+        {
+            _maskSkip = false;
+        }
+
+        public static bool StartBuildingInteractive(GuideQueueInfo info, string path, Vector2 size, float delay, Vector2 offset)
+        {
+            return StartInteractive(info, path);
+        }
+
+        public static bool StartUIInteractive(GuideQueueInfo info, string path, Vector2 size, float delay, Vector2 offset, bool pause)
+        {
+            return StartInteractive(info, path);
+        }
+
+        public static bool StartClickScreenInteractive(GuideQueueInfo info, Vector2 size, float delay, Vector2 offset)
+        {
+            return StartInteractive(info, null);
+        }
+
+        private static bool StartInteractive(GuideQueueInfo info, string path)
+        {
+            currentGuideInfo = info;
+            currentPath = path;
+            return info != null;
+        }
+
+        public static void DispatchClickGuideButtonEven(string name)
+        {
+            OnClickGuideButton?.Invoke(name);
+        }
+
+        public static void DispatchGuideFirstSkillOver()
+        {
+            OnGuideFirstSkillOver?.Invoke();
+        }
+
+        public static void ClearAll()
+        {
+            currentFuncGuide = null;
+            currentGuideInfo = null;
+            currentPath = null;
+            isGuiding = false;
+            playingFuncGuideId = 0;
+            _maskSkip = false;
+            _newTempHintGuideCompleteList.Clear();
+        }
+    }
+}

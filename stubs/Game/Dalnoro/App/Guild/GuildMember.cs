@@ -1,0 +1,14 @@
+// Stand-in for the client's GuildMember: one member of the player's guild.
+using Dalnoro.Enums;
+
+namespace Dalnoro.App.Guild
+{
+    public class GuildMember
+    {
+        public uint userId;
+        public string nickname;
+        public uint level;
+        public GuildRole Role;
+        public uint contribution;
+    }
+}

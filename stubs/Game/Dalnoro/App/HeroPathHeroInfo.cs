@@ -1,0 +1,23 @@
+// Stand-in for the client's HeroPathHeroInfo: holds the fields the hot-fix reads.
+using Dalnoro.Hotfix;
+using System.Collections;
+using System.Collections.Generic;
+using Dalnoro.App.Property;
+
+namespace Dalnoro.App
+{
+    public class HeroPathHeroInfo : BaseGameHotFixInfoExtend
+    {
+        public void ParseExtendHashTable(Hashtable table, string commandId= null)
+        { }
+        public int cellIndex;
+        public Dictionary<string, object> emptyHotObject = new Dictionary<string, object>();
+        public long fightPower;
+        public long hpMax;
+        public float hpRatio;
+        public int hurtHp;
+        public HeroInfo info;
+        public bool isDie;
+        public bool isMy;
+    }
+}

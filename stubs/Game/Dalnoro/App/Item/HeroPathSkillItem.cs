@@ -1,0 +1,56 @@
+// Stand-in for the client's UI component HeroPathSkillItem: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+using Dalnoro.App.Property;
+using Dalnoro.App.UI;
+using UnityEngine;
+
+namespace Dalnoro.App.Item
+{
+    public class HeroPathSkillItem : MonoBehaviour
+    {
+        public virtual void Awake()
+        {
+            InitFields();
+        }
+
+        public virtual void RefreshUI()
+        {
+        }
+
+        public virtual void OnUseButtonClick(GameObject go)
+        {
+        }
+
+        public HeroPathSkillTimesInfo Info;
+
+        private void GetDeathHeroList()
+        {
+        }
+
+        private void RefreshItems()
+        {
+        }
+
+        private uint _alertId;
+
+        private byte _alertType;
+
+        private UIGrid _grid;
+
+        private object _heroInfo;
+
+        private CommonIcon _icon;
+
+        private HeroPathOpponentInfo _info;
+
+        private bool _state;
+
+        // The prefab's parts, found by the fields' names.
+        private void InitFields()
+        {
+            _grid = transform.Find("grid").GetComponent<UIGrid>();
+            _icon = transform.Find("icon").GetComponent<CommonIcon>();
+        }
+    }
+}

@@ -1,0 +1,84 @@
+// Stand-in for the client's red-dot notify manager: the handlers by notify type, the counts set on it, and change events.
+using System;
+using System.Collections.Generic;
+
+namespace Dalnoro.App.Notify
+{
+    public static class NotifyManager
+    {
+        private static Dictionary<int, BaseNotifyHandle> _notifyMap = new Dictionary<int, BaseNotifyHandle>();
+        private static readonly Dictionary<string, int> _counts = new Dictionary<string, int>();
+        private static readonly Dictionary<int, List<int>> _multiTypes = new Dictionary<int, List<int>>();
+        private static readonly Dictionary<int, KeyValuePair<int, string>> _multiInfo = new Dictionary<int, KeyValuePair<int, string>>();
+        private static readonly HashSet<int> _activityEvents = new HashSet<int>();
+
+        public static Action OnNewInitEvent;
+        public static Action<int, object> OnNotifyValueChanged;
+
+        static NotifyManager()
+        {
+            BaseNotifyHandle.OnDispatch += DispatchNotify;
+        }
+
+        public static void Register(BaseNotifyHandle handle)
+        {
+            _notifyMap[handle.type] = handle;
+        }
+
+        public static List<int> GetActivityMultiTypes(int notifyId)
+        {
+            List<int> types;
+            return _multiTypes.TryGetValue(notifyId, out types) ? types : new List<int>();
+        }
+
+        private static string Key(int type, object id)
+        {
+            return type + ":" + id;
+        }
+
+        // A registered handler answers; otherwise the count set for that type and id (0 if none).
+        public static int GetCount(int type, object id)
+        {
+            BaseNotifyHandle handle;
+            if (_notifyMap.TryGetValue(type, out handle) && handle != null)
+            {
+                return id == null ? handle.GetCount() : handle.GetCountById(id);
+            }
+            int count;
+            return _counts.TryGetValue(Key(type, id), out count) ? count : 0;
+        }
+
+        public static void SetCount(int type, int count, string id)
+        {
+            _counts[Key(type, id)] = count;
+            DispatchNotify(type, id);
+        }
+
+        public static void DispatchNotify(int type, object id)
+        {
+            OnNotifyValueChanged?.Invoke(type, id);
+        }
+
+        public static void SetActivityMultiTypes(int notifyId, List<int> types)
+        {
+            _multiTypes[notifyId] = types;
+        }
+
+        public static void SetActivityMultiInfo(int multiNotifyType, int notifyType, string id)
+        {
+            _multiInfo[multiNotifyType] = new KeyValuePair<int, string>(notifyType, id);
+        }
+
+        public static void AddActivityEvent(int notifyId, bool add)
+        {
+            if (add)
+            {
+                _activityEvents.Add(notifyId);
+            }
+            else
+            {
+                _activityEvents.Remove(notifyId);
+            }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in for the client's GuildCampHeroSelectList: holds the fields the hot-fix reads.
+using UnityEngine;
+
+namespace Dalnoro.App.Property
+{
+    public class GuildCampHeroSelectList : MonoBehaviour
+    {
+        public void UpdateAllItem()
+        { }
+    }
+}

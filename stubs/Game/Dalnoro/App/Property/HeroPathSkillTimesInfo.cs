@@ -1,0 +1,9 @@
+// Stand-in for the client's HeroPathSkillTimesInfo: holds the fields the hot-fix reads.
+
+namespace Dalnoro.App.Property
+{
+    public class HeroPathSkillTimesInfo
+    {
+        public object def;
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-in for the client's LabTaskQuestProcess: tracks the progress of one quest.
+using Dalnoro.App.Lab;
+
+namespace Dalnoro.App.Quest
+{
+    public class LabTaskQuestProcess : BaseQuestProcess
+    {
+        public override void Init(QuestInfo info)
+        {
+            base.Init(info);
+        }
+
+        public void OnSpeedEvent(uint arg1, LabItemInfo info)
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for the client's DialogGuideScene: a UI part that keeps what it is given; drawing does nothing.
+using UnityEngine;
+
+namespace Dalnoro.App.Scene
+{
+    public class DialogGuideScene : MonoBehaviour
+    {
+
+    }
+}

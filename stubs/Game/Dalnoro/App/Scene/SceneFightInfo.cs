@@ -1,0 +1,16 @@
+// Stand-in for the client's SceneFightInfo: holds the fields the hot-fix reads.
+using System.Collections.Generic;
+using Dalnoro.Defined;
+
+namespace Dalnoro.App.Scene
+{
+    public class SceneFightInfo
+    {
+        public float annulus;
+        public Dictionary<string, object> emptyHotObject = new Dictionary<string, object>();
+        public int fightWayType;
+        public bool isShowSkip;
+        public Dictionary<object, object> passHotData = new Dictionary<object, object>();
+        public SceneFightDefinition sceneDef;
+    }
+}

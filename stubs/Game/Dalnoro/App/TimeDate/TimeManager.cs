@@ -1,0 +1,141 @@
+// Stand-in for the client's TimeManager: the server clock, set from the server's timestamp and moving with the engine's frames.
+using System;
+using System.Collections.Generic;
+using Dalnoro.Enums;
+using Qingame.Utils;
+using Qingame.Sproto;
+
+namespace Dalnoro.App.TimeDate
+{
+    public static class TimeManager
+    {
+        private static readonly DateTime Epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Unspecified);
+        private static long _serverUtcTimestamp = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        private static long _serverLocalTimestamp = _serverUtcTimestamp;
+        private static long _serverTimeZone;
+        private static float _syncRealtime = UnityEngine.Time.realtimeSinceStartup;
+        private static readonly List<Action<TimeResetType>> s_ResetListeners = new List<Action<TimeResetType>>();
+        private static DateTime s_LastDay;
+
+        public static long loginTimestamp { get; set; }
+        public static DateTime openServerDateTime { get; set; }
+
+        public static long serverTimeZone
+        {
+            get { return _serverTimeZone; }
+            set
+            {
+                _serverTimeZone = value;
+                _serverLocalTimestamp = _serverUtcTimestamp + value;
+            }
+        }
+
+        private static double elapsed
+        {
+            get { return UnityEngine.Time.realtimeSinceStartup - _syncRealtime; }
+        }
+
+        public static long serverLocalTimestamp
+        {
+            get { return _serverLocalTimestamp + (long)elapsed; }
+        }
+
+        public static DateTime serverLocalTodayStart
+        {
+            get { return GetServerLocalDateTime().Date; }
+        }
+
+        public static DateTime serverLocalTodayEnd
+        {
+            get { return serverLocalTodayStart.AddDays(1); }
+        }
+
+        public static void UpdateServerTimestamp(long timestamp)
+        {
+            _serverUtcTimestamp = timestamp;
+            _serverLocalTimestamp = timestamp + _serverTimeZone;
+            _syncRealtime = UnityEngine.Time.realtimeSinceStartup;
+            if (loginTimestamp == 0)
+            {
+                loginTimestamp = timestamp;
+            }
+            CheckReset();
+        }
+
+        public static DateTime GetServerLocalDateTime()
+        {
+            return Epoch.AddSeconds(_serverLocalTimestamp + elapsed);
+        }
+
+        public static DateTime GetZeroRefreshLocalDateTime()
+        {
+            return GetServerLocalDateTime();
+        }
+
+        public static DateTime GetFiveRefreshLocalDateTime()
+        {
+            return GetServerLocalDateTime().AddHours(-5);
+        }
+
+        public static bool IsInTodayTimeLocal(long localTimestamp)
+        {
+            DateTime start = serverLocalTodayStart;
+            DateTime time = Epoch.AddSeconds(localTimestamp);
+            return time >= start && time < start.AddDays(1);
+        }
+
+        public static bool IsInTodayTimeLocal(DateTime localTime)
+        {
+            DateTime start = serverLocalTodayStart;
+            return localTime >= start && localTime < start.AddDays(1);
+        }
+
+        public static void AddTimeResetListener(Action<TimeResetType> listener)
+        {
+            if (listener == null || s_ResetListeners.Contains(listener))
+            {
+                return;
+            }
+            if (s_ResetListeners.Count == 0)
+            {
+                s_LastDay = serverLocalTodayStart;
+                Tick.AddSecondsInvoke(CheckReset);
+            }
+            s_ResetListeners.Add(listener);
+        }
+
+        public static void RemoveTimeResetListener(Action<TimeResetType> listener)
+        {
+            s_ResetListeners.Remove(listener);
+        }
+
+        // The server's reply at the daily reset: it carries the new server time, and the listeners are told.
+        private static void OnZoneResetTimeFromServer(SpRpcResult result)
+        {
+            if (result != null && result.Data != null && result.Data.ContainsKey("timestamp"))
+            {
+                UpdateServerTimestamp(result.Data["timestamp"].AsLong());
+            }
+            s_LastDay = serverLocalTodayStart;
+            foreach (Action<TimeResetType> listener in s_ResetListeners.ToArray())
+            {
+                listener(TimeResetType.Zero);
+            }
+        }
+
+        private static void CheckReset()
+        {
+            DateTime today = serverLocalTodayStart;
+            if (s_ResetListeners.Count == 0 || today <= s_LastDay)
+            {
+                s_LastDay = today;
+                return;
+            }
+            s_LastDay = today;
+            foreach (Action<TimeResetType> listener in s_ResetListeners.ToArray())
+            {
+                listener(TimeResetType.Zero);
+            }
+        }
+    }
+}

@@ -1,0 +1,41 @@
+// Stand-in for the client's fountain manager: the turntables the server reported and the grids each spin gave.
+using System;
+using System.Collections.Generic;
+using Dalnoro.App.Activity;
+using Dalnoro.App.Net;
+using Dalnoro.Enums;
+using Qingame.Sproto;
+
+namespace Dalnoro.App.TreviFountain
+{
+    public static class TreviFountainManager
+    {
+        public static readonly Dictionary<TreviFountainType, TreviTableInfo> tableInfos = new Dictionary<TreviFountainType, TreviTableInfo>();
+        public static Dictionary<TreviFountainType, List<TreviGroupDefinition>> rollingAwardGrid = new Dictionary<TreviFountainType, List<TreviGroupDefinition>>();
+
+        public static Action<TreviFountainType, uint, List<TreviGroupDefinition>> OnGetAwardGridCompelete;
+
+        public static TreviTableInfo TryGetTurntableInfoList(TreviFountainType type)
+        {
+            TreviTableInfo info;
+            tableInfos.TryGetValue(type, out info);
+            return info;
+        }
+
+        // The command names are the stand-in's own; the host answers them.
+        public static void TableInfoReq(TreviFountainType type, uint param, bool force)
+        {
+            SocketConnection.SendAsync("trevi.table", new SpTable("Type", (byte)type, "Param", param));
+        }
+
+        public static void TakeTurningReq(TreviFountainType type, uint times)
+        {
+            SocketConnection.SendAsync("trevi.turn", new SpTable("Type", (byte)type, "Times", times), result =>
+            {
+                List<TreviGroupDefinition> grids;
+                rollingAwardGrid.TryGetValue(type, out grids);
+                OnGetAwardGridCompelete?.Invoke(type, times, grids ?? new List<TreviGroupDefinition>());
+            });
+        }
+    }
+}

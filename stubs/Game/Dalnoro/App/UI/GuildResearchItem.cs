@@ -1,0 +1,32 @@
+// Stand-in for the client's GuildResearchItem: the view of one guild research level.
+using System;
+using System.Collections.Generic;
+using Dalnoro.App.Guild;
+using Dalnoro.Defined;
+using UnityEngine;
+using wxb;
+
+namespace Dalnoro.App.UI
+{
+    public class GuildResearchItem : MonoBehaviour
+    {
+        public GuildResearchLevelInfo info;
+        public int currentLevel;
+        private bool _gray;
+
+        public void Awake()
+        {
+        }
+
+        public void Init(GuildResearchLevelInfo levelInfo)
+        {
+            info = levelInfo;
+            currentLevel = levelInfo != null ? levelInfo.level : 0;
+        }
+
+        public void SetGray(bool isSet)
+        {
+            _gray = isSet;
+        }
+    }
+}

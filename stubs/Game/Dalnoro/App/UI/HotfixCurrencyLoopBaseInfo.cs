@@ -1,0 +1,12 @@
+// Stand-in for the client's HotfixCurrencyLoopBaseInfo: the data of one cell of a HotfixCurrencyLoopScrollView.
+using System.Collections.Generic;
+
+namespace Dalnoro.App.UI
+{
+    public class HotfixCurrencyLoopBaseInfo
+    {
+        public Dictionary<string, object> hotfixExtendedDict;
+        public long uid;
+        public byte type;
+    }
+}

@@ -1,0 +1,79 @@
+// Stand-in for the client's TipsManager: which tips skin (and data) each object opens when clicked or pressed.
+using System.Collections.Generic;
+using Dalnoro.Enums;
+using UnityEngine;
+
+namespace Dalnoro.App.UI
+{
+    public static class TipsManager
+    {
+        private sealed class Entry
+        {
+            public string skin;
+            public object data;
+            public object type;
+        }
+
+        private static readonly Dictionary<GameObject, Entry> s_Entries = new Dictionary<GameObject, Entry>();
+        private static readonly Dictionary<string, GameObject> s_Skins = new Dictionary<string, GameObject>();
+
+        private static void Add(GameObject target, string skin, object type, object data)
+        {
+            if (target == null)
+            {
+                return;
+            }
+            bool hooked = s_Entries.ContainsKey(target);
+            s_Entries[target] = new Entry { skin = skin, type = type, data = data };
+            if (!hooked)
+            {
+                UIEventListener.Get(target).onClick += Show;
+            }
+        }
+
+        private static void Show(GameObject target)
+        {
+            Entry entry;
+            if (target != null && s_Entries.TryGetValue(target, out entry))
+            {
+                UIManager.ShowModule(entry.skin, entry.data);
+                s_Skins[entry.skin] = UIManager.GetModule(entry.skin) != null ? UIManager.GetModule(entry.skin).gameObject : null;
+            }
+        }
+
+        public static void Register(TipsTriggerType triggerType, string skinType, GameObject target, byte direction = 2, object data = null)
+        {
+            Add(target, skinType, triggerType, data);
+        }
+
+        public static void RegisterClick(string skinType, GameObject target, object type, object data)
+        {
+            Add(target, skinType, type, data);
+        }
+
+        public static void RegisterLongPress(string skinType, GameObject target, object type, object data)
+        {
+            Add(target, skinType, type, data);
+        }
+
+        public static void UnRegister(GameObject target)
+        {
+            if (target != null && s_Entries.Remove(target))
+            {
+                UIEventListener.Get(target).onClick -= Show;
+            }
+        }
+
+        public static GameObject GetTipsSkin(string skinType)
+        {
+            GameObject skin;
+            return s_Skins.TryGetValue(skinType, out skin) ? skin : null;
+        }
+
+        public static void HideTips(string skinType)
+        {
+            UIManager.HideModule(skinType);
+            s_Skins.Remove(skinType);
+        }
+    }
+}

@@ -1,0 +1,13 @@
+// Stand-in for the client's Widget: a UI widget, with the anchors a widget is shown at.
+using UnityEngine;
+
+namespace Dalnoro.App.UI
+{
+    public class Widget : MonoBehaviour
+    {
+        public static class AnchorType
+        {
+            public const string CENTER = "c";
+        }
+    }
+}

@@ -1,0 +1,14 @@
+// Stand-in for the client's FightHeroMobile: holds the fields the hot-fix reads.
+using Dalnoro.App.Property;
+
+namespace Dalnoro.App.Unit
+{
+    public class FightHeroMobile : FightUnitMobile
+    {
+        public void SetXIndex(byte place)
+        { }
+        public object buffHandler;
+        public HeroInfo heroInfo;
+        public object transform;
+    }
+}

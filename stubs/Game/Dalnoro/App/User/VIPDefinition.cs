@@ -1,0 +1,17 @@
+// Stand-in for the client's VIP level definition: kept to what the hot-fix uses.
+using Dalnoro.Hotfix;
+
+namespace Dalnoro.App.User
+{
+    public class VIPDefinition : BaseGameHotfixBsDefineExtend
+    {
+        public byte level;
+        public uint awardId;
+        public string des;
+        public float dropAddRatio;
+
+        public void ParseExtend(BS2Info bS2Info, int[] node)
+        {
+        }
+    }
+}

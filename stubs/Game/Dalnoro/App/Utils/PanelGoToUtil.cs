@@ -1,0 +1,30 @@
+// Stand-in for the client's "go to" helper: opens the panel a jump definition names.
+using Dalnoro.App.UI;
+using Dalnoro.Defined;
+
+namespace Dalnoro.App.Utils
+{
+    public static class PanelGoToUtil
+    {
+        // False when the jump is unknown or its activity is not open.
+        public static bool GoTo(long id, SourceDataDefinition source = null)
+        {
+            PanelGoToDefinition def = PanelGoToDefined.GetInstance().GetDefinition(id);
+            if (def == null || string.IsNullOrEmpty(def.panelName) || !CheckActivity(def, source))
+            {
+                return false;
+            }
+            UIManager.ShowModule(def.panelName, def.param);
+            return true;
+        }
+
+        private static bool CheckActivity(PanelGoToDefinition gotoDef, SourceDataDefinition def = null, bool isShowAlert = true)
+        {
+            return true;
+        }
+
+        private static void ClearAllPanel()
+        {
+        }
+    }
+}

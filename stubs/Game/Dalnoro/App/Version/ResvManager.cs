@@ -1,0 +1,58 @@
+// Stand-in for the client's ResvManager: the resource groups to download; here every resource is local, so each group is complete.
+using System;
+using System.Collections.Generic;
+
+namespace Dalnoro.App.Version
+{
+    public static class ResvManager
+    {
+        public static event Action<int, int, long, long> OnAutoProgress;
+        public static event Action<List<string>> OnAutoComplete;
+
+        public static bool TryStartAutoGroup(string path)
+        {
+            return false;
+        }
+
+        public static void _LoadAssetParse(GroupInfo groupInfo, bool isSpare = false)
+        {
+        }
+
+        public static bool IsGroupDown(byte group)
+        {
+            return true;
+        }
+
+        public static long GetLoadSizeSize(byte group)
+        {
+            return 0;
+        }
+
+        public static long GetAllSize(byte group)
+        {
+            return 0;
+        }
+
+        public static double GetLoadProportion(byte group)
+        {
+            return 1;
+        }
+
+        public static string GetProgressSizeView(long size)
+        {
+            return size >= 1048576 ? (size / 1048576.0).ToString("0.0") + "MB" : (size / 1024.0).ToString("0.0") + "KB";
+        }
+
+        public static void StartGroup(byte group)
+        {
+            if (OnAutoComplete != null)
+            {
+                OnAutoComplete(new List<string>());
+            }
+        }
+
+        public static void StopGroup(byte group)
+        {
+        }
+    }
+}

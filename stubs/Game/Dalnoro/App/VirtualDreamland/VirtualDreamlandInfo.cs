@@ -1,0 +1,16 @@
+// Stand-in for the client's virtual-dreamland state: the level reached, as the server reports it.
+using Dalnoro.Defined;
+using Qingame.Sproto;
+
+namespace Dalnoro.App.VirtualDreamland
+{
+    public class VirtualDreamlandInfo
+    {
+        public uint levelId;
+        public LevelDefinition levelDefinition;
+
+        public void ParseExtend(SpObject obj, string commandId = null)
+        {
+        }
+    }
+}

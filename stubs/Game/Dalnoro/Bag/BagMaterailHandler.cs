@@ -1,0 +1,26 @@
+// Stand-in for the client's class BagMaterailHandler: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+
+namespace Dalnoro.Bag
+{
+    public class BagMaterailHandler
+    {
+        public virtual void Init()
+        {
+        }
+
+        public virtual void Destroy()
+        {
+        }
+
+        public virtual int GetCount()
+        {
+            return default;
+        }
+
+        private void OnInitializeEvent()
+        {
+        }
+    }
+}

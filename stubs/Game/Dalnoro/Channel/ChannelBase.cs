@@ -1,0 +1,54 @@
+// Stand-in for the client's ChannelBase: one sign-in/billing channel; it signs nobody in and takes no payment.
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace Dalnoro.Channel
+{
+    public class ChannelBase
+    {
+        // Calls a public method of the channel by name; null when it has none.
+        public object CallpublicMethod(string name, params object[] args)
+        {
+            MethodInfo method = GetType().GetMethod(name, BindingFlags.Public | BindingFlags.Instance);
+            return method?.Invoke(this, args);
+        }
+
+        public bool isLogin;
+        public string token;
+        public readonly List<uint> pendingPays = new List<uint>();
+        public readonly List<uint> checkedServers = new List<uint>();
+
+        public virtual void Login(string loginType)
+        {
+            isLogin = false;
+            token = null;
+        }
+
+        public virtual void LoginCancel(string reason)
+        {
+            isLogin = false;
+            token = null;
+        }
+
+        public virtual void Logout()
+        {
+            isLogin = false;
+            token = null;
+        }
+
+        public virtual void CheckServer(uint serverId)
+        {
+            checkedServers.Add(serverId);
+        }
+
+        public virtual void Pay(uint awardId)
+        {
+            pendingPays.Add(awardId);
+        }
+
+        public bool IsPaid(uint awardId)
+        {
+            return false;
+        }
+    }
+}

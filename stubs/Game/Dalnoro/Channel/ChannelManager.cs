@@ -1,0 +1,90 @@
+// Stand-in for the client's ChannelManager: the sign-in and billing channel; here nobody is signed in and nothing is paid.
+using System;
+using System.Collections;
+
+namespace Dalnoro.Channel
+{
+    public static class ChannelManager
+    {
+        public static Action<string> OnCheckServerResult;
+
+        private static ChannelBase _channel = new ChannelBase();
+
+        public static string loginType = string.Empty;
+        public static string channelType = string.Empty;
+        public static string countryCode = string.Empty;
+        public static string clipboard;
+        public static readonly ArrayList statistics = new ArrayList();
+
+        public static ChannelBase script
+        {
+            get { return _channel; }
+        }
+
+        public static string GetCountryCode()
+        {
+            return countryCode;
+        }
+
+        public static string GetApplicationName()
+        {
+            return string.Empty;
+        }
+
+        public static void Login(string loginType, bool isAutoLogin = false)
+        {
+            ChannelManager.loginType = loginType;
+            _channel.Login(loginType);
+        }
+
+        public static void Logout(bool notify = true)
+        {
+            _channel.Logout();
+        }
+
+        public static void CheckServer(uint serverId)
+        {
+            _channel.CheckServer(serverId);
+        }
+
+        // Nothing is signed in, so the token check answers with no token.
+        public static void DispatchTokenDebug(string token)
+        {
+            OnCheckServerResult?.Invoke(token);
+        }
+
+        // Billing answers unpaid: the request is kept on the channel and never completes.
+        public static void PaySend(uint awardId)
+        {
+            _channel.Pay(awardId);
+        }
+
+        public static void PaySuccessNotify(object costDiamond, object getDiamond)
+        {
+            statistics.Add(new object[] { costDiamond, getDiamond });
+        }
+
+        public static void SetChannelStatistics(int type)
+        {
+            statistics.Add(type);
+        }
+
+        public static void SetExtData()
+        {
+        }
+
+        public static void RequestPermission(string name)
+        {
+        }
+
+        public static void CopyToClipboard(string text)
+        {
+            clipboard = text;
+        }
+
+        public static void Exit()
+        {
+            _channel.Logout();
+        }
+    }
+}

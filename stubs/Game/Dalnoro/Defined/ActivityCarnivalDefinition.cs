@@ -1,0 +1,18 @@
+// Stand-in for the client's activity child definition ActivityCarnivalDefinition: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+
+namespace Dalnoro.Defined
+{
+    public class ActivityCarnivalDefinition : BaseChildActivityDefinition
+    {
+        public override void ParseExtend(BS2Info bS2Info, int[] node)
+        {
+        }
+
+        public uint awardId;
+        public uint normalSubId;
+        public uint relatedId;
+        public uint superSubId;
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-in for the client's activity child definition ActivityDoctorLabDefinition: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+
+namespace Dalnoro.Defined
+{
+    public class ActivityDoctorLabDefinition : BaseChildActivityDefinition
+    {
+        public override void ParseExtend(BS2Info bS2Info, int[] node)
+        {
+        }
+
+        public int actType;
+        public List<uint> itemList;
+        public int level;
+    }
+}

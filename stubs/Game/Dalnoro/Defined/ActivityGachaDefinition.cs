@@ -1,0 +1,23 @@
+// Stand-in for the client's activity child definition ActivityGachaDefinition: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+
+namespace Dalnoro.Defined
+{
+    public class ActivityGachaDefinition : BaseChildActivityDefinition
+    {
+        public override void ParseExtend(BS2Info bS2Info, int[] node)
+        {
+        }
+
+        public string againBtnDes1;
+        public string againBtnDes10;
+        public uint costItem;
+        public uint costNum1;
+        public uint costNum10;
+
+        public long freeTime;
+        public int spTime;
+        public int timesLimit;
+    }
+}

@@ -1,0 +1,27 @@
+// Stand-in for the client's activity child definition ActivityGemReplaceDefinition: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+
+namespace Dalnoro.Defined
+{
+    public class ActivityGemReplaceDefinition : BaseChildActivityDefinition
+    {
+        public int costGemNum;
+        public uint costId;
+        public uint costNum;
+        public uint exCamp;
+        public List<uint> getNum;
+        public List<uint> hopeGem;
+        public string name;
+        public uint quality;
+        public uint type;
+
+        public static ActivityGemReplaceDefinition Create(BS2Info bS2Info, int[] node)
+        {
+            ActivityGemReplaceDefinition def = new ActivityGemReplaceDefinition();
+            ActivityDefined.GetInstance().PhaseChildCommonXml(def, bS2Info, node);
+            def.ParseExtend(bS2Info, node);
+            return def;
+        }
+    }
+}

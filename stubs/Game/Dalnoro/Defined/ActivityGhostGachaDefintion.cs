@@ -1,0 +1,27 @@
+// Stand-in for the client's activity child definition ActivityGhostGachaDefintion: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+
+namespace Dalnoro.Defined
+{
+    public class ActivityGhostGachaDefintion : BaseChildActivityDefinition
+    {
+        public AwardInfoDefinition cost1;
+        public AwardInfoDefinition cost10;
+        public AwardInfoDefinition exCost1;
+        public AwardInfoDefinition exCost10;
+        public uint exCostlimit;
+        public int exCostLimitType;
+        public float freeTimes;
+        public uint hopeGroup;
+        public uint rewardGroup;
+
+        public static ActivityGhostGachaDefintion Create(BS2Info bS2Info, int[] node)
+        {
+            ActivityGhostGachaDefintion def = new ActivityGhostGachaDefintion();
+            ActivityDefined.GetInstance().PhaseChildCommonXml(def, bS2Info, node);
+            def.ParseExtend(bS2Info, node);
+            return def;
+        }
+    }
+}

@@ -1,0 +1,28 @@
+// Stand-in for the client's activity child definition ActivityGoldenEggsDefinition: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+
+namespace Dalnoro.Defined
+{
+    public class ActivityGoldenEggsDefinition : BaseChildActivityDefinition
+    {
+        public string cardDes;
+        public uint costDiamond;
+        public uint costId;
+        public List<uint> getCardList;
+        public ActivityItemList getList;
+        public bool isSpecial;
+        public int maxCard;
+        public uint refreshDiamond;
+        public uint texId;
+        public int type;
+
+        public static ActivityGoldenEggsDefinition Create(BS2Info bS2Info, int[] node)
+        {
+            ActivityGoldenEggsDefinition def = new ActivityGoldenEggsDefinition();
+            ActivityDefined.GetInstance().PhaseChildCommonXml(def, bS2Info, node);
+            def.ParseExtend(bS2Info, node);
+            return def;
+        }
+    }
+}

@@ -1,0 +1,26 @@
+// Stand-in for the client's activity child definition ActivityGuaranteeDefintion: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+
+namespace Dalnoro.Defined
+{
+    public class ActivityGuaranteeDefintion : BaseChildActivityDefinition
+    {
+        public int changeNum;
+        public int changeTab;
+        public int costChangeLimit;
+        public uint costId;
+        public uint costNum;
+        public int freeChangeLimit;
+        public uint[] heroList;
+        public uint spTimes;
+
+        public static ActivityGuaranteeDefintion Create(BS2Info bS2Info, int[] node)
+        {
+            ActivityGuaranteeDefintion def = new ActivityGuaranteeDefintion();
+            ActivityDefined.GetInstance().PhaseChildCommonXml(def, bS2Info, node);
+            def.ParseExtend(bS2Info, node);
+            return def;
+        }
+    }
+}

@@ -1,0 +1,21 @@
+// Stand-in for the client's activity child definition ActivityHeroMarryDefintion: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+
+namespace Dalnoro.Defined
+{
+    public class ActivityHeroMarryDefintion : BaseChildActivityDefinition
+    {
+        public ActivityItemList getList;
+        public int para1;
+        public uint[] para2;
+
+        public static ActivityHeroMarryDefintion Create(BS2Info bS2Info, int[] node)
+        {
+            ActivityHeroMarryDefintion def = new ActivityHeroMarryDefintion();
+            ActivityDefined.GetInstance().PhaseChildCommonXml(def, bS2Info, node);
+            def.ParseExtend(bS2Info, node);
+            return def;
+        }
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for the client's activity child definition ActivityLoginDayDefinition: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+
+namespace Dalnoro.Defined
+{
+    public class ActivityLoginDayDefinition : BaseChildActivityDefinition
+    {
+        public override void ParseExtend(BS2Info dict, int[] node)
+        {
+        }
+
+        public uint day;
+        public ActivityItemList getList;
+    }
+}

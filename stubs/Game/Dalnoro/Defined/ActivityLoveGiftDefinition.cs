@@ -1,0 +1,32 @@
+// Stand-in for the client's activity child definition ActivityLoveGiftDefinition: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+
+namespace Dalnoro.Defined
+{
+    public class ActivityLoveGiftDefinition : BaseChildActivityDefinition
+    {
+        public int costDiamond;
+        public uint costId;
+        public int costNum;
+        public ActivityItemList getList;
+        public int group;
+        public uint limitBuy1;
+        public uint limitBuy2;
+        public int loveDiamond;
+        public uint loveId;
+        public int loveNum;
+        public uint refreshDiamond;
+        public int refreshType;
+        public uint sort;
+        public int total;
+
+        public static ActivityLoveGiftDefinition Create(BS2Info bS2Info, int[] node)
+        {
+            ActivityLoveGiftDefinition def = new ActivityLoveGiftDefinition();
+            ActivityDefined.GetInstance().PhaseChildCommonXml(def, bS2Info, node);
+            def.ParseExtend(bS2Info, node);
+            return def;
+        }
+    }
+}

@@ -1,0 +1,20 @@
+// Stand-in for the client's activity child definition ActivityMonopolyDefinition: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+
+namespace Dalnoro.Defined
+{
+    public class ActivityMonopolyDefinition : BaseChildActivityDefinition
+    {
+        public Dictionary<uint, ActivityItemList> dic = new Dictionary<uint, ActivityItemList>();
+        public uint type;
+
+        public static ActivityMonopolyDefinition Create(BS2Info bS2Info, int[] node)
+        {
+            ActivityMonopolyDefinition def = new ActivityMonopolyDefinition();
+            ActivityDefined.GetInstance().PhaseChildCommonXml(def, bS2Info, node);
+            def.ParseExtend(bS2Info, node);
+            return def;
+        }
+    }
+}

@@ -1,0 +1,35 @@
+// Stand-in for the client's activity child definition ActivityPilePrizeDefinition: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+
+namespace Dalnoro.Defined
+{
+    public class ActivityPilePrizeDefinition : BaseChildActivityDefinition
+    {
+        public uint additional;
+        public ActivityItemList getList;
+        public uint group;
+        public bool isMail;
+        public uint doctorExp;
+        public bool isRound;
+        public int relatedId;
+        public uint stepMax;
+        public string title;
+        public uint tran;
+
+        public static ActivityPilePrizeDefinition Create(BS2Info bS2Info, int[] node)
+        {
+            ActivityPilePrizeDefinition def = new ActivityPilePrizeDefinition();
+            ActivityDefined.GetInstance().PhaseChildCommonXml(def, bS2Info, node);
+            def.ParseExtend(bS2Info, node);
+            return def;
+        }
+
+        public override bool IsHaveAward(byte type, uint id)
+        {
+            return false;
+        }
+
+        public string para2;
+    }
+}

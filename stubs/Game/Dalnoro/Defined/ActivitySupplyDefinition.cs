@@ -1,0 +1,14 @@
+// Stand-in for the client's activity child definition ActivitySupplyDefinition: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+
+namespace Dalnoro.Defined
+{
+    public class ActivitySupplyDefinition : BaseChildActivityDefinition
+    {
+        public override void ParseExtend(BS2Info bS2Info, int[] node)
+        {
+        }
+
+    }
+}

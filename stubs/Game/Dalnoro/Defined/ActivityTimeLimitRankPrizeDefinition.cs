@@ -1,0 +1,23 @@
+// Stand-in for the client's activity child definition ActivityTimeLimitRankPrizeDefinition: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+
+namespace Dalnoro.Defined
+{
+    public class ActivityTimeLimitRankPrizeDefinition : BaseChildActivityDefinition
+    {
+        public uint activityId;
+        public uint end;
+        public List<uint> itemCnts;
+        public uint[] itemIds;
+        public uint start;
+
+        public static ActivityTimeLimitRankPrizeDefinition Create(BS2Info bS2Info, int[] node)
+        {
+            ActivityTimeLimitRankPrizeDefinition def = new ActivityTimeLimitRankPrizeDefinition();
+            ActivityDefined.GetInstance().PhaseChildCommonXml(def, bS2Info, node);
+            def.ParseExtend(bS2Info, node);
+            return def;
+        }
+    }
+}

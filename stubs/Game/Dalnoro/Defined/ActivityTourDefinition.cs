@@ -1,0 +1,27 @@
+// Stand-in for the client's activity child definition ActivityTourDefinition: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+
+namespace Dalnoro.Defined
+{
+    public class ActivityTourDefinition : BaseChildActivityDefinition
+    {
+        public int allLimit;
+        public uint costItemId;
+        public uint costItemNum;
+        public ActivityItemList getAwards;
+        public uint icon;
+        public int joinItemId;
+        public int joinItemNum;
+        public string name;
+        public uint time;
+
+        public static ActivityTourDefinition Create(BS2Info bS2Info, int[] node)
+        {
+            ActivityTourDefinition def = new ActivityTourDefinition();
+            ActivityDefined.GetInstance().PhaseChildCommonXml(def, bS2Info, node);
+            def.ParseExtend(bS2Info, node);
+            return def;
+        }
+    }
+}

@@ -1,0 +1,15 @@
+// Stand-in for the client's activity child definition ActivityTreviFountainUpDefinition: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+using Dalnoro.Enums;
+
+namespace Dalnoro.Defined
+{
+    public class ActivityTreviFountainUpDefinition : BaseChildActivityDefinition
+    {
+        public uint add;
+        public uint grid;
+        public float trigger;
+        public TreviFountainType type;
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for the client's class ArenaPrize: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+
+namespace Dalnoro.Defined
+{
+    public class ArenaPrize
+    {
+    }
+}

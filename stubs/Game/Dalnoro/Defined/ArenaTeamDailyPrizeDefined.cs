@@ -1,0 +1,20 @@
+// Stand-in for the client's config table ArenaTeamDailyPrizeDefined: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+
+namespace Dalnoro.Defined
+{
+    public class ArenaTeamDailyPrizeDefined
+    {
+        private static readonly ArenaTeamDailyPrizeDefined _instance = new ArenaTeamDailyPrizeDefined();
+
+        public static ArenaTeamDailyPrizeDefined GetInstance()
+        {
+            return _instance;
+        }
+
+        public virtual void Initialize(byte[] bytes)
+        {
+        }
+    }
+}

@@ -1,0 +1,23 @@
+// Stand-in for the client's AuraDefinition: one row of its config table, as loaded.
+using Dalnoro.Hotfix;
+
+namespace Dalnoro.Defined
+{
+    public class AuraDefinition : BaseGameHotfixBsDefineExtend
+    {
+        public uint group;
+        public byte[] needCamp;
+        public uint iconId;
+        public uint effectId;
+        public int[] needNum;
+        public int allNum;
+        public uint id;
+        public string des;
+        public string name;
+
+        public override void ParseExtend(BS2Info bS2Info, int[] node)
+        {
+            base.ParseExtend(bS2Info, node);
+        }
+    }
+}

@@ -1,0 +1,33 @@
+// Stand-in for the client's AwardDefinition: one exchange/award config row (what it costs, what it gives, how often).
+using System;
+using System.Collections.Generic;
+
+namespace Dalnoro.Defined
+{
+    public class AwardDefinition
+    {
+        public virtual void ParseExtend(BS2Info bS2Info, int[] node)
+        {
+        }
+
+        public List<AwardInfoDefinition> cost = new List<AwardInfoDefinition>();
+        public string costName;
+        public string des;
+        public string dis;
+        public uint id;
+        public int limit;
+        public string name;
+        public Dictionary<string, string> passHotData = new Dictionary<string, string>();
+        public int prePrice;
+        public List<AwardInfoDefinition> reward = new List<AwardInfoDefinition>();
+        public string _costNumString;
+        public uint mailId;
+        public int showPush;
+        public uint sourceAwardId;
+
+        public uint SourceAwardId()
+        {
+            return sourceAwardId;
+        }
+    }
+}

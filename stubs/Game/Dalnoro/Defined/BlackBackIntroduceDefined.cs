@@ -1,0 +1,26 @@
+// Stand-in for the client's BlackBackIntroduceDefined: the black-screen introductions by id.
+using System.Collections.Generic;
+
+namespace Dalnoro.Defined
+{
+    public class BlackBackIntroduceDefined
+    {
+        private static BlackBackIntroduceDefined _instance;
+
+        public static BlackBackIntroduceDefined GetInstance()
+        {
+            return _instance ?? (_instance = new BlackBackIntroduceDefined());
+        }
+
+        public Dictionary<uint, BlackBackIntroduceDefinition> dict = new Dictionary<uint, BlackBackIntroduceDefinition>();
+
+        public void Initialize(byte[] bytes)
+        {
+        }
+
+        public BlackBackIntroduceDefinition GetDefinition(uint id)
+        {
+            return dict.TryGetValue(id, out var def) ? def : null;
+        }
+    }
+}

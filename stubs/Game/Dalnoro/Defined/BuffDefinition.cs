@@ -1,0 +1,12 @@
+// Stand-in for the client's BuffDefinition: one definition row, with the fields the hot-fix reads.
+
+namespace Dalnoro.Defined
+{
+    public class BuffDefinition
+    {
+        public uint iconId;
+        public object maxOverlay;
+        public object name;
+        public int type;
+    }
+}

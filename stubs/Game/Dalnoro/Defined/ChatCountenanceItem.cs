@@ -1,0 +1,14 @@
+// Stand-in for the client's UI component ChatCountenanceItem: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Dalnoro.Defined
+{
+    public class ChatCountenanceItem : MonoBehaviour
+    {
+        public virtual void Init(uint id, int size)
+        {
+        }
+    }
+}

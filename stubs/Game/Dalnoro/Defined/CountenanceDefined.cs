@@ -1,0 +1,38 @@
+// Stand-in for the client's CountenanceDefined: chat emoticons and their replacement text.
+using System.Collections.Generic;
+
+namespace Dalnoro.Defined
+{
+    public class CountenanceDefined
+    {
+        private static CountenanceDefined _instance;
+
+        public static CountenanceDefined GetInstance()
+        {
+            return _instance ?? (_instance = new CountenanceDefined());
+        }
+
+        public Dictionary<uint, string> dict = new Dictionary<uint, string>();
+
+        public void InitializeReplace(byte[] bytes)
+        {
+        }
+
+        public uint GetIdByReplace(string replace)
+        {
+            foreach (var item in dict)
+            {
+                if (item.Value == replace)
+                {
+                    return item.Key;
+                }
+            }
+            return 0;
+        }
+
+        public string GetReplaceById(uint id)
+        {
+            return dict.TryGetValue(id, out string replace) ? replace : null;
+        }
+    }
+}

@@ -1,0 +1,13 @@
+// Stand-in for the client's DailyChallengeLevelDefinition: one definition row, with the fields the hot-fix reads.
+using Dalnoro.Hotfix;
+using System.Collections.Generic;
+
+namespace Dalnoro.Defined
+{
+    public class DailyChallengeLevelDefinition : BaseGameHotfixBsDefineExtend
+    {
+        public void ParseExtend(BS2Info bS2Info, int[] node)
+        { }
+        public List<object> awards = new List<object>();
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in for the client's FairArenaEquipDefinition: one definition row, with the fields the hot-fix reads.
+
+namespace Dalnoro.Defined
+{
+    public class FairArenaEquipDefinition
+    {
+        public int id;
+        public int magicId;
+        public int type;
+    }
+}

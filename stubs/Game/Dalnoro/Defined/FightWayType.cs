@@ -1,0 +1,114 @@
+// Stand-in for the client's FightWayType: holds the fields the hot-fix reads.
+
+namespace Dalnoro.Defined
+{
+    public class FightWayType
+    {
+        public const int ActivityPvETimeLimitBoss = 1000;
+        public const int AdventureFight = 1001;
+        public const int AgroSort = 1002;
+        public const int AgroSortMulti = 1003;
+        public const int Arena = 1004;
+        public const int ARENA_GROUP_MATCH_TYPE = 1005;
+        public const int ARENA_TODAY_RANK_TYPE = 1006;
+        public const int ArenaPeak = 1007;
+        public const int Aventure = 1008;
+        public const int CrossArena = 1009;
+        public const int CrossArenaMulti = 1010;
+        public const int DAN_CHAN_TYPE = 1011;
+        public const int DAN_GUAI_TYPE = 1012;
+        public const int DAN_GUI_TYPE = 1013;
+        public const int DAN_MO_TYPE = 1014;
+        public const int DAN_SHEN_TYPE = 1015;
+        public const int DAN_YAO_TYPE = 1016;
+        public const int Darkland = 1017;
+        public const int Darkland_Field = 1018;
+        public const int Darkland_Speedrun = 1019;
+        public const int Darkland_SpeedrunMulti = 1020;
+        public const int DeadlyTrain = 1021;
+        public const int DREAMLAND = 1022;
+        public const int Expedition = 1023;
+        public const int ExpeditionMulti = 1024;
+        public const int FightWayType51 = 51;
+        public const int FightWayType52 = 52;
+        public static string GetName(int p0)
+        { return default; }
+        public const int GUILD_WAR_NEW = 1025;
+        public const int GuildBoss = 1026;
+        public const int GuildBossMulti = 1027;
+        public const int GuildImmortalBattle = 1028;
+        public const int GuildImmortalBattle2 = 1029;
+        public const int GuildWarDefend = 1030;
+        public const int GuildWarOpen = 1031;
+        public const int HeroLegend = 1032;
+        public const int HeroPathDefence = 1033;
+        public const int ImmortalBattle = 1034;
+        public const int IslandPet = 1035;
+        public const int Lookback = 1036;
+        public const int MagicpartRaid = 1037;
+        public const int MagicpartRaidMulti = 1038;
+        public const int NewTeamArena = 1039;
+        public const int OtherWorldMultiple = 1040;
+        public const int OtherWorldPillar = 1041;
+        public const int OtherWorldSingle = 1042;
+        public const int PetMasterLeitai = 1043;
+        public const int PetMasterTrials = 1044;
+        public const int PileBoss = 1045;
+        public const int PillarCup = 1046;
+        public const int POWER_TYPE = 1047;
+        public const int PVEHeroLegend = 1048;
+        public const int PvES_HeroPath = 1049;
+        public const int PVP_FRIEND = 1050;
+        public const int SandRiverGreen = 1051;
+        public const int SandRiverGreenRe = 1052;
+        public const int SanQing_shangqning_1 = 1053;
+        public const int SanQing_shangqning_2 = 1054;
+        public const int SanQing_shangqning_3 = 1055;
+        public const int SanQing_taiqing_1 = 1056;
+        public const int SanQing_yuqing_1 = 1057;
+        public const int SanQing_yuqing_2 = 1058;
+        public const int SanQing_yuqing_3 = 1059;
+        public const int SeveralGate = 1060;
+        public const int Snow = 1061;
+        public const int SnowRevenge = 1062;
+        public const int SnowZone = 1063;
+        public const int TaixuMirageMineEscape = 1064;
+        public const int TaixuMirageMineRelieveAttack = 1065;
+        public const int TeamTrial = 1066;
+        public const int TeamTrialMulti = 1067;
+        public const int TOP_ARENA_BLUE = 1068;
+        public const int TOP_ARENA_GOLD = 1069;
+        public const int TOP_ARENA_RED = 1070;
+        public const int TopArenaChamp = 1071;
+        public const int TopArenaExtra = 1072;
+        public const int TopArenaExtra1 = 1073;
+        public const int TopArenaExtra2 = 1074;
+        public const int Type_ActivityTimeLimitBoss = 1075;
+        public const int Type_SilverBullet_Extra = 1076;
+        public const int Type_SilverBullet_Fair = 1077;
+        public const int UAChallenge = 1078;
+        public const int UAChallengeMulti = 1079;
+        public const int UAEightTrigramsChallenge = 1080;
+        public const int UAEightTrigramsChallengeMulti = 1081;
+        public const int UAHonorHigh = 1082;
+        public const int UAHonorHighMulti = 1083;
+        public const int UAHonorHighReal = 1084;
+        public const int UAHonorJunior = 1085;
+        public const int UAHonorJuniorMulti = 1086;
+        public const int UAHonorJuniorReal = 1087;
+        public const int VCR = 1088;
+        public const int VIRTUALDREAM_FORMATION = 1089;
+        public const int VIRTUALDREAM_TEAM = 1090;
+        public const int VirtualDreamland = 1091;
+        public const int VIRTUALDREAMLANDTEAM = 1092;
+        public const int VOIDSMT_NEW_TYPE = 1093;
+        public const int VOIDSMT_TYPE = 1094;
+        public const int WorldBoss = 1095;
+        public const int WorldBossMulti = 1096;
+        public const int WorldTree = 1097;
+        public const int WorldTreeGuild = 1098;
+        public const int Worship = 1099;
+        public const int WorshipMulti = 1100;
+        public const int WUSHUTRIAL_TYPE = 1101;
+    }
+}

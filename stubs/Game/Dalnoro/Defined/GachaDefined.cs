@@ -1,0 +1,34 @@
+// Stand-in for the client's config table GachaDefined: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+
+namespace Dalnoro.Defined
+{
+    public class GachaDefined
+    {
+        private static readonly GachaDefined _instance = new GachaDefined();
+
+        public static GachaDefined GetInstance()
+        {
+            return _instance;
+        }
+
+        public virtual void InitialzieDrop(byte[] bytes)
+        {
+        }
+
+        public GachaDefinition GetGachaDefinition(byte type)
+        {
+            return list.Find(p => p.gachaType == type);
+        }
+
+        public List<GachaDefinition> list = new List<GachaDefinition>();
+
+        private List<GachaDropDefinition> _gachaDropList = new List<GachaDropDefinition>();
+
+        public GachaDropDefinition GetGachaDropDefinition(uint id)
+        {
+            return _gachaDropList.Find(p => p.id == id);
+        }
+    }
+}

@@ -1,0 +1,26 @@
+// Stand-in for the client's class GachaDefinition: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+
+namespace Dalnoro.Defined
+{
+    public class GachaDefinition
+    {
+        public virtual void ParseExtend(BS2Info dict, int[] node)
+        {
+        }
+
+        public uint againBtnDes10;
+        public uint costItem;
+        public float costNum1;
+        public uint costNum10;
+        public string des;
+        public int diamondNum1;
+        public int diamondNum10;
+        public byte gachaType;
+        public Dictionary<string, string> passHotData = new Dictionary<string, string>();
+        public byte vipLimit;
+
+        public int freeTime;
+    }
+}

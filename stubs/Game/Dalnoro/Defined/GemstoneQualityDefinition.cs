@@ -1,0 +1,13 @@
+// Stand-in for the client's GemstoneQualityDefinition: one definition row, with the fields the hot-fix reads.
+using System.Collections.Generic;
+
+namespace Dalnoro.Defined
+{
+    public class GemstoneQualityDefinition
+    {
+        public List<object> attrList = new List<object>();
+        public long exp;
+        public uint level;
+        public int provideExp;
+    }
+}

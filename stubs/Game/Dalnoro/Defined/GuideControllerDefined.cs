@@ -1,0 +1,22 @@
+// Stand-in for the client's GuideControllerDefined: the steps of each guide.
+using System.Collections.Generic;
+
+namespace Dalnoro.Defined
+{
+    public class GuideControllerDefined
+    {
+        private static GuideControllerDefined _instance;
+
+        public static GuideControllerDefined GetInstance()
+        {
+            return _instance ?? (_instance = new GuideControllerDefined());
+        }
+
+        public Dictionary<uint, List<GuideQueueInfo>> dict = new Dictionary<uint, List<GuideQueueInfo>>();
+
+        public List<GuideQueueInfo> GetInfoList(uint guideId)
+        {
+            return dict.TryGetValue(guideId, out var list) ? list : new List<GuideQueueInfo>();
+        }
+    }
+}

@@ -1,0 +1,21 @@
+// Stand-in for the client's GuildDefined: the guild levels.
+using System.Collections.Generic;
+
+namespace Dalnoro.Defined
+{
+    public class GuildDefined
+    {
+        private static GuildDefined _instance;
+
+        public static GuildDefined GetInstance()
+        {
+            return _instance ?? (_instance = new GuildDefined());
+        }
+
+        public List<GuildDefinition> list = new List<GuildDefinition>();
+
+        public void InitializeMedal(byte[] bytes)
+        {
+        }
+    }
+}

@@ -1,0 +1,15 @@
+// Stand-in for the client's GuildDefinition: one row of its config table, as loaded.
+using Dalnoro.Hotfix;
+
+namespace Dalnoro.Defined
+{
+    public class GuildDefinition : BaseGameHotfixBsDefineExtend
+    {
+        public uint level;
+
+        public override void ParseExtend(BS2Info bS2Info, int[] node)
+        {
+            base.ParseExtend(bS2Info, node);
+        }
+    }
+}

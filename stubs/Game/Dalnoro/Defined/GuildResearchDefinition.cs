@@ -1,0 +1,28 @@
+// Stand-in for the client's GuildResearchDefinition: one guild research, with its level definitions in order.
+using System.Collections.Generic;
+
+namespace Dalnoro.Defined
+{
+    public class GuildResearchDefinition
+    {
+        public byte pro;
+        public uint researchId;
+        public string name;
+        public int maxLevel;
+        public int previousLevel;
+        public List<GuildResearchLevelDefinition> subList = new List<GuildResearchLevelDefinition>();
+
+        public static GuildResearchDefinition Create(BS2Info info, int[] node, GuildResearchLevelDefinition first)
+        {
+            GuildResearchDefinition def = new GuildResearchDefinition();
+            if (first != null)
+            {
+                def.pro = first.pro;
+                def.researchId = first.researchId;
+                def.maxLevel = first.level;
+                def.subList.Add(first);
+            }
+            return def;
+        }
+    }
+}

@@ -1,0 +1,19 @@
+// Stand-in for the client's HarmoniousDefined: its config table, as loaded.
+using Dalnoro.App;
+
+namespace Dalnoro.Defined
+{
+    public class HarmoniousDefined
+    {
+        private static HarmoniousDefined _instance;
+
+        public static HarmoniousDefined GetInstance()
+        {
+            return _instance ?? (_instance = new HarmoniousDefined());
+        }
+
+        public void Initialize(byte[] bytes)
+        {
+        }
+    }
+}

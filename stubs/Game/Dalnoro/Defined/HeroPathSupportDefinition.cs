@@ -1,0 +1,14 @@
+// Stand-in for the client's HeroPathSupportDefinition: one definition row, with the fields the hot-fix reads.
+using System.Collections.Generic;
+
+namespace Dalnoro.Defined
+{
+    public class HeroPathSupportDefinition
+    {
+        public void ParseExtend(BS2Info bS2Info, int[] node)
+        { }
+        public string des;
+        public string name;
+        public Dictionary<string, object> passHotData = new Dictionary<string, object>();
+    }
+}

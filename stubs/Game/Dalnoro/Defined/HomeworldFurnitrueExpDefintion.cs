@@ -1,0 +1,13 @@
+// Stand-in for the client's HomeworldFurnitrueExpDefintion: one definition row, with the fields the hot-fix reads.
+using System.Collections.Generic;
+
+namespace Dalnoro.Defined
+{
+    public class HomeworldFurnitrueExpDefintion
+    {
+        public byte fragmentId;
+        public byte fragmentNum;
+        public List<uint> levelUpCostId = new List<uint>();
+        public List<uint> levelUpCostNum = new List<uint>();
+    }
+}

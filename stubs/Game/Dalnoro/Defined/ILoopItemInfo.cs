@@ -1,0 +1,14 @@
+// Stand-in for the client's ILoopItemInfo: the base of the entries a looping bag list shows (items, equipment, ...).
+using System;
+using System.Collections.Generic;
+
+namespace Dalnoro.Defined
+{
+    public class ILoopItemInfo
+    {
+        public virtual uint DataId()
+        {
+            return 0;
+        }
+    }
+}

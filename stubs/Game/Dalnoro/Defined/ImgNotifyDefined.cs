@@ -1,0 +1,23 @@
+// Stand-in for the client's ImgNotifyDefined: its config table, as loaded.
+using Dalnoro.App;
+
+namespace Dalnoro.Defined
+{
+    public class ImgNotifyDefined
+    {
+        private static ImgNotifyDefined _instance;
+
+        public static ImgNotifyDefined GetInstance()
+        {
+            return _instance ?? (_instance = new ImgNotifyDefined());
+        }
+
+        public void Initialize(byte[] bytes)
+        {
+        }
+
+        public void InitializeToolBar(byte[] bytes)
+        {
+        }
+    }
+}

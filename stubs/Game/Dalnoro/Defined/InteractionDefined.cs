@@ -1,0 +1,19 @@
+// Stand-in for the client's InteractionDefined: its config table, as loaded.
+using Dalnoro.App;
+
+namespace Dalnoro.Defined
+{
+    public class InteractionDefined
+    {
+        private static InteractionDefined _instance;
+
+        public static InteractionDefined GetInstance()
+        {
+            return _instance ?? (_instance = new InteractionDefined());
+        }
+
+        public void Initialize(byte[] bytes)
+        {
+        }
+    }
+}

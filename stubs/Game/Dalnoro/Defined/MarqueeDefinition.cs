@@ -1,0 +1,15 @@
+// Stand-in for the client's marquee: scrolling notice) definition.
+using Dalnoro.Hotfix;
+
+namespace Dalnoro.Defined
+{
+    public class MarqueeDefinition : BaseGameHotfixBsDefineExtend
+    {
+        public uint id;
+        public string message;
+
+        public void ParseExtend(BS2Info bS2Info, int[] node)
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for the client's NewMysteryAppendHeroDefintion: one definition row, with the fields the hot-fix reads.
+
+namespace Dalnoro.Defined
+{
+    public class NewMysteryAppendHeroDefintion
+    {
+        public int level;
+        public int rank;
+    }
+}

@@ -1,0 +1,18 @@
+// Stand-in for the client's NewPetAdwanceDefintion: one definition row, with the fields the hot-fix reads.
+using Dalnoro.Hotfix;
+using System.Collections.Generic;
+
+namespace Dalnoro.Defined
+{
+    public class NewPetAdwanceDefintion : BaseGameHotfixBsDefineExtend
+    {
+        public void ParseExtend(BS2Info bS2Info, int[] node)
+        { }
+        public uint advanceLevel;
+        public List<AwardInfoDefinition> costAwards = new List<AwardInfoDefinition>();
+        public List<object> growDic = new List<object>();
+        public byte id;
+        public uint phase;
+        public string skillList;
+    }
+}

@@ -1,0 +1,36 @@
+// Stand-in for the client's PetSkinDefined: a definition table; holds the rows the client loads into it.
+using System.Collections.Generic;
+
+namespace Dalnoro.Defined
+{
+    public class PetSkinDefined
+    {
+        public List<PetSkinDefinition> petSkinDefinitionList = new List<PetSkinDefinition>();
+        public List<PetClothesAttrDefinition> petClothesAttrDefinitionList = new List<PetClothesAttrDefinition>();
+        private static PetSkinDefined _instance;
+
+        public static PetSkinDefined GetInstance()
+        {
+            if (_instance == null)
+            {
+                _instance = new PetSkinDefined();
+            }
+            return _instance;
+        }
+        public static byte MinQuality;
+        public List<object> atlasAttrDict = new List<object>();
+        public object dict;
+        public PetClothesAttrDefinition GetAttrDef(uint p0, int p1)
+        {
+            return petClothesAttrDefinitionList.Find(d => d.id == p0);
+        }
+        public List<PetClothesAttrDefinition> GetAttrList(uint p0)
+        { return default; }
+        public List<PetSkinDefinition> GetDefListByCultivateUids(object p0)
+        { return default; }
+        public PetSkinDefinition GetSkinDefinition(uint p0)
+        {
+            return petSkinDefinitionList.Find(d => d.id == p0);
+        }
+    }
+}

@@ -1,0 +1,51 @@
+// Stand-in for the client's PetUpgradeDefined: a definition table; holds the rows the client loads into it.
+using System.Collections.Generic;
+
+namespace Dalnoro.Defined
+{
+    public class PetUpgradeDefined
+    {
+        public List<NewPetDefinition> newPetDefinitionList = new List<NewPetDefinition>();
+        private Dictionary<uint, List<NewPetAdwanceDefintion>> _newPetdvancedDict = new Dictionary<uint, List<NewPetAdwanceDefintion>>();
+        private static PetUpgradeDefined _instance;
+
+        public static PetUpgradeDefined GetInstance()
+        {
+            if (_instance == null)
+            {
+                _instance = new PetUpgradeDefined();
+            }
+            return _instance;
+        }
+        public void GetAwardInfosByIdAndPhasa(uint p0, uint p1, ref List<AwardInfoDefinition> p2)
+        { }
+        public void GetAwardInfosByLevel(uint p0, uint p1, ref List<AwardInfoDefinition> p2)
+        { }
+        public object GetCultivateList;
+        public void GetDecomposeAwardInfosByQuality(string p0, ref List<AwardInfoDefinition> p1)
+        { }
+        public NewPetDefinition GetPetDefByCultivateUidAndQuality(object p0, uint p1)
+        { return default; }
+        public List<NewPetAdwanceDefintion> GetPetDefinedById(uint p0)
+        { return default; }
+        public NewPetAdwanceDefintion GetPetDefinedByIdAndPhase(uint p0, uint p1)
+        { return default; }
+        public NewPetDefinition GetPetDefinitionById(uint p0)
+        {
+            return newPetDefinitionList.Find(d => d.id == p0);
+        }
+        public object GetPetExchange(uint p0)
+        { return default; }
+        public object GetPetExchangeDef(uint p0, uint p1)
+        { return default; }
+        public byte GetPetExpMaxLevel(uint p0)
+        { return default; }
+        public NewPetLevelDefinition GetPetLevelDefinedByLevelId(uint p0, uint p1)
+        { return default; }
+        public NewPetAdwanceDefintion GetPetMaxAdvanceById(uint p0)
+        { return default; }
+        public object GetSeasonList;
+        public bool isAd(uint p0, uint p1, uint p2, uint p3, bool p4 = default)
+        { return default; }
+    }
+}

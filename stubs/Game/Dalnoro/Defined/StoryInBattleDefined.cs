@@ -1,0 +1,10 @@
+// Stand-in for the client's StoryInBattleDefined: a definition table; holds the rows the client loads into it.
+
+namespace Dalnoro.Defined
+{
+    public class StoryInBattleDefined
+    {
+        public void Initialize(byte[] bytes)
+        { }
+    }
+}

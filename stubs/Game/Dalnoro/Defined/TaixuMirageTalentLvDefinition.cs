@@ -1,0 +1,12 @@
+// Stand-in for the client's TaixuMirageTalentLvDefinition: one definition row, with the fields the hot-fix reads.
+
+namespace Dalnoro.Defined
+{
+    public class TaixuMirageTalentLvDefinition
+    {
+        public int attrType;
+        public int attrValue;
+        public byte costPointNum;
+        public byte preLevel;
+    }
+}

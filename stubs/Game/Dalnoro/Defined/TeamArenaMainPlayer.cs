@@ -1,0 +1,19 @@
+// Stand-in for the client's TeamArenaMainPlayer: holds the fields the hot-fix reads.
+using UnityEngine;
+using System.Collections.Generic;
+using Dalnoro.App.FriendTeam;
+
+namespace Dalnoro.Defined
+{
+    public class TeamArenaMainPlayer : MonoBehaviour
+    {
+        public void OnDisable()
+        { }
+        public void OnEnable()
+        { }
+        public void RefreshUI()
+        { }
+        private UILabel _costText;
+        public FriendAddTeamInfo _teamInfo;
+    }
+}

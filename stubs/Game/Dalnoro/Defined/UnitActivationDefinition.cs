@@ -1,0 +1,11 @@
+// Stand-in for the client's UnitActivationDefinition: one definition row, with the fields the hot-fix reads.
+
+namespace Dalnoro.Defined
+{
+    public class UnitActivationDefinition
+    {
+        public int id;
+        public byte rank;
+        public int unitId;
+    }
+}

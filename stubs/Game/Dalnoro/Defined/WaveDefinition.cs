@@ -1,0 +1,10 @@
+// Stand-in for the client's fight wave definition: the spawners of one wave.
+using System.Collections.Generic;
+
+namespace Dalnoro.Defined
+{
+    public class WaveDefinition
+    {
+        public List<UnitSpawnerDefinition> spawnerList = new List<UnitSpawnerDefinition>();
+    }
+}

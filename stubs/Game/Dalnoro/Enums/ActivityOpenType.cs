@@ -1,0 +1,11 @@
+// Stand-in for the client's enum ActivityOpenType: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+
+namespace Dalnoro.Enums
+{
+    public enum ActivityOpenType
+    {
+        Open,
+    }
+}

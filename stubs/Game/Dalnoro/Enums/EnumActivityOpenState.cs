@@ -1,0 +1,12 @@
+// Stand-in for the client's enum EnumActivityOpenState: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+
+namespace Dalnoro.Enums
+{
+    public enum EnumActivityOpenState
+    {
+        OPENING,
+        Open,
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in for the client's enum ItemFixedCode: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+
+namespace Dalnoro.Enums
+{
+    public enum ItemFixedCode
+    {
+        DIAMOND,
+    }
+}

@@ -1,0 +1,13 @@
+// Stand-in for the client's enum ItemFixedName: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+
+namespace Dalnoro.Enums
+{
+    public enum ItemFixedName
+    {
+        BlueDiamond,
+        RedDiamond,
+        Gold,
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for the client's enum PlayerRewardType: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+
+namespace Dalnoro.Enums
+{
+    public enum PlayerRewardType
+    {
+        Currency,
+        Item,
+    }
+}

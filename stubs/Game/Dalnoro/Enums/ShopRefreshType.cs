@@ -1,0 +1,10 @@
+// Stand-in for the client's enum ShopRefreshType: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+
+namespace Dalnoro.Enums
+{
+    public enum ShopRefreshType
+    {
+    }
+}

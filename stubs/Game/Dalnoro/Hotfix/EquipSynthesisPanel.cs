@@ -1,0 +1,24 @@
+// Stand-in for the client's EquipSynthesisPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+using Dalnoro.App.UI;
+using Dalnoro.Defined;
+using Dalnoro.Module;
+using UnityEngine;
+
+namespace Dalnoro.Hotfix
+{
+    public class EquipSynthesisPanel : BasePanel
+    {
+        private EquipDefinition _selectDef;
+        private CommonIcon _resultIcon;
+        private Dalnoro.App.UI.CommonIcon _costEquipIcon;
+        private UIInput _cntLabel;
+        private int _haveNum;
+        private UILabel _costEquipNumLabel;
+        private UILabel _costItemLabel;
+
+        private void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+    }
+}

@@ -1,0 +1,13 @@
+// Stand-in for the client's ActivityCardDayPreviewPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+using Dalnoro.App.UI;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class ActivityCardDayPreviewPanel : BasePanel
+    {
+        public override void Init(object obj = null, bool isResume = false)
+        {
+        }
+    }
+}

@@ -1,0 +1,29 @@
+// Stand-in for the client's ActivityCarnivalIcon: a UI component; its parts are filled on Awake and its patched methods have plain bodies.
+using Dalnoro.App.UI;
+using Dalnoro.Defined;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class ActivityCarnivalIcon : MonoBehaviour
+    {
+        private CommonIcon _icon;
+
+        private void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+
+        public void Init(AwardInfoDefinition award, bool isShowLock, bool isReceived)
+        {
+        }
+
+        public void OnClickLock(GameObject go)
+        {
+        }
+
+        public void OnDisable()
+        {
+        }
+    }
+}

@@ -1,0 +1,18 @@
+// Stand-in for the client's UI component ActivityCenterBar: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+using Dalnoro.Enums;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class ActivityCenterBar : MonoBehaviour
+    {
+        public uint centerType;
+        public bool selected;
+
+        public void Init(CenterType p1, int p2)
+        {
+        }
+    }
+}

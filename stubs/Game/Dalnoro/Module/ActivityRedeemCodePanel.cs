@@ -1,0 +1,13 @@
+// Stand-in for the client's ActivityRedeemCodePanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+using Dalnoro.App.UI;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class ActivityRedeemCodePanel : BasePanel
+    {
+        public void OnButtonsClick(GameObject go)
+        {
+        }
+    }
+}

@@ -1,0 +1,21 @@
+// Stand-in for the client's ActivityShopPurchasePanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+using System;
+using Dalnoro.App.UI;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class ActivityShopPurchasePanel : BasePanel
+    {
+        private DateTime _lastClickTime;
+
+        private void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+
+        public void OnClickBuy(GameObject go)
+        {
+        }
+    }
+}

@@ -1,0 +1,15 @@
+// Stand-in for the client's ActivitySupplyButton: a UI component; its parts are filled on Awake and its patched methods have plain bodies.
+using System;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class ActivitySupplyButton : MonoBehaviour
+    {
+        public void OnClickItem(GameObject go)
+        {
+        }
+
+        public event Action OnActivityClearEvent;
+    }
+}

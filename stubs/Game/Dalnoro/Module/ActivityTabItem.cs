@@ -1,0 +1,39 @@
+// Stand-in for the client's ActivityTabItem: an activity's tab, holding the activity it opens.
+using System;
+using System.Collections.Generic;
+using Dalnoro;
+using Dalnoro.App;
+using Dalnoro.App.Activity;
+using Dalnoro.Defined;
+using Dalnoro.Module;
+using Qingame;
+using UnityEngine;
+using wxb;
+
+namespace Dalnoro.Module
+{
+    public class ActivityTabItem : MonoBehaviour
+    {
+        public ActivityInfo Info;
+        public int notifyType;
+
+        public void Init(ActivityInfo info)
+        {
+            Info = info;
+        }
+
+        public void Show()
+        {
+            gameObject.SetActive(true);
+        }
+
+        public void Hide()
+        {
+            gameObject.SetActive(false);
+        }
+
+        public void ShowActivityFlag()
+        {
+        }
+    }
+}

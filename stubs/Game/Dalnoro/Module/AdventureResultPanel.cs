@@ -1,0 +1,82 @@
+// Stand-in for the client's AdventureResultPanel: the fight result panel; its patched methods have plain bodies.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using Dalnoro.App;
+using Dalnoro.App.Activity;
+using Dalnoro.App.Arena;
+using Dalnoro.App.DeadlyTrain;
+using Dalnoro.App.Duplicate;
+using Dalnoro.App.Fight;
+using Dalnoro.App.Guide;
+using Dalnoro.App.Loader;
+using Dalnoro.App.OtherWorld;
+using Dalnoro.App.Prefs;
+using Dalnoro.App.Property;
+using Dalnoro.App.Scene;
+using Dalnoro.App.UI;
+using Dalnoro.App.User;
+using Dalnoro.App.Vcr;
+using Dalnoro.App.VirtualDreamland;
+using Dalnoro.Defined;
+using Dalnoro.Enums;
+using Dalnoro.Module;
+using Qingame;
+using UnityEngine;
+using wxb;
+
+namespace Dalnoro.Module
+{
+    public class AdventureResultPanel : BasePanel
+    {
+        public override void OnClose(GameObject go = null)
+        {
+        }
+
+        public void Win()
+        {
+        }
+
+        public void Loss()
+        {
+        }
+
+        public override void Init(object obj = null, bool isResume = false)
+        {
+        }
+
+        public bool ShowMvp_1(HeroInfo heroInfo)
+        {
+            return default(bool);
+        }
+
+        public IEnumerator ShowLoss()
+        {
+            return default(IEnumerator);
+        }
+
+        public void Awake()
+        {
+        }
+
+        public void RefreshModel(HeroInfo heroInfo)
+        {
+        }
+
+        public void OnDisable()
+        {
+        }
+
+        public void ArenaHide()
+        {
+        }
+
+        public void ShowDuplicateInfo(BattleResultInfo info)
+        {
+        }
+
+        public void OnFightDataClick(GameObject button)
+        {
+        }
+    }
+}

@@ -1,0 +1,25 @@
+// Stand-in for the client's ArenaMainPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+using Dalnoro.App.UI;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class ArenaMainPanel : BasePanel
+    {
+        private byte _arenaType;
+        private ArenaMainRankList _rankList;
+
+        private void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+
+        public override void Init(object obj = null, bool isResume = false)
+        {
+        }
+
+        public void RefreshRankList()
+        {
+        }
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-in for the client's ArenaRecordPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+using Dalnoro.App.UI;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class ArenaRecordPanel : BasePanel
+    {
+        public void OnDisable()
+        {
+        }
+
+        public void OnEnable()
+        {
+        }
+    }
+}

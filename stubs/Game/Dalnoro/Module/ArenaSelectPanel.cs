@@ -1,0 +1,30 @@
+// Stand-in for the client's ArenaSelectPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+using System.Collections.Generic;
+using Dalnoro.App.Loader;
+using Dalnoro.App.UI;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class ArenaSelectPanel : BasePanel
+    {
+        private List<ArenaSelectItem> _itemList;
+        private GameObject _resBar;
+        private GameObject _helpButton;
+        private GameObject _shopButton;
+        private Dalnoro.App.Loader.UIDynamicLoader _loader;
+
+        public void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+
+        public override void Init(object obj = null, bool isResume = false)
+        {
+        }
+
+        private void BaseAwake()
+        {
+        }
+    }
+}

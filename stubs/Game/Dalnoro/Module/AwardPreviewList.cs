@@ -1,0 +1,36 @@
+// Stand-in for the client's AwardPreviewList: a scroll list of award previews, one cell per entry.
+using System;
+using System.Collections.Generic;
+using Dalnoro.App.UI;
+using Dalnoro.Defined;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class AwardPreviewList : MonoBehaviour
+    {
+        public List<AwardPreviewItemInfo> datasList = new List<AwardPreviewItemInfo>();
+
+        private GameObject _itemPrefab;
+        private ArrangeDirection _direction;
+        private int _cellWidth;
+        private int _cellHeight;
+
+        public void ConfigScrollView(GameObject itemPrefab, ArrangeDirection direction, int cellWidth, int cellHeight, int padding, int maxPerLine, bool loop)
+        {
+            _itemPrefab = itemPrefab;
+            _direction = direction;
+            _cellWidth = cellWidth;
+            _cellHeight = cellHeight;
+        }
+
+        public void Init(List<AwardPreviewItemInfo> list)
+        {
+            datasList = list ?? new List<AwardPreviewItemInfo>();
+        }
+
+        public void ResetPosition()
+        {
+        }
+    }
+}

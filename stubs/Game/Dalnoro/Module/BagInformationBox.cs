@@ -1,0 +1,36 @@
+// Stand-in for the client's UI component BagInformationBox: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+using Dalnoro.App.Property;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class BagInformationBox : MonoBehaviour
+    {
+        public virtual UIWrapContent.OnInitializeItem RefreshItem()
+        {
+            return default;
+        }
+
+        public uint _iconUtil;
+        public BagInformationModel _model;
+        public uint BagInformationBoxItem;
+        public UIEventListener.VoidDelegate ClickGongMing;
+        public bool gongmingBool;
+        public UIEventListener.VoidDelegate IconClick;
+
+        public Texture GetSlotTexture(object p1)
+        {
+            return default;
+        }
+
+        public void SetItem(object p1, UITexture p2, UICheckbox p3)
+        {
+        }
+
+        public void Init(object p1)
+        {
+        }
+    }
+}

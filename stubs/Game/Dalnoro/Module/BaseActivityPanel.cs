@@ -1,0 +1,37 @@
+// Stand-in for the client's BaseActivityPanel: the base of the client's activity panels, holding the activity shown.
+using System;
+using System.Collections.Generic;
+using Dalnoro.App.Activity;
+using Dalnoro.App.Property;
+using Dalnoro.App.UI;
+using Dalnoro.Enums;
+using Dalnoro.Module;
+using UnityEngine;
+using wxb;
+
+namespace Dalnoro.Module
+{
+    public class BaseActivityPanel : BasePanel
+    {
+        public ActivityInfo activityInfo;
+        public BasePanel basePanel;
+
+        public void BaseInit(ActivityInfo info)
+        {
+            activityInfo = info;
+        }
+
+        public override void Init(object obj = null, bool isResume = false)
+        {
+            BaseInit(obj as ActivityInfo);
+        }
+
+        public void ResInit()
+        {
+        }
+
+        public void SetHeroModel()
+        {
+        }
+    }
+}

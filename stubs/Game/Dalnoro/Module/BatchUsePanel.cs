@@ -1,0 +1,38 @@
+// Stand-in for the client's BatchUsePanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+using Dalnoro.App.Property;
+using Dalnoro.App.UI;
+using Dalnoro;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class BatchUsePanel : BasePanel
+    {
+        private Dalnoro.App.Property.ItemInfo _info;
+        private CommonIcon _icon;
+        private UILabel _nameLanel;
+        private BatchCounter _counter;
+        private bool _isSetMax;
+
+        private void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+
+        public void InitUI(int maxCount)
+        {
+        }
+
+        public void OnChangeBack()
+        {
+        }
+
+        public void OnOkButtonClick(GameObject ob)
+        {
+        }
+
+        public void UseItem(uint itemId, long count, uint _paramData = 0)
+        {
+        }
+    }
+}

@@ -1,0 +1,41 @@
+// Stand-in for the client's CanSetStateAlertPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+using System.Collections.Generic;
+using Dalnoro.App.Property;
+using Dalnoro.App.UI;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class CanSetStateAlertPanel : BaseAlertPanel
+    {
+        private HeroPathOpponentInfo _info;
+        private UIGrid _grid;
+        private byte _alertType;
+        private uint _alertId;
+        private bool _state;
+        private CommonIcon _icon;
+        private HeroPathSkillTimesInfo _heroInfo;
+
+        private void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+
+        public void OnCancelClick(GameObject go)
+        {
+        }
+
+        private List<HeroSelectItemInfo> GetDeathHeroList()
+        {
+            return default;
+        }
+
+        private void RefreshItems()
+        {
+        }
+
+        private void OnHeroSelect(object arg0, List<HeroSelectItemData> arg1)
+        {
+        }
+    }
+}

@@ -1,0 +1,18 @@
+// Stand-in for the client's ChampionPetFightSettingListSubPanel: a UI component; its parts are filled on Awake and its patched methods have plain bodies.
+using System.Collections.Generic;
+using System;
+using Dalnoro.App.Pet;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class ChampionPetFightSettingListSubPanel : MonoBehaviour
+    {
+        public event Action<PetInfo> OnItemSelected;
+        public event Func<PetInfo, bool, bool> OnItemSelecting;
+
+        public void Init(List<PetInfo> list)
+        {
+        }
+    }
+}

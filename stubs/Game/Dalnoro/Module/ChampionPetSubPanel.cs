@@ -1,0 +1,10 @@
+// Stand-in for the client's ChampionPetSubPanel: a UI component; its parts are filled on Awake and its patched methods have plain bodies.
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class ChampionPetSubPanel : MonoBehaviour
+    {
+        public PetSubPanel petSubPanel;
+    }
+}

@@ -1,0 +1,60 @@
+// Stand-in for the client's ChatPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+using System.Collections.Generic;
+using Dalnoro.App.UI;
+using Dalnoro.Mount;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class ChatPanel : BasePanel
+    {
+        private TabBar _tabBar;
+        private UIInput _input;
+        private UISprite _sendButton;
+        private GameObject _inputContainer;
+        private UISprite _countenanceButton;
+        private AudioRecordButton _recordButton;
+        private GameObject _tabView;
+        private GameObject _itemNewsObject;
+        private List<ChatListScrollView> _scrollList;
+        private PrefabMount _prefabMount;
+
+        public void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+
+        public void CreateChatTabs()
+        {
+        }
+
+        public override void Init(object obj = null, bool isResume = false)
+        {
+        }
+
+        public void OnDisable()
+        {
+        }
+
+        public void OnEnable()
+        {
+        }
+
+        public void OnSelectIndexChanged(int index)
+        {
+        }
+
+        public void OnSendButtonClick(GameObject go)
+        {
+        }
+
+        public void Start()
+        {
+        }
+
+        private int GetChatTypeIndex()
+        {
+            return default;
+        }
+    }
+}

@@ -1,0 +1,21 @@
+// Stand-in for the client's CountenanceSelectPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+using System.Collections.Generic;
+using Dalnoro.App.UI;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class CountenanceSelectPanel : BasePanel
+    {
+        private List<CountenanceSelectItem> _itemList;
+
+        private void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+
+        public void OnShow()
+        {
+        }
+    }
+}

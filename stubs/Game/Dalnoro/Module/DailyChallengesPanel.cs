@@ -1,0 +1,72 @@
+// Stand-in for the client's DailyChallengesPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+using System.Collections.Generic;
+using Dalnoro.App.DailyChallenge;
+using Dalnoro.App.UI;
+using Dalnoro.Defined;
+using Dalnoro.Enums;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class DailyChallengesPanel : BasePanel
+    {
+        private List<DailyChallengeItemInfo> _itemInfoList;
+        private List<LevelDefinition> _levelDefList;
+        private DailyChallengeType _type;
+        private List<DailyChallengesItem> _itemList;
+        private UIScrollView _scrollView;
+        private UIGrid _grid;
+        private GameObject _itemObject;
+        private UILabel _timesLabel;
+        private GameObject _addBtn;
+        private UILabel _desLabel;
+        private Dictionary<int, DailyChallengeType> _tabDic;
+        private TabBar _tabBar;
+
+        private void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+
+        public bool IsOpen(int id, bool isShowTip)
+        {
+            return default;
+        }
+
+        public override void Init(object obj = null, bool isResume = false)
+        {
+        }
+
+        public void OnAddBtnClick(GameObject go)
+        {
+        }
+
+        public void OnDisable()
+        {
+        }
+
+        public void OnEnable()
+        {
+        }
+
+        public void OnHelpBtnClick(GameObject go)
+        {
+        }
+
+        public void SetDesInfo(string title)
+        {
+        }
+
+        public void SetList()
+        {
+        }
+
+        public void SetRedPoint(Transform tagItem, DailyChallengeDefinition def)
+        {
+        }
+
+        public void SetTimesInfo()
+        {
+        }
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for the client's DamageStatisticsPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+using System.Collections.Generic;
+using Dalnoro.App.Fight;
+using Dalnoro.App.UI;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class DamageStatisticsPanel : BasePanel
+    {
+        public List<UnitFightStatistics> GetList(string tag)
+        {
+            return default;
+        }
+    }
+}

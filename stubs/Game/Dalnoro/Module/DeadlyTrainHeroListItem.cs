@@ -1,0 +1,44 @@
+// Stand-in for the client's UI component DeadlyTrainHeroListItem: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+using Dalnoro.App.Property;
+using Dalnoro.App.UI;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class DeadlyTrainHeroListItem : MonoBehaviour
+    {
+        public virtual void RefreshUI()
+        {
+        }
+
+        public virtual void RefreshFightItem(HeroInfo info)
+        {
+        }
+
+        public virtual void RefreshItemView()
+        {
+        }
+
+        public string _icon;
+        public HeroInfo Info;
+
+        public void RefreshSettingIcon()
+        {
+        }
+
+        private CommonIconHeroStar _startGroup;
+
+        public virtual void Awake()
+        {
+            InitFields();
+        }
+
+        // The prefab's parts, found by the fields' names.
+        private void InitFields()
+        {
+            _startGroup = transform.Find("startGroup").GetComponent<CommonIconHeroStar>();
+        }
+    }
+}

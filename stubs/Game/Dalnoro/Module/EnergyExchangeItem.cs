@@ -1,0 +1,22 @@
+// Stand-in for the client's UI component EnergyExchangeItem: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+using Dalnoro.App;
+using Dalnoro.Hotfix;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class EnergyExchangeItem : MonoBehaviour
+    {
+        public virtual void OnExchangeSuccess(App.EnergyExchange.EnergyExchangeType type)
+        {
+        }
+
+        public virtual void SetBtnState()
+        {
+        }
+
+        public uint Info;
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for the client's EquipSelectPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+using Dalnoro.App.UI;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class EquipSelectPanel : BasePanel
+    {
+    }
+}

@@ -1,0 +1,51 @@
+// Stand-in for the client's EquipSwitchPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+using Dalnoro.App.Property;
+using Dalnoro.App.UI;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class EquipSwitchPanel : BasePanel
+    {
+        private UIGrid _buttonGrid;
+        private GameObject _putButton;
+        private Dalnoro.App.Property.HeroInfo _heroInfo;
+        private Dalnoro.App.Property.EquipInfo _otherEquipInfo;
+        private Dalnoro.Module.EquipSwitchInfoGroup _wearEquipInfoGroup;
+        private UIGrid _grid;
+        private Dalnoro.App.Property.EquipInfo _equipInfo;
+        private Dalnoro.Module.EquipSwitchInfoGroup _otherEquipInfoGroup;
+        private GameObject _upButton;
+        private GameObject _wearBtn;
+        private UILabel _wearLabel;
+
+        public void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+
+        public override void Init(object obj = null, bool isResume = false)
+        {
+        }
+
+        public void OnDisable()
+        {
+        }
+
+        public void OnEnable()
+        {
+        }
+
+        public void OnWearClick(GameObject go)
+        {
+        }
+
+        public void RefreshPutGroup()
+        {
+        }
+
+        public void ShowWearingEquip()
+        {
+        }
+    }
+}

@@ -1,0 +1,23 @@
+// Stand-in for the client's UI component FightHeroBuffItem: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class FightHeroBuffItem : MonoBehaviour
+    {
+        private UILabel _nameLabel;
+
+        public virtual void Awake()
+        {
+            InitFields();
+        }
+
+        // The prefab's parts, found by the fields' names.
+        private void InitFields()
+        {
+            _nameLabel = transform.Find("nameLabel").GetComponent<UILabel>();
+        }
+    }
+}

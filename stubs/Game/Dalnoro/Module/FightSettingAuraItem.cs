@@ -1,0 +1,23 @@
+// Stand-in for the client's UI component FightSettingAuraItem: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+using Dalnoro.App;
+using Dalnoro.App.Property;
+using Dalnoro.Defined;
+using Dalnoro.Hotfix;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class FightSettingAuraItem : MonoBehaviour
+    {
+        public static void RefreshUI(Dalnoro.Module.ActivityNoviceShopItem source, List<Dalnoro.Defined.AuraDefinition> defList)
+        {
+        }
+
+        public static List<Dalnoro.Defined.AuraDefinition> GetNum(List<Dalnoro.App.Property.HeroInfo> unitList)
+        {
+            return default;
+        }
+    }
+}

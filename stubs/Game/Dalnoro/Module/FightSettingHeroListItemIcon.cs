@@ -1,0 +1,9 @@
+// Stand-in for the client's FightSettingHeroListItemIcon: a UI component; its parts are filled on Awake and its patched methods have plain bodies.
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class FightSettingHeroListItemIcon : MonoBehaviour
+    {
+    }
+}

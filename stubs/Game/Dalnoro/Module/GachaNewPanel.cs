@@ -1,0 +1,96 @@
+// Stand-in for the client's GachaNewPanel: the draw panel; its tabs are the GachaNewTabIconItems under it, and its patched methods have plain bodies.
+using System.Collections.Generic;
+using Dalnoro.App.Gacha;
+using Dalnoro.App.UI;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class GachaNewPanel : BasePanel
+    {
+        private byte _centerEffect;
+
+        public void Awake()
+        {
+        }
+
+        public override void Init(object obj = null, bool isResume = false)
+        {
+        }
+
+        public void OnEnable()
+        {
+        }
+
+        public void OnDisable()
+        {
+        }
+
+        public void OnClickOnce(GameObject go)
+        {
+        }
+
+        public void OnClickTen(GameObject go)
+        {
+        }
+
+        public void OnGachaHeroComplete(byte type, int times, List<GachaResultItemInfo> getList)
+        {
+        }
+
+        public void RefreshButtons()
+        {
+        }
+
+        public void OnChangeIndex(GachaNewTabIconItem nowGachaType)
+        {
+        }
+
+        public void AniStart()
+        {
+        }
+
+        public void PlayGachaEffect()
+        {
+        }
+
+        public void OnClickJumpGacha(GameObject gameObject = null)
+        {
+        }
+
+        public void EggAniFinish()
+        {
+        }
+
+        public void OnClickScoreBtn(GameObject button)
+        {
+        }
+
+        public void AddRedPoint()
+        {
+        }
+
+        // The tab of the given draw type among the panel's tabs.
+        public GachaNewTabIconItem GetItem(byte gachaType)
+        {
+            foreach (GachaNewTabIconItem item in GetComponentsInChildren<GachaNewTabIconItem>(true))
+            {
+                if (item.gachaType == gachaType)
+                {
+                    return item;
+                }
+            }
+            return null;
+        }
+
+        public void OpenCenterEffect(byte gachaType)
+        {
+            _centerEffect = gachaType;
+        }
+
+        public void CloseAllCenterEffect()
+        {
+            _centerEffect = 0;
+        }
+    }
+}

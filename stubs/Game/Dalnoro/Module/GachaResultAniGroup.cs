@@ -1,0 +1,39 @@
+// Stand-in for the client's GachaResultAniGroup: a UI component; its parts are filled on Awake and its patched methods have plain bodies.
+using System.Collections.Generic;
+using System;
+using Dalnoro.App.Gacha;
+using Dalnoro.App.Loader;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class GachaResultAniGroup : MonoBehaviour
+    {
+        private UIDynamicLoader _eggLoader;
+        private GameObject _skipBtn;
+
+        public void AniStart()
+        {
+        }
+
+        public void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+
+        public void EggAniFinish()
+        {
+        }
+
+        public void Init(List<GachaResultItemInfo> resultList)
+        {
+        }
+
+        public void OnClickSkip(GameObject go)
+        {
+        }
+
+        public static float _eggAnimTime = 1f;
+        public static Action JumpCards;
+    }
+}

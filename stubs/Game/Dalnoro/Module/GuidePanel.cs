@@ -1,0 +1,35 @@
+// Stand-in for the client's GuidePanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+using Dalnoro.App.Guide;
+using Dalnoro.App.UI;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class GuidePanel : BasePanel
+    {
+        private GuideUIParamObj _paramObj;
+        private GameObject _jumpBtn;
+        private Vector2 _pointPos;
+
+        public void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+
+        public override void Init(object obj = null, bool isResume = false)
+        {
+        }
+
+        public void OnDisable()
+        {
+        }
+
+        public void OnJumpBtnClick(GameObject go)
+        {
+        }
+
+        public void OnTimeTick()
+        {
+        }
+    }
+}

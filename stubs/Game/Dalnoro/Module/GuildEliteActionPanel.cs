@@ -1,0 +1,21 @@
+// Stand-in for the client's GuildEliteActionPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+using Dalnoro.App.UI;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class GuildEliteActionPanel : BasePanel
+    {
+        private GuildSvTargetGroup _svGroup;
+
+        private void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+
+        public bool OnSelectChanging(int index)
+        {
+            return default;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for the client's GuildHurtSelfGroup: a UI part that keeps what it is given; drawing does nothing.
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class GuildHurtSelfGroup : MonoBehaviour
+    {
+        public void RefreshUI()
+        {
+        }
+    }
+}

@@ -1,0 +1,18 @@
+// Stand-in for the client's UI component HeadImgChangeItem: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class HeadImgChangeItem : MonoBehaviour
+    {
+        public virtual void Awake()
+        {
+        }
+
+        public virtual void OnHeadUpdate(uint obj)
+        {
+        }
+    }
+}

@@ -1,0 +1,48 @@
+// Stand-in for the client's HeadImgChangePanel: the head image panel; its patched methods have plain bodies.
+using System;
+using System.Collections.Generic;
+using Dalnoro.App.Loader;
+using Dalnoro.App.Property;
+using Dalnoro.App.UI;
+using Dalnoro.App.User;
+using Dalnoro.Defined;
+using Dalnoro.Enums;
+using Dalnoro.Mount;
+using UnityEngine;
+using wxb;
+
+namespace Dalnoro.Module
+{
+    public class HeadImgChangePanel : BasePanel
+    {
+        public static uint selectId;
+
+        public void Awake()
+        {
+        }
+
+        public override void Init(object obj = null, bool isResume = false)
+        {
+        }
+
+        public void RefreshUI()
+        {
+        }
+
+        public void OnSelectIndexChanged(int index)
+        {
+        }
+
+        public void ToUse()
+        {
+        }
+
+        public void OnEnable()
+        {
+        }
+
+        public void OnDisable()
+        {
+        }
+    }
+}

@@ -1,0 +1,29 @@
+// Stand-in for the client's HeroAdvancedUpResultItem: a UI component; its parts are filled on Awake and its patched methods have plain bodies.
+using Dalnoro.Defined;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class HeroAdvancedUpResultItem : MonoBehaviour
+    {
+        private SkillDefinition _skillDef;
+        private UILabel _levelLabel;
+
+        public void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+
+        public void Init(SkillDefinition skillDef, int size)
+        {
+        }
+
+        public void OnDisable()
+        {
+        }
+
+        public void RefreshUI(int size)
+        {
+        }
+    }
+}

@@ -1,0 +1,18 @@
+// Stand-in for the client's HeroDegreeGroup: holds the fields the hot-fix reads.
+using UnityEngine;
+using Dalnoro.App.Property;
+
+namespace Dalnoro.Module
+{
+    public class HeroDegreeGroup : MonoBehaviour
+    {
+        public void Awake()
+        { }
+        public void Init(HeroInfo heroInfo, bool isTweenOver= true)
+        { }
+        public void OnDisable()
+        { }
+        public void OnEnable()
+        { }
+    }
+}

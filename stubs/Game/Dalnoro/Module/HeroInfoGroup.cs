@@ -1,0 +1,39 @@
+// Stand-in for the client's HeroInfoGroup: holds the fields the hot-fix reads.
+using System.Collections.Generic;
+using Dalnoro.App.Property;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class HeroInfoGroup : MonoBehaviour
+    {
+        public void Init(HeroInfo heroInfo, bool isTweenOver= true)
+        { }
+        public void OnDisable()
+        { }
+        public void OnEnable()
+        { }
+        public void OnLevelUpLongPress(GameObject go, bool state)
+        { }
+        public void OnOpenAttrClick(GameObject go)
+        { }
+        public void RefreshAdvancedUp()
+        { }
+        public void RefreshHeroInfo(bool isLevelUp)
+        { }
+        public void RefreshLevelUp(bool isLevelUp)
+        { }
+        public void RefreshSkill()
+        { }
+        private void Refresh()
+        { }
+        private AdvancedComponent _advancedComponent;
+        private GameObject _advancedUpButton;
+        private List<NumberAddLabel> _attAddList = new List<NumberAddLabel>();
+        private List<UILabel> _attributeLabelList = new List<UILabel>();
+        private NumberAddLabel _fightLabel;
+        private HeroInfo _heroInfo;
+        private GameObject _levelUp;
+        private List<HeroSkillItemShow> _skillList = new List<HeroSkillItemShow>();
+    }
+}

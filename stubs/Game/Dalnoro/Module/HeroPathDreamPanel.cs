@@ -1,0 +1,28 @@
+// Stand-in for the client's HeroPathDreamPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+using Dalnoro.App.UI;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class HeroPathDreamPanel : BasePanel
+    {
+        private HeroPathDreamRankPanel _rankPanel;
+
+        private void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+
+        public void OnDisable()
+        {
+        }
+
+        public void OnEnable()
+        {
+        }
+
+        public void OnItemClick(UnityEngine.GameObject go)
+        {
+        }
+    }
+}

@@ -1,0 +1,20 @@
+// Stand-in for the client's HeroPathRoadSubPanel: a UI component; its parts are filled on Awake and its patched methods have plain bodies.
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class HeroPathRoadSubPanel : MonoBehaviour
+    {
+        public void Awake()
+        {
+        }
+
+        public void RefreshUI()
+        {
+        }
+
+        public void ShowPath()
+        {
+        }
+    }
+}

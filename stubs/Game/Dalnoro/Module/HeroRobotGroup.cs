@@ -1,0 +1,18 @@
+// Stand-in for the client's HeroRobotGroup: holds the fields the hot-fix reads.
+using UnityEngine;
+using Dalnoro.App.Property;
+
+namespace Dalnoro.Module
+{
+    public class HeroRobotGroup : MonoBehaviour
+    {
+        public void Awake()
+        { }
+        public void Init(HeroInfo heroInfo)
+        { }
+        public void OnDisable()
+        { }
+        public void OnEnable()
+        { }
+    }
+}

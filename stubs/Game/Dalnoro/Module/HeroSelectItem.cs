@@ -1,0 +1,41 @@
+// Stand-in for the client's UI component HeroSelectItem: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+using Dalnoro.App;
+using Dalnoro.App.Property;
+using Dalnoro.App.UI;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class HeroSelectItem : MonoBehaviour
+    {
+        public virtual void Init(Dalnoro.Module.HeroSelectItemInfo info)
+        {
+        }
+
+        public virtual void RefreshUI()
+        {
+        }
+
+        public virtual void CheckLock()
+        {
+        }
+
+        public uint dataIndex;
+        public uint Info;
+
+        private CommonIcon _icon;
+
+        public virtual void Awake()
+        {
+            InitFields();
+        }
+
+        // The prefab's parts, found by the fields' names.
+        private void InitFields()
+        {
+            _icon = transform.Find("icon").GetComponent<CommonIcon>();
+        }
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for the client's UI component HeroShowItem: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class HeroShowItem : MonoBehaviour
+    {
+        public virtual void Awake()
+        {
+        }
+
+        public uint Info;
+    }
+}

@@ -1,0 +1,127 @@
+// Stand-in for the client's HotfixItem component: hosts the hot-fix class named by hotfixName and forwards Unity's messages to it.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using Dalnoro.Hotfix;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class HotfixItem : MonoBehaviour
+    {
+        private static Dictionary<string, Type> s_Types;
+
+        public string hotfixName;
+        public IGameHotFixItemInterface panel;
+
+        // The loaded hot-fix classes (IGameHotFixItemInterface subclasses) by their type name.
+        internal static Type FindHotfixType(string name)
+        {
+            if (s_Types == null)
+            {
+                s_Types = new Dictionary<string, Type>();
+                foreach (Assembly asm in AppDomain.CurrentDomain.GetAssemblies())
+                {
+                    Type[] types;
+                    try
+                    {
+                        types = asm.GetTypes();
+                    }
+                    catch (ReflectionTypeLoadException e)
+                    {
+                        types = Array.FindAll(e.Types, t => t != null);
+                    }
+                    foreach (Type t in types)
+                    {
+                        if (!t.IsAbstract && typeof(IGameHotFixItemInterface).IsAssignableFrom(t) && !s_Types.ContainsKey(t.Name))
+                        {
+                            s_Types[t.Name] = t;
+                        }
+                    }
+                }
+            }
+            Type found;
+            return name != null && s_Types.TryGetValue(name, out found) ? found : null;
+        }
+
+        public void InitWithHotfixName(string name)
+        {
+            hotfixName = name;
+            InitAwake();
+        }
+
+        public void InitAwake()
+        {
+            if (panel != null)
+            {
+                return;
+            }
+            Type type = FindHotfixType(hotfixName);
+            if (type == null)
+            {
+                Debug.LogError("HotfixItem: no hot-fix class named " + hotfixName);
+                return;
+            }
+            Bind((IGameHotFixItemInterface)Activator.CreateInstance(type));
+        }
+
+        internal void Bind(IGameHotFixItemInterface item)
+        {
+            panel = item;
+            Attach(this, item);
+        }
+
+        // Gives a hot-fix instance its host's object and runs its Awake (and OnEnable when the host is enabled).
+        internal static void Attach(MonoBehaviour host, IGameHotFixItemInterface item)
+        {
+            item.gameObject = host.gameObject;
+            item.transform = host.transform;
+            item.panel = host;
+            item.Awake();
+            if (host.isActiveAndEnabled)
+            {
+                item.OnEnable();
+            }
+        }
+
+        private void Awake()
+        {
+            if (!string.IsNullOrEmpty(hotfixName))
+            {
+                InitAwake();
+            }
+        }
+
+        private void OnEnable()
+        {
+            if (panel != null)
+            {
+                panel.OnEnable();
+            }
+        }
+
+        private void Start()
+        {
+            if (panel != null)
+            {
+                panel.Start();
+            }
+        }
+
+        private void OnDisable()
+        {
+            if (panel != null)
+            {
+                panel.OnDisable();
+            }
+        }
+
+        private void OnDestroy()
+        {
+            if (panel != null)
+            {
+                panel.OnDestory();
+            }
+        }
+    }
+}

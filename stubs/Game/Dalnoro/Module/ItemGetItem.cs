@@ -1,0 +1,32 @@
+// Stand-in for the client's UI component ItemGetItem: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+using Dalnoro.App.Property;
+using Dalnoro.App.UI;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class ItemGetItem : MonoBehaviour
+    {
+        public virtual void PlayTweenAlpha(float delay)
+        {
+        }
+
+        public virtual void OnFinished()
+        {
+        }
+
+        public virtual void OnDisable()
+        {
+        }
+
+        public virtual void RefreshUI()
+        {
+        }
+
+        public CommonIcon icon;
+        public ItemGetInfo Info;
+        public uint nameLabel;
+    }
+}

@@ -1,0 +1,34 @@
+// Stand-in for the client's LabPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+using Dalnoro.App.Lab;
+using Dalnoro.App.UI;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class LabPanel : BasePanel
+    {
+        private UILabel _refreshPriceLabel;
+        private LabPanelList _labPanelList;
+
+        public void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+
+        public void OnCommonTicketUseBtnClick(GameObject go)
+        {
+        }
+
+        public void OnHighTicketUseBtnBtnClick(GameObject go)
+        {
+        }
+
+        public void OnRefreshEvent()
+        {
+        }
+
+        public void SetLabListInfo(uint uid, LabItemInfo obj)
+        {
+        }
+    }
+}

@@ -1,0 +1,39 @@
+// Stand-in for the client's LabTaskInfoPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+using Dalnoro.App.Lab;
+using Dalnoro.App.UI;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class LabTaskInfoPanel : BasePanel
+    {
+        private LabItemInfo _info;
+        private GameObject _selectedObj;
+
+        private void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+
+        public override void Init(object obj = null, bool isResume = false)
+        {
+        }
+
+        public override void OnClose(GameObject button = null)
+        {
+            base.OnClose(button);
+        }
+
+        public void OnHeroEmptyBtnClick(GameObject go)
+        {
+        }
+
+        private void SetConditionInfo()
+        {
+        }
+
+        private void SetStartBtnState()
+        {
+        }
+    }
+}

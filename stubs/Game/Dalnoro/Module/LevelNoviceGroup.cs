@@ -1,0 +1,14 @@
+// Stand-in for the client's LevelNoviceGroup: holds the fields the hot-fix reads.
+using UnityEngine;
+using Dalnoro.App.UI;
+
+namespace Dalnoro.Module
+{
+    public class LevelNoviceGroup : MonoBehaviour
+    {
+        public void RefreshTaskItemList()
+        { }
+        public static void Awake(SevenGroup source)
+        { }
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-in for the client's online-time reward bar: the activity it counts for; nothing is drawn.
+using Dalnoro.App.Activity;
+using Dalnoro.Defined;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class OnlineTimeBar : MonoBehaviour
+    {
+        public ActivityInfo activityInfo;
+        public ActivityDefinition onlineDef;
+
+        public void RefreshIcon()
+        {
+        }
+    }
+}

@@ -1,0 +1,45 @@
+// Stand-in for the client's UI component PayRewardsItem: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+using Dalnoro.App.UI;
+using Dalnoro.Defined;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class PayRewardsItem : MonoBehaviour
+    {
+        public uint Info;
+
+        private void NeedToShowSubscripeWindow(object p1)
+        {
+        }
+
+        private AwardDefinition _awardDef;
+
+        private UILabel _expNumLabel;
+
+        private UILabel _expireLabel;
+
+        private GameObject _firstIcon;
+
+        private IconLoad _mainIcon;
+
+        private GameObject _pjrchaseObj;
+
+        public virtual void Awake()
+        {
+            InitFields();
+        }
+
+        // The prefab's parts, found by the fields' names.
+        private void InitFields()
+        {
+            _expNumLabel = transform.Find("expNumLabel").GetComponent<UILabel>();
+            _expireLabel = transform.Find("expireLabel").GetComponent<UILabel>();
+            _firstIcon = transform.Find("firstIcon").gameObject;
+            _mainIcon = transform.Find("mainIcon").GetComponent<IconLoad>();
+            _pjrchaseObj = transform.Find("pjrchaseObj").gameObject;
+        }
+    }
+}

@@ -1,0 +1,41 @@
+// Stand-in for the client's UI component PetPositionItem: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class PetPositionItem : MonoBehaviour
+    {
+        public virtual void RefreshUIWithPetInfo()
+        {
+        }
+
+        public virtual void InitWithParams(uint unitId, float scale = 100f, uint suitModelId = 0, uint level = 0)
+        {
+        }
+
+        public uint petInfo;
+
+        private bool _hasUnit;
+
+        private UILabel _levelLabel;
+
+        private UIPetModelView _model;
+
+        private UILabel _nameLabel;
+
+        public virtual void Awake()
+        {
+            InitFields();
+        }
+
+        // The prefab's parts, found by the fields' names.
+        private void InitFields()
+        {
+            _levelLabel = transform.Find("levelLabel").GetComponent<UILabel>();
+            _model = transform.Find("model").GetComponent<UIPetModelView>();
+            _nameLabel = transform.Find("nameLabel").GetComponent<UILabel>();
+        }
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for the client's ResourcesToolBar: a UI component; its parts are filled on Awake and its patched methods have plain bodies.
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class ResourcesToolBar : MonoBehaviour
+    {
+        public void Init(ResourcesToolBarInfo info)
+        {
+        }
+    }
+}

@@ -1,0 +1,31 @@
+// Stand-in for the client's RightToolTextureList: a UI component; its parts are filled on Awake and its patched methods have plain bodies.
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class RightToolTextureList : MonoBehaviour
+    {
+        private UIScrollView _imgSv;
+
+        private void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+
+        public void DragFinished()
+        {
+        }
+
+        public void OnDragStarted()
+        {
+        }
+
+        private void OnDisable()
+        {
+        }
+
+        private void OnEnable()
+        {
+        }
+    }
+}

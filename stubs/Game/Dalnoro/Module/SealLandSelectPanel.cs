@@ -1,0 +1,87 @@
+// Stand-in for the client's SealLandSelectPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+using System.Collections.Generic;
+using Dalnoro.App.Loader;
+using Dalnoro.App.UI;
+using Dalnoro.Defined;
+using Dalnoro.Mount;
+using Dalnoro.UI;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class SealLandSelectPanel : BasePanel
+    {
+        private List<GeneCreateGroupItem> _itemList;
+        private List<GeneCreateGroupData> _itemData;
+        private Animator _animator;
+        private AwardExchangeInfo _fightInfo;
+        private TabBar _tabBar;
+        private GameObject _fightButton;
+        private byte _selectCamp;
+        private PrefabMount _prefabMount;
+        private UIDynamicLoader _uIDynamic;
+        private GameObject _closeButton;
+        private GameObject _helpButton;
+        private UILabel _fightLabel;
+        private UILabel _sweepLabel;
+        private GameObject _fightAddButton;
+        private GameObject _sweepAddButton;
+        private ItemIconLoad _fightIcon;
+        private ItemIconLoad _sweepIcon;
+        private ItemSelector _lightSelector;
+        private GameObject _move;
+        private GameObject _rightButton;
+        private GameObject _leftButton;
+        private GameObject _shopButton;
+        private SealLandPanel _sealLandPanel;
+
+        public void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+
+        public override void Init(object obj = null, bool isResume = false)
+        {
+        }
+
+        public void OnCloseBack()
+        {
+        }
+
+        public void OnDisable()
+        {
+        }
+
+        public void OnFightClick(GameObject go)
+        {
+        }
+
+        public void OnLeftButton(GameObject go)
+        {
+        }
+
+        public void OnRightButton(GameObject go)
+        {
+        }
+
+        public void OnSelectChanged(int index)
+        {
+        }
+
+        public void OnSweepAddClick(GameObject go)
+        {
+        }
+
+        public void RefreshTims()
+        {
+        }
+
+        private void BaseAwake()
+        {
+        }
+
+        private void InitTween(bool arg0)
+        {
+        }
+    }
+}

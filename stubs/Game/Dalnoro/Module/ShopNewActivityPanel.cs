@@ -1,0 +1,20 @@
+// Stand-in for the client's ShopNewActivityPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+using Dalnoro.App.UI;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class ShopNewActivityPanel : BasePanel
+    {
+        public void OnDisable()
+        {
+        }
+
+        public void OnEnable()
+        {
+        }
+
+        public GameObject ShopNewLine;
+        public GameObject ShopNewActivityItem;
+    }
+}

@@ -1,0 +1,65 @@
+// Stand-in for the client's ShopNewPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+using System.Collections.Generic;
+using Dalnoro.App.Activity;
+using Dalnoro.App.UI;
+using Dalnoro.Enums;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class ShopNewPanel : BaseAdaptiveMaskPanel
+    {
+        private GameObject _resBar;
+        private List<ShopNewTypeItem> _itemList;
+        private UIGrid _subGrid;
+        private byte _subType;
+        private GameObject ShopNewTypeItem;
+        private ShopNewTypeItem _selectItem;
+        private ShopNewActivityPanel _shopNewActivityPanel;
+        private ShopNewSubPanel _shopNewSubPanel;
+        private Dictionary<ShopType, List<ActivityInfo>> _activityShopDict;
+        private TabBar _typeBar;
+        private UIGrid _typeGrid;
+
+        public void AddBar(params uint[] ids)
+        {
+        }
+
+        public void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+
+        public override void Init(object obj = null, bool isResume = false)
+        {
+        }
+
+        public void OnDisable()
+        {
+        }
+
+        public void OnEnable()
+        {
+        }
+
+        public void OnSelectChanged(int index)
+        {
+        }
+
+        public void OnTextClick(UnityEngine.GameObject go)
+        {
+        }
+
+        public void RefreshActivityList()
+        {
+        }
+
+        public void SelectItem(ShopNewTypeItem item)
+        {
+        }
+
+        private void OnItemClick()
+        {
+        }
+    }
+}

@@ -1,0 +1,30 @@
+// Stand-in for the client's ShopNewSubPanel: a UI component; its parts are filled on Awake and its patched methods have plain bodies.
+using Dalnoro.Defined;
+using Dalnoro.Enums;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class ShopNewSubPanel : MonoBehaviour
+    {
+        private UILabel _leftTimeLabel;
+
+        private void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+
+        public void Init(ShopType shopType)
+        {
+        }
+
+        public void RefreshRefTime()
+        {
+        }
+
+        public GameObject ShopNewLine;
+        public GameObject ShopNewItem;
+
+        public ShopTypeDefinition typeDef;
+    }
+}

@@ -1,0 +1,24 @@
+// Stand-in for the client's SkillTipsSkin: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+using Dalnoro.App.UI;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class SkillTipsSkin : BaseTipsSkin
+    {
+        private UIWidget _bg;
+
+        public void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+
+        public override void Init(object obj = null, bool isResume = false)
+        {
+        }
+
+        private void BaseAwake()
+        {
+        }
+    }
+}

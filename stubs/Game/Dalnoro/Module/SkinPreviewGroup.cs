@@ -1,0 +1,13 @@
+// Stand-in for the client's SkinPreviewGroup: holds the fields the hot-fix reads.
+using System;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class SkinPreviewGroup : MonoBehaviour
+    {
+        public void OnPayClick(GameObject go)
+        { }
+        private DateTime _lastPayTime;
+    }
+}

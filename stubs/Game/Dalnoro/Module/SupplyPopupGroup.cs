@@ -1,0 +1,28 @@
+// Stand-in for the client's supply popup group: the supply item it shows; nothing is drawn.
+using Dalnoro.App.Activity;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class SupplyPopupGroup : MonoBehaviour
+    {
+        public ActivitySupplyDataItem data;
+
+        private void Awake()
+        {
+        }
+
+        private void Init(ActivitySupplyDataItem obj)
+        {
+            data = obj;
+        }
+
+        private void OnEnable()
+        {
+        }
+
+        private void OnDisable()
+        {
+        }
+    }
+}

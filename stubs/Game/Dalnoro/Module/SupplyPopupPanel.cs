@@ -1,0 +1,30 @@
+// Stand-in for the client's SupplyPopupPanel: the supply pop-up panel; its patched methods have plain bodies.
+using System;
+using System.Collections.Generic;
+using Dalnoro.App.Activity;
+using Dalnoro.App.UI;
+using Dalnoro.Mount;
+using UnityEngine;
+using wxb;
+
+namespace Dalnoro.Module
+{
+    public class SupplyPopupPanel : BasePanel
+    {
+        public void Awake()
+        {
+        }
+
+        public override void Init(object obj = null, bool isResume = false)
+        {
+        }
+
+        public void OnEnable()
+        {
+        }
+
+        public void OnDisable()
+        {
+        }
+    }
+}

@@ -1,0 +1,41 @@
+// Stand-in for the client's TaskPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+using Dalnoro.App.UI;
+using Dalnoro.Mount;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class TaskPanel : BaseAdaptiveMaskPanel
+    {
+        private PrefabMount _prefabMount;
+        private TabBar _tab;
+        private TaskSubPanel _welk;
+        private TaskDailySubPanel _daily;
+        private TaskSubPanel _achieve;
+
+        public void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+
+        public override void Init(object obj = null, bool isResume = false)
+        {
+        }
+
+        public void InitNotify()
+        {
+        }
+
+        public void OnDisable()
+        {
+        }
+
+        public void OnEnable()
+        {
+        }
+
+        public void OnSelectChanged(int index)
+        {
+        }
+    }
+}

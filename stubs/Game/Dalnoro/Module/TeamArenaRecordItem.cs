@@ -1,0 +1,16 @@
+// Stand-in for the client's UI component TeamArenaRecordItem: kept to what the hot-fix uses.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class TeamArenaRecordItem : MonoBehaviour
+    {
+        public virtual void RefreshUI()
+        {
+        }
+
+        public uint Info;
+    }
+}

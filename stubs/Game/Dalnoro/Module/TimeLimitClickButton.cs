@@ -1,0 +1,10 @@
+// Stand-in for the client's TimeLimitClickButton: a UI component; its parts are filled on Awake and its patched methods have plain bodies.
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class TimeLimitClickButton : MonoBehaviour
+    {
+        public float duration = 1f;
+    }
+}

@@ -1,0 +1,47 @@
+// Stand-in for the client's ToolActivityButtons: the main screen's activity buttons; its patched methods have plain bodies.
+using System;
+using System.Collections.Generic;
+using Dalnoro.App.Activity;
+using Dalnoro.App.Notify;
+using Dalnoro.App.TimeDate;
+using Dalnoro.App.UI;
+using Dalnoro.App.User;
+using Dalnoro.App.Version;
+using Dalnoro.Enums;
+using Dalnoro.Mount;
+using UnityEngine;
+using wxb;
+
+namespace Dalnoro.Module
+{
+    public class ToolActivityButtons : MonoBehaviour
+    {
+        public void Awake()
+        {
+        }
+
+        public void Init()
+        {
+        }
+
+        public void RefreshGrid()
+        {
+        }
+
+        public void OnEnable()
+        {
+        }
+
+        public void OnDisable()
+        {
+        }
+
+        public void ClickButton(Dalnoro.Module.ToolActivityButtonsInfo info)
+        {
+        }
+
+        public void RefreshActivity(Dalnoro.Module.ToolActivityButtonsInfo info)
+        {
+        }
+    }
+}

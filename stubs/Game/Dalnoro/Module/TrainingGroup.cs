@@ -1,0 +1,14 @@
+// Stand-in for the client's TrainingGroup: holds the fields the hot-fix reads.
+using UnityEngine;
+using Dalnoro.App.UI;
+
+namespace Dalnoro.Module
+{
+    public class TrainingGroup : MonoBehaviour
+    {
+        public static void Awake(SevenGroup source)
+        { }
+        public static void RefreshTaskItemList(LevelNoviceGroup source)
+        { }
+    }
+}

@@ -1,0 +1,32 @@
+// Stand-in for the client's UserOtherInfoPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+using Dalnoro.App.UI;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class UserOtherInfoPanel : BaseAdaptiveMaskPanel
+    {
+        private FriendInfoFormationGroup _formationGroup;
+
+        public void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+
+        public override void Init(object obj = null, bool isResume = false)
+        {
+        }
+
+        public void OnDisable()
+        {
+        }
+
+        public void OnEnable()
+        {
+        }
+
+        private void BaseAwake()
+        {
+        }
+    }
+}

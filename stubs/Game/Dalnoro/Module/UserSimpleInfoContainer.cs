@@ -1,0 +1,14 @@
+// Stand-in for the client's UserSimpleInfoContainer: holds the fields the hot-fix reads.
+using UnityEngine;
+using System.Collections.Generic;
+
+namespace Dalnoro.Module
+{
+    public class UserSimpleInfoContainer : MonoBehaviour
+    {
+        public void Awake()
+        { }
+        public void OnEnable()
+        { }
+    }
+}

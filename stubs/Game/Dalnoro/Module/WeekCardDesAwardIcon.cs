@@ -1,0 +1,20 @@
+// Stand-in for the client's WeekCardDesAwardIcon: a UI component; its parts are filled on Awake and its patched methods have plain bodies.
+using Dalnoro.Defined;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class WeekCardDesAwardIcon : MonoBehaviour
+    {
+        private UILabel _numLabel;
+
+        private void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+
+        public void Init(AwardInfoDefinition def)
+        {
+        }
+    }
+}

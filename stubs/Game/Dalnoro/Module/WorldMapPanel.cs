@@ -1,0 +1,20 @@
+// Stand-in for the client's WorldMapPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+using Dalnoro.App.UI;
+using UnityEngine;
+
+namespace Dalnoro.Module
+{
+    public class WorldMapPanel : BasePanel
+    {
+        private WorldMapTabList _mapTabList;
+
+        private void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+
+        public override void Init(object obj = null, bool isResume = false)
+        {
+        }
+    }
+}

@@ -1,0 +1,20 @@
+// Stand-in for the client's jump definitions: the "go to" entries it was given, by id.
+using System.Collections.Generic;
+using Dalnoro.Defined;
+
+public class PanelGoToDefined
+{
+    private static PanelGoToDefined _instance;
+
+    public readonly List<PanelGoToDefinition> list = new List<PanelGoToDefinition>();
+
+    public static PanelGoToDefined GetInstance()
+    {
+        return _instance ?? (_instance = new PanelGoToDefined());
+    }
+
+    public PanelGoToDefinition GetDefinition(long id)
+    {
+        return list.Find(d => d.id == id);
+    }
+}

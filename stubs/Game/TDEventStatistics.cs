@@ -1,0 +1,21 @@
+// Stand-in for the client's event statistics: the hooks the hot-fix calls; nothing is reported.
+public static class TDEventStatistics
+{
+    public static byte ClickPayPanelType;
+
+    public static void MainScene_SupportRecruit()
+    {
+    }
+
+    public static void MainScene_GeneralRecruit()
+    {
+    }
+
+    public static void MainScene_AdvancedRecruit()
+    {
+    }
+
+    public static void NewUser_EnterGame()
+    {
+    }
+}

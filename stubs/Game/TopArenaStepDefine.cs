@@ -1,0 +1,6 @@
+// Stand-in for the client's TopArenaStepDefine enum: the members the hot-fix names.
+public enum TopArenaStepDefine
+{
+    ContestScore,
+    ChampionsLeague
+}

@@ -1,0 +1,57 @@
+// Stand-in helper for the client's prefab wiring: fills a view's unset widget fields as its prefab would.
+using System.Collections;
+using System.Reflection;
+using System;
+using UnityEngine;
+
+internal static class ViewParts
+{
+    // Each null field of the view's own class that holds a GameObject or a component gets a child named after it;
+    // a null list or dictionary gets an empty one. Data fields stay as they are.
+    public static void Fill(Component view)
+    {
+        const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        foreach (FieldInfo field in view.GetType().GetFields(flags))
+        {
+            if (field.GetValue(view) != null)
+            {
+                continue;
+            }
+            Type type = field.FieldType;
+            object value = null;
+            if (type == typeof(GameObject))
+            {
+                value = Child(view, field.Name);
+            }
+            else if (type == typeof(Transform))
+            {
+                value = Child(view, field.Name).transform;
+            }
+            else if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
+            {
+                GameObject go = Child(view, field.Name);
+                value = go.GetComponent(type) ?? go.AddComponent(type);
+            }
+            else if (typeof(ICollection).IsAssignableFrom(type) && !type.IsAbstract && !type.IsArray && type.GetConstructor(Type.EmptyTypes) != null)
+            {
+                value = Activator.CreateInstance(type);
+            }
+            if (value != null)
+            {
+                field.SetValue(view, value);
+            }
+        }
+    }
+
+    private static GameObject Child(Component view, string name)
+    {
+        Transform found = view.transform.Find(name);
+        if (found != null)
+        {
+            return found.gameObject;
+        }
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(view.transform, false);
+        return go;
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for UnityEngine.Screen: the window size, kept as set (1280x720 until SetResolution).
+namespace UnityEngine
+{
+    public static class Screen
+    {
+        public static int width { get; private set; } = 1280;
+
+        public static int height { get; private set; } = 720;
+
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            Screen.width = width;
+            Screen.height = height;
+        }
+    }
+}

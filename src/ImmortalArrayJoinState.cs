@@ -3,8 +3,6 @@ using Dalnoro;
 using wxb;
 using Dalnoro.Mount;
 using Dalnoro.Module;
-using Dalnoro.Notify;
-using Dalnoro.GameData.Net.Game;
 
 /// <summary>
 /// Join states for ImmortalArray stored as plain ints.

@@ -1,19 +1,11 @@
 using Qingame.Sproto;
-using Dalnoro.App.Developer;
-using Dalnoro.App.Message;
 using Dalnoro.Defined;
-using Dalnoro.Utility;
 using Dalnoro.App.Item;
-using Dalnoro.App.Message.Sproto;
 using Dalnoro.App.Net;
 using UnityEngine;
 using Dalnoro.App.UI;
 using Dalnoro.App.Effect;
 using Dalnoro.App.Property;
-using Dalnoro.App.Player;
-using Dalnoro.App.Scene3d;
-using Dalnoro.App.Tutorial;
-using Dalnoro.App.Accessories;
 
 namespace Dalnoro.App
 {

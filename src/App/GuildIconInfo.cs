@@ -1,5 +1,4 @@
 using Qingame.Sproto;
-using Dalnoro.App.Networking;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;

@@ -1,6 +1,5 @@
 using System;
 using Qingame.Sproto;
-using Dalnoro.App.Networking;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 namespace Dalnoro.App

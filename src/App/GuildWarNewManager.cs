@@ -6,7 +6,6 @@ using Qingame.Utils;
 using UnityEngine;
 using Dalnoro.App.Arena;
 using Dalnoro.App.Award;
-using Dalnoro.App.Carnival;
 using Dalnoro.App.Duplicate;
 using Dalnoro.App.Fight;
 using Dalnoro.App.Guild;
@@ -21,7 +20,6 @@ using Dalnoro.App.Utils;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.Hotfix.Global;
 using Dalnoro.App;
 using wxb;
 

@@ -4,24 +4,16 @@ using System.Collections.Generic;
 using System;
 using UnityEngine;
 using Dalnoro.App;
-using Dalnoro.App.Common;
-using Dalnoro.App.Deco;
 using Dalnoro.App.Fight;
 using Dalnoro.App.Item;
 using Dalnoro.App.Net;
 using Dalnoro.App.Property;
 using Dalnoro.App.User;
-using Dalnoro.App.Utility;
 using Dalnoro.Defined;
-using Dalnoro.StdLib;
-using Dalnoro.World;
-using Dalnoro.View;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Qingame.Utils;
 using Dalnoro.App.TimeDate;
-using Dalnoro.App.Cliops;
-using Dalnoro.App.Cliops.Container;
 using Dalnoro.Module;
 
 namespace Dalnoro.App

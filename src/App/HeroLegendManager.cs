@@ -1346,7 +1346,7 @@ namespace Dalnoro.App
             helpHeroData.friendHeroInfo.Clear();
             Action<SpRpcResult> suc = delegate (SpRpcResult r)
             {
-                Dalnoro.Utils.LogUtil.TransformNetMesage(r.Data, "拉取好友英雄");
+                Qingame.Utils.LogUtil.TransformNetMesage(r.Data, "拉取好友英雄");
                 // The response itself is the list of friend entries.
                 var children = r.Data.ToArray();
                 if (children != null)

@@ -4,21 +4,15 @@ using Qingame.Sproto;
 using Qingame.Utils;
 using Qingame.Utils.Pool;
 using UnityEngine;
-using UnityEngine.AI;
 using Dalnoro.App.Net;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.App.Unit;
 using Dalnoro.App.Util;
-using Dalnoro.Congifs;
-using Dalnoro.Controllers;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.Unity;
 using Dalnoro.Utils;
-using Dalnoro.Utils.Loader;
-using Dalnoro.Utils.Timer;
 
 namespace Dalnoro.App
 {

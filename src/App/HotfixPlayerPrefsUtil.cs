@@ -1,25 +1,13 @@
-using DG.Tweening;
-using Google.Protobuf.Collections;
 using Qingame;
-using Qingame.Proto;
-using Qingame.Proto.Cfg;
 using Qingame.Utils;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
-using UnityEngine.EventSystems;
-using UnityEngine.UI;
-using Dalnoro.App.Canvas;
-using Dalnoro.App.Dlg;
-using Dalnoro.App.Fighting;
-using Dalnoro.App.Fighting.Input;
 using Dalnoro.App.Prefs;
-using Dalnoro.App.Resource;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.User;
-using Dalnoro.App.Ware;
 
 namespace Dalnoro.App
 {

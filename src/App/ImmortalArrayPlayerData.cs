@@ -3,24 +3,15 @@ using System.Collections.Generic;
 using System;
 using UnityEngine;
 using Dalnoro.App;
-using Dalnoro.App.Common;
-using Dalnoro.App.Deco;
 using Dalnoro.App.Fight;
 using Dalnoro.App.Item;
 using Dalnoro.App.Net;
 using Dalnoro.App.Property;
 using Dalnoro.App.User;
-using Dalnoro.App.Utility;
 using Dalnoro.Defined;
-using Dalnoro.StdLib;
-using Dalnoro.World;
-using Dalnoro.View;
-using Dalnoro.Tools;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.App.TimeDate;
-using Dalnoro.App.Cliops;
-using Dalnoro.App.Cliops.Container;
 
 namespace Dalnoro.App
 {

@@ -1,10 +1,7 @@
 using Qingame.Sproto;
 using System;
 using System.Collections.Generic;
-using Dalnoro.App.Accessories;
 using Dalnoro.App.Guild;
-using Dalnoro.App.Hero;
-using Dalnoro.App.Message.Sproto;
 using Dalnoro.App.Net;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;

@@ -1,16 +1,12 @@
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Award;
-using Dalnoro.App.Booth;
-using Dalnoro.App.Elite;
 using Dalnoro.App.Property;
-using Dalnoro.App.Record;
 using Dalnoro.App.Report;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.Utility.Logger;
 
 namespace Dalnoro.App
 {

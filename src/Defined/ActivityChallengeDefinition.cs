@@ -1,7 +1,5 @@
 using Qingame.Utils;
-using ClientDataModel;
 using Dalnoro;
-using Dalnoro.Def;
 
 namespace Dalnoro.Defined
 {

@@ -1,5 +1,4 @@
 using Qingame.Utils;
-using Dalnoro.Def;
 
 namespace Dalnoro.Defined
 {

@@ -1,6 +1,5 @@
 using System;
 using Qingame.Utils;
-using Dalnoro.Def;
 
 namespace Dalnoro.Defined
 {

@@ -1,7 +1,6 @@
 using Qingame.Utils;
 using Dalnoro;
 using Dalnoro.Module;
-using Dalnoro.Def;
 
 namespace Dalnoro.Defined
 {

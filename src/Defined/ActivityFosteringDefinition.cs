@@ -1,6 +1,5 @@
 using UnityEngine;
 using Qingame.Utils;
-using ClientDataModel;
 
 namespace Dalnoro.Defined
 {

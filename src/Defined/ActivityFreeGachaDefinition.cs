@@ -1,5 +1,4 @@
 using Qingame.Utils;
-using ClientDataModel;
 
 namespace Dalnoro.Defined
 {

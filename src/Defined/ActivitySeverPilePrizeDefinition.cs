@@ -1,4 +1,3 @@
-using LitJson;
 using Qingame.Utils;
 namespace Dalnoro.Defined
 {

@@ -1,8 +1,6 @@
 using Qingame.Utils;
 using System.Collections.Generic;
-using UnityComponent.Serialize;
 using Dalnoro.App.User;
-using Dalnoro.Sender;
 
 namespace Dalnoro.Defined
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Dalnoro.App.User;
 using Qingame.Utils;
-using UnityComponent.Serialize;
 
 namespace Dalnoro.Defined
 {

@@ -1,11 +1,6 @@
 using System.Collections.Generic;
-using Dalnoro.App.ActivityShop;
-using Dalnoro.App.Util.Data;
 using Dalnoro.Defined;
-using Dalnoro.Logic.Common;
 using Dalnoro.Utils;
-using Qingame.ExcelData;
-using Dalnoro.App.ServerData;
 using Dalnoro.App.TimeDate;
 using Dalnoro.Enums;
 using Hotfix.src.ScriptAssets.Defined;

@@ -1,11 +1,8 @@
 using Qingame.Utils;
 using Dalnoro.Defined;
 using wxb;
-using Base.Common;
 using UnityEngine;
-using Dalnoro.App.Base;
 using Dalnoro.App.Utils;
-using Dalnoro.Biz;
 
 namespace Dalnoro.Hotfix
 {

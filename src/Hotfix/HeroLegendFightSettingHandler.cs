@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.App;
 using Dalnoro.App.Fight;
-using Dalnoro.App.FStage;
 using Dalnoro.App.Pet;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;

@@ -1,12 +1,8 @@
 using wxb;
-using Dalnoro.Common;
 using Dalnoro.App.UI;
 using Dalnoro.App.Cache;
-using Dalnoro.Attributes;
-using Dalnoro.Client.Utility;
 using Dalnoro.Defined;
 using Dalnoro.Module;
-using Dalnoro.PanelEnums;
 using UnityEngine;
 
 namespace Dalnoro.Hotfix

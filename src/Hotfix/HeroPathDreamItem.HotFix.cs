@@ -1,15 +1,10 @@
 using UnityEngine;
 using wxb;
-using Dalnoro.Common;
 using Dalnoro.App.Cache;
-using Dalnoro.Attributes;
-using Dalnoro.Client.Utility;
 using Dalnoro.App.Property;
 using Dalnoro.Defined;
 using Dalnoro.Module;
-using Dalnoro.PanelEnums;
 using Object = UnityEngine.Object;
-using Dalnoro.App.Dispatcher;
 using Dalnoro.App.UI;
 using Dalnoro.Enums;
 using Qingame.Sproto;

@@ -1,15 +1,10 @@
 using wxb;
-using Dalnoro.Common;
 using Dalnoro.App.UI;
-using Dalnoro.Attributes;
 using Dalnoro.Module;
-using Dalnoro.PanelEnums;
 using Object = UnityEngine.Object;
-using Dalnoro.PhpApi;
 using Dalnoro.Defined;
 using Dalnoro.App;
 using Dalnoro.App.Rank;
-using Dalnoro.Define;
 using Dalnoro.Enums;
 
 namespace Dalnoro.Hotfix

@@ -1,22 +1,14 @@
 using System.Collections.Generic;
 using UnityEngine;
 using wxb;
-using Dalnoro.Common;
 using Dalnoro.App.Cache;
 using Dalnoro.App.UI;
-using Dalnoro.App.SoundManager;
-using Dalnoro.Attributes;
-using Dalnoro.Client.Utility;
 using Dalnoro.App.Property;
 using Dalnoro.Defined;
 using Dalnoro.Module;
-using Dalnoro.PanelEnums;
 using Object = UnityEngine.Object;
 using Qingame.Sproto;
-using Dalnoro.Client.Define;
-using Music;
 using Dalnoro.App.Guide;
-using Hotfix_Guide;
 using Dalnoro.App;
 
 namespace Dalnoro.Hotfix

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Dravinex.CommonLibrary;
 using Qingame;
 using Dalnoro.Enums;
 using Dalnoro.App.Loader;
@@ -8,20 +7,16 @@ using Dalnoro.App.Cache;
 using Dalnoro.Defined;
 using Dalnoro.App.Property;
 using Dalnoro.Module;
-using Dalnoro.App.Backpack;
-using Dalnoro.Protocol.Package;
 using Dalnoro.App.Net;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.Duplicate;
 using Dalnoro.App;
-using Dalnoro.App.Encrypt;
 using Dalnoro.App.Fight;
 using Dalnoro.App.Item;
 using Dalnoro.App.Prefs;
 using System;
 using System.Collections.Generic;
 
-using Qingame.Xlua;
 using XLua;
 using wxb;
 using Dalnoro.App.Faeries;

@@ -1,13 +1,9 @@
 using UnityEngine;
 using wxb;
-using Dalnoro.Common;
 using Dalnoro.App.Cache;
-using Dalnoro.Attributes;
-using Dalnoro.Client.Utility;
 using Dalnoro.App.Property;
 using Dalnoro.Defined;
 using Dalnoro.Module;
-using Dalnoro.PanelEnums;
 using Object = UnityEngine.Object;
 
 namespace Dalnoro.Hotfix

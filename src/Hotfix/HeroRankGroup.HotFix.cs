@@ -4,18 +4,11 @@ using System.Collections.Generic;
 using Qingame.Sproto;
 using UnityEngine;
 using wxb;
-using Dalnoro.Common;
-using Dalnoro.App.EditorHelper;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
-using Dalnoro.Attributes;
-using Dalnoro.Client.Define;
-using Dalnoro.Client.Module;
-using Dalnoro.Client.Utility;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Module;
-using Dalnoro.PanelEnums;
 using Object = ClientSecurity.Object;
 
 namespace Dalnoro.Hotfix

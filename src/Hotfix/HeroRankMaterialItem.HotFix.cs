@@ -1,22 +1,13 @@
 using System;
 using System.Collections.Generic;
 using wxb;
-using Dalnoro.Common;
 using Dalnoro.App.Cache;
-using Dalnoro.App.EditorHelper;
 using Dalnoro.App.Guide;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
-using Dalnoro.Attributes;
-using Dalnoro.Client.Define;
-using Dalnoro.Client.Module;
-using Dalnoro.Client.Utility;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Module;
-using Dalnoro.PanelEnums;
-using Hotfix_Guide;
-using Music;
 using UnityEngine;
 
 namespace Dalnoro.Hotfix

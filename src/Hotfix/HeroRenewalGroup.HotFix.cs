@@ -1,10 +1,6 @@
 using Qingame.Sproto;
 using wxb;
-using Dalnoro.Common;
 using Dalnoro.App.Property;
-using Dalnoro.Attributes;
-using Dalnoro.Client.Define;
-using Dalnoro.Client.Module;
 using Dalnoro.Enums;
 using Dalnoro.Module;
 using UnityEngine;

@@ -1,17 +1,11 @@
 using Qingame.Sproto;
 using wxb;
-using Dalnoro.Common;
 using Dalnoro.App.Property;
-using Dalnoro.Attributes;
-using Dalnoro.Client.Define;
-using Dalnoro.Client.Module;
 using Dalnoro.Enums;
 using Dalnoro.Module;
 using UnityEngine;
 using Qingame.Utils;
-using TweenAnimationWrap;
 using Dalnoro.App.UI;
-using Dalnoro.Client.Utility;
 using Dalnoro.Defined;
 
 namespace Dalnoro.Hotfix

@@ -1,18 +1,13 @@
-using Dalnoro.App.Package;
 using Dalnoro.App.User;
 using Dalnoro.Defined;
 using System.Collections.Generic;
-using Dalnoro.App.Task;
 using Dalnoro.Enums;
 using DevDefinitionName = Dalnoro.Defined.DevDefinitionName;
 using Dalnoro.App;
-using Dalnoro.App.Hero;
 using Qingame.Sproto;
 using Dalnoro.App.Scene;
-using Dalnoro.App.NetWork;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.Chat;
-using Dalnoro.App.StrongHold;
 using Dalnoro.App.Shop;
 namespace Dalnoro.Hotfix
 {

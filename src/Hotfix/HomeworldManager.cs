@@ -9,7 +9,6 @@ using Dalnoro.App.TimeDate;
 using Dalnoro.App.User;
 using Dalnoro.Enums;
 using Dalnoro.App.Property;
-using Dalnoro.Misc;
 using Qingame.Utils;
 
 namespace Dalnoro.Hotfix

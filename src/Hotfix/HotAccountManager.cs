@@ -1,13 +1,5 @@
-using Qingame.Account;
-using Qingame.Config;
-using Qingame.Configs;
-using Qingame.SdkAccount;
-using Qingame.Utils.Crypto;
-using Qingame.Utils.Crypto.Manager;
 using UnityEngine;
 using Dalnoro.App.Account;
-using Dalnoro.App.Marquee;
-using Dalnoro.App.Push;
 using Dalnoro.App.UI;
 using Dalnoro.Module;
 using wxb;

@@ -1,7 +1,4 @@
-using Qingame.Account;
 using Qingame.Utils;
-using Qingame.Utils.Lua;
-using Qingame.MWordFilter;
 using UnityEngine;
 using wxb;
 using System.Text.RegularExpressions;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Cumtom;
 using UnityEngine;
 using Dalnoro.App.Activity;
 using Dalnoro.App.UI;

@@ -1,5 +1,4 @@
 using System;
-using Cumtom;
 using UnityEngine;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Quest;

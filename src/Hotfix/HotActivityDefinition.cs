@@ -5,11 +5,9 @@ using Object = UnityEngine.Object;
 using Dalnoro.Enums;
 using Qingame.Sproto;
 using Qingame.Utils;
-using Qingame.Xlua;
 using UnityEngine;
 using UnityEngine.Networking;
 using Dalnoro;
-using Fastbuild;
 using Dalnoro.Defined;
 using wxb;
 

@@ -1,5 +1,4 @@
 using Qingame.Utils;
-using Qingame.Xlua;
 using Qingame.Sproto;
 using wxb;
 

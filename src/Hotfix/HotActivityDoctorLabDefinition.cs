@@ -1,16 +1,10 @@
 using System;
 using System.Diagnostics;
-using Mosframe;
-using Fastbuild;
 using Dalnoro;
-using Dalnoro.Action;
 using Debug = Dalnoro.Debug;
 using Dalnoro.Defined;
-using Qingame.Communication;
 using Qingame.Sproto;
 using Qingame.Utils;
-using Qingame.Xlua;
-using Platform;
 using UnityEngine;
 using UnityEngine.Networking;
 using Object = UnityEngine.Object;

@@ -6,7 +6,6 @@ using Dalnoro.App.Property;
 using wxb;
 using Dalnoro.App.Activity;
 using Dalnoro.App.TimeDate;
-using Dalnoro.Sproto.Logic;
 using Dalnoro.Enums;
 using Dalnoro.Channel;
 using Dalnoro.Defined;

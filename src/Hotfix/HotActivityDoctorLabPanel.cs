@@ -5,7 +5,6 @@ using UnityEngine;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Notify;
 using Dalnoro.App.UI;
-using Dalnoro.Framework;
 using Dalnoro.Module;
 using Dalnoro.Mount;
 using wxb;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Dalnoro.App.Activity;
 using Dalnoro.App.UI;
-using Dalnoro.Framework;
 using Dalnoro.Module;
 using wxb;
 using static ClassPrivateTool;

@@ -1,6 +1,5 @@
 using wxb;
 using Dalnoro.Module;
-using Dalnoro.App.UI.Sv;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Quest;
 

@@ -1,19 +1,14 @@
 using wxb;
 using Dalnoro.Defined;
 using UnityEngine;
-using Dalnoro.Defined.Language;
 using System.Collections.Generic;
 using Qingame.Utils;
-using Dalnoro.App.CharactorData;
 using Qingame.Sproto;
 using Dalnoro.Mount;
-using Dalnoro.App.UI.Util;
 using Dalnoro.App.UI;
 using Dalnoro.Module;
-using Dalnoro.Mount.UI.Loop;
 using Dalnoro.App.Util;
 using Dalnoro.App.Activity;
-using Dalnoro.Defined.Entity;
 using Dalnoro.App;
 
 namespace Dalnoro.Hotfix

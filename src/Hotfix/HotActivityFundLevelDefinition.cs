@@ -4,11 +4,8 @@ using Qingame.Utils;
 using Dalnoro.App.Activity;
 using Dalnoro.App.User;
 using UnityEngine;
-using Dalnoro.Defined.Entity;
 using Dalnoro.App;
-using Dalnoro.App.VIP;
 using Qingame.Sproto;
-using Dalnoro.App.CoolDown;
 using Dalnoro.App.Property;
 using Dalnoro.App.Mail;
 

@@ -1,7 +1,5 @@
 using UnityEngine;
 using Dalnoro.Defined;
-using Dalnoro.Defined.Entity;
-using Dalnoro.Defined.Language;
 using Qingame.Utils;
 using Dalnoro.App;
 using wxb;

@@ -3,7 +3,6 @@ using wxb;
 using Dalnoro.Defined;
 using Dalnoro.App.Activity;
 using System;
-using Dalnoro.Defined.Entity;
 using Dalnoro.App.Util;
 using Dalnoro.App.Property;
 using Dalnoro.App.User;
@@ -11,8 +10,6 @@ using Qingame.Utils;
 using Dalnoro.App.Gacha;
 using Qingame.Sproto;
 using Dalnoro.App.UI;
-using Dalnoro.App.CharactorData;
-using Dalnoro.App.VIP;
 
 namespace Dalnoro.Hotfix
 {

@@ -1,7 +1,4 @@
 using System;
-using Dalnoro.App.UniMsg;
-using Dalnoro.App.Util.Web;
-using Dalnoro.Sproto;
 using wxb;
 using System.Collections.Generic;
 using Dalnoro.App;
@@ -9,15 +6,9 @@ using Dalnoro.App.Activity;
 using Dalnoro.Enums;
 using Dalnoro.App.Property;
 using Dalnoro.Defined;
-using Dalnoro.App.Battle.Property;
-using Dalnoro.App.Audio;
-using Dalnoro.App.Shopping;
 using Dalnoro.App.TimeDate;
-using Qingame.Char;
 using UnityEngine;
-using Qingame.Res;
 using Dalnoro.App.UI;
-using Dalnoro.App.BtnRedPoint;
 
 namespace Dalnoro.Hotfix
 {

@@ -7,7 +7,6 @@ using Dalnoro.Mount;
 using Dalnoro.Defined;
 using System.Collections.Generic;
 using System.Reflection;
-using Dalnoro.Core;
 using Dalnoro.App.Popup;
 using Dalnoro.Enums;
 

@@ -1,10 +1,6 @@
-using Base.UI;
-using BaseGame.Defined;
 using UnityEngine;
 using Dalnoro.App.Activity;
-using Dalnoro.App.Base;
 using Dalnoro.App.Cache;
-using Dalnoro.App.Common;
 using Dalnoro.App.UI;
 using Dalnoro.App.Utils;
 using Dalnoro.Defined;

@@ -1,16 +1,8 @@
-using Base.Defined;
-using Base.Event;
-using Base.Sproto;
-using Base.Utils;
 using UnityEngine;
 using Dalnoro.App.Activity;
-using Dalnoro.App.Base;
 using Dalnoro.App.Cache;
-using Dalnoro.App.Common;
-using Dalnoro.App.Tip;
 using Dalnoro.App.UI;
 using Dalnoro.App.Utils;
-using Dalnoro.Biz;
 using Dalnoro.Defined;
 using Dalnoro.Module;
 using Dalnoro.Mount;

@@ -6,21 +6,17 @@ using Dalnoro.App.Mail;
 using Dalnoro.App.Net;
 using Dalnoro.Defined;
 using Qingame.Sproto;
-using Dalnoro.Defiined.Define;
 using Dalnoro.App.User;
 using Dalnoro.App.Notify;
 using wxb;
 using Qingame.Utils;
 using Dalnoro.App.TimeDate;
 using Dalnoro.Enums;
-using Dalnoro.Net;
 using Dalnoro.Util;
 using Dalnoro.App.Util;
 using Dalnoro.App.Property;
 using Dalnoro.App.Rank;
-using Dalnoro.App.Server;
 using Dalnoro.App;
-using Dalnoro.Extend;
 using Dalnoro.Module;
 
 namespace Dalnoro.Hotfix

@@ -8,9 +8,7 @@ using Dalnoro.Utils;
 using Dalnoro.Defined;
 using wxb;
 using Dalnoro.Enums;
-using Dalnoro.Storage;
 using Dalnoro.App.Activity;
-using Dalnoro.Clone;
 using Dalnoro.Module;
 
 namespace Dalnoro.Hotfix

@@ -7,9 +7,7 @@ using Dalnoro.Utils;
 using Dalnoro.Defined;
 using wxb;
 using Dalnoro.App.Activity;
-using Dalnoro.Clone;
 using Dalnoro.App.Net;
-using Dalnoro.App.Task;
 using Dalnoro.Enums;
 using Dalnoro.Module;
 

@@ -4,7 +4,6 @@ using Dalnoro.App.Loader;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Module;
-using Dalnoro.Scene;
 using System;
 using wxb;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Dalnoro.App.Activity;
-using Dalnoro.App.Base;
 using Dalnoro.Defined;
 using Dalnoro.Module;
 using wxb;

@@ -4,7 +4,6 @@ using Dalnoro.App.Util;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.App.Notify;
-using Dalnoro.App.DebugSys;
 
 
 namespace Dalnoro.Hotfix

@@ -1,12 +1,8 @@
-using LuaInterface;
 using Qingame.Utils;
 using Dalnoro.Defined;
 using wxb;
-using Base.Common;
 using UnityEngine;
-using Dalnoro.App.Base;
 using Dalnoro.App.Utils;
-using Dalnoro.Biz;
 
 namespace Dalnoro.Hotfix
 {

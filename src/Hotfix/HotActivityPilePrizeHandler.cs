@@ -2,11 +2,9 @@ using wxb;
 using Dalnoro.App.Activity;
 using System.Collections.Generic;
 using Dalnoro.App.Util;
-using Dalnoro.Core;
 using Qingame.Utils;
 using Dalnoro.Enums;
 using Dalnoro.Defined;
-using Qingame.Sproto.ActivityModule;
 
 namespace Dalnoro.Hotfix
 {

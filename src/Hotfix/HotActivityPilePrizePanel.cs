@@ -1,4 +1,3 @@
-using Qingame.Info;
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Activity;

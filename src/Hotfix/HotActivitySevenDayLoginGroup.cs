@@ -3,14 +3,11 @@ using Dalnoro.Module;
 using Dalnoro.App.Activity;
 using Dalnoro.App.User;
 using Dalnoro.Mount;
-using Dalnoro.App.Message;
 using Dalnoro.Defined;
 using UnityEngine;
-using Dalnoro.Core;
 using Dalnoro.App.Cache;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
-using Dalnoro.App.Resource;
 
 
 namespace Dalnoro.Hotfix

@@ -1,7 +1,6 @@
 using wxb;
 using UnityEngine;
 using Dalnoro.Defined;
-using Dalnoro.Core;
 using Dalnoro.Module;
 using Dalnoro.App.UI;
 using Dalnoro.App.Util;

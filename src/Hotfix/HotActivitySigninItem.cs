@@ -7,7 +7,6 @@ using Dalnoro.App.Utils;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.Property;
 using wxb;
-using Dalnoro.Model;
 using Dalnoro.Module;
 
 namespace Dalnoro.Hotfix

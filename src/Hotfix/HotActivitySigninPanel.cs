@@ -1,17 +1,8 @@
-using Base.Event;
-using Base.UI;
-using BaseGame.Defined;
 using UnityEngine;
-using VoxelBusters.DebugPRO;
 using Dalnoro.App.Activity;
-using Dalnoro.App.Base;
 using Dalnoro.App.Cache;
-using Dalnoro.App.Common;
-using Dalnoro.App.FuncPush;
 using Dalnoro.App.Quest;
-using Dalnoro.App.Redpoint;
 using Dalnoro.App.UI;
-using Dalnoro.Biz;
 using Dalnoro.Defined;
 using Dalnoro.Module;
 using Dalnoro.Mount;

@@ -3,14 +3,12 @@ using Dalnoro.Module;
 using wxb;
 using System;
 using Dalnoro;
-using Qingame.Defined;
 using Qingame;
 using Dalnoro.App;
 using Object = UnityEngine.Object;
 using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.App.Activity;
-using Dalnoro.Struct;
 
 namespace Dalnoro.Hotfix
 {

@@ -5,14 +5,10 @@ using wxb;
 using Dalnoro.Module;
 using Dalnoro.App.Activity;
 using Dalnoro.App.UI;
-using Dalnoro.Common.Tween;
-using Dalnoro.Common;
 using Dalnoro.Defined;
-using Dalnoro.Sdk;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.Guild;
 using Dalnoro.App.Award;
-using Dalnoro.Pay;
 
 namespace Dalnoro.Hotfix
 {

@@ -3,13 +3,11 @@ using Dalnoro.Module;
 using wxb;
 using System;
 using Dalnoro;
-using Qingame.Defined;
 using Qingame;
 using Dalnoro.App;
 using Object = UnityEngine.Object;
 using UnityEngine;
 using Dalnoro.App.Award;
-using Dalnoro.Struct;
 using Dalnoro.App.UI;
 using Qingame.Utils;
 

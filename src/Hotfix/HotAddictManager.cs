@@ -6,7 +6,6 @@ using Dalnoro.App.Util;
 using Dalnoro.App.Version;
 using Dalnoro.Channel;
 using Dalnoro.Defined;
-using Dalnoro.Sdk;
 using wxb;
 
 namespace Dalnoro.Hotfix

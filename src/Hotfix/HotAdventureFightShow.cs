@@ -1,7 +1,6 @@
 using UnityEngine;
 using Dalnoro.Module;
 using Dalnoro.App.Fight;
-using Dalnoro.App.Card;
 using wxb;
 
 namespace Dalnoro.Hotfix

@@ -7,20 +7,15 @@ using Dalnoro.Enums;
 using Dalnoro.Defined;
 using Dalnoro.App.UI;
 using Dalnoro.App.TimeDate;
-using Dalnoro.Core;
-using Dalnoro.Property;
 using Dalnoro.App.Property;
 using Qingame.Utils;
 using Dalnoro.App.Net;
 using Qingame.Sproto;
-using Dalnoro.App.Invasion;
-using DalnoroProto;
 using Dalnoro.App.Duplicate;
 using Dalnoro.App.User;
 using Dalnoro.Module;
 using Dalnoro.App.Util;
 using Qingame;
-using Dalnoro.App.Plot.PlotImmortalBattle;
 
 namespace Dalnoro.Hotfix
 {

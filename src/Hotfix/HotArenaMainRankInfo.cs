@@ -6,19 +6,15 @@ using Dalnoro.Enums;
 using Dalnoro.Defined;
 using Dalnoro.App.UI;
 using Dalnoro.App.TimeDate;
-using Dalnoro.Core;
-using Dalnoro.Property;
 using Dalnoro.App.Property;
 using Qingame.Utils;
 using Dalnoro.App.Net;
 using Qingame.Sproto;
 using Dalnoro.App.Util;
-using DalnoroProto;
 using Dalnoro.App.User;
 using Dalnoro.Module;
 
 using Random = UnityEngine.Random;
-using Dalnoro.App.Plot.PlotImmortalBattle;
 
 namespace Dalnoro.Hotfix
 {

@@ -3,19 +3,12 @@ using System;
 using UnityEngine;
 using wxb;
 using Dalnoro.App.Arena;
-using Dalnoro.Core;
 using Dalnoro.Defined;
-using Dalnoro.App.Reborn;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
 using Dalnoro.Enums;
 using Dalnoro.Module;
-using Dalnoro.Module.ImmortalPalace;
-using DalnoroProto;
 using Dalnoro.App.Rank;
-using Dalnoro.SDK.Utils;
-using Dalnoro.Core._Log;
-using Dalnoro.SDK;
 
 namespace Dalnoro.Hotfix
 {

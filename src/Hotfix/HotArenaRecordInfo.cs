@@ -4,7 +4,6 @@ using wxb;
 using Dalnoro.App.UI;
 using Dalnoro.App.Arena;
 using Dalnoro.App.Util;
-using DalnoroProto;
 
 namespace Dalnoro.Hotfix
 {

@@ -2,9 +2,7 @@ using UnityEngine;
 using wxb;
 
 using Dalnoro.Module;
-using Dalnoro.App.TopArena.TopArenaFlowCore;
 using Dalnoro.App.FairArena;
-using Dalnoro.App.Invasion;
 using Dalnoro.App.Net;
 using Dalnoro.App.Arena;
 

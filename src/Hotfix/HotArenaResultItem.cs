@@ -4,11 +4,7 @@ using UnityEngine;
 using wxb;
 
 using Dalnoro.App.Arena;
-using Dalnoro.Core;
 using Dalnoro.Defined;
-using Dalnoro.Defined.Tools;
-using Dalnoro.App.HttpManager;
-using Dalnoro.App.Language;
 using Dalnoro.App.Net;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
@@ -16,8 +12,6 @@ using Dalnoro.App;
 using Dalnoro.Enums;
 using Dalnoro.Module;
 using Dalnoro.App.Util;
-using UnityEngine.Serialization;
-using DalnoroProto;
 
 namespace Dalnoro.Hotfix
 {

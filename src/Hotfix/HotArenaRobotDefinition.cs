@@ -1,6 +1,5 @@
 using Qingame.Utils;
 using Dalnoro.Defined;
-using Dalnoro.Defined.Tools;
 using wxb;
 
 namespace Dalnoro.Hotfix

@@ -1,9 +1,7 @@
 using System;
 using Qingame.Utils;
 using Dalnoro.App.Fight;
-using Dalnoro.App.Gameplay;
 using Dalnoro.App.Property;
-using Dalnoro.Battle;
 using Dalnoro.Defined;
 using wxb;
 

@@ -1,36 +1,15 @@
 using wxb;
-using Dalnoro.Common;
-using Dalnoro.Proto;
-using Dalnoro.App.Server;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
-using Dalnoro.App.Home;
 using Dalnoro.Defined;
-using Dalnoro.App.Audio;
 using Dalnoro.Util;
-using Dalnoro.Common.Log;
-using Dalnoro.Defined.Qingame;
-using Dalnoro.App.UtilBridge.Char;
-using UnityEngine.SceneManagement;
 using UnityEngine;
-using Dalnoro.App.Position;
-using Dalnoro.Task;
-using Dalnoro.Quest;
-using Mogo.Quest.Objects;
-using Dalnoro.App.PlayEmoji;
 using Dalnoro.App.Util;
 using Dalnoro.App.Pet;
 using Dalnoro.App.DeadlyTrain;
 using Dalnoro.Enums;
-using Dalnoro.App.Preset;
-using Dalnoro.App.Hero;
-using Dalnoro.App.Equips;
-using Dalnoro.App.NPer.Timing;
-using Dalnoro.App.NPer.UI;
 using Debug = Dalnoro.Debug.Debug;
 using Dalnoro.Module;
-using Dalnoro.App.HotDeadlyTrain;
-using Dalnoro.Defined.Sproto;
 using Dalnoro.Mount;
 
 namespace Dalnoro.Hotfix

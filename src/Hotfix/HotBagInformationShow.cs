@@ -13,7 +13,6 @@ using Dalnoro.App.Utils;
 using Dalnoro.App.Activity;
 using Dalnoro.Mount;
 using Qingame.Utils;
-using Dalnoro.Network.Define;
 
 namespace Dalnoro.Hotfix
 {

@@ -1,27 +1,15 @@
 using System;
 using Dalnoro.App.Property;
-using Dalnoro.App.PropertyDefinition;
 using Dalnoro.Bag;
-using Dalnoro.Chat;
 using Dalnoro.Defined;
-using Dalnoro.Enchase;
-using Dalnoro.Enchase.BreakLevel;
 using Dalnoro.Enums;
 using Dalnoro.Mount;
-using Dalnoro.Runtime.Game;
 using Dalnoro.App;
-using Dalnoro.App.Msg;
-using Dalnoro.App.Msg.StateMachine;
-using Dalnoro.App.Network;
 using Dalnoro.App.Quest;
 using Dalnoro.App.UI;
-using Dalnoro.App.Utility;
 using EventBus = Dalnoro.App.Quest.EventBus;
 using Dalnoro.Module;
-using Dalnoro.System;
-using UnityEngine.UI;
 using UnityEngine;
-using Dalnoro.App.Refresh;
 using wxb;
 
 namespace Dalnoro.Hotfix

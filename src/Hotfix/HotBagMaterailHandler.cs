@@ -1,17 +1,11 @@
 using System.Collections.Generic;
 using Dalnoro.App.Property;
 using Dalnoro.Bag;
-using Dalnoro.Chat;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.Runtime.Game;
 using Dalnoro.App;
-using Dalnoro.App.Msg;
-using Dalnoro.App.Msg.StateMachine;
-using Dalnoro.App.Network;
 using Dalnoro.App.Quest;
 using Dalnoro.App.UI;
-using Dalnoro.App.Utility;
 using EventBus = Dalnoro.App.Quest.EventBus;
 using UnityEngine;
 using wxb;

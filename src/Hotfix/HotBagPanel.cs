@@ -2,19 +2,15 @@ using System;
 using System.Collections.Generic;
 using Dalnoro.App;
 using Dalnoro.App.Activity;
-using Dalnoro.App.Enums;
 using Dalnoro.App.Notify;
 using Dalnoro.Defined;
 using UnityEngine;
 using Dalnoro.App.UI;
-using Dalnoro.App.Networking.MessageFactory;
 using Dalnoro.App.Property;
 using Dalnoro.Utils;
 using Dalnoro.Mount;
 using Dalnoro.Module;
-using Dalnoro.Helper;
 using Dalnoro.Enums;
-using Dalnoro.Util_Procedure;
 using wxb;
 
 namespace Dalnoro.Hotfix

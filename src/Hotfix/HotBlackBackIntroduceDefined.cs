@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using wxb;
 using Dalnoro.Defined;
-using Dalnoro.Game;
-using Dalnoro.Util.Security;
 using Dalnoro.Util;
 
 namespace Dalnoro.Hotfix

@@ -1,9 +1,6 @@
 using Qingame.Sproto;
 using wxb;
 using Dalnoro.Defined;
-using Dalnoro.App.Fight.Proto;
-using Dalnoro.App.Fight.Function;
-using Dalnoro.App.Fight.Effect;
 using Dalnoro.App.Fight;
 
 namespace Dalnoro.Hotfix

@@ -1,6 +1,5 @@
 using wxb;
 using Dalnoro.Module;
-using Dalnoro.App.Proto;
 using Dalnoro.App.Net;
 using System;
 using Dalnoro.App.Award;
@@ -11,17 +10,12 @@ using Dalnoro.App.Shop;
 using Dalnoro.App.Cache;
 using Dalnoro.App.Property;
 using Dalnoro.App.Guide;
-using Dalnoro.Helper;
-using Dalnoro.Class;
-using Dalnoro.App.Store;
 using UnityEngine;
 using Dalnoro.App.Utils;
 using Qingame.Utils;
 using Qingame.Sproto;
-using Dalnoro.App.Player;
 using Dalnoro.App.Statistics;
 using Dalnoro.Enums;
-using Dalnoro.App.Message;
 
 namespace Dalnoro.Hotfix
 {

@@ -1,17 +1,11 @@
 using UnityEngine;
 using Dalnoro.App;
 using Dalnoro.App.Arena;
-using Dalnoro.App.Card;
 using Dalnoro.App.Fight;
-using Dalnoro.App.PlayerHero;
 using Dalnoro.App.Property;
 using Dalnoro.App.Util;
-using Dalnoro.App.Path.Config;
 using Dalnoro.Defined;
 using Dalnoro.Module;
-using Dalnoro.App.Pve;
-using Dalnoro.App.Test;
-using WXB;
 using wxb;
 using Dalnoro.App.Guild;
 using Dalnoro.App.Chat;

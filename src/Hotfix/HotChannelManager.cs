@@ -1,12 +1,9 @@
 using UnityEngine;
-using Dalnoro.App.Clone;
 using Dalnoro.App.User;
 using Dalnoro.Channel;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.Event;
 using Dalnoro.Module;
-using Dalnoro.Res;
 using System;
 using System.Collections.Generic;
 using System.Collections;

@@ -1,8 +1,6 @@
 using Dalnoro;
 using Dalnoro.App;
 using Dalnoro.App.Chat;
-using Dalnoro.App.Columbus;
-using Dalnoro.App.Community;
 using Dalnoro.App.Duplicate;
 using Dalnoro.App.FriendTeam;
 using Dalnoro.App.TimeDate;

@@ -1,7 +1,6 @@
 using Dalnoro.App;
 using Dalnoro.App.Duplicate;
 using Dalnoro.App.Guide;
-using Dalnoro.App.NewGuide;
 using Dalnoro.App.Net;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;

@@ -1,7 +1,5 @@
 using wxb;
 using Dalnoro.Defined;
-using Dalnoro.Game;
-using Dalnoro.Util.Security;
 using Dalnoro.Util;
 
 namespace Dalnoro.Hotfix

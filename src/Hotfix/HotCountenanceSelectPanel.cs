@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Dalnoro.App.Cache;
 using Dalnoro.App.UI;
-using Dalnoro.Body;
 using Dalnoro.Enums;
 using Dalnoro.Module;
 using wxb;

@@ -2,9 +2,7 @@ using Qingame.Utils;
 using Dalnoro.App.Mail;
 using Dalnoro.App.Net;
 using Dalnoro.Defined;
-using Dalnoro.Defined.Configs;
 using Dalnoro.Enums;
-using Dalnoro.Enums.Utils;
 using Dalnoro.Utils;
 using wxb;
 

@@ -1,11 +1,8 @@
 using Dalnoro.App.Duplicate;
 using Dalnoro.Defined;
-using Dalnoro.Defined.Configs;
 using Dalnoro.Enums;
-using Dalnoro.Enums.Utils;
 using wxb;
 using Dalnoro.App.UI;
-using Dalnoro.App.NewGuide;
 
 namespace Dalnoro.Hotfix
 {

@@ -1,7 +1,5 @@
 using Dalnoro.Defined;
-using Dalnoro.Defined.Configs;
 using wxb;
-using Dalnoro.App.Fighting;
 
 namespace Dalnoro.Hotfix
 {

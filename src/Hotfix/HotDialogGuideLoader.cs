@@ -1,8 +1,6 @@
-using Dalnoro.App.Log;
 using Dalnoro.App.Loader;
 using Dalnoro.Defined;
 using Dalnoro.App.Activity;
-using Dalnoro.Manager.UrlManager;
 using Dalnoro.Module;
 using Dalnoro.App.Scene;
 

@@ -1,7 +1,5 @@
-using Dalnoro.App.Log;
 using Dalnoro.App.Scene;
 using Dalnoro.App.Login;
-using Dalnoro.App.Extensions;
 using Dalnoro.App.Util;
 using Dalnoro.Enums;
 using Dalnoro.App.Addict;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Dalnoro.App.Tips;
 
 namespace Dalnoro.Hotfix
 {

@@ -1,8 +1,6 @@
 using Qingame.Utils;
-using Qingame.Text;
 using Dalnoro.App.Sound;
 using Dalnoro.App.Util;
-using Qingame.Extensions;
 using Dalnoro.Defined;
 
 namespace Dalnoro.Hotfix

@@ -3,12 +3,9 @@ using UnityEngine;
 using Dalnoro.App.Mail;
 using Dalnoro.App.Activity;
 using Dalnoro.Defined;
-using DG.Tweening;
 using Dalnoro.App.Scene;
 using Dalnoro.App.Item;
-using Dalnoro.App.Pay;
 using Dalnoro.App.Duplicate;
-using Dalnoro.Manager.Http;
 
 namespace Dalnoro.Hotfix
 {

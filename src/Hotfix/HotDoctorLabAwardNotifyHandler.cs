@@ -1,14 +1,10 @@
 using System.Collections.Generic;
-using Dalnoro.App.Http;
 using System;
 using Dalnoro.App.User;
-using Google.ProtocolBuffers.Collections;
 using Dalnoro.Defined;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Popup;
 using Dalnoro.App.Notify;
-using Dalnoro.Manager.AudioManager;
-using Dalnoro.Config;
 using Dalnoro.App.Mail;
 using Dalnoro.App.Scene;
 using Dalnoro.Module;

@@ -1,8 +1,5 @@
-using Qingame.Text;
 using Qingame.Utils;
 using Dalnoro.App.Item;
-using Qingame.IO;
-using Google.ProtocolBuffers;
 
 namespace Dalnoro.Hotfix
 {

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
-using Qingame.Text;
 using Qingame.Utils;
 using Dalnoro.App.Item;
-using Qingame.IO;
-using Google.ProtocolBuffers;
 
 namespace Dalnoro.Hotfix
 {

@@ -2,12 +2,7 @@ using System.Collections.Generic;
 using Qingame.Sproto;
 using Dalnoro.App.Duplicate;
 using Dalnoro.Defined;
-using Dalnoro.Defined.Constant;
 using Dalnoro.Hotfix;
-using Dalnoro.Manager.Http;
-using Dalnoro.App.Http;
-using Dalnoro.App.Extensions;
-using Dalnoro.App.User.Vip;
 
 namespace Dalnoro.Hotfix
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Dalnoro.Defined;
 using Qingame.Utils;
-using Qingame.Text;
 
 namespace Dalnoro.Hotfix
 {

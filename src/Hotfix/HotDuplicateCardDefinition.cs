@@ -1,6 +1,5 @@
 using Dalnoro.Defined;
 using Qingame.Utils;
-using Qingame.Text;
 
 namespace Dalnoro.Hotfix
 {

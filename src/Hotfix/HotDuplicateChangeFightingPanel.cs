@@ -3,10 +3,7 @@ using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.App.Item;
 using Dalnoro.Enums;
-using Dalnoro.App.Lang;
 using Dalnoro.App.User;
-using Dalnoro.Logic;
-using Dalnoro.Exception;
 using Dalnoro.Module;
 
 using System;
@@ -14,8 +11,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using wxb;
-using Dalnoro.Flow;
-using Dalnoro.Helper;
 using Dalnoro.Mount;
 
 namespace Dalnoro.Hotfix

@@ -1,9 +1,6 @@
-using Qingame.Text;
 using Qingame.Utils;
 using System.Collections.Generic;
 using Dalnoro.Module;
-using Qingame.IO;
-using Google.ProtocolBuffers;
 
 namespace Dalnoro.Hotfix
 {

@@ -1,20 +1,15 @@
-using Dalnoro.Base;
 using Dalnoro.App.Duplicate;
-using Dalnoro.App.Resource;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.Flow;
 using Dalnoro.App.User;
 using Dalnoro.Module;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using wxb;
 using Dalnoro.Mount;
-using Dalnoro.Helper;
 
 namespace Dalnoro.Hotfix
 {

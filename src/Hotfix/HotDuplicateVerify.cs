@@ -7,9 +7,6 @@ using Dalnoro.App.Prefs;
 using Dalnoro.App.User;
 using UnityEngine;
 using Dalnoro.App.Version;
-using Dalnoro.App.Metadata;
-using Dalnoro.App.Services.Task;
-using ProtoMsg;
 
 namespace Dalnoro.Hotfix
 {

@@ -3,7 +3,6 @@ using UnityEngine;
 using wxb;
 using Dalnoro.App.Version;
 using Dalnoro.App.UI;
-using Dalnoro.App.EnterGame;
 using Dalnoro.App.Prefs;
 using Dalnoro.Module;
 using Dalnoro.Defined;

@@ -1,4 +1,3 @@
-using Dalnoro.App.Metadata;
 using wxb;
 using Qingame.Utils;
 using UnityEngine;

@@ -1,7 +1,5 @@
-using Qingame.Fight;
 using Qingame.Sproto;
 using System.Collections.Generic;
-using Dalnoro.App.Events;
 using Dalnoro.Defined;
 using Dalnoro.App.Property;
 using wxb;

@@ -5,12 +5,8 @@ namespace Dalnoro.Hotfix
     using UnityEngine;
     using Dalnoro.App.Property;
     using Dalnoro.App.UI;
-    using Dalnoro.Configuration;
     using Dalnoro.Defined;
-    using Dalnoro.Domain.Combat;
-    using Dalnoro.Extension;
     using Dalnoro.Module;
-    using Dalnoro.Scene;
     using wxb;
 
     /// <summary>

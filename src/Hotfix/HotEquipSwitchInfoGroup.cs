@@ -2,16 +2,10 @@ namespace Dalnoro.Hotfix
 {
     using Dalnoro.App.Property;
     using Dalnoro.App.UI;
-    using Dalnoro.Configuration;
-    using Dalnoro.Domain;
-    using Dalnoro.Domain.Combat;
-    using Dalnoro.Extension;
     using Dalnoro.Module;
     using Dalnoro.Defined;
     using System.Collections.Generic;
     using UnityEngine;
-    using Dalnoro.Scene;
-    using ClientServiceScripts;
     using hot;
     using wxb;
 

@@ -3,7 +3,6 @@ namespace Dalnoro.Hotfix
     using Defined;
     using hot;
     using Module;
-    using Qingame.Game;
     using Qingame.Utils;
     using UnityEngine;
     using wxb;

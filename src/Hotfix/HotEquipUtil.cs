@@ -6,7 +6,6 @@ namespace Dalnoro.Hotfix
     using Enums;
     using hot;
     using Module;
-    using Qingame.Game;
     using Qingame.Utils;
     using System;
     using System.Collections.Generic;

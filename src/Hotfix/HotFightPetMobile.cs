@@ -3,7 +3,6 @@ using Dalnoro.App.Fight;
 using Dalnoro.App.Unit;
 using Dalnoro.App;
 using Dalnoro.Defined;
-using Game;
 
 namespace Dalnoro.Hotfix 
 {

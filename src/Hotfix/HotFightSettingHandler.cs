@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Game;
 using UnityEngine;
 using Dalnoro.App;
 using Dalnoro.App.Activity;

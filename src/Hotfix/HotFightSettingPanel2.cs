@@ -6,7 +6,6 @@ using Dalnoro.App.Activity;
 using Dalnoro.App.Faeries;
 using Dalnoro.App.Fight;
 using Dalnoro.App.HeroPathPVE;
-using Dalnoro.App.Module;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.App.Util;

@@ -4,18 +4,9 @@ using Dalnoro.App.Fight;
 using Dalnoro.App.Unit;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
-using Dalnoro.Hotfix.FightUpgrade;
 using Qingame;
-using Qingame.Unity;
 using Qingame.Utils;
-using Qingame.Proxy;
-using Qingame.Modules;
 using Qingame.Sproto;
-using Qingame_2018.region_transformation.framework;
-using Qingame_2018.region_transformation.sprotocol;
-using Qingame_2018.region_transformation.modules;
-using Qingame_2018.region_transformation.configs;
-using SuperFastTool;
 using UnityEngine;
 using wxb;
 

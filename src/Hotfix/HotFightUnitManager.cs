@@ -3,9 +3,7 @@ using Dalnoro.App.Unit;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
 using Qingame;
-using Qingame.Unity;
 using Qingame.Utils;
-using Qingame.Proxy;
 using wxb;
 using UnityEngine;
 

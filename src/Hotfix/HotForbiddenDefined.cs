@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Qingame;
-using Qingame.Unity.UI;
-using Qingame.Proxy;
-using Qingame.Managers;
 using Dalnoro.Defined;
 using wxb;
 namespace Dalnoro.Hotfix

@@ -1,14 +1,10 @@
 using Qingame;
 using System;
-using Dalnoro.App.Case;
 using Dalnoro.App.Fight;
-using Dalnoro.App.MessageCenter;
 using Dalnoro.App.Net;
 using Dalnoro.App.UI;
 using Dalnoro.App.Duplicate;
 using Dalnoro.Defined;
-using Dalnoro.Hotfix.Duplicate;
-using Dalnoro.FightController;
 using wxb;
 
 using Dalnoro.Mount;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using LuaInterface;
 using Dalnoro.App.Cache;
-using Dalnoro.App.Case;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
@@ -10,7 +8,6 @@ using Dalnoro.Module;
 using wxb;
 
 using UnityEngine;
-using Dalnoro.App.Module;
 
 namespace Dalnoro.Hotfix
 {

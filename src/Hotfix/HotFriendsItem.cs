@@ -1,6 +1,5 @@
 using System;
 using Dalnoro.App.Friends;
-using Dalnoro.App.NetCase;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Module;

@@ -1,21 +1,11 @@
-using LuaInterface;
-using Qingame.Common;
 using System.Collections.Generic;
 using UnityEngine;
-using Dalnoro.App.Case;
-using Dalnoro.App.Cross;
 using Dalnoro.App.Friends;
 using Dalnoro.App.FriendTeam;
-using Dalnoro.App.MessageCenter;
-using Dalnoro.App.NetCase;
 using Dalnoro.App.Property;
-using Dalnoro.App.Setting;
 using Dalnoro.App.UI;
 using Dalnoro.App.Fight;
 using Dalnoro.Defined;
-using Dalnoro.FightController;
-using Dalnoro.Generate;
-using Dalnoro.Hotfix.Duplicate;
 using Dalnoro.Module;
 using wxb;
 

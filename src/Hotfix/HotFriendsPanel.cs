@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
-using LuaInterface;
-using Qingame.Common;
 using UnityEngine;
-using Dalnoro.App.Case;
-using Dalnoro.App.Cross;
 using Dalnoro.App.Friends;
 using Dalnoro.App.FriendTeam;
 using Dalnoro.App.UI;

@@ -1,18 +1,13 @@
-using LuaInterface;
 using Qingame;
 using UnityEngine;
 using Qingame.Utils;
 
-using Dalnoro.Common;
-using Dalnoro.App.Money;
 using Dalnoro.App.PlayerLog;
 
-using Dalnoro.Common.Lua;
 using Dalnoro.Defined;
 
 using XLua;
 using wxb;
-using wxb.Lua.Example;
 
 namespace Dalnoro.Hotfix
 {

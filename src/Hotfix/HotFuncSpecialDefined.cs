@@ -1,15 +1,10 @@
 using Qingame;
 using Dalnoro.App.FriendTeam;
-using Dalnoro.App.GameArgs;
-using Dalnoro.App.TimeUtil;
 
-using Dalnoro.Common;
 using Dalnoro.Enums;
-using Dalnoro.Mod;
 using Dalnoro.Util;
 using XLua;
 using wxb;
-using wxb.Lua.Example;
 namespace Dalnoro.Hotfix
 {
     //模块特殊数据配表

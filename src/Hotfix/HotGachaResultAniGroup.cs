@@ -1,6 +1,5 @@
 using Spine;
 using System.Collections.Generic;
-using Dalnoro.App.Character;
 using Dalnoro.App.Gacha;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Notify;
@@ -9,7 +8,6 @@ using Dalnoro.App.UI;
 using Dalnoro.App.User;
 using Dalnoro.Defined;
 using Dalnoro.Module;
-using Dalnoro.Role;
 using UnityEngine;
 
 namespace Dalnoro.Hotfix

@@ -2,26 +2,20 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using wxb;
-using wxb.Config;
 using Dalnoro;
 using Random = UnityEngine.Random;
 using Object = UnityEngine.Object;
 
-using Dalnoro.App.Data;
 using Dalnoro.App.Gacha;
 
 using Dalnoro.Enums;
 using Dalnoro.Defined;
 using Dalnoro.App.Loader;
 using Dalnoro.App.UI;
-using Dalnoro.App.Logs;
 using Dalnoro.App.Net;
 using Dalnoro.App.User;
 using Dalnoro.App.Utils;
-using Dalnoro.Config;
-using Dalnoro.Global;
 using Dalnoro.Module;
-using Dalnoro.Sdk;
 
 using Dalnoro.App.Activity;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Qingame.Utils;
 using Dalnoro.App.Guide;
-using Dalnoro.App.NewGuide;
 using Dalnoro.App.Net;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.UI;

@@ -4,7 +4,6 @@ using System.Collections;
 using Qingame.Utils;
 using UnityEngine;
 using Dalnoro.App.Guide;
-using Dalnoro.App.TimeScale;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
 using Dalnoro.App.Version;

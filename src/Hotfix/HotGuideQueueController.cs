@@ -6,7 +6,6 @@ using UnityEngine;
 using Dalnoro.App.Dialog;
 using Dalnoro.App.Fight;
 using Dalnoro.App.Guide;
-using Dalnoro.App.TimeScale;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using wxb;

@@ -12,7 +12,6 @@ using Dalnoro.App.UI;
 using Dalnoro.Enums;
 using Dalnoro.App.Guild;
 using Dalnoro.Utils;
-using Dalnoro.Event;
 using Dalnoro.App.Loader;
 using Dalnoro.App.User;
 using Dalnoro.Module;

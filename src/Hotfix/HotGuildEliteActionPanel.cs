@@ -6,13 +6,10 @@ using Qingame.Utils;
 using UnityEngine;
 using Dalnoro.App.Fight;
 using Dalnoro.App.Guild;
-using Dalnoro.App.RankList;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
-using Dalnoro.DefineGroup;
 using Dalnoro.Module;
-using Dalnoro.Scripts.View;
 using wxb;
 
 #endregion

@@ -3,7 +3,6 @@ using UnityEngine;
 using Dalnoro.App;
 using Dalnoro.App.Guild;
 using Dalnoro.App.Login;
-using Dalnoro.App.RedDot;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;

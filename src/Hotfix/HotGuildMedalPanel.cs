@@ -5,7 +5,6 @@ using Dalnoro.App;
 using Dalnoro.App.Guild;
 using Dalnoro.App.Login;
 using Dalnoro.App.Net;
-using Dalnoro.App.RedDot;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;

@@ -1,4 +1,3 @@
-using Qingame_2018.Scripts.Util.Debug;
 using Dalnoro.App.Guild;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;

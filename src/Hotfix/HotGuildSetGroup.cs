@@ -1,4 +1,3 @@
-using StringExtentions;
 using System;
 using UnityEngine;
 using Dalnoro.App.Chat;
@@ -6,12 +5,9 @@ using Dalnoro.App.Guild;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
-using Dalnoro.App.WebSocket;
 using Dalnoro.Defined;
-using Dalnoro.DefinedAndStructs;
 using Dalnoro.Enums;
 using Dalnoro.Module;
-using Dalnoro.User;
 using wxb;
 using Dalnoro.App;
 

@@ -4,7 +4,6 @@ using Dalnoro.App.Util;
 using System.Collections.Generic;
 using Dalnoro.App.Quest;
 using Dalnoro.App;
-using Dalnoro.App.Fight.Frame;
 using wxb;
 
 namespace Dalnoro.Hotfix

@@ -9,10 +9,7 @@ using Dalnoro.Defined;
 using Dalnoro.Mount;
 using Dalnoro.Enums;
 using Dalnoro.App.Faeries;
-using Dalnoro.App.ThroneNew.ThroneNewManager;
-using SPROTO.MSG;
 using Dalnoro.App.Loader;
-using Dalnoro.Hotfix.Extends;
 using wxb;
 
 namespace Dalnoro.Hotfix

@@ -1,4 +1,3 @@
-using Qingame.Loader;
 using UnityEngine;
 using Dalnoro.App.Loader;
 using Dalnoro.App.UI;

@@ -8,7 +8,6 @@ using Dalnoro.App.Pet;
 using Dalnoro.App.Property;
 using Dalnoro.App.Sound;
 using Dalnoro.App.UI;
-using Dalnoro.Controller;
 using Dalnoro.Defined;
 using Dalnoro.Module;
 using Dalnoro.Utils;

@@ -1,15 +1,11 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 
 using Dalnoro.App;
-using Dalnoro.App.Animator;
-using Dalnoro.App.Data;
 using Dalnoro.App.Pet;
-using Dalnoro.App.Player;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Property;
 using Dalnoro.App.Quest;
@@ -22,7 +18,6 @@ using wxb;
 using Qingame.Sproto;
 using Qingame.Collections;
 using Dalnoro.Utils;
-using Qingame.Expand.UGUI;
 
 namespace Dalnoro.Hotfix
 {

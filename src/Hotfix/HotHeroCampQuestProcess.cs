@@ -3,24 +3,12 @@ using System.Collections.Generic;
 using System;
 using System.Linq;
 using Dalnoro.Defined;
-using Dalnoro.App.Data;
 using Dalnoro.App.UI;
 using Dalnoro.App.Property;
-using Dalnoro.App.Actor;
 using Dalnoro.App.Fight;
-using Dalnoro.Animator;
 using Dalnoro.Module;
 using Dalnoro.Enums;
-using Dalnoro.App.Resource;
-using Dalnoro.Adapt;
-using Dalnoro.AdminClient;
-using Dalnoro.Loader;
-using Dalnoro.App.GuildContest;
-using Dalnoro.App.Player;
-using UnityEngine.UI;
-using com.tencent.pandora;
 using wxb;
-using Qingame.Expand.UGUI;
 using Dalnoro.App.Quest;
 
 namespace Dalnoro.Hotfix

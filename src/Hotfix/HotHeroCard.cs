@@ -1,12 +1,10 @@
 using Dalnoro.Enums;
 using Dalnoro.App;
-using Dalnoro.App.Animator;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using wxb;
-using Qingame.Expand.UGUI;
 
 namespace Dalnoro.Hotfix
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Dalnoro.App;
 using Dalnoro.App.Property;
 using Dalnoro.App.Loader;
-using Dalnoro.App.Utility;
 using Dalnoro.App.UI;
 using wxb;
 using Dalnoro.Mount;

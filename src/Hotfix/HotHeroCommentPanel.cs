@@ -11,8 +11,6 @@ using Dalnoro.Module;
 using wxb;
 using Qingame.Sproto;
 using Dalnoro.Utils;
-using Dalnoro.Controller;
-using Qingame.Expand.UGUI;
 
 namespace Dalnoro.Hotfix
 {

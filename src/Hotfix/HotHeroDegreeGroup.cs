@@ -2,7 +2,6 @@ using UnityEngine;
 using Qingame.Sproto;
 using Dalnoro.App;
 using Dalnoro.App.User;
-using Dalnoro.App.WebRequest;
 using wxb;
 using Dalnoro.Module;
 using Dalnoro.App.Property;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Dalnoro.App.Property;
-using Dalnoro.App.UI.Hero;
 using Dalnoro.Utils;
 using System.Collections.Generic;
 using Dalnoro.Enums;

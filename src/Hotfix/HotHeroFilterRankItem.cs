@@ -6,7 +6,6 @@ using Dalnoro.Module;
 using Dalnoro.Defined;
 using wxb;
 using Dalnoro.Enums;
-using Qingame.Expand.UGUI;
 
 namespace Dalnoro.Hotfix
 {

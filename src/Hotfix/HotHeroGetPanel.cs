@@ -3,19 +3,12 @@ using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.Enums;
 using wxb;
-using FairyGUI;
-using UnityEngine.SceneManagement;
 using Component = UnityEngine.Component;
 using Object = UnityEngine.Object;
 using GameObject = UnityEngine.GameObject;
 using System.Security.Cryptography;
-using Builder;
-using Apps.Hotfix;
-using Dalnoro.App.ActiveHall;
-using Dalnoro.App.Floating;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
-using Dalnoro.Herolist.Hotfix;
 using Dalnoro.Module;
 
 namespace Dalnoro.Hotfix

@@ -8,7 +8,6 @@ using Dalnoro.App.Property;
 using Dalnoro.App.Unit;
 using Dalnoro.Mount;
 using Dalnoro.Enums;
-using Dalnoro.App.AssetManager;
 using Qingame;
 using Dalnoro.Defined;
 using Dalnoro.App.UI;

@@ -1,7 +1,4 @@
-using Builder;
-using FairyGUI;
 using UnityEngine;
-using Dalnoro.App.Equip;
 using Dalnoro.App.Faeries;
 using Dalnoro.App.Notify;
 using Dalnoro.App.Property;

@@ -6,7 +6,6 @@ using Dalnoro.App;
 using Dalnoro.App.Award;
 using Dalnoro.App.Notify;
 using Dalnoro.App.UI;
-using Dalnoro.App.Logic;
 using Dalnoro.App.Property;
 using Dalnoro.Defined;
 using Dalnoro.Enums;

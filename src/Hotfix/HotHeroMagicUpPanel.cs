@@ -6,7 +6,6 @@ using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
 using Dalnoro.Defined;
-using Dalnoro.Extends;
 using Dalnoro.Module;
 using Dalnoro.Utils;
 using wxb;

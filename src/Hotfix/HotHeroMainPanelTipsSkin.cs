@@ -5,7 +5,6 @@ using Dalnoro.App.Loader;
 using Dalnoro.Enums;
 using Dalnoro.Defined;
 using Dalnoro.App.UI;
-using Dalnoro.DataCenter;
 
 namespace Dalnoro.Hotfix {
     [AutoInitAndRelease]

@@ -1,14 +1,10 @@
-using LitJson;
 using Qingame.Sproto;
 using System;
 using System.Collections.Generic;
 using Dalnoro.App;
 using Dalnoro.App.Arena;
-using Dalnoro.App.Evaluate;
 using Dalnoro.App.Faeries;
-using Dalnoro.App.LieuTuStore;
 using Dalnoro.App.Property;
-using Dalnoro.App.Task;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;

@@ -1,5 +1,4 @@
 using Qingame.Utils;
-using Dalnoro.App.HotfixInterface;
 using Dalnoro.Defined;
 using wxb;
 

@@ -6,8 +6,6 @@ using Qingame.Utils;
 using Qingame.Utils.Pool;
 using UnityEngine;
 using Dalnoro.App;
-using Dalnoro.App.Adaptive;
-using Dalnoro.App.Battle;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Net;
 using Dalnoro.App.Property;

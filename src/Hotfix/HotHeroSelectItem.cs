@@ -8,7 +8,6 @@ using Dalnoro.Enums;
 using Dalnoro.App.Util;
 using Dalnoro.Defined;
 
-using Qingame.Loader;
 
 namespace Dalnoro.Hotfix
 {

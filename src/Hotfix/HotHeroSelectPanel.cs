@@ -8,10 +8,7 @@ using Dalnoro.App.UI;
 using Dalnoro.App.Guide;
 using Dalnoro.App.User;
 using Dalnoro.Enums;
-using Dalnoro.App.Skill;
 using Dalnoro.Defined;
-using Dalnoro.App.Vip;
-using Dalnoro.Voice;
 using Dalnoro.App.Fight;
 using Dalnoro.App.TaixuMirage;
 

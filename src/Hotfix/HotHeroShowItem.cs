@@ -5,7 +5,6 @@ using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.Extends;
 using Dalnoro.Module;
 using Dalnoro.Mount;
 using Dalnoro.Utils;

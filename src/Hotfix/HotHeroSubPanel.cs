@@ -7,20 +7,14 @@ using Dalnoro.App.UI;
 using Dalnoro.App.Guide;
 using Dalnoro.App.User;
 using Dalnoro.Enums;
-using Dalnoro.App.Skill;
 using Dalnoro.Defined;
 using Dalnoro.App.Loader;
-using Dalnoro.App.Vip;
-using Dalnoro.Voice;
 using Dalnoro.App.Fight;
 using Dalnoro.App.Activity;
 
-using Qingame.Loader;
 using Dalnoro.App;
 using Dalnoro.App.Faeries;
 using Dalnoro.App.FairArena;
-using Dalnoro.App.PVESplit;
-using Dalnoro.App.PveDungeon;
 
 namespace Dalnoro.Hotfix
 {

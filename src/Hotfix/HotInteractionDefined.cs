@@ -1,14 +1,10 @@
 using Dalnoro.Defined;
 using Dalnoro.App.Notify;
 using Dalnoro.Enums;
-using Dalnoro.App.Lang;
 using Dalnoro.App.User;
-using Dalnoro.Logic;
-using Dalnoro.Exception;
 
 using UnityEngine;
 using wxb;
-using Dalnoro.Helper;
 
 namespace Dalnoro.Hotfix
 {

@@ -1,5 +1,4 @@
 using Dalnoro;
-using Dalnoro.Interface;
 using Dalnoro.Hotfix;
 using wxb;
 using Dalnoro.Module;
@@ -7,7 +6,6 @@ using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.App.Activity;
 using Dalnoro.Mount;
-using Dalnoro.App.Utility;
 
 namespace Dalnoro.Hotfix
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro;
-using Dalnoro.Interface;
 using Dalnoro.Hotfix;
 using wxb;
 using Dalnoro.Module;

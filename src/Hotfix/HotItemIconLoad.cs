@@ -1,16 +1,12 @@
 using Dalnoro.Hotfix;
 using wxb;
 using Dalnoro.App.Property;
-using Dalnoro.App.Resource;
 using Dalnoro.UI;
-using Dalnoro.App.Avatar;
 using Dalnoro.Enum;
 using Dalnoro.Enums;
 using Dalnoro;
 using Dalnoro.Defined;
 using UnityEngine;
-using Dalnoro.Rarity;
-using SpineMix;
 
 namespace Dalnoro.Hotfix
 {

@@ -2,7 +2,6 @@ using Qingame.Sproto;
 using Dalnoro.Enums;
 using Dalnoro.App.Property;
 using wxb;
-using LitJson;
 using UnityEngine;
 
 namespace Dalnoro.Hotfix

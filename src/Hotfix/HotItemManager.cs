@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Dalnoro;
-using Dalnoro.Interface;
 using Dalnoro.Hotfix;
 using wxb;
 using Dalnoro.App;
@@ -11,14 +10,11 @@ using Dalnoro.App.Property;
 using Dalnoro.Enums;
 using Dalnoro.Defined;
 using Dalnoro.App.TimeDate;
-using Dalnoro.App.Avatar;
-using Dalnoro.App.MainUI;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
 using Dalnoro.App.Guide;
 using Dalnoro.App.Duplicate;
 using Dalnoro.UI;
-using Dalnoro.Defined.Border;
 
 namespace Dalnoro.Hotfix
 {

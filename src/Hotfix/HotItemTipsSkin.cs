@@ -9,13 +9,9 @@ using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.App.Cache;
-using Dalnoro.App.Controller;
 using Dalnoro.App.Utils;
 using Dalnoro.Module;
 using Dalnoro.App.Duplicate;
-using Dalnoro.App.Extend;
-using Dalnoro.Data;
-using Dalnoro.App.Const;
 namespace Dalnoro.Hotfix
 {
     /// <summary>

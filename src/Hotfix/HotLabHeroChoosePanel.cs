@@ -1,6 +1,5 @@
 using Qingame.Sproto;
 using Dalnoro.App.Cache;
-using Dalnoro.App.Const;
 using Dalnoro.App.Lab;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
@@ -9,7 +8,6 @@ using Dalnoro.App.Utils;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Module;
-using MsgPack;
 using System;
 using System.Collections.Generic;
 using QMap = System.Collections.Generic.Dictionary<int, object>;

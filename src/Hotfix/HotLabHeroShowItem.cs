@@ -2,21 +2,17 @@ using UnityEngine;
 using QMap = System.Collections.Generic.Dictionary<int, object>;
 using System.Collections.Generic;
 using System.Reflection;
-using MsgPack;
 using Qingame.Sproto;
 using wxb;
 using Dalnoro.Enums;
-using Dalnoro.App.Const;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.App.Utils;
-using Dalnoro.App.Message;
 using Dalnoro.App.Cache;
 using Dalnoro.Module;
 using Dalnoro.App.Property;
 using Dalnoro.App.Rank;
 using Dalnoro.App.User;
-using Dalnoro.App.Extend;
 
 namespace Dalnoro.Hotfix
 {

@@ -1,9 +1,7 @@
-using Dalnoro.App.Const;
 using Dalnoro.App.Lab;
 using Dalnoro.App.Property;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.UI;
-using Dalnoro.Data;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.App.Utils;

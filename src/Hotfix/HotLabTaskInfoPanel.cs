@@ -2,33 +2,19 @@ using QMap = System.Collections.Generic.Dictionary<int, object>;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Dalnoro.App.Const;
 using Dalnoro.Enums;
 using Dalnoro.Module;
 using Dalnoro.App.Property;
 using Dalnoro.Defined;
 using Dalnoro.App.Notify;
-using Dalnoro.App.Pool;
-using Dalnoro.App.CustomEvent;
 using Dalnoro.App.UI;
 using Dalnoro.App.Lab;
-using Dalnoro.App.Listener;
-using Dalnoro.Module.Skill;
-using Dalnoro.Module.Skill.Dispose;
-using Dalnoro.Module.Guide;
 using Dalnoro.App.User;
 using Dalnoro.App.Cache;
-using Dalnoro.App.AudioVideo;
-using Dalnoro.App.Hero;
 using Dalnoro.App.Guide;
-using Dalnoro.App.Tasks;
 using Dalnoro.App.Duplicate;
 using Dalnoro.App.Utils;
-using Dalnoro.Act;
-using MsgPack;
-using Dalnoro.Utils.Name;
 using wxb;
-using Dalnoro.Data;
 
 namespace Dalnoro.Hotfix
 {

@@ -1,4 +1,3 @@
-using Dalnoro.App.Extend;
 using Dalnoro.App.Utils;
 using Dalnoro.Defined;
 using Dalnoro.Enums;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Dalnoro.App;
 using Dalnoro.App.Activity;
-using Dalnoro.App.BaseTrack;
 using Dalnoro.App.Prefs;
 using Dalnoro.App.UI;
 using Dalnoro.Enums;
@@ -10,7 +9,6 @@ using wxb;
 using System;
 using Dalnoro.Defined;
 using Dalnoro.Channel;
-using Dalnoro.App.HTTP;
 using Dalnoro.App.Addict;
 using Dalnoro.App.Version;
 using Dalnoro.App.Util;

@@ -4,15 +4,12 @@ using UnityEngine;
 using Dalnoro.App.UI;
 using Dalnoro.App;
 using Dalnoro.App.Mail;
-using Dalnoro.App.Event;
 using Dalnoro.Defined;
 using Dalnoro.Module;
-using Dalnoro.Sproto;
 using Dalnoro.App.Util;
 using System.Linq;
 using Qingame.Utils;
 using Qingame;
-using Qingame.Extend;
 using wxb;
 
 namespace Dalnoro.Hotfix

@@ -1,14 +1,9 @@
 using UnityEngine;
 using Dalnoro.Module;
-using UnityEngine.UI;
-using Dalnoro.App.Language;
 using Dalnoro.App.Mail;
 using Dalnoro.Defined;
 using Dalnoro.App.UI;
 using Qingame.Sproto;
-using Dalnoro.App.Network;
-using Dalnoro.App.Character;
-using Dalnoro.App.Online;
 using Dalnoro.App.Sound;
 using Dalnoro.App.Friends;
 using wxb;

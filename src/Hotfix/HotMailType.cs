@@ -1,6 +1,5 @@
 using UnityEngine;
 using Dalnoro.App.Mail;
-using Dalnoro.App.Language;
 using Dalnoro.Defined;
 using wxb;
 

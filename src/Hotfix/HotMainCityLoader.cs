@@ -1,4 +1,3 @@
-using Qingame.Loader;
 using UnityEngine;
 using Dalnoro.App;
 using Dalnoro.App.Scene;
@@ -8,7 +7,6 @@ using Dalnoro.App.Unit;
 using Dalnoro.Enums;
 using Dalnoro.App.User;
 using Dalnoro.App.Sound;
-using TriLibCore;
 using Dalnoro;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Fight;

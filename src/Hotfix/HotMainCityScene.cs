@@ -4,27 +4,19 @@ using Dalnoro;
 using Dalnoro.App;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Award;
-using Dalnoro.App.Backup;
 using Dalnoro.App.Guide;
 using Dalnoro.App.Light;
 using Dalnoro.App.Mail;
-using Dalnoro.App.MainCity.NewGamePlay;
 using Dalnoro.App.Popup;
 using Dalnoro.App.Queue;
-using Dalnoro.App.Queue.QueueMessage;
 using Dalnoro.App.Scene;
 using Dalnoro.App.Sound;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.UI;
-using Dalnoro.App.UI.Tips;
 using Dalnoro.App.User;
-using Dalnoro.App.Data;
 using Dalnoro.App.Chat;
 using Dalnoro.Enums;
-using Dalnoro.App.Hi;
 using Dalnoro.App.Version;
-using Dalnoro.App.Online;
-using Dalnoro.App.Assets;
 using wxb;
 
 namespace Dalnoro.Hotfix

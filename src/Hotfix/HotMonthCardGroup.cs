@@ -1,12 +1,7 @@
 using System;
 using UnityEngine;
 using wxb;
-using Dalnoro.App.AD;
 using Dalnoro.Defined;
-using Dalnoro.App.Description;
-using Dalnoro.App.Frame.Engine;
-using Dalnoro.App.Pay;
-using Dalnoro.App.RedPoint;
 using Dalnoro.App.User;
 using Dalnoro.App.Util;
 using Dalnoro.Enums;

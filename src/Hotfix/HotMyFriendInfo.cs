@@ -1,7 +1,6 @@
 using Qingame.Sproto;
 using UnityEngine;
 using wxb;
-using Dalnoro.App.Frame.Engine;
 using Dalnoro.App.Friends;
 
 namespace Dalnoro.Hotfix

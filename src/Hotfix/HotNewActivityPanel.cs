@@ -6,7 +6,6 @@ using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Module;
-using Dalnoro.App.Task;
 using UnityEngine;
 using Dalnoro.App.Statistics;
 

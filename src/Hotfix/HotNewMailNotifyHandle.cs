@@ -1,10 +1,6 @@
 using wxb;
 using Dalnoro.App.Notify;
 using Dalnoro.App.Mail;
-using Dalnoro.App.Bag;
-using Dalnoro.App.Equipment;
-using Dalnoro.App.SoulBead;
-using Dalnoro.App.Cloth;
 using Dalnoro.Defined;
 
 namespace Dalnoro.Hotfix

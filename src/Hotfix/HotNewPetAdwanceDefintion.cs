@@ -1,7 +1,6 @@
 using Dalnoro.Defined;
 using Qingame.Utils;
 using wxb;
-using Dalnoro.App.Equipment;
 
 namespace Dalnoro.Hotfix
 {

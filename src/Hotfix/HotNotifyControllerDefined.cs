@@ -1,15 +1,10 @@
 using Dalnoro.App.Notify;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.App.Lang;
 using Dalnoro.App.User;
-using ProjectV;
-using Dalnoro.Logic;
-using Dalnoro.Exception;
 
 using UnityEngine;
 using wxb;
-using Dalnoro.Helper;
 
 namespace Dalnoro.Hotfix
 {

@@ -1,7 +1,6 @@
 using Dalnoro.Defined;
 using UnityEngine;
 using wxb;
-using Dalnoro.Helper;
 using Dalnoro.Enums;
 
 namespace Dalnoro.Hotfix

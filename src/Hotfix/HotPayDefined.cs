@@ -1,8 +1,6 @@
 using wxb;
 using Dalnoro.App.Misc;
-using Dalnoro.App.SeasonLevelReward;
 using Dalnoro.Defined;
-using Dalnoro.Setting;
 using UnityEngine;
 
 namespace Dalnoro.Hotfix

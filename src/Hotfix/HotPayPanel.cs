@@ -6,7 +6,6 @@ using Dalnoro.App.UI;
 using Dalnoro.App.User;
 using wxb;
 using UnityEngine;
-using Dalnoro.App.Link;
 using Dalnoro.App.Notify;
 using System.Runtime.CompilerServices;
 using Dalnoro.App.Version;

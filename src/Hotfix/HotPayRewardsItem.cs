@@ -1,11 +1,8 @@
 using Dalnoro.App.Activity;
 using Dalnoro.App.Cache;
-using Dalnoro.App.Pay;
-using Dalnoro.App.Task;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
 using wxb;
-using Dalnoro.App.Consume;
 using UnityEngine;
 using Dalnoro.Defined;
 using Dalnoro.Enums;

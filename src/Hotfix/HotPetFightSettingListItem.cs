@@ -1,4 +1,3 @@
-using abu;
 using UnityEngine;
 using Dalnoro.App;
 using Dalnoro.App.Cache;

@@ -1,11 +1,6 @@
-using Cosmos;
 using UnityEngine;
-using Dalnoro.App.Bag;
-using Dalnoro.App.Hero;
 using Dalnoro.App.Pet;
 using Dalnoro.App.UI;
-using Dalnoro.Config;
-using Dalnoro.Data;
 using Dalnoro.Defined;
 using Dalnoro.Module;
 using Dalnoro.Utils;

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using wxb;
-using Qarth;
 using Dalnoro.App;
 using Dalnoro.App.Fight;
 using System.Collections.Generic;
@@ -10,8 +9,6 @@ using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.App.Arena;
 using Dalnoro.App.FairArena;
-using Dalnoro.App.PVE.Expedition;
-using Dalnoro.App.UnchartedWater;
 using Dalnoro.App.Pet;
 using Dalnoro.App.Activity;
 

@@ -1,9 +1,7 @@
 using System;
 using UnityEngine;
 using wxb;
-using Qarth;
 using Dalnoro.Defined;
-using Dalnoro.Networking.Sproto;
 using System.Collections;
 using Dalnoro.App.Pet;
 

@@ -2,14 +2,11 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using wxb;
-using Qarth;
 using Dalnoro.App;
 using Dalnoro.Defined;
 using Dalnoro.App.UI;
 using Dalnoro.Mount;
 using Dalnoro.App.Loader;
-using Dalnoro.App.Formation;
-using Dalnoro.Networking.Sproto;
 
 namespace Dalnoro.Hotfix
 {

@@ -1,8 +1,5 @@
 using wxb;
-using Qarth;
 using Dalnoro.App.Pet;
-using Dalnoro.App.Network;
-using Dalnoro.Networking.Sproto;
 
 namespace Dalnoro.Hotfix
 {

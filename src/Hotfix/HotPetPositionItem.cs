@@ -1,11 +1,7 @@
 using UnityEngine;
 using wxb;
-using Qarth;
 using Dalnoro.App;
 using Dalnoro.Defined;
-using Dalnoro.App.Formation.Fight;
-using Dalnoro.Networking.Sproto;
-using Dalnoro.App.Pet.FightPet;
 
 namespace Dalnoro.Hotfix
 {

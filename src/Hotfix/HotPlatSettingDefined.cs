@@ -1,7 +1,6 @@
 using System.Xml;
 using UnityEngine;
 using wxb;
-using Qarth;
 using Dalnoro.Defined;
 using Dalnoro.App.Version;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using wxb;
-using Qarth;
 using Dalnoro.Defined;
 using Dalnoro.App.Version;
 using Dalnoro.App.UI;

@@ -5,11 +5,7 @@ using UnityEngine;
 using wxb;
 using Dalnoro.App;
 using Dalnoro.App.Utils;
-using Dalnoro.Protocol.Dalnoro;
-using Dalnoro.Proxy;
-using Dalnoro.Proxy.Mediator;
 using Dalnoro.Module;
-using Dalnoro.WCharacter;
 using Dalnoro.Defined;
 
 namespace Dalnoro.Hotfix
@@ -1544,6 +1540,23 @@ namespace Dalnoro.Hotfix
         /// 排行榜 培养
         /// </summary>
         public static uint[][] rankSystem_Content;
+        // 矿场产出榜即太虚矿场排行
+        public static class RankSystem_Type
+        {
+            public const uint MineOut = Dalnoro.Enums.HotfixRankType.TaixuMine;
+        }
+        #endregion
+
+        #region 引导
+        // 宠物大师试炼引导：热更引导号接在 550 之后；步骤号同 SetGuideValueToServer 的默认步骤 1
+        public enum GuideIDs : uint
+        {
+            PetMasterTrialGuide_ID_1 = 551,
+        }
+        public enum GuideTemporaryIDs : uint
+        {
+            PetMasterTrialExtendButton_ID_1 = 1,
+        }
         #endregion
 
         #region 巅峰竞技

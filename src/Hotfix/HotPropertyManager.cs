@@ -6,8 +6,6 @@ using Dalnoro.App.Pet;
 using Dalnoro.App.Property;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.HotFix;
-using Dalnoro.HotfixModule.HotfixBehaviourInstance;
 using wxb;
 
 namespace Dalnoro.Hotfix

@@ -2,7 +2,6 @@ using Dalnoro.App.FriendTeam;
 using Dalnoro.App.Quest;
 using Dalnoro.App;
 using Dalnoro.App.Duplicate;
-using Dalnoro.App.Handler;
 using wxb;
 
 namespace Dalnoro.Hotfix

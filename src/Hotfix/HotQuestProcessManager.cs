@@ -6,7 +6,6 @@ using Dalnoro.App.Quest;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.Util;
 using Dalnoro.Defined;
-using Dalnoro.Defined.Rank;
 using Dalnoro.Enums;
 using wxb;
 

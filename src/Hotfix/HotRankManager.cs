@@ -6,7 +6,6 @@ using Dalnoro.App.Rank;
 using Dalnoro.App.TimeDate;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.HotFix;
 using wxb;
 using Qingame.Sproto;
 

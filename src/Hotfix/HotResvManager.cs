@@ -1,5 +1,4 @@
 using System;
-using Qingame.Resv;
 using Dalnoro.Enums;
 using Dalnoro.Defined;
 using Dalnoro.App.Version;

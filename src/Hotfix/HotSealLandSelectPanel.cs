@@ -1,9 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Qingame.Defined;
-using Qingame.Enums;
-using Qingame.Prototype;
 using Qingame.Utils;
 using UnityEngine;
 using Dalnoro.App.Award;
@@ -16,7 +13,6 @@ using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Mount;
 using Dalnoro.Module;
-using Dalnoro.Sta;
 using Dalnoro.UI;
 using wxb;
 

@@ -1,6 +1,5 @@
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.Helper;
 
 using wxb;
 

@@ -1,4 +1,3 @@
-using ProtoBuf;
 using Qingame.Sproto;
 using System;
 using System.Collections.Generic;
@@ -6,7 +5,6 @@ using Dalnoro.App.Activity;
 using Dalnoro.App.Address;
 using Dalnoro.App.Net;
 using Dalnoro.App.OtherWorld;
-using Dalnoro.App.Packet;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.App.Util;

@@ -1,18 +1,13 @@
 using Qingame.Utils;
 using Dalnoro.App.Activity;
-using Dalnoro.App.Handler;
-using Dalnoro.App.Loop;
 using Dalnoro.App.Net;
 using Dalnoro.App.OtherWorld;
-using Dalnoro.App.Packet;
 using Dalnoro.App.UI;
 using Dalnoro.Enums;
 using Dalnoro.Module;
 using Dalnoro.Defined;
 using UnityEngine;
-using Dalnoro.App.Hot;
 using Dalnoro.App.Shop;
-using ProtoBuf;
 
 namespace Dalnoro.Hotfix {
 

@@ -1,7 +1,4 @@
-using ProtoBuf;
-using Qingame.ScriptLogic.WeChat;
 using Dalnoro.App.Net;
-using Dalnoro.App.Packet;
 using Dalnoro.App.Property;
 using Dalnoro.App.Shop;
 using Dalnoro.App.UI;

@@ -6,8 +6,6 @@ using wxb;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Module;
-using Dalnoro.Msg;
-using Dalnoro.Net;
 using Qingame.Utils;
 using Dalnoro.App.Misc;
 using Dalnoro.App.Invitation;

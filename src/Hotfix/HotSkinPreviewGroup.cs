@@ -5,8 +5,6 @@ using wxb;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Module;
-using Dalnoro.Misc;
-using Dalnoro.Msg;
 
 namespace Dalnoro.Hotfix
 {

@@ -1,4 +1,3 @@
-using Net.System;
 using Qingame.Sproto;
 using System;
 using UnityEngine;
@@ -6,7 +5,6 @@ using wxb;
 using Dalnoro.App.Net;
 using Dalnoro.App.TimeDate;
 using Dalnoro.Enums;
-using Dalnoro.Net;
 
 namespace Dalnoro.Hotfix
 {

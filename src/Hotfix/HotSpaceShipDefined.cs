@@ -2,13 +2,9 @@ using Dalnoro.App.Notify;
 using Dalnoro.Defined;
 using Dalnoro.App.Item;
 using Dalnoro.Enums;
-using Dalnoro.App.Lang;
 using Dalnoro.App.User;
-using Dalnoro.Logic;
-using Dalnoro.Exception;
 
 using wxb;
-using Dalnoro.Helper;
 
 namespace Dalnoro.Hotfix
 {

@@ -1,7 +1,6 @@
 using Dalnoro.Defined;
 using Dalnoro.App.Item;
 using Dalnoro.Enums;
-using Dalnoro.Helper;
 
 using UnityEngine;
 using wxb;

@@ -1,11 +1,9 @@
 using Dalnoro.Defined;
-using Dalnoro.App.Atlas;
 using Dalnoro.App.Item;
 using Dalnoro.Enums;
 
 using UnityEngine;
 using wxb;
-using Dalnoro.Helper;
 
 namespace Dalnoro.Hotfix
 {	

@@ -9,7 +9,6 @@ using Dalnoro.App.Misc;
 using Dalnoro.App.UI;
 using Dalnoro.Enums;
 using Dalnoro.Module;
-using Dalnoro.WP;
 namespace Dalnoro.Hotfix
 {
 	[AutoInitAndRelease]

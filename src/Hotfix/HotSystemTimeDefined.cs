@@ -1,8 +1,6 @@
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.Helper;
 using wxb;
-using Dalnoro.Exception;
 
 namespace Dalnoro.Hotfix
 {	

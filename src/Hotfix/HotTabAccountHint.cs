@@ -1,4 +1,3 @@
-using Qingame.Account;
 using UnityEngine;
 using wxb;
 using Dalnoro.Defined;

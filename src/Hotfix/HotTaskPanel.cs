@@ -1,15 +1,11 @@
-using DameLingClient;
 using UnityEngine;
 using wxb;
 using Dalnoro.App.UI;
 using Dalnoro.App.Notify;
-using Dalnoro.Code;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.Model;
 using Dalnoro.Module;
 using Dalnoro.Mount;
-using Dalnoro.Defined.Enums;
 using Dalnoro.App.FriendTeam;
 
 namespace Dalnoro.Hotfix

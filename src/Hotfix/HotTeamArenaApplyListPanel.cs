@@ -1,13 +1,9 @@
-using DameLingClient;
-using QL_Map_Data;
 using System.Collections.Generic;
 using wxb;
 using Dalnoro.App.Duplicate;
-using Dalnoro.App.Team;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
 using Dalnoro.App.Util;
-using Dalnoro.Code;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Module;

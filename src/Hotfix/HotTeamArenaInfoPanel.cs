@@ -1,36 +1,14 @@
-using DameLingClient;
-using QL_Map_Data;
 using System;
 using wxb;
-using Dalnoro.Code;
 using Dalnoro.Defined;
 using Dalnoro.Module;
 using Dalnoro.Mount;
-using Force.DeepCloner;
-using Dalnoro.App.Equip;
-using Dalnoro.App.Equip.Table;
-using Dalnoro.App.Resource;
-using Dalnoro.App.Skill;
-using Dalnoro.Defined.Enums;
 using Dalnoro.Enums;
 using Dalnoro.App.Duplicate;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
-using Dalnoro.Res;
 using Dalnoro.App.Util;
-using Dalnoro.App.Community;
-using Dalnoro.App.Community.Table;
-using Dalnoro.App.Ui;
-using Dalnoro.App.Role;
-using Dalnoro.App.Spectrum.Table;
-using Dalnoro.App.Spectrum;
-using Dalnoro.Task.TaskType;
-using Dalnoro.Task.TaskRecord;
-using Dalnoro.App.Notice;
-using Dalnoro.App.Credit;
 using Dalnoro.App.Pet;
-using Dalnoro.App.Pet.Table;
-using Dalnoro.App.Dynamics;
 
 namespace Dalnoro.Hotfix
 {

@@ -1,9 +1,7 @@
-using DameLingClient;
 using UnityEngine;
 using wxb;
 using Dalnoro.App.UI;
 using Dalnoro.App.Duplicate;
-using Dalnoro.Code;
 using Dalnoro.Defined;
 using Dalnoro.App.Chat;
 using Dalnoro.App.User;

@@ -3,16 +3,9 @@ using wxb;
 using Dalnoro.App.Duplicate;
 using Dalnoro.App.UI;
 using Dalnoro.App.Util;
-using Dalnoro.Code;
 using Dalnoro.Defined;
 using Dalnoro.Module;
 using Dalnoro.Mount;
-using Force.DeepCloner;
-using Dalnoro.App.Equip;
-using Dalnoro.App.Equip.Table;
-using Dalnoro.App.Resource;
-using Dalnoro.App.Skill;
-using Dalnoro.Defined.Enums;
 using Dalnoro.Enums;
 
 

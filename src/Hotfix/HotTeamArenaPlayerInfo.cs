@@ -1,20 +1,11 @@
-using DameLingClient;
 using wxb;
 using Dalnoro.App.Chat;
-using Dalnoro.Code;
 using Dalnoro.Defined;
 using Dalnoro.Mount;
-using Force.DeepCloner;
-using Dalnoro.App.Equip;
-using Dalnoro.App.Equip.Table;
-using Dalnoro.App.Resource;
-using Dalnoro.App.Skill;
-using Dalnoro.Defined.Enums;
 using Dalnoro.Enums;
 using Dalnoro.App.Duplicate;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
-using Dalnoro.Res;
 using Dalnoro.App.Util;
 namespace Dalnoro.Hotfix
 {

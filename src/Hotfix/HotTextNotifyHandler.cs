@@ -1,4 +1,3 @@
-using DameLingClient;
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
@@ -6,12 +5,8 @@ using UnityEngine;
 using wxb;
 using Dalnoro.App.Popup;
 using Dalnoro.App.UI;
-using Dalnoro.Code;
 using Dalnoro.Defined;
-using Dalnoro.Defined.Enums;
 using Dalnoro.Enums;
-using Dalnoro.Model;
-using Dalnoro.Utility;
 
 namespace Dalnoro.Hotfix
 {

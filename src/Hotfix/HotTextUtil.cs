@@ -1,9 +1,7 @@
 using Qingame;
-using Qingame.Res;
 using Qingame.Utils;
 using Dalnoro.App.Utils;
 using Dalnoro.Defined;
-using Dalnoro.TableRes;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

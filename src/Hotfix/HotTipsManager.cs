@@ -1,6 +1,5 @@
 using Qingame;
 using Dalnoro.App.UI;
-using Dalnoro.App.UI.Tips;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using wxb;

@@ -938,7 +938,7 @@ namespace Dalnoro.Hotfix
                 return;
             }
 
-            TransientState state = ActivityManager.IsShowActivity(info);
+            var state = ActivityManager.IsShowActivity(info);
 
             if (state == TransientState.start)
             {
@@ -978,7 +978,7 @@ namespace Dalnoro.Hotfix
                 return;
             }
 
-            TransientState state = ActivityManager.IsShowActivity(info);
+            var state = ActivityManager.IsShowActivity(info);
 
             if (state == TransientState.start)
             {
@@ -1026,7 +1026,7 @@ namespace Dalnoro.Hotfix
                 }
                 else
                 {
-                    TransientState state = ActivityManager.IsShowActivity(info);
+                    var state = ActivityManager.IsShowActivity(info);
                     if (state == TransientState.start)
                     {
                         bool haveAnyUnGetChild = false;
@@ -1061,7 +1061,7 @@ namespace Dalnoro.Hotfix
                 return;
             }
 
-            TransientState state2 = ActivityManager.IsShowActivity(info2);
+            var state2 = ActivityManager.IsShowActivity(info2);
 
             if (state2 == TransientState.start)
             {

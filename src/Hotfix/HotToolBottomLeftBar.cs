@@ -1,5 +1,4 @@
 using Qingame;
-using Qingame.UI;
 using Qingame.Utils;
 using UnityEngine;
 using Dalnoro.App;

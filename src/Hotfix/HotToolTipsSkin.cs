@@ -2,16 +2,10 @@ using UnityEngine;
 using Dalnoro.Defined;
 using Dalnoro.App.Item;
 using wxb;
-using Dalnoro.Data;
-using Dalnoro.App.SDK.Pic;
-using Dalnoro.App.File;
 using Dalnoro.App.Chat;
 using Dalnoro.App.UI;
 using Dalnoro.App.Fight;
-using Dalnoro.App.Audio;
 using Dalnoro.Enums;
-using SDK.Lowlevel;
-using LitJson;
 using Dalnoro.Module;
 
 namespace Dalnoro.Hotfix

@@ -17,8 +17,6 @@ using Qingame;
 using Dalnoro.App.TreviFountain;
 
 using UnityEngine;
-using UnityEngine.UI;
-using Dalnoro.App.Audio;
 
 namespace Dalnoro.Hotfix
 {

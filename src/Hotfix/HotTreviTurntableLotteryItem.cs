@@ -12,14 +12,11 @@ using Dalnoro.App.User;
 using Dalnoro.App.Activity;
 using Qingame.Sproto;
 using Qingame.Utils;
-using Dalnoro.App.InteractionLocking;
-using Dalnoro.App.EffectMapping;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Qingame;
 using Dalnoro.App.TreviFountain;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace Dalnoro.Hotfix
 {

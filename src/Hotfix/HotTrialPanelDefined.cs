@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Qingame.Utils;
 using wxb;
 using Qingame;
-using Dalnoro.App.Func;
 using Dalnoro.Defined;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.User;

@@ -4,7 +4,6 @@ using Dalnoro.App.Unit;
 using Dalnoro.App.Utils;
 using Dalnoro.Module;
 using wxb;
-using Dalnoro.Reflection;
 using Dalnoro.App.Util;
 
 namespace Dalnoro.Hotfix

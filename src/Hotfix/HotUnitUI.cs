@@ -2,7 +2,6 @@ using Spine.Unity;
 using Dalnoro.App.Property;
 using Dalnoro.App.Utils;
 using Dalnoro.Mount;
-using Dalnoro.Reflection;
 using wxb;
 using Dalnoro.App.Unit;
 using UnityEngine;

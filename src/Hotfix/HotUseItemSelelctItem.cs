@@ -1,7 +1,6 @@
 using Dalnoro.App.UI;
 using Dalnoro.App.Util;
 using Dalnoro.Module;
-using Dalnoro.Reflection;
 using wxb;
 
 namespace Dalnoro.Hotfix

@@ -1,5 +1,4 @@
 using Dalnoro.App.Award;
-using Dalnoro.App.Defined;
 using Dalnoro.App.Guide;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;

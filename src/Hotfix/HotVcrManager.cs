@@ -1,10 +1,7 @@
 using Qingame.Utils;
-using Qingame.Timer;
 using Dalnoro.App.Arena;
 using Dalnoro.App.Duplicate;
 using Dalnoro.App.Fight;
-using Dalnoro.App.MiddleNavy;
-using Dalnoro.App.Prefight;
 using Dalnoro.App.Property;
 using Dalnoro.App.Scene;
 using Dalnoro.App.UI;
@@ -12,26 +9,12 @@ using Dalnoro.App.User;
 using Dalnoro.App.Vcr;
 using Dalnoro.Defined;
 using Dalnoro.App.Cache;
-using Dalnoro.App.Power.Util;
-using Dalnoro.Config;
-using Dalnoro.App.Download;
 using Dalnoro.App.Login;
-using Dalnoro.App.Sdk;
-using Dalnoro.Data;
-using Dalnoro.App.Monitoring;
 using Dalnoro.App.Util;
-using Dalnoro.App.FixedFormation;
 using Dalnoro.App.Global;
 using Dalnoro.Enums;
-using Dalnoro.App.BossTower;
-using Dalnoro.App.Stage;
-using Dalnoro.App.TopArena;
 using UnityEngine;
-using Dalnoro.Log;
-using Dalnoro.App.Signal;
-using Dalnoro.Common;
 using wxb;
-using Dalnoro.App.Remote;
 
 namespace Dalnoro.Hotfix
 {

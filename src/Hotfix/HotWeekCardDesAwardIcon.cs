@@ -3,7 +3,6 @@ namespace Dalnoro.Hotfix
     using UnityEngine;
     using wxb;
     using Dalnoro;
-    using Dalnoro.App.Mocker;
     using Dalnoro.App.UI;
     using Dalnoro.Defined;
     using Dalnoro.Enums;

@@ -10,7 +10,6 @@ using Dalnoro.Enums;
 using Dalnoro.Module;
 using Qingame.Utils;
 using Qingame.Collections;
-using Dalnoro.App.DesignPattern;
 using Dalnoro.App.Report;
 using Dalnoro.App.UI;
 using Dalnoro;

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.Defined;
-using Qingame.Unity.UI;
-using Qingame.Proxy;
-using Qingame.Managers;
 using Qingame;
 using Qingame.Utils;
 

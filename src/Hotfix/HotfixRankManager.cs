@@ -6,9 +6,9 @@ using Dalnoro.App.Net;
 using Dalnoro.App.Rank;
 using Dalnoro.App.TimeDate;
 using Dalnoro.Enums;
-using Dalnoro.Proto;
 using Dalnoro.Utils;
 using static Dalnoro.App.Net.SocketConnection;
+using Qingame.Utils;
 
 namespace Dalnoro.Hotfix
 {

@@ -4,7 +4,6 @@ using Dalnoro.App.UI;
 using Dalnoro.App.VirtualDreamland;
 using Dalnoro.Enums;
 using Dalnoro.Mount;
-using Dalnoro.Proto;
 using Dalnoro.Utils;
 using wxb;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Dalnoro.App.Activity;
-using Dalnoro.App.BaseTrack;
 using Dalnoro.App.Cache;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;

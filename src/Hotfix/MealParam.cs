@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using Dalnoro.Action;
 using Dalnoro.Defined;
-using Fastbuild;
 using UnityEngine;
 
 namespace Dalnoro.Hotfix

@@ -5,7 +5,6 @@ using Dalnoro.App.Property;
 using Dalnoro.App.Unit;
 using Dalnoro.Defined;
 using Dalnoro.Mount;
-using Dalnoro.Scene;
 
 namespace Dalnoro.Hotfix
 {

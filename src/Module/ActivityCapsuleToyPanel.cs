@@ -1,7 +1,6 @@
 using UnityEngine;
 using Dalnoro.App.UI;
 using System.Collections.Generic;
-using Dalnoro.Push;
 using Dalnoro.UI;
 using System;
 using Dalnoro.Mount;

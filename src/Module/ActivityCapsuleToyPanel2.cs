@@ -4,7 +4,6 @@ using Dalnoro.App.UI;
 using Dalnoro.App.Utils;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.Push;
 
 namespace Dalnoro.Module
 {

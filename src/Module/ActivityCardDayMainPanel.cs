@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Cache;
-using Dalnoro.App.Resource;
-using Dalnoro.App.RoleData;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;

@@ -1,16 +1,11 @@
 using System;
 using System.Collections.Generic;
-using Dalnoro.SheetHotFix;
 using Dalnoro.App;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Cache;
 using Dalnoro.App.UI;
 using Dalnoro.App.TimeDate;
-using Dalnoro.App.Equip;
-using Dalnoro.App.Player;
-using Dalnoro.Define;
 using Dalnoro.Defined;
-using Dalnoro.Soul;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
 using UnityEngine;

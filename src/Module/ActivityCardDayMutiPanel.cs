@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Utils;
-using Dalnoro.App.Push;
 using Dalnoro.App.UI;
 using Dalnoro.App.Loader;
 using Dalnoro.Defined;

@@ -1,13 +1,11 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.App.Activity;
-using Dalnoro.App.Data;
 using Dalnoro.App.Quest;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.App.Loader;
-using Qingame.Loader;
 using System;
 using Dalnoro.App.Misc;
 using Dalnoro.Hotfix;

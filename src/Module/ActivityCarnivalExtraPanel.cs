@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 
 using UnityEngine;
-using Qingame_2018.x;
 using Qingame.Utils;
-using Qingame.CommonDefined;
 using Dalnoro.Mount;
 using Dalnoro.Defined;
 using Dalnoro.App.UI;
-using Dalnoro.App.Resource;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Util;
 using Dalnoro.Hotfix;

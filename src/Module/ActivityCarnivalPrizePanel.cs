@@ -1,12 +1,9 @@
-using CSharpAgent;
-using MonoLink;
 using Qingame.Utils;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Cache;
-using Dalnoro.App.HHH.Network.Sproto;
 using Dalnoro.App.Quest;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.UI;

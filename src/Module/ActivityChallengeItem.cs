@@ -1,13 +1,9 @@
 using Dalnoro.App.Cache;
 using Dalnoro.Mount;
-using Qingame_2018.x;
 using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.Hotfix;
 using Dalnoro.App.Activity;
-using Dalnoro.App.Initialize;
-using Dalnoro.App.Resource;
-using Dalnoro.App.Task;
 using Dalnoro.App.UI;
 using Dalnoro.App.Util;
 using Dalnoro.Defined;

@@ -6,14 +6,9 @@ using Dalnoro.Mount;
 using Dalnoro.App.Loader;
 using Dalnoro.Hotfix;
 using Dalnoro.Enums;
-using Dalnoro.Assets;
-using Dalnoro.Res;
-using Dalnoro.Net;
-using Dalnoro.Net.Protocol;
 using Dalnoro.App.UI;
 using Dalnoro;
 using Dalnoro.App.User;
-using Sproto;
 
 namespace Dalnoro.Module
 {

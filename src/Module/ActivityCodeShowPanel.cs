@@ -1,7 +1,6 @@
 using Qingame.Utils;
 using UnityEngine;
 using Dalnoro.App.Activity;
-using Dalnoro.App.NetLogic;
 using Dalnoro.App.Quest;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.UI;

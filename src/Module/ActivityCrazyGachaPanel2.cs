@@ -4,20 +4,13 @@ using System.Collections.Generic;
 using UnityEngine;
 using hot;
 using Dalnoro.App.Activity;
-using Dalnoro.App.Assets;
 using Dalnoro.App.Gacha;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Prefs;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
-using Dalnoro.CellCreator;
-using Dalnoro.CellData;
 using Dalnoro.Mount;
 using Dalnoro.Defined;
-using Dalnoro.Protocol;
-using Qingame.Proto.Messages;
-using Dalnoro.App.Resource;
-using Dalnoro.Sound;
 namespace Dalnoro.Module
 {
     /// <summary>

@@ -8,7 +8,6 @@ using Dalnoro.App.Util;
 using Dalnoro.App.Cache;
 using Dalnoro.App.UI;
 using Dalnoro.App.Activity;
-using Dalnoro.App.Map;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;

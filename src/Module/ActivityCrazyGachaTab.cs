@@ -1,12 +1,7 @@
 using UnityEngine;
-using Dalnoro.App.Assets;
-using Dalnoro.App.Task;
 using Dalnoro.App.UI;
-using Dalnoro.CellCreator;
-using Dalnoro.CellData;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
-using Dalnoro.Protocol;
 
 namespace Dalnoro.Module
 {

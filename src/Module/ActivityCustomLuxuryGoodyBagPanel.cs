@@ -9,11 +9,7 @@ using Dalnoro.Mount;
 using Dalnoro.App.Loader;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
-using Dalnoro.App.Time;
 using Dalnoro.App.User;
-using Dalnoro.Res;
-using Dalnoro.Const;
-using Dalnoro.Net.Protocol;
 using Dalnoro.Channel;
 
 namespace Dalnoro.Module

@@ -1,16 +1,12 @@
 using System.Collections.Generic;
-using QTable.Fire.Utility;
 using Dalnoro.App.Activity;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
-using Dalnoro.Defined.LD;
 using Dalnoro.Enum;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
 using UnityEngine;
 using Qingame.Utils;
-using QTable.Fire.Utility.Language;
-using Dalnoro.Defined.Language;
 using Dalnoro.Enums;
 
 namespace Dalnoro.Module

@@ -8,10 +8,7 @@ using Dalnoro.Enums;
 using Dalnoro.Mount;
 using UnityEngine;
 using Dalnoro.App.Activity;
-using QTable.Fire.Utility.Language;
-using Dalnoro.Defined.Language;
 using Dalnoro.Hotfix;
-using Dalnoro.Defined.LD;
 
 namespace Dalnoro.Module
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Cache;
-using Dalnoro.App.Event;
 using Dalnoro.App.UI;
 using Dalnoro.App.Util;
 using Dalnoro.Defined;

@@ -6,7 +6,6 @@ using Dalnoro.App;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Award;
 using Dalnoro.App.Cache;
-using Dalnoro.App.Config;
 using Dalnoro.App.Loader;
 using Dalnoro.App.UI;
 using Dalnoro.App.Utils;

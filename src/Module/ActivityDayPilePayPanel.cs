@@ -5,7 +5,6 @@ using UnityEngine;
 using Dalnoro.App;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Cache;
-using Dalnoro.App.Data;
 using Dalnoro.App.Loader;
 using Dalnoro.App.UI;
 using Dalnoro.App.Utils;

@@ -5,26 +5,15 @@ using Dalnoro.Hotfix;
 using Dalnoro.App.UI;
 using Dalnoro.App.Activity;
 using Dalnoro.Mount;
-using Dalnoro.App.Resource;
-using Dalnoro.App.Common;
 using Dalnoro.App.Cache;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.App.Tween;
-using Dalnoro.App.Player;
 using Dalnoro.App.Scene;
 using Dalnoro.App.Property;
 using Dalnoro.App.Award;
-using Dalnoro.App.Hero;
-using Dalnoro.App.Skill;
-using Dalnoro.Net;
-using Dalnoro.Gm;
 using Dalnoro.App.Loader;
-using Dalnoro.App.Common.MoneyFrom;
 using Dalnoro.Channel;
 using Dalnoro.App.User;
-using Dalnoro.App.SystemEvent;
-using Dalnoro.App.Billboard;
 using Dalnoro.App.Version;
 
 namespace Dalnoro.Module

@@ -4,7 +4,6 @@ using Dalnoro.App;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Award;
 using Dalnoro.App.Cache;
-using Dalnoro.App.Cost;
 using Dalnoro.App.Item;
 using Dalnoro.App.UI;
 using Dalnoro.App.Utils;

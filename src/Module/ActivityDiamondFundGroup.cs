@@ -1,6 +1,5 @@
 namespace Dalnoro.Module
 {
-    using Dalnoro.API.Proto;
     using Dalnoro.App.Activity;
     using Dalnoro.App.Cache;
     using Dalnoro.App.Guide;

@@ -6,7 +6,6 @@ using Dalnoro.App.UI;
 using Dalnoro.App.User;
 using UnityEngine;
 using Dalnoro.Mount;
-using Dalnoro.Tool;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
 using Dalnoro.Channel;

@@ -17,7 +17,6 @@ namespace Dalnoro.Module
     using Mount;
     using Protocol;
     using Qingame.Utils;
-    using State;
     using UnityEngine;
 
 

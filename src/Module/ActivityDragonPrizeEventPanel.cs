@@ -1,11 +1,9 @@
 using System.Collections.Generic;
-using Logic;
 using Dalnoro.App.Activity;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
-using Dalnoro.Service;
 
 namespace Dalnoro.Module
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Logic;
 using Dalnoro.App.Activity;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;

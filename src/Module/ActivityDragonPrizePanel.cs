@@ -4,7 +4,6 @@ using Qingame.Utils;
 using Maze;
 using Dalnoro.App;
 using Dalnoro.App.Activity;
-using Dalnoro.App.Animation;
 using Dalnoro.App.Cache;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Sound;

@@ -9,7 +9,6 @@ using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
-using Dalnoro.Sound;
 
 namespace Dalnoro.Module
 {

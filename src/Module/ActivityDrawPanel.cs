@@ -8,15 +8,8 @@ namespace Dalnoro.Module
     using Dalnoro.Defined;
     using Dalnoro.Enums;
     using Dalnoro.Hotfix;
-    using Dalnoro.Hotfix.UI;
-    using Dalnoro.Loader;
     using Dalnoro.Mount;
     using Dalnoro.UI;
-    using Dalnoro.UI.EfSign;
-    using Dalnoro.UI.EfTween;
-    using Dalnoro.UI.EfUISpace;
-    using Dalnoro.UI.EfUISpace.Component;
-    using Dalnoro.UI.EfUISpace.Component.ItemUnitHorizontal;
     using Dalnoro.Util;
     using Qingame.Utils;
     using UnityEngine;

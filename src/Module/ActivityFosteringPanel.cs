@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using NGUI_CLASS;
 using Qingame.Utils;
 using UnityEngine;
 using Dalnoro.App.Activity;

@@ -5,10 +5,7 @@ using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.Model;
-using Dalnoro.Network;
 using Dalnoro.Utils;
-using DalnoroGame;
 
 namespace Dalnoro.Module
 {

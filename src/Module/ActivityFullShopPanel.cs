@@ -1,9 +1,6 @@
 namespace Dalnoro.Module {
     using Dalnoro.App.UI;
     using Dalnoro.App.Util;
-    using Dalnoro.Hotfix.UI;
-    using Dalnoro.UI.EfTween;
-    using Dalnoro.UI.EfUISpace;
     using Dalnoro.Util;
     using UnityEngine;
     /// <summary>

@@ -2,7 +2,6 @@ using System;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Gacha;
 using Dalnoro.App.Loader;
-using Dalnoro.App.ModuleRed;
 using Dalnoro.App.Property;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.UI;

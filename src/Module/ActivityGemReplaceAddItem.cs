@@ -2,8 +2,6 @@ using Dalnoro.App.Cache;
 using Dalnoro.App.UI;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.Model;
-using Dalnoro.Network;
 
 namespace Dalnoro.Module
 {

@@ -6,17 +6,12 @@ using Dalnoro.App.Activity;
 using Dalnoro.App.Cache;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
-using Dalnoro.Constant;
 using Dalnoro.Defined;
-using Dalnoro.E;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.Model;
 using Dalnoro.Mount;
-using Dalnoro.Network;
 using Dalnoro.UI;
 using Dalnoro.Utils;
-using DalnoroGame;
 using Random = UnityEngine.Random;
 
 namespace Dalnoro.Module

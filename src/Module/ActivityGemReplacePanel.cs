@@ -7,11 +7,8 @@ using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.Model;
 using Dalnoro.Mount;
-using Dalnoro.Network;
 using Dalnoro.Utils;
-using DalnoroGame;
 using Tick = Qingame.Utils.Tick;
 
 namespace Dalnoro.Module

@@ -2,7 +2,6 @@ using Dalnoro.App;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Loader;
 using Dalnoro.App.UI;
-using Dalnoro.Cmd;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;

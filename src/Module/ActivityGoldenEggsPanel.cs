@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Qingame.Hotfix.Task;
 using UnityEngine;
 using Spine.Unity;
-using Dalnoro.Networking;
 using Dalnoro.Hotfix;
 using Dalnoro.Defined;
 using Dalnoro.App.Activity;

@@ -1,6 +1,5 @@
 namespace Dalnoro.Module
 {
-    using Qingame.Extend;
     using Qingame.Utils;
     using System;
     using System.Collections.Generic;

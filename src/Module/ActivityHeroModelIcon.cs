@@ -1,12 +1,9 @@
 using UnityEngine;
-using Qingame.Loader;
 using Qingame.Utils;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.App.Activity;
-using Dalnoro.App.Data;
-using Dalnoro.App.Action;
 using Dalnoro.App.Notify;
 using Dalnoro.App.Misc;
 using Dalnoro.Hotfix;

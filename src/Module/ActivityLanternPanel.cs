@@ -3,7 +3,6 @@ using Dalnoro.App.Property;
 using Dalnoro.Defined;
 using hot;
 using Dalnoro.App.Activity;
-using Dalnoro.Delegate;
 using Dalnoro.Hotfix;
 using Dalnoro.App.UI;
 using Dalnoro.App.Cache;
@@ -11,11 +10,8 @@ using Dalnoro.UI;
 using UnityEngine;
 using Dalnoro.Mount;
 using Dalnoro.App.Loader;
-using Qingame.Loader;
 using Qingame.Utils;
 using Dalnoro.Enums;
-using Qingame.Common.Log;
-using SimpleJSON;
 
 namespace Dalnoro.Module 
 {

@@ -4,7 +4,6 @@ using Dalnoro.Hotfix;
 using Dalnoro.App.Activity;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
-using Dalnoro.App.Time;
 using Dalnoro.Enums;
 
 namespace Dalnoro.Module

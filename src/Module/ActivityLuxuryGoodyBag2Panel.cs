@@ -1,15 +1,11 @@
-using Qingame.Proto;
-using Qingame.Proto.Client;
 using UnityEngine;
 using Qingame.Utils;
 using Dalnoro.App;
 using Dalnoro.App.Activity;
 using Dalnoro.App.UI;
 using Dalnoro.Channel;
-using Dalnoro.Resource.ResComponent;
 using Dalnoro.Hotfix;
 using Dalnoro.App.Cache;
-using Dalnoro.Service;
 using Dalnoro.Enums;
 using Dalnoro.App.Loader;
 

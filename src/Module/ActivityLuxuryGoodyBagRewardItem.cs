@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Qingame.Proto;
-using Qingame.Proto.Client;
 using UnityEngine;
 using Qingame.Utils;
 using Dalnoro.App;
@@ -14,7 +12,6 @@ using Dalnoro.App.User;
 using Dalnoro.App.Utils;
 using Dalnoro.Channel;
 using Dalnoro.Enums;
-using Dalnoro.Resource.ResComponent;
 using Dalnoro.Hotfix;
 using Dalnoro.App.Loader;
 using Dalnoro.Defined;

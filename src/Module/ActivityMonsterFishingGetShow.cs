@@ -1,4 +1,3 @@
-using QS.Msg;
 using System;
 using System.Collections;
 using Dalnoro.App.Loader;

@@ -3,7 +3,6 @@ using Dalnoro.UI;
 using UnityEngine;
 using Dalnoro.App.UI;
 using Dalnoro.App.Activity;
-using Dalnoro.Service.ActivityService;
 using Dalnoro.App.Utils;
 using Dalnoro.App;
 

@@ -1,4 +1,3 @@
-using QS.Msg;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -7,7 +7,6 @@ using Dalnoro.App.Sound;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.Extension;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
 

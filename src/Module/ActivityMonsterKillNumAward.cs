@@ -8,7 +8,6 @@ using Dalnoro.App.Utils;
 using Dalnoro.Hotfix;
 using Dalnoro.UI;
 using System.Collections.Generic;
-using Dalnoro.Service.CrossNodeService;
 using System;
 
 namespace Dalnoro.Module

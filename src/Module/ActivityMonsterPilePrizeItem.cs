@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using System;
 
-using Dalnoro.Service;
 
 using Dalnoro.Hotfix;
 
@@ -18,7 +17,6 @@ using Dalnoro.App.Cache;
 
 using Dalnoro.App.UI;
 
-using Dalnoro.Service.CrossNodeService;
 
 using Dalnoro.Defined;
 
@@ -30,11 +28,8 @@ using Dalnoro.UI;
 
 using Dalnoro.App;
 
-using Dalnoro.Service.ActivityService;
 
-using Dalnoro.Service.QuestService;
 
-using Dalnoro.Service.FuncUnlockService;
 
 namespace Dalnoro.Module
 {

@@ -4,7 +4,6 @@ using Qingame;
 using UnityEngine;
 using Qingame.Utils;
 
-using Dalnoro.Sdk;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
 using Dalnoro.App.Award;

@@ -3,7 +3,6 @@ using UnityEngine;
 using Dalnoro.App;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Cache;
-using Dalnoro.App.Extension;
 using Dalnoro.App.Notify;
 using Dalnoro.App.UI;
 using Dalnoro.App.Util;

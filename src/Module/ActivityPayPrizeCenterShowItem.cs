@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Qingame.Common.Tables;
 using Dalnoro.App.Cache;
-using Dalnoro.App.DataInfo;
 using Dalnoro.App.UI;
-using Dalnoro.Common.Defined;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;

@@ -1,7 +1,6 @@
 using Qingame.Utils;
 using Dalnoro.App.UI;
 using UnityEngine;
-using Dalnoro.Common.Defined;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;

@@ -4,7 +4,6 @@ using Dalnoro.App.UI;
 using Dalnoro.App.Activity;
 using Dalnoro.Defined;
 using Dalnoro.App.Quest;
-using Dalnoro.LUA;
 using Dalnoro.Enums;
 using Dalnoro.App.TimeDate;
 using Dalnoro.Hotfix;

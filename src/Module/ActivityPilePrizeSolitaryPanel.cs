@@ -7,7 +7,6 @@ using Dalnoro.Defined;
 using Dalnoro.App.Award;
 using Dalnoro.Enums;
 using Dalnoro.App.Quest;
-using Dalnoro.LUA;
 using Dalnoro.App.TimeDate;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;

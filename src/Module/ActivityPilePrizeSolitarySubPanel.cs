@@ -5,7 +5,6 @@ using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
-using Dalnoro.Protocol.Net;
 using System.Collections.Generic;
 using UnityEngine;
 

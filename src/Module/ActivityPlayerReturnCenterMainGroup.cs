@@ -1,19 +1,13 @@
 using System.Collections.Generic;
-using Qingame.Net;
-using Qingame.Net.NetMessage;
 using UnityEngine;
 using Dalnoro;
 using Dalnoro.App.Activity;
 using Dalnoro.App.TimeDate;
 using Dalnoro.Defined;
 using Dalnoro.Utils;
-using Dalnoro.Loader;
-using Dalnoro.UI.ItemAction;
 using Qingame.Utils;
 using Dalnoro.Hotfix;
 using Dalnoro.Enums;
-using Dalnoro.Hotfix.Utils;
-using Dalnoro.Ui.Hotfix;
 using Dalnoro.Mount;
 using static Dalnoro.App.Activity.ActivityPlayerReturnHandler;
 

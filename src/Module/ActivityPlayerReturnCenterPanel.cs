@@ -1,17 +1,13 @@
 using System;
 using System.Collections.Generic;
-using Qingame.Net;
 using UnityEngine;
 using Dalnoro.App.Activity;
-using Dalnoro.Loader;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Qingame.Utils;
 using Dalnoro.App.TimeDate;
-using Dalnoro.Ui.Hotfix;
 using Dalnoro.Hotfix;
 using Dalnoro.App.Property;
-using Dalnoro.App.Core;
 using static Dalnoro.App.Activity.ActivityPlayerReturnHandler;
 
 namespace Dalnoro.Module

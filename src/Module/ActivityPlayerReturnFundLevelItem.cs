@@ -7,7 +7,6 @@ using Dalnoro.App.Activity;
 using Dalnoro.Defined;
 using Dalnoro.App.Utils;
 using Dalnoro.Hotfix;
-using Dalnoro.Clzz;
 
 namespace Dalnoro.Module
 {

@@ -6,7 +6,6 @@ using Dalnoro.App.Util;
 using Dalnoro.App.Cache;
 using Dalnoro.App.Activity;
 using Dalnoro.Hotfix;
-using Dalnoro.App.Player;
 using Dalnoro.Defined;
 
 namespace Dalnoro.Module

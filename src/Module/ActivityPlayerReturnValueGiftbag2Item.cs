@@ -14,7 +14,6 @@ using Dalnoro.App.Award;
 using Dalnoro.App.Property;
 using Dalnoro.Channel;
 using Dalnoro.App.User;
-using Dalnoro.App.KernelHelper;
 using Dalnoro.App.Util;
 using Dalnoro.Mount;
 using Dalnoro.App.Scene;

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Cysharp.Text;
 using UnityEngine;
 using Qingame;
-using Qingame.Mount;
 using Dalnoro;
 using Dalnoro.App.UI;
 using Dalnoro.App.Loader;
@@ -19,12 +17,10 @@ using Dalnoro.App.User;
 using Dalnoro.Utils;
 using Dalnoro.App.Util;
 using Dalnoro.App.Utils;
-using Dalnoro.App.Mail.Pack;
 using Dalnoro.App.Misc;
 using Dalnoro.Channel;
 using Dalnoro.App.Award;
 using Dalnoro.Enums;
-using Dalnoro.App.Schedule;
 using Dalnoro.Hotfix;
 
 namespace Dalnoro.Module

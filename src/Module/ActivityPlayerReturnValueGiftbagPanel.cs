@@ -1,17 +1,11 @@
 using System;
 using System.Collections.Generic;
-using Cysharp.Text;
-using Qingame.UI;
 using UnityEngine;
-using Qingame.Mount;
 using Dalnoro;
 using Dalnoro.App.Loader;
-using Dalnoro.App.Input;
-using Dalnoro.Bundle;
 using Dalnoro.App.UI;
 using Dalnoro.UI;
 using Dalnoro.Mount;
-using Dalnoro.Tween;
 using Dalnoro.App.Cache;
 using Dalnoro.Enums;
 using Dalnoro.App.Util;
@@ -23,8 +17,6 @@ using Dalnoro.Utils;
 using Dalnoro.App.User;
 using Dalnoro.Hotfix;
 using Dalnoro.App.Misc;
-using Dalnoro.App.Schedule;
-using Dalnoro.App.Observer;
 using Qingame.Utils;
 
 namespace Dalnoro.Module

@@ -9,7 +9,6 @@ using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.App.Item;
 using Dalnoro.App.Property;
-using Dalnoro.Template;
 
 namespace Dalnoro.Module
 {

@@ -1,37 +1,16 @@
 using System;
 using System.Collections.Generic;
-using ClassLibrary;
-using LangState;
-using Qingame.UI;
 using Qingame.Utils;
 using UnityEngine;
-using Dalnoro.Battle.Game;
-using Dalnoro.Builder;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Module;
 using Dalnoro.Mount;
-using Dalnoro.Mount.NotBasePart.BaseItemMount;
-using Dalnoro.Net.Cmds;
-using Dalnoro.Ngui;
 using Dalnoro.UI;
-using Dalnoro.UI.HorizontalView;
 using Dalnoro.Utils;
-using Smooth;
 using Transition = Smooth.Transition.Transition;
-using Dalnoro.App.Asset;
-using cfg;
-using Dalnoro.Audio;
 using Dalnoro.App.Cache;
-using Dalnoro.Utils.Priority;
-using Dalnoro.Utils.Priority.Startup;
-using Dalnoro.Device;
-using LibWatchdogExampleWithProtos.UserDll;
-using GameHot;
-using Dalnoro.Addressables;
 using Dalnoro.App.UI;
-using Qingame.Extend;
-using Dalnoro.Utils.Game;
 using Dalnoro.Hotfix;
 
 namespace Dalnoro.Module

@@ -1,14 +1,12 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Qingame.ConfigData;
 using Qingame.Utils;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Rank;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
-using Dalnoro.Bussiness.Data;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;

@@ -1,4 +1,3 @@
-using Qingame.ConfigData;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Rank;
 using Dalnoro.App.UI;

@@ -9,7 +9,6 @@ namespace Dalnoro.Module
     using Dalnoro.App.Loader;
     using Dalnoro.App.Activity;
     using Dalnoro.App.Cache;
-    using Dalnoro.App.Context;
     using Dalnoro.App.Property;
     using Dalnoro.App.Rank;
     using Dalnoro.App.TimeDate;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Qingame;
-using Qingame.Proto;
 using UnityEngine;
 using Qingame.Utils;
 using Dalnoro.App.Activity;

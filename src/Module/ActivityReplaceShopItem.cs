@@ -9,7 +9,6 @@ using Dalnoro.App.Scene;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
-using Dalnoro.Scene;
 using Dalnoro.Enums;
 using Dalnoro.App.Util;
 using Dalnoro.Mount;

@@ -7,7 +7,6 @@ using UnityEngine;
 using Dalnoro.App.Activity;
 using Dalnoro.App;
 using Dalnoro.App.Cache;
-using Dalnoro.App.HotfixPlayerPrefs;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;

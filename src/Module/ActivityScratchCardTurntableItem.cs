@@ -1,5 +1,4 @@
 using Qingame.Utils;
-using Dalnoro.App.About;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Cache;
 using Dalnoro.App.Property;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Qingame;
-using Qingame.Proto;
 using UnityEngine;
 using Qingame.Utils;
 using Dalnoro.Defined;
@@ -11,8 +10,6 @@ using Dalnoro.Hotfix;
 using Dalnoro.Defined.Hotfix;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Item;
-using Dalnoro.App.Information;
-using Dalnoro.App.Battle;
 
 namespace Dalnoro.Module
 {

@@ -1,20 +1,17 @@
 using System.Collections.Generic;
 using Qingame;
-using Qingame.Proto;
 using UnityEngine;
 using Qingame.Utils;
 using Dalnoro.Defined;
 using Dalnoro.App.UI;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Misc;
-using Dalnoro.App.Battle;
 using Dalnoro.Mount;
 using Dalnoro.Hotfix;
 using Dalnoro.App.Activity;
 using Dalnoro.Defined.Hotfix;
 using Dalnoro.App.Unit;
 using Dalnoro.App.Item;
-using Dalnoro.App.Information;
 
 namespace Dalnoro.Module
 {

@@ -1,12 +1,10 @@
 using Qingame;
-using Qingame.Proto;
 using UnityEngine;
 using Qingame.Utils;
 using Dalnoro.Defined;
 using Dalnoro.App.UI;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Misc;
-using Dalnoro.App.Battle;
 using Dalnoro.Mount;
 using Dalnoro.Hotfix;
 using Dalnoro.App.Activity;

@@ -11,15 +11,10 @@ using Dalnoro.Channel;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.Hotfix.Net;
 using Dalnoro.Mount;
-using Dalnoro.Sproto.User;
 using Dalnoro.Utils;
 using Dalnoro.UI;
 using Dalnoro.App.Property;
-using Google.Protobuf.Member;
-using DataTable;
-using Qingame.Entity;
 using UnityEngine;
 
 namespace Dalnoro.Module

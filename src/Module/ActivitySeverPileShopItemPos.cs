@@ -7,12 +7,8 @@ using Dalnoro.Mount;
 using Qingame;
 using Dalnoro.Defined;
 using Dalnoro.App.Activity;
-using Dalnoro.Sproto.User;
 using Qingame.Utils;
-using Dalnoro.Hotfix.Net;
 using Dalnoro.App.Award;
-using ProtoBuf;
-using Qingame.Entity;
 using UnityEngine;
 
 namespace Dalnoro.Module

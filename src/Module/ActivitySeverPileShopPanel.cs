@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DataTable;
 using Qingame;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Award;
@@ -10,7 +9,6 @@ using Dalnoro.Defined;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
 using Qingame.Utils;
-using Dalnoro.Hotfix.Net;
 using Dalnoro.App.TimeDate;
 using UnityEngine;
 

@@ -6,8 +6,6 @@ using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
 using Dalnoro.Enums;
-using Dalnoro.App.UI.Effects;
-using Dalnoro.App.Push;
 using Dalnoro.Mount;
 
 namespace Dalnoro.Module

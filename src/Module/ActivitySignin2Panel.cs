@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Cache;
-using Dalnoro.App.Player;
 using Dalnoro.App.UI;
 using Dalnoro.App.Utils;
 using Dalnoro.Defined;

@@ -4,16 +4,12 @@ using Dalnoro.Hotfix;
 namespace Dalnoro.Module
 {
     using Dalnoro.Defined;
-    using Dalnoro.App.Msg;
     using UnityEngine;
     using Dalnoro.App.UI;
     using Dalnoro.App.Scene;
-    using ExcelDll;
     using Dalnoro.Enums;
-    using Dalnoro.ExcelDefine;
     using Dalnoro.App.Rank;
     using Dalnoro.App.User;
-    using Dalnoro.App.Window;
 
     /// <summary>
     /// Loop row for one rank entry. It holds the RankInfo given in Init.

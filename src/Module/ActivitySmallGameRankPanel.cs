@@ -3,17 +3,13 @@ using Dalnoro.Hotfix;
 namespace Dalnoro.Module
 {
     using UnityEngine;
-    using ExcelDll;
     using Dalnoro.Defined;
-    using Dalnoro.ExcelDefine;
     using Dalnoro.App.Rank;
     using Dalnoro.App.User;
     using Dalnoro.App.Utils;
     using Dalnoro.Mount;
     using Dalnoro.App.UI;
     using Qingame;
-    using Dalnoro.App.I2Lang;
-    using Dalnoro.App.Window;
 
     /// <summary>
     /// Older form of the rank panel, built on BaseRankItem and RankScrollView rather than hotfix

@@ -3,9 +3,7 @@ using Dalnoro.Hotfix;
 namespace Dalnoro.Module
 {
     using UnityEngine;
-    using ExcelDll;
     using Dalnoro.Defined;
-    using Dalnoro.ExcelDefine;
     using Dalnoro.App.Rank;
     using Dalnoro.App.User;
     using Dalnoro.App.Utils;
@@ -13,8 +11,6 @@ namespace Dalnoro.Module
     using Dalnoro.App.UI;
     using System.Collections.Generic;
     using Qingame;
-    using Dalnoro.App.I2Lang;
-    using Dalnoro.App.Window;
 
     /// <summary>
     /// Rank list panel for a mini-game that drives pooled rows through

@@ -10,7 +10,6 @@ using Dalnoro.App.Utils;
 using Dalnoro.Channel;
 using Dalnoro.App.Award;
 using Dalnoro.Hotfix;
-using Dalnoro.App.Dispatch;
 using Dalnoro.Enums;
 using Dalnoro.UI;
 using UnityEngine;

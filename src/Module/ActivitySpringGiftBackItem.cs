@@ -3,7 +3,6 @@ using Dalnoro.App;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Cache;
 using Dalnoro.App.Loader;
-using Dalnoro.App.Union;
 using Dalnoro.App.UI;
 using Dalnoro.App.Utils;
 using Dalnoro.App.Award;

@@ -1,7 +1,6 @@
 using Dalnoro.App;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Cache;
-using Dalnoro.App.Union;
 using Dalnoro.App.UI;
 using Dalnoro.App.Utils;
 using Dalnoro.App.Quest;
@@ -9,7 +8,6 @@ using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
-using Qingame.Loader;
 using Qingame.Sproto;
 using Qingame.Utils;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using ProtoMsg;
 using UnityEngine;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Loader;

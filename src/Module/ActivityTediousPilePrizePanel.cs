@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ProtoMsg;
 using Qingame.Utils;
 using UnityEngine;
 using Dalnoro.App.Activity;

@@ -9,14 +9,9 @@ namespace Dalnoro.Module
     using Dalnoro.Mount;
     using System.Collections.Generic;
     using Qingame;
-    using Dalnoro.App.I2Lang;
     using Dalnoro.App.Activity;
     using Dalnoro.App.TimeDate;
     using Dalnoro.App.Utils;
-    using Dalnoro.ExcelDefine;
-    using Dalnoro.App.Window;
-    using ExcelDll;
-    using Dalnoro.App.Task;
     using Dalnoro.Enums;
 
     /// <summary>

@@ -6,9 +6,7 @@ namespace Dalnoro.Module
     using Dalnoro.App.Activity;
     using Dalnoro.App.TimeDate;
     using Dalnoro.App.UI;
-    using Dalnoro.App.I2Lang;
     using Dalnoro.Defined;
-    using Dalnoro.ExcelDefine;
     using Qingame;
 
 

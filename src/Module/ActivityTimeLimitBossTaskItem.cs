@@ -5,8 +5,6 @@ namespace Dalnoro.Module
     using Dalnoro.Defined;
     using UnityEngine;
     using Dalnoro.App.UI;
-    using ExcelDll;
-    using Dalnoro.ExcelDefine;
     using Dalnoro.App.Activity;
 
     /// <summary>

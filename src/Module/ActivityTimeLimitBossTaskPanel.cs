@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 using Qingame.Utils;
 using UnityEngine;
-using Dalnoro.Activity;
 using Dalnoro.App.Activity;
-using Dalnoro.App.Client;
-using Dalnoro.App.OBT;
 using Dalnoro.App.UI;
 using Dalnoro.App.Util;
 using Dalnoro.App.Utils;

@@ -1,6 +1,5 @@
 using Qingame.Utils;
 using UnityEngine;
-using Dalnoro.Activity;
 using Dalnoro.App.Activity;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.UI;

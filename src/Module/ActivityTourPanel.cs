@@ -14,6 +14,7 @@ using Dalnoro.App.TimeDate;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
+using Qingame.Utils;
 
 
 namespace Dalnoro.Module

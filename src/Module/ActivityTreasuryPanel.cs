@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
-using Qingame.Net;
 using Qingame.Utils;
 using UnityEngine;
 using Dalnoro.App.Activity;

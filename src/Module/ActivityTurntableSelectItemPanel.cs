@@ -3,7 +3,6 @@ using UnityEngine;
 using Dalnoro.App;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Cache;
-using Dalnoro.App.HotfixData;
 using Dalnoro.App.UI;
 using Dalnoro.App.Util;
 using Dalnoro.Defined;

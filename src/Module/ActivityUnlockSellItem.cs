@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.App.Activity;
-using Dalnoro.App.Activity.EventSystem;
 using Dalnoro.App.Award;
 using Dalnoro.App.Cache;
 using Dalnoro.App.Property;
@@ -13,7 +12,6 @@ using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
-using Dalnoro.Sdk.Packet;
 using Dalnoro.Utils;
 
 namespace Dalnoro.Module

@@ -2,23 +2,14 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Qingame.Utils;
-using Dalnoro.Annotation;
 using Dalnoro.App.UI;
-using Dalnoro.App.UI.Widget;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Loader;
 using Dalnoro.Defined;
-using Dalnoro.Logger;
 using Dalnoro.App.Misc;
-using Dalnoro.Args;
-using Dalnoro.App.CommandManager;
-using Dalnoro.Defined.Const;
 using Dalnoro.Enums;
 using Dalnoro.Mount;
 using Dalnoro.App;
-using DalnoRo.ArkService;
-using Dalnoro.Sproto;
-using Dalnoro.App.Audio;
 
 namespace Dalnoro.Module
 {

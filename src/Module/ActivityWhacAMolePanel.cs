@@ -1,6 +1,3 @@
-using Qingame.EventCenter;
-using Qingame.Hotfix;
-using Qingame.Res;
 using Qingame.Utils;
 using Spine;
 using Spine.Unity;
@@ -18,7 +15,6 @@ using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
-using Dalnoro.Server;
 using Event = Spine.Event;
 
 namespace Dalnoro.Module

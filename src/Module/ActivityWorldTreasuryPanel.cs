@@ -3,20 +3,14 @@ using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.Event;
-using Dalnoro.Extend;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
 
 using Dalnoro.App.Activity;
 using Dalnoro.App.UI;
-using Dalnoro.App.Event;
 using Dalnoro.App.Effect;
-using Dalnoro.App.Pool;
-using Dalnoro.App.Resource;
 using Dalnoro.App.Property;
 using Dalnoro.UI;
-using Dalnoro.Server.Msg.Activity;
 using Dalnoro.App.Utils;
 using Qingame.Utils;
 

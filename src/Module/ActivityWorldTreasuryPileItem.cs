@@ -2,7 +2,6 @@ using UnityEngine;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Quest;
 using Dalnoro.Hotfix;
-using Dalnoro.ResManager;
 namespace Dalnoro.Module
 {
     /// <summary>

@@ -2,17 +2,10 @@ using System;
 using UnityEngine;
 
 using Dalnoro.App.UI;
-using Dalnoro.App.Ect;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Mount;
-using Dalnoro.Const;
-using Dalnoro.Game.Tools;
-using Dalnoro.App.Note.Data;
-using Dalnoro.App.Template;
 using Dalnoro.Hotfix;
-using Dalnoro.Event;
-using Dalnoro.App.Note;
 using Dalnoro.App.Address;
 
 

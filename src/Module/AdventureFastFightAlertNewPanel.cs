@@ -10,7 +10,6 @@ using Dalnoro.Hotfix;
 using Dalnoro.Module;
 using UnityEngine;
 using Dalnoro.App.Award;
-using Dalnoro.Sproto;
 using Dalnoro.App.TimeDate;
 using System;
 using Dalnoro.Utils;

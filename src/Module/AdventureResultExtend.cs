@@ -1,25 +1,12 @@
 using UnityEngine;
 
 using Dalnoro.App.UI;
-using Dalnoro.App.Ect;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Mount;
-using Dalnoro.Const;
-using Dalnoro.Game.Tools;
-using Dalnoro.App.Note.Data;
-using Dalnoro.App.Template;
-using Dalnoro.Game.Duplicate;
-using Dalnoro.Game.Adventure;
 using Dalnoro.App.Duplicate;
-using Dalnoro.Game.Event;
-using Dalnoro.App.Event;
 using Dalnoro.Hotfix;
 
-using Dalnoro.App.Audio;
-using Dalnoro.Game.Func;
-using Dalnoro.Game.Actor;
-using Dalnoro.Game.Player;
 
 namespace Dalnoro.Module
 {

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.Hotfix;
 using Dalnoro.App.AncientWars;
-using Dalnoro.Data;
-using Dalnoro.Proto;
 using Dalnoro.Defined;
 using Dalnoro.App.UI;
 using Dalnoro.App.Award;

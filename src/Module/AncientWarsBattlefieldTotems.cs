@@ -1,8 +1,6 @@
 using UnityEngine;
 using Dalnoro.Hotfix;
 using Dalnoro.App.AncientWars;
-using Dalnoro.Data;
-using Dalnoro.Proto;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.App.UI;

@@ -3,7 +3,6 @@ using System.Linq;
 using UnityEngine;
 using Dalnoro.App.UI;
 using Dalnoro.Hotfix;
-using Dalnoro.Hotfix.App.Property;
 using Dalnoro.Defined;
 using Dalnoro.UI;
 using Dalnoro.App.Cache;

@@ -4,7 +4,6 @@ using Dalnoro.App.UI;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
 using Dalnoro.App.AncientWars;
-using Dalnoro.Hotfix.App.Property;
 using Dalnoro.Defined;
 using Qingame.Utils;
 

@@ -7,7 +7,6 @@ using Dalnoro.App.AncientWars;
 using Dalnoro.App.Utils;
 using Qingame.Utils;
 using Dalnoro.Utils;
-using Dalnoro.Hotfix.App.Property;
 
 namespace Dalnoro.Module
 {

@@ -4,7 +4,6 @@ using Dalnoro.Mount;
 using UnityEngine;
 using Dalnoro.App.UI;
 using Dalnoro.App.Property;
-using Dalnoro.Hotfix.App.Property;
 using Qingame.Utils;
 using Dalnoro.App.AncientWars;
 using Dalnoro.Defined;

@@ -5,7 +5,6 @@ using Dalnoro.Mount;
 using Dalnoro.App.AncientWars;
 using System.Collections.Generic;
 using Dalnoro.App.Utils;
-using Dalnoro.Hotfix.App.Property;
 using Dalnoro.App.Prefs;
 using Qingame.Utils;
 using Dalnoro.Defined;

@@ -4,7 +4,6 @@ using UnityEngine;
 using Dalnoro.Hotfix;
 using Dalnoro.App.AncientWars;
 using Dalnoro.App.UI;
-using Dalnoro.Data;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 namespace Dalnoro.Module

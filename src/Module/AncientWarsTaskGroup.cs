@@ -2,7 +2,6 @@ using Qingame.Utils;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Dalnoro.App.Attribute;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Quest;
 using Dalnoro.App.UI;

@@ -5,15 +5,11 @@ using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Mount;
-using Dalnoro.Tools;
 using Dalnoro.Utils;
 using System.Linq;
 using System.Collections.Generic;
-using Dalnoro.Defined.DefinedUtil;
 using System;
-using Qingame.Datetime;
 using Qingame.Utils;
-using Dalnoro.Sproto;
 using Dalnoro.Hotfix;
 
 

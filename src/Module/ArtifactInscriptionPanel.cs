@@ -6,25 +6,18 @@ using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
 using Qingame;
-using Qingame.Protocol;
 using Qingame.Sproto;
 using Qingame.Utils;
-using Dalnoro.App.Actor;
 using Dalnoro.App.Cache;
 using Dalnoro.App.Misc;
-using Dalnoro.App.Network;
 using Dalnoro.App.Property;
 using Dalnoro.App.Scene;
-using Dalnoro.App.Scene.Interface;
-using Dalnoro.App.Scene.Manager;
 using Dalnoro.App.UI;
 using Dalnoro.App.Utils;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
-using Dalnoro.Proto;
-using UI.DynamicScrollView;
 using UnityEngine;
 
 namespace Dalnoro.Module

@@ -1,8 +1,6 @@
 using System;
 using Qingame;
 using Qingame.Utils;
-using Dalnoro.App.Actor;
-using Dalnoro.App.Network;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.App.Cache;
@@ -10,9 +8,6 @@ using Dalnoro.App.Utils;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.Proto;
-using UI.DynamicScrollView;
-using UI.DynamicScrollView.LoopScroll;
 using UnityEngine;
 
 namespace Dalnoro.Module

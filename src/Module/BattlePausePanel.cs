@@ -1,5 +1,4 @@
 using UnityEngine;
-using Dalnoro.App.TimeScale;
 using Dalnoro.App.UI;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
-using LuaDelegate;
 using UnityEngine;
 using Dalnoro.App;
 using Dalnoro.App.Activity;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
-using Dalnoro.Sproto;
 using Qingame;
 using Qingame.Utils;
 using Dalnoro.App.Util;

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using LuaDelegate;
 using Qingame;
 using UnityEngine;
 using Random = UnityEngine.Random;
-using Qingame.Extensions;
 using Dalnoro.App;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Award;
@@ -15,9 +13,7 @@ using Dalnoro.App.Utils;
 using Dalnoro.Channel;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.Enums.Material;
 using Dalnoro.Hotfix;
-using Dalnoro.Sproto;
 using LanguageDefined = Dalnoro.Defined.LangDefined;
 
 namespace Dalnoro.Module

@@ -8,10 +8,6 @@ using Dalnoro.App.Utils;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.Hotfix.Defined;
-using Dalnoro.Hotfix.Define;
-using Dalnoro.Proto;
-using Dalnoro.Sproto;
 using Dalnoro.App.Util;
 
 namespace Dalnoro.Module

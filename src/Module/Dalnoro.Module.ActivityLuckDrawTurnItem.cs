@@ -7,7 +7,6 @@ using Dalnoro.App.UI;
 using Dalnoro.App.Utils;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.Enums.Material;
 using Dalnoro.Hotfix;
 using Dalnoro.App.Util;
 

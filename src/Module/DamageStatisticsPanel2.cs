@@ -12,7 +12,6 @@ using Dalnoro.Mount;
 using Dalnoro.App.UI;
 using Dalnoro.Hotfix;
 using Dalnoro.App.Scene;
-using Dalnoro.App.Theatre;
 using Dalnoro.App.Utils;
 using Dalnoro.Enum;
 using Dalnoro.App.Vcr;

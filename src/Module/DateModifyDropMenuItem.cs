@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Dalnoro.Hotfix;
-using Dalnoro.Sound;
 using Dalnoro.Enums;
 
 namespace Dalnoro.Module

@@ -6,7 +6,6 @@ using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
 using Dalnoro.App.Activity;
-using Dalnoro.Gameplay.Achievement;
 using Dalnoro.Mount;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Misc;

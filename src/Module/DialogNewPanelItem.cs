@@ -2,7 +2,6 @@ using Dalnoro.App.Util;
 using UnityEngine;
 using Qingame.Utils;
 using Dalnoro.Defined;
-using Qingame.Loader;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Sound;
 using Dalnoro.App.User;

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ClientLibrary;
-using Qingame.Common;
 using UnityEngine;
 using Dalnoro.App;
 using Dalnoro.App.UI;

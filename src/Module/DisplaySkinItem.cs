@@ -1,5 +1,3 @@
-using ClientLibrary;
-using Qingame.Common;
 using UnityEngine;
 using Dalnoro.App;
 using Dalnoro.App.Property;

@@ -1,4 +1,3 @@
-using Qingame.Common;
 using UnityEngine;
 using Dalnoro.App;
 using Dalnoro.App.Loader;

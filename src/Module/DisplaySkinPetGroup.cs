@@ -7,8 +7,6 @@ using Dalnoro.App.UI;
 using Dalnoro.App.Utils;
 using Dalnoro.Defined;
 using Dalnoro.Mount;
-using Dalnoro.Proto.NewPetSkin;
-using Dalnoro.Proto.Pet;
 
 namespace Dalnoro.Module
 {

@@ -1,6 +1,4 @@
-using Dalnoro.App.ExtensionModule;
 using Dalnoro.App.UI;
-using Dalnoro.ClientModel.Def;
 using Dalnoro.Enums;
 
 namespace Dalnoro.Module

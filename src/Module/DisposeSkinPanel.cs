@@ -2,22 +2,14 @@ using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.App;
 using Dalnoro.App.Cache;
-using Dalnoro.App.ClientHelper.Item;
-using Dalnoro.App.EventDispatch;
-using Dalnoro.App.ExtensionModule;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Net;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
-using Dalnoro.ClientModel;
-using Dalnoro.ClientModel.Def;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
-using Dalnoro.Net.Statics;
-using Dalnoro.Proto.Common;
-using Dalnoro.Proto.NewPetSkin;
 
 namespace Dalnoro.Module
 {

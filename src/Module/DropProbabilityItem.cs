@@ -1,7 +1,6 @@
 using Dalnoro.App.Cache;
 using Dalnoro.App.UI;
 using Dalnoro.App.Utils;
-using Dalnoro.Define;
 using Dalnoro.Hotfix;
 using Dalnoro.UI;
 

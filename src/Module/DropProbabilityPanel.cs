@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Dalnoro.App.UI;
-using Dalnoro.Define;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;

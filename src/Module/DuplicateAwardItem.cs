@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Dalnoro.App.Cache;
-using Dalnoro.App.Resource;
 using Dalnoro.App.UI;
 using Dalnoro.Enums;
 

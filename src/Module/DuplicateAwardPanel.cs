@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Dalnoro.App.GameManager;
-using Dalnoro.App.Resource;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;

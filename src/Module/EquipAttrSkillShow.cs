@@ -3,13 +3,9 @@ using System;
 using System.Collections.Generic;
 using Dalnoro.Hotfix;
 using Dalnoro.App.UI;
-using Dalnoro.App.Resource;
 using Dalnoro.Mount;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.App.Common;
-using Dalnoro.Net;
-using Dalnoro.App.Common.MoneyFrom;
 
 namespace Dalnoro.Module
 {

@@ -4,7 +4,6 @@ using UnityEngine;
 using Dalnoro.App.Cache;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
-using Dalnoro.Assist;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Mount;

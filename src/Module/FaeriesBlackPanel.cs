@@ -6,12 +6,10 @@ using Dalnoro.App.Cache;
 using Dalnoro.App.Faeries;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
-using Dalnoro.Attribute;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
-using Dalnoro.Proto;
 using Dalnoro.UI;
 
 namespace Dalnoro.Module

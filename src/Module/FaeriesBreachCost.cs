@@ -2,7 +2,6 @@ using Dalnoro.App;
 using Dalnoro.App.Cache;
 using Dalnoro.App.Property;
 using Dalnoro.App.Utils;
-using Dalnoro.Attribute;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.App.Cache;
 using Dalnoro.App.Faeries;
-using Dalnoro.App.General;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.App.Util;

@@ -6,7 +6,6 @@ using Dalnoro.App.Faeries;
 using Dalnoro.App.UI;
 using Dalnoro.App.Util;
 using Dalnoro.Defined;
-using Dalnoro.Defined.AdvancedSearch;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;

@@ -1,22 +1,17 @@
 using System;
-using Qingame.Net.Client;
-using Qingame.Proto;
 using Dalnoro.App.Faeries;
 using Dalnoro.App.Property;
 using Dalnoro.App.Utils;
 using Dalnoro.Hotfix;
-using Dalnoro.Proto.Def;
 using Dalnoro.UI;
 using Dalnoro.Utils;
 using UnityEngine;
 using Dalnoro.App.Cache;
-using Dalnoro.Modules.Ninja;
 using QHandler = Qingame.Net.Client.SimpleHandler<Dalnoro.Proto.EFaeries>;
 using QRespond = Dalnoro.Proto.QRespond<Dalnoro.Proto.EFaeries>;
 using Qingame.Utils;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
-using Dalnoro.App.Data;
 
 namespace Dalnoro.Module
 {

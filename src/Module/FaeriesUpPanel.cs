@@ -1,17 +1,14 @@
 using System;
 using UnityEngine;
-using Dalnoro.Hotfix.Cs;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
 using Dalnoro.Defined;
 using Dalnoro.App.Util;
-using Dalnoro.App.Reddot;
 using Dalnoro.App.UI;
 using Dalnoro.App.Property;
 using Dalnoro.Enums;
 using Dalnoro.App.Cache;
 using Dalnoro.App.Faeries;
-using Dalnoro.Sprotos;
 using System.Collections.Generic;
 //数据模块_仙灵升级专用界面
 namespace Dalnoro.Module

@@ -1,12 +1,10 @@
 using UnityEngine;
-using Dalnoro.App.Data;
 using Dalnoro.App.FairArena;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.App.Util;
 using Dalnoro.Defined;
-using Dalnoro.Defined.AttrCalculator;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.UI;

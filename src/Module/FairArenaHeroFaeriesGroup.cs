@@ -7,7 +7,6 @@ using UnityEngine;
 using Dalnoro.App.Faeries;
 using Dalnoro.App.UI;
 using Dalnoro.Hotfix;
-using Dalnoro.App.Info;
 using Dalnoro.App.Property;
 using Dalnoro.App.FairArena;
 using Dalnoro.App.Util;

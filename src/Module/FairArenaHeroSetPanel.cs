@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Dalnoro.App.Data;
 using Dalnoro.App.FairArena;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
-using Dalnoro.Defined.AttrCalculator;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;

@@ -1,21 +1,17 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 using Dalnoro.App.Arena;
 using Dalnoro.App.Award;
 using Dalnoro.App.Cache;
 using Dalnoro.App.FairArena;
 using Dalnoro.App.Fight;
-using Dalnoro.App.FightReport;
-using Dalnoro.App.Hotfix;
 using Dalnoro.App.Property;
 using Dalnoro.App.Rank;
 using Dalnoro.App.UI;
 using Dalnoro.App.Util;
 using Dalnoro.App.Utils;
 using Dalnoro.Defined;
-using Dalnoro.Defined.Game;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 

@@ -1,10 +1,8 @@
 using UnityEngine;
 using Dalnoro;
-using Dalnoro.App.Constant;
 using Dalnoro.App.Fight;
 using Dalnoro.App.Util;
 using Dalnoro.App.Rank;
-using Dalnoro.Data;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
 using Dalnoro.App.UI;

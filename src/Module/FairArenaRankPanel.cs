@@ -1,15 +1,12 @@
 using UnityEngine;
 using Dalnoro;
-using Dalnoro.App.Constant;
 using Dalnoro.App.Fight;
 using Dalnoro.App.Rank;
 using Dalnoro.App.User;
-using Dalnoro.Data;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
 using Dalnoro.App.UI;
 using Dalnoro.Enums;
-using Dalnoro.Model;
 using Dalnoro.Mount;
 using System.Collections.Generic;
 using Qingame.Sproto;

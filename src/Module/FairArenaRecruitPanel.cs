@@ -1,13 +1,11 @@
 using Dalnoro.App.FairArena;
 using Dalnoro.App.Loader;
-using Dalnoro.App.Network;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.App.Utils;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.Message;
 using Dalnoro.Mount;
 using System;
 using System.Collections.Generic;

@@ -4,16 +4,13 @@ using System.Linq;
 using System.Text;
 using UnityEngine;
 using Dalnoro.App.Cache;
-using Dalnoro.App.Language;
 using Dalnoro.App.UI;
 using Dalnoro.App.Util;
-using Dalnoro.Cache;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Module;
 using Dalnoro.Mount;
-using Dalnoro.Sprotocol;
 
 namespace Dalnoro.Module
 {

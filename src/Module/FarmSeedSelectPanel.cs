@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System;
-using Qingame.Loader;
 using Dalnoro;
-using Dalnoro.App.Helper;
 using Dalnoro.App.Net;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Qingame;
 using Dalnoro.Hotfix;
-using Dalnoro.App.FightOperator;
 using Dalnoro.App.Loader;
 using Dalnoro.Defined;
 

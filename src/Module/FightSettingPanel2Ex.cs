@@ -1,10 +1,8 @@
 using UnityEngine;
-using Dalnoro.General;
 using Dalnoro.App.Fight;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Lang = Dalnoro.Defined.LangDefined;
-using Dalnoro.Base.Component.UI;
 using Dalnoro.Hotfix;
 using Dalnoro.Enums;
 using Dalnoro.App.Util;

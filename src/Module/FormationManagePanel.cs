@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Qingame;
-using Qingame.Handler;
-using Qingame.tlbb.unified;
 using Qingame.Utils;
 using UnityEngine;
 using Dalnoro.App.UI;

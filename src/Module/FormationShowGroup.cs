@@ -1,4 +1,3 @@
-using Sproto;
 using System.Collections.Generic;
 using UnityEngine;
 using Qingame.Sproto;
@@ -14,21 +13,8 @@ using Dalnoro.App.User;
 using Dalnoro.App.Util;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
-using Dalnoro.Logger;
-using Dalnoro.Net;
 using Dalnoro.Enums;
 using Config = Tab;
-using Dalnoro.Utility;
-using Dalnoro.App.Friend;
-using Dalnoro.App.AccessBox;
-using Dalnoro.App.Stage;
-using Dalnoro.Dating;
-using Dalnoro.App.RedPoint;
-using Dalnoro.App.PassRank;
-using Dalnoro.App.PassStage;
-using Dalnoro.App.Task;
-using Dalnoro.App.Hospital;
-using Dalnoro.App.Group;
 
 namespace Dalnoro.Module
 {

@@ -1,4 +1,3 @@
-using Sproto;
 using System.Collections.Generic;
 using UnityEngine;
 using Qingame.Sproto;
@@ -8,11 +7,8 @@ using Dalnoro.App.Loader;
 using Dalnoro.App.Util;
 using Dalnoro.App.Fight;
 using Dalnoro.Defined;
-using Dalnoro.Logger;
-using Dalnoro.Net;
 using Dalnoro.Enums;
 using Config = Tab;
-using Dalnoro.Utility;
 using Dalnoro.App.Property;
 using Dalnoro.App.TimeDate;
 

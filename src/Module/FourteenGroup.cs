@@ -1,4 +1,3 @@
-using Qingame.Hotfix;
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Activity;
@@ -6,7 +5,6 @@ using Dalnoro.App.UI;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
 using Dalnoro.Defined;
-using Qingame.ClassExtension;
 using Qingame.Utils;
 using Dalnoro.App.Loader;
 using UnityEngine;

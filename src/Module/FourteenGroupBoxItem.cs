@@ -1,4 +1,3 @@
-using Qingame.Hotfix;
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Activity;
@@ -7,7 +6,6 @@ using Dalnoro.App.Loader;
 using Dalnoro.App.UI;
 using Dalnoro.Enums;
 using UnityEngine;
-using Qingame.ClassExtension;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
 

@@ -6,11 +6,9 @@ using Dalnoro.App.Util;
 using Dalnoro.App.FriendTeam;
 using Dalnoro.App.Loader;
 using Dalnoro.App.User;
-using Dalnoro.Logger;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.Utility;
 namespace Dalnoro.Module
 {
     /// <summary>

@@ -4,7 +4,6 @@ using Dalnoro.App.FriendTeam;
 using Dalnoro.App.Fight;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Property;
-using Dalnoro.App.Tips;
 using Dalnoro.App.User;
 using Dalnoro.App.UI;
 using Dalnoro.Hotfix;

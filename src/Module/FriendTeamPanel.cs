@@ -4,7 +4,6 @@ using System;
 using UnityEngine;
 using Dalnoro.Hotfix;
 using Dalnoro.Defined;
-using Dalnoro.App.Tutorial;
 using Dalnoro.App.User;
 using Dalnoro.Enums;
 

@@ -1,4 +1,3 @@
-using Qingame.Loader;
 using System;
 using UnityEngine;
 using Dalnoro.App;

@@ -1,12 +1,10 @@
 using UnityEngine;
 using Dalnoro.App.Cache;
-using Dalnoro.App.Reportor;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.UI;
-using Dalnoro.Utility;
 
 namespace  Dalnoro.Module{
 

@@ -1,7 +1,6 @@
 namespace Dalnoro.Module
 {
 using Dalnoro.Module;
-using Dalnoro.Module.Base;
 using Dalnoro.Hotfix;
 using System;
 using System.Reflection;
@@ -9,7 +8,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.App.UI;
 using Dalnoro.App.Cache;
-using Dalnoro.Service;
 using Dalnoro.Enums;
 using Dalnoro.Defined;
 

@@ -1,13 +1,11 @@
 namespace Dalnoro.Module
 {
-using Dalnoro.Module.Base;
 using System;
 using System.Reflection;
 using Dalnoro.App.UI;
 using UnityEngine;
 using Dalnoro.Hotfix;
 using Dalnoro.App.Cache;
-using Dalnoro.Service;
 
 /// <summary>
 /// List row for one FurnitureSelectInfo; it reads the shared info object, so changes made by the

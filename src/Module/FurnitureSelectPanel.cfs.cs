@@ -1,6 +1,5 @@
 namespace Dalnoro.Module
 {
-using Dalnoro.Module.Base;
 using Dalnoro.Hotfix;
 using System;
 using System.Reflection;
@@ -9,7 +8,6 @@ using Dalnoro.App.UI;
 using Dalnoro.Mount;
 using Dalnoro.Module;
 using UnityEngine;
-using Dalnoro.Service;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 

@@ -3,7 +3,6 @@ using Qingame;
 using UnityEngine;
 using Dalnoro.App;
 using Dalnoro.Defined;
-using Dalnoro.Extensions;
 using Dalnoro.Hotfix;
 
 namespace Dalnoro.Module

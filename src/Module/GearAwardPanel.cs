@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.UI;
-using Dalnoro.App.World;
 using Dalnoro.Defined;
-using Dalnoro.DefinedEnums;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
-using Dalnoro.Utility;
 using UnityEngine;
 using Logger = Dalnoro.Logger;
 

@@ -2,11 +2,9 @@ using System.Collections.Generic;
 using Dalnoro.App.UI;
 using Dalnoro.App.Gear;
 using Dalnoro.Defined;
-using Dalnoro.DefinedEnums;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
-using Dalnoro.Utility;
 using UnityEngine;
 using Logger = Dalnoro.Logger;
 

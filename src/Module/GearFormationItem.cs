@@ -7,13 +7,9 @@ using Dalnoro.App.Gear;
 using Dalnoro.Hotfix;
 using Dalnoro.App;
 using Dalnoro.App.Fight;
-using Dalnoro.App.Data;
 using Dalnoro.App.Property;
-using Dalnoro.Iface;
-using Dalnoro.App.Property.Attribute;
 using Dalnoro.App.UI;
 using Dalnoro.App.Effect;
-using Dalnoro.App.Session;
 using Dalnoro.App.Util;
 using Dalnoro.Mount;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Sproto;
 using Qingame.Sproto;
 using Dalnoro.App;
 using Dalnoro.App.UI;
@@ -13,21 +12,8 @@ using Dalnoro.App.Arena;
 using Dalnoro.App.User;
 using Dalnoro.App.Util;
 using Dalnoro.Defined;
-using Dalnoro.Logger;
-using Dalnoro.Net;
 using Dalnoro.Enums;
 using Config = Tab;
-using Dalnoro.Utility;
-using Dalnoro.App.Stage;
-using Dalnoro.Dating;
-using Dalnoro.App.RedPoint;
-using Dalnoro.App.PassRank;
-using Dalnoro.App.PassStage;
-using Dalnoro.App.Task;
-using Dalnoro.App.Hospital;
-using Dalnoro.App.Group;
-using Dalnoro.App.DataEye;
-using Dalnoro.App.Friend;
 using Dalnoro.App.Gear;
 
 namespace Dalnoro.Module

@@ -11,7 +11,6 @@ using Dalnoro.App.UI;
 using Dalnoro.App.User;
 using Dalnoro.App.Util;
 using Dalnoro.Hotfix;
-using Dalnoro.Sproto.Vo;
 
 namespace Dalnoro.Module
 {

@@ -8,9 +8,6 @@ using Dalnoro.App.User;
 using Dalnoro.App.Util;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.Event;
-using Dalnoro.Event.Client;
-using Dalnoro.Event.Server;
 using Dalnoro.Hotfix;
 
 namespace Dalnoro.Module

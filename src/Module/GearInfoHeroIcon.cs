@@ -4,10 +4,7 @@ using Dalnoro.App.Gear;
 using Dalnoro.App.UI;
 using Dalnoro.App.Util;
 using Dalnoro.Defined;
-using Dalnoro.Event.Client;
-using Dalnoro.Event.Server;
 using Dalnoro.Enums;
-using Dalnoro.Event;
 using Dalnoro.Hotfix;
 
 namespace Dalnoro.Module

@@ -1,13 +1,9 @@
 using UnityEngine;
-using Dalnoro.App.Event;
-using Dalnoro.App.Event.Hotfix;
 using Dalnoro.App.Gear;
 using Dalnoro.App.UI;
 using Dalnoro.App.Util;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.Event;
-using Dalnoro.Event.Client;
 using Dalnoro.Hotfix;
 
 namespace Dalnoro.Module

@@ -6,9 +6,6 @@ using Dalnoro.App.UI;
 using Dalnoro.App.Util;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.Event;
-using Dalnoro.Event.Client;
-using Dalnoro.Event.Server;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
 

@@ -5,8 +5,6 @@ using Dalnoro.App.UI;
 using Dalnoro.App.Util;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.Event;
-using Dalnoro.Event.Client;
 using Dalnoro.Hotfix;
 
 namespace Dalnoro.Module

@@ -1,8 +1,6 @@
 using UnityEngine;
 using Dalnoro.App.UI;
 using Dalnoro.Enums;
-using Dalnoro.Event;
-using Dalnoro.Event.Client;
 using Dalnoro.Hotfix;
 
 namespace Dalnoro.Module

@@ -15,7 +15,6 @@ using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
-using Dalnoro.Proto;
 
 namespace Dalnoro.Module
 {

@@ -1,20 +1,12 @@
 using System;
 using System.Collections.Generic;
-using Qingame.FunctionBase;
 using Qingame.Utils;
-using Qingame.ExecutionPipeline;
-using Qingame.Coroutines;
-using Qingame.Rendering.RenderQueue;
-using Qingame.Config;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
-using Dalnoro.App.Data;
 using Dalnoro.App.UI;
-using Dalnoro.Attribute;
 using Dalnoro.Enums;
 using Dalnoro.App.Gear;
-using Dalnoro.App.Audio;
 
 namespace Dalnoro.Module
 {

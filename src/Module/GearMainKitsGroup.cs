@@ -1,17 +1,11 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Qingame.FunctionBase;
-using Qingame.ExecutionPipeline;
-using Qingame.Coroutines;
-using Qingame.Rendering.RenderQueue;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
-using Dalnoro.App.Data;
 using Dalnoro.App.Gear;
 using Dalnoro.App.UI;
-using Dalnoro.Attribute;
 using Dalnoro.Enums;
 
 namespace Dalnoro.Module

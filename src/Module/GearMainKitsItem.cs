@@ -1,14 +1,8 @@
-using Qingame.FunctionBase;
-using Qingame.ExecutionPipeline;
-using Qingame.Coroutines;
-using Qingame.Rendering.RenderQueue;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
-using Dalnoro.App.Data;
 using Dalnoro.App.Gear;
 using Dalnoro.App.UI;
-using Dalnoro.Attribute;
 using Dalnoro.Enums;
 
 namespace Dalnoro.Module

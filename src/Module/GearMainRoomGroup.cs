@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.App.Fight;
 using Dalnoro.App.Gear;
-using Dalnoro.App.ProjectDefined;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;

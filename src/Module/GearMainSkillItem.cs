@@ -1,7 +1,6 @@
 using Qingame.Utils;
 using UnityEngine;
 using Dalnoro.App.Gear;
-using Dalnoro.App.GodSkill;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;

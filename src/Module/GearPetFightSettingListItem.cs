@@ -5,7 +5,6 @@ using Dalnoro.App.UI;
 using UnityEngine;
 using Dalnoro.App.Loader;
 using Dalnoro.Enums;
-using Dalnoro.Base;
 using Dalnoro.App.Gear;
 using Dalnoro.App.Util;
 using Dalnoro.Defined;

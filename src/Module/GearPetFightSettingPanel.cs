@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using Dalnoro.Mount;
 using Dalnoro.Hotfix;
 using UnityEngine;
-using UnityEngine.EventSystems;
 
-using Dalnoro.Base;
 using Dalnoro.App;
 using Dalnoro.App.Fight;
 using Dalnoro.App.Loader;
@@ -14,8 +12,6 @@ using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Module;
 using Dalnoro.App.User;
-using Dalnoro.App.UI.UnityUI.OverlayCanvas;
-using Dalnoro.Hotfix.Guide;
 using Qingame.Utils;
 using System.Collections;
 using Dalnoro.App.Gear;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Dalnoro.Mount;
 using Dalnoro.Hotfix;
-using Dalnoro.Base;
 using UnityEngine;
 using System;
 using Dalnoro.App;
@@ -9,9 +8,7 @@ using Dalnoro.App.Chat;
 using Dalnoro.Defined;
 using Dalnoro.Module;
 using Dalnoro.Enums;
-using Dalnoro.Hotfix.HotTask;
 using Dalnoro.App.Gear;
-using Dalnoro.Hotfix.Guide;
 
 namespace Dalnoro.Module
 {

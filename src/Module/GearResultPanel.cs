@@ -1,10 +1,8 @@
 using System.Collections.Generic;
-using UI;
 using UnityEngine;
 using Dalnoro;
 using Dalnoro.App;
 using Dalnoro.App.Gear;
-using Dalnoro.App.LangDefine;
 using Dalnoro.Defined;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;

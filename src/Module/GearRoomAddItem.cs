@@ -1,10 +1,7 @@
 using System.Collections.Generic;
-using Proto.TribeWar;
-using UI;
 using UnityEngine;
 using Dalnoro.App;
 using Dalnoro.App.Gear;
-using Dalnoro.App.LangDefine;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;

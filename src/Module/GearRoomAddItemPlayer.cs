@@ -1,7 +1,5 @@
 using Qingame;
 using Qingame.Utils;
-using UI;
-using UI.Page;
 using UnityEngine;
 using Dalnoro;
 using Dalnoro.App;

@@ -2,7 +2,6 @@ using UnityEngine;
 using Dalnoro;
 using Dalnoro.App;
 using Dalnoro.App.Gear;
-using Dalnoro.App.LangDefine;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;

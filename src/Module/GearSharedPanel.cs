@@ -8,7 +8,6 @@ using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.App.Net;
 using Dalnoro.App.User;
-using Dalnoro.Proto;
 
 namespace Dalnoro.Module
 {

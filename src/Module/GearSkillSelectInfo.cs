@@ -3,7 +3,6 @@ using Dalnoro.App.Gear;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.Log;
 
 namespace Dalnoro.Module {
     /// <summary>

@@ -8,7 +8,6 @@ using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.Log;
 using Dalnoro.Mount;
 
 namespace Dalnoro.Module {

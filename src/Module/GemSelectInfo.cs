@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Dalnoro.App.Bag;
 using Dalnoro.App.Cache;
-using Dalnoro.App.Protocol;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;

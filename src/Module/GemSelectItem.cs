@@ -4,7 +4,6 @@ using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.Log;
 
 namespace Dalnoro.Module {
     /// <summary>

@@ -2,14 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Dalnoro.App.Bag;
 using Dalnoro.App.Cache;
-using Dalnoro.App.Protocol;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.Log;
 using Dalnoro.Mount;
 
 namespace Dalnoro.Module {

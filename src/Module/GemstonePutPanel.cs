@@ -3,16 +3,12 @@ using UnityEngine;
 using System.Collections.Generic;
 using Dalnoro.App.Cache;
 using Dalnoro.App.Loader;
-using Dalnoro.App.Network;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
-using Dalnoro.Defined.FilePath;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.Log;
 using Dalnoro.Mount;
-using Dalnoro.Sdk;
 using Dalnoro.App.Utils;
 using Dalnoro.UI;
 

@@ -1,5 +1,4 @@
 using Dalnoro.App.FairArena;
-using Dalnoro.Defined.FilePath;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using System;
@@ -11,11 +10,8 @@ using Dalnoro.App.Cache;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.Mount;
-using Dalnoro.Log;
-using Dalnoro.Sdk;
 using Dalnoro.UI;
 using Dalnoro.Defined;
-using Dalnoro.Core;
 using Dalnoro.App.Loader;
 
 namespace Dalnoro.Module

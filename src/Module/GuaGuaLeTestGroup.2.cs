@@ -1,5 +1,4 @@
 using Qingame.Utils;
-using Dalnoro.App.About;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;

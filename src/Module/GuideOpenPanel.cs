@@ -1,7 +1,6 @@
 using UnityEngine;
 using Dalnoro.App.UI;
 using Dalnoro.App.Loader;
-using Dalnoro.App.Res.Chat;
 using Dalnoro.Hotfix;
 using Dalnoro.Defined;
 using Dalnoro.Enums;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.App.Award;
 using Dalnoro.App.Duplicate;
-using Dalnoro.App.Duplicate.Handlers;
 using Dalnoro.App.Fight;
 using Dalnoro.App.Guild;
 using Dalnoro.App.Loader;

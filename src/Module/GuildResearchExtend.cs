@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.App;
-using Dalnoro.App.Base;
 using Dalnoro.App.Guild;
 using Dalnoro.App.UI;
-using Dalnoro.Data;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;

@@ -1,6 +1,4 @@
 using Qingame;
-using Qingame.Attribute;
-using Qingame.Loader;
 using Qingame.Utils;
 using UnityEngine;
 using Dalnoro.App;

@@ -3,7 +3,6 @@ using Qingame.Utils;
 using Dalnoro.App;
 using Dalnoro.App.Cache;
 using Dalnoro.App.Quest;
-using Dalnoro.App.Group;
 using Dalnoro.App.User;
 using Dalnoro.App.UI;
 using Dalnoro.Enums;
@@ -12,7 +11,6 @@ using UnityEngine;
 using Dalnoro.Defined;
 using Dalnoro.App.Utils;
 using Dalnoro.App.Loader;
-using Sproto;
 using Dalnoro.Mount;
 
 namespace Dalnoro.Module

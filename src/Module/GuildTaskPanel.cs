@@ -3,7 +3,6 @@ using Dalnoro.App.UI;
 using Dalnoro.App;
 using Dalnoro.Hotfix;
 using UnityEngine;
-using Dalnoro.App.Group;
 using Dalnoro.Mount;
 using Dalnoro.Enums;
 using Dalnoro.App.Loader;

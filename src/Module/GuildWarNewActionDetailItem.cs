@@ -1,6 +1,5 @@
 using UnityEngine;
 using Dalnoro.App;
-using Dalnoro.App.Group;
 using Dalnoro.App.Loader;
 using Dalnoro.App.UI;
 using Dalnoro.Hotfix;

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Dalnoro.App;
-using Dalnoro.App.Group;
 using Dalnoro.Hotfix;
 using System.Collections.Generic;
 using Dalnoro.Mount;

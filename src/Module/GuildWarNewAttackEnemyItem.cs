@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Dalnoro.App;
-using Dalnoro.App.Group;
 using Dalnoro.App.Loader;
 using Dalnoro.App.UI;
 using Dalnoro.Hotfix;

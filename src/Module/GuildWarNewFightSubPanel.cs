@@ -1,4 +1,3 @@
-using cs.sproto;
 using System;
 using UnityEngine;
 using Dalnoro.App;

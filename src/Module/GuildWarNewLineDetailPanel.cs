@@ -1,6 +1,5 @@
 using Dalnoro.App;
 using Dalnoro.App.Guild;
-using Dalnoro.Plugins;
 using Dalnoro;
 using System.Collections.Generic;
 using UnityEngine;
@@ -9,16 +8,9 @@ using Qingame.Utils;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using System;
-using Dalnoro.App.BHR;
-using Dalnoro.App.GuildWar.Constant;
-using Dalnoro.App.Monster.Stereotype;
-using Dalnoro.App.Player;
-using Dalnoro.App.Skill.Damage;
-using Dalnoro.App.Tool;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
 using Dalnoro.App.Util;
-using Dalnoro.Plugins.UI;
 
 namespace Dalnoro.Module
 {

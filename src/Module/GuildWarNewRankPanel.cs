@@ -10,7 +10,6 @@ using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Module;
 using Dalnoro.Mount;
-using Dalnoro.Proto;
 
 namespace Dalnoro.Module
 {

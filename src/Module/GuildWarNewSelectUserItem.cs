@@ -3,12 +3,9 @@ using Dalnoro.App;
 using Dalnoro.App.Loader;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
-using Dalnoro.App.CommonData;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.Protocol.Messages;
-using Dalnoro.Protocol.Types;
 
 namespace Dalnoro.Module
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.Extensions;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Dalnoro.SDK;
 using Dalnoro.Hotfix;
 using Dalnoro.Defined;
 

@@ -1,15 +1,12 @@
 using System.Collections.Generic;
-using DoozyUI;
 using Dalnoro.Hotfix;
 using UnityEngine;
 using System;
 using Qingame.Utils;
 using System.Text.RegularExpressions;
-using Dalnoro.App.Notification;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using System.Text;
-using Dalnoro.Data;
 using Dalnoro.Module;
 using Dalnoro.App.Utils;
 

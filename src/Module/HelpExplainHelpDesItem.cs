@@ -1,4 +1,3 @@
-using DoozyUI;
 using Dalnoro.Hotfix;
 using UnityEngine;
 using Qingame.Utils;

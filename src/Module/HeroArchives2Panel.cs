@@ -6,7 +6,6 @@ using Dalnoro.App.Property;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.Proto.Hero;
 using Dalnoro.App.UI;
 using Dalnoro.App.Util;
 using Dalnoro.Utils;

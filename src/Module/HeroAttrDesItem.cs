@@ -2,19 +2,12 @@ using System.Collections.Generic;
 using Qingame.Sproto;
 using UnityEngine;
 using Dalnoro.App;
-using Dalnoro.App.Hero;
 using Dalnoro.App.Item;
-using Dalnoro.App.Language;
 using Dalnoro.App.Property;
-using Dalnoro.App.Tools;
 using Dalnoro.App.UI;
-using Dalnoro.Cache;
 using Dalnoro.Defined;
-using Dalnoro.Defined.Helper;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.NetWork;
-using Dalnoro.Proto;
 
 namespace Dalnoro.Module
 {

@@ -3,22 +3,14 @@ using System.Collections.Generic;
 using Qingame.Sproto;
 using UnityEngine;
 using Dalnoro.App;
-using Dalnoro.App.Environment;
-using Dalnoro.App.Hero;
 using Dalnoro.App.Item;
 using Dalnoro.App.Property;
-using Dalnoro.App.Tools;
 using Dalnoro.App.UI;
 using Dalnoro.App.Utils;
-using Dalnoro.Cache;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.Extensions;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
-using Dalnoro.NetWork;
-using Dalnoro.Properties;
-using Dalnoro.Proto;
 
 namespace Dalnoro.Module
 {

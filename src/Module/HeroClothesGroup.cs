@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using Dalnoro.App;
-using Dalnoro.App.Event;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
-using Dalnoro.Log;
 
 namespace Dalnoro.Module
 {

@@ -1,4 +1,3 @@
-using Qingame.Loader;
 using Dalnoro.App;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Qingame.Proto;
 using Qingame.Utils;
 using UnityEngine;
 using Dalnoro.App.Comment;
@@ -9,7 +8,6 @@ using Dalnoro.App.User;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
-using Dalnoro.Property;
 
 namespace Dalnoro.Module
 {

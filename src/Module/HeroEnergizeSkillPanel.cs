@@ -6,7 +6,6 @@ using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.App.Property;
 using Dalnoro.Enums;
-using Dalnoro.Defined.EnumDefine;
 
 namespace Dalnoro.Module
 {

@@ -2,18 +2,12 @@ using UnityEngine;
 using Dalnoro.Hotfix;
 using Dalnoro.App.Property;
 using Dalnoro.Defined;
-using Dalnoro.App.Tip;
-using Dalnoro.Msg.ILRuntime;
 using Dalnoro.App.UI;
 using Dalnoro.UI;
 using Dalnoro.Enums;
 using Dalnoro.Mount;
-using Dalnoro.App.Resource;
-using Dalnoro.App.Mgr;
-using Dalnoro.App.Platform;
 using Dalnoro.App;
 using Dalnoro.App.Loader;
-using Qingame.Loader;
 
 namespace Dalnoro.Module
 {

@@ -8,8 +8,6 @@ using Dalnoro.App.Util;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.Hotfix.Extend;
-using Dalnoro.Network;
 using UnityEngine;
 
 namespace Dalnoro.Module

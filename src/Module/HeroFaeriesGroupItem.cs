@@ -2,8 +2,6 @@ using Dalnoro.App.Cache;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
-using Dalnoro.Hotfix.Extend;
-using Dalnoro.Network;
 using UnityEngine;
 using Dalnoro.App.Faeries;
 

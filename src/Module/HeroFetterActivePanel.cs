@@ -1,15 +1,10 @@
-using Sproto;
 using System;
 using UnityEngine;
 using hot;
-using Dalnoro.App.Enums;
-using Dalnoro.App.Manager;
-using Dalnoro.App.Proto;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.Hotfix.UI;
 
 namespace Dalnoro.Module
 {

@@ -4,13 +4,9 @@ using Dalnoro.Hotfix;
 using Dalnoro.UI;
 using Dalnoro.App.UI;
 using Dalnoro.Enums;
-using Dalnoro.App.Resource;
 using Dalnoro.App.Activity;
 using Dalnoro.Defined;
 using Dalnoro.Mount;
-using Dalnoro.Proto;
-using Dalnoro.Msg.ILRuntime;
-using Dalnoro.Defined.PathDefine;
 
 namespace Dalnoro.Module
 {

@@ -7,8 +7,6 @@ using Dalnoro.Enums;
 using Dalnoro.App.Activity;
 using Dalnoro.Defined;
 using Dalnoro.Mount;
-using Dalnoro.Proto;
-using Dalnoro.Msg.ILRuntime;
 
 namespace Dalnoro.Module
 {

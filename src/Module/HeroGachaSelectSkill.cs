@@ -3,13 +3,9 @@ using Dalnoro.Hotfix;
 using Dalnoro.UI;
 using Dalnoro.App.UI;
 using Dalnoro.Enums;
-using Dalnoro.App.Resource;
 using Dalnoro.App.Activity;
 using Dalnoro.Defined;
-using Dalnoro.App.Tip;
 using Dalnoro.Mount;
-using Dalnoro.Proto;
-using Dalnoro.Msg.ILRuntime;
 using Dalnoro.App;
 
 namespace Dalnoro.Module

@@ -1,8 +1,6 @@
-using Qingame.Utils.Extend;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
-using Dalnoro.Res;
 
 namespace Dalnoro.Module
 {

@@ -11,7 +11,6 @@ using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
-using Dalnoro.Property;
 
 namespace Dalnoro.Module
 {

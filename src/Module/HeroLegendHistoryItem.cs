@@ -1,14 +1,11 @@
 using Qingame.Utils;
 using System.Text;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using hot;
 using Dalnoro;
 using Dalnoro.App;
-using Dalnoro.App.ResourcesConfig;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
-using Dalnoro.AssetBundles;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;

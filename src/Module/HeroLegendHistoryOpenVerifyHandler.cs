@@ -1,14 +1,11 @@
 using Qingame.Utils;
 using System.Text;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Dalnoro;
 using Dalnoro.App;
-using Dalnoro.App.ResourcesConfig;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
-using Dalnoro.AssetBundles;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;

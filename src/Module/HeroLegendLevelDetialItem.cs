@@ -12,7 +12,6 @@ using Dalnoro.App.UI;
 using Dalnoro.App.Util;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.Extension;
 using Dalnoro.Hotfix;
 
 namespace Dalnoro.Module

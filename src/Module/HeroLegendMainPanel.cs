@@ -1,4 +1,3 @@
-using Qingame.UI;
 using Qingame.Utils;
 using System;
 using System.Collections.Generic;
@@ -9,7 +8,6 @@ using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
 using Dalnoro.App.Util;
-using Dalnoro.Core;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;

@@ -3,7 +3,6 @@ using UnityEngine;
 using Dalnoro.App;
 using Dalnoro.App.Loader;
 using Dalnoro.App.UI;
-using Dalnoro.Core;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;

@@ -11,7 +11,6 @@ using Dalnoro.App.Util;
 using Dalnoro.App.Utils;
 using Dalnoro.App.Property;
 using Dalnoro.App.Cache;
-using Dalnoro.Utils.Request;
 using Dalnoro.App.TimeDate;
 using Dalnoro.UI;
 namespace Dalnoro.Module

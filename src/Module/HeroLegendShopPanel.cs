@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Google.Protobuf.Collections;
 using Qingame;
 using Qingame.Utils;
 using Dalnoro.App;

@@ -5,8 +5,6 @@ using Dalnoro.App;
 using Dalnoro.App.Cache;
 using Dalnoro.App.Dialog;
 using Dalnoro.App.Friends;
-using Dalnoro.App.Lua;
-using Dalnoro.App.PlayerInfo;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
@@ -14,14 +12,10 @@ using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using hot;
 using Dalnoro.Module;
-using Dalnoro.Proto;
 using Dalnoro.App.Fight;
 using System.Linq;
 using Dalnoro.App.TimeDate;
-using Dalnoro.Hotfix.Proto;
 using Dalnoro.App.Prefs;
-using Dalnoro.App.Base;
-using Dalnoro.App.Pve;
 
 namespace Dalnoro.Module
 {

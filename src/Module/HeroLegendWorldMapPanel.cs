@@ -1,14 +1,11 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using Dalnoro.ExcelConfig;
 using Dalnoro.App;
 using Dalnoro.App.UI;
 using System.Linq;
 using Dalnoro.Defined;
 using Dalnoro.App.Loader;
-using Dalnoro.Net;
 
 namespace Dalnoro.Module
 {

@@ -1,4 +1,3 @@
-using Dalnoro.App.Base;
 using Dalnoro.App.Fight;
 using Dalnoro.App.UI;
 using Dalnoro.Enums;

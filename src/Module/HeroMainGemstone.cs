@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Dalnoro.Hotfix.UI;
 using Dalnoro.App.Property;
 using Dalnoro.Hotfix;
 

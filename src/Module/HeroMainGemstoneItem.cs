@@ -2,7 +2,6 @@ using UnityEngine;
 using Dalnoro.Defined;
 using Dalnoro.App.Property;
 using Dalnoro.Hotfix;
-using Dalnoro.Hotfix.UI;
 using Dalnoro.UI;
 
 namespace Dalnoro.Module

@@ -10,6 +10,7 @@ using Dalnoro.Defined;
 using Dalnoro.App.Guild;
 using Dalnoro.Hotfix;
 using Qingame.Utils.Pool;
+using Qingame.Utils;
 namespace Dalnoro.Module
 {
 	/// <summary>

@@ -1,11 +1,8 @@
 using hot;
 using UnityEngine;
 using Dalnoro.App;
-using Dalnoro.App.Config;
-using Dalnoro.App.Game;
 using Dalnoro.App.Notify;
 using Dalnoro.App.UI;
-using Dalnoro.Common;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;

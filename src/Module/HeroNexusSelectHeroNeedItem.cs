@@ -1,8 +1,6 @@
 using hot;
 using UnityEngine;
-using Dalnoro.App.Config;
 using Dalnoro.App.Property;
-using Dalnoro.App.Game;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.App.UI;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.App;
-using Dalnoro.App.Game;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.App.Util;

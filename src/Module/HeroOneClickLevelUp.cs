@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Qingame.Sproto;
-using Dalnoro.App.Hero;
 using Dalnoro.App.Item;
-using Dalnoro.App.Pass;
 using Dalnoro.App.Property;
 using Dalnoro.App.User;
 using Dalnoro.App.Util;

@@ -1,4 +1,3 @@
-using HeroPathPVEDef;
 using UnityEngine;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;

@@ -1,4 +1,3 @@
-using HeroPathPVEDef;
 using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.App.HeroPathPVE;

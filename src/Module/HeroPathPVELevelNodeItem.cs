@@ -10,10 +10,7 @@ using Dalnoro.Enums;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.Prefs;
 using Dalnoro.Defined;
-using LuaInterface;
-using Client;
 using Dalnoro.Mount;
-using Dalnoro.Definitons;
 using Dalnoro.Hotfix;
 
 namespace Dalnoro.Module

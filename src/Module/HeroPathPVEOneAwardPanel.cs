@@ -1,5 +1,3 @@
-using App.Hotfix.UI.ClassicLevelMap.LevelList;
-using HeroPathPVEDef;
 using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.App;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Dalnoro.App.Defined;
 using Dalnoro.App.HeroPathPVE;
 using Dalnoro.App.Loader;
 using Dalnoro.App.UI;

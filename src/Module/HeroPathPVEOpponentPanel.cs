@@ -1,17 +1,12 @@
-using HeroPathPVEDef;
 using System;
 using System.Collections.Generic;
-using App.Hotfix.Module.AddonMODE_Host;
 using UnityEngine;
-using Dalnoro.App.Defined;
-using Dalnoro.App.Fusion;
 using Dalnoro.App.Loader;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
-using Dalnoro.Proto;
 
 namespace Dalnoro.Module
 {

@@ -10,22 +10,13 @@ using Dalnoro.Mount;
 using Dalnoro.App;
 using Dalnoro.UI;
 using Object = UnityEngine.Object;
-using Dalnoro.App.Struct;
-using Dalnoro.Def;
-using Dalnoro.Data;
 using Dalnoro.App.Loader;
 using Dalnoro.Defined;
-using Dalnoro.Hotfix.Config;
 using System.Diagnostics;
 using Debug = UnityEngine.Debug;
-using Dalnoro.App.Battle;
 using Dalnoro.App.Property;
-using Dalnoro.Def.Hotfix;
-using Dalnoro.DataMgr;
 using System.Reflection;
 using Dalnoro.Defined.Hotfix;
-using CFG.DiGongQianLi;
-using Dalnoro.Data.Hotfix;
 using Dalnoro.App.HeroPathPVE;
 
 namespace Dalnoro.Module

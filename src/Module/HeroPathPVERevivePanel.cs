@@ -9,7 +9,6 @@ using Dalnoro.Mount;
 using Dalnoro.App.Property;
 using Dalnoro.Defined;
 using Dalnoro.UI;
-using Dalnoro.Def.Hotfix;
 using Dalnoro.App;
 using Dalnoro.App.HeroPathPVE;
 

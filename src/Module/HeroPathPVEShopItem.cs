@@ -1,6 +1,5 @@
 using System.Reflection;
 using UnityEngine;
-using Struct;
 using Dalnoro;
 using Dalnoro.App;
 using Dalnoro.App.Cache;
@@ -13,7 +12,6 @@ using Dalnoro.Enums;
 using Dalnoro.Mount;
 using Dalnoro.UI;
 
-using LitJson;
 using Dalnoro.Hotfix;
 namespace Dalnoro.Module
 {

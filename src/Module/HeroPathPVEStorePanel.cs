@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Qingame.Loader;
-using Struct;
 using UnityEngine;
 using Dalnoro.App;
 using Dalnoro.App.HeroPathPVE;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Qingame.Loader;
 using Dalnoro.App;
 using Dalnoro.App.Loader;
 using Dalnoro.App.UI;

@@ -2,26 +2,15 @@ using System;
 using System.Collections.Generic;
 using Qingame.Sproto;
 using Dalnoro.App;
-using Dalnoro.App.Hero;
 using Dalnoro.App.Item;
-using Dalnoro.App.Language;
-using Dalnoro.App.UIEffect;
 using Dalnoro.App.Utils;
-using Dalnoro.Cache;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.Extensions;
-using Dalnoro.NetWork;
-using Dalnoro.Proto;
 using UnityEngine;
-using Dalnoro.App.Environment;
 using Dalnoro.App.Property;
-using Dalnoro.App.Tools;
 using Dalnoro.App.UI;
-using Dalnoro.Defined.Helper;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
-using Dalnoro.Properties;
 
 namespace Dalnoro.Module
 {

@@ -1,7 +1,5 @@
-using Qingame.Loader;
 using UnityEngine;
 using Dalnoro.App.Loader;
-using Dalnoro.App.Property.Item;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;

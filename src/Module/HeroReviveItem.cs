@@ -1,4 +1,3 @@
-using Qingame.Loader.Structure;
 using UnityEngine;
 using Dalnoro;
 using Dalnoro.App;

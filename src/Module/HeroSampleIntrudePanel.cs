@@ -1,11 +1,8 @@
 using UnityEngine;
-using Dalnoro.App.Config;
 using Dalnoro.App.Misc;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.App.Util;
-using Dalnoro.App.VIP;
-using Dalnoro.App.Weather;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
 

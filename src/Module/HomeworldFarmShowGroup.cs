@@ -13,7 +13,6 @@ using Dalnoro.Mount;
 using Qingame.Utils;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Item;
-using Dalnoro.App.Userbag;
 
 namespace Dalnoro.Module
 {

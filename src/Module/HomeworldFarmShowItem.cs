@@ -1,7 +1,6 @@
 using Qingame.Sproto;
 using UnityEngine;
 using Dalnoro.App.Faeries;
-using Dalnoro.App.GlobalLogic;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
 using Dalnoro.Defined;

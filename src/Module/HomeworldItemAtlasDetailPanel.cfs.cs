@@ -1,6 +1,5 @@
 namespace Dalnoro.Module
 {
-using Dalnoro.Module.Base;
 using Dalnoro.Mount;
 using System;
 using System.Reflection;
@@ -10,7 +9,6 @@ using Dalnoro.App.UI;
 using Dalnoro.Hotfix;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.Service;
 
 /// <summary>
 /// Album detail view for one furniture definition; curLevel steps from 1 to levelDefs.Count through

@@ -1,6 +1,5 @@
 namespace Dalnoro.Module
 {
-using Dalnoro.Module.Base;
 using System;
 using System.Reflection;
 using System.Collections.Generic;

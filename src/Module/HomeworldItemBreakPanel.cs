@@ -7,7 +7,6 @@ using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.UI;
-using Dalnoro.Utility;
 
 namespace Dalnoro.Module
 {

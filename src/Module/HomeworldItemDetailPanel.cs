@@ -5,7 +5,6 @@ using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.Utility;
 
 namespace Dalnoro.Module
 {

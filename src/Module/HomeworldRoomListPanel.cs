@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using wProto;
 using Dalnoro.Defined;
 using Dalnoro.App.UI;
 using Dalnoro.App.Cache;
@@ -13,8 +12,6 @@ using Dalnoro.Hotfix;
 using Dalnoro.App.Notify;
 using Dalnoro.App.User;
 using Dalnoro.Mount;
-using Dalnoro.Hotfix.ActorRes;
-using Dalnoro.Common;
 
 namespace Dalnoro.Module
 {

@@ -1,17 +1,12 @@
 using System.Collections;
 using System.Collections.Generic;
-using Marimo.UI;
 using UnityEngine;
 using Dalnoro.App.Notify;
 using Dalnoro.App.UI;
-using Dalnoro.App.UI.Window;
 using Dalnoro.App.User;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.Framework;
-using Dalnoro.Helper;
 using Dalnoro.Hotfix;
-using Dalnoro.NetWork.ConnectHandle;
 using Qingame.Utils;
 using Dalnoro.App.Property;
 

@@ -9,7 +9,6 @@ using Dalnoro.Mount;
 using Dalnoro.App.UI;
 using Dalnoro.Hotfix;
 using Dalnoro.Hotfix;
-using Dalnoro.App.Excel;
 using Dalnoro.Defined;
 
 namespace Dalnoro.Module

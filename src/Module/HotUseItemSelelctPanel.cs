@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
-using Dalnoro.App.World.Test;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
 using Dalnoro.UI;

@@ -1,4 +1,3 @@
-using Dalnoro.Game;
 using Dalnoro.App.UI;
 using Dalnoro.UI;
 using Dalnoro.Util;
@@ -7,12 +6,9 @@ using Extension = hot.Extension;
 using Object = System.Object;
 using Dalnoro.App;
 using UnityEngine;
-using Dalnoro.Proto;
-using Dalnoro.Constant;
 using Dalnoro.Hotfix;
 using Dalnoro.App.Property;
 using Qingame;
-using Qingame.Services;
 
 namespace Dalnoro.Module
 {

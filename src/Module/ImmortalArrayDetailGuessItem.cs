@@ -4,16 +4,12 @@ using Dalnoro.App.UI;
 using Dalnoro.UI;
 using Dalnoro.Util;
 using Dalnoro.Defined;
-using Dalnoro.Constant;
 
 using Extension = hot.Extension;
 using Object = System.Object;
-using Dalnoro.Game;
 using Dalnoro.App;
 using Dalnoro.App.Property;
-using Dalnoro.Proto;
 using Qingame;
-using Qingame.Services;
 using Dalnoro.Hotfix;
 
 namespace Dalnoro.Module

@@ -1,12 +1,8 @@
 using Dalnoro.App.Activity;
-using Dalnoro.App.Equip;
 using Dalnoro.App.Fight;
-using Dalnoro.App.ImmortalArray;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Property;
-using Dalnoro.App.PVE;
 using Dalnoro.App.UI;
-using Dalnoro.App.UI.Dialog;
 using Dalnoro.App.Util;
 using Dalnoro.Defined;
 using Dalnoro.Util;

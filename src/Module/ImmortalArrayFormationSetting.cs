@@ -1,14 +1,10 @@
 using System.Collections.Generic;
 using Dalnoro.App;
 using Dalnoro.App.Activity;
-using Dalnoro.App.Equip;
 using Dalnoro.App.Fight;
-using Dalnoro.App.ImmortalArray;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Property;
-using Dalnoro.App.PVE;
 using Dalnoro.App.UI;
-using Dalnoro.App.UI.Dialog;
 using Dalnoro.App.Util;
 using Dalnoro.Defined;
 using XLua;

@@ -9,11 +9,7 @@ using Dalnoro.Module;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.Item;
 using Dalnoro.Util;
-using Dalnoro.Util.Log;
-using Dalnoro.Proto;
-using Dalnoro.DataCenter;
 using Dalnoro.Mount;
-using DG.Tweening;
 using hot;
 
 namespace Dalnoro.Module

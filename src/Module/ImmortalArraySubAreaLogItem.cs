@@ -1,19 +1,14 @@
 using UnityEngine;
 using Dalnoro.App;
-using Dalnoro.App.Input;
-using Dalnoro.App.Localization;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Net;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
 using Dalnoro.App.Util;
 using Dalnoro.App.Vcr;
-using Dalnoro.Basic;
 using Dalnoro.Defined;
-using Dalnoro.HotLogic;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
-using Dalnoro.App.Res;
 
 namespace Dalnoro.Module
 {

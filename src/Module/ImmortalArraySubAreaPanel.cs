@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Dalnoro.App.Util;
 using UnityEngine;
-using Dalnoro.App.Localization;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
 using Dalnoro.App;

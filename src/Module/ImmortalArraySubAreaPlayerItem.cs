@@ -8,7 +8,6 @@ using Dalnoro.Hotfix;
 using Dalnoro.Mount;
 using Dalnoro.Module;
 using UnityEngine;
-using Dalnoro.App.Localization;
 
 namespace Dalnoro.Module
 {

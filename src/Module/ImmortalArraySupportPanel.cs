@@ -1,17 +1,13 @@
-using Dalnoro.Proto;
 using UnityEngine;
-using Dalnoro.Game;
 using Dalnoro.App;
 using Dalnoro.App.UI;
 using Dalnoro.Util;
 using Dalnoro.Defined;
-using Dalnoro.Constant;
 
 using Extension = hot.Extension;
 using Object = System.Object;
 
 using Qingame;
-using Qingame.Services;
 using Dalnoro.Hotfix;
 using Dalnoro.App.TimeDate;
 

@@ -5,7 +5,6 @@ using Dalnoro.App.Friends;
 using Dalnoro.App.Invitation;
 using Dalnoro.App.Loader;
 using Dalnoro.App.TimeDate;
-using Dalnoro.App.Tlog;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
 using Dalnoro.App.Util;

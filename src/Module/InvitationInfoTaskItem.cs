@@ -1,9 +1,7 @@
 using System;
-using Dalnoro.App.Bs.Define.Config;
 using Dalnoro.App.Cache;
 using Dalnoro.App.Invitation;
 using Dalnoro.App.UI;
-using Dalnoro.Common;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
 using Dalnoro.UI;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Dalnoro.App.AngelsOrder;
 using Dalnoro.App.Cache;
 using Dalnoro.App.Invitation;
 using Dalnoro.App.Loader;

@@ -11,7 +11,6 @@ using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Qingame;
 using Qingame.Utils;
-using Dalnoro.App.UI.NewHint;
 
 namespace Dalnoro.Module
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.Hotfix;
-using Dalnoro.Config;
 using Dalnoro.App.UI;
 using Dalnoro.Mount;
 

@@ -8,7 +8,6 @@ using Dalnoro.App;
 using Dalnoro.Enums;
 
 using Dalnoro.Hotfix;
-using Dalnoro.Extension;
 using Dalnoro.Mount;
 
 namespace Dalnoro.Module

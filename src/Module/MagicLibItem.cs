@@ -1,40 +1,26 @@
 #if USE_HOTFIX
 
-using DG.Tweening;
 using System;
 using System.Linq;
 using UnityEngine;
 using XLua;
 using Dalnoro;
 using Dalnoro.App;
-using Dalnoro.App.Asset;
 using Dalnoro.App.Cache;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Util;
-using Dalnoro.Controller;
 using Dalnoro.Defined;
-using Dalnoro.IO;
-using Dalnoro.Logic;
 using Dalnoro.Module;
 using Dalnoro.Mount;
-using Dalnoro.NetWorkModel.Protocol.Sproto;
-using Dalnoro.NetWorkModel.Proxy;
 using Dalnoro.UI;
 using Dalnoro.Utils;
-using Dalnoro.Effect;
 using Dalnoro.App.UI;
-using Dalnoro.Defined.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Enum;
-using Dalnoro.App.Enum;
-using Dalnoro.Scene;
 using Dalnoro.App.Misc;
-using Dalnoro.App.Property.Module;
-using Dalnoro.SceneObject;
 using Dalnoro.App.Property;
 using Dalnoro.Enums;
 using Dalnoro.App.User;
-using static Qingame.Sproto.SelfSkill;
 
 namespace Dalnoro.Module
 {

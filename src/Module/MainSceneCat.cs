@@ -10,7 +10,6 @@ using Dalnoro.App.Unit;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
 using Dalnoro.UI;
-using Dalnoro.Utility;
 
 namespace Dalnoro.Module
 {

@@ -12,6 +12,7 @@ using Dalnoro.App.ThroneNew;
 using Dalnoro.Hotfix;
 using Dalnoro.App.OtherWorld;
 using Dalnoro.App.UI;
+using Qingame.Utils;
 namespace Dalnoro.Module
 {
 	/// <summary>

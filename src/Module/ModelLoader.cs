@@ -1,5 +1,4 @@
 using System;
-using Qingame.Loader;
 using Qingame.Utils;
 using Spine.Unity;
 using UnityEngine;

@@ -4,7 +4,6 @@ using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.App.Loader;
-using Qingame.Loader;
 using Dalnoro.Hotfix;
 using Dalnoro.App.Property;
 

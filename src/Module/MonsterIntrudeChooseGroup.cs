@@ -3,11 +3,9 @@ using UnityEngine;
 using Dalnoro.Mount;
 using Dalnoro.Defined;
 using Dalnoro.App.UI;
-using Dalnoro.App.Phantom;
 using Dalnoro.App.Fight;
 using Dalnoro.App;
 using Dalnoro.Hotfix;
-using Dalnoro.Cache;
 using Dalnoro.App.MonsterIntrude;
 
 namespace Dalnoro.Module

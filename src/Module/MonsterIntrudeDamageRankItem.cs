@@ -1,12 +1,10 @@
 using UnityEngine;
 using Dalnoro.Mount;
-using Dalnoro.Config;
 using Dalnoro.Defined;
 using Dalnoro.App.UI;
 using Dalnoro.Enums;
 using Dalnoro.Util;
 using Dalnoro.App.Loader;
-using Dalnoro.Statisticss;
 using Dalnoro.Hotfix;
 using Dalnoro.App.Rank;
 using Dalnoro.App.Util;

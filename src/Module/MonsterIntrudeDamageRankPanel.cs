@@ -2,11 +2,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.Mount;
 using Dalnoro.App.UI;
-using Dalnoro.App.Phantom;
 using Dalnoro.App.Rank;
 using Dalnoro.App;
 using Dalnoro.Hotfix;
-using Dalnoro.Cache;
 using Dalnoro.Defined;
 
 namespace Dalnoro.Module

@@ -1,10 +1,8 @@
-using Coffee.UIExtensions;
 using Qingame.Sproto;
 using UnityEngine;
 
 using Dalnoro.App.Cache;
 using Dalnoro.App.UI;
-using Dalnoro.Constants;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;

@@ -1,9 +1,7 @@
-using Coffee.UIExtensions;
 using UnityEngine;
 using Dalnoro.App.Cache;
 using Dalnoro.App.MonsterIntrude;
 using Dalnoro.App.User;
-using Dalnoro.Constants;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;

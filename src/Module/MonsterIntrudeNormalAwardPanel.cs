@@ -1,9 +1,7 @@
 using UnityEngine;
 using Dalnoro.Mount;
 using Dalnoro.App.UI;
-using Dalnoro.App.Phantom;
 using Dalnoro.App.Cache;
-using Dalnoro.Cache;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.App;

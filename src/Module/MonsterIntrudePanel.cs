@@ -1,11 +1,9 @@
 using UnityEngine;
 using Dalnoro.Mount;
 using Dalnoro.App.UI;
-using Dalnoro.App.Phantom;
 using Dalnoro.App;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.App.Guides;
 
 namespace Dalnoro.Module
 {

@@ -1,13 +1,10 @@
 using Qingame.Sproto;
 using UnityEngine;
 using Dalnoro.App.Cache;
-using Dalnoro.App.FWUtil;
-using Dalnoro.App.Res;
 using Dalnoro.App.UI;
 using Dalnoro.App.Util;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.FWUtil;
 using Dalnoro.Hotfix;
 
 namespace Dalnoro.Module

@@ -2,11 +2,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.Mount;
 using Dalnoro.App.UI;
-using Dalnoro.App.Phantom;
 using Dalnoro.Defined;
 using Dalnoro.App;
 using Dalnoro.Hotfix;
-using Dalnoro.Cache;
 
 namespace Dalnoro.Module
 {

@@ -6,14 +6,12 @@ using Dalnoro.App.Fight;
 using Dalnoro.App.Friends;
 using Dalnoro.App.Loader;
  using Dalnoro.App.MonsterIntrude;
-using Dalnoro.App.Res;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
 using Dalnoro.App.Util;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
- using Dalnoro.FWUtil;
 using Dalnoro.Hotfix;
 namespace Dalnoro.Module
 { 

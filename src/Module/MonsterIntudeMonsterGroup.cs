@@ -1,12 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Coffee.UIExtensions;
 using UnityEngine;
 using Dalnoro.App.MonsterIntrude;
 using Dalnoro.App.UI;
 
-using Dalnoro.Constants;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;

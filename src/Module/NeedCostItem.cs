@@ -2,8 +2,6 @@ using Dalnoro.App.Loader;
 using Dalnoro.App.UI;
 using Dalnoro.App.Property;
 using Dalnoro.App.Utils;
-using Dalnoro.Data.Event;
-using Dalnoro.Event;
 using Dalnoro.Utils;
 using Qingame.Utils;
 using Dalnoro.Defined;

@@ -11,7 +11,6 @@ using Dalnoro.Hotfix;
 using Dalnoro.Mount;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 using Dalnoro.App;
 
 namespace Dalnoro.Module

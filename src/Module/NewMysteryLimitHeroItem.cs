@@ -1,7 +1,6 @@
 using System;
 using Dalnoro.App;
 using Dalnoro.App.Cache;
-using Dalnoro.App.Event;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.App.Util;
@@ -9,7 +8,6 @@ using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using UnityEngine;
-using Dalnoro.Hotfix.src.ScriptAssets.Home;
 
 namespace Dalnoro.Module
 {

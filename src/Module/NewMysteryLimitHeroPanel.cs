@@ -3,7 +3,6 @@ using Hotfix.src.ScriptAssets.Defined;
 using UnityEngine;
 using Dalnoro.App;
 using Dalnoro.App.Cache;
-using Dalnoro.App.Event;
 using Dalnoro.App.Loader;
 using Dalnoro.App.UI;
 using Dalnoro.App.Util;

@@ -8,7 +8,6 @@ using Dalnoro.App.Util;
 using Dalnoro.App;
 using Dalnoro.Mount;
 using Dalnoro.App.Cache;
-using Dalnoro.Mount.Assets;
 
 namespace Dalnoro.Module
 {

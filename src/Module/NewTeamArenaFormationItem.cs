@@ -1,25 +1,18 @@
-using Google.Protobuf.Protocol;
 using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.App;
 using Dalnoro.App.Arena;
 using Dalnoro.App.Cache;
-using Dalnoro.App.Event;
 using Dalnoro.App.FriendTeam;
 using Dalnoro.App.Fight;
-using Dalnoro.App.Player;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
-using Dalnoro.App.Legion;
 using Dalnoro.App.Util;
-using Dalnoro.App.Vip;
 using Dalnoro.Defined;
-using Dalnoro.Defined.Cross;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
-using Dalnoro.Mount.Assets;
 using Dalnoro.Utils;
 using Dalnoro.App.Loader;
 

@@ -4,7 +4,6 @@ using UnityEngine;
 using Dalnoro.Module;
 using Dalnoro.App.Arena;
 using Dalnoro.Mount;
-using Dalnoro.Resource;
 using Dalnoro.Defined;
 using Dalnoro.App.Loader;
 

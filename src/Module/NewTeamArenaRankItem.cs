@@ -5,14 +5,11 @@ using UnityEngine;
 using Dalnoro.App.Arena;
 using Dalnoro.App.FriendTeam;
 using Dalnoro.App.Rank;
-using Dalnoro.App.Rank.Sproto;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
-using Dalnoro.Proto;
-using Dalnoro.Str;
 
 namespace Dalnoro.Module
 {

@@ -8,7 +8,6 @@ using Dalnoro.App.FriendTeam;
 using Dalnoro.App.Pet;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
-using Dalnoro.Debug;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 

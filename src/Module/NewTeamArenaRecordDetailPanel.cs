@@ -3,12 +3,9 @@ using Dalnoro;
 using Dalnoro.App.Arena;
 using Dalnoro.App.Loader;
 using Dalnoro.App.UI;
-using Dalnoro.Coroag;
-using Dalnoro.Debug;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.Local;
 using Dalnoro.Mount;
 using System.Collections.Generic;
 

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Dalnoro.App.Arena;
-using Dalnoro.App.Arena.Sproto;
 using Dalnoro.App.FriendTeam;
 using Dalnoro.App.UI;
 using Dalnoro.Enums;

@@ -8,7 +8,6 @@ using Dalnoro.App.Loader;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
-using Dalnoro.Local;
 using Dalnoro.Mount;
 
 namespace Dalnoro.Module

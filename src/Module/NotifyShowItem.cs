@@ -4,10 +4,8 @@ using UnityEngine;
 using Dalnoro.App.Misc;
 using Dalnoro.Defined;
 using Dalnoro.App.Util;
-using Dalnoro.App.VIP;
 using Dalnoro.Mount;
 using Dalnoro.App.Guide;
-using Dalnoro.App.Config;
 using Dalnoro.Utils;
 using Dalnoro.App.Loader;
 

@@ -1,6 +1,5 @@
 using Dalnoro.App.Activity;
 using Dalnoro.Utils;
-using UI;
 using UnityEngine;
 using Dalnoro.Hotfix;
 using Dalnoro.App.UI;
@@ -11,6 +10,7 @@ using Dalnoro.App.Misc;
 using Dalnoro.App.Item;
 using Dalnoro.App.Util;
 using Dalnoro.App.Guide;
+using Qingame.Utils;
 
 namespace Dalnoro.Module
 {

@@ -1,7 +1,6 @@
 using Qingame;
 using Qingame.Sproto;
 using UnityEngine;
-using Dalnoro.App.Pass;
 using Dalnoro.App.User;
 using Dalnoro.Defined;
 using Dalnoro.Enums;

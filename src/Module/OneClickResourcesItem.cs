@@ -1,5 +1,4 @@
 using Dalnoro.App.Item;
-using Dalnoro.App.Pass;
 using Dalnoro.App.Utils;
 using Dalnoro.Defined;
 using Dalnoro.Enums;

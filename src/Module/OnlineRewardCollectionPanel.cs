@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Qingame.Sproto;
 using Qingame.Utils;
 using Dalnoro.App.Activity;
-using Dalnoro.App.EventSystem;
 using Dalnoro.App.Property;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.UI;

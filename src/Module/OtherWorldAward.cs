@@ -1,4 +1,3 @@
-using Qingame.PoolManager;
 using UnityEngine;
 using Dalnoro.App.OtherWorld;
 using Dalnoro.Enums;

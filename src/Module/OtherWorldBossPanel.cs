@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.App.Loader;
-using Dalnoro.App.NetMessage;
 using Dalnoro.App.OtherWorld;
-using Dalnoro.App.Proto;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;

@@ -2,7 +2,6 @@ using UnityEngine;
 using Dalnoro.App.Loader;
 using Dalnoro.App.OtherWorld;
 using Dalnoro.App.UI;
-using Dalnoro.Entity;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
 using Dalnoro.UI;

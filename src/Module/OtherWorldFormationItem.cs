@@ -4,7 +4,6 @@ using Dalnoro.App.Loader;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
-using Dalnoro.Entity;
 using Dalnoro.Hotfix;
 using Dalnoro.UI;
 

@@ -1,25 +1,13 @@
-using DG.Tweening;
 using Qingame;
-using Qingame.Runtime;
 using Qingame.Sproto;
-using Qingame.UI;
-using Rvo;
 using System;
 using System.Timers;
 using UnityEngine;
-using Dalnoro.App.Graph;
 using Dalnoro.App.OtherWorld;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
 using Dalnoro.Defined;
-using Dalnoro.App.Common;
-using Dalnoro.App.Relationship;
-using UnityEngine.Events;
-using Core;
-using Dalnoro.App.Config;
 using Dalnoro.Mount;
-using ExcelLibraryEditor.ExcelDefinition;
-using ET;
 using System.Collections.Generic;
 
 namespace Dalnoro.Module

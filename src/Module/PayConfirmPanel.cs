@@ -3,8 +3,6 @@ using Dalnoro.App.Cache;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.Channel;
-using Dalnoro.Data.Mail;
-using Dalnoro.Data.Sign;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
-using Qingame.Enums;
 using UnityEngine;
 using Dalnoro.App;
-using Dalnoro.App.Attribute;
-using Dalnoro.App.Common;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.App.Util;

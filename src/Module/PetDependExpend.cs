@@ -3,7 +3,6 @@ using Dalnoro.App;
 using Dalnoro.App.UI;
 using Dalnoro.App.Loader;
 using Dalnoro.Enums;
-using Dalnoro.Hotfixbase;
 
 namespace Dalnoro.Module
 {

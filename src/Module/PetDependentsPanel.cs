@@ -1,4 +1,3 @@
-using Qingame.Enums;
 using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.App;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
-using Dalnoro.Hotfixbase;
 
 namespace Dalnoro.Module
 {

@@ -5,7 +5,6 @@ using Dalnoro.App;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.Hotfixbase;
 using Dalnoro.Mount;
 
 namespace Dalnoro.Module

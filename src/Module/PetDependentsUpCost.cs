@@ -2,7 +2,6 @@ using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.App.Utils;
 using Dalnoro.Defined;
-using Dalnoro.Hotfixbase;
 using Dalnoro.UI;
 
 namespace Dalnoro.Module

@@ -1,7 +1,6 @@
 using Dalnoro.App;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
-using Dalnoro.Hotfixbase;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -4,7 +4,6 @@ using Dalnoro.App.Loader;
 using Dalnoro.App.Utils;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.Hotfixbase;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

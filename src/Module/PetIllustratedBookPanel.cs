@@ -3,18 +3,12 @@ using Dalnoro.App;
 using Dalnoro.Defined;
 using Dalnoro.Utils;
 using System.Collections.Generic;
-using Dalnoro.Message;
-using Dalnoro.Bundle;
 using Dalnoro.App.Util;
-using Dalnoro.App.Asset;
 using Dalnoro.App.UI;
 using Dalnoro.Enums;
-using Dalnoro.Network;
 using Dalnoro.Hotfix;
 using Dalnoro.App.Award;
 using Dalnoro.Mount;
-using Qingame.Network;
-using Qingame.SocketMessage;
 
 namespace Dalnoro.Module
 {

@@ -2,10 +2,8 @@ using Qingame.Sproto;
 using UnityEngine;
 
 using Dalnoro.App;
-using Dalnoro.App.Alert;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
-using Dalnoro.Net;
 
 namespace Dalnoro.Module
 {

@@ -5,13 +5,11 @@ using Qingame.Sproto;
 using UnityEngine;
 
 using Dalnoro.App;
-using Dalnoro.App.Alert;
 using Dalnoro.App.Pet;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.Net;
 
 namespace Dalnoro.Module
 {

@@ -2,14 +2,12 @@ using Qingame.Sproto;
 using UnityEngine;
 
 using Dalnoro.App;
-using Dalnoro.App.Alert;
 using Dalnoro.App.Pet;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
-using Dalnoro.Net;
 
 namespace Dalnoro.Module
 {

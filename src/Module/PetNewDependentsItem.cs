@@ -2,12 +2,10 @@ using Qingame.Sproto;
 using UnityEngine;
 
 using Dalnoro.App;
-using Dalnoro.App.Alert;
 using Dalnoro.App.Pet;
 using Dalnoro.App.Property;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
-using Dalnoro.Net;
 
 namespace Dalnoro.Module
 {

@@ -1,4 +1,3 @@
-using NetMessages;
 using Qingame.Collections;
 using System;
 using System.Collections.Generic;
@@ -17,11 +16,9 @@ using Dalnoro.App.Util;
 using Dalnoro.App.Utils;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.Extractor;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
 using Dalnoro.Utils;
-using Dalnoro2018.Hotfix;
 
 namespace Dalnoro.Module
 {

@@ -3,7 +3,6 @@ using Dalnoro.App.Loader;
 using Dalnoro.App.UI;
 using Dalnoro.Enums;
 using Dalnoro.Defined;
-using Dalnoro.Wood.Unity;
 using Dalnoro.Hotfix;
 
 namespace Dalnoro.Module {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Qingame.Loader;
 using Dalnoro.App;
 using Dalnoro.App.Loader;
 using Dalnoro.App.UI;

@@ -2,7 +2,6 @@ using Dalnoro.App;
 using Dalnoro.App.Loader;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
-using Dalnoro.Global;
 using Dalnoro.Hotfix;
 using Dalnoro.Enums;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Dalnoro.App.Item;
-using Dalnoro.App.Pass;
 using Dalnoro.App.User;
 using Dalnoro.App.Util;
 using Dalnoro.Defined;

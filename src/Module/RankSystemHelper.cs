@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Dalnoro.App.AncientWars;
-using Dalnoro.App.Dan;
 using Dalnoro.App.Rank;
 using Dalnoro.App.UI;
 using Dalnoro.App.Login;
@@ -9,13 +8,9 @@ using Dalnoro.App.Arena;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Loader;
 using Dalnoro.Enums;
-using Dalnoro.App.AtlasBuildIn;
-using Dalnoro.Hotfix.UI.UIUtil;
-using Dalnoro.App.ItemDropBackHandle;
 using Dalnoro.Util;
 using Dalnoro.Mount;
 using Dalnoro.App.SnowZone;
-using Dalnoro.App.PartTimeJob;
 using Dalnoro.Hotfix;
 namespace Dalnoro.Module
 {

@@ -1,13 +1,10 @@
 using SLua;
-using BH.Notify;
 using Dalnoro.App.AncientWars;
 using Dalnoro.App.Arena;
-using Dalnoro.App.Arena.Manager;
 using Dalnoro.App.Notify;
 using Dalnoro.App.Rank;
 using Dalnoro.App.UI;
 using Dalnoro.App.Util;
-using Dalnoro.Config;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;

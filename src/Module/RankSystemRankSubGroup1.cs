@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.App.User;
 using Dalnoro.App.Guild;
-using Dalnoro.Language;
 using Dalnoro.Enums;
 
 namespace Dalnoro.Module

@@ -3,7 +3,6 @@ using UnityEngine;
 using Dalnoro.App.UI;
 using Dalnoro.App.Rank;
 using Dalnoro.App.User;
-using Dalnoro.Language;
 using Dalnoro.Enums;
 using Dalnoro.App.Guild;
 

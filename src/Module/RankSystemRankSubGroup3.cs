@@ -1,7 +1,6 @@
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.Language;
 using Dalnoro.App.Rank;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Qingame.Puremvc;
 using Qingame.Utils;
 using UnityEngine;
 using Dalnoro.App;
-using Dalnoro.App.Config;
 using Dalnoro.App.UI;
 using Dalnoro.App.Guild;
 using Dalnoro.App.Rank;

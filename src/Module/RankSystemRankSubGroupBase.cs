@@ -1,8 +1,6 @@
-using Qingame.Puremvc;
 using Qingame.Utils;
 using UnityEngine;
 using Dalnoro.App;
-using Dalnoro.App.Config;
 using Dalnoro.App.UI;
 using Dalnoro.App.Guild;
 using Dalnoro.App.Rank;

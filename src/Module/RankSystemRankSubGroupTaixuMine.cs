@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Qingame.Puremvc;
 using Qingame.Utils;
 using UnityEngine;
 using Dalnoro.App;

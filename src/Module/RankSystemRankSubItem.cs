@@ -2,7 +2,6 @@ using UnityEngine;
 using Dalnoro.App.Login;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Rank;
-using Dalnoro.App.Timer;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
 using Dalnoro.App.Util;

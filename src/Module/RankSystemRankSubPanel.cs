@@ -7,9 +7,7 @@ using Dalnoro.Utils;
 using Dalnoro.App;
 using Dalnoro.App.UI;
 using Dalnoro.App.Util;
-using Dalnoro.Messages;
 using Dalnoro.Hotfix;
-using Dalnoro.Hotfix.Mvc;
 using Dalnoro.App.Notify;
 using Dalnoro.App.User;
 

@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 using Dalnoro.Hotfix;
 using Dalnoro.App.Rank;
-using Dalnoro.App.ClientPlot.DataClass;
 using Dalnoro.App.FriendTeam;
 using Dalnoro.App.Arena;
 using Dalnoro.App.Util;
 using Dalnoro.Defined;
 using UnityEngine;
-using Dalnoro.Library.XML;
 
 namespace Dalnoro.Module
 {

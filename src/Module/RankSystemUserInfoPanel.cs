@@ -6,7 +6,6 @@ using Dalnoro.App.UI;
 using Dalnoro.App.User;
 using Dalnoro.Hotfix;
 using Dalnoro.App.Rank;
-using Dalnoro.App.HotfixData;
 using Dalnoro.App.Friends;
 using Dalnoro.App.Net;
 using Dalnoro.App.Util;

@@ -6,8 +6,6 @@ using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Module;
-using Dalnoro.SystemEvent;
-using Dalnoro.Utility;
 
 namespace Dalnoro.Module {
     public class SampleSelectItemItem : IGameHotFixItemInterface {

@@ -1,19 +1,15 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Cache;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Misc;
-using Dalnoro.App.Network;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
-using Dalnoro.Proto;
-using Dalnoro.SystemEvent;
 
 namespace Dalnoro.Module {
     /// <summary>

@@ -2,15 +2,12 @@ using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.App.Cache;
 using Dalnoro.App.Gacha;
-using Dalnoro.App.Network;
 using Dalnoro.App.Property;
 using Dalnoro.App.User;
 using Dalnoro.App.UI;
 using Dalnoro.App.Misc;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
-using Dalnoro.SystemEvent;
-using Dalnoro.Proto;
 using Dalnoro.Enums;
 
 namespace Dalnoro.Module {

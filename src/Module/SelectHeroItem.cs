@@ -1,5 +1,4 @@
 using Qingame;
-using Qingame.Proto;
 using UnityEngine;
 using Qingame.Utils;
 using Dalnoro.Defined;

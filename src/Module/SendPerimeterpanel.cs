@@ -6,7 +6,6 @@ using Dalnoro.App.Activity;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Misc;
 using Dalnoro.App.UI;
-using Qingame.Scripts.CommonLogic;
 using Dalnoro.Hotfix;
 
 namespace Dalnoro.Module {

@@ -2,14 +2,10 @@ using UnityEngine;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Misc;
-using Dalnoro.App.Network;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.Proto;
-using Dalnoro.SystemEvent;
-using Dalnoro.Utility;
 
 namespace Dalnoro.Module {
     /// <summary>

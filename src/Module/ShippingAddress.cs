@@ -2,7 +2,6 @@ using UnityEngine;
 using Dalnoro.App.Misc;
 using Dalnoro.App.UI;
 using Dalnoro.Hotfix;
-using Dalnoro.SystemEvent;
 
 namespace Dalnoro.Module {
     /// <summary>

@@ -4,8 +4,6 @@ using UnityEngine;
 using Dalnoro.App.TaixuMirage;
 using Dalnoro.App.UI;
 using Dalnoro.Enums;
-using Dalnoro.Hotfix.Model;
-using Dalnoro.Ctype;
 
 namespace Dalnoro.Module
 {

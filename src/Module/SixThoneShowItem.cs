@@ -6,7 +6,6 @@ using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
-using Dalnoro.UIBehaviour;
 
 namespace Dalnoro.Module
 {

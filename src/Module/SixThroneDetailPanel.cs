@@ -1,18 +1,12 @@
 using Dalnoro.App.UI;
 using Dalnoro.Hotfix;
 using UnityEngine;
-using Dalnoro.Hotfix.ConfigTable;
-using Dalnoro.Hotfix.GameMessage;
 using Dalnoro.App.Cache;
 using Dalnoro.App;
 using Dalnoro.App.Fight;
 using Dalnoro.App.Property;
 using Dalnoro.Defined;
 using Dalnoro.Module;
-using Dalnoro.Module.Magicstone;
-using Dalnoro.FMod;
-using Dalnoro.App.Module.Pet;
-using Dalnoro.App.UI.ModelPlayer;
 namespace Dalnoro.Module
 {
     /// <summary>

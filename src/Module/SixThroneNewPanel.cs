@@ -1,21 +1,17 @@
 using System.Collections.Generic;
 using Qingame.Utils;
 using UnityEngine;
-using Dalnoro.App.Local;
 using Dalnoro.App.Popup;
 using Dalnoro.App.Property;
 using Dalnoro.App.ThreeThrone;
 using Dalnoro.App.ThroneNew;
 using Dalnoro.App.UI;
-using Dalnoro.App.UI.Window;
 using Dalnoro.App.User;
 using Dalnoro.App.Util;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
-using Dalnoro.Proto;
-using Dalnoro.UIBehaviour;
 
 namespace Dalnoro.Module
 {

@@ -2,19 +2,13 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.App;
-using Dalnoro.App.Analytics;
 using Dalnoro.App.Loader;
 using Dalnoro.App.UI;
 using Dalnoro.App.Utils;
-using Dalnoro.App.Voice;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.Hotfix.Draw;
 using Dalnoro.Mount;
-using Dalnoro.Proto.Collect;
-using Dalnoro.Proto.Unit;
-using Dalnoro.YIUIFramework;
 
 namespace Dalnoro.Module
 {

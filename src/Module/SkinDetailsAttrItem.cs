@@ -1,5 +1,4 @@
 using Dalnoro.Hotfix;
-using Dalnoro.Proto.Unit;
 using UnityEngine;
 
 namespace Dalnoro.Module

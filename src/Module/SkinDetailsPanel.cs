@@ -1,16 +1,13 @@
 using System.Collections.Generic;
 using Dalnoro.App;
-using Dalnoro.App.Analytics;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.App.Utils;
-using Dalnoro.App.Voice;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
-using Dalnoro.Proto.Collect;
 using UnityEngine;
 
 namespace Dalnoro.Module

@@ -1,4 +1,3 @@
-using Qing;
 using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.App;

@@ -1,4 +1,3 @@
-using Qing;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -14,7 +14,6 @@ using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
-using Dalnoro.Proxy;
 
 namespace Dalnoro.Module
 {

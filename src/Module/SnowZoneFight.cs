@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.App;
 using Dalnoro.App.Fight;
-using Dalnoro.App.HotFix;
 using Dalnoro.App.Property;
 using Dalnoro.App.SnowZone;
 using Dalnoro.App.UI;

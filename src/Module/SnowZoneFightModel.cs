@@ -1,16 +1,9 @@
-using LuaInterface;
 using Qingame;
-using Qingame.Loader;
 using Qingame.Utils;
 using Dalnoro.App.Unit;
-using Dalnoro.App.Unit.Manager;
-using Dalnoro.Battle;
-using Dalnoro.Core;
-using Dalnoro.Model;
 using System;
 using UnityEngine;
 using Dalnoro.Hotfix;
-using Qingame.LoaderPool;
 using Dalnoro.App.Loader;
 using Dalnoro.Mount;
 using Spine.Unity;

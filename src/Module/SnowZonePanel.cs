@@ -12,7 +12,6 @@ using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
-using Dalnoro.Strategy;
 
 
 namespace Dalnoro.Module

@@ -6,7 +6,6 @@ using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
-using Dalnoro.Proxy;
 
 namespace Dalnoro.Module
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Dalnoro.App;
-using Dalnoro.App.Army;
 using Dalnoro.App.Rank;
 using Dalnoro.App.UI;
 using Dalnoro.App.Util;

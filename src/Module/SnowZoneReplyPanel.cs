@@ -1,8 +1,5 @@
 using Dalnoro.App;
 using Dalnoro.App.Cache;
-using Dalnoro.App.Config;
-using Dalnoro.App.Data;
-using Dalnoro.App.Game;
 using Dalnoro.App.SnowZone;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;

@@ -1,4 +1,3 @@
-using Qing;
 using UnityEngine;
 using Dalnoro.App;
 using Dalnoro.App.Cache;

@@ -1,5 +1,4 @@
 using Dalnoro.App.Cache;
-using Dalnoro.App.Game;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.App.Utils;

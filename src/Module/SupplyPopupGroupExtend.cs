@@ -8,7 +8,6 @@ using Dalnoro.App.Property;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
-using Dalnoro.App.Vip;
 using Dalnoro.Channel;
 using Dalnoro.Defined;
 using Dalnoro.Enums;

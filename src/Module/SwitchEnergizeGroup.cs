@@ -2,16 +2,11 @@ using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.Hotfix;
 using Dalnoro.App.Property;
-using Dalnoro.App.ExcelAgent;
 using Dalnoro.App;
 using Dalnoro.Defined;
 using Dalnoro.App.UI;
 using Dalnoro.Mount;
-using zstring;
-using Dalnoro.App.Tip;
 using Dalnoro.Enums;
-using Dalnoro.Proto;
-using Dalnoro.Msg.ILRuntime;
 
 namespace Dalnoro.Module
 {

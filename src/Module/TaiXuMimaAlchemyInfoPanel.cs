@@ -5,30 +5,16 @@ using Dalnoro.Hotfix;
 using UnityEngine;
 using Dalnoro.Defined;
 using Qingame;
-using NGUIBase;
-using Dalnoro.Net.MessageDefinedNet;
 using Dalnoro.Mount;
 using Dalnoro.App.Utils;
-using Dalnoro.App.DropManager;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.Enums;
-using Dalnoro.App.Pool;
-using Dalnoro.App.IdentityManager;
-using Dalnoro.App.Utils.PlatformUtils;
-using Dalnoro.App.PaySys;
-using Dalnoro.App.StateMachine;
-using Dalnoro.App.Vip;
-using Dalnoro.App.Timer;
-using Dalnoro.App.MessageBox;
 using Dalnoro.App.Scene;
 using Dalnoro.App.Loader;
 using Dalnoro.App.TimeDate;
-using Dalnoro.App.Renderer;
 using Dalnoro.App.TaixuMirage;
-using Dalnoro.App.AvatarManager;
 using Dalnoro.App.Award;
-using Dalnoro.Net.MessageObjectDefinedNet;
 
 namespace Dalnoro.Module
 {

@@ -1,4 +1,3 @@
-using NGUIBase;
 
 using Qingame;
 using Qingame.Utils;
@@ -9,7 +8,6 @@ using UnityEngine;
 
 using Dalnoro.App.Award;
 using Dalnoro.App.Loader;
-using Dalnoro.App.Mathematics;
 using Dalnoro.App.Scene;
 using Dalnoro.App.TaixuMirage;
 using Dalnoro.App.TimeDate;

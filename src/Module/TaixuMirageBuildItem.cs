@@ -1,3 +1,4 @@
+using Qingame.Utils;
 namespace Dalnoro.Module
 {
     using UnityEngine;
@@ -8,16 +9,13 @@ namespace Dalnoro.Module
     using App.User;
     using Defined;
     using Utils;
-    using TaixuMirage.Define;
     using App.Util;
     using App.Utils;
-    using TaixuMirage;
     using App.TimeDate;
     using System;
     using App.UI;
     using App.Notify;
     using App.Property;
-    using App.MountReward.Define;
 
     /// <summary>
     /// Building tile: shows name and level, a lock while the level is 0, and for buildings with an

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using Dalnoro.Hotfix;
-using Dalnoro.App.HootFix;
 using Dalnoro.Enums;
 using Dalnoro.App.Property;
 using Dalnoro.Defined;
 using Dalnoro.App.Net;
 using Dalnoro.App.UI;
-using Dalnoro.Component;
 using UnityEngine;
 using Dalnoro.App.TaixuMirage;
 using Dalnoro.Mount;

@@ -9,7 +9,6 @@ using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.Messages;
 using Dalnoro.Utils;
 using Dalnoro.UI;
 

@@ -4,13 +4,10 @@ using Dalnoro.App;
 using Dalnoro.App.UI;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Utils;
-using Dalnoro.App.Tracker;
 using Dalnoro.App.Property;
-using Dalnoro.App.Audio;
 
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.OPCode.Client;
 
 using Dalnoro.Hotfix;
 

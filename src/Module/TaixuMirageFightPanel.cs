@@ -1,12 +1,9 @@
-using Qingame.UI;
 using Qingame.Utils;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.App.Award;
-using Dalnoro.App.Layout;
-using Dalnoro.App.Layout.Constants;
 using Dalnoro.App.Loader;
 using Dalnoro.App.TaixuMirage;
 using Dalnoro.App.TimeDate;

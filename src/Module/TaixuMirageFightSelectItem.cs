@@ -7,7 +7,6 @@ using Dalnoro.App.TaixuMirage;
 using Dalnoro.App.Scene;
 using Dalnoro.App.TimeDate;
 using XLua;
-using Dalnoro.Messages;
 using System;
 using System.Text;
 

@@ -1,19 +1,15 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.Enums;
-using Dalnoro.Messages;
 using Dalnoro.App;
 using Dalnoro.App.UI;
 using Dalnoro.Hotfix;
-using Dalnoro.App.Movie;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.Scene;
 using Dalnoro.Module;
 using Dalnoro.Utils;
 using Dalnoro.Defined;
-using Dalnoro.App.Network;
 using Dalnoro.App.Property;
-using Dalnoro.Libs.Xml.Xls;
 using Dalnoro.App.TaixuMirage;
 
 namespace Dalnoro.Module

@@ -1,14 +1,11 @@
 using UnityEngine;
 
 using Dalnoro.App;
-using Dalnoro.App.Tracker;
 using Dalnoro.App.UI;
 using Dalnoro.App.Property;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Scene;
 using Dalnoro.App.User;
-using Dalnoro.App.Audio;
-using Dalnoro.App.Support;
 using Dalnoro.App.Utils;
 using Dalnoro.App.TaixuMirage;
 

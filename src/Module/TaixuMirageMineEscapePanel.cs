@@ -12,7 +12,6 @@ using Dalnoro.App.UI;
 using Dalnoro.App.User;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.Protocols;
 using Dalnoro.Mount;
 using Dalnoro.Hotfix;
 

@@ -1,9 +1,7 @@
 using UnityEngine;
 
 using Dalnoro.App;
-using Dalnoro.App.Audio;
 using Dalnoro.App.Chat;
-using Dalnoro.App.Defined;
 using Dalnoro.App.Loader;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;

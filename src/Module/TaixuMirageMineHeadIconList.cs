@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Dalnoro.App;
-using Dalnoro.App.Audio;
 using Dalnoro.App.Chat;
 using Dalnoro.App.Loader;
 using Dalnoro.App.UI;

@@ -1,3 +1,4 @@
+using Qingame.Utils;
 namespace Dalnoro.Module
 {
     using UnityEngine;

@@ -6,7 +6,6 @@ using Dalnoro.App.Award;
 using System.Collections.Generic;
 using Dalnoro.App.UI;
 using Dalnoro.App.Utils;
-using Dalnoro.App.Task;
 namespace Dalnoro.Module
 {
     /// <summary>

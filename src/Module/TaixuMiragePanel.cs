@@ -7,18 +7,10 @@ using Dalnoro.App.UI;
 using Dalnoro.App.Util;
 using Dalnoro.App.Utils;
 using Dalnoro.Enums;
-using Dalnoro.App.PickItem;
 using Dalnoro.App.Property;
-using Dalnoro.App.Network;
 using Dalnoro.Defined;
-using Dalnoro.Const;
-using Dalnoro.Utility;
-using Dalnoro.App.ThemeActivity;
 using Dalnoro.App.TaixuMirage;
-using Dalnoro.App.Centaur;
-using Dalnoro.App.Card;
 using Dalnoro.App.Guide;
-using Dalnoro.App.Mining;
 using Dalnoro.App.Award;
 
 namespace Dalnoro.Module {

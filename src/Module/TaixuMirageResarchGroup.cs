@@ -7,13 +7,10 @@ using Dalnoro.App.UI;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
-using Dalnoro.App.Drag;
 using Dalnoro.Defined;
-using Dalnoro.App.Task;
 using Dalnoro.App.Utils;
 using Dalnoro.App.Award;
 using Dalnoro.App.User;
-using Dalnoro.App.Setting;
 
 namespace Dalnoro.Module
 {

@@ -1,15 +1,12 @@
 using Dalnoro.App.Loader;
 using Dalnoro.App.UI;
 using Dalnoro.App.Util;
-using Game.DebugTool;
 using Dalnoro.Defined;
 using Dalnoro.App.Utils;
-using Dalnoro.Utility;
 using UnityEngine;
 using Dalnoro.Hotfix;
 using Dalnoro.App.Property;
 using Dalnoro.Enums;
-using Dalnoro.App.SkillFoi;
 using Dalnoro.App.TaixuMirage;
 using Dalnoro.UI;
 

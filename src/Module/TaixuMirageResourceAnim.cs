@@ -4,7 +4,6 @@ namespace Dalnoro.Module
     using UI;
     using App.Util;
     using UnityEngine;
-    using Qingame.Scripts.Utils.Extension;
     using Qingame.Utils;
     using System.Collections.Generic;
     using Dalnoro.App.UI;

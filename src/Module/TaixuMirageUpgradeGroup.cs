@@ -4,7 +4,6 @@ using Dalnoro.App.TaixuMirage;
 using Dalnoro.App.UI;
 using Dalnoro.App;
 using Dalnoro.App.Property;
-using Dalnoro.Messages;
 using Dalnoro.Enums;
 using Dalnoro.Defined;
 using System.Collections.Generic;

@@ -6,7 +6,6 @@ using Dalnoro.App.UI;
 using Dalnoro.App.User;
 using Dalnoro.Enums;
 using Dalnoro.Mount;
-using Dalnoro.Net;
 
 namespace Dalnoro.Module
 {

@@ -1,6 +1,4 @@
-using Dalnoro.Proto;
 using UnityEngine;
-using Dalnoro.Game;
 using Dalnoro.App.UI;
 using Dalnoro.UI;
 using Dalnoro.App;
@@ -11,10 +9,8 @@ using Dalnoro.App.Property;
 
 using Extension = hot.Extension;
 using Object = System.Object;
-using Dalnoro.Constant;
 
 using Qingame;
-using Qingame.Services;
 using Dalnoro.Hotfix;
 namespace Dalnoro.Module
 {

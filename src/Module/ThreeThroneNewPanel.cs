@@ -1,34 +1,21 @@
 using System;
 using System.Collections.Generic;
-using Qingame.Defined;
-using Qingame.Enums;
 using Qingame.Utils;
 using UnityEngine;
 using Dalnoro.App;
-using Dalnoro.App.Events;
-using Dalnoro.App.HideTextUI;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Property;
 using Dalnoro.App.Rank;
-using Dalnoro.App.Reward;
-using Dalnoro.App.Rewards;
-using Dalnoro.App.Rookie;
 using Dalnoro.App.ThreeThrone;
 using Dalnoro.App.ThroneNew;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.UI;
-using Dalnoro.App.UIAnim;
 using Dalnoro.App.User;
 using Dalnoro.App.Util;
-using Dalnoro.Component;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
-using Dalnoro.Tracking;
-using Dalnoro.Tracking.Events;
-using Dalnoro.Tween;
-using Dalnoro.UtilsTipUI;
 
 namespace Dalnoro.Module
 {

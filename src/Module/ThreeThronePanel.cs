@@ -14,7 +14,6 @@ using Dalnoro.App.TimeDate;
 using Dalnoro.App.Award;
 using Dalnoro.App.Property;
 using Dalnoro.App.Loader;
-using Dalnoro.App.Pack;
 using Dalnoro.App.UI;
 using Dalnoro.App.Util;
 using Dalnoro.Utils;

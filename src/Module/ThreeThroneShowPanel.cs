@@ -2,7 +2,6 @@ using hot;
 
 using System.Collections.Generic;
 using UnityEngine;
-using Dalnoro.App.Extend;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Rank;
 using Dalnoro.App.ThroneNew;
@@ -12,11 +11,9 @@ using Dalnoro.App.Util;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.Modules.Module;
 using Dalnoro.Utils;
 using Qingame.Utils;
 using Qingame.Sproto;
-using Dalnoro.ConstDefine;
 
 namespace Dalnoro.Module
 {

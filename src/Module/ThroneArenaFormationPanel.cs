@@ -13,9 +13,6 @@ using Dalnoro.App.Prefs;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Mount;
-using Dalnoro.Mount.Manager;
-using Dalnoro.Proxy;
-using Dalnoro.Proto;
 using Dalnoro.Hotfix;
 using Dalnoro.Util;
 

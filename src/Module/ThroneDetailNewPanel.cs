@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using hot;
 using UnityEngine;
 using Dalnoro.App.Fight;
-using Dalnoro.App.Extend;
 using Dalnoro.App.Loader;
 using Dalnoro.App.ThroneNew;
 using Dalnoro.App.UI;
@@ -12,7 +11,6 @@ using Dalnoro.App.Util;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.Modules.Module;
 
 namespace Dalnoro.Module
 {

@@ -3,7 +3,6 @@ using Qingame.Utils;
 using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.App;
-using Dalnoro.App.EventHandler;
 using Dalnoro.App.Fight;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Property;

@@ -1,5 +1,4 @@
 using Dalnoro.App.Fight;
-using Dalnoro.App.HotfixHelper;
 using Dalnoro.App.ThreeThrone;
 using Dalnoro.App.ThroneNew;
 using Dalnoro.Defined;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Dalnoro.App.Cache;
-using Dalnoro.App.HotfixHelper;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Shop;
 using Dalnoro.App.ThroneNew;

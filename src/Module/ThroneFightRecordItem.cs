@@ -1,8 +1,7 @@
 using Dalnoro.Hotfix;
 using UnityEngine;
-using Dalnoro.App.Archives;
-using Dalnoro.App.HotfixResourceLoader;
 using Dalnoro.App.UI;
+using Dalnoro.App.Util;
 using Dalnoro.App.Loader;
 using Dalnoro.Mount;
 using Dalnoro.Defined;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Dalnoro.App.Archives;
 using Dalnoro.App.ThroneNew;
 using Dalnoro.Defined;
 using Dalnoro.Enums;

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.App;
-using Dalnoro.App.Archives;
-using Dalnoro.App.Battle.BattleEnd;
 using Dalnoro.App.Cache;
 using Dalnoro.App.Fight;
 using Dalnoro.App.Loader;

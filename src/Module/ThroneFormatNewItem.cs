@@ -2,25 +2,12 @@ using Dalnoro.App.UI;
 using Dalnoro.Hotfix;
 using System.Collections.Generic;
 using UnityEngine;
-using Dalnoro.Hotfix.ConfigTable;
-using Dalnoro.Hotfix.GameMessage;
 using Dalnoro.App.Cache;
 using Dalnoro.App;
 using Dalnoro.App.Fight;
-using Dalnoro.App.Module;
-using Dalnoro.App.Module.HeroLevelUp;
 using Dalnoro.App.Property;
-using Dalnoro.App.PropertyDataType;
-using Dalnoro.App.Property.Item;
-using Dalnoro.App.Property.Item.Functions;
-using Dalnoro.App.Resource;
-using Dalnoro.App.UI.DropList;
 using Dalnoro.Defined;
-using Dalnoro.Extension;
 using Dalnoro.Module;
-using Dalnoro.Module.Pet;
-using Dalnoro.Module.modules.Pet;
-using UnityEngine.UI;
 using Dalnoro.App.Util;
 
 namespace Dalnoro.Module

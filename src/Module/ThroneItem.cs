@@ -12,11 +12,8 @@ using Dalnoro.App.TimeDate;
 using Dalnoro.App.Award;
 using Dalnoro.App.Property;
 using Dalnoro.App.Loader;
-using Dalnoro.App.Pack;
 using Dalnoro.App.UI;
 using Dalnoro.App.Util;
-using Dalnoro.App.Role;
-using Dalnoro.Common;
 using Dalnoro.Utils;
 
 namespace Dalnoro.Module

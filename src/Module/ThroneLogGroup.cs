@@ -1,12 +1,10 @@
 using System.Collections.Generic;
-using Proto.Data;
 using Dalnoro.App.UI;
 using Dalnoro.Hotfix;
 using UnityEngine;
 using Qingame.Utils;
 using Dalnoro.App.Util;
 using Dalnoro.App.ThroneNew;
-using Platform;
 using Dalnoro.App.ThreeThrone;
 
 namespace Dalnoro.Module

@@ -1,10 +1,8 @@
 using System;
-using Qingame.Defined;
 using Qingame.Utils;
 using UnityEngine;
 using Dalnoro.App.Award;
 using Dalnoro.App.Loader;
-using Dalnoro.App.Rewards;
 using Dalnoro.App.ThreeThrone;
 using Dalnoro.App.ThroneNew;
 using Dalnoro.App.TimeDate;

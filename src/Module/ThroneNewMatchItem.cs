@@ -1,12 +1,9 @@
-using Qingame.Proto;
 using Qingame.Utils;
 using System;
 using UnityEngine;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.Feature.Arena;
-using Dalnoro.Feature.Chat;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
 namespace Dalnoro.Module

@@ -15,9 +15,6 @@ using Dalnoro.Mount;
 using Dalnoro.App.Util;
 using Dalnoro.App.Loader;
 using Dalnoro.Hotfix;
-using Dalnoro.App.Skill;
-using Dalnoro.App.Formation;
-using Dalnoro.App.PetNew;
 using Dalnoro.App;
 using Dalnoro.App.Award;
 

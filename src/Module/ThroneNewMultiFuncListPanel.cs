@@ -2,7 +2,6 @@ using UnityEngine;
 using Qingame.Utils;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Net;
-using Dalnoro.App.NotifyCenter;
 using Dalnoro.App.ThreeThrone;
 using Dalnoro.App.ThroneNew;
 using Dalnoro.App.TimeDate;
@@ -11,7 +10,6 @@ using Dalnoro.App.User;
 using Dalnoro.App.Util;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
-using Dalnoro.Message;
 using Dalnoro.Mount;
 
 namespace Dalnoro.Module {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Dalnoro.App.ThreeThrone;
 using Dalnoro.Mount;
-using Dalnoro.Msg.ClientMessage;
 using Dalnoro.App.UI;
 using Dalnoro.App.Rank;
 using Qingame.Sproto;
@@ -11,10 +10,8 @@ using Dalnoro.Defined;
 using Dalnoro.App.ThroneNew;
 using Dalnoro;
 using Dalnoro.Hotfix;
-using Dalnoro.App.Redpoint;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.Activity;
-using Dalnoro.App.Notice;
 
 namespace Dalnoro.Module
 {

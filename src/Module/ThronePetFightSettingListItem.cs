@@ -2,11 +2,9 @@ using Dalnoro.App;
 using Dalnoro.App.Loader;
 using Dalnoro.App.UI;
 using Dalnoro.App.Util;
-using Dalnoro.Config.Value;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.Log;
 
 namespace Dalnoro.Module
 {

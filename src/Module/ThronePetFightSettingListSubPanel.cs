@@ -8,7 +8,6 @@ using Dalnoro.App.UI;
 using Object = System.Object;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.Log;
 
 namespace Dalnoro.Module
 {

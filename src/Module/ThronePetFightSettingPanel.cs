@@ -6,11 +6,9 @@ using Dalnoro.App;
 using Dalnoro.App.Fight;
 using Dalnoro.App.Loader;
 using Dalnoro.App.UI;
-using Dalnoro.Config.Value;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.Log;
 using Dalnoro.Mount;
 
 namespace Dalnoro.Module

@@ -1,14 +1,9 @@
 using Proto;
 using UnityEngine;
-using Dalnoro.App.GameRole.Statistical;
-using Dalnoro.App.Logon;
 using Dalnoro.App.Loader;
-using Dalnoro.App.Resource;
-using Dalnoro.App.Time;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
 using Dalnoro.App.Util;
-using Dalnoro.App.Util.Timer;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
 using Dalnoro.App.Rank;

@@ -1,14 +1,10 @@
 using Proto;
 using System;
 using UnityEngine;
-using Dalnoro.App.Logon;
 using Dalnoro.App.Loader;
-using Dalnoro.App.Resource;
-using Dalnoro.App.Time;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
 using Dalnoro.App.Util;
-using Dalnoro.App.Util.Timer;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
 using Dalnoro.App.ThreeThrone;

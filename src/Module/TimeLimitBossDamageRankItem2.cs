@@ -8,7 +8,6 @@ using Dalnoro.App.UI;
 using Dalnoro.Mount;
 using Dalnoro.App.User;
 using Dalnoro.App.ThreeThrone;
-using Dalnoro.Msg.ClientMessage;
 using Qingame.Sproto;
 
 namespace Dalnoro.Module

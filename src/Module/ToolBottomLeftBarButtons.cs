@@ -2,14 +2,13 @@ using Qingame;
 using Dalnoro.App.Notify;
 using Dalnoro.App.UI;
 using Dalnoro.App.TimeDate;
-using Dalnoro.DefenseWar;
 using Dalnoro.Module;
 using System.Collections;
 using UnityEngine;
 using Dalnoro.Hotfix;
 using Dalnoro.App.Version;
-using Dalnoro.HotUISetting;
 using Dalnoro.App.FriendTeam;
+using Qingame.Utils;
 
 namespace Dalnoro.Module
 {

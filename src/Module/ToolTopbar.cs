@@ -3,11 +3,9 @@ using Dalnoro.App.Guild;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
-using Dalnoro.App.Welfare;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.Mount.Extend;
 using Dalnoro.Utils;
 using Qingame.Utils;
 using UnityEngine;
@@ -15,8 +13,6 @@ using System;
 using Dalnoro.Module;
 using Dalnoro.App.Chat;
 using Dalnoro.App.Login;
-using Dalnoro.Defined.NewbieGuide;
-using Dalnoro.App.NewbieGuide;
 
 namespace Dalnoro.Module
 {

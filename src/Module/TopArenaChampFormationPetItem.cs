@@ -5,7 +5,6 @@ using Dalnoro.Hotfix;
 using UnityEngine;
 using System.Collections.Generic;
 using Dalnoro.App;
-using Dalnoro.App.Icon;
 
 namespace Dalnoro.Module
 {

@@ -11,7 +11,6 @@ using Dalnoro.App.Util;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.Proto;
 
 namespace Dalnoro.Module
 {

@@ -6,12 +6,9 @@ using Dalnoro.Hotfix;
 
 using Dalnoro.App;
 using System.Runtime;
-using Dalnoro.App.Player;
 using Dalnoro.App.Property;
 using Dalnoro.Defined;
-using Dalnoro.App.Bag;
 using Dalnoro.App.Arena;
-using Dalnoro.Att;
 
 using Dalnoro.App.Cache;
 using Dalnoro.App.Util;

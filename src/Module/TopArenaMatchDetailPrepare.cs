@@ -5,7 +5,6 @@ using Dalnoro.Defined;
 using Dalnoro.App.Arena;
 using Dalnoro.App.Loader;
 using Dalnoro.App.User;
-using Dalnoro.App.Core;
 using Dalnoro.Enums;
 using Dalnoro.App.Property;
 using Dalnoro.App.Fight;

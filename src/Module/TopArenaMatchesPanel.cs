@@ -5,14 +5,9 @@ using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.App.Loader;
 using Dalnoro.App.User;
-using Dalnoro.App.Core;
 using Dalnoro.Enums;
-using Dalnoro.Proto;
-using Dalnoro.App.Event;
 using Dalnoro.App.Net;
 using Dalnoro.App.Util;
-using Dalnoro.App.Data;
-using Dalnoro.App.Invasion;
 using Dalnoro.App;
 using Dalnoro.App.Arena;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using UnityEngine;
-using UnityEngine.EventSystems;
 
 using Dalnoro.App.UI;
 using Dalnoro.App.Rank;
@@ -13,8 +12,6 @@ using Dalnoro.Defined;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
 using Dalnoro.App.Arena;
-using Dalnoro.App.Battle.Factory;
-using Dalnoro.App.Battle;
 
 
 namespace Dalnoro.Module

@@ -3,14 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 
 using UnityEngine;
-using UnityEngine.EventSystems;
 
 using Dalnoro.App.UI;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
 using Dalnoro.Defined;
-using Dalnoro.App.Tips;
 using Dalnoro.App.Util;
 using Dalnoro.App.Arena;
 using Dalnoro.App.Cache;

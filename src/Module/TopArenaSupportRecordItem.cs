@@ -6,12 +6,8 @@ using Dalnoro.App.Arena;
 using Dalnoro.App.Util;
 using Dalnoro.Hotfix;
 using Dalnoro.App.Cache;
-using Dalnoro.App.Player;
 using Dalnoro.Defined;
-using Dalnoro.App.Core;
-using Dalnoro.App.Battle.Factory;
 using Dalnoro.App.Fight;
-using Dalnoro.App.Battle;
 
 
 namespace Dalnoro.Module

@@ -7,7 +7,6 @@ using Dalnoro.Enums;
 using Dalnoro.App.UI;
 using Dalnoro.App.Arena;
 using Dalnoro.App.Loader;
-using Dalnoro.Qingame.Loader;
 using Dalnoro.App.Util;
 using Dalnoro.Mount;
 

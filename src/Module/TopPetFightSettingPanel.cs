@@ -4,16 +4,13 @@ using Dalnoro.App;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.App.UI;
-using Dalnoro.App.Formation;
 using Dalnoro.App.Loader;
-using Dalnoro.Qingame.Loader;
 using System.Collections;
 using System.Collections.Generic;
 using Dalnoro.Mount;
 using Dalnoro.App.Arena;
 using Dalnoro.App.Fight;
 using Dalnoro.App.Guide;
-using Dalnoro.App.MainCitySystem;
 using Dalnoro.App.Util;
 
 namespace Dalnoro.Module {

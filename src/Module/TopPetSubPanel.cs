@@ -5,10 +5,7 @@ using Dalnoro.App;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.App.UI;
-using Dalnoro.App.Formation;
 using Dalnoro.App.Loader;
-using Dalnoro.App.StoryText;
-using Dalnoro.Qingame.Loader;
 using Dalnoro.App.Util;
 using Dalnoro.Mount;
 namespace Dalnoro.Module{

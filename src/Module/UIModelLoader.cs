@@ -1,4 +1,3 @@
-using Qingame.Loader;
 using Qingame.Utils;
 using Spine.Unity;
 using UnityEngine;

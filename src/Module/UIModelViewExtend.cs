@@ -1,10 +1,7 @@
-using Dalnoro.App.Equipment;
 using Dalnoro.App.Property;
 using Dalnoro.App.Faeries;
 using UnityEngine;
-using Qingame.Game.Asset;
 using Dalnoro.Defined;
-using Qingame.Framework.Assets;
 using System.Reflection;
 using Dalnoro.Hotfix;
 

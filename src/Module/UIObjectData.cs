@@ -1,4 +1,3 @@
-using Dalnoro.App.Player;
 using Dalnoro.Hotfix;
 using Dalnoro.Module;
 

@@ -7,7 +7,6 @@ using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
-using Dalnoro.AssetManagement.Runtime;
 namespace Dalnoro.Module
 {
     /// <summary>

@@ -1,6 +1,4 @@
 using Dalnoro.App.UI;
-using Dalnoro.App.Constant;
-using Dalnoro.App.Layer;
 using Dalnoro.App.Loader;
 using Dalnoro.Defined;
 using Dalnoro.Enums;

@@ -7,7 +7,6 @@ using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
-using SkeletonExtension;
 using Spine.Unity;
 using System;
 using System.Collections;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Dalnoro.App;
-using Dalnoro.App.Data;
 using Dalnoro.App.UI;
 using Dalnoro.App.VirtualDreamland;
 using Dalnoro.Defined;
@@ -20,7 +19,6 @@ using Dalnoro.App.Loader;
 using Dalnoro.App.Duplicate;
 using System;
 using Qingame.Utils;
-using Dalnoro.Game.Sound;
 using Dalnoro.App.FriendTeam;
 using Dalnoro.App.Arena;
 using Dalnoro.App.Cache;

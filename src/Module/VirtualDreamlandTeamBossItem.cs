@@ -13,7 +13,6 @@ using Dalnoro.App.VirtualDreamland;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.Proto;
 using Dalnoro.UI;
 
 namespace Dalnoro.Module

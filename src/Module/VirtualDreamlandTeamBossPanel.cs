@@ -1,4 +1,3 @@
-using Qingame.Common;
 using Qingame.Utils;
 using System;
 using System.Collections.Generic;

@@ -5,14 +5,12 @@ using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
-using Dalnoro.Layer;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.App.Loader;
 using Dalnoro.App.VirtualDreamland;
 using Dalnoro.App.Arena;
-using Dalnoro.App.PetNew;
 
 namespace Dalnoro.Module
 {

@@ -5,7 +5,6 @@ using Dalnoro.App.FriendTeam;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
 using Dalnoro.App.Fight;
-using Dalnoro.API.Protocol;
 using Dalnoro.Enums;
 using Dalnoro.App.Util;
 using Dalnoro.App.Loader;

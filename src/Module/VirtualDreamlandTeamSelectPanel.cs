@@ -8,7 +8,6 @@ using System.Linq;
 using UnityEngine;
 using Dalnoro.App.VirtualDreamland;
 using Dalnoro.Mount;
-using Dalnoro.BaseProcedure;
 
 namespace Dalnoro.Module
 {

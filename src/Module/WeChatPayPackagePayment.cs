@@ -3,7 +3,6 @@ using UnityEngine;
 using Dalnoro.App.UI;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.Tool;
 
 namespace Dalnoro.Module
 {

@@ -1,7 +1,7 @@
-// Stand-in for the client's ThreeThroneOpenState enum: the members the hot-fix names.
+// Stand-in for the client's ThreeThroneOpenState enum: the members the hot-fix names, as the throne handlers' state numbers.
 public enum ThreeThroneOpenState
 {
-    IN_SHOW,
-    IN_OPEN,
-    CLOSED
+    IN_SHOW = 4,
+    IN_OPEN = 3,
+    CLOSED = 0
 }

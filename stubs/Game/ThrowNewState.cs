@@ -1,6 +1,6 @@
-// Stand-in for the client's ThrowNewState enum: the members the hot-fix names.
+// Stand-in for the client's ThrowNewState enum: the members the hot-fix names, as the throne handlers' state numbers.
 public enum ThrowNewState
 {
-    DrawResultAndBightResult,
-    Fighting
+    DrawResultAndBightResult = 4,
+    Fighting = 3
 }

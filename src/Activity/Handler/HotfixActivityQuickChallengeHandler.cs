@@ -8,7 +8,6 @@ using wxb;
 using Qingame.Utils;
 using Qingame.Sproto;
 using Dalnoro.Defined;
-using Dalnoro.GameData;
 using Dalnoro.App.UI;
 using Dalnoro.App.TimeDate;
 using Dalnoro.Enums;

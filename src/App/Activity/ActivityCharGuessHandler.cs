@@ -1,27 +1,17 @@
-using Cyan;
 using Qingame;
 using Qingame.Sproto;
 using Qingame.Utils;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Dalnoro.App.Character;
-using Dalnoro.App.DataBase;
-using Dalnoro.App.InsideSjc;
 using Dalnoro.App.Item;
-using Dalnoro.App.PlayerSystem;
 using Dalnoro.App.Property;
 using Dalnoro.App.Quest;
 using Dalnoro.App.Report;
-using Dalnoro.App.Report.NetStructures;
-using Dalnoro.App.SDK;
-using Dalnoro.App.The3DRocker;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.UI;
-using Dalnoro.Core;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.Models;
 using Debug = UnityEngine.Debug;
 
 namespace Dalnoro.App.Activity

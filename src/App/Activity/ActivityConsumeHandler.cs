@@ -1,21 +1,14 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Cyan;
 using Qingame;
 using Qingame.Sproto;
 using Qingame.Utils;
 using Dalnoro.App.Account;
-using Dalnoro.App.DataBase;
-using DM;
-using Dalnoro.App.OpenUI;
-using Dalnoro.App.PlayerSystem;
 using Dalnoro.App.Property;
 using Dalnoro.App.Report;
 using Dalnoro.App.Scene;
-using Dalnoro.App.SDK;
 using Dalnoro.App.UI;
-using Dalnoro.Core;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.Property;
 using Dalnoro.Defined;
-using Dalnoro.ServerDefined;
 using System.Collections;
 using Dalnoro.App;
 using Qingame.Sproto;

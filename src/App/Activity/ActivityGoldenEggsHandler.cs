@@ -5,8 +5,6 @@ using UnityEngine;
 using Qingame.Sproto;
 using System.Collections.Generic;
 using Dalnoro.Defined;
-using Qingame.UI;
-using Dalnoro.App.BagPack;
 using Dalnoro.Enums;
 using Qingame.Utils;
 using Dalnoro.App.TimeDate;

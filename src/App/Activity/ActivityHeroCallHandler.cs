@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Qingame.Sproto;
-using Dalnoro.App.BagPack;
 using Dalnoro.App.TimeDate;
 using Dalnoro.Defined;
 

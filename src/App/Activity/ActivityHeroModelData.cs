@@ -1,5 +1,4 @@
 using Qingame.Sproto;
-using Qingame.Sproto.Metudb.Orderlist.Msgtype;
 using Dalnoro.App.TimeDate;
 using Dalnoro.Defined;
 using Dalnoro.Enums;

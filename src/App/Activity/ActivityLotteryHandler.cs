@@ -6,7 +6,6 @@ using Qingame.Utils;
 using static System.Convert;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.UI;
-using Qingame.Sproto.Metudb.Orderlist.Attributetype;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.App.Scene;

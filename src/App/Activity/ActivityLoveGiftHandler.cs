@@ -2,7 +2,6 @@ using Qingame.Sproto;
 using System.Collections.Generic;
 using System;
 using System.Collections;
-using Qingame.Sproto.Metudb.Orderlist.Attributetype;
 using Dalnoro.Defined;
 using Qingame.Utils;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Qingame.Utils;
 using System.Collections;
 using System;
-using Qingame.Sproto.Metudb.Orderlist.Attributetype;
 using Dalnoro.Defined;
 
 namespace Dalnoro.App.Activity

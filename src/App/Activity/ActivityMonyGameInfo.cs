@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using Dalnoro.App.Net;
 using Dalnoro.App.Rank;
 using Dalnoro.App.User;
-using Dalnoro.App.Warehouse;
 using Dalnoro.Defined;
 using Dalnoro.Utils;
 

@@ -4,13 +4,10 @@ using Qingame.Utils;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Property;
 using Dalnoro.App.TimeDate;
-using Dalnoro.CsProto;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Game.Hotfix;
 using UnityEngine;
 using System;
-using Dalnoro.Game.GameFramework;
 using Dalnoro.Hotfix;
 using System.Collections;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Qingame.Logic;
 using Qingame.Sproto;
 using Dalnoro.App.TimeDate;
 using Dalnoro.Defined;

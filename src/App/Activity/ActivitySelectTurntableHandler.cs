@@ -1,14 +1,13 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Qingame.Logic;
 using Qingame.Sproto;
 using UnityEngine;
 using Dalnoro.App.Property;
 using Dalnoro.Defined;
-using Dalnoro.Logic;
 using Dalnoro.Utils;
 using Dalnoro.App.TimeDate;
+using Qingame.Utils;
 
 namespace Dalnoro.App.Activity
 {

@@ -1,4 +1,3 @@
-using Qingame.Logic;
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.TimeDate;

@@ -1,4 +1,3 @@
-using Qingame.Logic;
 using Qingame.Sproto;
 using System.Collections.Generic;
 using Qingame.Utils;

@@ -1,9 +1,7 @@
-using Qingame.Logic;
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Property;
 using Dalnoro.Defined;
-using Dalnoro.Logic;
 
 namespace Dalnoro.App.Activity
 {

@@ -12,8 +12,6 @@ using Dalnoro.App.Duplicate;
 using Dalnoro.App.UI;
 using UnityEngine;
 using Dalnoro.App.Scene;
-using Dalnoro.App.FragILRuntime;
-using Dalnoro.App.Forge;
 using Dalnoro.Hotfix;
 
 namespace Dalnoro.App.Activity

@@ -9,7 +9,6 @@ using Dalnoro.App.Scene;
 using Dalnoro.App.Quest;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
-using Dalnoro.App.FragILRuntime;
 using Dalnoro.App.Property;
 
 namespace Dalnoro.App.Activity

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.App.Utils;
 using Dalnoro.App.TimeDate;
-using Dalnoro.Tools;
 using Dalnoro.App.Activity;
 
 namespace Dalnoro.App.Activity

@@ -4,18 +4,13 @@ using System.Collections.Generic;
 using System.Linq;
 using Dalnoro.App.Net;
 using Dalnoro.Utils;
-using Dalnoro.App.Event;
 using Dalnoro.App.TimeDate;
-using Dalnoro.App.Retrieve;
 using Dalnoro.Defined;
-using Dalnoro.App.Redeem;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.App.Fostering;
-using Dalnoro.App.Http;
-using Dalnoro.App.Challenge;
 using Dalnoro.App.Rank;
 using Activity.Handler;
+using Qingame.Utils;
 
 namespace Dalnoro.App.Activity {
     /// <summary>

@@ -1,37 +1,19 @@
 using System.Collections.Generic;
 using Qingame.Sproto;
-using Qingame.SpUtil;
 using UnityEngine;
 using Dalnoro.App.Chat;
-using Dalnoro.App.Game.BattleScene.Enum;
 using Dalnoro.App.Guide;
-using Dalnoro.App.Log;
-using Dalnoro.App.Marquee;
-using Dalnoro.App.Message;
-using Dalnoro.App.Player;
 using Dalnoro.App.Property;
-using Dalnoro.App.ReConnection;
 using Dalnoro.App.Scene;
-using Dalnoro.App.Scene.Base;
 using Dalnoro.App.TimeDate;
-using Dalnoro.App.Dalnoro;
-using Dalnoro.App.Dalnoro.BronzeBoxReward;
-using Dalnoro.Config;
-using Dalnoro.CsProto.Activity;
-using Dalnoro.CsProto.Item;
 using Dalnoro.Defined;
 using Dalnoro.Defined.Hotfix;
 using Dalnoro.Enums;
 #if IN_DEVELOP_BRANCH
 using Dalnoro.Game;
 #endif
-using Dalnoro.Game.Battle;
-using Dalnoro.Game.GameFramework;
-using Dalnoro.Game.SceneManagement;
-using Dalnoro.Game.UI;
 using Dalnoro.Hotfix;
 using Dalnoro.Utils;
-using Game.Hotfix;
 using System.Linq;
 
 

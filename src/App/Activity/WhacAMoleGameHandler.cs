@@ -1,12 +1,8 @@
-using Qingame.Mono;
-using Qingame.Tools;
 using Qingame.Utils;
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.Util;
-using Dalnoro.App.Util.Data;
-using Dalnoro.App.Util.Replay;
 using Dalnoro.Defined;
 using UnityEngine;
 

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Qingame.Common;
-using Qingame.Framework;
 using Qingame.Sproto;
 using Qingame.Utils;
 using Dalnoro.App.Award;
-using Dalnoro.App.Defined;
 using Dalnoro.App.Duplicate;
 using Dalnoro.App.Quest;
 using Dalnoro.App.Property;

@@ -20,7 +20,6 @@ using Dalnoro.App.Duplicate;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.Hotfix.Arena;
 using Dalnoro.App.Guide;
 using Dalnoro.App.Guild;
 namespace Dalnoro.App.Arena

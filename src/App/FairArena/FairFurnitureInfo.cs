@@ -1,5 +1,4 @@
 using Dalnoro.Defined;
-using Dalnoro.DllManager;
 namespace Dalnoro.App.FairArena
 {
     public class FairFurnitureInfo

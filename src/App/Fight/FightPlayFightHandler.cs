@@ -1,16 +1,10 @@
 using Qingame;
-using Dalnoro.App.Backpack.Data.Models;
 using Dalnoro.App.Duplicate;
-using Dalnoro.App.League;
 using Dalnoro.App.Scene;
 using Dalnoro.App.UI;
 using Dalnoro.App.Utils;
-using Dalnoro.Client.Animation;
 using Dalnoro.Enums;
 using Dalnoro.Module;
-using Dalnoro.Statics;
-using Dalnoro.Table;
-using Dalnoro.Table.Tables;
 using Dalnoro.Utils;
 using UnityEngine;
 

@@ -1,21 +1,15 @@
 using System.Collections.Generic;
 using Qingame;
 using UnityEngine;
-using Dalnoro.App.Backpack.Data.Models;
 using Dalnoro.App.Duplicate;
 using Dalnoro.App.HeroPathPVE;
 using Dalnoro.App.Scene;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.UI;
 using Dalnoro.App.Utils;
-using Dalnoro.App.Vip;
-using Dalnoro.Client;
-using Dalnoro.Client.Animation;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Module;
-using Dalnoro.Statics;
-using Dalnoro.Table;
 
 namespace Dalnoro.App.Fight
 {

@@ -1,18 +1,11 @@
 using Qingame;
 using UnityEngine;
-using Dalnoro.App.Animation;
-using Dalnoro.App.Backpack.Data.Models;
 using Dalnoro.App.Duplicate;
 using Dalnoro.App.Scene;
 using Dalnoro.App.UI;
 using Dalnoro.App.Utils;
-using Dalnoro.App.Vcrs;
-using Dalnoro.Client;
-using Dalnoro.Client.Animation;
 using Dalnoro.Enums;
 using Dalnoro.Module;
-using Dalnoro.Statics;
-using Dalnoro.Table;
 
 namespace Dalnoro.App.Fight
 {

@@ -1,19 +1,13 @@
 using Qingame;
 using UnityEngine;
-using Dalnoro.App.Backpack.Data.Models;
 using Dalnoro.App.Duplicate;
 using Dalnoro.App.MonsterIntrude;
 using Dalnoro.App.Scene;
 using Dalnoro.App.UI;
 using Dalnoro.App.Utils;
 using Dalnoro.Enums;
-using Dalnoro.Statics;
-using Dalnoro.Table;
 using Dalnoro.App.TimeDate;
-using Dalnoro.App.Vip;
 using Dalnoro.Defined;
-using Dalnoro.Client;
-using Dalnoro.Client.Animation;
 using Dalnoro.Module;
 
 namespace Dalnoro.App.Fight

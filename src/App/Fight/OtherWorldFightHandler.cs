@@ -1,6 +1,5 @@
 using Qingame;
 using UnityEngine;
-using Dalnoro.App.Backpack.Data.Models;
 using Dalnoro.App.Duplicate;
 using Dalnoro.App.OtherWorld;
 using Dalnoro.App.Scene;
@@ -10,9 +9,6 @@ using Dalnoro.App.Utils;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Module;
-using Dalnoro.Statics;
-using Dalnoro.Table;
-using Dalnoro.Table.Tables;
 
 
 namespace Dalnoro.App.Fight

@@ -1,11 +1,7 @@
 using Dalnoro.App.Arena;
-using Dalnoro.App.Battle.Tower;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
-using Dalnoro.DllManager;
 using Dalnoro.Enums;
-using Dalnoro.Proto;
-using Dalnoro.Toolkit;
 
 namespace Dalnoro.App.Fight
 {

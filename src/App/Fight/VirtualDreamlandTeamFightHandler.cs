@@ -1,14 +1,10 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-using Dalnoro.App.Battle.Tower;
 using Dalnoro.App.UI;
 using Dalnoro.App.VirtualDreamland;
 using Dalnoro.Defined;
-using Dalnoro.DllManager;
 using Dalnoro.Enums;
-using Dalnoro.Proto;
-using Dalnoro.Toolkit;
 
 namespace Dalnoro.App.Fight
 {

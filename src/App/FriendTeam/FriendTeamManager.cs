@@ -8,7 +8,6 @@ using Dalnoro.App.Net;
 using Dalnoro.App.Property;
 using Dalnoro.App.User;
 using Dalnoro.App.Util;
-using Dalnoro.App.Error;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.UI;
 using Dalnoro.App.Login;

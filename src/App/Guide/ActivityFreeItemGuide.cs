@@ -1,6 +1,5 @@
 using UnityEngine;
 using Dalnoro.App.Activity;
-using Dalnoro.App.NewGuide;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Module;

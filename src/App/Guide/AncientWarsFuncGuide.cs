@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.App.AncientWars;
 using Dalnoro.App.Fight;
-using Dalnoro.App.NewGuide;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.UI;
 using Dalnoro.Enums;

@@ -1,5 +1,4 @@
 using Dalnoro.App.DeadlyTrain;
-using Dalnoro.App.NewGuide;
 
 namespace Dalnoro.App.Guide
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.App.FairArena;
-using Dalnoro.App.NewGuide;
 using Dalnoro.App.TimeDate;
 using Dalnoro.Module;
 

@@ -1,7 +1,5 @@
 using UnityEngine;
 using Dalnoro.App.Gacha;
-using Dalnoro.App.NewGuide;
-using Dalnoro.App.Test;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Module;

@@ -1,7 +1,5 @@
 using Dalnoro;
 using Dalnoro.App;
-using Dalnoro.App.Bag;
-using Dalnoro.App.NewGuide;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;

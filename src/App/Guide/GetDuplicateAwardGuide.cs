@@ -1,11 +1,8 @@
-using Dalnoro.App.NewGuide;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
-using Dalnoro.App.Bag;
 using Dalnoro.App.UI;
 using Dalnoro.App.Award;
 using Dalnoro.Enums;
-using Dalnoro.Guides;
 
 namespace Dalnoro.App.Guide
 {

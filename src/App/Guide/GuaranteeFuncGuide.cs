@@ -1,15 +1,12 @@
 using Dalnoro.App;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Award;
-using Dalnoro.App.Bag;
-using Dalnoro.App.NewGuide;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Module;
 using UnityEngine;
-using Dalnoro.Guides;
 using Dalnoro.Hotfix;
 
 namespace Dalnoro.App.Guide

@@ -1,7 +1,5 @@
-using Dalnoro.App.NewGuide;
 using Dalnoro.App.UI;
 using Dalnoro.Enums;
-using Dalnoro.Sprite;
 using Dalnoro.App.Award;
 using Dalnoro.App.User;
 using Dalnoro.Defined;

@@ -2,8 +2,6 @@ using Dalnoro.App.UI;
 using Dalnoro.App.User;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.App.NewGuide;
-using Dalnoro.Guides;
 using Dalnoro.App.HeroPathPVE;
 
 namespace Dalnoro.App.Guide

@@ -1,18 +1,15 @@
 using System.Collections.Generic;
 using Dalnoro.App.Award;
-using Dalnoro.App.NewGuide;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Module;
 using UnityEngine;
-using Dalnoro.App.Bag;
 using Dalnoro.App.Property;
 using Dalnoro.App.Activity;
 using Dalnoro.Hotfix;
 using Dalnoro.App;
-using Dalnoro.App.HelpTip;
 
 namespace Dalnoro.App.Guide
 {

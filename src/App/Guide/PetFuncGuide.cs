@@ -1,13 +1,11 @@
 using Dalnoro;
 using Dalnoro.App;
-using Dalnoro.App.NewGuide;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Module;
 using UnityEngine;
 using Dalnoro.App.Fight;
-using Dalnoro.App.Trial;
 
 namespace Dalnoro.App.Guide
 {

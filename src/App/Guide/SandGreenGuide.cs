@@ -1,6 +1,5 @@
 using Dalnoro;
 using Dalnoro.App;
-using Dalnoro.App.NewGuide;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;

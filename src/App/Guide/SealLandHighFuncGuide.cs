@@ -1,4 +1,3 @@
-using Dalnoro.App.NewGuide;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
 using Dalnoro.App.Activity;

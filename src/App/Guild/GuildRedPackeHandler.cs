@@ -5,8 +5,6 @@ using System.Linq;
 using Qingame.Utils;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.LocalData;
-using Dalnoro.Net;
 using Qingame.Sproto;
 using Dalnoro.App.Net;
 using Dalnoro.App.TimeDate;

@@ -13,7 +13,6 @@ using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Module;
-using Dalnoro.Module.Guild;
 
 namespace Dalnoro.App.Guild
 {

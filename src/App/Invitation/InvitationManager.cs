@@ -103,7 +103,11 @@ namespace Dalnoro.App.Invitation
 
         private static UserInfo ToUserInfo(SpObject sp)
         {
-            InvitationApplyInfo apply = InvitationApplyInfo.CreateFromProto(sp);
+            return ToUserInfo(InvitationApplyInfo.CreateFromProto(sp));
+        }
+
+        private static UserInfo ToUserInfo(InvitationApplyInfo apply)
+        {
             UserInfo user = new UserInfo();
             user.userId = apply.userId;
             user.nickName = apply.name;
@@ -135,6 +139,10 @@ namespace Dalnoro.App.Invitation
                 if (result.Data != null && result.Data["UserId"] != null)
                 {
                     buidInfo = ToUserInfo(result.Data);
+                }
+                else if (info != null)
+                {
+                    buidInfo = ToUserInfo(info);
                 }
                 onceBuild = true;
                 OnBuidUserBack?.Invoke(true);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Property;
 using Dalnoro.Defined;
-using Dalnoro.Framework.Notify;
 
 namespace Dalnoro.App.Notify
 {

@@ -2,7 +2,6 @@ using Dalnoro.App.Activity;
 using Dalnoro.App.TimeDate;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.Framework.Notify;
 
 namespace Dalnoro.App.Notify
 {

@@ -3,7 +3,6 @@ using Dalnoro.App.Activity;
 using Dalnoro.App.TimeDate;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.Framework.Notify;
 
 namespace Dalnoro.App.Notify
 {

@@ -1,7 +1,6 @@
 using System;
 using Dalnoro.App.Activity;
 using Dalnoro.Enums;
-using Dalnoro.Framework.Notify;
 using Dalnoro.Utils;
 
 namespace Dalnoro.App.Notify

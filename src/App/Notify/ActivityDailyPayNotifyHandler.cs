@@ -1,6 +1,5 @@
 using Dalnoro.App.Activity;
 using Dalnoro.Enums;
-using Dalnoro.Framework.Notify;
 
 namespace Dalnoro.App.Notify
 {

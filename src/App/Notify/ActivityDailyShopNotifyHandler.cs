@@ -1,7 +1,6 @@
 using Dalnoro.App.Activity;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.Framework.Notify;
 
 namespace Dalnoro.App.Notify
 {

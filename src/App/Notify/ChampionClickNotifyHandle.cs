@@ -1,11 +1,9 @@
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.App.Arena;
-using Dalnoro.App.Battle;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.User;
 using Dalnoro.Hotfix;
-using Dalnoro.Hotfix.HelpSystem;
 using Dalnoro.App.Property;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using System;
 using Dalnoro.App.Guild;
-using Dalnoro.App.HotfixTask;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.User;
 using Dalnoro.Defined;

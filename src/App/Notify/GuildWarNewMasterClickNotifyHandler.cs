@@ -1,5 +1,4 @@
 using Dalnoro.App.Guild;
-using Dalnoro.App.HotfixTask;
 using Dalnoro.App.TimeDate;
 using Dalnoro.App.User;
 using Dalnoro.Enums;

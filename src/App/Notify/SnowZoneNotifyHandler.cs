@@ -2,18 +2,11 @@ using Dalnoro.App.Activity;
 using Dalnoro.Defined;
 using Dalnoro.Utils;
 using Dalnoro.Hotfix;
-using Dalnoro.App.HotMsgBox;
 using Dalnoro.Enums;
-using Dalnoro.Text;
-using Dalnoro.GameApi.Global;
-using Dalnoro.Protocol.Bundle;
 using Dalnoro.App.UI;
 using Qingame;
-using Qingame.UI;
-using Dalnoro.Struct;
 using Dalnoro.App.SnowZone;
 using Dalnoro.App.User;
-using Dalnoro.Hotfix.Defined;
 namespace Dalnoro.App.Notify
 {
     /// <summary>

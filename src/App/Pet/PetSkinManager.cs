@@ -8,7 +8,6 @@ using Dalnoro.Enums;
 using Dalnoro.Utils;
 using Dalnoro.App.Property;
 using Dalnoro.Hotfix;
-using Qingame.Sproto.Data;
 
 namespace Dalnoro.App.Pet
 {

@@ -8,6 +8,7 @@ using Dalnoro.App.User;
 using Dalnoro.Defined;
 using Dalnoro.Module;
 using Dalnoro.Utils;
+using Qingame.Utils;
 
 namespace Dalnoro.App.PlayerLog
 {

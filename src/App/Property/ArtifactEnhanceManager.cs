@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Qingame.Sproto;
-using Dalnoro.App.Hotfix;
 using Dalnoro.App.Net;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;

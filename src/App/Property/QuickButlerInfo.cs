@@ -1,5 +1,4 @@
 using Qingame.Sproto;
-using Qingame.Sproto.Data;
 using System.Collections.Generic;
 
 namespace Dalnoro.App.Property

@@ -1,8 +1,5 @@
 using Qingame.Sproto;
-using Dalnoro.App.Booth;
-using Dalnoro.App.Record;
 using Dalnoro.Defined;
-using Dalnoro.Utility;
 
 namespace Dalnoro.App.Report
 {

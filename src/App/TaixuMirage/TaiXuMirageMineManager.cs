@@ -17,7 +17,6 @@ using Dalnoro.App.UI;
 using Dalnoro.App.User;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Dalnoro.Ext;
 using Dalnoro.Hotfix;
 
 namespace Dalnoro.App.TaixuMirage

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using Qingame.Sproto;
 using Dalnoro.App.Fight;
-using Dalnoro.App.ThroneNew.Model;
-using Dalnoro.App.Throne.Model;
 using Dalnoro.App.TimeDate;
 using Dalnoro.Defined;
 using Dalnoro.Enums;

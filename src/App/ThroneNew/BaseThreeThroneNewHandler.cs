@@ -1,7 +1,6 @@
 using Qingame.Sproto;
 using System;
 using System.Collections.Generic;
-using Dalnoro.App.Bag;
 using Dalnoro.App.Fight;
 using Dalnoro.App.Guild;
 using Dalnoro.App.Property;

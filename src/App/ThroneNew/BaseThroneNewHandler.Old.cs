@@ -6,24 +6,16 @@ using Dalnoro.App.Arena;
 using Dalnoro.App.Scene;
 using Dalnoro.App.Fight;
 using Dalnoro.App.Property;
-using Dalnoro.App.Defined;
 using Dalnoro.Hotfix;
 using Dalnoro.App.User;
 using Dalnoro.Enums;
-using Dalnoro.Log;
-using Dalnoro.Resources;
-using Dalnoro.App.Hero;
-using Dalnoro.Extensions;
 using Dalnoro.App.UI;
 using Dalnoro.App.TimeDate;
-using Dalnoro.App.Event;
 using Dalnoro.App.Award;
 using Dalnoro.App.ThroneNew;
 using Dalnoro.Defined;
 using Dalnoro.App.Guide;
-using Dalnoro.App.Function;
 using Dalnoro.App.Util;
-using Dalnoro.App.NewDefined;
 
 namespace Dalnoro.App.ThroneNew
 {

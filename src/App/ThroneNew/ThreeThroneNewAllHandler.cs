@@ -13,8 +13,6 @@ using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using Dalnoro.Hotfix.UI;
-using cf;
 
 namespace Dalnoro.App.ThroneNew
 {

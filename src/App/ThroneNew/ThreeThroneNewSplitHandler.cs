@@ -3,9 +3,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.App.Arena;
-using Dalnoro.App.CurrTask;
 using Dalnoro.App.Fight;
-using Dalnoro.App.Hangup;
 using Dalnoro.App.Property;
 using Dalnoro.App.Scene;
 using Dalnoro.App.ThreeThrone;
@@ -15,9 +13,9 @@ using Dalnoro.App.User;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
-using static UtilityBuiltin;
 using Dalnoro.App.Net;
 using Dalnoro.Utils;
+using Qingame.Utils;
 
 namespace Dalnoro.App.ThroneNew
 {

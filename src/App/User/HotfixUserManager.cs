@@ -7,7 +7,6 @@ using Dalnoro.App.Popup;
 using Dalnoro.App.Queue;
 using Dalnoro.App.Rank;
 using Dalnoro.App.TimeDate;
-using Dalnoro.Cache;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;

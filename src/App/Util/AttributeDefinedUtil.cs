@@ -1,7 +1,5 @@
-using Dalnoro.App.Defined;
 using Qingame.Utils;
 using Dalnoro.Defined;
-using Dalnoro.App.Constant;
 using Dalnoro.Hotfix;
 using Dalnoro.App.User;
 using Dalnoro.App.UI;

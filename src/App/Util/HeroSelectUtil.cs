@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Dalnoro.Defined;
 using Dalnoro.App.Property;
 using Dalnoro.App.Utils;
-using Dalnoro.Config;
 using Dalnoro.Hotfix;
 using Dalnoro.App.UI;
 

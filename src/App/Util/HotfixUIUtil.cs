@@ -3,8 +3,6 @@ using Qingame.Collections;
 using Qingame.Utils;
 using UnityEngine;
 using Dalnoro.App;
-using Dalnoro.App.Action;
-using Dalnoro.App.Battle;
 using Dalnoro.App.Pet;
 using Dalnoro.App.Property;
 using Dalnoro.App.User;
@@ -207,7 +205,7 @@ namespace Dalnoro.App.Util
         /// <param name="isClick">是否可点击</param>
         /// <param name="direction">特效对其方向</param>
         /// <param name="offsetOrder">显示sortingOrder偏移值</param>
-        public static void AddHonor(Transform extend, uint honorId, bool isClick=false,byte direction = 2, int offsetOrder = 1)
+        public static void AddHonor(this Transform extend, uint honorId, bool isClick=false,byte direction = 2, int offsetOrder = 1)
         {
             App.UI.UIUtil.AddHonor(extend, honorId, isClick, direction, offsetOrder);
         }
@@ -216,7 +214,7 @@ namespace Dalnoro.App.Util
         /// 隐藏称号特效
         /// </summary>
         /// <param name="extend">特效所在的节点</param>
-        public static void HideHonor(Transform extend)
+        public static void HideHonor(this Transform extend)
         {
             App.UI.UIUtil.HideHonor(extend);
         }

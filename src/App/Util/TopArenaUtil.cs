@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Dalnoro.App;
 using Dalnoro.App.Arena;
 using UnityEngine;
-using Dalnoro.App.Event;
 using Dalnoro.App.Fight;
 using Dalnoro.App.Cache;
 using Dalnoro.App.Property;
@@ -781,7 +780,7 @@ namespace Dalnoro.App.Util
         /// Returns midnight on the Monday of the same Monday-to-Sunday week. For example, Sunday
         /// the 7th gives Monday the 1st.
         /// </summary>
-        public static DateTime GetMonday(DateTime time)
+        public static DateTime GetMonday(this DateTime time)
         {
             time = new DateTime(time.Year, time.Month, time.Day, 0, 0, 0);
             return time.DayOfWeek==DayOfWeek.Sunday? time.AddDays(-6): time.AddDays(-(int)time.DayOfWeek + 1);
@@ -791,7 +790,7 @@ namespace Dalnoro.App.Util
         /// Treats Sunday as day 7, so the result always falls in the same week as time, from Monday
         /// to Sunday.
         /// </summary>
-        public static DateTime GetDayOfWeek(DateTime time,System.DayOfWeek dayOfWeek)
+        public static DateTime GetDayOfWeek(this DateTime time,System.DayOfWeek dayOfWeek)
         {
             DateTime monday = GetMonday(time);
             int index = dayOfWeek == DayOfWeek.Sunday ? 7 : (int)dayOfWeek;
@@ -802,7 +801,7 @@ namespace Dalnoro.App.Util
         /// Returns midnight on the Sunday that ends the week, or on the same day if time is already
         /// a Sunday.
         /// </summary>
-        public static DateTime GetSunday(DateTime time)
+        public static DateTime GetSunday(this DateTime time)
         {         
             time = new DateTime(time.Year, time.Month, time.Day, 0, 0, 0);
             DateTime sunday = time;

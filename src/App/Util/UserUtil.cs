@@ -1,9 +1,6 @@
 using System;
-using Dalnoro.App.SprotoType;
 using Dalnoro.App;
 using Dalnoro.App.Cache;
-using Dalnoro.App.Common;
-using Dalnoro.App.Event;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
 using Dalnoro.Defined;
@@ -58,12 +55,12 @@ namespace Dalnoro.App.Util
             return false;
         }
 
-        public static uint GetTitleId(SpObject spObject, string key = "TitleId", bool isDefault = true)
+        public static uint GetTitleId(this SpObject spObject, string key = "TitleId", bool isDefault = true)
         {
             return UserInfoUtil.GetTitleId(spObject, key, isDefault);
         }
 
-        public static uint GetHonorId(SpObject spObject, string key = "HonorId")
+        public static uint GetHonorId(this SpObject spObject, string key = "HonorId")
         {
             return UserInfoUtil.GetHonorId(spObject, key);
         }
@@ -89,12 +86,12 @@ namespace Dalnoro.App.Util
             return id;
         }
 
-        public static uint GetHeadBorder(SpObject spObject, string key = "HeadBorder", bool isDefault = true)
+        public static uint GetHeadBorder(this SpObject spObject, string key = "HeadBorder", bool isDefault = true)
         {
             return GetId(spObject, key, ProjectDefined.GetInstance().headBorderId, isDefault);
         }
 
-        public static uint GetHeadImgId(SpObject spObject, string key = "HeadImgId", bool isDefault = true)
+        public static uint GetHeadImgId(this SpObject spObject, string key = "HeadImgId", bool isDefault = true)
         {
             return GetId(spObject, key, ProjectDefined.GetInstance().headImgId, isDefault);
         }

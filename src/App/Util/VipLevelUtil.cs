@@ -1,6 +1,4 @@
 using Dalnoro.App;
-using Dalnoro.App.Common;
-using Dalnoro.App.Event;
 using Dalnoro.App.User;
 
 namespace Dalnoro.App.Util

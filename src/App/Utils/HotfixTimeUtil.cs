@@ -1,11 +1,6 @@
 using System;
-using Dalnoro.App.Task;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
-using Dalnoro.App.Constant;
-using Dalnoro.App.Time;
-using Dalnoro.App.Timer;
-using Dalnoro.Config;
 
 namespace Dalnoro.App.Utils
 {

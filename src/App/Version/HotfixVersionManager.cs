@@ -1,10 +1,8 @@
 using System;
 using System.Collections;
 using System.Runtime.CompilerServices;
-using CodeStage.AntiCheat.Common;
 using UnityEngine;
 using Qingame.Utils;
-using Qingame.SDK.PrivilegesSDK;
 namespace Dalnoro.App.Version {
     /// <summary>
     /// Caches settings from the VersionManager config and swaps VersionManager.realNameType when

@@ -3,16 +3,10 @@ namespace Dalnoro.Defined.Hotfix
     using System;
     using System.Collections.Generic;
     using System.Security.Cryptography;
-    using GameDefine;
     using Qingame;
     using Qingame.Utils;
-    using Qingame.Utils.Data;
     using Dalnoro.Enums;
-    using Dalnoro.Game.Activity;
     using Dalnoro.Hotfix;
-    using Dalnoro.Model;
-    using Dalnoro.Model.Hotfix;
-    using Dalnoro.Services;
 
     public static class HotfixActivityDefined
     {

@@ -1,11 +1,8 @@
 using UnityEngine;
 using Dalnoro.App;
-using Dalnoro.App.GuildWarNew;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
-using Dalnoro.Meldera;
-using Dalnoro.Meldera.Currency;
 
 namespace Dalnoro.Module.GuildWarNew
 {

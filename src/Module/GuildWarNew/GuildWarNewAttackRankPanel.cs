@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Dalnoro.App;
 using Dalnoro.App.Activity;
-using Dalnoro.App.GuildWarNew;
 using Dalnoro.App.Loader;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;

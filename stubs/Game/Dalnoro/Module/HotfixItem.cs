@@ -10,6 +10,7 @@ namespace Dalnoro.Module
     public class HotfixItem : MonoBehaviour
     {
         private static Dictionary<string, Type> s_Types;
+        private static int s_AssemblyCount;
 
         public string hotfixName;
         public IGameHotFixItemInterface panel;
@@ -17,10 +18,17 @@ namespace Dalnoro.Module
         // The loaded hot-fix classes (IGameHotFixItemInterface subclasses) by their type name.
         internal static Type FindHotfixType(string name)
         {
-            if (s_Types == null)
+            Type found;
+            if (s_Types != null && name != null && s_Types.TryGetValue(name, out found))
             {
+                return found;
+            }
+            Assembly[] assemblies = AppDomain.CurrentDomain.GetAssemblies();
+            if (s_Types == null || s_AssemblyCount != assemblies.Length)
+            {
+                s_AssemblyCount = assemblies.Length;
                 s_Types = new Dictionary<string, Type>();
-                foreach (Assembly asm in AppDomain.CurrentDomain.GetAssemblies())
+                foreach (Assembly asm in assemblies)
                 {
                     Type[] types;
                     try
@@ -40,14 +48,14 @@ namespace Dalnoro.Module
                     }
                 }
             }
-            Type found;
             return name != null && s_Types.TryGetValue(name, out found) ? found : null;
         }
 
-        public void InitWithHotfixName(string name)
+        public HotfixItem InitWithHotfixName(string name)
         {
             hotfixName = name;
             InitAwake();
+            return this;
         }
 
         public void InitAwake()

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Hotfix.src.Dalnoro.Hotfix;
-using Module.Defined;
-using ProtoDefine;
 using Qingame.Sproto;
 using Qingame.Utils;
 using Dalnoro.App.Lab;

@@ -1,6 +1,5 @@
 using System.Linq;
 using Hotfix.src.Dalnoro.Hotfix;
-using Module.Defined;
 using Qingame.Utils;
 using UnityEngine;
 using Dalnoro.App.Duplicate;

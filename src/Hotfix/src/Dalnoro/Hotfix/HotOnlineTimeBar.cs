@@ -1,4 +1,3 @@
-using Module.Defined;
 using Dalnoro.App.MainCity;
 using Dalnoro.App.UI;
 using Dalnoro.App.Util;

@@ -1,16 +1,11 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using ProtoDefine;
 using Qingame.Utils;
 using Dalnoro.App.Net;
-using Dalnoro.App.Tracking;
-using Dalnoro.App.Event;
 using Dalnoro.App.Duplicate;
 using Dalnoro.App.MainCity;
 using Dalnoro.Defined;
-using Qsmy.App.Util;
-using Dalnoro.App.WorldMap;
 using Dalnoro.App.Util;
 using Dalnoro.App.Guide;
 using Dalnoro.App.Global;

@@ -1,12 +1,9 @@
 using UnityEngine;
-using Module.Defined;
 using Dalnoro.App.UI;
 using Dalnoro.App.Cache;
-using Dalnoro.App.Drama;
 using Dalnoro.App.Arena;
 using Dalnoro.Hotfix;
 using Dalnoro.Module;
-using ProtoDefine;
 using Dalnoro.App.Net;
 using Dalnoro.App.Util;
 using wxb;

@@ -1,9 +1,7 @@
 using UnityEngine;
-using Module.Defined;
 using Dalnoro.App.UI;
 using System.Collections.Generic;
 using Dalnoro.App.Cache;
-using Dalnoro.App.Drama;
 using Dalnoro.App.Property;
 using Dalnoro.App.Arena;
 using Dalnoro.Enums;

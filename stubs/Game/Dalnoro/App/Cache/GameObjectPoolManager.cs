@@ -30,15 +30,24 @@ namespace Dalnoro.App.Cache
             }
 
             // The icon already held for target, else a new one under target.
-            public CommonIcon AddOrGetComponent(GameObject target, CommonIcon current)
+            public T AddOrGetComponent<T>(GameObject target, T current) where T : Component
             {
-                return current != null ? current : AddComponent(target);
+                if (current != null)
+                {
+                    return current;
+                }
+                if (typeof(T) == typeof(CommonIcon))
+                {
+                    return AddComponent(target) as T;
+                }
+                T component = target.GetComponent<T>();
+                return component != null ? component : target.AddComponent<T>();
             }
         }
 
         public static readonly IconCache iconCache = new IconCache();
 
-        public static void ManualDropToCache(Component icon, bool destroy = false)
+        public static void ManualDropToCache<T>(T icon, bool destroy = false) where T : Component
         {
             if (icon == null)
             {

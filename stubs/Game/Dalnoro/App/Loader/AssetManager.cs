@@ -13,7 +13,7 @@ namespace Dalnoro.App.Loader
             OnlyLoad,
         }
 
-        public sealed class AssetLoader<T> where T : class
+        public class AssetLoader<T> where T : class
         {
             private sealed class Request
             {
@@ -101,13 +101,19 @@ namespace Dalnoro.App.Loader
         private static UnityEngine.Object[] _uiBaseAssets = new UnityEngine.Object[0];
         private static readonly Dictionary<string, GameObject> s_Prefabs = new Dictionary<string, GameObject>();
 
-        public static readonly AssetLoader<Texture2D> iconLoader = new AssetLoader<Texture2D>(BlankTexture);
+        private static TextureLoader _iconLoader = new TextureLoader(BlankTexture);
+
+        public static TextureLoader iconLoader
+        {
+            get { return _iconLoader; }
+        }
+
         private static readonly AssetLoader<Texture2D> previewLoader = new AssetLoader<Texture2D>(BlankTexture);
         public static readonly AssetLoader<AudioClip> audioMusicLoader = new AssetLoader<AudioClip>(name => new AudioClip { name = name });
         public static readonly AssetLoader<GameObject> prefabLoader = new AssetLoader<GameObject>(GameObject.CreatePlaceholderAsset);
         public static readonly AssetLoader<GameObject> effectLoader = new AssetLoader<GameObject>(GameObject.CreatePlaceholderAsset);
 
-        private static Texture2D BlankTexture(string name)
+        internal static Texture2D BlankTexture(string name)
         {
             Texture2D texture = new Texture2D(1, 1);
             texture.name = name;

@@ -4,8 +4,8 @@ namespace Dalnoro.App.ThroneNew
 {
     public static class CrossThroneState
     {
-        public const int FightState = 1;
-        public const int WinState = 2;
-        public const int End = 3;
+        public const int FightState = 3;
+        public const int WinState = 4;
+        public const int End = 5;
     }
 }

@@ -34,6 +34,13 @@ namespace Dalnoro.App.UI
             }
         }
 
+        public bool isGray;
+
+        public void SetGray(bool gray)
+        {
+            isGray = gray;
+        }
+
         public void Clear()
         {
             AssetManager.iconLoader.CancelLoad(OnLoaded);

@@ -43,6 +43,13 @@ namespace Dalnoro.App.UI
         {
         }
 
+        public bool isGray;
+
+        public void SetGray(bool gray)
+        {
+            isGray = gray;
+        }
+
         public void SetSize(int width, int height)
         {
             this.width = width;

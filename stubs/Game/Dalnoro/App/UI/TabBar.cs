@@ -15,6 +15,15 @@ namespace Dalnoro.App.UI
             public bool isTween;
             public readonly List<GameObject> selectObjects = new List<GameObject>();
 
+            public TabButton()
+            {
+            }
+
+            public TabButton(GameObject target)
+            {
+                this.target = target;
+            }
+
             public void AddSelectObject(GameObject go)
             {
                 selectObjects.Add(go);
@@ -43,6 +52,16 @@ namespace Dalnoro.App.UI
         public MonoBehaviour SelectItem
         {
             get { return SelectTarget != null ? SelectTarget.GetComponent<MonoBehaviour>() : null; }
+        }
+
+        // The given tabs, in order.
+        public void Initialize(List<TabButton> tabs, int index = 0)
+        {
+            items = new List<TabButton>(tabs);
+            _hooked = false;
+            AddEvent();
+            _selectIndex = -1;
+            ChangeIndex(index);
         }
 
         // Tabs are the children whose names start with itemName.

@@ -51,6 +51,7 @@ namespace Dalnoro.App.UI
         private static readonly List<UIModuleProxy> s_Modules = new List<UIModuleProxy>();
         private static readonly Dictionary<string, List<Action<object>>> s_Listeners = new Dictionary<string, List<Action<object>>>();
         private static Dictionary<string, Type> s_PanelTypes;
+        private static int s_AssemblyCount;
         private static GameObject s_Root;
         private static Camera s_Camera;
         private static UICamera s_UICamera;
@@ -113,10 +114,12 @@ namespace Dalnoro.App.UI
         // hot-fix class of that name, else a client component of that name.
         private static Type FindViewType(string name)
         {
-            if (s_PanelTypes == null)
+            Assembly[] assemblies = AppDomain.CurrentDomain.GetAssemblies();
+            if (s_PanelTypes == null || s_AssemblyCount != assemblies.Length)
             {
+                s_AssemblyCount = assemblies.Length;
                 s_PanelTypes = new Dictionary<string, Type>();
-                foreach (Assembly asm in AppDomain.CurrentDomain.GetAssemblies())
+                foreach (Assembly asm in assemblies)
                 {
                     Type[] types;
                     try
@@ -129,8 +132,12 @@ namespace Dalnoro.App.UI
                     }
                     foreach (Type t in types)
                     {
+                        if (!typeof(IGameHotFixItemInterface).IsAssignableFrom(t))
+                        {
+                            continue;
+                        }
                         HotfixPanelAttribute attr = t.GetCustomAttribute<HotfixPanelAttribute>(false);
-                        if (attr != null && attr.ModuleName != null && typeof(IGameHotFixItemInterface).IsAssignableFrom(t))
+                        if (attr != null && attr.ModuleName != null)
                         {
                             s_PanelTypes[attr.ModuleName] = t;
                         }

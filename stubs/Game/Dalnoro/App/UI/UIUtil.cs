@@ -24,7 +24,7 @@ namespace Dalnoro.App.UI
             return null;
         }
 
-        public static BasePropertyDefinition UpdateIconShow(CommonIcon icon, long id, long type, long count = 0, bool isShowBetter = false, GameObject gameObject = null, TipsTriggerType tipsType = TipsTriggerType.Click, byte bgSize = 2, bool isTrigger = true, bool isAtive = true, TipsTriggerType tipsTriggerType = TipsTriggerType.Click)
+        public static BasePropertyDefinition UpdateIconShow(CommonIcon icon, long id, long type = 0, long count = 0, bool isShowBetter = false, GameObject gameObject = null, TipsTriggerType tipsType = TipsTriggerType.Click, byte bgSize = 2, bool isTrigger = true, bool isAtive = true, TipsTriggerType tipsTriggerType = TipsTriggerType.Click)
         {
             return UpdateIcon(icon, id, type, count, isShowBetter, isTrigger && isAtive, 0, gameObject, tipsType != TipsTriggerType.Click ? tipsType : tipsTriggerType);
         }

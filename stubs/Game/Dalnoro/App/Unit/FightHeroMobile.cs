@@ -7,8 +7,6 @@ namespace Dalnoro.App.Unit
     {
         public void SetXIndex(byte place)
         { }
-        public object buffHandler;
         public HeroInfo heroInfo;
-        public object transform;
     }
 }

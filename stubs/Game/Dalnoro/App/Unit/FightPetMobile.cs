@@ -12,6 +12,5 @@ namespace Dalnoro.App.Unit
         public float radius { get; set; }
         public uint unitId { get; set; }
         public PetInfo petInfo;
-        public object transform;
     }
 }

@@ -1,21 +1,26 @@
 // Stand-in for the client's FightUnitMobile: holds the fields the hot-fix reads.
 using System.Collections.Generic;
 using Dalnoro.App.Fight;
+using Spine.Unity;
 
 namespace Dalnoro.App.Unit
 {
     public class FightUnitMobile : FightBaseMobile
     {
         private UnitAnimatorHandler _animatorHandler;
+        private FightNameplate _nameplate;
         private List<FightOrderInfo> _rendererOrderList = new List<FightOrderInfo>();
         public int cellIndex;
         public object currentState;
-        public object gameObject;
         public long hp;
         public int maxHp;
         public byte skinId;
         public bool isMember;
         public void RefreshInit()
+        { }
+        public SkeletonAnimation animator;
+        public object buffHandler;
+        public void Hit(bool p0, object p1)
         { }
     }
 }

@@ -18,7 +18,7 @@ namespace Qingame.Utils.Pool
             return new T();
         }
 
-        public static void PutObject(object obj)
+        public static void PutObject<T>(T obj)
         {
             if (obj == null)
             {

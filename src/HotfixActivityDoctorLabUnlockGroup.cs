@@ -140,7 +140,7 @@ public class HotfixActivityDoctorLabUnlockGroup
             var doctorList = ActivityManager.GetActivityListByType("doctor", true);
             for (int i = 0; i < doctorList.Count; ++i)
             {
-                if (ActivityManager.IsShowActivity(doctorList[i]) == EnumActivityStatus.START_HAPPEN)
+                if (ActivityManager.IsShowActivity(doctorList[i]) == ActivityShowState.Show)
                 {
                     doctorInfo = doctorList[i];
                     break;
@@ -267,7 +267,7 @@ public class HotfixActivityDoctorLabUnlockGroup
     private static void OnClickBuyNormal(ActivityDoctorLabUnlockGroup group, GameObject go)
     {
         ActivityDoctorLabData _data = ClassPrivateTool.GetPrivateField(group, "_data") as ActivityDoctorLabData;
-        if (ActivityManager.GetActivityOpenState(_data.activityId) != EnumActivityOpenState.OPENING)
+        if (ActivityManager.GetActivityOpenState(_data.activityId) != ActivityOpenState.OPENING)
         {
             UIManager.ShowFloatTips(LangDefined.GetText("不在活动开启时间"));
             return;
@@ -304,7 +304,7 @@ public class HotfixActivityDoctorLabUnlockGroup
     private static void OnClickBuySuper(ActivityDoctorLabUnlockGroup group, GameObject go)
     {
         ActivityDoctorLabData _data = ClassPrivateTool.GetPrivateField(group, "_data") as ActivityDoctorLabData;
-        if (ActivityManager.GetActivityOpenState(_data.activityId) != EnumActivityOpenState.OPENING)
+        if (ActivityManager.GetActivityOpenState(_data.activityId) != ActivityOpenState.OPENING)
         {
             UIManager.ShowFloatTips(LangDefined.GetText("不在活动开启时间"));
             return;

@@ -19,5 +19,8 @@ namespace Dalnoro.Enum
         
 	    //增加货郎
         public const byte GoodShop = 5;
+
+        // A fight step's point type: TaixuMirageFightPanel shows the monster card for type 2.
+        public const byte FIGHTINFO = 2;
     }
 }

@@ -6,7 +6,6 @@ using Dalnoro.App.Property;
 using Dalnoro.Defined;
 using Dalnoro.UI;
 using Dalnoro.Module;
-using RequestRpc = Qingame.Sproto.RequestRpc;
 
 namespace Dalnoro.Hotfix
 {

@@ -9,7 +9,6 @@ using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Module;
-using Object = ClientSecurity.Object;
 
 namespace Dalnoro.Hotfix
 {

@@ -6,7 +6,6 @@ using Dalnoro.Defined;
 using Dalnoro.UI;
 using Dalnoro.Module;
 using Qingame.Sproto;
-using RequestRpc = Qingame.Sproto.RequestRpc;
 
 
 namespace Dalnoro.Hotfix

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using Dalnoro;
-using Debug = Dalnoro.Debug;
 using Dalnoro.Defined;
 using Qingame.Sproto;
 using Qingame.Utils;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Dalnoro.App.TimeDate;
 using wxb;
-using DateTimeExtend = global::DateTimeExtend;
 
 namespace Dalnoro.Hotfix
 {

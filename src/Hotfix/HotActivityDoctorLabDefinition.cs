@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using Dalnoro;
-using Debug = Dalnoro.Debug;
 using Dalnoro.Defined;
 using Qingame.Sproto;
 using Qingame.Utils;

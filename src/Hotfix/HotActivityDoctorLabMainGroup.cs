@@ -167,7 +167,7 @@ namespace Dalnoro.Hotfix
             var info = source.GetPrivateField("_activityInfo") as ActivityInfo;
             var label2 = source.GetPrivateField("_timeLabel") as UILabel;
 
-            if (info.GetActivityOpenState() != ActivityState.ON)
+            if (info.GetActivityOpenState() != ActivityOpenState.Activity)
             {
                 label2.text = TextColorUtil.GetRed(LangDefined.GetText("活动已结束"));
             }
@@ -263,7 +263,7 @@ namespace Dalnoro.Hotfix
                 selectIndex = 0;
             }
 
-            List<ActivityDoctorLabSymDefinition> symDefinition = activity.id.GetDoctorLabExtendDef();
+            List<ActivityDoctorLabSymDefinition> symDefinition = HotActivityExtendDefined.GetDoctorLabExtendDef(activity.id);
             
             // With one tier or none the tab bar stays hidden. Otherwise surplus tab items are
             // hidden and each remaining tab shows only when the player's VIP level reaches that
@@ -324,7 +324,7 @@ namespace Dalnoro.Hotfix
             
             // Stores the tier definition statically; CanBuy reads it and the loop below filters
             // child definitions by its group.
-            curSymDef = activity.id.GetDoctorLabExtendDef(selectIndex);
+            curSymDef = HotActivityExtendDefined.GetDoctorLabExtendDef(activity.id, selectIndex);
             data.SetPrivateProperty("def", curSymDef.def);
 
             // The data's def and meal parameter are switched to the selected tab before the rows

@@ -241,7 +241,7 @@ namespace Dalnoro.Hotfix
                     // Must use the same test as GetShopCustomNums and GetShopCustomIds.
                     // GetShopCustomAwardList lines the three results up by slot and by option
                     // position.
-                    if (reward.type == (byte)App.Enums.AwardType.Item)
+                    if (reward.type == (byte)AwardType.Item)
                     {
                         ItemDefinition item = ItemDefined.GetInstance().GetItemDefinition(reward.id);
                         if (!string.IsNullOrEmpty(item.customShop) && item.effectType == (byte)ItemEffectType.CUSTOM_AWARD)
@@ -275,7 +275,7 @@ namespace Dalnoro.Hotfix
                         txt += "|";
                     }
                     bool typeHadAdd = false;
-                    if (reward.type == (byte)App.Enums.AwardType.Item)
+                    if (reward.type == (byte)AwardType.Item)
                     {
                         ItemDefinition item = ItemDefined.GetInstance().GetItemDefinition(reward.id);
 
@@ -331,7 +331,7 @@ namespace Dalnoro.Hotfix
                     {
                         txt += "|";
                     }
-                    if (reward.type == (byte)App.Enums.AwardType.Item)
+                    if (reward.type == (byte)AwardType.Item)
                     {
                         ItemDefinition item = ItemDefined.GetInstance().GetItemDefinition(reward.id);
                         if (!string.IsNullOrEmpty(item.customShop) && item.effectType == (byte)ItemEffectType.CUSTOM_AWARD)
@@ -365,7 +365,7 @@ namespace Dalnoro.Hotfix
                         txt += "|";
                     }
                     bool typeHadAdd = false;
-                    if (reward.type == (byte)App.Enums.AwardType.Item)
+                    if (reward.type == (byte)AwardType.Item)
                     {
                         ItemDefinition item = ItemDefined.GetInstance().GetItemDefinition(reward.id);
 
@@ -419,7 +419,7 @@ namespace Dalnoro.Hotfix
                     {
                         txt += "|";
                     }
-                    if (reward.type == (byte)App.Enums.AwardType.Item)
+                    if (reward.type == (byte)AwardType.Item)
                     {
                         ItemDefinition item = ItemDefined.GetInstance().GetItemDefinition(reward.id);
                         if (!string.IsNullOrEmpty(item.customShop) && item.effectType == (byte)ItemEffectType.CUSTOM_AWARD)
@@ -453,7 +453,7 @@ namespace Dalnoro.Hotfix
                     {
                         txt += "|";
                     }
-                    if (reward.type == (byte)App.Enums.AwardType.Item)
+                    if (reward.type == (byte)AwardType.Item)
                     {
                         ItemDefinition item = ItemDefined.GetInstance().GetItemDefinition(reward.id);
 

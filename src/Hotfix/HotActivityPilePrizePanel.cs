@@ -88,7 +88,7 @@ namespace Dalnoro.Hotfix {
                     ActivityInfo exInfo = ActivityManager.GetActivityInfo(exIds[m]);
                     if(exInfo == null)
                         continue;
-                    if(ActivityManager.GetActivityOpenState(exInfo) != GameActivityState.Open)
+                    if(ActivityManager.GetActivityOpenState(exInfo) != ActivityOpenState.Activity)
                         continue;
                     if(exInfo.definition.type != "pilePrize")
                         continue;

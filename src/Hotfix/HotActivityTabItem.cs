@@ -35,7 +35,7 @@ namespace Dalnoro.Hotfix
                     {
                         // Seconds left until the end, not days; 86400 is one day, so 3600 seconds
                         // left passes and 90000 does not.
-                        var liftDay = (source.Info.endTime - TimeDate.TimeManager.GetServerLocalDateTime()).TotalSeconds;
+                        var liftDay = (source.Info.endTime - App.TimeDate.TimeManager.GetServerLocalDateTime()).TotalSeconds;
 
                         if (liftDay < 60 * 60 * 24)
                         {

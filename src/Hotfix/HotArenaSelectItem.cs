@@ -73,7 +73,7 @@ namespace Dalnoro.Hotfix
             var timeLabel = item.GetPrivateField("_timeLabel") as UILabel;
             // This delegate is bound to this item's RefreshTIme. It is called once straight away
             // so the label is filled before the first one-second tick.
-            var refreshTimeFunc = item.GetDelegate(typeof(Action), "RefreshTIme", item.GetType(), item) as Action;
+            var refreshTimeFunc = ClassPrivateTool.GetDelegate(typeof(Action), "RefreshTIme", item.GetType(), item) as Action;
 
             if (type == HotArenaSelectFlag.HeroPath)
             {

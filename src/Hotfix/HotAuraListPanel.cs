@@ -8,7 +8,6 @@ using Dalnoro.App.Util;
 using Dalnoro.App.Pet;
 using Dalnoro.App.DeadlyTrain;
 using Dalnoro.Enums;
-using Debug = Dalnoro.Debug.Debug;
 using Dalnoro.Module;
 using Dalnoro.Mount;
 

@@ -6,9 +6,7 @@ using wxb;
 using UnityEngine;
 using Dalnoro.Util;
 using Dalnoro.App.UI;
-using Debug = Dalnoro.Game.Debug;
 using Dalnoro.App.Pet;
-using Startup = Dalnoro.Util.HotfixStartup;
 using Dalnoro.Module;
 
 namespace Dalnoro.Hotfix

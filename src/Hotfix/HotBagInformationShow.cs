@@ -126,7 +126,7 @@ namespace Dalnoro.Hotfix
                     {
                         var id = Convert.ToUInt32(itemArray[i]);
                         var state = ActivityManager.GetActivityOpenState(id);
-                        if (state == ActOpenState.End)
+                        if (state == ActivityOpenState.Over)
                         {
                             return true;
                         }

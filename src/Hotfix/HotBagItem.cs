@@ -7,7 +7,6 @@ using Dalnoro.Mount;
 using Dalnoro.App;
 using Dalnoro.App.Quest;
 using Dalnoro.App.UI;
-using EventBus = Dalnoro.App.Quest.EventBus;
 using Dalnoro.Module;
 using UnityEngine;
 using wxb;

@@ -6,7 +6,6 @@ using Dalnoro.Enums;
 using Dalnoro.App;
 using Dalnoro.App.Quest;
 using Dalnoro.App.UI;
-using EventBus = Dalnoro.App.Quest.EventBus;
 using UnityEngine;
 using wxb;
 

@@ -15,7 +15,6 @@ using Dalnoro.App.UI;
 using Dalnoro.App.User;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Debug = Qingame.Utils.Debug;
 
 namespace Dalnoro.Hotfix
 {

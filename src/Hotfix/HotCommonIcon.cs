@@ -11,7 +11,6 @@ using Dalnoro.Util;
 using Dalnoro.App.Pet;
 using Dalnoro.App.Notify;
 using Dalnoro.Module;
-using Debug = Dalnoro.Game.Debug;
 using Dalnoro.App.UI;
 using Dalnoro.App.Faeries;
 

@@ -9,7 +9,6 @@ using Dalnoro.Util;
 using Dalnoro.App.Pet;
 using Dalnoro.App.Notify;
 using Dalnoro.Module;
-using Debug = Dalnoro.Game.Debug;
 using Dalnoro.App.UI;
 
 namespace Dalnoro.Hotfix

@@ -8,7 +8,6 @@ using Dalnoro.Utils;
 using Dalnoro.App.DailyChallenge;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
-using Debug = Dalnoro.Byte.Debug;
 using wxb;
 using Dalnoro.App.Duplicate;
 using System.Linq;
@@ -49,7 +48,7 @@ namespace Dalnoro.Hotfix
                     if (info.def != null)
                     {
                         bool hasLimit = false;
-                        AwardManager.GetAwardIsLimit(info.def, out hasLimit);
+                        AwardManager.GetAwardIsLimit(info.def, ref hasLimit);
                         if (hasLimit)
                         {
                             // The remaining purchases are the limit minus the times used. For

@@ -18,7 +18,6 @@ using Dalnoro.Enums;
 using Dalnoro.Module;
 using Dalnoro.Utils;
 using wxb;
-using Debug = Dalnoro.Byte.Debug;
 
 namespace Dalnoro.Hotfix
 {

@@ -11,7 +11,6 @@ using Dalnoro.App.Pet;
 using Dalnoro.App.DeadlyTrain;
 using Dalnoro.Mount;
 using Dalnoro.Module;
-using Text = Dalnoro.Enums.Sproto.Text;
 
 
 namespace Dalnoro.Hotfix

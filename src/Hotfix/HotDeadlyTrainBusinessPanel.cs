@@ -10,7 +10,6 @@ using Dalnoro.App.Notify;
 using Dalnoro.App.DeadlyTrain;
 using Dalnoro.Mount;
 using Dalnoro.Module;
-using Text = Dalnoro.Enums.Sproto.Text;
 using DeadlyTrainDefinition = Dalnoro.Defined.DeadlyTrainDefinition;
 
 namespace Dalnoro.Hotfix

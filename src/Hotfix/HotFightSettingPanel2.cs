@@ -54,7 +54,7 @@ namespace Dalnoro.Hotfix
         }
 
         [wxb.ReplaceFunction]
-        static List<Property.HeroInfo> GetFightHeroList(FightSettingPanel2 source, FightParam p)
+        static List<App.Property.HeroInfo> GetFightHeroList(FightSettingPanel2 source, FightParam p)
         {
             if (p.fightWayType == FightConst.SNOW_ZONE_LUOSHA)
             {
@@ -129,7 +129,7 @@ namespace Dalnoro.Hotfix
         }
 
         [wxb.ReplaceFunction]
-        static void HeroSet(FightSettingPanel2 source, List<Property.HeroInfo> list, FightParam p)
+        static void HeroSet(FightSettingPanel2 source, List<App.Property.HeroInfo> list, FightParam p)
         {
             __Hotfix_HeroSet.Invoke(source, list, p);
             if (p.fightWayType == Dalnoro.App.Fight.FightConst.ActivityTimeLimitBoss)
@@ -149,7 +149,7 @@ namespace Dalnoro.Hotfix
         }
 
         [wxb.ReplaceFunction]
-        static void HeroSort(FightSettingPanel2 source, List<Property.HeroInfo> list, FightParam p)
+        static void HeroSort(FightSettingPanel2 source, List<App.Property.HeroInfo> list, FightParam p)
         {
             if (p.fightWayType == FightConst.FairArena_Week || p.fightWayType == FightConst.FairArena)
             {

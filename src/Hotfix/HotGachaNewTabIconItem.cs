@@ -55,7 +55,7 @@ namespace Dalnoro.Hotfix
 			{
 				for(int i = 0;i < idList.Length;i++)
 				{
-					byte state = ActivityManager.GetActivityOpenState(idList[i]);
+					byte state = (byte)ActivityManager.GetActivityOpenState(idList[i]);
 
 					if(state == (byte)ActivityOpenState.Opening)
 					{

@@ -133,7 +133,7 @@ namespace Dalnoro.Hotfix
             if (go != null)
             {
                 ActivityInfo activityInfo = ActivityManager.GetActivityInfoByteTypeAndSubType("shop", "geneShop", true);
-                if (activityInfo != null && ActivityManager.IsShowActivity(activityInfo) == ActivityState.Release)
+                if (activityInfo != null && ActivityManager.IsShowActivity(activityInfo) == ActivityShowState.Show)
                 {
                     go.gameObject.SetActive(true);
                     if (activityInfo.definition != null && activityInfo.definition.titleItemId != null && activityInfo.definition.titleItemId.Length > 0)

@@ -4,7 +4,6 @@ using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Module;
 using Dalnoro.UI;
-using UIWidget = Dalnoro.UI.UIWidget;
 using Dalnoro.App.Award;
 using wxb;
 

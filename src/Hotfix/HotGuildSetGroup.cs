@@ -10,6 +10,7 @@ using Dalnoro.Enums;
 using Dalnoro.Module;
 using wxb;
 using Dalnoro.App;
+using Dalnoro.Utils;
 
 namespace Dalnoro.Hotfix
 {

@@ -309,7 +309,7 @@ namespace Dalnoro.Hotfix
                                 UIManager.ShowFloatTips(LangDefined.GetText("物品不存在!"));
                                 return;
                             }
-                            int _cost = ItemManager.GetItemCount(cost.id);
+                            int _cost = (int)ItemManager.GetItemCount(cost.id);
                             // The count is widened to long before comparing with cost.count. With
                             // count 50 and cost 100, the tip shows the cost and the item name, and
                             // no request is sent.

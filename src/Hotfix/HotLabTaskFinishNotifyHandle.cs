@@ -1,4 +1,3 @@
-using LabItemInfo = global::LabItemInfo;
 using Dalnoro.App.Lab;
 using Dalnoro.App.Notify;
 using Dalnoro.App.UI;

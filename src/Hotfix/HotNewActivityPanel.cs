@@ -65,7 +65,7 @@ namespace Dalnoro.Hotfix
         }
 
         [ReplaceFunction]
-        protected static void Awake(SevenGroup source)
+        protected static void Awake(GrowGroup source)
         {
             source.ReplaceOldFunction();
 

@@ -53,7 +53,7 @@ namespace Dalnoro.Hotfix
                             break;
                         }
 
-                        if (ActivityManager.GetActivityOpenState(info) == DateLib.State.Open)
+                        if (ActivityManager.GetActivityOpenState(info) == ActivityOpenState.Open)
                         {
                             if (isShowAlert)
                             {

@@ -130,13 +130,13 @@ namespace Dalnoro.Hotfix
                 info.get = new AwardInfoDefinition();
                 info.get.id = itemId;
                 info.get.count = 1;
-                info.get.type = (ushort)AwardType.Item;
+                info.get.type = (byte)AwardType.Item;
 
                 info.title = LangDefined.GetText("购买次数");
                 if (info.def != null)
                 {
                     bool isLimit = false;
-                    int limit = AwardManager.GetAwardIsLimit(info.def, out isLimit);
+                    int limit = AwardManager.GetAwardIsLimit(info.def, ref isLimit);
                     // The remaining purchase limit is set only when the award is limited; the
                     // dialog opens only when the award has a definition.
                     if (isLimit)

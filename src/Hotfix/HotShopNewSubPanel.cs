@@ -40,7 +40,7 @@ namespace Dalnoro.Hotfix {
 				UILabel label = labelTrans.GetComponent<UILabel>();
 				if (label != null)
 				{
-					if (shopType == HotfixShopType.OtherWorld)
+					if ((byte)shopType == HotfixShopType.OtherWorld)
 					{
 						label.text = LangDefined.GetText("商店关闭：");
 					}
@@ -54,7 +54,7 @@ namespace Dalnoro.Hotfix {
 			labelTrans = panel.transform.Find("RefreshContainer/TipsLabel");
 			if (labelTrans != null)
 			{
-				if (shopType == HotfixShopType.OtherWorld)
+				if ((byte)shopType == HotfixShopType.OtherWorld)
 				{
 					labelTrans.gameObject.SetActive(true);
 					labelTrans.GetComponent<UILabel>().text = LangDefined.GetText("商店关闭后货币会转化为铜币");

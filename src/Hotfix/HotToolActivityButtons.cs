@@ -1155,7 +1155,7 @@ namespace Dalnoro.Hotfix
                     // Panels open only while the activity is in the start state. Once it has
                     // ended, a float tip is shown instead. When the definition has no panelName,
                     // nothing happens.
-                    if (ActivityManager.GetActivityOpenState(info.activityInfo) == TransientState.start)
+                    if (ActivityManager.GetActivityOpenState(info.activityInfo) == ActivityOpenState.Activity)
                     {
                         if (string.IsNullOrEmpty(info.activityInfo.definition.panelName) == false)
                         {
@@ -1172,7 +1172,7 @@ namespace Dalnoro.Hotfix
             {
                 if (info.activityInfo != null)
                 {
-                    if (ActivityManager.GetActivityOpenState(info.activityInfo) == TransientState.start)
+                    if (ActivityManager.GetActivityOpenState(info.activityInfo) == ActivityOpenState.Activity)
                     {
                         if (string.IsNullOrEmpty(info.activityInfo.definition.panelName) == false)
                         {
@@ -1241,7 +1241,7 @@ namespace Dalnoro.Hotfix
                 for (int i = 0; i < ActivityManager.list.Count; i++)
                 {
                     ActivityInfo _info = ActivityManager.list[i];
-                    if (_info.definition != null && ActivityManager.GetActivityOpenState(_info) == TransientState.start && arr.Contains((byte)_info.definition.centerFlag) && HotActivityManager.HotfixNotNarrowActivityOpenRange(_info.definition) == TransientState.start)
+                    if (_info.definition != null && ActivityManager.GetActivityOpenState(_info) == ActivityOpenState.Activity && arr.Contains((byte)_info.definition.centerFlag) && HotActivityManager.HotfixNotNarrowActivityOpenRange(_info.definition) == TransientState.start)
                         activitys.Add(_info);
                 }
                 if (activitys.Count > 0)

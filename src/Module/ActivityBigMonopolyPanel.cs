@@ -834,7 +834,7 @@ namespace Dalnoro.Module
 		{
 			if (base.activityInfo != null && _monoInfo != null)
 			{
-				if (ActivityManager.GetActivityOpenState(base.activityInfo) != OpenActivityState.InDate)
+				if (ActivityManager.GetActivityOpenState(base.activityInfo) != ActivityOpenState.Activity)
 				{
 					if (isClick)
 					{

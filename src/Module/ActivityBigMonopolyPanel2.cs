@@ -666,7 +666,7 @@ namespace Dalnoro.Module
 			{
 				return;
 			}
-			if (ActivityManager.GetActivityOpenState(this.activityInfo) != OpenState.Open)
+			if (ActivityManager.GetActivityOpenState(this.activityInfo) != ActivityOpenState.Activity)
 			{
 				UIManager.ShowFloatTips(LangDefined.GetText("活动已结束"));
 				return;

@@ -9,7 +9,7 @@ namespace Dalnoro.Module
 {
     public class ActivityCapsuleToyPanel2 : ActivityCapsuleToyPanel
     {
-        public override void Init(Activity.ActivityInfo info)
+        public override void Init(App.Activity.ActivityInfo info)
         {
             // Set before base.Init, which passes fixedId to the score button.
             fixedId = 50158;
@@ -42,7 +42,7 @@ namespace Dalnoro.Module
                         int minlen = Math.Min(list.Count, relids.Length);
                         for (int i = 0; i < minlen; i++)
                         {
-                            Activity.ActivityInfo exchangeActivityInfo = Activity.ActivityManager.GetActivityInfo(relids[i]);
+                            App.Activity.ActivityInfo exchangeActivityInfo = App.Activity.ActivityManager.GetActivityInfo(relids[i]);
                             // The add button opens an exchange shop only for a related activity of
                             // type "shop" that has at least one child.
                             if (exchangeActivityInfo != null && exchangeActivityInfo.definition.type == "shop" && exchangeActivityInfo.definition.childList != null && exchangeActivityInfo.definition.childList.Count > 0)

@@ -48,7 +48,7 @@ namespace Dalnoro.Module
                     for (int i = 0; i < list.Count; i++)
                     {
                         // Only activities the client is allowed to show become tabs.
-                        if (ActivityManager.IsShowActivity(list[i])==ActivityShowType.OpenCanShowByClient)
+                        if (ActivityManager.IsShowActivity(list[i])==ActivityShowState.Show)
                         {
                             _list.Add(list[i]);
                         }

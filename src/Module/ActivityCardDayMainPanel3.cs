@@ -52,7 +52,7 @@ namespace Dalnoro.Module
                 {
                     for (int i = 0; i < list.Count; i++)
                     {
-                        if (ActivityManager.IsShowActivity(list[i]) == EnumActivityState.ACTIVITY_STEP)
+                        if (ActivityManager.IsShowActivity(list[i]) == Enums.ActivityShowState.Show)
                         {
                             _list.Add(list[i]);
                         }

@@ -61,7 +61,7 @@ namespace Dalnoro.Module
             long step = 0;
             long max = 0;
             var handler = ActivityManager.activityPilePrizeHandler;
-            handler.GetActivityStep(Info.pInfo, out step, out max);
+            handler.GetActivityStep(Info.pInfo, ref step, ref max);
             _setpLabel.text = step.ToString() + "/" + max.ToString();
             // Float division; for example step 3 and max 4 gives 0.75. A max of zero gives an
             // infinite or NaN value.

@@ -422,7 +422,7 @@ namespace Dalnoro.Module
             ActivityShopDefinition info = activityInfo.relationInfo.definition.childList[0] as ActivityShopDefinition;
             if (!ActivityManager.IsGetAwardOver(info))
             {
-                if (ActivityManager.GetActivityOpenState(activityInfo.relationInfo) == ActivityOpenTimeState.Start)
+                if (ActivityManager.GetActivityOpenState(activityInfo.relationInfo) == ActivityOpenState.Activity)
                 {
                     ActivityManager.ReqGetActivityAward(activityInfo.relationInfo.id, info.subId);
                 }

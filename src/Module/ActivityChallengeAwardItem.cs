@@ -93,7 +93,7 @@ namespace Dalnoro.Module
         {
             if (info != null)
             {
-                QuestDefinition def = info.def.def;
+                ActivityPilePrizeDefinition def = info.def.def;
                 List<AwardInfoDefinition> awards = def.getList.list;
                 int index = 0;
                 int count = Math.Min(awards.Count, ShowNum);

@@ -85,7 +85,7 @@ namespace Dalnoro.Module
                 ActivityCrazyGachaSubInfo subInfo = gachaInfo.GetSubInfo(def.subId);
                 // A sub-offer is listed if the player has already used it, or if it is currently
                 // open; used offers stay visible after they close.
-                if(subInfo.times >0 || HotfixActivityManager.activityCrazyGachaHandler.NotNarrowActivityOpenRange(activityInfo,def) == ActivityOpenState.Opening)
+                if(subInfo.times >0 || HotfixActivityManager.activityCrazyGachaHandler.NotNarrowActivityOpenRange(activityInfo,def) == ActivityShowState.Show)
                 {
                     GetItem(index).Init( subInfo,def);
                     index++;

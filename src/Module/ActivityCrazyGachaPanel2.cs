@@ -167,8 +167,8 @@ namespace Dalnoro.Module
                 ActivityCrazyGachaDefinition childDef = activityInfo.definition.childList[i] as ActivityCrazyGachaDefinition;
                 ActivityCrazyGachaSubInfo subInfo = info.GetSubInfo(childDef.subId);
                 // A sub-event gets a tab if the player has already drawn in it, or if the time
-                // check returns BeforeStart; otherwise it is skipped.
-                if (subInfo.times>0 || HotfixActivityManager.activityCrazyGachaHandler.NotNarrowActivityOpenRange(activityInfo, childDef)== ActivityTimeType.BeforeStart)
+                // check shows it; otherwise it is skipped.
+                if (subInfo.times>0 || HotfixActivityManager.activityCrazyGachaHandler.NotNarrowActivityOpenRange(activityInfo, childDef)== Enums.ActivityShowState.Show)
                 {
                     // Tabs are packed by index, so a skipped sub-event leaves no gap. Tabs left
                     // over from an earlier, longer list are hidden after the loop.
@@ -540,8 +540,8 @@ namespace Dalnoro.Module
             }
             // The client checks the open state and draw limit before sending the request; the
             // reply arrives through OnGachaBack.
-            ActivityState state = ActivityManager.GetActivityOpenState(activityInfo.id);
-            if (state != ActivityState.Opening)
+            ActivityOpenState state = ActivityManager.GetActivityOpenState(activityInfo.id);
+            if (state != ActivityOpenState.Activity)
             {
                 UIManager.ShowFloatTips(LangDefined.GetText("活动已结束"), 1);
                 return;

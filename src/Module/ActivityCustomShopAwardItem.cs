@@ -151,7 +151,7 @@ namespace Dalnoro.Module
         {
             isCustom = false;
             _itemId = reward.id;
-            UIUtil.UpdateIcon(_awardIcon, reward.id, reward.type, reward.count, true, bg: 0, iconClickObj: null);
+            UIUtil.UpdateIcon(_awardIcon, reward.id, reward.type, reward.count, true, depth: 0, gameObject: null);
             TipsManager.UnRegister(_awardIcon.gameObject);
             var temp = reward;
              _awardIcon.isTrigger = true;

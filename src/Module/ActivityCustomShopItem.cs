@@ -268,7 +268,7 @@ namespace Dalnoro.Module
             }
 
             var openState = ActivityManager.GetActivityOpenState(Info.activityInfo);
-            if (openState != (byte) OpenState.Open)
+            if (openState != ActivityOpenState.Activity)
             {
                 UIManager.ShowFloatTips(LangDefined.GetText("活动已结束"));
                 return;

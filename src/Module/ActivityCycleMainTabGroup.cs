@@ -20,7 +20,7 @@ namespace Dalnoro.Module
                 for(int i = 0; i < _currentCycleInfo.definition.relationIds.Length; i++)
                 {
                     ActivityInfo info = ActivityManager.GetActivityInfo(_currentCycleInfo.definition.relationIds[i]);
-                    if (info != null && ActivityManager.GetActivityOpenState(info) == ActivityOpenState.OPEN && ActivityManager.IsShowActivity(info) == ActivityOpenState.OPEN)
+                    if (info != null && ActivityManager.GetActivityOpenState(info) == ActivityOpenState.Activity && ActivityManager.IsShowActivity(info) == ActivityShowState.Show)
                     {
                         _list.Add(info);
                     }

@@ -301,7 +301,7 @@ namespace Dalnoro.Module
 
             // The reward window opens in both skip and non-skip modes. The bar animation only
             // starts after the window closes.
-            PropertyManager.ShowItemList("", State.ItemOpenFromType.EVENT);
+            PropertyManager.ShowItemList("", 1);
 
             // Unsubscribing before subscribing keeps exactly one handler across repeated runs.
             UIManager.OnModuleHide -= OnItemGetWindowHide;

@@ -74,7 +74,7 @@ namespace Dalnoro.Module
             if (icon == null)
             {
                 icon = GameObjectPoolManager.iconCache.AddOrGetComponent(iconRoot, icon);
-                UIUtil.UpdateIcon(icon,(ulong)def.id,def.type,def.count,true,true,0, null, Enums.TipsTriggerType.ClickShow);
+                UIUtil.UpdateIcon(icon,def.id,def.type,def.count,true,true,0, null, Enums.TipsTriggerType.ClickShow);
             }
             icon.isSelect = selcet;
         }

@@ -165,7 +165,7 @@ namespace Dalnoro.Module
                     icon = GameObjectPoolManager.iconCache.AddOrGetComponent(iconRoot, icon);
                 }
                 AwardInfoDefinition awardInfo = Info.def.awards[selectIndex];
-                UIUtil.UpdateIcon(icon, (ulong)awardInfo.id, awardInfo.type, awardInfo.count, true, true, 0, icon.gameObject , Enums.TipsTriggerType.ClickShow);
+                UIUtil.UpdateIcon(icon, awardInfo.id, awardInfo.type, awardInfo.count, true, true, 0, icon.gameObject , Enums.TipsTriggerType.ClickShow);
                 var curData = App.Activity.HotfixActivityManager.activityDragonPrizeHandler.GetData(Info.def.id);
                 // The remaining count is shown only when the handler reports a limit; otherwise
                 // the label is blank. For example, with 1 left out of a limit of 3, it reads

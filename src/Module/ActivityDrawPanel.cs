@@ -218,8 +218,8 @@ namespace Dalnoro.Module
                 var info = this._def.costom.list[this._drawInfo.selectIndex - 1];
                 UIUtil.UpdateIcon(
                     this._customIcon, info.id, info.type, info.count
-                    , true, true, customDepth: 0, clickLogFunc: null, tipsType: TipsTriggerType.Material
-                    , sourceType: 2
+                    , true, true, depth: 0, gameObject: null, tipsType: TipsTriggerType.Material
+                    , iconTipsType: 2
                 );
             }
         }
@@ -478,7 +478,7 @@ namespace Dalnoro.Module
 
         private void OnSelectBack(int obj)
         {
-            if(ActivityManager.GetActivityOpenState(activityInfo) != TimeType.InTime)
+            if(ActivityManager.GetActivityOpenState(activityInfo) != ActivityOpenState.Activity)
             {
                 UIManager.ShowFloatTips(LangDefined.GetText("活动已过期"), 1);
                 return;

@@ -1,10 +1,10 @@
- using System.Collections.Generic;using System;using UnityEngine;using UnityEngine.EventSystems;using ActivityCapsuleToy;
- using Duels;using System.Linq;using Qingame;using Qingame.proto;using Qingame.Utils;using Qingame.Components;using JetBrains.Annotations;using Dalnoro.FrontEnd;using Dalnoro.Utils;
- using Dalnoro.Zero;using Game.Attributes;using Game.UIM;using WarpHarp;using Dalnoro.App.Activity;using Dalnoro.Enums;using Dalnoro.Defined;using Dalnoro.Defined.Define;using Dalnoro.App.Utils;using Dalnoro.App.Pet;
- using Dalnoro.App.UI;using Dalnoro.App.Graph;using Dalnoro.Mount;using Dalnoro.App.Egg;using Dalnoro.App.User;using Anypet;using UnityEngine.Rendering;using Dalnoro.Utils.Pool;using Dalnoro.App.Task;using Hero.Drawer;
- using Dalnoro.App.Chat;using Dalnoro.App.NGUI;using Platform.Pay;using hw.Hotfix;using hw;using Dalnoro.App.Arena;using Dalnoro.Enums.Save;using Dalnoro.TimeSchedule;using hot;
- using Dalnoro.App.Markot;using Dalnoro.App.Backpack;using Dalnoro.Enums.Backpack;using Dalnoro.App.Role;using Dalnoro.App.Summon;using Dalnoro.App.Battle;using Dalnoro.App;using Dalnoro.App.Drawer;using Dalnoro.Aurora;using game.runtime;
- using Dalnoro.Config;using Dalnoro.Statistics;using Dalnoro.Animating;using Dalnoro.App.Equip;using Dalnoro.App.Cache;using Dalnoro.App.Enums;using Dalnoro.App.Property;using Dalnoro.App.Math;
+ using System.Collections.Generic;using System;using UnityEngine;
+ using System.Linq;using Qingame;using Qingame.Utils;using JetBrains.Annotations;using Dalnoro.Utils;
+ using Dalnoro.App.Activity;using Dalnoro.Enums;using Dalnoro.Defined;using Dalnoro.App.Utils;using Dalnoro.App.Pet;
+ using Dalnoro.App.UI;using Dalnoro.Mount;using Dalnoro.App.User;using UnityEngine.Rendering;
+ using Dalnoro.App.Chat;using Dalnoro.App.Arena;using hot;
+ using Dalnoro.App;
+ using Dalnoro.App.Cache;using Dalnoro.App.Property;
 
  using Dalnoro.Hotfix;
  using Dalnoro.UI;using Dalnoro.App.Loader;

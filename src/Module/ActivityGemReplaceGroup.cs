@@ -580,7 +580,7 @@ namespace Dalnoro.Module
         {
             // Checks are ordered: activity open, wished gem, material count, then item cost, and
             // the first failure shows its tip.
-            if (ActivityManager.GetActivityOpenState(_info) == (byte)ActivityOpenState.UNDERWAY)
+            if (ActivityManager.GetActivityOpenState(_info) == ActivityOpenState.Activity)
             {
                 ActivityGemReplaceSubInfo subInfo =
                     HotfixActivityManager.activityGemReplaceHandler.GetInfoByIdAndSubId(_def.id, _def.subId);

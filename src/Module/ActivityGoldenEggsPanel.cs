@@ -249,7 +249,7 @@ namespace Dalnoro.Module
             }
             else if (_goldenEggsInfo.finalSubId == 0)
             {
-                if (ActivityManager.GetActivityOpenState(activityInfo) == eActivityOpenState.Open)
+                if (ActivityManager.GetActivityOpenState(activityInfo) == ActivityOpenState.Activity)
                 {
                     ActivityManager.ReqJoinActivity(activityInfo.id, 0, (int)MSG.ActivityGoldenEggs.Req.StateReqType.Creator, null, false, null);
                 }
@@ -275,7 +275,7 @@ namespace Dalnoro.Module
 
         void OnBuyCallBack(int num, AwardExchangeInfo arg2, object arg3)
         {
-            if (ActivityManager.GetActivityOpenState(activityInfo) == eActivityOpenState.Open)
+            if (ActivityManager.GetActivityOpenState(activityInfo) == ActivityOpenState.Activity)
             {
                 if (num > 0)
                     ActivityManager.ReqJoinActivity(activityInfo.id, 0, (int)MSG.ActivityGoldenEggs.Req.StateReqType.Buy, num, true, null);
@@ -805,7 +805,7 @@ namespace Dalnoro.Module
 
         void OnFindClick(GameObject go)
         {
-            if (ActivityManager.GetActivityOpenState(activityInfo) == eActivityOpenState.Open)
+            if (ActivityManager.GetActivityOpenState(activityInfo) == ActivityOpenState.Activity)
             {
                 if (_goldenEggsInfo.isGetOver)
                 {
@@ -845,7 +845,7 @@ namespace Dalnoro.Module
                 return;
             }
 
-            if (ActivityManager.GetActivityOpenState(activityInfo) == eActivityOpenState.Open)
+            if (ActivityManager.GetActivityOpenState(activityInfo) == ActivityOpenState.Activity)
             {
                 if (CostManager.VerifyBlueDiamond(_refreshDiamond))
                 {

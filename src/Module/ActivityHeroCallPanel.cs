@@ -567,7 +567,7 @@ namespace Dalnoro.Module
                 return;
             }
 
-            if (App.Activity.ActivityManager.GetActivityOpenState(activityInfo.id) != ActivityState.In)
+            if (App.Activity.ActivityManager.GetActivityOpenState(activityInfo.id) != App.Activity.ActivityOpenState.Activity)
             {
                 UIManager.ShowFloatTips(Defined.LangDefined.GetText("活动已过期"));
                 return;
@@ -597,7 +597,7 @@ namespace Dalnoro.Module
                 return;
             }
 
-            if (App.Activity.ActivityManager.GetActivityOpenState(activityInfo.id) != ActivityState.In)
+            if (App.Activity.ActivityManager.GetActivityOpenState(activityInfo.id) != App.Activity.ActivityOpenState.Activity)
             {
                 UIManager.ShowFloatTips(Defined.LangDefined.GetText("活动已过期"));
                 return;

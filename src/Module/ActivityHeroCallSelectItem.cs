@@ -82,7 +82,7 @@ namespace Dalnoro.Module
                 // Passes the current _icon, so an icon already held by this cell can be reused
                 // instead of taking another.
                 _icon = GameObjectPoolManager.iconCache.AddOrGetComponent(gameObject.transform.Find("Icon").gameObject,_icon);
-                BasePropertyDefinition aDef = UIUtil.UpdateIcon(_icon, _def.awardDef.id, (EBean.Type)_def.awardDef.type, (long)_def.awardDef.count, true, true, tipsTriggerType: TipsTriggerType.LongPress);
+                BasePropertyDefinition aDef = UIUtil.UpdateIcon(_icon, _def.awardDef.id, _def.awardDef.type, (long)_def.awardDef.count, true, true, tipsType: TipsTriggerType.LongPress);
                 if (aDef != null)
                 {
                     _icon.nameLabel = aDef.name;

@@ -117,7 +117,7 @@ namespace Dalnoro.Module
             }
             // Checked at confirm time, not only when opened, because the activity can close while
             // the panel is showing.
-            if (ActivityManager.GetActivityOpenState(_selectHeroInfo.activityInfo) != OPEN_STATE.OPEN)
+            if (ActivityManager.GetActivityOpenState(_selectHeroInfo.activityInfo) != ActivityOpenState.Activity)
             {
                 UIManager.ShowFloatTips(LangDefined.GetText("活动已过期"));
                 return;

@@ -127,7 +127,7 @@ namespace Dalnoro.Module
 			{
 				// Once _flag is set, the label keeps updating from the last activity even after it
 				// closes.
-				if(_flag || ActivityManager.GetActivityOpenState(_activityInfo) == OPEN_STATE.OPEN)
+				if(_flag || ActivityManager.GetActivityOpenState(_activityInfo) == ActivityOpenState.Activity)
                 {
 					ActivityManager.GetActivityTimeDes(out string timeDes, _activityInfo);
 					_timeLabel.text = timeDes;
@@ -161,7 +161,7 @@ namespace Dalnoro.Module
 			for (int i = 0; i < _list.Count; i++)
 			{
 				ActivityHeroModelData data = _list[i];
-				if (ActivityManager.GetActivityOpenState(data.activityInfo) == OPEN_STATE.OPEN)
+				if (ActivityManager.GetActivityOpenState(data.activityInfo) == ActivityOpenState.Activity)
 				{
 					if (activityInfo == null)
 					{

@@ -123,7 +123,7 @@ namespace Dalnoro.Module
                 return;
             }
 
-            if (ActivityManager.GetActivityOpenState(_info) != ActivityManager.ActivityOpenState.Open)
+            if (ActivityManager.GetActivityOpenState(_info) != ActivityOpenState.Activity)
             {
                 return;
             }

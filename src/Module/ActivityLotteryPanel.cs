@@ -561,7 +561,7 @@ namespace Dalnoro.Module
         {
             DateTime curDateTime = TimeManager.GetServerLocalDateTime();
             _lastTime = curDateTime;
-            if (_activityInfo != null && ActivityManager.GetActivityOpenState(_activityInfo) == ActivityState.Play)
+            if (_activityInfo != null && ActivityManager.GetActivityOpenState(_activityInfo) == ActivityOpenState.Activity)
             {
                 ActivityManager.ReqPublicInfo(_activityInfo.id);
             }
@@ -646,7 +646,7 @@ namespace Dalnoro.Module
                 return;
             }
 
-            if (ActivityManager.GetActivityOpenState(_activityInfo) != ActivityState.Play)
+            if (ActivityManager.GetActivityOpenState(_activityInfo) != ActivityOpenState.Activity)
             {
                 UIManager.ShowFloatTips(LangDefined.GetText("活动已结束"), 1);
                 return;

@@ -172,7 +172,7 @@ namespace Dalnoro.Module
             {
                 return;
             }
-            if (ActivityManager.GetActivityOpenState(_activityInfo) != ActivityOpenType.Open)
+            if (ActivityManager.GetActivityOpenState(_activityInfo) != ActivityOpenState.Activity)
             {
                 UIManager.ShowFloatTips(LangDefined.GetText("活动已结束"));
                 return;

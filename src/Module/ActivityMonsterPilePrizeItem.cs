@@ -165,7 +165,7 @@ namespace Dalnoro.Module
             _desLabel.text = Info.activityDef.des;
             long _value1 = 0;
             long _value2 = 0;
-            ActivityManager.activityPilePrizeHandler.GetActivityStep(Info.pInfo, out _value1, out _value2);
+            ActivityManager.activityPilePrizeHandler.GetActivityStep(Info.pInfo, ref _value1, ref _value2);
             _setpLabel.text = TextUtil.ShowGetNum(_value1) + "/" + TextUtil.ShowGetNum(_value2);
             // Non-round tasks with a count limit above one append claimed/limit, e.g. (奖励:1/3).
             if (Info.activityDef.isRound == false)
@@ -306,7 +306,7 @@ namespace Dalnoro.Module
             // is the claim request sent.
             bool isGet = IsGetAward();
 
-            if (ActivityManager.GetActivityOpenState(Info.activityInfo) != EStatus.Open)
+            if (ActivityManager.GetActivityOpenState(Info.activityInfo) != ActivityOpenState.Activity)
             {
                 UIManager.ShowFloatTips(LangDefined.GetText("活动不在开启时间"), 1);
                 return;

@@ -89,7 +89,7 @@ namespace Dalnoro.Module
             _isTask = false;
             // Prefers a "doctor" activity currently set to display; otherwise falls back to the
             // lookup by type, and the code after this assumes one is found.
-            _activityInfo = ActivityManager.GetActivityListByType("doctor", true).Find(x => ActivityManager.IsShowActivity(x) == UiControlState.Display);
+            _activityInfo = ActivityManager.GetActivityListByType("doctor", true).Find(x => ActivityManager.IsShowActivity(x) == ActivityShowState.Show);
             if (_activityInfo == null)
             {
                 _activityInfo = ActivityManager.GetActivityInfoByteType("doctor", true);
@@ -346,7 +346,7 @@ namespace Dalnoro.Module
         /// </summary>
         private void OnGetActivityListInfo()
         {
-            var act = ActivityManager.GetActivityListByType("doctor", true).Find(x => ActivityManager.IsShowActivity(x) == UiControlState.Display);
+            var act = ActivityManager.GetActivityListByType("doctor", true).Find(x => ActivityManager.IsShowActivity(x) == ActivityShowState.Show);
             if (act != null)
             {
                 _activityData = ActivityManager.activityDoctorLabHandler.GetDoctorLabData(act.id);

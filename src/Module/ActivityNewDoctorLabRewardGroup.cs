@@ -310,7 +310,7 @@ namespace Dalnoro.Module
         /// </summary>
         private void OnRewardClick(GameObject go)
         {
-            if (ActivityManager.GetActivityOpenState(_activityInfo) != ActivityStateDefinition.OPEN)
+            if (ActivityManager.GetActivityOpenState(_activityInfo) != ActivityOpenState.Activity)
             {
                 UIManager.ShowFloatTips(LangDefined.GetText("活动未开启"), 1f);
                 return;

@@ -168,7 +168,7 @@ namespace Dalnoro.Module
         private void OnRewardClick(GameObject go)
         {
             // Nothing is requested outside the open window, even if tasks still show as claimable.
-            if (ActivityManager.GetActivityOpenState(_curActivityTask) != ACTIVITY_STATE.STATE_OPEN)
+            if (ActivityManager.GetActivityOpenState(_curActivityTask) != ActivityOpenState.Activity)
             {
                 UIManager.ShowFloatTips(LangDefined.GetText("活动已结束"), 1f);
                 return;

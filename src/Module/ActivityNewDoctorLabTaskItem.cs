@@ -152,7 +152,7 @@ namespace Dalnoro.Module
             {
                 return;
             }
-            if (ActivityManager.GetActivityOpenState(_itemInfo.activityInfo) != ACTIVITY_STATE.STATE_OPEN)
+            if (ActivityManager.GetActivityOpenState(_itemInfo.activityInfo) != ActivityOpenState.Activity)
             {
                 UIManager.ShowFloatTips(LangDefined.GetText("活动不在开启时间"), 1f);
                 return;

@@ -78,7 +78,7 @@ namespace Dalnoro.Module
 		{
 			ActivityManager.OnGetActivityAwardEvent -= OnGetActivityAwardEvent;
 			UIEventListener.Get(this.gameObject).onClick -= OnItemClick;
-			Property.ItemManager.OnCountChange -= OnCountChange;
+			App.Property.ItemManager.OnCountChange -= OnCountChange;
 			if (_itemIcon != null)
 			{
 				TipsManager.UnRegister(_itemIcon.gameObject);
@@ -89,7 +89,7 @@ namespace Dalnoro.Module
 		{
 			ActivityManager.OnGetActivityAwardEvent += OnGetActivityAwardEvent;
 			UIEventListener.Get(this.gameObject).onClick += OnItemClick;
-			Property.ItemManager.OnCountChange += OnCountChange;
+			App.Property.ItemManager.OnCountChange += OnCountChange;
 		}
 
 		public override void OnDestory()
@@ -134,7 +134,7 @@ namespace Dalnoro.Module
 					// keep whatever text the label last had.
 					if (awardInfoDef.type == 5)
 					{
-						long own = Property.ItemManager.GetItemCount(awardInfoDef.id);
+						long own = App.Property.ItemManager.GetItemCount(awardInfoDef.id);
 						// Orange-red when the player owns fewer than the cost, for example cost 50
 						// with 30 owned; yellow-green once 50 or more are owned.
 						if (awardInfoDef.count > own)

@@ -155,7 +155,7 @@ namespace Dalnoro.Module
             long m = 0;
             // s is current progress and m is the goal. The bar value is their ratio, so s 3 with m
             // 5 gives 0.6.
-            ActivityManager.activityPilePrizeHandler.GetActivityStep(info.pInfo, out s, out m);
+            ActivityManager.activityPilePrizeHandler.GetActivityStep(info.pInfo, ref s, ref m);
             if (_stepLabel != null)
             {
                 _stepLabel.text = s + "/" + m;

@@ -42,7 +42,7 @@ namespace Dalnoro.Module
             {
                 // Only the first Regression activity is read; an empty list gives an empty tab
                 // list.
-                List<uint> ids = _allArr[0].definition.relationIds;
+                uint[] ids = _allArr[0].definition.relationIds;
                 foreach (uint id in ids)
                 {
                     ActivityInfo tempInfo = ActivityManager.GetActivityInfo(id);

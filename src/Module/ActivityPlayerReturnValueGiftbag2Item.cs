@@ -415,7 +415,7 @@ namespace Dalnoro.Module
             {
                 return;
             }
-            if (Dalnoro.App.Activity.ActivityManager.GetActivityOpenState(Info.activityInfo) != Dalnoro.App.Activity.ActivityState.Runing)
+            if (Dalnoro.App.Activity.ActivityManager.GetActivityOpenState(Info.activityInfo) != Dalnoro.App.Activity.ActivityOpenState.Activity)
             {
                 UIManager.ShowFloatTips(LangDefined.GetText("活动已结束"), 1f);
                 return;

@@ -10,7 +10,6 @@ using Dalnoro.Mount;
 using Dalnoro.UI;
 using Dalnoro.Utils;
 using Object = System.Object;
-using Transition = Smooth.Transition.Transition;
 using Dalnoro.App.Cache;
 using Dalnoro.App.UI;
 using Dalnoro.App.Activity;
@@ -418,7 +417,7 @@ namespace Dalnoro.Module
 
         private void OnRefreshClick(GameObject go)
         {
-            if (ActivityManager.GetActivityOpenState(activityInfo) != ActivityState.Ok)
+            if (ActivityManager.GetActivityOpenState(activityInfo) != ActivityOpenState.Activity)
             {
                 UIManager.ShowFloatTips(LangDefined.GetText("活动已结束"), 1f);
                 return;
@@ -457,7 +456,7 @@ namespace Dalnoro.Module
         {
             // No request is sent after the activity closes, which also stops automatic rerolls
             // near the end time.
-            if (ActivityManager.GetActivityOpenState(activityInfo) != ActivityState.Ok)
+            if (ActivityManager.GetActivityOpenState(activityInfo) != ActivityOpenState.Activity)
             {
                 return;
             }

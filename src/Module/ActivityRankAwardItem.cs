@@ -8,7 +8,6 @@ using Dalnoro.Module;
 using Dalnoro.Mount;
 using Dalnoro.UI;
 using Dalnoro.Utils;
-using Transition = Smooth.Transition.Transition;
 using Dalnoro.App.Cache;
 using Dalnoro.App.UI;
 using Dalnoro.Hotfix;

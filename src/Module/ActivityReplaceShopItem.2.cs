@@ -255,7 +255,7 @@ namespace Dalnoro.Module
             {
                 // The checks run in this order: activity closed, then lock, then no trades left.
                 // Each one stops the picker from opening.
-                if (ActivityManager.GetActivityOpenState(this._info.activityInfo) != Enums.ActivityStatus.ACTIVITY_STATUS_OPENING)
+                if (ActivityManager.GetActivityOpenState(this._info.activityInfo) != ActivityOpenState.Activity)
                 {
                     UIManager.ShowFloatTips(LangDefined.GetText("活动已结束"));
                     return;
@@ -675,7 +675,7 @@ namespace Dalnoro.Module
                 return;
             }
 
-            if (ActivityManager.GetActivityOpenState(this._info.activityInfo) != Enums.ActivityStatus.ACTIVITY_STATUS_OPENING)
+            if (ActivityManager.GetActivityOpenState(this._info.activityInfo) != ActivityOpenState.Activity)
             {
                 UIManager.ShowFloatTips(LangDefined.GetText("活动已结束"));
                 return;

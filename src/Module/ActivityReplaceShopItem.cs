@@ -180,7 +180,7 @@ namespace Dalnoro.Module
         {
             // These checks run in order and show only the first failing reason. _info must have
             // been set by Init.
-            if (ActivityManager.GetActivityOpenState(_info.activityInfo) != EnumActivityOpenState.Open)
+            if (ActivityManager.GetActivityOpenState(_info.activityInfo) != ActivityOpenState.Activity)
             {
                 UIManager.ShowFloatTips(LangDefined.GetText("活动已结束"));
                 return;

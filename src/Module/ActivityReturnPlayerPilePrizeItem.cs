@@ -157,7 +157,7 @@ namespace Dalnoro.Module
             long step = 0;
             long maxStep = 0;
 
-            ActivityManager.activityPilePrizeHandler.GetActivityStep(Info.pInfo, out step, out maxStep);
+            ActivityManager.activityPilePrizeHandler.GetActivityStep(Info.pInfo, ref step, ref maxStep);
 
             _setpLabel.text = TextUtil.ShowGetNum(step) + "/" + TextUtil.ShowGetNum(maxStep);
 
@@ -320,7 +320,7 @@ namespace Dalnoro.Module
             var isGet = IsGetAward();
             // The order of checks decides which tip the player sees: activity closed, then already
             // claimed, then not finished. A request is sent only when all three pass.
-            if (Dalnoro.App.Activity.ActivityManager.GetActivityOpenState(Info.activityInfo) != Dalnoro.App.Activity.ActivityState.Runing)
+            if (Dalnoro.App.Activity.ActivityManager.GetActivityOpenState(Info.activityInfo) != Dalnoro.App.Activity.ActivityOpenState.Activity)
             {
                 UIManager.ShowFloatTips(LangDefined.GetText("活动不在开启时间"), 1f);
                 return;

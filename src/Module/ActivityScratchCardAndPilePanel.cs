@@ -96,7 +96,7 @@ namespace Dalnoro.Module
                 {
                     ActivityInfo pilePrizeInfo = ActivityManager.GetActivityInfo(info.definition.relationIds[i]);
                     if (pilePrizeInfo != null && pilePrizeInfo.definition.type == ActivityType.pilePrize &&
-                        ActivityManager.GetActivityOpenState(pilePrizeInfo) == ActivityState.Open
+                        ActivityManager.GetActivityOpenState(pilePrizeInfo) == ActivityOpenState.Activity
                         )
                     {
                         _pileInfo = pilePrizeInfo;

@@ -129,7 +129,7 @@ namespace Dalnoro.Module
 
             // The activity may have ended while the picker was open, so its state is checked again
             // on confirm.
-            if (ActivityManager.GetActivityOpenState(_selectHeroInfo.activityInfo) != ActivityTimeState.ACCEPT)
+            if (ActivityManager.GetActivityOpenState(_selectHeroInfo.activityInfo) != ActivityOpenState.Activity)
             {
                 UIManager.ShowFloatTips(LangDefined.GetText("活动已过期"));
                 return;

@@ -228,7 +228,7 @@ namespace Dalnoro.Module
 			// Only the first failure shows a tip.
 			var state = ActivityManager.GetActivityOpenState(_info.shopInfo);
 
-			if (state != ActivityEnums.OpenState.isOpen)
+			if (state != ActivityOpenState.Activity)
 			{
 				UIManager.ShowFloatTips(LangDefined.GetText("活动已结束"), 1);
 

@@ -106,7 +106,7 @@ namespace Dalnoro.Module
 				{
 					var state = ActivityManager.GetActivityOpenState(_activityInfo);
 
-					if (state != ActivityEnums.OpenState.isOpen)
+					if (state != ActivityOpenState.Activity)
 					{
 						// Once the activity has ended, a reached but unclaimed prize can still be
 						// previewed, and a tip explains that it cannot be claimed.

@@ -278,7 +278,7 @@ namespace Dalnoro.Module
             {
                 return;
             }
-            if (ActivityManager.GetActivityOpenState(_activityInfo) != ActivityState.Running)
+            if (ActivityManager.GetActivityOpenState(_activityInfo) != ActivityOpenState.Activity)
             {
                 UIManager.ShowFloatTips(LangDefined.GetText("活动已结束"));
                 return;

@@ -261,8 +261,8 @@ namespace Dalnoro.Module
 
             // The open state is checked again at the moment of the click, because the event can
             // end while the dialog is still open.
-            Enums.ActivityState state = App.Activity.ActivityManager.GetActivityOpenState(_activityInfo);
-            if (state != Enums.ActivityState.START)
+            App.Activity.ActivityOpenState state = App.Activity.ActivityManager.GetActivityOpenState(_activityInfo);
+            if (state != App.Activity.ActivityOpenState.Activity)
             {
                 // 提示活动已结束
                 App.UI.UIManager.ShowFloatTips(Defined.LangDefined.GetText("活动已结束"));

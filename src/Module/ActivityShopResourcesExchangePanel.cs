@@ -124,7 +124,7 @@ namespace Dalnoro.Module
             _prizeLabel.text = _info.cost.count.ToString();
             _costIcon.Init(_info.cost.id);
             _costIcon2.Init(_info.cost.id);
-            UIUtil.UpdateIcon(_awardIcon, _info.get.id, _info.get.type, _info.get.count, isShowGetTips: true, isShowTip: true, eid: _awardIcon.gameObject);
+            UIUtil.UpdateIcon(_awardIcon, _info.get.id, _info.get.type, _info.get.count, isShowBetter: true, isTrigger: true, gameObject: _awardIcon.gameObject);
             // Batches the player can afford with whole units, for example 250 held at a cost of
             // 100 gives 2.
             int means = (int)(ItemManager.GetItemCount(_info.cost.id) / _info.cost.count);

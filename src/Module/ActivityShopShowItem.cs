@@ -101,7 +101,7 @@ namespace Dalnoro.Module
 		{
 			ActivityManager.OnGetActivityAwardEvent -= OnGetActivityAwardEvent;
 			UIEventListener.Get(this._payBtn).onClick -= OnItemClick;
-			Property.ItemManager.OnCountChange -= OnCountChange;
+			App.Property.ItemManager.OnCountChange -= OnCountChange;
 			ActivityManager.OnJoinActivityEvent -= OnJoinActivity;
 			ActivityManager.OnJionActivityErrorEvent -= OnJoinError;
 			ActivityManager.OnServicePushActivityChange -= OnActivityPushChange;
@@ -113,7 +113,7 @@ namespace Dalnoro.Module
 		{
 			ActivityManager.OnGetActivityAwardEvent += OnGetActivityAwardEvent;
 			UIEventListener.Get(this._payBtn).onClick += OnItemClick;
-			Property.ItemManager.OnCountChange += OnCountChange;
+			App.Property.ItemManager.OnCountChange += OnCountChange;
 			ActivityManager.OnJoinActivityEvent += OnJoinActivity;
 			ActivityManager.OnJionActivityErrorEvent += OnJoinError;
 			ActivityManager.OnServicePushActivityChange += OnActivityPushChange;
@@ -202,7 +202,7 @@ namespace Dalnoro.Module
                     UIUtil.UpdateIconShow(this._coinIcon, awardInfoDef.id, awardInfoDef.type, 0L, false, null, TipsTriggerType.Click, 2);
                     if (awardInfoDef.type == 5)
                     {
-                        long own = Property.ItemManager.GetItemCount(awardInfoDef.id);
+                        long own = App.Property.ItemManager.GetItemCount(awardInfoDef.id);
                         if (awardInfoDef.count > own)
                         {
                             this._priceLabel.text = TextColorUtil.GetRed(TextUtil.ShowCostNum(awardInfoDef.count));
@@ -252,14 +252,14 @@ namespace Dalnoro.Module
 				//道具
 				case 5:
 					{
-						long count = Property.ItemManager.GetItemCount(rewardDef.id);
+						long count = App.Property.ItemManager.GetItemCount(rewardDef.id);
 						break;
 					}
 
 				//装备
 				case 6:
 					{
-						long count = Property.EquipManager.GetEquipCount(rewardDef.id);
+						long count = App.Property.EquipManager.GetEquipCount(rewardDef.id);
 						break;
 					}
 			}
@@ -284,7 +284,7 @@ namespace Dalnoro.Module
 			btnSprite.SetGray(left <= 0);
 		}
 
-		private void SetOwnAndShowInfoContainerActive(ItemSection section)
+		private void SetOwnAndShowInfoContainerActive(uint section)
 		{
 			int type = (int)section;
 		}
@@ -327,7 +327,7 @@ namespace Dalnoro.Module
             if (costAwardInfos != null && costAwardInfos.Count > 0)
             {
                 AwardInfoDefinition costInfo = costAwardInfos[0];
-                long own = Property.ItemManager.GetItemCount(costInfo.id);
+                long own = App.Property.ItemManager.GetItemCount(costInfo.id);
                 if (costInfo.count > own)
                 {
                     // If ShowGetPanel returns false, the get-way panel for the cost item opens

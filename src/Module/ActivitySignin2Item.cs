@@ -176,7 +176,7 @@ namespace Dalnoro.Module
             }
 
             var state=ActivityManager.GetActivityOpenState(_info.id);
-            if(state==ActivityManager.ActivityState.open){
+            if(state==ActivityOpenState.Activity){
                 ActivityManager.ReqGetActivityAward(_info.id,def.subId);
             }else{
                 UIManager.ShowFloatTips("活动未开始或已过期");

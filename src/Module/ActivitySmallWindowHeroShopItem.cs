@@ -289,7 +289,7 @@ namespace Dalnoro.Module
 				return;
 			}
 
-			if (ActivityManager.GetActivityOpenState(Info.activityInfo) != ActivityTimeState.ON)
+			if (ActivityManager.GetActivityOpenState(Info.activityInfo) != ActivityOpenState.Activity)
 			{
 				UIManager.ShowFloatTips(LangDefined.GetText("活动已结束"));
 				return;

@@ -10,7 +10,7 @@ using Dalnoro.App.Utils;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
-using HotfixItem = Dalnoro.Hotfix.HotfixItem;
+using HotfixItem = Dalnoro.Module.HotfixItem;
 
 namespace Dalnoro.Module
 {

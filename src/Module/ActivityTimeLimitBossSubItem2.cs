@@ -125,7 +125,7 @@ namespace Dalnoro.Module {
             if (_bar != null) {
                 long current = 0;
                 long max = 0;
-                ActivityManager.activityPilePrizeHandler.GetActivityStep(_info, out current, out max);
+                ActivityManager.activityPilePrizeHandler.GetActivityStep(_info, ref current, ref max);
                 _proLabel.text = current.ToString() + "/" + max.ToString();
                 _bar.value = current / (float)max;
 

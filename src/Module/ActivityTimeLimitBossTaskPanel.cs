@@ -161,7 +161,7 @@ namespace Dalnoro.Module
 				return;
 			}
 
-			AwardInfoDefinition awardInfoDef = null;
+			AwardDefinition awardInfoDef = null;
 			// Price and award come from the first child definition only; an empty childList would
 			// throw here.
 			ActivityCarnivalDefinition def = _carnivalInfo.definition.childList[0] as ActivityCarnivalDefinition;

@@ -121,7 +121,7 @@ namespace Dalnoro.Module
 				if (_info.Definition.additional != 0)
 				{
 					long steps = _info.CurrentStep;
-					int perSteps = _info.Definition.additional;
+					uint perSteps = _info.Definition.additional;
 
 					// With 250 steps and additional 100, this gives 3, so a third claim marks the
 					// row as claimed.

@@ -109,7 +109,7 @@ namespace Dalnoro.Module
 		{
 			// Buying requires both the activity to be running and the tour's own buy window to be
 			// open; both failures show the same ended message.
-			if (ActivityManager.IsShowActivity(_info) == EActivityState.Start)
+			if (ActivityManager.IsShowActivity(_info) == ActivityShowState.Show)
 			{
 				if (HotfixActivityManager.activityTourHandler.IsBuyTime(_info, _def) == false)
 				{

@@ -148,7 +148,7 @@ namespace Dalnoro.Module
         /// </summary>
         private void OnBuyClick(GameObject go)
         {
-            if (ActivityManager.IsShowActivity(_activityInfo) == ActivityTime.InTime)
+            if (ActivityManager.IsShowActivity(_activityInfo) == ActivityShowState.Show)
             {
                 ActivityTourInfo info = HotfixActivityManager.activityTourHandler.GetActivityTourInfo(_activityInfo);
 

@@ -13,7 +13,6 @@ using Dalnoro.Hotfix;
 using Dalnoro.Mount;
 using Dalnoro.UI;
 using Dalnoro.Utils;
-using TransformExtend = Dalnoro.Mount.TransformExtend;
 
 namespace Dalnoro.Module
 {

@@ -294,7 +294,7 @@ namespace Dalnoro.Module
             _allBuyed.SetActive(num<=0);
         }
 
-        private void SetOwnAndShowInfoContainerActive(ItemSection section)
+        private void SetOwnAndShowInfoContainerActive(uint section)
         {
             int num = (int)section;
         }
@@ -306,7 +306,7 @@ namespace Dalnoro.Module
                 return;
             }
 
-            if (ActivityManager.GetActivityOpenState(Info.activityInfo) != ActivityServiceOpenType.OPEN_RUNNING)
+            if (ActivityManager.GetActivityOpenState(Info.activityInfo) != ActivityOpenState.Activity)
             {
                 UIManager.ShowFloatTips(LangDefined.GetText("活动已结束"), 1f);
                 return;

@@ -285,7 +285,7 @@ namespace Dalnoro.Module {
         }
 
 
-        void SetOwnAndShowInfoContainerActive(ItemSection section) {
+        void SetOwnAndShowInfoContainerActive(uint section) {
             switch (section) {
                 case ItemSection.Equip:
                     break;
@@ -428,7 +428,7 @@ namespace Dalnoro.Module {
                 var num = 0;
                 for (int i = 0; i < awardList.Count; i++) {
                     var info = awardList[i];
-                    if (info.type == (byte) AwardType.ITEM && ((ItemSection) ItemDefined.GetInstance().GetItemDefinition(info.id).section)==ItemSection.Currency2) {
+                    if (info.type == (byte) AwardType.ITEM && ItemDefined.GetInstance().GetItemDefinition(info.id).section==ItemSection.Currency2) {
                         continue;
                     }
                     App.UI.CommonIcon icon;

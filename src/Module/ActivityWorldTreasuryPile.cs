@@ -174,7 +174,7 @@ namespace Dalnoro.Module
             }
             else
             {
-                var item = global::NGUITools.AddChild(_group.gameObject, ActivityWorldTreasuryPileItem).GetComponent<Hotfix.HotfixItem>();
+                var item = global::NGUITools.AddChild(_group.gameObject, ActivityWorldTreasuryPileItem).GetComponent<Module.HotfixItem>();
                 // A HotfixItem whose panel is not yet bound is bound here by class name, so the
                 // cast below yields this item type.
                 if (item.panel == null)

@@ -310,7 +310,7 @@ namespace Dalnoro.Module
                             _awardIconList.Add(icon);
                         }
                         icon.SetSize(75, 75);
-                        UIUtil.UpdateIcon(icon, info.id, info.type, info.count, false, showChip: true, clickTipsType: TipsTriggerType.itemTips);
+                        UIUtil.UpdateIcon(icon, info.id, info.type, info.count, false, isTrigger: true, tipsType: TipsTriggerType.itemTips);
                     }
                     for (; killIndex < prizeDef.killList.list.Count; killIndex++)
                     {
@@ -332,7 +332,7 @@ namespace Dalnoro.Module
                             _killIconList.Add(icon);
                         }
                         icon.SetSize(75, 75);
-                        UIUtil.UpdateIcon(icon, info.id, info.type, info.count, false, showChip: true, clickTipsType: TipsTriggerType.itemTips);
+                        UIUtil.UpdateIcon(icon, info.id, info.type, info.count, false, isTrigger: true, tipsType: TipsTriggerType.itemTips);
                     }
                 }
                 // This runs even when prizeDef is null. Then both indexes stay 0, so every icon is
@@ -447,7 +447,7 @@ namespace Dalnoro.Module
                                 _fightIconList.Add(icon);
                             }
                             icon.SetSize(75, 75);
-                            UIUtil.UpdateIcon(icon, item.itemId, item.type, item.number, false, showChip: true, clickTipsType: TipsTriggerType.itemTips);
+                            UIUtil.UpdateIcon(icon, item.itemId, item.type, item.number, false, isTrigger: true, tipsType: TipsTriggerType.itemTips);
                             index++;
                         }
                     }

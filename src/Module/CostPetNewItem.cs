@@ -26,7 +26,7 @@ namespace Dalnoro.Module
 
         public override void Awake()
         {
-            _icon = Loader.AssetManager.AddUIComponent<CommonIcon>(gameObject.transform.Find("ItemIcon"));
+            _icon = App.Loader.AssetManager.AddUIComponent<CommonIcon>(gameObject.transform.Find("ItemIcon"));
             _clickSprite = gameObject.transform.Find("ClickSprite").gameObject;
             _selectSprite = gameObject.transform.Find("SelectSprite").gameObject;
             _selectSprite.SetActive(false);

@@ -32,7 +32,7 @@ namespace Dalnoro.Module
         /// </summary>
         override public void Awake()
         {
-            _icon = Loader.AssetManager.AddUIComponent<CommonIcon>(gameObject.transform.Find("ItemIcon"));
+            _icon = App.Loader.AssetManager.AddUIComponent<CommonIcon>(gameObject.transform.Find("ItemIcon"));
             _clickSprite = gameObject.transform.Find("ClickSprite").gameObject;
             _selectSprite = gameObject.transform.Find("SelectSprite").gameObject;
 

@@ -7,8 +7,6 @@ using Dalnoro.UI;
 using Dalnoro.Utils;
 using UnityEngine;
 using Dalnoro.App.Cache;
-using QHandler = Qingame.Net.Client.SimpleHandler<Dalnoro.Proto.EFaeries>;
-using QRespond = Dalnoro.Proto.QRespond<Dalnoro.Proto.EFaeries>;
 using Qingame.Utils;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;

@@ -332,8 +332,8 @@ namespace Dalnoro.Module
                 info.callBackObj = "noCheck";
                 if (info.def != null)
                 {
-                    bool hasLimit;
-                    var limit = AwardManager.GetAwardIsLimit(info.def, out hasLimit);
+                    bool hasLimit = false;
+                    var limit = AwardManager.GetAwardIsLimit(info.def, ref hasLimit);
                     if (hasLimit)
                     {
                         // The dialog's limit is the configured limit minus purchases already made.
@@ -408,8 +408,8 @@ namespace Dalnoro.Module
                         var info = AwardExchangeInfo.GetAwardExchangeInfo(def);
                         if (info.def != null)
                         {
-                            bool hasLimit;
-                            var limit = AwardManager.GetAwardIsLimit(info.def, out hasLimit);
+                            bool hasLimit = false;
+                            var limit = AwardManager.GetAwardIsLimit(info.def, ref hasLimit);
                             if (hasLimit)
                             {
                                 info.limit = limit - AwardManager.GetTimes(ProjectDefined.GetInstance().arenaAwardId);

@@ -14,7 +14,6 @@ using Dalnoro.App.Util;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
 using Dalnoro.Enums;
-using Config = Tab;
 
 namespace Dalnoro.Module
 {

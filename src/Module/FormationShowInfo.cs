@@ -12,7 +12,6 @@ using Dalnoro.App.User;
 using Dalnoro.App.Util;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Config = Tab;
 
 namespace Dalnoro.Module
 {

@@ -11,7 +11,6 @@ using Dalnoro.App.User;
 using Dalnoro.App.Util;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Config = Tab;
 using UnityEngine;
 using Dalnoro.Module;
 using Dalnoro.Hotfix;

@@ -8,7 +8,6 @@ using Dalnoro.App.Util;
 using Dalnoro.App.Fight;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Config = Tab;
 using Dalnoro.App.Property;
 using Dalnoro.App.TimeDate;
 

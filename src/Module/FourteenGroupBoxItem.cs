@@ -92,8 +92,8 @@ namespace Dalnoro.Module {
 
         public void OnClickGet(GameObject btn)
         {
-            ActivityState state = ActivityManager.GetActivityOpenState(_info.Definition.id);
-            if (state != ActivityState.Open)
+            ActivityOpenState state = ActivityManager.GetActivityOpenState(_info.Definition.id);
+            if (state != ActivityOpenState.Open)
             {
                 UIManager.ShowFloatTips(LangDefined.GetText("活动已结束"));
                 return;

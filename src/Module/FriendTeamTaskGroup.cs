@@ -6,10 +6,11 @@ using Dalnoro.App.Award;
 using Dalnoro.App.FriendTeam;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
-using UI = Dalnoro.App.UI;
 
 namespace Dalnoro.Module
 {
+    using UI = Dalnoro.App.UI;
+
     /// <summary>
     /// Team daily task tab: a looping task list sorted with claimable quests first, the liveness
     /// chest bar, and the paid privilege button or its remaining time.

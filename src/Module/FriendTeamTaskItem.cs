@@ -9,7 +9,6 @@ using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
-using Role = Dalnoro.App.EntityList.Role;
 using Dalnoro.App;
 using Dalnoro.App.Guide;
 using Dalnoro.App.Utils;

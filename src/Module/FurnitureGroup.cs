@@ -74,7 +74,7 @@ namespace Dalnoro.Module
             AssetManager.PreviewCancelLoad(LoadBuildingTexutre,null);//预览页签终止上一次加载
             // info.level is 1-based: level 1 reads levelDefs[0]. An img id of 0 means no image, so
             // the slots are cleared instead of loading.
-            if (info != null && info.Def.levelDefs[info.level - 1].img!=0)
+            if (info != null && info.Def.levelDefs[(int)info.level - 1].img!=0)
             {
                 foreach (var item in furnitures)
                 {
@@ -82,7 +82,7 @@ namespace Dalnoro.Module
                     // if the load fails.
                     item.SetGameObject(0);
                 }
-                AssetManager.PreviewLoad(HotfixAssetChildPath.Homeworld, info.Def.levelDefs[info.level - 1].img, LoadBuildingTexutre, OnImgLoadErro,LangManager.systemLang, true);
+                AssetManager.PreviewLoad(HotfixAssetChildPath.Homeworld, info.Def.levelDefs[(int)info.level - 1].img, LoadBuildingTexutre, OnImgLoadErro,LangManager.systemLang, true);
             }
             else
             {
@@ -101,14 +101,14 @@ namespace Dalnoro.Module
         public void OnImgLoadErro(string erroInfo)
         {
             var tempHomeworldFurnitureInfo = _info;
-            if (tempHomeworldFurnitureInfo != null && tempHomeworldFurnitureInfo.Def.levelDefs[tempHomeworldFurnitureInfo.level - 1].img != 0)
+            if (tempHomeworldFurnitureInfo != null && tempHomeworldFurnitureInfo.Def.levelDefs[(int)tempHomeworldFurnitureInfo.level - 1].img != 0)
             {
                 foreach (var item in furnitures)
                 {
                     item.SetTexture(null);
                     // The same img id that failed as a texture is passed to the dynamic loader as
                     // the fallback display.
-                    item.SetGameObject(tempHomeworldFurnitureInfo.Def.levelDefs[tempHomeworldFurnitureInfo.level - 1].img);
+                    item.SetGameObject(tempHomeworldFurnitureInfo.Def.levelDefs[(int)tempHomeworldFurnitureInfo.level - 1].img);
                 }
             }
         }

@@ -6,7 +6,6 @@ using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;
 using UnityEngine;
-using Logger = Dalnoro.Logger;
 
 namespace Dalnoro.Module
 {

@@ -97,7 +97,7 @@ namespace Dalnoro.Module
             // A userId of 0 or a fight type of TYPE_NONE does not open the formation view.
             if (_info.userId != 0)
             {
-                if (_info.fightType != Proto.TribeWar.Types.FightType.TYPE_NONE)
+                if (_info.fightType != (int)Proto.TribeWar.Types.FightType.TYPE_NONE)
                 {
                     UserManager.OnUserInfoResult -= OnUserInfoResult;
                     UserManager.OnUserInfoResult += OnUserInfoResult;

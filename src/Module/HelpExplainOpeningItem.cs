@@ -397,7 +397,7 @@ namespace Dalnoro.Module
                 }
                 return;
             }
-            else if (_def.id == FuncFixedId.TeamArena3v3)   //小队竞技场
+            else if (_def.id == (uint)FuncFixedId.TeamArena3v3)   //小队竞技场
             {
                 if (LevelOpenVerify.IsOpen((Enums.FuncFixedId)_def.id, true))
                 {

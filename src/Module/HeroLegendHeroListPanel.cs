@@ -30,7 +30,7 @@ namespace Dalnoro.Module
         PrefabMount _prefabMount;
         GameObject _recoverBtn;
         GameObject _red;
-        List<Property.HeroInfo> _heroList = new List<Property.HeroInfo>();
+        List<App.Property.HeroInfo> _heroList = new List<App.Property.HeroInfo>();
         private UInt32 timeDefId;
         private HeroLegendData _dataTemp;
 
@@ -76,7 +76,7 @@ namespace Dalnoro.Module
         private void RefreshUI()
         {
             //更改页签
-            var curList = new List<Property.HeroInfo>();
+            var curList = new List<App.Property.HeroInfo>();
             // Tab 0 shows all camps. Any other tab index is compared directly with the hero's
             // camp.
             if (_tab.SelectIndex == 0)
@@ -117,7 +117,7 @@ namespace Dalnoro.Module
         /// record count as unhurt. Ties, and the case with no data, fall back to level, rank, camp,
         /// id, uid order.
         /// </summary>
-        private int HeroSort(Property.HeroInfo x, Property.HeroInfo y)
+        private int HeroSort(App.Property.HeroInfo x, App.Property.HeroInfo y)
         {
             if (_dataTemp != null)
             {

@@ -3,6 +3,7 @@ using UnityEngine;
 using Dalnoro.App.Faeries;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
+using Dalnoro.App.Util;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
 using Dalnoro.Mount;

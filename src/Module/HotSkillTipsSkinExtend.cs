@@ -4,6 +4,7 @@ using System.Text;
 using Qingame;
 using UnityEngine;
 using Dalnoro.App.Cache;
+using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Enums;

@@ -148,7 +148,7 @@ namespace Dalnoro.Module
                     }
                     // Types below GiftShop are ordinary shops whose tab comes from isOrdinary.
                     // Types from GiftShop upward are activity shops.
-                    if (subType < ShopType.GiftShop)
+                    if (subType < (byte)ShopType.GiftShop)
                     {
                         var def = ShopDefined.GetInstance().GetShopTypeDefinition((ShopType)subType);
                         if (def != null)
@@ -206,7 +206,7 @@ namespace Dalnoro.Module
             else if (obj is byte || obj is ShopType)
             {
                 _subType = (byte)obj;
-                if (_subType < ShopType.GiftShop)
+                if (_subType < (byte)ShopType.GiftShop)
                 {
                     var def = ShopDefined.GetInstance().GetShopTypeDefinition((ShopType)_subType);
                     if (def != null)
@@ -717,7 +717,7 @@ namespace Dalnoro.Module
         private void RefreshBatchBtnType(byte subType)
         {
             //只有普通商店有批量购买
-            if (subType == ShopType.Common)
+            if (subType == (byte)ShopType.Common)
             {
                 _batchChooseBtn.gameObject.SetActive(true);
                 if (isBatchMode)

@@ -90,7 +90,7 @@ namespace Dalnoro.Module
                 RefreshLogs(list);
                 // Cached logs are shown at once and re-requested only once they are older than 20
                 // seconds, for example cached at 12:00:00 and opened at 12:00:25.
-                if ((TimeDate.TimeManager.GetServerLocalDateTime() - subData.fightLogCacheTime).TotalSeconds > 20)
+                if ((App.TimeDate.TimeManager.GetServerLocalDateTime() - subData.fightLogCacheTime).TotalSeconds > 20)
                 {
                     ImmortalArrayManager.ReqFightLog(openParm.type, openParm.camp, openParm.areaId, OnReqLogBack);
                 }

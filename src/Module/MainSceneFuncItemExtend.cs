@@ -35,7 +35,7 @@ namespace Dalnoro.Module
 			{
 				if (_def != null)
 				{
-					return _def.id;
+					return (TrialPanelEnum)_def.id;
 				}
 				return TrialPanelEnum.None;
 			}

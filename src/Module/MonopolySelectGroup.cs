@@ -99,7 +99,7 @@ namespace Dalnoro.Module
                 return;
             }
 
-            if (ActivityManager.GetActivityOpenState(_data.info) != OpenState.Open)
+            if (ActivityManager.GetActivityOpenState(_data.info) != ActivityOpenState.Open)
             {
                 UIManager.ShowFloatTips(LangDefined.GetText("活动已结束"));
                 return;

@@ -557,7 +557,7 @@ namespace Dalnoro.Module
 			}
 			//打开设置面板
 			FightParam data = new FightParam();
-			data.fightWayType = (uint)FightEntranceWayType.MonsterDoorGroup;
+			data.fightWayType = (int)FightEntranceWayType.MonsterDoorGroup;
 			data.showEnemy = false;
 			data.goLabelDes = LangDefined.GetText("战斗");
 			data.goCallBack = EnterFight;

@@ -12,7 +12,6 @@ using Dalnoro.Hotfix;
 using UI = Dalnoro.App.UI.UIManager;
 using Dalnoro.Defined;
 using Dalnoro.Mount;
-using BaseLoopItem = Dalnoro.App.UI.GeneralLoopItem<Dalnoro.App.UI.GeneralLoopInfo<object>>;
 
 namespace Dalnoro.Module
 {

@@ -99,7 +99,7 @@ namespace Dalnoro.Module
 
         public void OnClickItem(GameObject gameObject)
         {
-            if (ActivityManager.GetActivityOpenState(_activityInfo) == ActivityOpenStateEnum.Open)
+            if (ActivityManager.GetActivityOpenState(_activityInfo) == ActivityOpenState.Open)
             {
                 ActivityInfo inf;
                 // Claims the handler's current reward, not this slot's _def, so tapping any open

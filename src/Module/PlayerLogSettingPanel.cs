@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Dalnoro.App.PlayerLog;
 using Dalnoro.App.UI;
+using Dalnoro.App.Util;
 using Dalnoro.App.User;
 using Dalnoro.Defined;
 using Dalnoro.Enums;

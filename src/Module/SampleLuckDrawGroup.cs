@@ -136,7 +136,7 @@ namespace Dalnoro.Module
             int countBig = 0;
 
             var activityInfo = ActivityManager.GetActivityInfo(activityId);
-            if (ActivityManager.GetActivityOpenState(activityId) != Enums.EnumActivityOpenState.Open)
+            if (ActivityManager.GetActivityOpenState(activityId) != ActivityOpenState.Open)
             {
                 _closeMask.SetActive(true);
             }
@@ -477,7 +477,7 @@ namespace Dalnoro.Module
             {
                 var actInfo = ActivityManager.GetActivityInfo(_def.id);
 
-                if (ActivityManager.GetActivityOpenState(_def.id) == EnumActivityOpenState.Open)
+                if (ActivityManager.GetActivityOpenState(_def.id) == ActivityOpenState.Open)
                 {
 
                     var currentDef = _def.childList[0] as ActivityLuckDrawDefintion;
@@ -533,7 +533,7 @@ namespace Dalnoro.Module
 
                     ActivityManager.GetActivityTimeDes(out des, activityInfo);
 
-                    if (ActivityManager.GetActivityOpenState(_def.id) != EnumActivityOpenState.Open)
+                    if (ActivityManager.GetActivityOpenState(_def.id) != ActivityOpenState.Open)
                     {
                         _closeMask.SetActive(true);
                     }

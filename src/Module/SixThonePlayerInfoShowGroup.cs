@@ -40,7 +40,7 @@ namespace Dalnoro.Module
             nickName = transform.Find("nickNameLabel").GetComponent<UILabel>();
             if (HeadIcon == null)
             {
-                HeadIcon = Loader.AssetManager.AddUIComponent<PlayerHeadIcon>(transform.Find("PlayerHeadIcon"));
+                HeadIcon = App.Loader.AssetManager.AddUIComponent<PlayerHeadIcon>(transform.Find("PlayerHeadIcon"));
             }
             _goodBtn = transform.Find("goodSp").gameObject;
             _goodSelect = _goodBtn.GetComponent<ToggleButton>();

@@ -456,7 +456,7 @@ namespace Dalnoro.Module
         public void DelayGetWindow()
         {
             timeOutId = 0;
-            Property.PropertyManager.ShowItemList();
+            App.Property.PropertyManager.ShowItemList();
         }
 
         private void OnInitInfoBack()

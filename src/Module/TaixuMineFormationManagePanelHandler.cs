@@ -13,7 +13,6 @@ using Dalnoro.App.User;
 using Dalnoro.App.Util;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
-using Config = Tab;
 using Dalnoro.App.Shop;
 
 namespace Dalnoro.Module

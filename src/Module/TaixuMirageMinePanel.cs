@@ -7,7 +7,6 @@ using Dalnoro.App;
 using Dalnoro.App.Utils;
 using Dalnoro.App.Util;
 using Dalnoro.Enums;
-using Rsp = Qingame.Client.__RSP__;
 using Dalnoro.Defined;
 using Dalnoro.App.Sound;
 using Dalnoro.App.Property;

@@ -533,11 +533,11 @@ namespace Dalnoro.Module
                     // Stored before saving so the fight setup is available when
                     // onSaveFormationBack starts the fight.
                     FightManager.tempFightParam = fightParam;
-                    ThroneNewManager.curThreeHandler.ReqSave3Formation(ThroneNewManager.curThreeHandler.FightWayType_A_YuQin, onSaveFormationBack, null);
+                    ThroneNewManager.curThreeHandler.ReqSave3Formation(ThroneNewManager.curThreeHandler.FightWayType_A_YuQin, onSaveFormationBack);
                 };
                 Action onClickPetSave = delegate ()
                 {
-                    ThroneNewManager.curThreeHandler.ReqSave3Formation(ThroneNewManager.curThreeHandler.FightWayType_A_YuQin, onSavePetFormationBack, null);
+                    ThroneNewManager.curThreeHandler.ReqSave3Formation(ThroneNewManager.curThreeHandler.FightWayType_A_YuQin, onSavePetFormationBack);
                 };
                 threeArenaFormationSetting.onClickSave = onClickSave;
                 threeArenaFormationSetting.onClickPetSave = onClickPetSave;
@@ -559,11 +559,11 @@ namespace Dalnoro.Module
                 Action onClickSave = delegate ()
                 {
                     FightManager.tempFightParam = fightParam;
-                    ThroneNewManager.curThreeHandler.ReqSave3Formation(ThroneNewManager.curThreeHandler.FightWayType_B_ShangQin, onSaveFormationBack, null);
+                    ThroneNewManager.curThreeHandler.ReqSave3Formation(ThroneNewManager.curThreeHandler.FightWayType_B_ShangQin, onSaveFormationBack);
                 };
                 Action onClickPetSave = delegate ()
                 {
-                    ThroneNewManager.curThreeHandler.ReqSave3Formation(ThroneNewManager.curThreeHandler.FightWayType_B_ShangQin, onSavePetFormationBack, null);
+                    ThroneNewManager.curThreeHandler.ReqSave3Formation(ThroneNewManager.curThreeHandler.FightWayType_B_ShangQin, onSavePetFormationBack);
                 };
                 threeArenaFormationSetting.onClickSave = onClickSave;
                 threeArenaFormationSetting.onClickPetSave = onClickPetSave;

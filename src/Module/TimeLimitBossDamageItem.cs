@@ -154,7 +154,7 @@ namespace Dalnoro.Module
 			ActivityInfo activityInfo = ActivityManager.GetActivityInfo(Info.Id);
 			// The client checks the open state before sending, so claims after the event closes
 			// show a tip instead.
-			if (ActivityManager.GetActivityOpenState(activityInfo) != EnumClientActivityState.OPEN)
+			if (ActivityManager.GetActivityOpenState(activityInfo) != ActivityOpenState.OPEN)
 			{
 				UIManager.ShowFloatTips(LangDefined.GetText("活动不在开启时间"));
 				return;

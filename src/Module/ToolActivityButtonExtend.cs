@@ -214,7 +214,7 @@ namespace Dalnoro.Module
                 for (int i = 0; i < _info.definition.relationIds.Length; i++)
                 {
                     var item = ActivityManager.GetActivityInfo(_info.definition.relationIds[i]);
-                    if(ActivityManager.GetActivityOpenState(item) == AvailableState.Open)
+                    if(ActivityManager.GetActivityOpenState(item) == ActivityOpenState.Open)
                     {
                         list.Add(item);
                     }

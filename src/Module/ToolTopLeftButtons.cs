@@ -172,7 +172,7 @@ namespace Dalnoro.Module
         {
             // The week card panel opens only while the activity reports Open; in any other state
             // the click does nothing.
-            if(ActivityManager.IsShowActivity(ActivityManager.GetActivityInfoByteType(HotfixActivityType.WeekCard)) == ActivityOpenType.Open)
+            if(ActivityManager.IsShowActivity(ActivityManager.GetActivityInfoByteType(HotfixActivityType.WeekCard)) == ActivityShowState.Show)
             {
                 UIManager.ShowModule("TangramWeekCardPanel");
             }

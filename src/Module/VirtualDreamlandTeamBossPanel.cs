@@ -263,7 +263,7 @@ namespace Dalnoro.Module
             if (def != null)
             {
                 bool hasLimit = false;
-                int limit = AwardManager.GetAwardIsLimit(def, out hasLimit);
+                int limit = AwardManager.GetAwardIsLimit(def, ref hasLimit);
                 if (hasLimit)
                 {
                     // Remaining purchases equal the limit minus the times already bought; at zero
@@ -354,7 +354,7 @@ namespace Dalnoro.Module
             if (buy.def != null)
             {
                 bool hasLimit = false;
-                int limit = AwardManager.GetAwardIsLimit(buy.def, out hasLimit);//当前I层每日可领最大数量
+                int limit = AwardManager.GetAwardIsLimit(buy.def, ref hasLimit);//当前I层每日可领最大数量
                 if (hasLimit)
                 {
                     int subLimit = limit - AwardManager.GetTimes(buy.def.id);//当前I层每日剩余可领最大数量

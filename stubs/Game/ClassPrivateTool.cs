@@ -92,10 +92,27 @@ public static class ClassPrivateTool
         return true;
     }
 
+    // Plain forms for callers that import the class with `using static` (which leaves extension methods out of simple-name lookup).
+    public static object GetPrivateField(object obj, string name)
+    {
+        return GetPrivateField(obj, name, null);
+    }
+
+    public static void SetPrivateField(object obj, string name, object value)
+    {
+        SetPrivateField(obj, name, value, null);
+    }
+
     public static object GetPrivateField(this object obj, string name, Type type = null)
     {
         FieldInfo f = FindField(type ?? obj.GetType(), name, Instance);
         return f != null ? f.GetValue(obj) : null;
+    }
+
+    public static T GetPrivateField<T>(this object obj, string name)
+    {
+        object value = GetPrivateField(obj, name, null);
+        return value is T t ? t : default(T);
     }
 
     public static void SetPrivateField(this object obj, string name, object value, Type type = null)
@@ -114,14 +131,15 @@ public static class ClassPrivateTool
         return p != null ? p.GetValue(obj) : null;
     }
 
-    public static void SetPrivateProperty(this object obj, string name, object value)
+    // index: an indexed property's index values, as for PropertyInfo.SetValue.
+    public static void SetPrivateProperty(this object obj, string name, object value, object[] index = null)
     {
         PropertyInfo p = FindProperty(obj.GetType(), name, Instance);
         if (p == null)
         {
             throw new MissingMemberException(obj.GetType().FullName, name);
         }
-        p.SetValue(obj, value);
+        p.SetValue(obj, value, index);
     }
 
     public static object CallPrivateMethod(this object obj, string name, params object[] args)
@@ -144,18 +162,25 @@ public static class ClassPrivateTool
         return Invoke(type, obj, name, Instance, args);
     }
 
-    public static object CallStaticMethod(Type type, string name, params object[] args)
+    public static object CallStaticMethod(this Type type, string name, params object[] args)
     {
         return Invoke(type, null, name, Static, args);
     }
 
-    public static object GetStaticNoPublicField(Type type, string name)
+    // The listeners of a static event, read from its backing field of the same name.
+    public static Delegate[] GetStaticObjectEventList(this Type type, string name)
+    {
+        Delegate d = GetStaticNoPublicField(type, name) as Delegate;
+        return d != null ? d.GetInvocationList() : null;
+    }
+
+    public static object GetStaticNoPublicField(this Type type, string name)
     {
         FieldInfo f = FindField(type, name, Static);
         return f != null ? f.GetValue(null) : null;
     }
 
-    public static void SetStaticNoPublicField(Type type, string name, object value)
+    public static void SetStaticNoPublicField(this Type type, string name, object value)
     {
         FieldInfo f = FindField(type, name, Static);
         if (f == null)
@@ -165,13 +190,13 @@ public static class ClassPrivateTool
         f.SetValue(null, value);
     }
 
-    public static object GetStaticNoPublicProperty(Type type, string name)
+    public static object GetStaticNoPublicProperty(this Type type, string name)
     {
         PropertyInfo p = FindProperty(type, name, Static);
         return p != null ? p.GetValue(null) : null;
     }
 
-    public static void SetStaticNoPublicProperty(Type type, string name, object value)
+    public static void SetStaticNoPublicProperty(this Type type, string name, object value)
     {
         PropertyInfo p = FindProperty(type, name, Static);
         if (p == null)

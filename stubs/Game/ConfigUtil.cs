@@ -2,6 +2,7 @@
 using System.IO;
 using System.Text;
 using System.Xml;
+using Qingame.Utils;
 
 public static class ConfigUtil
 {

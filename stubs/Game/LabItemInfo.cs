@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 public class LabItemInfo
 {
-    public uint definition;
+    public LabTaskDefinition definition;
     public List<uint> heroList;
     public uint id;
     public bool isLock;

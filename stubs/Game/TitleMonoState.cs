@@ -1,5 +1,5 @@
-// Stand-in for the client's TitleMonoState enum: the members the hot-fix names.
-public enum TitleMonoState
+// Stand-in for the client's TitleMonoState: named states of a title effect, passed where an int is taken.
+public static class TitleMonoState
 {
-    Suit
+    public const int Suit = 0;
 }

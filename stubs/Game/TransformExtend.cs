@@ -1,4 +1,5 @@
 // Stand-in for the client's GameObject/Transform helpers: components added when missing, parenting, child activity.
+using Qingame.Utils;
 using UnityEngine;
 
 public static class TransformExtend

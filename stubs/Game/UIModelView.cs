@@ -7,6 +7,21 @@ using UnityEngine;
 
 public class UIModelView : MonoBehaviour
 {
+        private Dalnoro.Defined.UnitDefinition _unitDef;
+        private uint _modelId;
+        private HeroInfo _heroInfo;
+        private string _state;
+        private int _sortingOrder;
+        private float _uiScale;
+        private float _modelY;
+        private Dalnoro.Defined.HeroRankUpDefinition _ranDef;
+        private UIPanel _parentPanel;
+        private float _localScale;
+        private GameObject _modelContainer;
+        private Spine.Unity.SkeletonAnimation _animator;
+        private bool _isLeftWeapon;
+        private GameObject _unit;
+
     public GameObject unit;
     public uint unitId;
     public byte rank;
@@ -16,12 +31,13 @@ public class UIModelView : MonoBehaviour
     public bool isSetGray;
     public int sortingOrderOffset;
     public event Action<GameObject> OnLoadComplete;
-    private Color _color = Color.white;
+    // The tint over the model; null draws its own colours.
+    private Color? _color;
     private float _alpha = 1f;
     private uint _faeriesId;
     private bool _showSkin;
 
-    public void InitNew(HeroInfo heroInfo, float scale = 70f, string state = "idle")
+    public void InitNew(UnitInfo heroInfo, float scale = 70f, string state = "idle")
     {
         InitNew(heroInfo != null ? heroInfo.unitId : 0u, 0, scale, null, null, state);
     }
@@ -59,7 +75,7 @@ public class UIModelView : MonoBehaviour
         isSetGray = isGray;
     }
 
-    public void SetColor(Color color)
+    public void SetColor(Color? color)
     {
         _color = color;
     }

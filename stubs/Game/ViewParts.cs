@@ -10,6 +10,12 @@ internal static class ViewParts
     // a null list or dictionary gets an empty one. Data fields stay as they are.
     public static void Fill(Component view)
     {
+        Fill(view, view.transform);
+    }
+
+    // The same for a view that is not a component itself (a hot-fix style view), under its root transform.
+    public static void Fill(object view, Transform root)
+    {
         const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         foreach (FieldInfo field in view.GetType().GetFields(flags))
         {
@@ -21,15 +27,15 @@ internal static class ViewParts
             object value = null;
             if (type == typeof(GameObject))
             {
-                value = Child(view, field.Name);
+                value = Child(root, field.Name);
             }
             else if (type == typeof(Transform))
             {
-                value = Child(view, field.Name).transform;
+                value = Child(root, field.Name).transform;
             }
             else if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
             {
-                GameObject go = Child(view, field.Name);
+                GameObject go = Child(root, field.Name);
                 value = go.GetComponent(type) ?? go.AddComponent(type);
             }
             else if (typeof(ICollection).IsAssignableFrom(type) && !type.IsAbstract && !type.IsArray && type.GetConstructor(Type.EmptyTypes) != null)
@@ -43,15 +49,15 @@ internal static class ViewParts
         }
     }
 
-    private static GameObject Child(Component view, string name)
+    private static GameObject Child(Transform root, string name)
     {
-        Transform found = view.transform.Find(name);
+        Transform found = root.Find(name);
         if (found != null)
         {
             return found.gameObject;
         }
         GameObject go = new GameObject(name);
-        go.transform.SetParent(view.transform, false);
+        go.transform.SetParent(root, false);
         return go;
     }
 }

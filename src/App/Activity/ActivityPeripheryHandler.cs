@@ -156,7 +156,7 @@ namespace Dalnoro.App.Activity
 
             // Entries are created only for activities open right now; closed ones stay out of the
             // dictionary.
-            if (ActivityManager.GetActivityOpenState(activityInfo) != TimeState.Open)
+            if (ActivityManager.GetActivityOpenState(activityInfo) != ActivityOpenState.Activity)
             {
                 return;
             }
@@ -326,7 +326,7 @@ namespace Dalnoro.App.Activity
         {
             foreach (var iterInfo in ActivityInfos.Values)
             {
-                if (ActivityManager.GetActivityOpenState(iterInfo.activityInfo) != TimeState.Open)
+                if (ActivityManager.GetActivityOpenState(iterInfo.activityInfo) != ActivityOpenState.Activity)
                 {
                     continue;
                 }
@@ -373,7 +373,7 @@ namespace Dalnoro.App.Activity
         {
             foreach (var iterInfo in ActivityInfos.Values)
             {
-                if (ActivityManager.GetActivityOpenState(iterInfo.activityInfo) != TimeState.Open)
+                if (ActivityManager.GetActivityOpenState(iterInfo.activityInfo) != ActivityOpenState.Activity)
                 {
                     continue;
                 }
@@ -520,7 +520,7 @@ namespace Dalnoro.App.Activity
                 var item = itemData.activityInfo;
 
 
-                if (ActivityManager.GetActivityOpenState(item) != TimeState.Open)
+                if (ActivityManager.GetActivityOpenState(item) != ActivityOpenState.Activity)
                 {
                     continue;
                 }

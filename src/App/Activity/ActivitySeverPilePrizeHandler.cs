@@ -57,7 +57,7 @@ namespace Dalnoro.App.Activity
         public override void InitJson(ActivityInfo info, string json)
         {
             // Public info is requested only while the activity is open.
-            if(null!=info&& ActivityManager.GetActivityOpenState(info)==ActivityManager.ActivityOpenState.OPEN)
+            if(null!=info&& ActivityManager.GetActivityOpenState(info)==ActivityOpenState.OPEN)
             {
                 ActivitySeverPilePrizeInfo data = GetInfo(info.id);
                 if (data.isReqOpenPanel)

@@ -8,7 +8,6 @@ using Dalnoro.Defined;
 using Dalnoro.App.Duplicate;
 using UnityEngine;
 using Dalnoro.App.Fight;
-using AchievementChangeRequest = Dalnoro.CoreScripts.Collect.Services.AchievementChangeRequest;
 
 namespace Dalnoro.App.Fight
 {

@@ -26,7 +26,7 @@ namespace Dalnoro.App.Guide
                 return false;
 
             ActivityInfo actPointExchange = ActivityManager.GetActivityInfo(400703);
-            if (ActivityManager.GetActivityOpenState(400703) != ActivityIconState.Life)
+            if (ActivityManager.GetActivityOpenState(400703) != ActivityOpenState.Activity)
                 return false;
 
             // The open-state check above is what keeps actPointExchange from being null here.

@@ -64,7 +64,7 @@ namespace Dalnoro.App.Notify
                 return 0;
             }
             // The open state here comes from IsShowActivity, not GetActivityOpenState.
-            if (ActivityManager.IsShowActivity(info) == ActivityOpenState.Doing)
+            if (ActivityManager.IsShowActivity(info) == Enums.ActivityShowState.Show)
             {
                 var data = HotfixActivityManager.activityLoveGiftHandler.GetInfo(info);
                 if (data != null)

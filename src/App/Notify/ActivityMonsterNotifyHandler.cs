@@ -38,7 +38,7 @@ namespace Dalnoro.App.Notify
             if (activityId > 0)
             {
                 var info = ActivityManager.GetActivityInfo(activityId);
-                if (info != null && ActivityManager.IsShowActivity(info) == ActivityOpenState.Doing)
+                if (info != null && ActivityManager.IsShowActivity(info) == ActivityShowState.Show)
                 {
                     // Only the first child is checked, and childList must hold at least one entry.
                     var child = info.definition.childList[0] as ActivityMonsterDefinition;

@@ -66,7 +66,7 @@ namespace Dalnoro.App.Notify
             {
                 var smallGame = HotfixActivityManager.activitySmallGameHandler.GetSmallGameData(instanceId);
                 if (smallGame != null &&
-                    ActivityManager.IsShowActivity(smallGame.info) == EActivityOpenState.STATE_OPEN_SHOW)
+                    ActivityManager.IsShowActivity(smallGame.info) == ActivityShowState.Show)
                 {
                     // At count 3 with countMax 3 the badge is hidden; at 2 it shows.
                     if (smallGame.count >= smallGame.countMax)
@@ -237,7 +237,7 @@ namespace Dalnoro.App.Notify
             {
                 ActivityInfo info = ActivityManager.GetActivityInfo(instanceId);
                 if (info != null &&
-                    ActivityManager.GetActivityOpenState(info) == EActivityOpenState.STATE_OPEN_SHOW)
+                    ActivityManager.GetActivityOpenState(info) == ActivityOpenState.Activity)
                 {
                     ActivityTourInfo tourInfo = HotfixActivityManager.activityTourHandler.GetActivityTourInfo(info);
                     if (tourInfo.canGetJoin)
@@ -350,7 +350,7 @@ namespace Dalnoro.App.Notify
             }
             ActivityInfo info = ActivityManager.GetActivityInfo(instanceId);
             if (info != null &&
-                ActivityManager.GetActivityOpenState(info) == EActivityOpenState.STATE_OPEN_SHOW)
+                ActivityManager.GetActivityOpenState(info) == ActivityOpenState.Activity)
             {
                 uint cost;
                 bool res = HotfixActivityManager.activityTreasuryHandler.IsRedPoint(info, out cost);

@@ -117,7 +117,7 @@ namespace Dalnoro.App.Notify
             for (int i = 0; i < _infoList.Count; i++)
             {
                 if (ActivityManager.GetActivityOpenState(_infoList[i].activityInfo) !=
-                    ActivityOpenStateType.IN_TIME)
+                    ActivityOpenState.Activity)
                 {
                     return true;
                 }
@@ -167,7 +167,7 @@ namespace Dalnoro.App.Notify
             ActivityInfo infoCarnival =
                 ActivityManager.GetActivityInfoByteTypeAndSubType("carnival", "snowZone", true);
 
-            if (infoCarnival == null || ActivityManager.GetActivityOpenState(infoCarnival) != ActivityOpenStateType.IN_TIME)
+            if (infoCarnival == null || ActivityManager.GetActivityOpenState(infoCarnival) != ActivityOpenState.Activity)
             {
                 return;
             }

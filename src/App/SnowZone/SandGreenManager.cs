@@ -1216,7 +1216,7 @@ namespace Dalnoro.App.SnowZone
                 //战斗顺序
                 SceneFightInfo info1 = new SceneFightInfo
                 {
-                    fightWayType = (uint)FightWayType.PillarCup
+                    fightWayType = (int)FightWayType.PillarCup
                 };
                 SectionDefinition ssd = DuplicateDefined.GetInstance().GetSectionDefinition(10008);
                 if (ssd != null)

@@ -270,7 +270,7 @@ namespace Dalnoro.App.ThroneNew
                 {
                     // A formation counts as filled as soon as one of its uids resolves to an owned
                     // hero; uids of heroes no longer owned do not count.
-                    Hero hero = HeroManager.GetInfoByUid(info.uid);
+                    HeroInfo hero = HeroManager.GetInfoByUid(info.uid);
                     if (hero != null)
                     {
                         isHave = true;

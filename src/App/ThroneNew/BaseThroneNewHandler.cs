@@ -301,7 +301,7 @@ namespace Dalnoro.App.ThroneNew
         }
 
         //请求敌人列表
-        public virtual void ReqMatchThrone(uint type, int refreshType)
+        public virtual void ReqMatchThrone(uint type, int refreshType = 0)
         {
             Debug.LogError("需要重写ReqMatchThrone");
         }

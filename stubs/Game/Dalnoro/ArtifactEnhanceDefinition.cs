@@ -10,7 +10,7 @@ namespace Dalnoro
         public string[] type;
         public double[] baseValue;
         public uint skill;
-        public uint enhanceId;
-        public string changeIcon;
+        public byte enhanceId;
+        public uint changeIcon;
     }
 }

@@ -8,7 +8,7 @@ namespace Dalnoro
     {
         public int CurrentValue;
         public int maxCount;
-        public Action<int> onChangeBack;
+        public Action onChangeBack;
         public int minCount;
         public bool isFresh;
     }

@@ -1,12 +1,12 @@
-// Stand-in for the client's enum CurrencyType: kept to what the hot-fix uses.
+// Stand-in for the client's CurrencyType: currency ids, compared with award ids (uint) and cast to byte.
 using System;
 using System.Collections.Generic;
 
 namespace Dalnoro
 {
-    public enum CurrencyType
+    public static class CurrencyType
     {
-        DIAMOND_DOUBLE_ONCE,
-        EquipGemstone,
+        public const uint DIAMOND_DOUBLE_ONCE = 0;
+        public const uint EquipGemstone = 1;
     }
 }

@@ -21,7 +21,7 @@ namespace Dalnoro
         { }
         public void ShowAttrEquipInfo(EquipDefinition p0, HeroInfo p1, long p2)
         { }
-        public object suitLabel;
+        public EquipAttrLabel suitLabel;
         public List<EquipAttrLabel> suitList = new List<EquipAttrLabel>();
         public int suitNum;
     }

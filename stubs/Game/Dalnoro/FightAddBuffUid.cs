@@ -14,7 +14,7 @@ namespace Dalnoro
         { return default; }
         public static FightAddBuffUid CreateFromTable(Hashtable table)
         { return default; }
-        public long buffCoef;
+        public float? buffCoef;
         public uint buffId;
         public int cellIndex;
         public int sourceIndex;

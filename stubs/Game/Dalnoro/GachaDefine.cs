@@ -1,13 +1,11 @@
-// Stand-in for the client's enum GachaDefine: kept to what the hot-fix uses.
-using System;
-using System.Collections.Generic;
-
+// Stand-in for the client's GachaDefine: its pool types (src names only Senior and shows no number).
 namespace Dalnoro
 {
-    public enum GachaDefine
+    public static class GachaDefine
     {
-        EPoolType,
-
-        Senior,
+        public enum EPoolType
+        {
+            Senior,
+        }
     }
 }

@@ -15,7 +15,7 @@ namespace Dalnoro
         public string panelName;
         public string pathInfo;
         public string tip;
-        public uint dialogId;
+        public uint[] dialogId;
         public float pos;
         public Vector2 pointOffset;
         public float waitTime;

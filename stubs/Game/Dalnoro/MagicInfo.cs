@@ -10,7 +10,7 @@ namespace Dalnoro
         {
             MagicInfo info = new MagicInfo();
             info.equipId = obj["Id"] != null ? obj["Id"].AsUint() : 0;
-            info.magicAttrId = obj["AttrId"] != null ? obj["AttrId"].AsByte() : (byte)0;
+            info.magicAttrId = obj["AttrId"] != null ? obj["AttrId"].AsUint() : 0u;
             return info;
         }
     }

@@ -5,7 +5,7 @@ namespace Dalnoro
     {
         public uint id;
         public uint level;
-        public int type;
+        public byte type;
         public uint[] levelupItemIds = new uint[0];
         public uint[] levelupItemNums = new uint[0];
         public string param1;

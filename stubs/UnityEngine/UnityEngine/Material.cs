@@ -33,6 +33,11 @@ namespace UnityEngine
             m_Values[nameID] = value;
         }
 
+        public void SetVector(string name, Vector4 value)
+        {
+            SetVector(Shader.PropertyToID(name), value);
+        }
+
         public void SetTexture(string name, Texture value)
         {
             m_Values[Shader.PropertyToID(name)] = value;

@@ -1,9 +1,12 @@
-// Stand-in for the client's HeroPathDefine: named constants.
+// Stand-in for the client's HeroPathDefine: its path kinds (src names only Dream and shows no number).
 
 namespace Dalnoro.App
 {
     public static class HeroPathDefine
     {
-        public const int EPath = 1;
+        public enum EPath
+        {
+            Dream,
+        }
     }
 }

@@ -24,7 +24,7 @@ namespace Dalnoro.App
         { return default; }
         public static void Reset()
         { }
-        public static object SkillList;
-        public static int TopLevel;
+        public static uint[] SkillList;
+        public static uint TopLevel;
     }
 }

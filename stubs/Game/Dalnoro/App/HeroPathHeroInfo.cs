@@ -15,7 +15,7 @@ namespace Dalnoro.App
         public long fightPower;
         public long hpMax;
         public float hpRatio;
-        public int hurtHp;
+        public long hurtHp;
         public HeroInfo info;
         public bool isDie;
         public bool isMy;

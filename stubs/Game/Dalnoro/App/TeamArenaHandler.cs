@@ -13,7 +13,7 @@ namespace Dalnoro.App
         { }
         public static ChatInfo NewChatInfo(SpObject obj)
         { return default; }
-        public object info;
+        public TeamArenaTeamInfo info;
         public void ReqMyTeamRankInfo()
         { }
         public List<TeamArenaPlayerInfo> applyList = new List<TeamArenaPlayerInfo>();
@@ -21,7 +21,7 @@ namespace Dalnoro.App
         public bool IsOpen(bool p0)
         { return default; }
         public event Action<bool> OnArenaFinish;
-        public void ReqDecideJoin(object p0, int p1, bool p2)
+        public void ReqDecideJoin(uint teamId, int userId, bool isAgree)
         { }
     }
 }

@@ -2,6 +2,7 @@
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using System.Collections.Generic;
+using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {
@@ -21,7 +22,7 @@ namespace Dalnoro.Defined
         public string des;
         public int sort;
         public uint grade;
-        public uint growth;
+        public int growth;
         public AchieveDailyQuestType dailyQuest;
         public string para1;
         public uint guildLevel;

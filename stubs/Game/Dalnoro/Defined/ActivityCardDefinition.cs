@@ -8,7 +8,7 @@ namespace Dalnoro.Defined
     {
         public uint day;
         public uint payId;
-        public uint reward;
+        public ActivityItemList reward;
         public uint vipLevel;
     }
 }

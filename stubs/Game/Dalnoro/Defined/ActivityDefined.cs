@@ -1,6 +1,7 @@
 // Stand-in for the client's ActivityDefined: the activity config table (main activities by id, each with its child rows).
 using System;
 using System.Collections.Generic;
+using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {
@@ -71,6 +72,10 @@ namespace Dalnoro.Defined
             if (info.TryGetValue(node, "processType", out v) && int.TryParse(v, out i))
             {
                 def.processType = i;
+            }
+            if (info.TryGetValue(node, "limit", out v) && int.TryParse(v, out i))
+            {
+                def._limit = i;
             }
         }
     }

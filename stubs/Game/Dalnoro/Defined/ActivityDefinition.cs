@@ -2,10 +2,12 @@
 using System;
 using System.Collections.Generic;
 using Dalnoro.Enums;
+using Dalnoro.Hotfix;
+using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {
-    public class ActivityDefinition
+    public class ActivityDefinition : BaseGameHotfixBsDefineExtend
     {
         public uint id;
         public string type;
@@ -37,6 +39,10 @@ namespace Dalnoro.Defined
         public uint[] relationIds;
         public uint[] serverLimits;
         public List<BaseChildActivityDefinition> childList = new List<BaseChildActivityDefinition>();
-        public Dictionary<string, string> passHotData = new Dictionary<string, string>();
+
+        // The extra columns; the hot-fix patches this to keep them in passHotData.
+        public override void ParseExtend(BS2Info bS2Info, int[] node)
+        {
+        }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the client's activity child definition ActivityDoctorLabDefinition: kept to what the hot-fix uses.
 using System;
 using System.Collections.Generic;
+using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {
@@ -10,8 +11,6 @@ namespace Dalnoro.Defined
         {
         }
 
-        public int actType;
-        public List<uint> itemList;
-        public int level;
+        public uint actType;
     }
 }

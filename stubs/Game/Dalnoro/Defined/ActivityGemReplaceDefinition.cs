@@ -1,15 +1,16 @@
 // Stand-in for the client's activity child definition ActivityGemReplaceDefinition: kept to what the hot-fix uses.
 using System;
 using System.Collections.Generic;
+using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {
     public class ActivityGemReplaceDefinition : BaseChildActivityDefinition
     {
-        public int costGemNum;
+        public uint costGemNum;
         public uint costId;
         public uint costNum;
-        public uint exCamp;
+        public byte[] exCamp;
         public List<uint> getNum;
         public List<uint> hopeGem;
         public string name;

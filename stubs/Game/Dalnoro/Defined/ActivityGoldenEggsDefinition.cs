@@ -1,6 +1,7 @@
 // Stand-in for the client's activity child definition ActivityGoldenEggsDefinition: kept to what the hot-fix uses.
 using System;
 using System.Collections.Generic;
+using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {
@@ -9,7 +10,7 @@ namespace Dalnoro.Defined
         public string cardDes;
         public uint costDiamond;
         public uint costId;
-        public List<uint> getCardList;
+        public List<int> getCardList;
         public ActivityItemList getList;
         public bool isSpecial;
         public int maxCard;

@@ -1,13 +1,14 @@
 // Stand-in for the client's activity child definition ActivityGrainDefinition: kept to what the hot-fix uses.
 using System;
 using System.Collections.Generic;
+using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {
     public class ActivityGrainDefinition : BaseChildActivityDefinition
     {
         public ActivityItemList awardList;
-        public uint cost;
+        public AwardInfoDefinition cost;
         public uint imgId;
         public bool isCost;
         public uint itemId;

@@ -1,4 +1,5 @@
 // Stand-in for the client's ActivityHeroModelDefintion: the child definition of a hero-model activity.
+using Qingame.Utils;
 namespace Dalnoro.Defined
 {
     public class ActivityHeroModelDefintion : BaseChildActivityDefinition

@@ -8,7 +8,7 @@ namespace Dalnoro.Defined
     {
         public ActivityItemList costList;
         public uint mailId;
-        public int num;
+        public uint num;
         public ActivityItemList reward;
         public uint[] start;
         public byte type;

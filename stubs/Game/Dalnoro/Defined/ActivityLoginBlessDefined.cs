@@ -12,5 +12,14 @@ namespace Dalnoro.Defined
         {
             return _instance;
         }
+
+        // The bless texts the client loads, by (activity id, text group, card index).
+        public Dictionary<(int, int, int), ActivityLoginBlessTextDefintion> texts = new Dictionary<(int, int, int), ActivityLoginBlessTextDefintion>();
+
+        public ActivityLoginBlessTextDefintion GetText(int id, int group, int index)
+        {
+            ActivityLoginBlessTextDefintion def;
+            return texts.TryGetValue((id, group, index), out def) ? def : null;
+        }
     }
 }

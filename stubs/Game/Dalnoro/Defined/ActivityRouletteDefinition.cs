@@ -1,6 +1,7 @@
 // Stand-in for the client's activity child definition ActivityRouletteDefinition: kept to what the hot-fix uses.
 using System;
 using System.Collections.Generic;
+using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {

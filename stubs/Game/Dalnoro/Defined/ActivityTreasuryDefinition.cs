@@ -1,6 +1,7 @@
 // Stand-in for the client's activity child definition ActivityTreasuryDefinition: kept to what the hot-fix uses.
 using System;
 using System.Collections.Generic;
+using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {
@@ -11,7 +12,7 @@ namespace Dalnoro.Defined
         public uint costId;
         public static uint Drop;
         public int flag;
-        public uint get;
+        public ActivityItemList get;
         public byte group;
         public int icon;
         public int need;

@@ -7,7 +7,7 @@ namespace Dalnoro.Defined
 {
     public class ActivityTreviFountainUpDefinition : BaseChildActivityDefinition
     {
-        public uint add;
+        public float add;
         public uint grid;
         public float trigger;
         public TreviFountainType type;

@@ -26,21 +26,22 @@ namespace Dalnoro.Defined
         }
 
         // Areas by camp, index = area index.
-        public Dictionary<uint, List<AncientWarsDefinition>> dict = new Dictionary<uint, List<AncientWarsDefinition>>();
+        public Dictionary<byte, List<AncientWarsDefinition>> dict = new Dictionary<byte, List<AncientWarsDefinition>>();
         // Buffs by buff type, then by id.
         public Dictionary<uint, Dictionary<uint, AncientWarsBuffDefinition>> buffDict = new Dictionary<uint, Dictionary<uint, AncientWarsBuffDefinition>>();
         // Prize rows by prize type, then by prize id.
         public Dictionary<uint, Dictionary<uint, List<AncientWarsPrizeDefinition>>> prizeDict = new Dictionary<uint, Dictionary<uint, List<AncientWarsPrizeDefinition>>>();
         public Dictionary<uint, AncientWarsDefinition> campDict = new Dictionary<uint, AncientWarsDefinition>();
 
-        public AncientWarsDefinition GetDef(uint camp, int index)
+        // The boss of this camp whose id is index (callers cache it and compare its id with index).
+        public AncientWarsDefinition GetDef(uint camp, uint index)
         {
-            return dict.TryGetValue(camp, out var list) && index >= 0 && index < list.Count ? list[index] : null;
+            return dict.TryGetValue((byte)camp, out var list) ? list.Find(p => p.id == index) : null;
         }
 
         public AncientWarsDefinition GetDeByType(uint camp, uint type)
         {
-            return dict.TryGetValue(camp, out var list) ? list.Find(p => p.type == type) : null;
+            return dict.TryGetValue((byte)camp, out var list) ? list.Find(p => p.type == type) : null;
         }
 
         public List<AncientWarsBuffDefinition> GetBuffListDef(uint buffType)

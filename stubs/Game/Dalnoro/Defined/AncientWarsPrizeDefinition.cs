@@ -7,7 +7,7 @@ namespace Dalnoro.Defined
     public class AncientWarsPrizeDefinition
     {
         public ActivityItemList getList;
-        public List<uint> killList;
+        public ActivityItemList killList;
         public long param1;
         public uint param2;
         public int prizeNum;

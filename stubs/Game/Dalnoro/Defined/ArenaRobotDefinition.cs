@@ -1,16 +1,17 @@
 // Stand-in for the client's ArenaRobotDefinition: one row of its config table, as loaded.
 using Dalnoro.Hotfix;
 using System.Collections.Generic;
+using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {
     public class ArenaRobotDefinition : BaseGameHotfixBsDefineExtend
     {
-        public List<uint> unitList = new List<uint>();
+        public uint[] unitList = new uint[0];
         public string name;
-        public List<uint> heroRank = new List<uint>();
-        public List<uint> heroLevel = new List<uint>();
-        public List<uint> heroAdvanced = new List<uint>();
+        public byte[] heroRank = new byte[0];
+        public uint[] heroLevel = new uint[0];
+        public byte[] heroAdvanced = new byte[0];
         public uint headImgId;
         public uint level;
 

@@ -1,6 +1,7 @@
 // Stand-in for the client's AttributeDefinition: one definition row, with the fields the hot-fix reads.
 using Dalnoro.Hotfix;
 using System.Collections.Generic;
+using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {

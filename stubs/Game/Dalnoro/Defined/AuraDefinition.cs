@@ -1,11 +1,12 @@
 // Stand-in for the client's AuraDefinition: one row of its config table, as loaded.
 using Dalnoro.Hotfix;
+using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {
     public class AuraDefinition : BaseGameHotfixBsDefineExtend
     {
-        public uint group;
+        public int group;
         public byte[] needCamp;
         public uint iconId;
         public uint effectId;

@@ -1,14 +1,15 @@
 // Stand-in for the client's class AuraListItemInfo: kept to what the hot-fix uses.
 using System;
 using System.Collections.Generic;
+using Dalnoro.App.Property;
 
 namespace Dalnoro.Defined
 {
     public class AuraListItemInfo
     {
-        public uint def;
-        public List<uint> infoList;
-        public bool openInfo;
+        public AuraDefinition def;
+        public List<AuraListInfo> infoList = new List<AuraListInfo>();
+        public AuraListInfo openInfo;
         public int openNum;
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the client's AwardDefinition: one exchange/award config row (what it costs, what it gives, how often).
 using System;
 using System.Collections.Generic;
+using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {
@@ -18,7 +19,7 @@ namespace Dalnoro.Defined
         public int limit;
         public string name;
         public Dictionary<string, string> passHotData = new Dictionary<string, string>();
-        public int prePrice;
+        public uint prePrice;
         public List<AwardInfoDefinition> reward = new List<AwardInfoDefinition>();
         public string _costNumString;
         public uint mailId;

@@ -8,24 +8,25 @@ namespace Dalnoro.Defined
     {
         public static AwardExchangeInfo GetAwardExchangeInfo(AwardDefinition def)
         {
-            return default;
+            AwardExchangeInfo info = new AwardExchangeInfo();
+            info.def = def;
+            if (def != null && def.cost.Count > 0)
+            {
+                info.cost = def.cost[0];
+            }
+            return info;
         }
 
-        public string callBackObj;
+        public object callBackObj;
         public AwardInfoDefinition cost;
-        public uint def;
+        public AwardDefinition def;
         public AwardInfoDefinition get;
         public bool isSell;
-        public int limit;
+        public int? limit;
         public string title;
 
-        public void onCallBack(object p1, AwardExchangeInfo p2, object p3)
-        {
-        }
+        public Action<int, AwardExchangeInfo, object> onCallBack;
 
-        public long onCostBack(int p1, AwardExchangeInfo p2)
-        {
-            return default;
-        }
+        public Func<int, AwardExchangeInfo, long> onCostBack;
     }
 }

@@ -4,10 +4,11 @@ using System.Collections.Generic;
 using Dalnoro.App;
 using Dalnoro.App.Activity;
 using Dalnoro.Hotfix;
+using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {
-    public class BaseChildActivityDefinition
+    public class BaseChildActivityDefinition : BaseGameHotfixBsDefineExtend
     {
         public uint id;
         public uint subId;
@@ -20,10 +21,11 @@ namespace Dalnoro.Defined
         public bool isFocus;
         public ActivityItemList itemList;
         public int processType;
-        public Dictionary<string, string> passHotData = new Dictionary<string, string>();
 
         // [0]: how often the row may be claimed (0: no limit); [1]: the caller's second limit value.
         protected int[] _limitParams = new int[2];
+        // How often the row may be claimed, as configured (0: no limit); read by the children's GetLimit.
+        protected internal int _limit;
 
         public bool IsGetAwardOver()
         {
@@ -40,7 +42,7 @@ namespace Dalnoro.Defined
             return false;
         }
 
-        public virtual void ParseExtend(BS2Info bS2Info, int[] node)
+        public override void ParseExtend(BS2Info bS2Info, int[] node)
         {
         }
     }

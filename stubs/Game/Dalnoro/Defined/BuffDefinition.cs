@@ -5,7 +5,7 @@ namespace Dalnoro.Defined
     public class BuffDefinition
     {
         public uint iconId;
-        public object maxOverlay;
+        public int maxOverlay;
         public object name;
         public int type;
     }

@@ -5,8 +5,8 @@ namespace Dalnoro.Defined
 {
     public class ClothesAttrDefinion
     {
-        public List<string> attrId = new List<string>();
-        public List<object> attrNum = new List<object>();
+        public string[] attrId = new string[0];
+        public float[] attrNum = new float[0];
         public uint id;
         public uint level;
     }

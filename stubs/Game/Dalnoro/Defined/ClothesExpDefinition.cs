@@ -8,7 +8,7 @@ namespace Dalnoro.Defined
         public int exp;
         public uint level;
         public int totalExp;
-        public List<uint> returnId = new List<uint>();
-        public List<long> returnNum = new List<long>();
+        public uint[] returnId = new uint[0];
+        public long[] returnNum = new long[0];
     }
 }

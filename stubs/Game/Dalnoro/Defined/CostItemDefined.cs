@@ -13,6 +13,11 @@ namespace Dalnoro.Defined
             return _instance;
         }
 
-        public static uint Value;
+        // The cost items the hot-fix names (src casts them to uint item ids; it shows no numbers).
+        public enum Value
+        {
+            SweepTimes,
+            AttackTimes
+        }
     }
 }

@@ -5,6 +5,6 @@ namespace Dalnoro.Defined
     public class CostPetDefintion
     {
         public int CostNum;
-        public int petQuality;
+        public uint petQuality;
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the client's CustomizeShowDefinition: one row of its config table, as loaded.
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
+using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {

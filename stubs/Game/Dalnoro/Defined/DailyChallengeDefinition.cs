@@ -1,6 +1,7 @@
 // Stand-in for the client's DailyChallengeDefinition: one row of its config table, as loaded.
 using Dalnoro.Hotfix;
 using System.Collections.Generic;
+using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {

@@ -1,6 +1,7 @@
 // Stand-in for the client's DailyChallengeLevelDefinition: one definition row, with the fields the hot-fix reads.
 using Dalnoro.Hotfix;
 using System.Collections.Generic;
+using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {
@@ -8,6 +9,6 @@ namespace Dalnoro.Defined
     {
         public void ParseExtend(BS2Info bS2Info, int[] node)
         { }
-        public List<object> awards = new List<object>();
+        public List<AwardInfoDefinition> awards = new List<AwardInfoDefinition>();
     }
 }

@@ -7,6 +7,6 @@ namespace Dalnoro.Defined
     public class DialogDefinition : BaseGameHotfixBsDefineExtend
     {
         public uint id;
-        public List<uint> dialogList = new List<uint>();
+        public List<DialogItemDefinition> dialogList = new List<DialogItemDefinition>();
     }
 }

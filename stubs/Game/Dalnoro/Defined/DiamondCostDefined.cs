@@ -1,4 +1,4 @@
-// Stand-in for the client's DiamondCostDefined: diamond prices by cost name, one per purchase count.
+// Stand-in for the client's DiamondCostDefined: diamond cost entries by cost name, one per purchase count.
 using System.Collections.Generic;
 
 namespace Dalnoro.Defined
@@ -12,8 +12,8 @@ namespace Dalnoro.Defined
             return _instance ?? (_instance = new DiamondCostDefined());
         }
 
-        // Prices by cost name; index = times - 1, the last price holds for later times.
-        public Dictionary<string, List<uint>> dict = new Dictionary<string, List<uint>>();
+        // Cost entries by cost name; index = times - 1, the last entry holds for later times.
+        public Dictionary<string, List<AwardInfoDefinition>> dict = new Dictionary<string, List<AwardInfoDefinition>>();
 
         public bool HasField(string name)
         {
@@ -22,26 +22,18 @@ namespace Dalnoro.Defined
 
         public uint GetCost(string name, int times)
         {
-            if (!HasField(name) || dict[name].Count == 0 || times < 1)
-            {
-                return 0;
-            }
-            List<uint> list = dict[name];
-            return list[System.Math.Min(times, list.Count) - 1];
+            AwardInfoDefinition info = GetCostInfo(name, times);
+            return info == null ? 0 : (uint)info.count;
         }
 
-        public List<uint> GetCostInfo(string name, int times)
+        public AwardInfoDefinition GetCostInfo(string name, int times)
         {
-            List<uint> result = new List<uint>();
-            if (HasField(name))
+            if (!HasField(name) || dict[name].Count == 0 || times < 1)
             {
-                List<uint> list = dict[name];
-                for (int i = System.Math.Max(times, 1) - 1; i < list.Count; i++)
-                {
-                    result.Add(list[i]);
-                }
+                return null;
             }
-            return result;
+            List<AwardInfoDefinition> list = dict[name];
+            return list[System.Math.Min(times, list.Count) - 1];
         }
     }
 }

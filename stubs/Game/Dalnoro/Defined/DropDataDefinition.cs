@@ -5,8 +5,8 @@ namespace Dalnoro.Defined
 {
     public class DropDataDefinition : BaseGameHotfixBsDefineExtend
     {
-        public uint weight;
-        public long number;
+        public int weight;
+        public int number;
         public byte type;
         public uint itemId;
         public uint group;

@@ -7,8 +7,8 @@ namespace Dalnoro.Defined
     public class DuplicateCardDefinition
     {
         public uint awardId;
-        public uint freeTimes;
-        public uint itemRatio;
+        public int freeTimes;
+        public List<ItemRatioInfo> itemRatio = new List<ItemRatioInfo>();
         public long keepDay;
         public Dictionary<string, string> passHotData = new Dictionary<string, string>();
 

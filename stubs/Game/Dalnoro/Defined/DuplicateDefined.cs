@@ -74,6 +74,22 @@ namespace Dalnoro.Defined
             return result;
         }
 
+        public List<LevelDefinition> GetLevelDefinitionList(uint sectionId, byte difficulty)
+        {
+            List<LevelDefinition> result = new List<LevelDefinition>();
+            if (levels.TryGetValue(sectionId, out var list))
+            {
+                foreach (var item in list)
+                {
+                    if (item.Key.difficulty == difficulty)
+                    {
+                        result.Add(item.Value);
+                    }
+                }
+            }
+            return result;
+        }
+
         public uint GetMaxLevelId(uint sectionId, uint difficulty)
         {
             uint max = 0;

@@ -6,9 +6,9 @@ namespace Dalnoro.Defined
     public class EquipArtifactDefinition
     {
         public List<object> baseList = new List<object>();
-        public string campBase;
+        public double[] campBase;
         public byte campId;
-        public string campType;
-        public string typeList;
+        public string[] campType;
+        public string[] typeList;
     }
 }

@@ -20,10 +20,13 @@ namespace Dalnoro.Defined
         { return default; }
         public EquipDefinition GetEquipDefinition(long p0)
         { return default; }
-        public void GetEquipName(uint p0)
-        { }
+        public string GetEquipName(uint p0)
+        {
+            EquipDefinition def = GetEquipDefinition(p0);
+            return def != null ? def.name : string.Empty;
+        }
         public EquipMagicDefinition GetMagicDef(object p0)
         { return default; }
-        public List<object> list = new List<object>();
+        public List<EquipDefinition> list = new List<EquipDefinition>();
     }
 }

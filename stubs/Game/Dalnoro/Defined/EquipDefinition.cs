@@ -1,32 +1,31 @@
 // Stand-in for the client's EquipDefinition: one definition row, with the fields the hot-fix reads.
 using System.Collections.Generic;
 using Dalnoro.App.Property;
+using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {
-    public class EquipDefinition
+    public class EquipDefinition : BasePropertyDefinition
     {
-        public void ParseExtend(BS2Info bS2Info, int[] node)
+        public override void ParseExtend(BS2Info bS2Info, int[] node)
         { }
         public long artifactGrowExp;
-        public int artifactGrowId;
-        public string exclusiveAttr;
+        public uint artifactGrowId;
+        public string[] exclusiveAttr;
         public string exclusiveValue;
-        public int fusionId;
-        public int fusionItemNums;
-        public int fusionNeedId;
+        public uint fusionId;
+        public uint fusionItemNums;
+        public uint fusionNeedId;
         public uint fusionNums;
         public float gemStoneDiscount;
-        public int id;
-        public List<uint> magicGrowCostId = new List<uint>();
-        public List<long> magicGrowCostNum = new List<long>();
+        public uint[] magicGrowCostId;
+        public long[] magicGrowCostNum;
         public int magicId;
-        public string name;
         public byte part;
         public int proId;
         public byte suitId;
-        public int type;
-        public string typeList;
+        public byte type;
+        public string[] typeList;
         public List<double> baseList = new List<double>();
         public byte gemStoneExp;
         public BagPanelFlag panelFlag;

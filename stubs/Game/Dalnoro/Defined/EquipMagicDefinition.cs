@@ -7,6 +7,6 @@ namespace Dalnoro.Defined
     {
         public List<double> baseList = new List<double>();
         public byte nextId;
-        public List<string> typeList = new List<string>();
+        public string[] typeList;
     }
 }

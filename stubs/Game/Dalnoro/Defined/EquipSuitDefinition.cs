@@ -5,8 +5,8 @@ namespace Dalnoro.Defined
 {
     public class EquipSuitDefinition
     {
-        public string attr;
-        public string attrValue;
-        public List<int> num = new List<int>();
+        public string[] attr;
+        public double[] attrValue;
+        public int[] num;
     }
 }

@@ -12,7 +12,7 @@ namespace Dalnoro.Defined
         public uint addSkill;
         public uint[] exParam;
         public uint advanceLevel;
-        public int costFaeriesNum;
+        public uint costFaeriesNum;
         public byte exType;
         public uint[] costNum;
         public uint[] costItems;

@@ -7,10 +7,10 @@ namespace Dalnoro.Defined
     public class FaeriesDecomposeDefinition : BaseGameHotfixBsDefineExtend
     {
         public uint provideExp;
-        public List<uint> backCostId = new List<uint>();
-        public List<uint> backCostNum = new List<uint>();
+        public uint[] backCostId = new uint[0];
+        public uint[] backCostNum = new uint[0];
         public uint backRewardId;
-        public List<uint> returnId = new List<uint>();
-        public List<uint> returnNum = new List<uint>();
+        public uint[] returnId = new uint[0];
+        public uint[] returnNum = new uint[0];
     }
 }

@@ -53,17 +53,21 @@ namespace Dalnoro.Defined
         }
 
         // The experience needed to reach the level from level 1.
-        public long GetLevelCostAll(uint quality, uint level)
+        // The items of every experience row below the level, summed by item id.
+        public FaeriesLevelCost GetLevelCostAll(uint quality, uint level)
         {
-            long sum = 0;
-            if (levelExp.TryGetValue(quality, out var rows))
+            FaeriesLevelCost cost = new FaeriesLevelCost();
+            List<FaeriesExpDefinition> rows = GetExpDefList(quality);
+            for (int i = 0; i < rows.Count && i < level - 1; i++)
             {
-                for (int i = 0; i < rows.Count && i < level - 1; i++)
+                FaeriesExpDefinition row = rows[i];
+                for (int j = 0; j < row.needItem.Length && j < row.needNum.Length; j++)
                 {
-                    sum += rows[i];
+                    cost.def.costItemDict.TryGetValue(row.needItem[j], out uint have);
+                    cost.def.costItemDict[row.needItem[j]] = have + (uint)row.needNum[j];
                 }
             }
-            return sum;
+            return cost;
         }
 
         public uint GetLevelByExp(uint quality, long exp)

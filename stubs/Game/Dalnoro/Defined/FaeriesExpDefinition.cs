@@ -7,7 +7,7 @@ namespace Dalnoro.Defined
     {
         public long exp;
         public uint level;
-        public List<uint> needItem = new List<uint>();
-        public List<long> needNum = new List<long>();
+        public uint[] needItem = new uint[0];
+        public long[] needNum = new long[0];
     }
 }

@@ -4,8 +4,8 @@ namespace Dalnoro.Defined
 {
     public class FairArenaEquipDefinition
     {
-        public int id;
-        public int magicId;
+        public uint id;
+        public uint magicId;
         public int type;
     }
 }

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using Dalnoro.Defined;
 using Qingame;
+using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {

@@ -1,6 +1,7 @@
 // Stand-in for the client's class GachaDefinition: kept to what the hot-fix uses.
 using System;
 using System.Collections.Generic;
+using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {
@@ -10,7 +11,7 @@ namespace Dalnoro.Defined
         {
         }
 
-        public uint againBtnDes10;
+        public string againBtnDes10;
         public uint costItem;
         public float costNum1;
         public uint costNum10;

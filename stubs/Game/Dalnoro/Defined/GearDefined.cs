@@ -17,7 +17,10 @@ namespace Dalnoro.Defined
             }
             return _instance;
         }
-        public object difficultList;
+        public List<GearDifficultDefinition> difficultList
+        {
+            get { return gearDifficultDefinitionList; }
+        }
         public GearBuffDefinition GetBuffDef(uint p0)
         { return default; }
         public GearDifficultDefinition GetDifficultDef(uint p0)

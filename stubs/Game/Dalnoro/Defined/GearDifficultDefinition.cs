@@ -5,8 +5,8 @@ namespace Dalnoro.Defined
 {
     public class GearDifficultDefinition
     {
-        public List<string> attrAdd = new List<string>();
-        public List<float> attrValueAdd = new List<float>();
+        public string[] attrAdd = new string[0];
+        public float[] attrValueAdd = new float[0];
         public uint id;
         public object minFight;
         public string name;

@@ -9,7 +9,7 @@ namespace Dalnoro.Defined
         public byte IconSub(int p0)
         { return default; }
         public const byte Jump = 2;
-        public object name;
+        public string name;
         public byte type;
         public string kitsDes;
     }

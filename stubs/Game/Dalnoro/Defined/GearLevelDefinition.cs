@@ -9,8 +9,8 @@ namespace Dalnoro.Defined
         public object bgResource;
         public DateTime endTime;
         public uint id;
-        public List<uint> kitsId = new List<uint>();
-        public List<uint> kitsNum = new List<uint>();
+        public uint[] kitsId = new uint[0];
+        public uint[] kitsNum = new uint[0];
         public string levelDes;
         public int mapId;
         public object maxRound;

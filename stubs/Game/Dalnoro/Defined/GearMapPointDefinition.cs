@@ -8,7 +8,7 @@ namespace Dalnoro.Defined
         public int[] boxPos;
         public object param;
         public byte patrolId;
-        public object patrolStep;
+        public int patrolStep;
         public int type;
     }
 }

@@ -9,7 +9,7 @@ namespace Dalnoro.Defined
         public uint id;
         public int maxLimit;
         public uint minLimit;
-        public List<uint> prizeList;
+        public ActivityItemList prizeList = new ActivityItemList();
         public uint type;
     }
 }

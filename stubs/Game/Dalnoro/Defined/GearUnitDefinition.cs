@@ -6,11 +6,11 @@ namespace Dalnoro.Defined
     {
         public string des;
         public string icon;
-        public int levelId;
+        public uint levelId;
         public string name;
         public int param1;
         public object score;
-        public int sectionId;
+        public uint sectionId;
         public const int Treasure = 1;
         public int type;
     }

@@ -19,8 +19,12 @@ namespace Dalnoro.Defined
         { return default; }
         public GemstoneGroupDefinition GetGemstoneGroupDefinition(uint p0)
         { return default; }
-        public object GetGemstoneGroupDefList(object p0)
-        { return default; }
+        public readonly List<GemstoneGroupDefinition> groupList = new List<GemstoneGroupDefinition>();
+
+        public List<GemstoneGroupDefinition> GetGemstoneGroupDefList(byte group)
+        {
+            return groupList.FindAll(p => p.group == group);
+        }
         public byte GetGemstoneMax(uint p0)
         { return default; }
         public GemstoneQualityDefinition GetGemstoneQualityDefinition(uint p0, long p1)

@@ -1,22 +1,31 @@
 // Stand-in for the client's GemstoneGroupDefinition: one definition row, with the fields the hot-fix reads.
 using Dalnoro.Hotfix;
 using System.Collections.Generic;
+using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {
     public class GemstoneGroupDefinition : BaseGameHotfixBsDefineExtend
     {
         public GemstoneDefinition GetSubDef()
-        { return default; }
+        { return _subDef; }
         public List<GemstoneDefinition> GetSubList()
-        { return default; }
+        { return _subList; }
+        public GemstoneDefinition subDef
+        {
+            get { return _subDef; }
+        }
+        public List<GemstoneDefinition> subList
+        {
+            get { return _subList; }
+        }
         public void ParseExtend(BS2Info bS2Info, int[] node)
         { }
         private GemstoneDefinition _subDef;
-        private object _subList;
-        public int gemId;
+        private List<GemstoneDefinition> _subList;
+        public byte gemId;
         public List<byte> partList = new List<byte>();
-        public int type;
+        public byte type;
         public byte group;
     }
 }

@@ -5,7 +5,7 @@ namespace Dalnoro.Defined
 {
     public class GemstoneQualityDefinition
     {
-        public List<object> attrList = new List<object>();
+        public List<double> attrList = new List<double>();
         public long exp;
         public uint level;
         public int provideExp;

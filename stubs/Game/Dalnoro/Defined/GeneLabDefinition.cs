@@ -5,6 +5,6 @@ namespace Dalnoro.Defined
 {
     public class GeneLabDefinition : BaseGameHotfixBsDefineExtend
     {
-        public uint indexId;
+        public int indexId;
     }
 }

@@ -5,6 +5,6 @@ namespace Dalnoro.Defined
 {
     public class GeneLabDropDefinition : BaseGameHotfixBsDefineExtend
     {
-        public uint weight;
+        public int weight;
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the client's GuildDefinition: one row of its config table, as loaded.
 using Dalnoro.Hotfix;
+using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {

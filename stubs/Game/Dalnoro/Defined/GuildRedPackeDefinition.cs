@@ -6,7 +6,7 @@ namespace Dalnoro.Defined
     public class GuildRedPackeDefinition : BaseGameHotfixBsDefineExtend
     {
         public byte type;
-        public uint group;
+        public byte group;
         public string des;
         public uint param1;
         public uint number;

@@ -1,5 +1,6 @@
 // Stand-in for the client's GuildResearchDefinition: one guild research, with its level definitions in order.
 using System.Collections.Generic;
+using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {
@@ -8,7 +9,7 @@ namespace Dalnoro.Defined
         public byte pro;
         public uint researchId;
         public string name;
-        public int maxLevel;
+        public uint maxLevel;
         public int previousLevel;
         public List<GuildResearchLevelDefinition> subList = new List<GuildResearchLevelDefinition>();
 

@@ -1,11 +1,12 @@
 // Stand-in for the client's GuildResearchLevelDefinition: one level of a guild research (attributes and cost).
+using Qingame.Utils;
 namespace Dalnoro.Defined
 {
     public class GuildResearchLevelDefinition
     {
         public byte pro;
         public uint researchId;
-        public int level;
+        public uint level;
         public string[] attrType = new string[0];
         public double[] attrValue = new double[0];
         public uint[] costIdArr = new uint[0];
@@ -25,7 +26,7 @@ namespace Dalnoro.Defined
             }
             if (info.TryGetValue(node, "level", out value))
             {
-                int.TryParse(value, out def.level);
+                uint.TryParse(value, out def.level);
             }
             if (info.TryGetValue(node, "attrType", out value))
             {

@@ -1,4 +1,5 @@
 // Stand-in for the client's GuildResearchShowDefinition: how a guild research is shown (its icon).
+using Qingame.Utils;
 namespace Dalnoro.Defined
 {
     public class GuildResearchShowDefinition

@@ -7,6 +7,6 @@ namespace Dalnoro.Defined
         public int advanceLevel;
         public uint[] costItems;
         public uint[] costNum;
-        public bool needRank;
+        public byte needRank;
     }
 }

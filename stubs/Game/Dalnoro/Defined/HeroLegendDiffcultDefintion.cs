@@ -5,11 +5,13 @@ namespace Dalnoro.Defined
 {
     public class HeroLegendDiffcultDefintion
     {
-        public object background;
+        public uint background;
         public uint difficulty;
         public string difficultyName;
-        public object GetNode(uint p0)
-        { return default; }
+        public HeroLegendLevelNodeDefintion GetNode(uint dupId)
+        {
+            return nodes.Find(p => p.dupId == dupId);
+        }
         public byte id;
         public List<HeroLegendLevelNodeDefintion> nodes = new List<HeroLegendLevelNodeDefintion>();
     }

@@ -5,12 +5,20 @@ namespace Dalnoro.Defined
 {
     public class HeroLegendLevelDefintion
     {
-        public string allNodes;
+        public uint id;
+        public List<HeroLegendLevelNodeDefintion> allNodes = new List<HeroLegendLevelNodeDefintion>();
         public Dictionary<uint, HeroLegendDiffcultDefintion> diffcultDic = new Dictionary<uint, HeroLegendDiffcultDefintion>();
-        public List<object> diffcults = new List<object>();
-        public HeroLegendDiffcultDefintion GetDiffcultDef(uint p0)
-        { return default; }
-        public HeroLegendLevelNodeDefintion GetNode(uint p0)
-        { return default; }
+        public List<HeroLegendDiffcultDefintion> diffcults = new List<HeroLegendDiffcultDefintion>();
+
+        public HeroLegendDiffcultDefintion GetDiffcultDef(uint difficulty)
+        {
+            HeroLegendDiffcultDefintion def;
+            return diffcultDic.TryGetValue(difficulty, out def) ? def : null;
+        }
+
+        public HeroLegendLevelNodeDefintion GetNode(uint dupId)
+        {
+            return allNodes.Find(p => p.dupId == dupId);
+        }
     }
 }

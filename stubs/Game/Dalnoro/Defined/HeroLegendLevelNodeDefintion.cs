@@ -11,12 +11,12 @@ namespace Dalnoro.Defined
         public uint dupId;
         public string dupName;
         public byte id;
-        public int levelId;
-        public int limit;
+        public uint levelId;
+        public uint limit;
         public int openPartId;
-        public int preLevel;
-        public int sectionId;
-        public object deep;
+        public List<HeroLegendLevelNodeDefintion> preLevel = new List<HeroLegendLevelNodeDefintion>();
+        public uint sectionId;
+        public int deep;
         public List<float> pos = new List<float>();
     }
 }

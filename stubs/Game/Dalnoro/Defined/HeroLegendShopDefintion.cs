@@ -6,6 +6,7 @@ namespace Dalnoro.Defined
 {
     public class HeroLegendShopDefintion
     {
+        public uint awardId;
         public bool isRare;
     }
 }

@@ -4,7 +4,7 @@ namespace Dalnoro.Defined
 {
     public class HeroPathDefinition
     {
-        public int id;
+        public uint id;
         public string name;
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the client's HeroPathSupportDefinition: one definition row, with the fields the hot-fix reads.
 using System.Collections.Generic;
+using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {
@@ -9,6 +10,8 @@ namespace Dalnoro.Defined
         { }
         public string des;
         public string name;
-        public Dictionary<string, object> passHotData = new Dictionary<string, object>();
+        public Dictionary<string, string> passHotData = new Dictionary<string, string>();
+        public uint id;
+        public byte type;
     }
 }

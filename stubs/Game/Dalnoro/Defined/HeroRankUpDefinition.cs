@@ -5,18 +5,18 @@ namespace Dalnoro.Defined
 {
     public class HeroRankUpDefinition
     {
-        public List<uint> costs = new List<uint>();
+        public uint[] costs = new uint[0];
         public bool display;
         public uint[] energizeSkills;
-        public List<uint> heroCamps = new List<uint>();
-        public List<uint> heroIds = new List<uint>();
-        public List<uint> heroRanks = new List<uint>();
+        public uint[] heroCamps = new uint[0];
+        public uint[] heroIds = new uint[0];
+        public uint[] heroRanks = new uint[0];
         public int iconId;
-        public string itemCosts;
-        public List<uint> itemIds = new List<uint>();
-        public int levelMax;
+        public uint[] itemCosts = new uint[0];
+        public uint[] itemIds = new uint[0];
+        public uint levelMax;
         public byte modelId;
-        public object needLevel;
+        public uint needLevel;
         public byte rank;
         public List<HeroRankSkillDefinition> skillList = new List<HeroRankSkillDefinition>();
         public byte uintId;

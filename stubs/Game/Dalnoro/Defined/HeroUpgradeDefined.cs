@@ -17,11 +17,17 @@ namespace Dalnoro.Defined
         }
         public HeroAdvancedDefinition GetAdvancedDefinition(uint p0, uint p1)
         { return default; }
-        public object GetHeroLevelDefinition(uint p0)
-        { return default; }
+        // Hero level rows by level, as loaded.
+        public Dictionary<uint, HeroLevelDefinition> levelDict = new Dictionary<uint, HeroLevelDefinition>();
+
+        public HeroLevelDefinition GetHeroLevelDefinition(uint level)
+        {
+            HeroLevelDefinition def;
+            return levelDict.TryGetValue(level, out def) ? def : null;
+        }
         public byte GetMaxAdvanced(uint p0)
         { return default; }
-        public byte GetMaxAdvancedByLevel(uint p0, int p1, byte p2)
+        public byte GetMaxAdvancedByLevel(uint p0, uint p1, byte p2)
         { return default; }
         public byte GetMaxRank(uint p0)
         { return default; }

@@ -51,9 +51,9 @@ namespace Dalnoro.Defined
             return levelList;
         }
 
-        public HomeworldLevelDefintion GetLevelDefine(uint level)
+        public HomeworldLevelDefintion GetLevelDefine(int level)
         {
-            return level >= 1 && level <= levelList.Count ? levelList[(int)level - 1] : null;
+            return level >= 1 && level <= levelList.Count ? levelList[level - 1] : null;
         }
 
         // The highest level whose score the given score reaches.
@@ -102,6 +102,11 @@ namespace Dalnoro.Defined
         public string GetSuitAttrShow(HomeworldFurnitureSuitEffectDefintion effect)
         {
             return effect != null ? effect.param1 + " +" + effect.param2 : string.Empty;
+        }
+
+        public string GetSuitAttrShow(HomeworldFurnitureSuitDefintion suit, int index)
+        {
+            return suit != null && index >= 0 && index < suit.effects.Count ? GetSuitAttrShow(suit.effects[index]) : string.Empty;
         }
 
         public string GetSuitEffectAttrShow(HomeworldFurnitureSuitEffectDefintion effect)

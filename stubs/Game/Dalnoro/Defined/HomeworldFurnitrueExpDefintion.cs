@@ -7,7 +7,7 @@ namespace Dalnoro.Defined
     {
         public byte fragmentId;
         public byte fragmentNum;
-        public List<uint> levelUpCostId = new List<uint>();
+        public uint[] levelUpCostId = new uint[0];
         public List<uint> levelUpCostNum = new List<uint>();
     }
 }

@@ -5,14 +5,15 @@ namespace Dalnoro.Defined
 {
     public class HomeworldFurnitureLevelDefinton
     {
-        public string attrName;
-        public string attrNum;
-        public List<int> mergeCostFurnitureCount = new List<int>();
+        public string[] attrName;
+        public string[] attrNum;
+        public uint[] mergeCostFurnitureCount = new uint[0];
         public List<uint> mergeCostFurnitureId = new List<uint>();
-        public List<object> mergeCostItemCount = new List<object>();
-        public List<object> mergeCostItemId = new List<object>();
+        public uint[] mergeCostItemCount = new uint[0];
+        public uint[] mergeCostItemId = new uint[0];
         public byte nextQualityId;
         public int flourish;
         public uint level;
+        public uint img;
     }
 }

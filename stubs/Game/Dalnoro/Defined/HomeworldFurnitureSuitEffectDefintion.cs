@@ -3,7 +3,7 @@ namespace Dalnoro.Defined
 {
     public class HomeworldFurnitureSuitEffectDefintion
     {
-        public int suitNum;
+        public uint suitNum;
         public byte additionType;
         public string param1;
         public string param2;

@@ -4,11 +4,8 @@ using System.Collections.Generic;
 
 namespace Dalnoro.Defined
 {
-    public class ILoopItemInfo
+    public interface ILoopItemInfo
     {
-        public virtual uint DataId()
-        {
-            return 0;
-        }
+        uint DataId();
     }
 }

@@ -1,29 +1,29 @@
 // Stand-in for the client's ItemDefinition: one item's config row.
 using System;
 using System.Collections.Generic;
+using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {
-    public class ItemDefinition
+    public class ItemDefinition : BasePropertyDefinition
     {
         public const byte ITEM_TYPE = 1;
         public static uint EnumSection;
 
-        public uint id;
-        public string name;
         public string typeDes;
-        public string des;
         public bool isShowHide;
         public int qualityAdd;
         public DateTime expirationTime = DateTime.MinValue;
         public uint iconId;
         public byte quality;
+        public int rank;
         public uint section;
-        public uint panelFlag;
+        public Dalnoro.App.Property.BagPanelFlag panelFlag;
         public uint needLevel;
         public bool hideGet;
         public byte effectType;
-        public uint effectDef;
+        public ItemEffectDefinition effectDef;
+        public byte camp;
         public uint effectNum1;
         public uint effectNum2;
         public long effectNum3;
@@ -32,9 +32,8 @@ namespace Dalnoro.Defined
         public uint timeOutType;
         public long maxPile;
         public uint mergeId;
-        public Dictionary<string, string> passHotData = new Dictionary<string, string>();
 
-        public virtual void ParseExtend(BS2Info bS2Info, int[] node)
+        public override void ParseExtend(BS2Info bS2Info, int[] node)
         {
         }
     }

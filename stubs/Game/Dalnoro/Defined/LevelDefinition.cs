@@ -3,25 +3,25 @@ using System.Collections.Generic;
 
 namespace Dalnoro.Defined
 {
-    public class LevelDefinition
+    public class LevelDefinition : DuplicateLevelDefinition
     {
         public int bgPreview;
-        public int bossId;
+        public uint bossId;
         public static LevelDefinition Create(uint p0, byte p1, object p2, object p3)
         { return default; }
         public byte difficulty;
         public string drops;
         public int dropTime;
-        public object exList;
+        public ActivityItemList exList;
         public string firstDrops;
         public uint id;
-        public List<object> income = new List<object>();
+        public List<AwardInfoDefinition> income = new List<AwardInfoDefinition>();
         public bool isBoss;
         public string name;
-        public object openLevel;
-        public byte sectionId;
+        public uint openLevel;
+        public uint sectionId;
         public string sectionName;
-        public List<WaveDefinition> waveList = new List<WaveDefinition>();
+        public WaveDefinition[] waveList = new WaveDefinition[0];
         public byte levelId;
     }
 }

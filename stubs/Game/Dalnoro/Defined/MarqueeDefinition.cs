@@ -1,5 +1,6 @@
 // Stand-in for the client's marquee: scrolling notice) definition.
 using Dalnoro.Hotfix;
+using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {

@@ -1,11 +1,12 @@
 // Stand-in for the client's MonsterDefinition: one definition row, with the fields the hot-fix reads.
+using Dalnoro.Hotfix;
 
 namespace Dalnoro.Defined
 {
-    public class MonsterDefinition
+    public class MonsterDefinition : BaseGameHotfixBsDefineExtend
     {
         public float adDisplaySize;
-        public int advanced;
+        public byte advanced;
         public int bloodNum;
         public object dataDef;
         public uint drop;

@@ -8,6 +8,6 @@ namespace Dalnoro.Defined
         public uint[] levelId = new uint[0];
         public uint[] itemId = new uint[0];
         public uint[] itemNum = new uint[0];
-        public int banHeroNum;
+        public uint banHeroNum;
     }
 }

@@ -4,7 +4,7 @@ namespace Dalnoro.Defined
 {
     public class NewMysteryAppendHeroDefintion
     {
-        public int level;
+        public uint level;
         public int rank;
     }
 }

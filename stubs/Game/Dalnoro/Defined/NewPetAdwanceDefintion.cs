@@ -1,6 +1,7 @@
 // Stand-in for the client's NewPetAdwanceDefintion: one definition row, with the fields the hot-fix reads.
 using Dalnoro.Hotfix;
 using System.Collections.Generic;
+using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {
@@ -10,7 +11,7 @@ namespace Dalnoro.Defined
         { }
         public uint advanceLevel;
         public List<AwardInfoDefinition> costAwards = new List<AwardInfoDefinition>();
-        public List<object> growDic = new List<object>();
+        public Dictionary<string, double> growDic = new Dictionary<string, double>();
         public byte id;
         public uint phase;
         public string skillList;

@@ -5,15 +5,15 @@ namespace Dalnoro.Defined
 {
     public class NewPetDefinition
     {
-        public int awardId;
-        public List<object> baseDic = new List<object>();
+        public uint awardId;
+        public Dictionary<string, double> baseDic = new Dictionary<string, double>();
         public List<AwardInfoDefinition> costAwards = new List<AwardInfoDefinition>();
-        public List<object> costPetDic = new List<object>();
+        public List<CostPetDefintion> costPetDic = new List<CostPetDefintion>();
         public string cultivateDes;
         public object cultivateUids;
-        public Dictionary<object, object> growDic = new Dictionary<object, object>();
+        public Dictionary<string, double> growDic = new Dictionary<string, double>();
         public byte headIconId;
-        public int iconId;
+        public uint iconId;
         public uint id;
         public byte modelId;
         public string name;

@@ -5,8 +5,8 @@ namespace Dalnoro.Defined
     public class NewPetSpouseLevelDefintion
     {
         public float addRaito;
-        public string costItems;
-        public string costNum;
+        public uint[] costItems;
+        public uint[] costNum;
         public float extendAddRaito;
         public uint level;
         public uint type;

@@ -11,5 +11,6 @@ namespace Dalnoro.Defined
         public uint groupId;
         public int price;
         public string payId;
+        public string iconName;
     }
 }

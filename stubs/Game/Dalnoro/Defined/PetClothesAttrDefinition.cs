@@ -5,9 +5,9 @@ namespace Dalnoro.Defined
 {
     public class PetClothesAttrDefinition
     {
-        public List<string> attrType = new List<string>();
-        public List<float> attrValue = new List<float>();
-        public object cost;
+        public string[] attrType = new string[0];
+        public float[] attrValue = new float[0];
+        public uint cost;
         public uint id;
         public byte level;
         public int num;

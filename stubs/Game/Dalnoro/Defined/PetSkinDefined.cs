@@ -18,8 +18,20 @@ namespace Dalnoro.Defined
             return _instance;
         }
         public static byte MinQuality;
-        public List<object> atlasAttrDict = new List<object>();
-        public object dict;
+        public Dictionary<uint, List<PetClothesAtlasAttrDefinition>> atlasAttrDict = new Dictionary<uint, List<PetClothesAtlasAttrDefinition>>();
+        // The skins by id, from the loaded rows.
+        public Dictionary<uint, PetSkinDefinition> dict
+        {
+            get
+            {
+                Dictionary<uint, PetSkinDefinition> result = new Dictionary<uint, PetSkinDefinition>();
+                foreach (PetSkinDefinition def in petSkinDefinitionList)
+                {
+                    result[def.id] = def;
+                }
+                return result;
+            }
+        }
         public PetClothesAttrDefinition GetAttrDef(uint p0, int p1)
         {
             return petClothesAttrDefinitionList.Find(d => d.id == p0);

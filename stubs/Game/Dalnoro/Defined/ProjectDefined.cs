@@ -19,10 +19,10 @@ namespace Dalnoro.Defined
         public float[] dialogColor;
         public uint[] shopMonthCardId = new uint[0];
         public uint[] shopMonthCardLimit = new uint[0];
-        public uint duplicateMaxTime;
+        public int duplicateMaxTime;
         public uint duplicateOfflineTime;
-        public uint duplicateFreeTimes;
-        public uint[] customerQuestType;
+        public int duplicateFreeTimes;
+        public List<int> customerQuestType;
         public uint arenaAwardId;
         public uint arenaFreeTimes;
         public uint dreamlandAwardId;
@@ -37,7 +37,7 @@ namespace Dalnoro.Defined
         public uint heroPathLastTime;
         public uint heroPathSupportRoundLimit;
         public uint heroPathSupportLevelLimit;
-        public uint[] friendFightScene = new uint[0];
+        public int[] friendFightScene = new int[0];
         public uint[] exchangeAwardIds = new uint[0];
         public float dialogAutoTime;
         public uint chatWorldCD;

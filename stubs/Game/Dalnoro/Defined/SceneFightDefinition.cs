@@ -1,10 +1,11 @@
 // Stand-in for the client's SceneFightDefinition: one definition row, with the fields the hot-fix reads.
+using Dalnoro.App.Scene;
 
 namespace Dalnoro.Defined
 {
-    public class SceneFightDefinition
+    public class SceneFightDefinition : SceneDefinition
     {
-        public int id;
+        public uint id;
         public int bgPanelId;
     }
 }

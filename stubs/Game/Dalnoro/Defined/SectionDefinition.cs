@@ -1,5 +1,6 @@
 // Stand-in for the client's duplicate section definition: its levels by difficulty and its looks.
 using System.Collections.Generic;
+using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {

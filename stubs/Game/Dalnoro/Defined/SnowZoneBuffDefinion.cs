@@ -7,6 +7,6 @@ namespace Dalnoro.Defined
         public static SnowZoneBuffDefinion Create(object p0, object p1)
         { return default; }
         public int lastTurn;
-        public int id;
+        public uint id;
     }
 }

@@ -12,10 +12,10 @@ namespace Dalnoro.Defined
         public byte id;
         public string name;
         public int previousId;
-        public object previousLevel;
+        public int previousLevel;
         public byte type;
         public string value1;
-        public object value2;
+        public string value2;
         public byte group;
         public int iconId;
         public int level;

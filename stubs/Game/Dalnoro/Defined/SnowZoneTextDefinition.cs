@@ -1,4 +1,5 @@
 // Stand-in for the client's SnowZoneTextDefinition: a row of the snow zone text table.
+using Qingame.Utils;
 namespace Dalnoro.Defined
 {
     public class SnowZoneTextDefinition

@@ -5,5 +5,6 @@ namespace Dalnoro.Defined
     {
         public uint id;
         public uint tran;
+        public byte type;
     }
 }

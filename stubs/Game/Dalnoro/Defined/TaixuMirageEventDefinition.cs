@@ -8,7 +8,7 @@ namespace Dalnoro.Defined
         public string name;
         public string des;
         public string icon;
-        public float weight;
+        public int weight;
         public object param;
     }
 }

@@ -24,7 +24,7 @@ namespace Dalnoro.Defined
         }
         public TaixuMirageFightDefinition GetFightDef(int p0)
         { return default; }
-        public bool IsShopRare(int p0)
+        public bool IsShopRare(uint p0)
         { return default; }
     }
 }

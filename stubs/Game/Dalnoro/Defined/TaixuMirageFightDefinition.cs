@@ -5,7 +5,7 @@ namespace Dalnoro.Defined
 {
     public class TaixuMirageFightDefinition
     {
-        public object name;
-        public List<int> weekUp = new List<int>();
+        public string name;
+        public int[] weekUp = new int[0];
     }
 }

@@ -7,7 +7,7 @@ namespace Dalnoro.Defined
     {
         public int camp;
         public string icon;
-        public byte id;
+        public uint id;
         public List<TaixuMirageTalentLvDefinition> levelDefine = new List<TaixuMirageTalentLvDefinition>();
         public string name;
     }

@@ -4,8 +4,8 @@ namespace Dalnoro.Defined
 {
     public class TaixuMirageTalentLvDefinition
     {
-        public int attrType;
-        public int attrValue;
+        public string attrType;
+        public double attrValue;
         public byte costPointNum;
         public byte preLevel;
     }

@@ -6,9 +6,10 @@ namespace Dalnoro.Defined
     public class TeamArenaTeamInfo
     {
         public TeamArenaPlayerInfo captain;
-        public List<object> playerList = new List<object>();
+        public uint id;
+        public List<TeamArenaPlayerInfo> playerList = new List<TeamArenaPlayerInfo>();
         public int fightPower;
-        public Dictionary<object, object> passHotData = new Dictionary<object, object>();
+        public Dictionary<string, string> passHotData = new Dictionary<string, string>();
         public uint userId;
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the client's trial panel definitions: the entries read from their table, in order.
 using System.Collections.Generic;
 using Dalnoro.Enums;
+using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {

@@ -1,5 +1,6 @@
 // Stand-in for the client's trial panel entry definition: which function it opens and where it jumps.
 using Dalnoro.Hotfix;
+using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {

@@ -4,8 +4,8 @@ namespace Dalnoro.Defined
 {
     public class UnitActivationDefinition
     {
-        public int id;
+        public uint id;
         public byte rank;
-        public int unitId;
+        public uint unitId;
     }
 }

@@ -16,8 +16,10 @@ namespace Dalnoro.Defined
             }
             return _instance;
         }
-        public object GetActivationDefByRank(uint p0, byte p1)
-        { return default; }
+        public UnitActivationDefinition GetActivationDefByRank(uint unitId, byte rank)
+        {
+            return unitActivationDefinitionList.Find(d => d.unitId == unitId && d.rank == rank);
+        }
         public UnitActivationDefinition GetActivationDefinition(uint p0)
         {
             return unitActivationDefinitionList.Find(d => d.id == p0);

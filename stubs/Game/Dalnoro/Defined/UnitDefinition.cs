@@ -1,21 +1,22 @@
 // Stand-in for the client's UnitDefinition: one definition row, with the fields the hot-fix reads.
 using System.Collections.Generic;
+using Dalnoro.Hotfix;
 
 namespace Dalnoro.Defined
 {
-    public class UnitDefinition
+    public class UnitDefinition : BaseGameHotfixBsDefineExtend
     {
-        public int awardId;
-        public int camp;
+        public uint awardId;
+        public byte camp;
         public byte drawId;
         public byte harmoniousDrawId;
         public uint id;
         public string introduction;
         public bool isHide;
-        public List<string> location = new List<string>();
+        public string[] location = new string[0];
         public string name;
-        public int profession;
-        public int rank;
+        public byte profession;
+        public byte rank;
         public bool isElite;
         public byte modelId;
         public int quality;

@@ -5,6 +5,6 @@ namespace Dalnoro.Defined
 {
     public class WaveDefinition
     {
-        public List<UnitSpawnerDefinition> spawnerList = new List<UnitSpawnerDefinition>();
+        public UnitSpawnerDefinition[] spawnerList = new UnitSpawnerDefinition[0];
     }
 }

@@ -1,7 +1,5 @@
-// Stand-in for the client's enum ActivityShowState: kept to what the hot-fix uses.
-using System;
-using System.Collections.Generic;
-
+// Stand-in for the client's enum ActivityShowState: whether an activity shows, and where. The hot-fix names
+// some states under several spellings; they stand here as aliases of the state they mean.
 namespace Dalnoro.Enums
 {
     public enum ActivityShowState
@@ -11,12 +9,12 @@ namespace Dalnoro.Enums
         PassRange,
         Show,
         Hide,
-        show,
-        notOpen,
-        closed,
         Process,
-        OverDue,
-        NotShow,
         ShowIconSmall,
+        show = Show,
+        notOpen = Hide,
+        closed = Hide,
+        OverDue = Hide,
+        NotShow = Hide,
     }
 }

@@ -20,6 +20,11 @@ namespace Dalnoro.Enums
             return new DeadlyTrainDropType(value);
         }
 
+        public static explicit operator int(DeadlyTrainDropType type)
+        {
+            return type.value;
+        }
+
         public static bool operator ==(DeadlyTrainDropType a, DeadlyTrainDropType b)
         {
             return a.value == b.value;

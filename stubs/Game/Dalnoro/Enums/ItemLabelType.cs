@@ -4,8 +4,8 @@ using System.Collections.Generic;
 
 namespace Dalnoro.Enums
 {
-    public enum ItemLabelType
+    public static class ItemLabelType
     {
-        SIMPLE_NUMBER,
+        public const byte SIMPLE_NUMBER = 0;
     }
 }

@@ -4,6 +4,9 @@ namespace Dalnoro.Enums
 {
     public static class PlayerHeadGroup
     {
-        public const int ItemFrameType = 1;
+        public enum ItemFrameType : byte
+        {
+            FourPlayer = 4,
+        }
     }
 }

@@ -11,5 +11,10 @@ namespace Dalnoro.Enums
         {
             return robotIds.Contains(userId);
         }
+
+        public static bool IsRobot(int userId)
+        {
+            return IsRobot((uint)userId);
+        }
     }
 }

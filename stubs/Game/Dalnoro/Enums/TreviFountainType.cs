@@ -1,9 +1,46 @@
-// Stand-in for the client's TreviFountainType enum: the members the hot-fix names.
+// Stand-in for the client's TreviFountainType: the kind of a fountain turntable (small or big), made from its code.
 namespace Dalnoro.Enums
 {
-    public enum TreviFountainType
+    public readonly struct TreviFountainType
     {
-        SMALL,
-        BIG
+        public static readonly TreviFountainType SMALL = new TreviFountainType(0);
+        public static readonly TreviFountainType BIG = new TreviFountainType(1);
+
+        public readonly byte value;
+
+        public TreviFountainType(byte value)
+        {
+            this.value = value;
+        }
+
+        public static explicit operator TreviFountainType(int value)
+        {
+            return new TreviFountainType((byte)value);
+        }
+
+        public static explicit operator int(TreviFountainType type)
+        {
+            return type.value;
+        }
+
+        public static bool operator ==(TreviFountainType a, TreviFountainType b)
+        {
+            return a.value == b.value;
+        }
+
+        public static bool operator !=(TreviFountainType a, TreviFountainType b)
+        {
+            return a.value != b.value;
+        }
+
+        public override bool Equals(object obj)
+        {
+            return obj is TreviFountainType other && other.value == value;
+        }
+
+        public override int GetHashCode()
+        {
+            return value;
+        }
     }
 }

@@ -1,8 +1,8 @@
-// Stand-in for the client's UIAlign: where a tip is placed against its icon.
+// Stand-in for the client's UIAlign: alignment codes, passed where the icon helpers take a byte (value 0 as the first stand-in had it).
 namespace Dalnoro.Enums
 {
-    public enum UIAlign
+    public static class UIAlign
     {
-        Center,
+        public const byte Center = 0;
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the client's base of config rows: the extra columns the hot-fix parses, kept by name.
 using System.Collections.Generic;
+using Qingame.Utils;
 
 namespace Dalnoro.Hotfix
 {

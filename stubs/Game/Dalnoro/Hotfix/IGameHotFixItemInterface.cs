@@ -9,6 +9,8 @@ namespace Dalnoro.Hotfix
         public GameObject gameObject;
         public Transform transform;
         public MonoBehaviour panel;
+        public bool maskClickClose = true;
+        public float maskAlpha = 0.8f;
 
         public virtual void Awake()
         {
@@ -109,6 +111,16 @@ namespace Dalnoro.Hotfix
 
         public virtual void ActivityListInfoToReset()
         {
+        }
+
+        public T GetComponent<T>()
+        {
+            return gameObject.GetComponent<T>();
+        }
+
+        public T GetComponentInParent<T>()
+        {
+            return gameObject.GetComponentInParent<T>();
         }
     }
 }

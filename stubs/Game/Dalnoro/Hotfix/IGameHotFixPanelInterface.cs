@@ -3,8 +3,6 @@ namespace Dalnoro.Hotfix
 {
     public class IGameHotFixPanelInterface : IGameHotFixItemInterface
     {
-        public bool maskClickClose = true;
-        public float maskAlpha = 0.8f;
         public bool isOpenTweenScale;
     }
 }

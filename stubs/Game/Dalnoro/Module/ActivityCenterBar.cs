@@ -8,7 +8,7 @@ namespace Dalnoro.Module
 {
     public class ActivityCenterBar : MonoBehaviour
     {
-        public uint centerType;
+        public Enums.CenterType centerType;
         public bool selected;
 
         public void Init(CenterType p1, int p2)

@@ -26,13 +26,17 @@ namespace Dalnoro.Module
         {
         }
 
-        public uint centerType;
+        public Enums.CenterType centerType;
         public event Action<ActivityTabItem> goCallBack;
         public bool isHideTab;
-        public uint lastTabItem;
-        public uint scrollPanel;
-        public uint selectActivityInfo;
-        public int selectId;
+        public ActivityTabItem lastTabItem;
+        public GameObject scrollPanel;
+        public ActivityInfo selectActivityInfo;
+        public uint selectId;
+
+        public void Init()
+        {
+        }
         public List<ActivityInfo> showPanelList = new List<ActivityInfo>();
         public List<ActivityCenterBar> toggles;
 

@@ -14,6 +14,12 @@ namespace Dalnoro.Module
 {
     public class ActivityDoctorLabPanel : BasePanel
     {
+        private ActivityDoctorLabMainGroup _mainGroup;
+        private ActivityDoctorLabTaskGroup _taskGroup;
+        private ActivityInfo _activityInfo;
+        private object _activityData;
+        private object _activityTaskList;
+
         public void Awake()
         {
         }

@@ -10,10 +10,18 @@ namespace Dalnoro.Module
     {
         public uint id;
         public ActivityInfo activityInfo;
-        public uint doctorData;
+        public ActivityDoctorLabData doctorData;
         public PilePrizeInfo pInfo;
 
-        public override uint DataId()
+        public void Init(ActivityInfo activityInfo, ActivityDoctorLabData doctorData, PilePrizeInfo pInfo)
+        {
+            this.activityInfo = activityInfo;
+            this.doctorData = doctorData;
+            this.pInfo = pInfo;
+            id = pInfo != null ? pInfo.subId : 0;
+        }
+
+        public uint DataId()
         {
             return id;
         }

@@ -18,16 +18,22 @@ namespace Dalnoro.Module
         {
         }
 
-        public void GetItem(uint p1)
+        // The list's cells are not drawn here, so no cell is shown for any id.
+        public Component GetItem(uint p1)
         {
+            return null;
         }
 
         public void SortItemInfo()
         {
+            _infos.Sort(Sort);
         }
 
         public void Init(List<ActivityDoctorLabTaskItemInfo> p1)
         {
+            _infos = p1 != null ? new List<ActivityDoctorLabTaskItemInfo>(p1) : new List<ActivityDoctorLabTaskItemInfo>();
         }
+
+        private List<ActivityDoctorLabTaskItemInfo> _infos = new List<ActivityDoctorLabTaskItemInfo>();
     }
 }

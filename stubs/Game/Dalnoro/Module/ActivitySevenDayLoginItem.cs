@@ -12,7 +12,7 @@ namespace Dalnoro.Module
         {
         }
 
-        public object Info;
+        public Dalnoro.App.Activity.ActivityLoginDayInfo Info;
 
         private CommonIcon _commonIcon;
 

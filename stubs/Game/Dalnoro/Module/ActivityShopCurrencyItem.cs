@@ -16,8 +16,28 @@ namespace Dalnoro.Module
 
         public int index;
 
+        public AwardInfoDefinition award;
+        public uint heroRank;
+        public uint heroCamp;
+        public uint heroId;
+        public uint heroPro;
+        public uint heroNum;
+        public ActivityShopDefinition shopDef;
+
         public void Init(AwardInfoDefinition p1)
         {
+            award = p1;
+        }
+
+        // A hero cost slot of a shop row: the hero's rank, camp, id, profession and count.
+        public void Init(uint rank, uint camp, uint heroId, uint pro, uint num, ActivityShopDefinition def)
+        {
+            heroRank = rank;
+            heroCamp = camp;
+            this.heroId = heroId;
+            heroPro = pro;
+            heroNum = num;
+            shopDef = def;
         }
     }
 }

@@ -11,5 +11,10 @@ namespace Dalnoro.Module
         }
 
         public event Action OnActivityClearEvent;
+
+        // Shows the button for the current supply activities; nothing is drawn.
+        public void Init()
+        {
+        }
     }
 }

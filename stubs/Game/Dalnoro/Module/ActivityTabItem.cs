@@ -14,6 +14,9 @@ namespace Dalnoro.Module
 {
     public class ActivityTabItem : MonoBehaviour
     {
+        private Transform _flagGroup;
+        private Dictionary<int, GameObject> _flagDict;
+
         public ActivityInfo Info;
         public int notifyType;
 

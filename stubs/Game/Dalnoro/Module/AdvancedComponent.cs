@@ -7,10 +7,10 @@ namespace Dalnoro.Module
     {
         public uint unitId;
         public object advanced;
-        public int maxLevel;
+        public uint maxLevel;
         public int rank;
 
-        public void ShowAdvancedByMaxLevel(uint unitId, object advanced, int maxLevel, int rank)
+        public void ShowAdvancedByMaxLevel(uint unitId, object advanced, uint maxLevel, int rank)
         {
             this.unitId = unitId;
             this.advanced = advanced;

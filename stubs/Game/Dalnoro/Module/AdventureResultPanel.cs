@@ -29,6 +29,18 @@ namespace Dalnoro.Module
 {
     public class AdventureResultPanel : BasePanel
     {
+        private BattleResultInfo _duplicateResultInfo;
+        private GameObject _winNomalObj;
+        private GameObject _dateBtnWin;
+        private GameObject _dateBtnLose;
+        private UILabel _heroNameLabel;
+        private GameObject _loseAwardObj;
+        private GameObject _loseNormalObj;
+        private GameObject _loseArenaObj;
+        private UIModelView _showModel;
+        private GameObject _modelContainer;
+        private object _model;
+
         public override void OnClose(GameObject go = null)
         {
         }

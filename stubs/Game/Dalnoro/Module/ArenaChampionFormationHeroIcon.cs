@@ -1,11 +1,15 @@
 // Stand-in for the client's ArenaChampionFormationHeroIcon: a hero slot of an arena formation, holding its hero.
 using Dalnoro.App.Property;
+using Dalnoro.App.UI;
 using UnityEngine;
 
 namespace Dalnoro.Module
 {
     public class ArenaChampionFormationHeroIcon : MonoBehaviour
     {
+        private CommonIcon _icon;
+        private HeroInfo _heroInfo;
+
         public HeroInfo heroInfo;
         public bool IsSelect;
         private GameObject _model;

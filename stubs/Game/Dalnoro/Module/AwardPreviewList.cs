@@ -13,10 +13,10 @@ namespace Dalnoro.Module
 
         private GameObject _itemPrefab;
         private ArrangeDirection _direction;
-        private int _cellWidth;
-        private int _cellHeight;
+        private float _cellWidth;
+        private float _cellHeight;
 
-        public void ConfigScrollView(GameObject itemPrefab, ArrangeDirection direction, int cellWidth, int cellHeight, int padding, int maxPerLine, bool loop)
+        public void ConfigScrollView(GameObject itemPrefab, ArrangeDirection direction, float cellWidth, float cellHeight, float padding, int maxPerLine, bool loop)
         {
             _itemPrefab = itemPrefab;
             _direction = direction;
@@ -24,7 +24,7 @@ namespace Dalnoro.Module
             _cellHeight = cellHeight;
         }
 
-        public void Init(List<AwardPreviewItemInfo> list)
+        public void Init(List<AwardPreviewItemInfo> list, bool showMax = true)
         {
             datasList = list ?? new List<AwardPreviewItemInfo>();
         }

@@ -13,9 +13,9 @@ namespace Dalnoro.Module
             return default;
         }
 
-        public uint _iconUtil;
+        public BagIconUtil _iconUtil = new BagIconUtil();
         public BagInformationModel _model;
-        public uint BagInformationBoxItem;
+        public GameObject BagInformationBoxItem;
         public UIEventListener.VoidDelegate ClickGongMing;
         public bool gongmingBool;
         public UIEventListener.VoidDelegate IconClick;

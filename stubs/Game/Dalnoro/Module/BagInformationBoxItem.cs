@@ -12,7 +12,7 @@ namespace Dalnoro.Module
         {
         }
 
-        public uint Info;
+        public BagInformationBoxInfo Info;
 
         private UILabel _desLabel;
 

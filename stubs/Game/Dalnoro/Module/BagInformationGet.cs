@@ -12,7 +12,7 @@ namespace Dalnoro.Module
         {
         }
 
-        public uint GetBagWayItem;
+        public GameObject GetBagWayItem;
 
         private UIGrid _grid;
 

@@ -18,6 +18,30 @@ namespace Dalnoro.Module
 {
     public class BagPanel : BasePanel
     {
+        public class ShowInfo
+        {
+            public string ShowName;
+            public string ShowSpriteName;
+        }
+
+        private TabBar _tab;
+        private BagScrollView _bagScrollView;
+        private TabBar _tabQuality;
+        private GameObject _equipmentSynthesisBtn;
+        private UILabel _titleLabel;
+        private ToggleButton _switchToggle;
+        private GameObject _switchBtn;
+        private UIWidget _closeShowBg;
+        private UILabel _showLabel;
+        private UISprite _uiSprite;
+        private List<BagPanel.ShowInfo> _showListInfo;
+        private UIGrid _tabGrid;
+        private List<ILoopItemInfo> _showInBagEqpList;
+        private List<EquipInfo> _equipList;
+        private GameObject _closeShowBtn;
+        private BagPanelFlag _currentFlag;
+        private int _closeShowHight;
+
         public void Awake()
         {
         }

@@ -13,6 +13,10 @@ namespace Dalnoro.Module
 {
     public class BaseActivityPanel : BasePanel
     {
+        private Transform _resToolBar;
+        private UIUnitResView _nullRes;
+        private ActivityInfo _activityInfo;
+
         public ActivityInfo activityInfo;
         public BasePanel basePanel;
 

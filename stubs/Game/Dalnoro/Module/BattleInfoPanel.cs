@@ -17,6 +17,12 @@ namespace Dalnoro.Module
 {
     public class BattleInfoPanel : BasePanel
     {
+        private GameObject _startEffect;
+        private GameObject _skipButton;
+        private SceneFightInfo _fightInfo;
+        private GameObject _speedButton;
+        private bool _isShowEffect;
+
         public void Awake()
         {
         }

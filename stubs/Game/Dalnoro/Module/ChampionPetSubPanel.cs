@@ -6,5 +6,9 @@ namespace Dalnoro.Module
     public class ChampionPetSubPanel : MonoBehaviour
     {
         public PetSubPanel petSubPanel;
+
+        public void Init()
+        {
+        }
     }
 }

@@ -21,7 +21,7 @@ namespace Dalnoro.Module
         {
         }
 
-        public string _icon;
+        public CommonIcon _icon;
         public HeroInfo Info;
 
         public void RefreshSettingIcon()

@@ -7,9 +7,14 @@ namespace Dalnoro.Module
     public class DialogHeroDebutGroup : MonoBehaviour
     {
         public int heroId;
-        public object model;
+        public Transform model;
         public event Action OnBackCall;
         public bool showContent;
         public UIPanel uiPanel;
+
+        // Plays the hero's debut for heroId; drawing does nothing here.
+        public void Init()
+        {
+        }
     }
 }

@@ -17,6 +17,6 @@ namespace Dalnoro.Module
         {
         }
 
-        public uint Info;
+        public EnergyExchangeItemInfo Info;
     }
 }

@@ -12,7 +12,7 @@ namespace Dalnoro.Module
 
         public EquipInfo equipInfo;
         public int exp;
-        public object itemInfo;
+        public ItemInfo itemInfo;
         public int useCount;
     }
 }

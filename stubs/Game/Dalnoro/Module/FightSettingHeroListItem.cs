@@ -9,13 +9,13 @@ namespace Dalnoro.Module
 {
     public class FightSettingHeroListItem : MonoBehaviour
     {
-        public int hpRatio;
+        public float hpRatio;
         public HeroInfo Info;
         public bool isDied;
         public bool isSelect;
         public float mpRatio;
 
-        private CommonIcon _icon;
+        private FightSettingHeroListItemIcon _icon;
 
         private GameObject _lockSprite;
 
@@ -27,7 +27,7 @@ namespace Dalnoro.Module
         // The prefab's parts, found by the fields' names.
         private void InitFields()
         {
-            _icon = transform.Find("icon").GetComponent<CommonIcon>();
+            _icon = transform.Find("icon").GetComponent<FightSettingHeroListItemIcon>();
             _lockSprite = transform.Find("lockSprite").gameObject;
         }
     }

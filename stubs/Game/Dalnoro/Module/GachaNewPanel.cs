@@ -1,6 +1,7 @@
 // Stand-in for the client's GachaNewPanel: the draw panel; its tabs are the GachaNewTabIconItems under it, and its patched methods have plain bodies.
 using System.Collections.Generic;
 using Dalnoro.App.Gacha;
+using Dalnoro.App.Loader;
 using Dalnoro.App.UI;
 using UnityEngine;
 
@@ -8,6 +9,15 @@ namespace Dalnoro.Module
 {
     public class GachaNewPanel : BasePanel
     {
+        private ButtonGroup _gacha10Btn;
+        private GachaNewTabIconItem _curSelectTab;
+        private UIDynamicLoader _eggLoader;
+        private ScoreGachaPanel _scoreGacha;
+        private Animation _effectAnimation;
+        private List<GachaNewTabIconItem> _tabItemList;
+        private Animation _eggAnimator;
+        private ButtonGroup _gachaBtn;
+
         private byte _centerEffect;
 
         public void Awake()

@@ -14,6 +14,8 @@ namespace Dalnoro.Module
 {
     public class GachaNewTabIconItem : MonoBehaviour
     {
+        private ToggleButton _button;
+
         public GachaInfo info;
         public ActivityGachaData data;
         public byte gachaType;

@@ -9,7 +9,7 @@ namespace Dalnoro.Module
 {
     public class GetWayItem : MonoBehaviour
     {
-        public uint Info;
+        public GetWayItemInfo Info;
 
         private GameObject _gotoBtn;
 

@@ -6,6 +6,13 @@ namespace Dalnoro.Module
     public class GrowGroup : NoviceBaseGroup
     {
         public bool isOldFunctionReplaced;
+        private UIScrollView _typeSv;
+        private UIScrollView _taskSv;
+
+        protected void Awake()
+        {
+            ViewParts.Fill(this);
+        }
 
         public void ReplaceOldFunction()
         {

@@ -8,5 +8,10 @@ namespace Dalnoro.Module
         public void RefreshUI()
         {
         }
+
+        public void Init()
+        {
+            RefreshUI();
+        }
     }
 }

@@ -15,6 +15,15 @@ namespace Dalnoro.Module
 {
     public class HeadImgChangePanel : BasePanel
     {
+        private HeadImgChangeList _list;
+        private TabBar _tabBar;
+        private CustomizeShowDefinition _selectDef;
+        private PlayerHeadIcon _icon;
+        private GameObject _useBtn;
+        private GameObject _inUse;
+        private UILabel _nameLabel;
+        private PrefabMount _prefabMount;
+
         public static uint selectId;
 
         public void Awake()

@@ -18,6 +18,20 @@ namespace Dalnoro.Module
 {
     public class HeroListPanel : BasePanel
     {
+        private TabBar _tabBar;
+        private DisplayHeroSV displayHeroSV;
+        private DisplayHeroGroup group;
+        private List<DisplayHeroInfo> displaHeroInofList;
+        private TabBar _campTabBar;
+        private HeroFilterInfo _filterInfo;
+        private HeroListSV _heroListSV;
+        private GameObject _sort;
+        private GameObject _sortContainer;
+        private UILabel _limitLabel;
+        private GameObject _screeningButton;
+        private List<HeroInfo> _heroStateList;
+        private int _sortType;
+
         public void Awake()
         {
         }

@@ -1,15 +1,11 @@
 // Stand-in for the client's HeroListSV: holds the fields the hot-fix reads.
 using UnityEngine;
-using System.Collections.Generic;
 using Dalnoro.App.Property;
-using Dalnoro.Defined;
+using Dalnoro.App.UI;
 
 namespace Dalnoro.Module
 {
-    public class HeroListSV : MonoBehaviour
+    public class HeroListSV : LoopScrollView<HeroListItem, HeroInfo>
     {
-        public List<HeroInfo> datasList = new List<HeroInfo>();
-        public ItemDefinition GetItem(HeroInfo p0)
-        { return default; }
     }
 }

@@ -13,7 +13,7 @@ namespace Dalnoro.Module
         {
         }
 
-        public void ChangeStatus(object p1)
+        public void ChangeStatus(int status)
         {
         }
 

@@ -23,7 +23,7 @@ namespace Dalnoro.Module
         }
 
         public uint dataIndex;
-        public uint Info;
+        public HeroSelectItemInfo Info;
 
         private CommonIcon _icon;
 

@@ -18,6 +18,7 @@ namespace Dalnoro.Module
         }
 
         public bool isFictitiousSelect;
+        public bool isLock;
         public bool isSelect;
         public HeroInfo heroInfo;
     }

@@ -9,7 +9,7 @@ namespace Dalnoro.Module
     {
         public Action<object, List<HeroSelectItemData>> callBackList;
         public uint selectNum;
-        public object[] data;
+        public object data;
         public int camp;
         public Func<HeroInfo, bool, bool> canSelect;
         public bool IsSortLock;

@@ -1,6 +1,7 @@
 // Stand-in for the client's UI component HeroShowItem: kept to what the hot-fix uses.
 using System;
 using System.Collections.Generic;
+using Dalnoro.App.Property;
 using UnityEngine;
 
 namespace Dalnoro.Module
@@ -11,6 +12,6 @@ namespace Dalnoro.Module
         {
         }
 
-        public uint Info;
+        public DisplayHeroInfo Info;
     }
 }

@@ -58,19 +58,20 @@ namespace Dalnoro.Module
             return this;
         }
 
-        public void InitAwake()
+        public HotfixItem InitAwake()
         {
             if (panel != null)
             {
-                return;
+                return this;
             }
             Type type = FindHotfixType(hotfixName);
             if (type == null)
             {
                 Debug.LogError("HotfixItem: no hot-fix class named " + hotfixName);
-                return;
+                return this;
             }
             Bind((IGameHotFixItemInterface)Activator.CreateInstance(type));
+            return this;
         }
 
         internal void Bind(IGameHotFixItemInterface item)

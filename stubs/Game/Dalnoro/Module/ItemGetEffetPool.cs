@@ -1,11 +1,13 @@
-// Stand-in for the client's ItemGetEffetPool: a UI component; its parts are filled on Awake and its patched methods have plain bodies.
+// Stand-in for the client's ItemGetEffetPool: a pool of item-get effects under one root object.
 using System.Collections.Generic;
 using UnityEngine;
 
 namespace Dalnoro.Module
 {
-    public class ItemGetEffetPool : MonoBehaviour
+    public class ItemGetEffetPool
     {
+        public GameObject gameObject;
+
         public void OnDestory()
         {
         }

@@ -27,6 +27,6 @@ namespace Dalnoro.Module
 
         public CommonIcon icon;
         public ItemGetInfo Info;
-        public uint nameLabel;
+        public UILabel nameLabel;
     }
 }

@@ -39,6 +39,23 @@ namespace Dalnoro.Module
             _state = state;
         }
 
+        // Several selected at once (a list of camps): the item of each index shows, the others hide.
+        public List<int> SelectIndexes = new List<int>();
+
+        public void SelectItem(List<int> indexes)
+        {
+            SelectIndexes = new List<int>(indexes);
+            SelectIndex = SelectIndexes.Count > 0 ? SelectIndexes[0] : -1;
+            foreach (Transform child in transform)
+            {
+                int index;
+                if (child.name.StartsWith(_prefix) && int.TryParse(child.name.Substring(_prefix.Length), out index))
+                {
+                    child.gameObject.SetActive(SelectIndexes.Contains(index));
+                }
+            }
+        }
+
         public GameObject GetSelectItem()
         {
             return transform.Find(_prefix + SelectIndex).gameObject;

@@ -4,7 +4,7 @@ using Dalnoro.App.UI;
 
 namespace Dalnoro.Module
 {
-    public class LevelNoviceGroup : MonoBehaviour
+    public class LevelNoviceGroup : Dalnoro.App.Activity.NoviceBaseGroup
     {
         public void RefreshTaskItemList()
         { }

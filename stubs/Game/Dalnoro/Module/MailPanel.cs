@@ -13,6 +13,22 @@ namespace Dalnoro.Module
 {
     public class MailPanel : BasePanel
     {
+        private TabBar _tabBar;
+        private MailInfoPanel _mailInfoPanel;
+        private UILabel _tipLabel;
+        private GameObject _mailItem;
+        private MailItemSV _mailSystemSv;
+        private MailItemSV _mailPlayerSv;
+        private UILabel _mailUnReadLabel;
+        private Transform _systemBunGroup;
+        private GameObject _deletePlayerAllBtn;
+        private UILabel _titleLabel;
+        private GameObject _deleteAllButton;
+        private GameObject _getAllButton;
+        private GameObject _loadingPanel;
+        private bool isLoadingNext;
+        private bool isWaitStartAni;
+
         public float maskAlpha = 0.8f;
 
         public void OnDisable()

@@ -7,5 +7,12 @@ namespace Dalnoro.Module
     {
         public int type;
         public object id;
+        public object data;
+
+        // The widget is shown for what it is given (a notify info, or an array of a key and one).
+        public void Init(object data)
+        {
+            this.data = data;
+        }
     }
 }

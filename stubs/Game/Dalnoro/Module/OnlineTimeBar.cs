@@ -8,7 +8,13 @@ namespace Dalnoro.Module
     public class OnlineTimeBar : MonoBehaviour
     {
         public ActivityInfo activityInfo;
-        public ActivityDefinition onlineDef;
+        public ActivityOnlineTimeDefinition onlineDef;
+
+        public void Init(ActivityInfo info, ActivityOnlineTimeDefinition def)
+        {
+            activityInfo = info;
+            onlineDef = def;
+        }
 
         public void RefreshIcon()
         {

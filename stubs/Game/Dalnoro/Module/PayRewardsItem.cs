@@ -9,7 +9,7 @@ namespace Dalnoro.Module
 {
     public class PayRewardsItem : MonoBehaviour
     {
-        public uint Info;
+        public PayRewardsItemInfo Info;
 
         private void NeedToShowSubscripeWindow(object p1)
         {

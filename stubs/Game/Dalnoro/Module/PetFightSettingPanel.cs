@@ -1,31 +1,35 @@
-// Stand-in for the client's PetFightSettingPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Stand-in for the client's PetFightSettingPanel: a hot-fix style panel (the hot-fix reaches its transform through IGameHotFixItemInterface); its parts are filled on Awake and its patched methods have plain bodies.
 using Dalnoro.App.Fight;
 using Dalnoro.App.UI;
+using Dalnoro.Hotfix;
 using UnityEngine;
 
 namespace Dalnoro.Module
 {
-    public class PetFightSettingPanel : BasePanel
+    public class PetFightSettingPanel : IGameHotFixPanelInterface
     {
         private GameObject _closeButton;
         private Dalnoro.Module.PetSubPanel _petSubPanel;
         private PetFightSettingListSubPanel _petListPanel;
         private FightParam _fightParam;
 
-        private void Awake()
+        public override void Awake()
         {
-            ViewParts.Fill(this);
+            if (transform != null)
+            {
+                ViewParts.Fill(this, transform);
+            }
         }
 
         public override void Init(object obj = null, bool isResume = false)
         {
         }
 
-        public void OnDisable()
+        public override void OnDisable()
         {
         }
 
-        public void OnEnable()
+        public override void OnEnable()
         {
         }
 

@@ -1,11 +1,12 @@
-// Stand-in for the client's UI component PetPositionItem: kept to what the hot-fix uses.
+// Stand-in for the client's PetPositionItem: a hot-fix style item (the hot-fix reaches its gameObject/transform through IGameHotFixItemInterface); kept to what the hot-fix uses.
 using System;
 using System.Collections.Generic;
+using Dalnoro.Hotfix;
 using UnityEngine;
 
 namespace Dalnoro.Module
 {
-    public class PetPositionItem : MonoBehaviour
+    public class PetPositionItem : IGameHotFixItemInterface
     {
         public virtual void RefreshUIWithPetInfo()
         {
@@ -15,7 +16,7 @@ namespace Dalnoro.Module
         {
         }
 
-        public uint petInfo;
+        public Dalnoro.App.Pet.PetInfo petInfo;
 
         private bool _hasUnit;
 
@@ -25,7 +26,7 @@ namespace Dalnoro.Module
 
         private UILabel _nameLabel;
 
-        public virtual void Awake()
+        public override void Awake()
         {
             InitFields();
         }

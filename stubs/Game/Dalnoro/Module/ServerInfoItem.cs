@@ -12,6 +12,6 @@ namespace Dalnoro.Module
         {
         }
 
-        public uint serverInfo;
+        public Dalnoro.App.Login.ServerInfo serverInfo;
     }
 }

@@ -10,6 +10,14 @@ namespace Dalnoro.Module
     {
         public ShopGroupType groupType;
         public uint type;
+        private string _name;
+
+        public void Init(ShopGroupType groupType, byte type, string name)
+        {
+            this.groupType = groupType;
+            this.type = type;
+            _name = name;
+        }
 
         public void Select(bool p1)
         {

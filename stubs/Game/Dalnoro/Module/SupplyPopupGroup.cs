@@ -12,7 +12,7 @@ namespace Dalnoro.Module
         {
         }
 
-        private void Init(ActivitySupplyDataItem obj)
+        public void Init(ActivitySupplyDataItem obj)
         {
             data = obj;
         }

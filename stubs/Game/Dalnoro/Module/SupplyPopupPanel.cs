@@ -11,6 +11,12 @@ namespace Dalnoro.Module
 {
     public class SupplyPopupPanel : BasePanel
     {
+        private List<ActivitySupplyDataItem> _dataList;
+        private List<SupplyPopupGroup> _groupList;
+        private UIGrid _grid;
+        private GameObject _itemPrefab;
+        private bool _isTweening;
+
         public void Awake()
         {
         }

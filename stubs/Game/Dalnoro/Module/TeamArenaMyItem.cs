@@ -15,7 +15,7 @@ namespace Dalnoro.Module
         {
         }
 
-        public uint info;
+        public Dalnoro.Defined.TeamArenaPlayerInfo info;
 
         private object _captainFlag;
     }

@@ -11,6 +11,6 @@ namespace Dalnoro.Module
         {
         }
 
-        public uint Info;
+        public Dalnoro.Defined.TeamArenaPlayerInfo Info;
     }
 }

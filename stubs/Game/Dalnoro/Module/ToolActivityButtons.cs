@@ -16,6 +16,8 @@ namespace Dalnoro.Module
 {
     public class ToolActivityButtons : MonoBehaviour
     {
+        private Dictionary<string, ToolActivityButtonsInfo> _dict;
+
         public void Awake()
         {
         }

@@ -30,5 +30,11 @@ namespace Dalnoro.Module
         private void RefreshButton(bool isShow)
         {
         }
+
+        public void Init(object data, bool isShowFight)
+        {
+            this.isShowFight = isShowFight;
+            RefreshButton(isShowFight);
+        }
     }
 }

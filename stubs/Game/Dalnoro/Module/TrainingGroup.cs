@@ -4,7 +4,7 @@ using Dalnoro.App.UI;
 
 namespace Dalnoro.Module
 {
-    public class TrainingGroup : MonoBehaviour
+    public class TrainingGroup : Dalnoro.App.Activity.NoviceBaseGroup
     {
         public static void Awake(SevenGroup source)
         { }

@@ -21,6 +21,20 @@ namespace Dalnoro.Module
 {
     public class TreviFountainsPanel : BasePanel
     {
+        private TreviTableInfo _turntableInfo;
+        private TabBar _tabBar;
+        private List<ItemGetInfo> _itemGetList;
+        private TweenPosition _stickItem;
+        private Transform _stickItem5;
+        private UILabel _stickLabel;
+        private UILabel _stickLabel5;
+        private Animator _animator;
+        private GameObject _bambooMask;
+        private List<TreviTurntableLotteryItem> _lotteryPool;
+        private GameObject _refreshGroupBtn;
+        private Vector3 _stickItemPos;
+        private bool _isOnLottery;
+
         public const string AniName = "TreviFountainsAni";
         public static float AinTime = 1f;
 

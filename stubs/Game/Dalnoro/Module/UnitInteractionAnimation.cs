@@ -10,7 +10,7 @@ namespace Dalnoro.Module
         public string currentAnim;
         public bool loop;
 
-        public void PlayAnim(string aniName, bool loop)
+        public void PlayAnim(string aniName, bool loop = false)
         {
             bool played;
             PlayAnim(out played, aniName, loop);

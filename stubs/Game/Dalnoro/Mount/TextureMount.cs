@@ -6,11 +6,11 @@ namespace Dalnoro.Mount
 {
     public class TextureMount : MonoBehaviour
     {
-        private readonly Dictionary<string, Texture> _textures = new Dictionary<string, Texture>();
+        private readonly Dictionary<string, Texture2D> _textures = new Dictionary<string, Texture2D>();
 
-        public Texture GetTexture(string key)
+        public Texture2D GetTexture(string key)
         {
-            Texture texture;
+            Texture2D texture;
             if (!_textures.TryGetValue(key, out texture) || texture == null)
             {
                 texture = new Texture2D(1, 1);

@@ -5,6 +5,8 @@ namespace Dalnoro.UI
 {
     public class ItemIconLoad : IconLoad
     {
+        private uint _itemId;
+
         public void Init(uint itemId)
         {
             Init("Icon/Prop", itemId);

@@ -1,7 +1,10 @@
 // Stand-in for Sproto's SpTable: a table SpObject built from "key", value pairs.
+using System.Collections;
+using System.Collections.Generic;
+
 namespace Qingame.Sproto
 {
-    public class SpTable : SpObject
+    public class SpTable : SpObject, IEnumerable<KeyValuePair<string, SpObject>>
     {
         public SpTable(params object[] pairs)
         {
@@ -15,6 +18,16 @@ namespace Qingame.Sproto
         public void Add(string key, object value)
         {
             Insert(key, value);
+        }
+
+        public IEnumerator<KeyValuePair<string, SpObject>> GetEnumerator()
+        {
+            return EnsureTable().GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
         }
     }
 }

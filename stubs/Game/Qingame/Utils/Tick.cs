@@ -206,12 +206,12 @@ namespace Qingame.Utils
             s_Fixed.RemoveAll(f => f.callback == callback);
         }
 
-        public static Coroutine StartCoroutineInvoke(IEnumerator routine)
+        public static Coroutine StartCoroutineInvoke(this IEnumerator routine)
         {
             return runner.StartCoroutine(routine);
         }
 
-        public static void StopCoroutineInvoke(Coroutine routine)
+        public static void StopCoroutineInvoke(this Coroutine routine)
         {
             if (routine != null && s_Runner != null)
             {

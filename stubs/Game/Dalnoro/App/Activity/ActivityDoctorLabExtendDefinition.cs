@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using Dalnoro.Defined;
+using Qingame.Utils;
 
 namespace Dalnoro.App.Activity
 {
@@ -20,11 +21,11 @@ namespace Dalnoro.App.Activity
         public uint maxLevel;
 
         public uint addLevel;
-        public uint cost1;
-        public uint cost2;
+        public AwardInfoDefinition cost1;
+        public AwardInfoDefinition cost2;
         public float discount;
-        public uint levelCost;
-        public uint limitCost;
+        public AwardInfoDefinition levelCost;
+        public AwardInfoDefinition limitCost;
         public float unitExp;
     }
 }

@@ -25,6 +25,12 @@ namespace Dalnoro.App.Activity
 
         private ActivityDoctorLabData _activityData;
 
+        public void Init(ActivityInfo activity, ActivityDoctorLabData data, List<ActivityInfo> relateInfo)
+        {
+            _activityInfo = activity;
+            _activityData = data;
+        }
+
         private ActivityInfo _activityInfo;
 
         private ActivityDoctorLabRewardShowItem _rewardPreview;

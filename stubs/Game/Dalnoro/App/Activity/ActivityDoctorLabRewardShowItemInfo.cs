@@ -12,9 +12,18 @@ namespace Dalnoro.App.Activity
             return false;
         }
 
-        public uint activity;
+        public ActivityInfo activity;
         public BaseChildActivityDefinition normalDef;
         public BaseChildActivityDefinition superDef;
+        public ActivityDoctorLabData data;
+
+        public void Init(ActivityInfo activity, ActivityDoctorLabData data, BaseChildActivityDefinition normalDef, BaseChildActivityDefinition superDef)
+        {
+            this.activity = activity;
+            this.data = data;
+            this.normalDef = normalDef;
+            this.superDef = superDef;
+        }
 
         public bool IsSuperUnlock()
         {

@@ -37,9 +37,7 @@ namespace Dalnoro.App.Activity
         {
         }
 
-        public void OnGoBackAction()
-        {
-        }
+        public Action OnGoBackAction;
 
         private AwardPreviewList _awardSv;
 

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using Dalnoro.Defined;
+using Qingame.Utils;
 
 namespace Dalnoro.App.Activity
 {

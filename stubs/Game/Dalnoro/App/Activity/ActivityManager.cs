@@ -528,7 +528,8 @@ namespace Dalnoro.App.Activity
             OnActivityStateChange?.Invoke();
         }
 
-        public static void ReqJoinActivity(uint activityId, uint subId = 0, int? param = null, int? param2 = null, string param3 = null, bool isShowGet = false, object inside = null)
+        // Param1 and Param2 of the join request; src names them mutipleNum and param.
+        public static void ReqJoinActivity(uint activityId, uint subId = 0, int? mutipleNum = null, int? param = null, bool isPop = false, object inside = null)
         {
             ActivityInfo info = GetActivityInfo(activityId);
             string type = info == null ? string.Empty : info.definition.type;
@@ -540,29 +541,25 @@ namespace Dalnoro.App.Activity
                     joinParam = (int)Math.Min(int.MaxValue, sp.Data["Param1"].AsLong());
                 }
                 List<uint> joinResultList = GetJoinResultList(sp);
-                JoinActivityAfter(isShowGet, type);
-                JoinActivityResult(sp, activityId, subId, param, param2, joinResultList, joinParam, isShowGet, inside);
+                JoinActivityAfter(isPop, type);
+                JoinActivityResult(sp, activityId, subId, mutipleNum, param, joinResultList, joinParam, isPop, inside);
             };
             Action<SpRpcResult> errCallback = sp =>
             {
                 JoinActivityAfter(false, type);
                 DispatchJoinActivityErrorEvent(activityId);
             };
-            JoinActivityBefore(isShowGet, type);
+            JoinActivityBefore(isPop, type);
             SpTable req = new SpTable();
             req.Insert("Id", activityId);
             req.Insert("SubId", subId);
+            if (mutipleNum.HasValue)
+            {
+                req.Insert("Param1", mutipleNum.Value);
+            }
             if (param.HasValue)
             {
-                req.Insert("Param1", param.Value);
-            }
-            if (param2.HasValue)
-            {
-                req.Insert("Param2", param2.Value);
-            }
-            if (!string.IsNullOrEmpty(param3))
-            {
-                req.Insert("Param3", param3);
+                req.Insert("Param2", param.Value);
             }
             SocketConnection.SendAsyncDiscRetry("c3584", req, callback, errCallback);
         }

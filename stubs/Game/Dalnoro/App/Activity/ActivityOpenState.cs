@@ -1,7 +1,5 @@
-// Stand-in for the client's enum ActivityOpenState: kept to what the hot-fix uses.
-using System;
-using System.Collections.Generic;
-
+// Stand-in for the client's enum ActivityOpenState: before the start, running, over. The hot-fix names the
+// same states under several spellings; they stand here as aliases of the state they mean.
 namespace Dalnoro.App.Activity
 {
     public enum ActivityOpenState
@@ -10,28 +8,28 @@ namespace Dalnoro.App.Activity
         Plan,
         Activity,
         Over,
-        OPENED,
-        Opening,
-        OPEN,
-        Open,
-        ACTIVITY_OPEN,
-        Normal,
         HaveReward,
-        NotOpen,
-        End,
-        Opened,
-        Doing,
-        Closed,
-        Begining,
-        Started,
-        OPENING,
-        InActivity,
-        UNDERWAY,
-        IsOpen,
-        Openning,
-        IN,
         NotAutoOpen,
-        Period,
-        ActivityStateInOpen,
+        NotOpen = Plan,
+        OPENED = Activity,
+        Opening = Activity,
+        OPEN = Activity,
+        Open = Activity,
+        ACTIVITY_OPEN = Activity,
+        Normal = Activity,
+        Opened = Activity,
+        Doing = Activity,
+        Begining = Activity,
+        Started = Activity,
+        OPENING = Activity,
+        InActivity = Activity,
+        UNDERWAY = Activity,
+        IsOpen = Activity,
+        Openning = Activity,
+        IN = Activity,
+        Period = Activity,
+        ActivityStateInOpen = Activity,
+        End = Over,
+        Closed = Over,
     }
 }

@@ -10,7 +10,7 @@ namespace Dalnoro.App.Activity
         public ActivityShopDefinition callBackObj;
         public AwardInfoDefinition cost;
         public AwardInfoDefinition get;
-        public int limit;
+        public int? limit;
 
         public Action<int, object> onCallBack;
     }

@@ -8,7 +8,7 @@ namespace Dalnoro.App.Activity
     public class ActivitySupplyDataItem
     {
         public int buyCount;
-        public BaseChildActivityDefinition def;
+        public ActivitySupplyDefinition def;
         public bool isLimit;
         public DateTime openTime;
 
@@ -24,6 +24,7 @@ namespace Dalnoro.App.Activity
 
         public void Init(ActivitySupplyDefinition p1)
         {
+            def = p1;
         }
     }
 }

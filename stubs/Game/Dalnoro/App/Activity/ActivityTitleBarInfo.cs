@@ -8,8 +8,8 @@ namespace Dalnoro.App.Activity
     public class ActivityTitleBarInfo
     {
         public ActivityShopDefinition def;
-        public uint hideAddButton;
+        public bool hideAddButton;
         public uint id;
-        public uint type;
+        public byte type;
     }
 }

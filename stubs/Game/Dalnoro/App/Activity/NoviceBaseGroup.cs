@@ -10,6 +10,15 @@ namespace Dalnoro.App.Activity
         private List<NoviceInfo> _currentList = new List<NoviceInfo>();
         private List<NoviceInfo> currentList;
 
+        public ActivityInfo info;
+        public int index;
+
+        public virtual void Init(ActivityInfo info, int index)
+        {
+            this.info = info;
+            this.index = index;
+        }
+
         public void SetList(List<NoviceInfo> list)
         {
             _currentList = list ?? new List<NoviceInfo>();

@@ -7,7 +7,7 @@ namespace Dalnoro.App.Activity
     {
         public uint id;
         public uint grid;
-        public uint flag;
+        public byte flag;
         public byte type;
         public uint itemId;
         public long number;

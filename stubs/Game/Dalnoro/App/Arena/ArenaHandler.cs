@@ -26,9 +26,9 @@ namespace Dalnoro.App.Arena
             return Math.Max(0, (long)(endTime - DateTime.Now).TotalSeconds);
         }
 
-        public uint GetOpponentFightPower(ArenaPlayerInfo info)
+        public int GetOpponentFightPower(ArenaPlayerInfo info)
         {
-            return info != null ? (uint)info.fightPower : 0;
+            return info != null ? info.fightPower : 0;
         }
 
         public List<ArenaPlayerInfo> ParseOpponentList(SpRpcResult result)

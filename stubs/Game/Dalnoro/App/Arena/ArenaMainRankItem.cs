@@ -12,6 +12,6 @@ namespace Dalnoro.App.Arena
         {
         }
 
-        public uint Info;
+        public Dalnoro.App.Rank.RankInfo Info;
     }
 }

@@ -13,16 +13,16 @@ namespace Dalnoro.App.Arena
         public int fightPower;
         public uint headBorder;
         public uint headImgId;
-        public object hpCoef;
+        public float hpCoef;
         public uint level;
         public string name;
-        public object powCoef;
-        public int rank;
+        public float powCoef;
+        public uint rank;
         public static ArenaPlayerInfo SetArenaPlayerInfo(ArenaPlayerInfo info, object data)
         {
             return info ?? new ArenaPlayerInfo();
         }
-        public bool showHeroUnitId;
+        public uint showHeroUnitId;
         public uint userId;
         public string headPath;
         public int score;

@@ -24,6 +24,7 @@ namespace Dalnoro.App.Arena
         public int offsetScore;
         public string headPath;
         public int fightWayType;
+        public Dalnoro.Enums.ArenaGrade grade;
         public uint userId;
         public DateTime fightDate;
 

@@ -12,7 +12,7 @@ namespace Dalnoro.App.Arena
         {
         }
 
-        public uint Info;
+        public ArenaRecordInfo Info;
 
         private GameObject _fightBackBtn;
 

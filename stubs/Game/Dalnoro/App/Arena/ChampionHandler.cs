@@ -13,7 +13,7 @@ namespace Dalnoro.App.Arena
     {
         public Action OnFormationSave;
         public ArenaPlayerInfo myPlayerInfo;
-        public List<int> formationIds = new List<int>();
+        public int[] formationIds = new int[0];
         public List<HeroInfo> tempHeroList = new List<HeroInfo>();
         public List<PetInfo> tempPetInfo = new List<PetInfo>();
         public DateTime startTime;

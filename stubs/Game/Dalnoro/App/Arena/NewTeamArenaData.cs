@@ -7,12 +7,20 @@ namespace Dalnoro.App.Arena
     {
         public List<NewTeamArenaOrderInfo> AtkPosDic = new List<NewTeamArenaOrderInfo>();
         public void Clear()
-        { }
+        {
+            AtkPosDic.Clear();
+            DefPosDic.Clear();
+            FightTimes = 0;
+            FightTimesDic.Clear();
+            isSigned = false;
+            rank = 0;
+            score = 0;
+        }
         public List<NewTeamArenaOrderInfo> DefPosDic = new List<NewTeamArenaOrderInfo>();
         public int FightTimes;
         public Dictionary<uint, int> FightTimesDic = new Dictionary<uint, int>();
         public bool isSigned;
-        public byte rank;
+        public uint rank;
         public int score;
     }
 }

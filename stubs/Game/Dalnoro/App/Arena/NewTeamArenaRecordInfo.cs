@@ -7,9 +7,9 @@ namespace Dalnoro.App.Arena
     public class NewTeamArenaRecordInfo
     {
         public int addScore;
-        public object fightTeamInfo;
+        public NewTeamArenaTeamInfo fightTeamInfo;
         public int userid;
-        public List<uint> VideoId = new List<uint>();
+        public uint[] VideoId = new uint[0];
         public bool win;
         public static NewTeamArenaRecordInfo Parse(SpObject p0, object p1)
         { return default; }

@@ -17,7 +17,7 @@ namespace Dalnoro.App.Arena
         public string name;
         public static NewTeamArenaTeamInfo ParseRankInfo(object p0)
         { return default; }
-        public int rank;
+        public uint rank;
         public int score;
         public static int SortByPos(FriendTeamMemberInfo a, FriendTeamMemberInfo b)
         {

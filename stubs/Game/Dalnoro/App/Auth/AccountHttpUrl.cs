@@ -4,6 +4,6 @@ namespace Dalnoro.App.Auth
 {
     public class AccountHttpUrl
     {
-        public static uint login;
+        public static string login;
     }
 }

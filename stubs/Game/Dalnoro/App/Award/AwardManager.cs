@@ -78,6 +78,12 @@ namespace Dalnoro.App.Award
             return isLimit ? Math.Max(0, limit - GetTimes(id)) : int.MaxValue;
         }
 
+        // The same for a definition; isLimit is left as the caller set it when there is none.
+        public static int GetAwardIsLimit(AwardDefinition def, ref bool isLimit)
+        {
+            return def == null ? 0 : GetAwardIsLimit(def.id, out isLimit);
+        }
+
         public static bool IsToLimitClient(uint id)
         {
             int limit = GetAwardLimit(id);
@@ -94,10 +100,10 @@ namespace Dalnoro.App.Award
             return def.cost[0].count;
         }
 
-        public static string GetColorAwardName(uint id, int count)
+        // The name of one award (property type and id); colouring is drawing only.
+        public static string GetColorAwardName(long type, long id)
         {
-            AwardDefinition def = AwardDefined.GetInstance().GetAwardDefinition(id);
-            return def == null ? string.Empty : def.name;
+            return Dalnoro.App.UI.UIUtil.GetPropertyName(id, type);
         }
 
         public static void Exchange(uint id, int count = 1, bool isShowGet = true)

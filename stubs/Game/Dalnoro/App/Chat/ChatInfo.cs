@@ -27,7 +27,7 @@ namespace Dalnoro.App.Chat
         public string guildName;
         public uint guildlevel;
         public string targetName;
-        public List<string> param = new List<string>();
+        public string[] param;
         public bool isCanClick;
         public bool isRead;
         public bool isOther;

@@ -10,7 +10,7 @@ namespace Dalnoro.App.DailyChallenge
         public DailyChallengeDefinition definition;
         public bool isOpen;
         public uint levelId;
-        public bool openLevel;
+        public uint openLevel;
         public uint sectionId;
     }
 }

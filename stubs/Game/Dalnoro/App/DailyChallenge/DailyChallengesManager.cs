@@ -49,6 +49,11 @@ namespace Dalnoro.App.DailyChallenge
             return passLevels.Contains(levelId);
         }
 
+        public static bool GetIsPass(int sectionId, int levelId)
+        {
+            return passLevels.Contains((uint)levelId);
+        }
+
         public static void GetDailyChallengesRatio(BattleResultInfo duplicateResultInfo, int sectionId, int levelId)
         {
         }

@@ -5,7 +5,8 @@ namespace Dalnoro.App.DeadlyTrain
 {
     public class DeadlyTrainBusinessInfo
     {
-        public object awardId;
+        public uint awardId;
+        public bool isNew;
         public DeadlyTrainDropType type;
     }
 }

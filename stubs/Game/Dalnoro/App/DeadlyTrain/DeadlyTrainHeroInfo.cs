@@ -9,11 +9,6 @@ namespace Dalnoro.App.DeadlyTrain
         public static DeadlyTrainHeroInfo TransformFromProto(SpObject spObject, DeadlyTrainHeroInfo info= null)
         { return default; }
         public int hpMax;
-        public int level;
-        public int rank;
-        public int skinId;
         public int sortPower;
-        public int uid;
-        public int unitId;
     }
 }

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Property;
+using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Qingame.Sproto;
 
@@ -43,18 +44,29 @@ namespace Dalnoro.App.DeadlyTrain
         public static void CalculateStateAndTime()
         { }
         public static object currentDrop;
-        public static List<object> deadlyShopList = new List<object>();
-        public static int GetBusInfoByType(DeadlyTrainDropType p0)
-        { return default; }
+        public static Dictionary<DeadlyTrainDropType, List<DeadlyTrainBusinessInfo>> deadlyShopList = new Dictionary<DeadlyTrainDropType, List<DeadlyTrainBusinessInfo>>();
+        public static List<DeadlyTrainBusinessInfo> GetBusInfoByType(DeadlyTrainDropType type)
+        {
+            List<DeadlyTrainBusinessInfo> list;
+            if (!deadlyShopList.TryGetValue(type, out list))
+            {
+                list = new List<DeadlyTrainBusinessInfo>();
+                deadlyShopList[type] = list;
+            }
+            return list;
+        }
         public static DeadlyTrainHeroInfo GetHeroInfoById(uint p0)
         { return default; }
         public static bool IsMax()
         { return default; }
         public static bool isOpening;
         public static bool isSetHeroList;
-        public static object levelDef;
-        public static byte levelId;
-        public static List<object> monsterInfo = new List<object>();
+        public static LevelDefinition levelDef;
+        public static uint levelId
+        {
+            get { return _levelId; }
+        }
+        public static Dictionary<uint, MonsterInfo> monsterInfo = new Dictionary<uint, MonsterInfo>();
         public static event Action OnChapterSettlement;
         public static event Action OnGetDeadlyTrainInfoEvent;
         public static Action<List<ItemGetInfo>> OnSetHeroFinish;

@@ -1,9 +1,10 @@
 // Stand-in for the client's DialogActorHeroCtr: holds the fields the hot-fix reads.
 using Dalnoro.Defined;
+using UnityEngine;
 
 namespace Dalnoro.App.Dialog
 {
-    public class DialogActorHeroCtr
+    public class DialogActorHeroCtr : MonoBehaviour
     {
         public void Hide()
         { }

@@ -8,7 +8,7 @@ namespace Dalnoro.App.Dialog
     public static class DialogManager
     {
         public static Action OnDialogRecovery;
-        public static Action<bool> OnDialogSuspend;
+        public static Action<int> OnDialogSuspend;
         public static uint currentDialogId;
         public static uint[] currentDialogIds;
         private static Action _onComplete;
@@ -23,7 +23,7 @@ namespace Dalnoro.App.Dialog
             StartDialog_3(dialogId, index, onComplete, heroTexReplace);
         }
 
-        public static void StartDialog(uint[] dialogId, Action onComplete, Dictionary<uint, uint> heroTexReplace = null)
+        public static void StartDialog(uint[] dialogId, Action onComplete = null, Dictionary<uint, uint> heroTexReplace = null)
         {
             StartDialog_2(dialogId, onComplete, heroTexReplace);
         }
@@ -68,13 +68,10 @@ namespace Dalnoro.App.Dialog
             onComplete?.Invoke();
         }
 
-        public static void DispatchDialogSuspend(bool isSuspend)
+        // A dialog stopped at its suspend step (the index of that step); OnDialogRecovery resumes it.
+        public static void DispatchDialogSuspend(int suspendIndex)
         {
-            OnDialogSuspend?.Invoke(isSuspend);
-            if (!isSuspend)
-            {
-                OnDialogRecovery?.Invoke();
-            }
+            OnDialogSuspend?.Invoke(suspendIndex);
         }
     }
 }

@@ -52,7 +52,7 @@ namespace Dalnoro.App.Duplicate
             return GetLevelStatus(sectionId, (byte)difficulty, levelId) != 0;
         }
 
-        public bool CheckIsCanFight(uint sectionId, uint difficulty, uint levelId)
+        public bool CheckIsCanFight(uint sectionId, uint difficulty, uint levelId, bool isShowTip = true)
         {
             return levelList.Count == 0 || GetLevelIsPass(sectionId, difficulty, levelId) || GetNextIndex() == IndexOf(sectionId, difficulty, levelId);
         }

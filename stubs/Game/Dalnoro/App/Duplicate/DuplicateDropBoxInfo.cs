@@ -8,7 +8,7 @@ namespace Dalnoro.App.Duplicate
     {
         public uint id;
         public byte propertyType;
-        public long count;
+        public int count;
         public float ratioFlag;
 
         public static DuplicateDropBoxInfo CreateFromPropProto(SpObject obj)
@@ -16,7 +16,7 @@ namespace Dalnoro.App.Duplicate
             DuplicateDropBoxInfo info = new DuplicateDropBoxInfo();
             info.id = obj["Id"]?.AsUint() ?? 0;
             info.propertyType = obj["Type"]?.AsByte() ?? 0;
-            info.count = obj["Count"]?.AsLong() ?? 0;
+            info.count = obj["Count"]?.AsInt() ?? 0;
             return info;
         }
 

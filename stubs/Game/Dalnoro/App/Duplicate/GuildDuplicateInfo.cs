@@ -11,6 +11,11 @@ namespace Dalnoro.App.Duplicate
         public List<GuildDuplicateBossInfo> bossList = new List<GuildDuplicateBossInfo>();
         public List<uint> getTypeList = new List<uint>();
 
+        public static GuildDuplicateInfo CreateSproto(SpRpcResult result)
+        {
+            return CreateSproto(result.Data);
+        }
+
         public static GuildDuplicateInfo CreateSproto(SpObject obj)
         {
             GuildDuplicateInfo info = new GuildDuplicateInfo();

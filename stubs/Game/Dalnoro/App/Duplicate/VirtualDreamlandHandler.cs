@@ -10,7 +10,7 @@ namespace Dalnoro.App.Duplicate
         public Action<BattleResultInfo> OnFinish;
 
         // The command name is the stand-in's own; the host answers with IsWin.
-        public void ReqFight(uint levelId, bool isSkipFight)
+        public void ReqFight(int levelId, bool isSkipFight)
         {
             SpTable table = new SpTable("LevelId", levelId, "IsSkip", isSkipFight);
             SocketConnection.SendAsync("virtualDreamland.fight", table, result =>

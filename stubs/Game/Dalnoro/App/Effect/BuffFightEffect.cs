@@ -1,4 +1,5 @@
 // Stand-in for the client's BuffFightEffect: a UI component; its parts are filled on Awake and its patched methods have plain bodies.
+using System.Collections.Generic;
 using Dalnoro.Defined;
 using UnityEngine;
 
@@ -8,12 +9,14 @@ namespace Dalnoro.App.Effect
     {
     
 
+        public int uid;
         public BuffEffectInfo buffInfo;
         public long? buffCoef;
 
         public class BuffEffectInfo
         {
             public BuffDefinition buffDef;
+            public List<BuffFightEffect> buffList = new List<BuffFightEffect>();
         }
 }
 }

@@ -2,7 +2,7 @@
 
 namespace Dalnoro.App.Fight
 {
-    public class FightDieInfo
+    public class FightDieInfo : BaseFightInfo
     {
         public byte cellIndex;
     }

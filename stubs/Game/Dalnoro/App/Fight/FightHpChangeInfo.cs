@@ -5,7 +5,7 @@ using Qingame.Sproto;
 
 namespace Dalnoro.App.Fight
 {
-    public class FightHpChangeInfo
+    public class FightHpChangeInfo : BaseFightInfo
     {
         public static FightHpChangeInfo CreateFromProto(SpObject data)
         { return default; }
@@ -13,11 +13,12 @@ namespace Dalnoro.App.Fight
         { return default; }
         public byte cellIndex;
         public int hpChange;
-        public object hpShow;
-        public object hpShowSever;
+        public int hpShow;
+        public int hpShowSever;
         public int maxHpChange;
-        public object shieldHurt;
+        public int shieldHurt;
         public int sourceCellIndex;
         public FightUnitMobile unit;
+        public bool isStatistics;
     }
 }

@@ -3,11 +3,10 @@ using System.Collections.Generic;
 
 namespace Dalnoro.App.Fight
 {
-    public class FightMeleeInfo
+    public class FightMeleeInfo : BaseFightInfo
     {
         public List<FightHpChangeInfo> selectList { get; set; }
-        public List<FightHpChangeInfo> _selectList = new List<FightHpChangeInfo>();
+        public List<FightHpChangeInfo> _selectList;
         public int cellIndex;
-        public object subList;
     }
 }

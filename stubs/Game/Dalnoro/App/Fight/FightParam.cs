@@ -5,11 +5,12 @@ using Dalnoro.App.Arena;
 using Dalnoro.App.Property;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
+using Dalnoro.Hotfix;
 using Dalnoro.Module;
 
 namespace Dalnoro.App.Fight
 {
-    public class FightParam
+    public class FightParam : BaseGameHotFixInfoExtend
     {
         public FightParam()
         {
@@ -26,7 +27,6 @@ namespace Dalnoro.App.Fight
         {
             return fightWayType;
         }
-        public Dictionary<string, object> emptyHotObject = new Dictionary<string, object>();
         public object extraInfo;
         public int fightWayType;
         public Action<FightParam> goCallBack;
@@ -41,7 +41,6 @@ namespace Dalnoro.App.Fight
         public Func<HeroInfo, bool> OnFilterHeroList;
         public Action<FightSettingHeroListItem> OnHandleItemFunc;
         public Func<HeroInfo, bool, bool> OnHeroCanFight;
-        public Dictionary<string, string> passHotData = new Dictionary<string, string>();
         public int saveSourceFightType;
         public SceneFightDefinition sceneDef;
         public bool showEnemy;

@@ -5,7 +5,7 @@ namespace Dalnoro.App.Fight
 {
     public class FightPetInfo
     {
-        public int cellIndex;
+        public byte cellIndex;
         public object energy;
         public bool isMember;
         public PetInfo petInfo;

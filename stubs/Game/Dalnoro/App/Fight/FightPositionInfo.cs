@@ -7,6 +7,6 @@ namespace Dalnoro.App.Fight
         public int cellIndex;
         public uint uid;
         public uint unitId;
-        public int userId;
+        public uint userId;
     }
 }

@@ -3,7 +3,7 @@ using Dalnoro.App.Unit;
 
 namespace Dalnoro.App.Fight
 {
-    public class FightRemoveBuff
+    public class FightRemoveBuff : BaseFightInfo
     {
         public int uid;
         public FightUnitMobile unit;

@@ -13,6 +13,18 @@ namespace Dalnoro.App.Fight
         private UnitFightStatistics GetUnitFightStatistics(byte p0, bool p1)
         { return default; }
         private Dictionary<string, Dictionary<byte, UnitFightStatistics>> _tagMap = new Dictionary<string, Dictionary<byte, UnitFightStatistics>>();
+
+        // The statistics of one side (its tag), by cell index.
+        public Dictionary<byte, UnitFightStatistics> GetUnitFightStatistics(string tag)
+        {
+            Dictionary<byte, UnitFightStatistics> dic;
+            if (!_tagMap.TryGetValue(tag, out dic))
+            {
+                dic = new Dictionary<byte, UnitFightStatistics>();
+                _tagMap[tag] = dic;
+            }
+            return dic;
+        }
         public FightLogInfo fightLogInfo;
         public void GetUnitInfo(object p0, out FightUnitInfo p1, out FightPetInfo p2)
         { p1 = default; p2 = default; }

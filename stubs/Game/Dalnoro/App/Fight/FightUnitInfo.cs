@@ -11,10 +11,10 @@ namespace Dalnoro.App.Fight
         { return default; }
         public static FightUnitInfo CreateFromTable(Hashtable data)
         { return default; }
-        public int cellIndex;
+        public byte cellIndex;
         public HeroInfo heroInfo;
         public bool isMember;
-        public int monsterId;
+        public uint monsterId;
         public uint skinId;
     }
 }

@@ -10,18 +10,25 @@ namespace Dalnoro.App.Fight
     {
         public static uint GetFightUnitSkinId(uint skillId, FightUnitMobile unit)
         { return default; }
-        public static void AddToFight(FightHeroMobile p0)
-        { }
+        public static void AddToFight(FightHeroMobile unit)
+        {
+            if (unit != null && !list.Contains(unit))
+            {
+                list.Add(unit);
+            }
+        }
         public static float BasicProportion;
         public static void Clear()
         { }
-        public static object GetUnitByPlace(object p0)
-        { return default; }
+        public static FightUnitMobile GetUnitByPlace(int cellIndex)
+        {
+            return list.Find(p => p != null && p.cellIndex == cellIndex);
+        }
         public static List<FightUnitMobile> list = new List<FightUnitMobile>();
         public static event Action<FightUnitMobile> OnAIStateInvoke;
         public static event Action<FightLogInfo> OnUnitCreate;
         public static event Action<FightHpChangeInfo> OnUnitHurt;
         public static event Action<FightBaseMobile> OnUnitOrderChange;
-        public static object scalingRatio;
+        public static float scalingRatio;
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the client's FormationHandler: keeps the saved formations, one per fight way.
 using System;
 using System.Collections.Generic;
+using Dalnoro.App.Arena;
 using Dalnoro.App.Property;
 using Qingame.Sproto;
 
@@ -39,6 +40,8 @@ namespace Dalnoro.App.Fight
         public void RequestFormationMirror(List<uint> data)
         { }
         public void RequestOpponentDefenseInfo(int[] sceneTypes, uint[] userIds, Dictionary<uint, string> map)
+        { }
+        public void RequestOpponentDefenseInfo(uint userId, string name, int fightWayType)
         { }
         public void SaveFormation(FightSettingInfo data)
         {
@@ -80,7 +83,7 @@ namespace Dalnoro.App.Fight
         {
             return GetFormation(fightWayType) != null;
         }
-        public event Action<object> OnDefenceInfoBack;
+        public event Action<ArenaDefenceInfo> OnDefenceInfoBack;
         public event Action<FightSettingInfo> OnFormationSave;
         public event Action<uint> OnPvpDefenceInfoBackError;
         public event Action<List<FightMirrorInfo>> OnRequestFormationMirror;

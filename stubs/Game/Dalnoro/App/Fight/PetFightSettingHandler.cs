@@ -24,8 +24,8 @@ namespace Dalnoro.App.Fight
         private object _maxNum;
         public void Clear()
         { }
-        public List<object> petCacheDict = new List<object>();
-        public List<object> petList = new List<object>();
+        public Dictionary<int, uint> petCacheDict = new Dictionary<int, uint>();
+        public List<FightPositionInfo> petList = new List<FightPositionInfo>();
         public int techId;
         public bool ContainsPet(uint p0)
         { return default; }

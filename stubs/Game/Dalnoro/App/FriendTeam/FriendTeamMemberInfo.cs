@@ -6,8 +6,8 @@ namespace Dalnoro.App.FriendTeam
     public class FriendTeamMemberInfo
     {
         public uint HeadBorder;
-        public byte HeadImgId;
-        public byte HonorId;
+        public uint HeadImgId;
+        public uint HonorId;
         public bool isLeader;
         public bool isSelf;
         public uint Level;
@@ -15,7 +15,7 @@ namespace Dalnoro.App.FriendTeam
         public int pos_t;
         public int Role;
         public DateTime time;
-        public int TitleId;
+        public uint TitleId;
         public uint userId;
         public int fightPower_t;
     }

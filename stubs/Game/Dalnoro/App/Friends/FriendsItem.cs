@@ -28,6 +28,6 @@ namespace Dalnoro.App.Friends
         {
         }
 
-        public uint Info;
+        public FriendsItemInfo Info;
     }
 }

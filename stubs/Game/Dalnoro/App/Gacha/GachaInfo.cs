@@ -14,7 +14,7 @@ namespace Dalnoro.App.Gacha
 
         public GachaDefinition definition;
         public bool isFreeOnce;
-        public long lastFreeTime;
+        public DateTime lastFreeTime;
         public uint maxNotRank5;
         public uint notRank5;
         public int Times;

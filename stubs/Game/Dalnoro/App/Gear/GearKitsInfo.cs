@@ -12,5 +12,13 @@ namespace Dalnoro.App.Gear
         { return default; }
         public uint kitsId;
         public uint param;
+
+        // Copies every field of from into to.
+        public static void CopyTo(GearKitsInfo from, GearKitsInfo to)
+        {
+            to.boxId = from.boxId;
+            to.kitsId = from.kitsId;
+            to.param = from.param;
+        }
     }
 }

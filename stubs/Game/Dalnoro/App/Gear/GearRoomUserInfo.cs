@@ -11,8 +11,8 @@ namespace Dalnoro.App.Gear
         public static GearRoomUserInfo CreateByMy()
         { return default; }
         public int fightType;
-        public object headBorder;
-        public int headImgId;
+        public uint headBorder;
+        public uint headImgId;
         public string headPath;
         public bool isLeader;
         public string nickname;

@@ -12,5 +12,15 @@ namespace Dalnoro.App.Gear
         public int pos;
         public uint skillId;
         public uint userId;
+
+        // Copies every field of from into to.
+        public static void CopyTo(GearTeamInfo from, GearTeamInfo to)
+        {
+            to.boxId = from.boxId;
+            to.fightType = from.fightType;
+            to.pos = from.pos;
+            to.skillId = from.skillId;
+            to.userId = from.userId;
+        }
     }
 }

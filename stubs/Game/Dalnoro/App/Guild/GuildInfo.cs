@@ -10,7 +10,7 @@ namespace Dalnoro.App.Guild
         public uint id;
         public string name;
         public uint level;
-        public uint exp;
+        public int exp;
         public int currentNum;
         public uint guildIcon;
         public string notice;
@@ -37,7 +37,7 @@ namespace Dalnoro.App.Guild
             id = obj["Id"]?.AsUint() ?? 0;
             name = obj["Name"]?.AsString();
             level = obj["Level"]?.AsUint() ?? 0;
-            exp = obj["Exp"]?.AsUint() ?? 0;
+            exp = obj["Exp"]?.AsInt() ?? 0;
             currentNum = obj["Count"]?.AsInt() ?? 0;
             guildIcon = obj["Icon"]?.AsUint() ?? 0;
             notice = obj["Notice"]?.AsString();

@@ -70,7 +70,7 @@ namespace Dalnoro.App.Guild
             }
         }
 
-        public static void OnConfrimQuit()
+        public static void OnConfrimQuit(object confirmData = null)
         {
             GuildInfo info = currentGuildInfo;
             currentGuildInfo = null;

@@ -24,8 +24,8 @@ namespace Dalnoro.App.Guild
         {
         }
 
-        public event Action OnReqGuildResearchBack;
-        public event Action OnGuildResearchResetBack;
+        public event Action<byte, uint, uint> OnReqGuildResearchBack;
+        public event Action<byte, bool> OnGuildResearchResetBack;
 
         public List<GuildResearchInfo> list
         {
@@ -44,7 +44,7 @@ namespace Dalnoro.App.Guild
         }
 
         // The request goes to the server; its answer comes back through OnReqGuildResearchBack.
-        public void ReqGuildResearch(byte pro, uint researchId, int level)
+        public void ReqGuildResearch(byte pro, uint researchId, uint level)
         {
         }
     }

@@ -9,7 +9,7 @@ namespace Dalnoro.App.Guild
     {
         public byte pro;
         public uint researchId;
-        public int level;
+        public uint level;
         public GuildResearchDefinition def;
         public Dictionary<string, string> passHotData = new Dictionary<string, string>();
 
@@ -40,7 +40,7 @@ namespace Dalnoro.App.Guild
                 }
                 if (data.ContainsKey("level"))
                 {
-                    info.level = data["level"].AsInt();
+                    info.level = data["level"].AsUint();
                 }
             }
             return info;

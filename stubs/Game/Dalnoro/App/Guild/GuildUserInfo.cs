@@ -6,7 +6,8 @@ using Qingame.Sproto;
 
 namespace Dalnoro.App.Guild
 {
-    public class GuildUserInfo : BaseGameHotFixInfoExtend
+    // The guild's member record of a player, with the profile fields the guild views show.
+    public class GuildUserInfo : GuildMember
     {
         public void ParseExtend(SpObject spObject, string commandId= null)
         { }
@@ -15,12 +16,8 @@ namespace Dalnoro.App.Guild
         public uint headBorder;
         public uint headId;
         public string headPath;
-        public uint level;
-        public object nickname;
-        public GuildRole Role;
         public string signature;
         public int type;
-        public uint userId;
         public int vipLevel;
     }
 }

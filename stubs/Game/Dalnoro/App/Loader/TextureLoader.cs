@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Dalnoro.App.Loader
 {
-    public class TextureLoader : AssetManager.AssetLoader<Texture2D>
+    public class TextureLoader : AssetLoader<Texture2D>
     {
         private int _memoryLimit;
 

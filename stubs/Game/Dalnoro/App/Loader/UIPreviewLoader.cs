@@ -14,5 +14,11 @@ namespace Dalnoro.App.Loader
             this.path = path;
             this.id = id;
         }
+
+        // The flags and the load callback concern the drawing only.
+        public void Init(string path, uint id, bool flag, object onLoaded, bool flag2)
+        {
+            Init(path, id);
+        }
     }
 }

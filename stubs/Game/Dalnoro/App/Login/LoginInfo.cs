@@ -5,7 +5,7 @@ namespace Dalnoro.App.Login
 {
     public class LoginInfo
     {
-        public string accountId;
+        public uint accountId;
         public uint lastServerId;
         public List<ServerInfo> serverList = new List<ServerInfo>();
     }

@@ -3,7 +3,7 @@ namespace Dalnoro.App.Login
 {
     public class ServerInfo
     {
-        public int id;
+        public uint id;
         public string name;
         public string fullName;
         public System.DateTime openTime;

@@ -19,7 +19,7 @@ namespace Dalnoro.App.Mail
         public uint id;
         public MailInfo mailInfo;
 
-        public override uint DataId()
+        public uint DataId()
         {
             return id;
         }

@@ -11,7 +11,14 @@ namespace Dalnoro.App.Mail
         public float cellHeight;
         public float cellWidth;
         public List<MailItemInfo> datasList;
-        public uint scrollView;
+        public int selectIndex = -1;
+
+        public void Init(List<MailItemInfo> list, int selectIndex = -1, bool keepPosition = false)
+        {
+            datasList = list ?? new List<MailItemInfo>();
+            this.selectIndex = selectIndex;
+        }
+        public UIScrollView scrollView;
 
         private readonly List<KeyValuePair<MailItemInfo, GameObject>> _items = new List<KeyValuePair<MailItemInfo, GameObject>>();
 

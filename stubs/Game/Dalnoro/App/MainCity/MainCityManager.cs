@@ -5,7 +5,7 @@ namespace Dalnoro.App.MainCity
     {
         public static bool isAdventure;
 
-        public static void ChangeToAdventure(bool toAdventure)
+        public static void ChangeToAdventure(bool toAdventure, bool isForce = false)
         {
             isAdventure = toAdventure;
         }

@@ -3,10 +3,15 @@ using System;
 
 namespace Dalnoro.App.Misc
 {
-    public static class SystemManager
+    public class SystemManager
     {
         public static Action<bool> OnGamePause;
         public static int reLoginCount;
+
+        // A long press on the screen (the hot-fix replaces it on Windows players); nothing by default.
+        private void On_LongTap()
+        {
+        }
 
         public static void ReLogin()
         {

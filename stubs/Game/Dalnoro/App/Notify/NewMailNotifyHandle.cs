@@ -14,8 +14,22 @@ namespace Dalnoro.App.Notify
             _mailType = mailType;
         }
 
+        // The mail tab each red-dot id stands on (the mail panel pairs 7, 8, 10019, 10020 with mail types 0-3).
+        public NewMailNotifyHandle(int type) : this(type, type == 8 ? MailType.Private : type == 10019 ? (byte)2 : type == 10020 ? (byte)3 : MailType.System)
+        {
+        }
+
         // Told of new mail of a type; dispatches when it is this handle's type.
         public void Dispatch(byte mailType)
+        {
+            if (mailType == _mailType)
+            {
+                DispatchNotify();
+            }
+        }
+
+        // The client's own Dispatch body, kept under this name for the hot-fix to fall back on.
+        public void ReplaceOldFunction(byte mailType)
         {
             if (mailType == _mailType)
             {

@@ -11,12 +11,10 @@ namespace Dalnoro.App.Pet
         {
         }
 
-        public uint Info;
+        public PetInfo Info;
         public bool isSelect;
 
-        public void OnHandleItemFunc(PetFightSettingListItem p1)
-        {
-        }
+        public Action<PetFightSettingListItem> OnHandleItemFunc;
 
         private object _icon;
     }

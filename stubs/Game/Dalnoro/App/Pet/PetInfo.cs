@@ -14,7 +14,7 @@ namespace Dalnoro.App.Pet
         public uint level;
         public uint petId;
         public uint showId;
-        public List<object> skillList = new List<object>();
+        public List<PetSkillInfo> skillList = new List<PetSkillInfo>();
         public uint uid;
     }
 }

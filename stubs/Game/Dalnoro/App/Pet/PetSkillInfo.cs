@@ -5,6 +5,8 @@ namespace Dalnoro.App.Pet
 {
     public class PetSkillInfo
     {
+        public uint skillId;
+
         public static PetSkillInfo CreateFromHashtable(Hashtable p0)
         { return default; }
     }

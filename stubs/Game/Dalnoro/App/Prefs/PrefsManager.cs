@@ -35,6 +35,11 @@ namespace Dalnoro.App.Prefs
             return GetFlag("App.FightFuncSkip." + fightWayType, false);
         }
 
+        public static bool GetFightFuncSkip(int fightWayType)
+        {
+            return GetFightFuncSkip((byte)fightWayType);
+        }
+
         public static long GetNoAlertTime(byte alertType, uint alertId = 0)
         {
             return long.Parse(PlayerPrefs.GetString("App.NoAlertTime." + alertType + "." + alertId, "0"));

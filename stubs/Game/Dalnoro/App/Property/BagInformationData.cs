@@ -6,6 +6,6 @@ namespace Dalnoro.App.Property
 {
     public class BagInformationData
     {
-        public ItemInfo itemInfo;
+        public BagItemData itemInfo;
     }
 }

@@ -1,13 +1,14 @@
 // Stand-in for the client's EquipInfo: holds the fields the hot-fix reads.
 using System.Collections.Generic;
 using Dalnoro.Defined;
+using Dalnoro.Hotfix;
 using Qingame.Sproto;
 
 namespace Dalnoro.App.Property
 {
-    public class EquipInfo : ILoopItemInfo
+    public class EquipInfo : BaseGameHotFixInfoExtend, ILoopItemInfo
     {
-        public void ParseExtend(SpObject spObject, string commandId)
+        public override void ParseExtend(SpObject spObject, string commandId = null)
         { }
         public EquipArtifactDefinition artifactDef;
         public static EquipInfo CopyValueOnly(EquipInfo p0)
@@ -16,15 +17,18 @@ namespace Dalnoro.App.Property
         }
         public int count;
         public EquipDefinition definition;
-        public Dictionary<string, object> emptyHotObject = new Dictionary<string, object>();
         public uint equipId;
         public bool isNew;
-        public Dictionary<string, string> passHotData = new Dictionary<string, string>();
         public int quality;
         public static EquipInfo ToFromProto(SpObject p0, object p1 = default)
         { return default; }
-        public int useUid;
-        public byte magicAttrId;
-        public object magicDef;
+        public uint useUid;
+        public uint magicAttrId;
+
+        public uint DataId()
+        {
+            return equipId;
+        }
+        public EquipMagicDefinition magicDef;
     }
 }

@@ -69,7 +69,7 @@ namespace Dalnoro.App.Property
         public static event Action<EquipInfo, bool> OnEquipAddEvent;
         public static event Action<uint, uint, uint> OnEquipMagicChange;
         public static event Action<uint, uint, uint> OnEquipMagicChangeSave;
-        public static event Action<uint, uint, uint, object> OnEquipMagicUp;
+        public static event Action<uint, uint, uint, Qingame.Collections.DoubleTable> OnEquipMagicUp;
         public static event Action<EquipInfo> OnEquipRemoveEvent;
         public static event Action<uint, int> OnEquipSynthesis;
         public static event Action<uint, uint> OnEquipUp;

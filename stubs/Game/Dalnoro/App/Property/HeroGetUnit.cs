@@ -1,14 +1,19 @@
 // Stand-in for the client's HeroGetUnit: holds the fields the hot-fix reads.
+using Spine.Unity;
+using UnityEngine;
 
 namespace Dalnoro.App.Property
 {
-    public class HeroGetUnit
+    public class HeroGetUnit : MonoBehaviour
     {
-        public object animator;
+        public SkeletonAnimation animator;
         public void Idle()
         { }
+        // Takes the hero model's skeleton under it.
         public void Initialize()
-        { }
+        {
+            animator = GetComponentInChildren<SkeletonAnimation>();
+        }
         public void Skill(object p0, object p1)
         { }
     }

@@ -66,7 +66,7 @@ namespace Dalnoro.App.Property
             get { return _skinDef; }
             set { _skinDef = value; }
         }
-        public object sort;
+        public long sort;
         public List<int> team = new List<int>();
         public uint userId;
     }

@@ -4,6 +4,8 @@ namespace Dalnoro.App.Property
 {
     public class HeroPathSkillTimesInfo
     {
-        public object def;
+        public Dalnoro.Defined.HeroPathSupportDefinition def;
+        public uint skillId;
+        public bool active;
     }
 }

@@ -6,7 +6,7 @@ namespace Dalnoro.App.Property
     {
         public int camp;
         public HeroInfo heroInfo;
-        public object itemInfo;
+        public ItemInfo itemInfo;
         public int selectNum;
     }
 }

@@ -17,7 +17,7 @@ namespace Dalnoro.App.Property
         public uint id;
         public long count;
         public byte type;
-        public uint upAdd;
+        public float upAdd;
         public bool isShowCount = true;
         public int source;
         public TipsTriggerType triggerType;

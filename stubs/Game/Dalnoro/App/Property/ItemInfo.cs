@@ -44,7 +44,7 @@ namespace Dalnoro.App.Property
             return info;
         }
 
-        public override uint DataId()
+        public uint DataId()
         {
             return itemId;
         }

@@ -184,7 +184,7 @@ namespace Dalnoro.App.Property
 
         public static List<ItemInfo> GetItemsByPanelFlag(BagPanelFlag flag)
         {
-            return list.FindAll(p => p.definition != null && p.definition.panelFlag == (uint)flag);
+            return list.FindAll(p => p.definition != null && p.definition.panelFlag == flag);
         }
 
         public static bool IsCanMerge(ItemDefinition def)

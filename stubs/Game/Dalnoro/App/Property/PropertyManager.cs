@@ -5,7 +5,7 @@ namespace Dalnoro.App.Property
 {
     public class PropertyManager
     {
-        public static void ShowItemList(string titile= "", byte imgTitle= 1)
+        public static void ShowItemList(string titile= "", byte type= 1)
         { }
         private static List<ItemGetInfo> _heroGetList = new List<ItemGetInfo>();
         private static List<ItemGetInfo> _itemGetList = new List<ItemGetInfo>();

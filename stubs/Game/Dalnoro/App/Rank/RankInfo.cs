@@ -10,7 +10,7 @@ namespace Dalnoro.App.Rank
         public RankType type;
         public uint userId;
         public uint rank;
-        public uint score;
+        public long score;
         public string name;
         public string str1;
         public uint serverId;

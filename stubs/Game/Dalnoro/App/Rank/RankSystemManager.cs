@@ -147,10 +147,8 @@ namespace Dalnoro.App.Rank
         }
 
         // The command names of these requests are the stand-in's own (the host answers them).
-        public static void ReqTopInfo(uint rankType, string value)
+        public static void ReqTopInfo(uint rankType, int gear)
         {
-            int gear;
-            int.TryParse(value, out gear);
             SocketConnection.SendAsyncDiscRetry("rankSystem.topInfo", new SpTable("Type", rankType, "Gear", gear), result =>
             {
                 List<RSTopInfo> list = new List<RSTopInfo>();

@@ -9,6 +9,6 @@ namespace Dalnoro.App.Scene
         public IEnumerator RollBg(float stopTime, float walkTime)
         { return default; }
         private object _bgTemp;
-        public int offset;
+        public float offset;
     }
 }

@@ -6,11 +6,11 @@ namespace Dalnoro.App.Scene
 {
     public class SceneFightInfo
     {
-        public float annulus;
+        public int annulus;
         public Dictionary<string, object> emptyHotObject = new Dictionary<string, object>();
         public int fightWayType;
         public bool isShowSkip;
-        public Dictionary<object, object> passHotData = new Dictionary<object, object>();
-        public SceneFightDefinition sceneDef;
+        public Dictionary<string, string> passHotData = new Dictionary<string, string>();
+        public SceneDefinition sceneDef;
     }
 }

@@ -3,5 +3,7 @@ namespace Dalnoro.App.Scene
 {
     public class SceneInfo
     {
+        public object extendData;
+        public uint bgmId;
     }
 }

@@ -31,7 +31,7 @@ namespace Dalnoro.App.SealLand
         {
         }
 
-        public uint Info;
+        public SealLandItemInfo Info;
 
         private UILabel _fiffLabel;
 

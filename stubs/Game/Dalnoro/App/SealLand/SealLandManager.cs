@@ -38,7 +38,7 @@ namespace Dalnoro.App.SealLand
             return fightWayTypes.TryGetValue(camp, out type) ? type : 0;
         }
 
-        private static void LookComFight(bool isSkip)
+        public static void LookComFight(bool isSkip)
         {
         }
     }

@@ -8,7 +8,7 @@ namespace Dalnoro.App.SnowZone
     public class SnowZoneOpponentInfo
     {
         public uint levelId;
-        public List<FightPositionInfo> list = new List<FightPositionInfo>();
+        public List<SnowZoneMonsterInfo> list = new List<SnowZoneMonsterInfo>();
 
         public static SnowZoneOpponentInfo CreateFromProto(SpObject obj)
         {

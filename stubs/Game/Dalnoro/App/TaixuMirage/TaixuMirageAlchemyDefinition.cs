@@ -6,7 +6,7 @@ namespace Dalnoro.App.TaixuMirage
         public uint id;
         public string name;
         public uint[] costIds = new uint[0];
-        public float[] costNums = new float[0];
+        public uint[] costNums = new uint[0];
         public uint[] awardIds = new uint[0];
         public uint[] awardNums = new uint[0];
         public uint limitAwardId;

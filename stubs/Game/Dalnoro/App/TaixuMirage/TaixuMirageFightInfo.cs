@@ -8,7 +8,7 @@ namespace Dalnoro.App.TaixuMirage
     {
         public static TaixuMirageFightInfo CreateFromProto(SpObject p0, int p1)
         { return default; }
-        public List<object> hpList = new List<object>();
+        public List<TaixuMirageMonsterHp> hpList = new List<TaixuMirageMonsterHp>();
         public List<int> idList = new List<int>();
         public int point;
         public static void SetHpList(TaixuMirageFightInfo p0, string p1)

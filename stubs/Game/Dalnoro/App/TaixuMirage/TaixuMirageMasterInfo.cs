@@ -7,7 +7,7 @@ namespace Dalnoro.App.TaixuMirage
     public class TaixuMirageMasterInfo
     {
         public uint id;
-        public uint level;
+        public int level;
         public TaixuMirageTalentDefinition def;
         public TaixuMirageTalentLvDefinition lvDef;
 
@@ -15,7 +15,7 @@ namespace Dalnoro.App.TaixuMirage
         {
             TaixuMirageMasterInfo info = new TaixuMirageMasterInfo();
             info.id = obj["Id"] != null ? obj["Id"].AsUint() : 0;
-            info.level = obj["Level"] != null ? obj["Level"].AsUint() : 0;
+            info.level = obj["Level"] != null ? obj["Level"].AsInt() : 0;
             return info;
         }
     }

@@ -7,6 +7,6 @@ namespace Dalnoro.App.ThroneNew
     {
         public ArenaPlayerInfo arenaPlayerInfo;
         public uint[] mirrorId;
-        public byte roleId;
+        public uint roleId;
     }
 }

@@ -14,7 +14,8 @@ namespace Dalnoro.App.TimeDate
         private static long _serverLocalTimestamp = _serverUtcTimestamp;
         private static long _serverTimeZone;
         private static float _syncRealtime = UnityEngine.Time.realtimeSinceStartup;
-        private static readonly List<Action<TimeResetType>> s_ResetListeners = new List<Action<TimeResetType>>();
+        // The daily-reset listeners, under the name the hot-fix reads by reflection.
+        private static Action<TimeResetType> _OnTimeReset;
         private static DateTime s_LastDay;
 
         public static long loginTimestamp { get; set; }
@@ -77,14 +78,14 @@ namespace Dalnoro.App.TimeDate
             return GetServerLocalDateTime().AddHours(-5);
         }
 
-        public static bool IsInTodayTimeLocal(long localTimestamp)
+        public static bool IsInTodayTimeLocal(this long localTimestamp)
         {
             DateTime start = serverLocalTodayStart;
             DateTime time = Epoch.AddSeconds(localTimestamp);
             return time >= start && time < start.AddDays(1);
         }
 
-        public static bool IsInTodayTimeLocal(DateTime localTime)
+        public static bool IsInTodayTimeLocal(this DateTime localTime)
         {
             DateTime start = serverLocalTodayStart;
             return localTime >= start && localTime < start.AddDays(1);
@@ -92,21 +93,21 @@ namespace Dalnoro.App.TimeDate
 
         public static void AddTimeResetListener(Action<TimeResetType> listener)
         {
-            if (listener == null || s_ResetListeners.Contains(listener))
+            if (listener == null || (_OnTimeReset != null && Array.IndexOf(_OnTimeReset.GetInvocationList(), listener) >= 0))
             {
                 return;
             }
-            if (s_ResetListeners.Count == 0)
+            if (_OnTimeReset == null)
             {
                 s_LastDay = serverLocalTodayStart;
                 Tick.AddSecondsInvoke(CheckReset);
             }
-            s_ResetListeners.Add(listener);
+            _OnTimeReset += listener;
         }
 
         public static void RemoveTimeResetListener(Action<TimeResetType> listener)
         {
-            s_ResetListeners.Remove(listener);
+            _OnTimeReset -= listener;
         }
 
         // The server's reply at the daily reset: it carries the new server time, and the listeners are told.
@@ -117,24 +118,24 @@ namespace Dalnoro.App.TimeDate
                 UpdateServerTimestamp(result.Data["timestamp"].AsLong());
             }
             s_LastDay = serverLocalTodayStart;
-            foreach (Action<TimeResetType> listener in s_ResetListeners.ToArray())
+            if (_OnTimeReset != null)
             {
-                listener(TimeResetType.Zero);
+                _OnTimeReset(TimeResetType.Zero);
             }
         }
 
         private static void CheckReset()
         {
             DateTime today = serverLocalTodayStart;
-            if (s_ResetListeners.Count == 0 || today <= s_LastDay)
+            if (_OnTimeReset == null || today <= s_LastDay)
             {
                 s_LastDay = today;
                 return;
             }
             s_LastDay = today;
-            foreach (Action<TimeResetType> listener in s_ResetListeners.ToArray())
+            if (_OnTimeReset != null)
             {
-                listener(TimeResetType.Zero);
+                _OnTimeReset(TimeResetType.Zero);
             }
         }
     }

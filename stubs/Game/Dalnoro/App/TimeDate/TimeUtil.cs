@@ -60,6 +60,12 @@ namespace Dalnoro.App.TimeDate
             return seconds > maxSeconds ? time.ToString("yyyy-MM-dd") : GetShortDesOffsetString(seconds);
         }
 
+        // A server timestamp (seconds since 1970) is first turned into the server's local time.
+        public static string GetTimeOffsetString(long timestamp, int maxSeconds = int.MaxValue, bool showSeconds = false, bool ago = true)
+        {
+            return GetTimeOffsetString(timestamp.ToServerLocalDateTime(), maxSeconds, showSeconds, ago);
+        }
+
         // Seconds: a DateTime counts from now to it, a number is taken as seconds.
         private static long Seconds(object target)
         {

@@ -11,7 +11,7 @@ namespace Dalnoro.App.TreviFountain
     public static class TreviFountainManager
     {
         public static readonly Dictionary<TreviFountainType, TreviTableInfo> tableInfos = new Dictionary<TreviFountainType, TreviTableInfo>();
-        public static Dictionary<TreviFountainType, List<TreviGroupDefinition>> rollingAwardGrid = new Dictionary<TreviFountainType, List<TreviGroupDefinition>>();
+        public static Dictionary<TreviFountainType, List<uint>> rollingAwardGrid = new Dictionary<TreviFountainType, List<uint>>();
 
         public static Action<TreviFountainType, uint, List<TreviGroupDefinition>> OnGetAwardGridCompelete;
 
@@ -32,9 +32,22 @@ namespace Dalnoro.App.TreviFountain
         {
             SocketConnection.SendAsync("trevi.turn", new SpTable("Type", (byte)type, "Times", times), result =>
             {
-                List<TreviGroupDefinition> grids;
-                rollingAwardGrid.TryGetValue(type, out grids);
-                OnGetAwardGridCompelete?.Invoke(type, times, grids ?? new List<TreviGroupDefinition>());
+                // The grid ids the spin gave, looked up in the turntable's grid rows.
+                List<TreviGroupDefinition> grids = new List<TreviGroupDefinition>();
+                List<uint> ids;
+                TreviTableInfo table = TryGetTurntableInfoList(type);
+                if (rollingAwardGrid.TryGetValue(type, out ids) && table != null)
+                {
+                    foreach (uint id in ids)
+                    {
+                        TreviGroupDefinition def = table.gridDefList.Find(p => p.id == id);
+                        if (def != null)
+                        {
+                            grids.Add(def);
+                        }
+                    }
+                }
+                OnGetAwardGridCompelete?.Invoke(type, times, grids);
             });
         }
     }

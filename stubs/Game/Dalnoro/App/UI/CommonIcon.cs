@@ -73,6 +73,11 @@ namespace Dalnoro.App.UI
             }
         }
 
+        public void Init(object kind, object data, bool isShowBorder, int rank = 0, uint iconId = 0)
+        {
+            Init(kind, data, 0, rank, isShowBorder, iconId);
+        }
+
         public void InitPet(object petInfo)
         {
             _data = petInfo;
@@ -99,7 +104,7 @@ namespace Dalnoro.App.UI
             nameLabel = string.Empty;
         }
 
-        public void SetSize(int width, int height, bool keepBorder = true)
+        public void SetSize(int width, int height, bool isOpenButton = true)
         {
             _width = width;
             _height = height;
@@ -111,6 +116,12 @@ namespace Dalnoro.App.UI
         }
 
         public void SetGetNum(long num)
+        {
+            _getNum = num;
+        }
+
+        // The label's scale and effect are drawing only.
+        public void SetGetNum(long num, float scale, bool effect)
         {
             _getNum = num;
         }
@@ -132,7 +143,7 @@ namespace Dalnoro.App.UI
 
         public BasePropertyDefinition UpdateIcon(long id, long type, long count = 0, bool isShowBetter = false, bool isTrigger = true, int depth = 0, GameObject gameObject = null, Enums.TipsTriggerType tipsType = Enums.TipsTriggerType.Click, byte iconTipsType = 0)
         {
-            return UIUtil.UpdateIcon(this, id, type, count, isShowBetter, isTrigger, depth, gameObject, tipsType, iconTipsType);
+            return UIUtil.UpdateIcon(this, id, type, count, isShowBetter, isTrigger, (uint)depth, gameObject, tipsType, iconTipsType);
         }
 
         public BasePropertyDefinition UpdateIconShow(long id, long type, long count = 0, bool isShowBetter = false, GameObject gameObject = null, Enums.TipsTriggerType tipsType = Enums.TipsTriggerType.Click, byte bgSize = 2)

@@ -5,6 +5,8 @@ namespace Dalnoro.App.UI
 {
     public class CommonIconHeroStar : MonoBehaviour
     {
+        private UIGrid _grid;
+
         public int star;
         public UIWidget.Pivot pivot = UIWidget.Pivot.Center;
 

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using Dalnoro.App.Guild;
 using Dalnoro.Defined;
+using Dalnoro.Mount;
 using UnityEngine;
 using wxb;
 
@@ -10,8 +11,12 @@ namespace Dalnoro.App.UI
 {
     public class GuildResearchItem : MonoBehaviour
     {
+        private UITexture _icon;
+        private ToggleButton _open;
+        private GuildResearchLevelInfo _info;
+
         public GuildResearchLevelInfo info;
-        public int currentLevel;
+        public uint currentLevel;
         private bool _gray;
 
         public void Awake()

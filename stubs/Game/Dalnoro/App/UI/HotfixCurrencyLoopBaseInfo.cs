@@ -6,7 +6,7 @@ namespace Dalnoro.App.UI
     public class HotfixCurrencyLoopBaseInfo
     {
         public Dictionary<string, object> hotfixExtendedDict;
-        public long uid;
-        public byte type;
+        public uint uid;
+        public int type;
     }
 }

@@ -43,13 +43,24 @@ namespace Dalnoro.App.UI
             }
         }
 
-        public void ConfigScrollView(GameObject prefab, ArrangeDirection direction, float cellWidth = 100f, float cellHeight = 100f, float spacing = 0f, int constraintCount = 1, bool initialCenter = false)
+        // Callers name some settings differently: width/height for the cell size, gap for the
+        // spacing, maxPerLine/maxNum for the cells on one line; a named one overrides its default.
+        public void ConfigScrollView(GameObject prefab, ArrangeDirection direction, float cellWidth = 100f, float cellHeight = 100f, float spacing = 0f, int constraintCount = 1, bool initialCenter = false,
+            bool autoSiblingIndex = false, int maxPerLine = 0, bool isNoLayout = false, int indexSpace = 0, int count = 0, float gap = 0f, float startGap = 0f, float width = 0f, float height = 0f, int maxNum = 0)
         {
             itemPrefab = prefab;
             _direction = direction;
-            _cellWidth = cellWidth;
-            _cellHeight = cellHeight;
-            _spacing = spacing;
+            _cellWidth = width > 0f ? width : cellWidth;
+            _cellHeight = height > 0f ? height : cellHeight;
+            _spacing = gap > 0f ? gap : spacing;
+            if (maxPerLine > 0)
+            {
+                constraintCount = maxPerLine;
+            }
+            else if (maxNum > 0)
+            {
+                constraintCount = maxNum;
+            }
             _constraintCount = constraintCount < 1 ? 1 : constraintCount;
             if (prefab != null)
             {
@@ -67,7 +78,7 @@ namespace Dalnoro.App.UI
         }
 
         // With no list, the current data is shown again.
-        public void Init(List<HotfixCurrencyLoopBaseInfo> list = null, int selectIndex = -1, bool keepPosition = false)
+        public void Init(List<HotfixCurrencyLoopBaseInfo> list = null, int selectIndex = -1, bool keepPosition = false, bool showMax = true)
         {
             if (list == null)
             {

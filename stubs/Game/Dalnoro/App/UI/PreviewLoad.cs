@@ -41,6 +41,13 @@ namespace Dalnoro.App.UI
             onComplete?.Invoke(this);
         }
 
+        public bool isGray;
+
+        public void SetGray(bool gray)
+        {
+            isGray = gray;
+        }
+
         public void Clear()
         {
             path = null;

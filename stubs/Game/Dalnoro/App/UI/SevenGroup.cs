@@ -18,5 +18,17 @@ namespace Dalnoro.App.UI
         {
             RefreshTaskItemList();
         }
+
+        // The client's own bodies the hot-fix falls back on (see the wxb note in the slice-3 report):
+        // OnGetActivityAwardEvent's, and the no-argument one shared by Awake (empty) and RefreshTaskItemList.
+        public void ReplaceOldFunction(uint id, uint subId, string arg3)
+        {
+            RefreshTaskItemList();
+        }
+
+        public void ReplaceOldFunction()
+        {
+            RefreshInfo();
+        }
     }
 }

@@ -49,13 +49,13 @@ namespace Dalnoro.App.UI
             get { return _selectIndex >= 0 && items != null && _selectIndex < items.Count ? items[_selectIndex].target : null; }
         }
 
-        public MonoBehaviour SelectItem
+        public TabButton SelectItem
         {
-            get { return SelectTarget != null ? SelectTarget.GetComponent<MonoBehaviour>() : null; }
+            get { return GetTabItem(_selectIndex); }
         }
 
         // The given tabs, in order.
-        public void Initialize(List<TabButton> tabs, int index = 0)
+        public void Initialize(IEnumerable<TabButton> tabs, int index = 0)
         {
             items = new List<TabButton>(tabs);
             _hooked = false;

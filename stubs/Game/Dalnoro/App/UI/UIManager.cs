@@ -229,7 +229,7 @@ namespace Dalnoro.App.UI
             DispatchEvent(moduleName, "OnOpen", param);
         }
 
-        public static void HideModule(string moduleName, bool immediately = false)
+        public static void HideModule(string moduleName, bool animation = false)
         {
             UIModuleProxy proxy = GetModule(moduleName);
             if (proxy == null)
@@ -240,7 +240,7 @@ namespace Dalnoro.App.UI
             UnityEngine.Object.Destroy(proxy.gameObject);
             if (OnModuleHide != null)
             {
-                OnModuleHide(moduleName, immediately);
+                OnModuleHide(moduleName, animation);
             }
             DispatchEvent(moduleName, "OnClose", null);
         }

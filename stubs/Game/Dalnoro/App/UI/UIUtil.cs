@@ -15,13 +15,29 @@ namespace Dalnoro.App.UI
             RANKING = 2,
         }
 
-        public static BasePropertyDefinition UpdateIcon(CommonIcon icon, long id, long type, long count = 0, bool isShowBetter = false, bool isTrigger = true, int depth = 0, GameObject gameObject = null, TipsTriggerType tipsType = TipsTriggerType.Click, byte iconTipsType = 0)
+        public static BasePropertyDefinition UpdateIcon(CommonIcon icon, long id, long type, long count = 0, bool isShowBetter = false, bool isTrigger = true, long depth = 0, GameObject gameObject = null, TipsTriggerType tipsType = TipsTriggerType.Click, byte iconTipsType = 0)
         {
             if (icon != null)
             {
                 icon.SetData(id, type, count);
             }
             return null;
+        }
+
+        // Call shapes the hot-fix uses with other parameter names; each shows the same icon.
+        public static BasePropertyDefinition UpdateIcon(CommonIcon icon, long id, long type, long count, bool showCount, bool showName, int depth, GameObject gameObject)
+        {
+            return UpdateIcon(icon, id, type, count, showCount, showName, (uint)depth, gameObject, TipsTriggerType.Click, 0);
+        }
+
+        public static BasePropertyDefinition UpdateIcon(CommonIcon icon, long id, long type, long count, bool isTrigger, GameObject tipsParent)
+        {
+            return UpdateIcon(icon, id, type, count, false, isTrigger, 0, tipsParent, TipsTriggerType.Click, 0);
+        }
+
+        public static BasePropertyDefinition UpdateIcon(CommonIcon icon, long id, long type, bool isShowNumber, int minCount, GameObject gameObject)
+        {
+            return UpdateIcon(icon, id, type, 0, false, true, 0, gameObject, TipsTriggerType.Click, 0);
         }
 
         public static BasePropertyDefinition UpdateIconShow(CommonIcon icon, long id, long type = 0, long count = 0, bool isShowBetter = false, GameObject gameObject = null, TipsTriggerType tipsType = TipsTriggerType.Click, byte bgSize = 2, bool isTrigger = true, bool isAtive = true, TipsTriggerType tipsTriggerType = TipsTriggerType.Click)
@@ -58,7 +74,12 @@ namespace Dalnoro.App.UI
             UpdatePanelOrder(panel, -1);
         }
 
-        public static void AddTitle(Transform parent, uint titleId, bool isShowWindow = true, byte rankIndex = 0, int depth = 0, int size = 0)
+        public static void AddTitle(this Transform parent, uint titleId, bool showTips, byte rankIndex, int depth)
+        {
+            AddTitle(parent, titleId, showTips, rankIndex, depth, 0);
+        }
+
+        public static void AddTitle(this Transform parent, uint titleId, bool isShowWindow = true, byte rankIndex = 0, int depth = 0, int size = 0)
         {
             if (parent == null)
             {
@@ -68,7 +89,7 @@ namespace Dalnoro.App.UI
             parent.name = titleId.ToString();
         }
 
-        public static void HideTitle(Transform parent)
+        public static void HideTitle(this Transform parent)
         {
             if (parent != null)
             {

@@ -1,5 +1,7 @@
 // Stand-in for the client's FightHeroMobile: holds the fields the hot-fix reads.
+using Dalnoro.App.Fight;
 using Dalnoro.App.Property;
+using UnityEngine;
 
 namespace Dalnoro.App.Unit
 {
@@ -8,5 +10,14 @@ namespace Dalnoro.App.Unit
         public void SetXIndex(byte place)
         { }
         public HeroInfo heroInfo;
+        public FightUnitInfo info;
+
+        public void Init(FightUnitInfo info, Vector2 position, float scalingRatio)
+        {
+            this.info = info;
+            cellIndex = info != null ? info.cellIndex : 0;
+            transform.localPosition = position;
+            transform.localScale = Vector3.one * scalingRatio;
+        }
     }
 }

@@ -5,10 +5,17 @@ using UnityEngine;
 
 namespace Dalnoro.App.Unit
 {
-    public class FightPetMobile : FightBaseMobile
+    public class FightPetMobile : FightUnitMobile
     {
         public void Init(FightPetInfo info, Vector3 position, float size)
         { }
+
+        public void Init(PetInfo petInfo, Dalnoro.Defined.PetDefinetion definetion, int cellIndex, object tag, uint level, object energy, Vector3 position, float size)
+        {
+            this.petInfo = petInfo;
+            this.cellIndex = cellIndex;
+            transform.localPosition = position;
+        }
         public float radius { get; set; }
         public uint unitId { get; set; }
         public PetInfo petInfo;

@@ -11,7 +11,7 @@ namespace Dalnoro.App.Unit
         private FightNameplate _nameplate;
         private List<FightOrderInfo> _rendererOrderList = new List<FightOrderInfo>();
         public int cellIndex;
-        public object currentState;
+        public FightUnitState currentState;
         public long hp;
         public int maxHp;
         public byte skinId;
@@ -19,7 +19,7 @@ namespace Dalnoro.App.Unit
         public void RefreshInit()
         { }
         public SkeletonAnimation animator;
-        public object buffHandler;
+        public FightBuffHandler buffHandler = new FightBuffHandler();
         public void Hit(bool p0, object p1)
         { }
     }

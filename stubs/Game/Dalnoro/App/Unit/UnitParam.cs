@@ -7,13 +7,13 @@ namespace Dalnoro.App.Unit
 {
     public class UnitParam
     {
-        public object advanced;
+        public int advanced;
         public Dictionary<object, object> dict = new Dictionary<object, object>();
         public List<EquipInfo> equipList = new List<EquipInfo>();
-        public byte level;
+        public uint level;
         public object monsterDataDef;
-        public int rank;
+        public byte rank;
         public UnitDefinition unitDef;
-        public int unitId;
+        public uint unitId;
     }
 }

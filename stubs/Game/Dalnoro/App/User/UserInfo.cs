@@ -10,13 +10,11 @@ namespace Dalnoro.App.User
         { }
         public int arenaGrade;
         public int duplicateFinishCount;
-        public Dictionary<string, object> emptyHotObject = new Dictionary<string, object>();
         public uint fightPower;
-        public int guildId;
+        public uint guildId;
         public string guildName;
         public float heroCollectCount;
         public int offlineTime;
-        public Dictionary<object, object> passHotData = new Dictionary<object, object>();
         public string signature;
         public int vipLevel;
         public string id;

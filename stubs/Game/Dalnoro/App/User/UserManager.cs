@@ -14,7 +14,7 @@ namespace Dalnoro.App.User
         public static string nickname;
         public static string headPath;
         public static uint blueDiamond;
-        public static object gold;
+        public static long gold;
         public static DateTime createdTime;
         public static bool hideDiamondPanel;
         public static int payDiamondMonth;

@@ -1,5 +1,6 @@
 // Stand-in for the client's VIP level definition: kept to what the hot-fix uses.
 using Dalnoro.Hotfix;
+using Qingame.Utils;
 
 namespace Dalnoro.App.User
 {

@@ -20,7 +20,12 @@ namespace Dalnoro.App.Utils
             return num.ToString();
         }
 
-        public static string ShowCostNum(long num)
+        public static string ShowCostNum(this long num)
+        {
+            return Short(num);
+        }
+
+        public static string ShowCostNum(this int num)
         {
             return Short(num);
         }

@@ -44,9 +44,12 @@ namespace Dalnoro.App.Vcr
             }
         }
 
-        public static void SetData(byte[] data)
+        // Keeps the downloaded replay and answers the scene it was fought in; the stand-in does not
+        // decode replays, so that is 0, "no scene".
+        public static uint SetData(byte[] data)
         {
             _data = data;
+            return 0;
         }
 
         public static void ReplayVcr(SceneFightInfo info)

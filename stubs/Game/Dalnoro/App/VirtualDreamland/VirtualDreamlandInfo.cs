@@ -6,7 +6,7 @@ namespace Dalnoro.App.VirtualDreamland
 {
     public class VirtualDreamlandInfo
     {
-        public uint levelId;
+        public int levelId;
         public LevelDefinition levelDefinition;
 
         public void ParseExtend(SpObject obj, string commandId = null)

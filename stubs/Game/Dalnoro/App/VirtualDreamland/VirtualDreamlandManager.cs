@@ -26,7 +26,7 @@ namespace Dalnoro.App.VirtualDreamland
             VirtualDreamlandInfo got = new VirtualDreamlandInfo();
             if (result.Data != null)
             {
-                got.levelId = result.Data["LevelId"] != null ? result.Data["LevelId"].AsUint() : 0;
+                got.levelId = result.Data["LevelId"] != null ? result.Data["LevelId"].AsInt() : 0;
                 maxPassLevel = result.Data["MaxPassLevel"] != null ? result.Data["MaxPassLevel"].AsUint() : maxPassLevel;
                 got.ParseExtend(result.Data);
             }

@@ -41,7 +41,6 @@ namespace Host
                 loop = (IGameHotFixInterface)Activator.CreateInstance(hotfix.GetType("LORLALIN.HotFixLoop", true));
                 loop.Start();
                 loop.InitAppHandler(true);
-                AnswerRequests();
             });
             if (started)
             {
@@ -88,13 +87,22 @@ namespace Host
             }
         }
 
-        // The host's side of the connection: each request the hot-fix sent gets an empty success.
+        // The host's side of the connection: each request the hot-fix sent gets an empty success. An exception in the
+        // hot-fix's handling of one answer is printed and counted, and the other requests are still answered.
         static void AnswerRequests()
         {
             foreach (SocketConnection.Request request in SocketConnection.Pending.ToArray())
             {
                 Console.WriteLine("request #" + request.Session + " " + request.Command + " " + request.Table + " -> empty success");
-                SocketConnection.Answer(request, new SpRpcResult(new SpObject()));
+                try
+                {
+                    SocketConnection.Answer(request, new SpRpcResult(new SpObject()));
+                }
+                catch (Exception e)
+                {
+                    failures++;
+                    Console.WriteLine("host: answer to #" + request.Session + " failed: " + e);
+                }
             }
         }
 

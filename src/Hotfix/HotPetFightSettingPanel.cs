@@ -121,9 +121,8 @@ namespace Dalnoro.Hotfix
                 {
                     PetNewInfo newPet = petNewList[i];
                     PetInfo petInfo = new PetInfo();
-                    // uid and petId are cast down to Int32, as PetInfo expects.
-                    petInfo.uid = (Int32)(newPet.uid);
-                    petInfo.petId = (Int32)(newPet.petId);
+                    petInfo.uid = newPet.uid;
+                    petInfo.petId = newPet.petId;
                     petInfo.cellIndex = newPet.cellIndex;
                     petInfo.level = newPet.level;
                     if (petInfo.emptyHotObject == null)

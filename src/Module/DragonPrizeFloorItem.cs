@@ -236,7 +236,7 @@ namespace Dalnoro.Module
                     }
                     // The tip target is passed only after claiming, so unclaimed choice icons do
                     // not open a tip on click.
-                    App.UI.UIUtil.UpdateIcon(awardIcon, (ulong)awardInfo.id, awardInfo.type, awardInfo.count, true, true, 0,
+                    App.UI.UIUtil.UpdateIcon(awardIcon, awardInfo.id, awardInfo.type, awardInfo.count, true, true, 0,
                         isGetedAward ? awardIcon.gameObject : null,
                         Enums.TipsTriggerType.ClickShow);
                 }
@@ -258,7 +258,7 @@ namespace Dalnoro.Module
                     {
                         awardIcon.AddComponent<UIDragScrollView>();
                     }
-                    App.UI.UIUtil.UpdateIcon(awardIcon, (ulong)awardInfo.id, awardInfo.type, awardInfo.count, true, true, 0, awardIcon.gameObject, Enums.TipsTriggerType.ClickShow);
+                    App.UI.UIUtil.UpdateIcon(awardIcon, awardInfo.id, awardInfo.type, awardInfo.count, true, true, 0, awardIcon.gameObject, Enums.TipsTriggerType.ClickShow);
                 }
             }
         }

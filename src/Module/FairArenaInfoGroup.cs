@@ -489,7 +489,7 @@ namespace Dalnoro.Module
         void SiveFormation1()
         {
             FightParam param = new FightParam();
-            param.fightWayType = (uint)FightWayType.FightWayType51;
+            param.fightWayType = (int)FightWayType.FightWayType51;
             param.goLabelDes = LangDefined.GetText("保存");
             param.showEnemy = false;
             param.isSaveMode = true;

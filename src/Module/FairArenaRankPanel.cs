@@ -70,7 +70,7 @@ namespace Dalnoro.Module
 			}
 			else
 			{
-				RankManager.RequestRankList(RankType.CROSS_SERVER_SC, requestFriendInfo: true);
+				RankManager.RequestRankList(RankType.CROSS_SERVER_SC, true, true);
 			}
 		}
 

@@ -189,7 +189,7 @@ namespace Dalnoro.Module
                 // serverId keeps its default.
                 if(GuildManager.currentGuildInfo.passHotData.TryGetValue("LeaderServerId",out leaderserverid))
                 {
-                    my.serverId = (int)leaderserverid.ToUInt32();
+                    my.serverId = leaderserverid.ToUInt32();
                 }
             }
             

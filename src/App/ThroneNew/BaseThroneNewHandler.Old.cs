@@ -155,12 +155,12 @@ namespace Dalnoro.App.ThroneNew
                 // matching none of the three leaves fightWayType at its default.
                 if (Pos == ThroneNewManager.YuQing)
                 {
-                    sceneFightInfo.annulus = 5f;
+                    sceneFightInfo.annulus = 5;
                     sceneFightInfo.fightWayType = handler.FightWayType_A_YuQin[0];
                 }
                 else if (Pos == ThroneNewManager.ShangQing)
                 {
-                    sceneFightInfo.annulus = 3f;
+                    sceneFightInfo.annulus = 3;
                     sceneFightInfo.fightWayType = handler.FightWayType_B_ShangQin[0];
                 }
                 else if (Pos == ThroneNewManager.TaiQing)
@@ -283,12 +283,12 @@ namespace Dalnoro.App.ThroneNew
                 handler.resultTemp.isSkipFight = isSkipFight;
                 if (Pos == ThroneNewManager.YuQing)
                 {
-                    sceneFightInfo.annulus = 5f;
+                    sceneFightInfo.annulus = 5;
                     sceneFightInfo.fightWayType = handler.FightWayType_A_YuQin[0];
                 }
                 else if (Pos == ThroneNewManager.ShangQing)
                 {
-                    sceneFightInfo.annulus = 3f;
+                    sceneFightInfo.annulus = 3;
                     sceneFightInfo.fightWayType = handler.FightWayType_B_ShangQin[0];
                 }
                 else if (Pos == ThroneNewManager.TaiQing)

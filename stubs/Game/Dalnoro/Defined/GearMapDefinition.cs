@@ -10,7 +10,7 @@ namespace Dalnoro.Defined
         public GearMapPointDefinition GetPoint(uint p0)
         { return default; }
         public List<GearMapPointDefinition> GetStartPoint()
-        { return default; }
+        { return points; }
         public List<int> mapSize = new List<int>();
         public List<GearMapPointDefinition> points = new List<GearMapPointDefinition>();
         public Dictionary<uint, List<GearMapPointDefinition>> routeDict = new Dictionary<uint, List<GearMapPointDefinition>>();

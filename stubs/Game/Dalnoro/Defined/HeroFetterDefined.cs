@@ -17,7 +17,7 @@ namespace Dalnoro.Defined
             return _instance;
         }
         public List<HeroFetterDefiniton> GetAllDefs()
-        { return default; }
+        { return heroFetterDefinitonList; }
         public HeroFetterDefiniton GetDefById(uint p0)
         {
             return heroFetterDefinitonList.Find(d => d.id == p0);

@@ -8,7 +8,12 @@ namespace Dalnoro.Defined
     public class ItemDefinition : BasePropertyDefinition
     {
         public const byte ITEM_TYPE = 1;
-        public static uint EnumSection;
+        public static class EnumSection
+        {
+            // The client's number isn't known (src shows none); 1001 keeps it apart from the
+            // sections src and ItemSection/ItemSectionType name.
+            public const uint EQUIP_CRYSTAL = 1001;
+        }
 
         public string typeDes;
         public bool isShowHide;

@@ -11,6 +11,11 @@ namespace Dalnoro.Defined
             return _instance ?? (_instance = new LocalDefined());
         }
 
-        public static string PlatformType;
+        public enum PlatformType
+        {
+            // The client's number isn't known (src shows none); 2 keeps it apart from the price
+            // show types 0 and 1 that TransferPayNumToRealMoney tells apart.
+            Android = 2,
+        }
     }
 }

@@ -1,4 +1,6 @@
 // Stand-in for the client's ArenaRecordPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+using System.Collections.Generic;
+using Dalnoro.App.Arena;
 using Dalnoro.App.UI;
 using UnityEngine;
 
@@ -6,6 +8,24 @@ namespace Dalnoro.Module
 {
     public class ArenaRecordPanel : BasePanel
     {
+        // The records the panel lists, newest first as given.
+        private List<ArenaRecordInfo> _recordList = new List<ArenaRecordInfo>();
+
+        public List<ArenaRecordInfo> recordList
+        {
+            get { return _recordList; }
+        }
+
+        public override void Init(object obj = null, bool isResume = false)
+        {
+        }
+
+        // Lists the given records (one ArenaRecordItem row each).
+        public void ShowRecordList(List<ArenaRecordInfo> list)
+        {
+            _recordList = list != null ? new List<ArenaRecordInfo>(list) : new List<ArenaRecordInfo>();
+        }
+
         public void OnDisable()
         {
         }

@@ -12,12 +12,12 @@ namespace Qingame.Utils
         {
             private void Update()
             {
-                RunFrame();
+                Tick.RunFrame();
             }
 
             private void LateUpdate()
             {
-                Run(s_FrameLate);
+                Tick.Run(s_FrameLate);
             }
         }
 

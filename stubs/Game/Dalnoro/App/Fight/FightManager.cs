@@ -48,7 +48,9 @@ namespace Dalnoro.App.Fight
 
         public static class FormationBuiler
         {
-            public const int IMMORTAL_ARRAY_FIGHT_1_INDEX = 1;
+            // The one-team line-up of the immortal array: ImmortalArraySignUpPanel opens its setting with
+            // fight way type 110 and ImmortalArraySubAreaGroup reads it back under 110.
+            public const int IMMORTAL_ARRAY_FIGHT_1_INDEX = 110;
         }
     }
 }

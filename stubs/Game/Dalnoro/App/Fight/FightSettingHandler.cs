@@ -28,6 +28,6 @@ namespace Dalnoro.App.Fight
         public int GetHeroCount()
         { return default; }
         public List<HeroInfo> GetHeroList()
-        { return default; }
+        { return heroList; }
     }
 }

@@ -4,6 +4,8 @@ namespace Dalnoro.App.Property
 {
     public class PropertyChangeType
     {
-        public static object get;
+        // The client's number isn't known (src shows none); 4 keeps it apart from the other title
+        // types src passes to ShowItemList (0 to 3).
+        public const byte get = 4;
     }
 }

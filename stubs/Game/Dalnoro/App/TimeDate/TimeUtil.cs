@@ -13,7 +13,9 @@ namespace Dalnoro.App.TimeDate
             return Epoch.AddSeconds(timestamp + TimeManager.serverTimeZone);
         }
 
-        public static string Format(long seconds, bool showHour = true, bool showDay = false)
+        // The third flag is named spellMinute as src names it; what it spells in the client isn't
+        // shown by src, here it adds the days in front.
+        public static string Format(long seconds, bool showHour = true, bool spellMinute = false)
         {
             if (seconds < 0)
             {
@@ -23,7 +25,7 @@ namespace Dalnoro.App.TimeDate
             long hours = seconds % 86400 / 3600;
             long minutes = seconds % 3600 / 60;
             long secs = seconds % 60;
-            if (showDay && days > 0)
+            if (spellMinute && days > 0)
             {
                 return days + "d " + hours.ToString("00") + ":" + minutes.ToString("00") + ":" + secs.ToString("00");
             }

@@ -1,8 +1,0 @@
-// Stand-in for the client's UserOtherInfoPanelExtend: holds the fields the hot-fix reads.
-
-namespace Dalnoro.App.User
-{
-    public class UserOtherInfoPanelExtend
-    {
-    }
-}

@@ -19,9 +19,10 @@ namespace Qingame.Sproto
             mValue = value;
         }
 
+        // A table or an array is its own value (as in Sproto), so a reply with fields is not null.
         public object Value
         {
-            get { return mValue; }
+            get { return mValue ?? (object)_table ?? _array; }
         }
 
         public bool IsLong()

@@ -1,0 +1,75 @@
+using System;
+using System.Linq;
+using Dalnoro.App.Activity;
+using Dalnoro.App.Net;
+using Dalnoro.Defined;
+using LORLALIN;
+using Qingame.Sproto;
+using Xunit;
+
+namespace Hotfix.Tests
+{
+    // The client's ActivityManager, with the hot-fix's handlers added through HotFixLoop, drives src's lantern handler.
+    public class ActivityTests : IDisposable
+    {
+        const uint Id = 990801;
+        readonly ActivityLanternData data;
+
+        public ActivityTests()
+        {
+            ActivityDefined.GetInstance().activityMap[Id] = new ActivityDefinition { id = Id, type = "lantern" };
+            ActivityManager.InitializeHandlers(new HotFixLoop());
+            ActivityManager.InitActivityList();
+            HotfixActivityManager.activityLanternHandler.Reset();
+            SocketConnection.Pending.Clear();
+            data = HotfixActivityManager.activityLanternHandler.GetOrGetNewData(Id);
+        }
+
+        public void Dispose()
+        {
+            ActivityDefined.GetInstance().activityMap.Remove(Id);
+            ActivityManager.list.RemoveAll(p => p.id == Id);
+            HotfixActivityManager.activityLanternHandler.Reset();
+        }
+
+        static void Push(string json)
+        {
+            ActivityManager.OnActivityResult(new SpRpcResult(new SpTable("Id", Id, "Json", json)));
+        }
+
+        static void Join(int side)
+        {
+            ActivityManager.ReqJoinActivity(Id, 0, side);
+            SocketConnection.Request request = SocketConnection.Pending.Single(r => r.Command == "c3584");
+            Assert.Equal(side, request.Table["Param1"].AsInt());
+            SocketConnection.Answer(request, new SpRpcResult(new SpTable("Id", Id)));
+            SocketConnection.Pending.Clear();
+        }
+
+        [Fact]
+        public void PushedJsonSetsBothCountsAndAJoinAddsOneToItsSide()
+        {
+            Push("{\"n\":{\"1\":3,\"2\":5}}");
+            Assert.Equal(3, data.steps[ActivityLanternType.Left]);
+            Assert.Equal(5, data.steps[ActivityLanternType.Right]);
+
+            Join(ActivityLanternType.Right);
+
+            Assert.Equal(3, data.steps[ActivityLanternType.Left]);
+            Assert.Equal(6, data.steps[ActivityLanternType.Right]);
+        }
+
+        [Fact]
+        public void MissingCountsKeepTheirValueAndOtherJoinTypesAreNotCounted()
+        {
+            Push("{\"n\":{\"1\":3,\"2\":5}}");
+            Push("{\"n\":{\"1\":4}}");
+            Push("{}");
+            Join(ActivityLanternType.LeftTotal);
+
+            Assert.Equal(4, data.steps[ActivityLanternType.Left]);
+            Assert.Equal(5, data.steps[ActivityLanternType.Right]);
+            Assert.Equal(2, data.steps.Count);
+        }
+    }
+}

@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+using System.Linq;
+using Dalnoro.App;
+using Dalnoro.App.Net;
+using Dalnoro.App.UI;
+using Dalnoro.Defined;
+using Qingame.Sproto;
+using UnityEngine;
+using Xunit;
+
+namespace Hotfix.Tests
+{
+    public class PanelTests
+    {
+        const string Module = "NewMysteryLimitHeroPanel";
+
+        // Round 7 asks the player to ban 2 heroes.
+        static void GiveRound()
+        {
+            NewMysteryAppendDefined.GetInstance().list.RemoveAll(d => d.id == 7);
+            NewMysteryAppendDefined.GetInstance().list.Add(new NewMysteryAppendDefintion { id = 7, banHeroNum = 2 });
+            NewMysteryAppendManager._data = new NewMysteryAppendData { Id = 7 };
+        }
+
+        static string TitleOf(UIModuleProxy module)
+        {
+            return module.transform.Find("TitleLabel").GetComponent<UILabel>().text;
+        }
+
+        [Fact]
+        public void ShowModuleOpensTheSrcPanelThatShowsTheRoundsBanCountAndHideModuleClosesIt()
+        {
+            GiveRound();
+
+            UIManager.ShowModule(Module);
+            UIModuleProxy module = UIManager.GetModule(Module);
+
+            Assert.True(UIManager.IsModuleView(Module));
+            Assert.Equal("进入下一轮前,需要禁锢其中2名英雄", TitleOf(module));
+
+            UIManager.HideModule(Module);
+            EngineLoop.Step(0f);
+
+            Assert.Null(UIManager.GetModule(Module));
+            Assert.True(module == null);
+            Assert.Null(NewMysteryAppendManager.OnBanHero);
+        }
+
+        [Fact]
+        public void PanelClosesItselfWhenTheServerConfirmsTheBan()
+        {
+            GiveRound();
+            SocketConnection.Pending.Clear();
+            UIManager.ShowModule(Module);
+
+            NewMysteryAppendManager.BanHero(new List<uint>());
+            Assert.NotNull(UIManager.GetModule(Module));
+
+            SocketConnection.Answer(SocketConnection.Pending.Single(r => r.Command == "c4423"), new SpRpcResult(new SpTable()));
+            EngineLoop.Step(0f);
+
+            Assert.True(NewMysteryAppendManager.Data.hasBanHero);
+            Assert.Null(UIManager.GetModule(Module));
+            Assert.Null(NewMysteryAppendManager.OnBanHero);
+        }
+    }
+}

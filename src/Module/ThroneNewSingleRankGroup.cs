@@ -73,20 +73,7 @@ namespace Dalnoro.Module
                 for (int i = 0; i < list.list.Count; i++)
                 {
                     RankInfo rank = list.list[i];
-                    // Robots take their name, head, level and title from the throne robot config.
-                    if (ProjectSetting.IsRobot(rank.userId))
-                    {
-                        ThroneRobotDefintion def = ThroneNewManager.curHandler.GetRobotInfo((uint)_pos, rank.userId);
-                        if (def != null)
-                        {
-                            rank.name = def.name;
-                            rank.headImgId = def.headImg;
-                            rank.headBorder = def.headBorder;
-                            rank.level = def.level;
-                            rank.titleId = ProjectDefined.GetInstance().titleId;
-                            rank.honorId = 0;
-                        }
-                    }
+                    ApplyRobotConfig(rank, (uint)_pos);
                     HotfixCurrencyLoopBaseInfo info = new HotfixCurrencyLoopBaseInfo();
                     info.hotfixExtendedDict = new Dictionary<string, object>();
                     info.hotfixExtendedDict["info"] = rank;
@@ -96,6 +83,25 @@ namespace Dalnoro.Module
             }
             _sv.Init(datas);
             SetEmpty(datas.Count == 0);
+        }
+
+        // A robot's row takes its name, head, level and title from the throne robot config for that throne.
+        internal static void ApplyRobotConfig(RankInfo rank, uint pos)
+        {
+            if (!ProjectSetting.IsRobot(rank.userId))
+            {
+                return;
+            }
+            ThroneRobotDefintion def = ThroneNewManager.curHandler.GetRobotInfo(pos, rank.userId);
+            if (def != null)
+            {
+                rank.name = def.name;
+                rank.headImgId = def.headImg;
+                rank.headBorder = def.headBorder;
+                rank.level = def.level;
+                rank.titleId = ProjectDefined.GetInstance().titleId;
+                rank.honorId = 0;
+            }
         }
 
         private void SetEmpty(bool isEmpty)

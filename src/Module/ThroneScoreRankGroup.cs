@@ -102,20 +102,7 @@ namespace Dalnoro.Module
                 for (int i = 0; i < list.list.Count; i++)
                 {
                     RankInfo rank = list.list[i];
-                    // Robots take their name, head, level and title from the throne robot config.
-                    if (ProjectSetting.IsRobot(rank.userId))
-                    {
-                        ThroneRobotDefintion def = ThroneNewManager.curHandler.GetRobotInfo((uint)_pos, rank.userId);
-                        if (def != null)
-                        {
-                            rank.name = def.name;
-                            rank.headImgId = def.headImg;
-                            rank.headBorder = def.headBorder;
-                            rank.level = def.level;
-                            rank.titleId = ProjectDefined.GetInstance().titleId;
-                            rank.honorId = 0;
-                        }
-                    }
+                    ThroneNewSingleRankGroup.ApplyRobotConfig(rank, (uint)_pos);
                     HotfixCurrencyLoopBaseInfo info = new HotfixCurrencyLoopBaseInfo();
                     info.hotfixExtendedDict = new Dictionary<string, object>();
                     info.hotfixExtendedDict["info"] = rank;

@@ -10,6 +10,9 @@ namespace Dalnoro.App.Fight
 {
     public class FightManager
     {
+        // The client's start: the hot-fix names its fight way types and adds its fight handlers.
+        public static void InitializeHandlers(Dalnoro.Hotfix.IGameHotFixInterface hotfix)
+        { }
         public static List<ShowHeroInfo> GetEnemyListByFightWayType(int fightWayType)
         { return default; }
         public static void DebugLog(StringBuilder sb, SpObject data)

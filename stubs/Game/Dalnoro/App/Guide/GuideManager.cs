@@ -27,6 +27,10 @@ namespace Dalnoro.App.Guide
         private static HashSet<uint> _openGuides = new HashSet<uint>();
         private static bool _maskSkip;
 
+        // The client's start: the hot-fix hands the function guide of each guide group of the guide table.
+        public static void InitializeFuncGuides(Dalnoro.Hotfix.IGameHotFixInterface hotfix)
+        { }
+
         public static void AddFuncGuide(BaseFuncGuideGroup guide)
         {
             _mainCityFuncGuideMap.Add(guide);

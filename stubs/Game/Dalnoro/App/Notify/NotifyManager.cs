@@ -20,6 +20,10 @@ namespace Dalnoro.App.Notify
             BaseNotifyHandle.OnDispatch += DispatchNotify;
         }
 
+        // The client's start: the hot-fix adds its red-dot handlers, and each handler is started.
+        public static void InitializeHandlers(Dalnoro.Hotfix.IGameHotFixInterface hotfix)
+        { }
+
         public static void Register(BaseNotifyHandle handle)
         {
             _notifyMap[handle.type] = handle;

@@ -1,13 +1,16 @@
 // The example host: does the client's part on the stand-ins.
-// It loads the built hot-fix (Hotfix.dll, beside this program) through the wxb loader, starts LORLALIN.HotFixLoop as the
-// client does, steps a few frames answering each server request with an empty success (the stand-in server holds no
-// game), opens one screen and prints what it shows, then shuts the hot-fix down. The hot-fix's own log lines (Debug)
+// It loads the built hot-fix (Hotfix.dll, beside this program) through the wxb loader, starts LORLALIN.HotFixLoop through
+// the client's start sequence (GlobalLogic.StartHotfix) and prints what the hot-fix handed the client's managers, steps a few frames answering each server request with an empty success (the stand-in server holds no
+// game), opens one screen and prints what it shows, then quits and shuts the hot-fix down as the engine does. The hot-fix's own log lines (Debug)
 // come out as they happen. Run: dotnet run --project host/Host.csproj [-- ModuleName]
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using Dalnoro.App;
+using Dalnoro.App.Activity;
 using Dalnoro.App.Net;
+using Dalnoro.App.Notify;
 using Dalnoro.App.UI;
 using Dalnoro.Hotfix;
 using Qingame.Sproto;
@@ -24,6 +27,10 @@ namespace Host
 
         static int failures;
 
+        // The fight handlers and function guides the hot-fix handed FightManager and GuideManager; the merge reads their tables here.
+        static readonly Func<int> FightHandlerCount = () => 0;
+        static readonly Func<int> FuncGuideCount = () => 0;
+
         public static int Main(string[] args)
         {
             string screen = args.Length > 0 ? args[0] : DefaultScreen;
@@ -36,11 +43,12 @@ namespace Host
                 List<string> problems = wxb.HotfixLoader.Load(hotfix);
                 Console.WriteLine("loaded " + hotfix.FullName + "; problems (patches the client stand-in lacks): " + problems.Count);
             });
-            started = started && Run("2. create LORLALIN.HotFixLoop, Start, InitAppHandler(true)", () =>
+            started = started && Run("2. create LORLALIN.HotFixLoop and start it as the client does (GlobalLogic.StartHotfix)", () =>
             {
                 loop = (IGameHotFixInterface)Activator.CreateInstance(hotfix.GetType("LORLALIN.HotFixLoop", true));
-                loop.Start();
-                loop.InitAppHandler(true);
+                GlobalLogic.StartHotfix(loop);
+                Console.WriteLine("handed back: " + ActivityManager.handlerCount + " activity handlers, " + NotifyManager.handlerCount
+                    + " notify handlers, " + FightHandlerCount() + " fight handlers, " + FuncGuideCount() + " function guides");
             });
             if (started)
             {
@@ -60,7 +68,11 @@ namespace Host
                     loop.WireBreakingAndReDrawing();
                     AnswerRequests();
                 });
-                Run("5. OnDestroy", () => loop.OnDestroy());
+                Run("5. OnApplicationQuit, OnDestroy", () =>
+                {
+                    loop.OnApplicationQuit();
+                    loop.OnDestroy();
+                });
             }
             if (hotfix != null)
             {

@@ -7,10 +7,11 @@ public static class MSG
         {
             public enum StateReqType
             {
-                Creator,
-                Buy,
-                Find,
-                Refresh
+                // src's ActivityGoldenEggsHandler: ResetActivity 1, Card 2, Buy 3, Refresh 4.
+                Creator = 1,
+                Find = 2,
+                Buy = 3,
+                Refresh = 4
             }
         }
     }

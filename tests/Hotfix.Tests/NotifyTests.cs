@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Dalnoro;
+using Dalnoro.App;
 using Dalnoro.App.FriendTeam;
 using Dalnoro.App.Gacha;
 using Dalnoro.App.Net;
@@ -31,11 +32,9 @@ namespace Hotfix.Tests
             SocketConnection.Pending.Clear();
             HotProjectDefined.teamInvitationTime = 3600;
             HotProjectDefined.teamMaxInvitation = 5;
+            // The client starts the hot-fix: NotifyManager takes the hot-fix's red-dot handlers and starts them.
             HotFixLoop loop = new HotFixLoop();
-            // As the client's NotifyManager does: the hot-fix adds its handlers to the map, then each is started.
-            var map = (Dictionary<int, BaseNotifyHandle>)ClassPrivateTool.GetStaticNoPublicField(typeof(NotifyManager), "_notifyMap");
-            loop.AddHotfixNotify(map);
-            map[10086].Init();
+            GlobalLogic.StartHotfix(loop);
             var dispatched = new List<int>();
             System.Action<int, object> seen = (type, id) => dispatched.Add(type);
             NotifyManager.OnNotifyValueChanged += seen;
@@ -62,6 +61,7 @@ namespace Hotfix.Tests
                 NotifyManager.OnNotifyValueChanged -= seen;
                 FriendTeamManager.Reset();
                 loop.OnDestroy();
+                GlobalLogic.hotfix = null;
             }
         }
 
@@ -71,8 +71,9 @@ namespace Hotfix.Tests
             const int SeniorGacha = 10001;
             var def = new AchieveDefinition { id = 990001, processType = SeniorGacha, stepMax = 10 };
             AchieveDefined.GetInstance().list.Add(def);
+            // The client starts the hot-fix; QuestProcessManager then asks it for the process of each quest's type.
             HotFixLoop loop = new HotFixLoop();
-            QuestProcessManager.creators[SeniorGacha] = () => loop.GetQuestProcess(SeniorGacha);
+            GlobalLogic.StartHotfix(loop);
             SocketConnection.Pending.Clear();
             try
             {
@@ -101,7 +102,7 @@ namespace Hotfix.Tests
             finally
             {
                 loop.OnDestroy();
-                QuestProcessManager.creators.Remove(SeniorGacha);
+                GlobalLogic.hotfix = null;
                 AchieveDefined.GetInstance().list.Remove(def);
                 QuestManager.Reset();
             }

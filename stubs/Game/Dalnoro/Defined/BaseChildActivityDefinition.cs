@@ -32,8 +32,10 @@ namespace Dalnoro.Defined
             return Dalnoro.App.Activity.ActivityManager.IsGetAwardOver(this);
         }
 
+        // The configured limit; a child with its own rule overrides this.
         public virtual int[] GetLimit()
         {
+            _limitParams[0] = _limit;
             return _limitParams;
         }
 

@@ -35,7 +35,7 @@ namespace Dalnoro.App.Activity
 
         public override bool InitGotJson(ActivityInfo info, string gotJson)
         {
-            return false;
+            return true;
         }
 
         public override void JoinActivity(SpRpcResult sp, ActivityInfo info, uint subId, int? param, int? param2, List<uint> joinResultList, int paramResult1, bool flag, object inside)

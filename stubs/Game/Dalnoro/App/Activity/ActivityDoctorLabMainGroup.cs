@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component ActivityDoctorLabMainGroup: kept to what the hot-fix uses.
+// Left empty: OnTime, OnEnable, OnDisable, OnActivityInit, RefreshPreview, RefreshState (drawing; the hot-fix's patches replace them).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -11,7 +12,23 @@ namespace Dalnoro.App.Activity
         {
         }
 
-        private void RefreshPreview(object p1, object p2)
+        private void RefreshPreview(ActivityDoctorLabRewardShowItem item, ActivityDoctorLabRewardShowItemInfo info)
+        {
+        }
+
+        private void OnTime()
+        {
+        }
+
+        private void OnEnable()
+        {
+        }
+
+        private void OnDisable()
+        {
+        }
+
+        private void OnActivityInit()
         {
         }
 

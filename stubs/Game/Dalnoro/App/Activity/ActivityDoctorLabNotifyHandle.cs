@@ -23,6 +23,12 @@ namespace Dalnoro.App.Activity
             ActivityManager.OnGetActivityListInfo -= DispatchNotify;
         }
 
+        // A reached target of the activity: its red dot may have changed.
+        private void TryDispatch(uint id)
+        {
+            DispatchNotifyWithId(id);
+        }
+
         public override int GetCountById(object id)
         {
             ActivityInfo info = ActivityManager.GetActivityInfo(GetUint(id));

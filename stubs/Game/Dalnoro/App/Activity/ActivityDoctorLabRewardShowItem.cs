@@ -27,8 +27,12 @@ namespace Dalnoro.App.Activity
         public ActivityDoctorLabRewardShowItemInfo Info;
         public bool isPreview;
 
-        public void Init(ActivityDoctorLabRewardShowItemInfo p1)
+        private List<ActivityDoctorLabRewardIcon> _normalIconList = new List<ActivityDoctorLabRewardIcon>();
+        private List<ActivityDoctorLabRewardIcon> _superIconList = new List<ActivityDoctorLabRewardIcon>();
+
+        public void Init(ActivityDoctorLabRewardShowItemInfo info)
         {
+            Info = info;
         }
     }
 }

@@ -6,7 +6,8 @@ using Qingame.Sproto;
 
 namespace Dalnoro.App.Activity
 {
-    public class ActivityLoginDayHandler : BaseActivityHandler
+    // The hot-fix's patch of InitJson takes it as an ActivitySigninHandler.
+    public class ActivityLoginDayHandler : ActivitySigninHandler
     {
         public override void Reset()
         {
@@ -14,11 +15,12 @@ namespace Dalnoro.App.Activity
 
         public override void InitJson(ActivityInfo info, string json)
         {
+            base.InitJson(info, json);
         }
 
         public override bool InitGotJson(ActivityInfo info, string gotJson)
         {
-            return false;
+            return true;
         }
 
         public override void JoinActivity(SpRpcResult sp, ActivityInfo info, uint subId, int? param, int? param2, List<uint> joinResultList, int paramResult1, bool flag, object inside)

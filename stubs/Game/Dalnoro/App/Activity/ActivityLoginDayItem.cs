@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component ActivityLoginDayItem: kept to what the hot-fix uses.
+// Left empty: SetButtonState (drawing; the hot-fix's patch replaces it).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -14,6 +15,10 @@ namespace Dalnoro.App.Activity
         private UISprite _getButton;
 
         private GameObject _getedButton;
+
+        private void SetButtonState()
+        {
+        }
 
         public virtual void Awake()
         {

@@ -1,4 +1,4 @@
-// Stand-in for the client's ActivityManager: the activity list, the handler registry and the activity requests sent to the server.
+// Stand-in for the client's ActivityManager: the activity list, the handler registry, the type-to-panel tables and the activity requests sent to the server.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -49,14 +49,25 @@ namespace Dalnoro.App.Activity
         public static event Action<List<uint>> OnGetActivityPublicInfo;
 
         private static Dictionary<string, BaseActivityHandler> _handlerDict = new Dictionary<string, BaseActivityHandler>();
+        // Activity type (or sub-type) -> the panel that shows it; the hot-fix fills them at start.
+        private static Dictionary<string, string> _activityTypeDict = new Dictionary<string, string>();
+        private static Dictionary<string, string> _unActivityTypeDict = new Dictionary<string, string>();
+        private static Dictionary<string, string> _subTypeDict = new Dictionary<string, string>();
+        // Infos set to default whose handler is initialized once they are in the list.
+        private static List<ActivityInfo> _uninitialized = new List<ActivityInfo>();
         private static Dictionary<uint, List<RankInfoList<RankInfo>>> _rankDict = new Dictionary<uint, List<RankInfoList<RankInfo>>>();
         private static HashSet<uint> _lookedSet = new HashSet<uint>();
         private static bool _isJoining;
 
-        // The client's own handlers, by the activity type they serve; the hot-fix adds its handlers to the same table.
+        // The client's start: the hot-fix reads its activity config, then the client's own handlers by the activity type
+        // they serve, the hot-fix's added to the same table, the type-to-panel tables, and the list of the defined activities.
         public static void InitializeHandlers(IGameHotFixInterface hotfix)
         {
+            hotfix.ParseActivityConfig();
             _handlerDict.Clear();
+            _activityTypeDict.Clear();
+            _unActivityTypeDict.Clear();
+            _subTypeDict.Clear();
             RegisterHandler("pilePrize", activityPilePrizeHandler);
             RegisterHandler("novice", activityNoviceHandler);
             RegisterHandler("carnival", activityCarnival);
@@ -73,10 +84,15 @@ namespace Dalnoro.App.Activity
             RegisterHandler("cardDay", activityCardDayHandler);
             RegisterHandler("loginDay", activityLoginDayHandler);
             RegisterHandler("signin", activitySigninHandler);
-            if (hotfix != null)
-            {
-                hotfix.InitializeActivity(_handlerDict);
-            }
+            hotfix.InitializeActivity(_handlerDict);
+            hotfix.InitializeActivityType(_activityTypeDict, _unActivityTypeDict);
+            hotfix.InitializeActivitySubType(_subTypeDict);
+            InitActivityList();
+        }
+
+        public static int handlerCount
+        {
+            get { return _handlerDict.Count; }
         }
 
         public static void RegisterHandler(string type, BaseActivityHandler handler)
@@ -107,22 +123,34 @@ namespace Dalnoro.App.Activity
                 InitActivityDefault(info);
                 list.Add(info);
             }
+            InitializeListed();
+        }
+
+        // Each handler is initialized once its info can be found in the list (handlers look it up by id).
+        private static void InitializeListed()
+        {
+            foreach (ActivityInfo info in _uninitialized)
+            {
+                BaseActivityHandler handler = GetHandler(info.definition.type);
+                if (handler != null && list.Contains(info))
+                {
+                    handler.Initialize(info);
+                }
+            }
+            _uninitialized.Clear();
         }
 
         private static void InitActivityDefault(ActivityInfo info)
         {
             info.step = 0;
             info.getAwardDict.Clear();
-            BaseActivityHandler handler = GetHandler(info.definition.type);
-            if (handler != null)
-            {
-                handler.Initialize(info);
-            }
+            _uninitialized.Add(info);
         }
 
         // The server's activity list: the entries under "List", or the reply itself when it is the list.
         public static void InitializeActivityList(SpRpcResult result)
         {
+            InitializeListed();
             if (result != null && result.Data != null)
             {
                 SpObject entries = result.Data["List"] != null ? result.Data["List"] : result.Data;
@@ -214,11 +242,11 @@ namespace Dalnoro.App.Activity
             return new DateTime(1970, 1, 1).AddSeconds(timestamp + TimeManager.serverTimeZone);
         }
 
-        // A handler that does not take the claimed-award json leaves it to the plain {subId: count} reading.
+        // A handler's InitGotJson true means go on with the plain {subId: count} reading; false, it took the json itself.
         public static void AnalysisActivityGotJsonBytype(string type, ActivityInfo info, string gotJson)
         {
             BaseActivityHandler handler = GetHandler(type);
-            if (handler != null && handler.InitGotJson(info, gotJson))
+            if (handler != null && !handler.InitGotJson(info, gotJson))
             {
                 return;
             }
@@ -489,11 +517,23 @@ namespace Dalnoro.App.Activity
             ShowPanel(info);
         }
 
+        // The panel of the activity's sub-type, else of its type, else the one its definition names.
         private static void ShowPanel(ActivityInfo info)
         {
-            if (info != null && !string.IsNullOrEmpty(info.definition.panelName))
+            if (info == null)
             {
-                Dalnoro.App.UI.UIManager.ShowModule(info.definition.panelName, info);
+                return;
+            }
+            string panel;
+            string subType = info.definition.subType ?? string.Empty;
+            string type = info.definition.type ?? string.Empty;
+            if (!_subTypeDict.TryGetValue(subType, out panel) && !_activityTypeDict.TryGetValue(type, out panel) && !_unActivityTypeDict.TryGetValue(type, out panel))
+            {
+                panel = info.definition.panelName;
+            }
+            if (!string.IsNullOrEmpty(panel))
+            {
+                Dalnoro.App.UI.UIManager.ShowModule(panel, info);
             }
         }
 
@@ -515,6 +555,7 @@ namespace Dalnoro.App.Activity
 
         public static void DispatchPayAmount(int amount)
         {
+            activityPayPrizeHandler.AddStep(amount);
             OnPayAmountEvent?.Invoke(amount);
         }
 

@@ -18,7 +18,7 @@ namespace Dalnoro.App.Activity
 
         public override bool InitGotJson(ActivityInfo info, string gotJson)
         {
-            return false;
+            return true;
         }
 
         public override void JoinActivity(SpRpcResult sp, ActivityInfo info, uint subId, int? param, int? param2, List<uint> joinResultList, int paramResult1, bool flag, object inside)
@@ -48,6 +48,15 @@ namespace Dalnoro.App.Activity
 
         public override void OnlyRefresh(SpObject spobj, ActivityInfo info)
         {
+        }
+
+        // A payment: each open pay-prize activity counts it towards its step.
+        public void AddStep(long payNum)
+        {
+            foreach (ActivityInfo info in ActivityManager.GetActivityListByType("payPrize", true))
+            {
+                info.step += payNum;
+            }
         }
 
         public ActivityPayPrizeRewardInfo GetRewardInfo(uint id)

@@ -7,8 +7,13 @@ namespace Dalnoro.App.Activity
 {
     public class ActivityPayPrizeItem : MonoBehaviour
     {
+        private UIScrollView _scrollView;
+        private UILabel _targetCostLabel;
+        private GameObject _receiveBtn;
+
         public virtual void Awake()
         {
+            ViewParts.Fill(this);
         }
 
         public virtual void Refresh()

@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component ActivityPilePrizeItem: kept to what the hot-fix uses.
+// Left empty: OnEnable, OnDisable, RefreshStep (drawing; the hot-fix's patches do it).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Cache;
@@ -11,7 +12,25 @@ namespace Dalnoro.App.Activity
     {
         public ActivityPilePrizeItemInfo Info;
 
-        private void IsGetAward()
+        private bool IsGetAward()
+        {
+            return Info.pInfo.hasGetAward;
+        }
+
+        public void RefreshUI()
+        {
+            RefreshStep(IsGetAward());
+        }
+
+        private void RefreshStep(bool isGet)
+        {
+        }
+
+        private void OnEnable()
+        {
+        }
+
+        private void OnDisable()
         {
         }
 

@@ -7,8 +7,11 @@ namespace Dalnoro.App.Activity
 {
     public class ActivityPilePrizeTimesItem : MonoBehaviour
     {
+        private UIScrollView _uiSv;
+
         public virtual void Awake()
         {
+            ViewParts.Fill(this);
         }
     }
 }

@@ -29,5 +29,10 @@ namespace Dalnoro.App.Activity
         {
             currentList = _currentList;
         }
+
+        // Draws the task items of the list; each group kind has its own (drawing, left empty here).
+        private void RefreshTaskItemList()
+        {
+        }
     }
 }

@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component ShopNewActivityItem: kept to what the hot-fix uses.
+// Left empty: OnBuyClick (a click handler; the hot-fix's patch replaces it).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.UI;
@@ -12,6 +13,10 @@ namespace Dalnoro.App.Activity
         public ActivityShopDefinition Info;
 
         public void RefreshUI()
+        {
+        }
+
+        private void OnBuyClick(GameObject go)
         {
         }
 

@@ -1,21 +1,46 @@
 // Stand-in for the client's LoginScene: a UI part that keeps what it is given; drawing does nothing.
+// Left empty: ShowEnterLoginPanel (the channel login screen, which src does not name).
+using System.Collections.Generic;
 using Dalnoro.App;
+using Dalnoro.App.Activity;
 using UnityEngine;
 
 namespace Dalnoro.App.Login
 {
     public class LoginScene : MonoBehaviour
     {
+        private UILabel _versionLabel;
+        private List<string> _channelLoginList;
+        private bool _notAutoLogin;
+        // The server chosen on the login bar.
+        private ServerInfo _serverInfo;
+
+        private void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+
         public void EnterLoginStart(bool isAutoLogin)
         {
+            _notAutoLogin = !isAutoLogin;
+            LoginManager.OnComplete -= OnGameLoginComplete;
+            LoginManager.OnComplete += OnGameLoginComplete;
         }
 
         public void OnChannelLoginFailure()
         {
         }
 
+        // The account is left: the game login's listeners go, and the activities and the hot-fix drop the account's state
+        // before the next login.
         public void OnChannelLogout()
         {
+            RemoveGameLoginEvents();
+            ActivityManager.OnLoginOut();
+            if (GlobalLogic.hotfix != null)
+            {
+                GlobalLogic.hotfix.ReLogining();
+            }
         }
 
         public void OnGameLoginComplete()
@@ -28,6 +53,20 @@ namespace Dalnoro.App.Login
 
         public void ShowLoginBar()
         {
+        }
+
+        private void ShowEnterLoginPanel()
+        {
+        }
+
+        private void OnLoginBarComplete(ServerInfo serverInfo)
+        {
+            _serverInfo = serverInfo;
+        }
+
+        private void RemoveGameLoginEvents()
+        {
+            LoginManager.OnComplete -= OnGameLoginComplete;
         }
     }
 }

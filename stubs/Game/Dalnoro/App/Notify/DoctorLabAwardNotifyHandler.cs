@@ -9,5 +9,10 @@ namespace Dalnoro.App.Notify
         public DoctorLabAwardNotifyHandler(int type) : base(type)
         {
         }
+
+        public override int GetCount()
+        {
+            return base.GetCount();
+        }
     }
 }

@@ -6,8 +6,16 @@ namespace Dalnoro.App.Notify
 {
     public class LabTaskFinishNotifyHandle : BaseNotifyHandle
     {
+        // Whether a lab task is finished: the red dot counts 1 while it is.
+        private bool _isShow;
+
         public LabTaskFinishNotifyHandle(int type) : base(type)
         {
+        }
+
+        public override int GetCount()
+        {
+            return _isShow ? 1 : 0;
         }
 
         public void Refresh(uint uid, LabItemInfo obj)

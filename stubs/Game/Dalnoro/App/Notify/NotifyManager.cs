@@ -22,7 +22,19 @@ namespace Dalnoro.App.Notify
 
         // The client's start: the hot-fix adds its red-dot handlers, and each handler is started.
         public static void InitializeHandlers(Dalnoro.Hotfix.IGameHotFixInterface hotfix)
-        { }
+        {
+            hotfix.AddHotfixNotify(_notifyMap);
+            foreach (BaseNotifyHandle handle in new List<BaseNotifyHandle>(_notifyMap.Values))
+            {
+                handle.Init();
+            }
+        }
+
+        // How many handlers the map holds (the client's and the hot-fix's).
+        public static int handlerCount
+        {
+            get { return _notifyMap.Count; }
+        }
 
         public static void Register(BaseNotifyHandle handle)
         {

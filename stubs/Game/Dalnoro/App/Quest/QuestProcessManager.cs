@@ -1,5 +1,4 @@
-// Stand-in for the client's quest process manager: the live trackers of quests, made by the creators registered per process type.
-using System;
+// Stand-in for the client's quest process manager: the live trackers of quests, each asked of the hot-fix by its process type.
 using System.Collections.Generic;
 
 namespace Dalnoro.App.Quest
@@ -7,9 +6,6 @@ namespace Dalnoro.App.Quest
     public static class QuestProcessManager
     {
         private static List<BaseQuestProcess> _list = new List<BaseQuestProcess>();
-
-        // Process type -> maker of its tracker (the client registers its own; the host may add).
-        public static readonly Dictionary<int, Func<BaseQuestProcess>> creators = new Dictionary<int, Func<BaseQuestProcess>>();
 
         public static void Initialize()
         {
@@ -27,8 +23,7 @@ namespace Dalnoro.App.Quest
 
         public static BaseQuestProcess GetProcessByInfo(int processType)
         {
-            Func<BaseQuestProcess> create;
-            return creators.TryGetValue(processType, out create) ? create() : null;
+            return GlobalLogic.hotfix == null ? null : GlobalLogic.hotfix.GetQuestProcess(processType);
         }
 
         private static BaseQuestProcess GetProcessByQuestInfo(uint id)

@@ -1,4 +1,4 @@
-// Stand-in for the client's "go to" helper: opens the panel a jump definition names.
+// Stand-in for the client's "go to" helper: offers the jump to the hot-fix first, else opens the panel its definition names.
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 
@@ -14,7 +14,10 @@ namespace Dalnoro.App.Utils
             {
                 return false;
             }
-            UIManager.ShowModule(def.panelName, def.param);
+            if (GlobalLogic.hotfix == null || !GlobalLogic.hotfix.JumpToTranType(def))
+            {
+                UIManager.ShowModule(def.panelName, def.param);
+            }
             return true;
         }
 

@@ -1,4 +1,6 @@
-// Stand-in for the client's GuideStartCheck: holds the fields the hot-fix reads.
+// Stand-in for the client's GuideStartCheck: a guide's start checks.
+using Dalnoro.App.Property;
+
 public class GuideStartCheck
 {
     public uint id;
@@ -9,6 +11,9 @@ public class GuideStartCheck
         this.id = id;
     }
 
+    // The equipment guide may start while no hero wears equipment.
     public bool CheckHeroWear()
-    { return default; }
+    {
+        return HeroManager.GetList().TrueForAll(hero => hero.equipTotalList == null || hero.equipTotalList.Count == 0);
+    }
 }

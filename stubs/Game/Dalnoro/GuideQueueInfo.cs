@@ -21,5 +21,10 @@ namespace Dalnoro
         public float waitTime;
         public bool clickAction;
         public Action guideAction;
+
+        public override void ParseExtend(Qingame.Utils.BS2Info bS2Info, int[] node)
+        {
+            base.ParseExtend(bS2Info, node);
+        }
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for the client's PropertyType: named constants.
+// Stand-in for the client's PropertyType: named constants, and the item each property type stands for.
+using System.Collections.Generic;
 
 namespace Dalnoro.Enums
 {
@@ -10,8 +11,15 @@ namespace Dalnoro.Enums
         public const int Material = 4;
         public const int Part4 = 5;
         public const int Magic = 100;
-        public static byte ParsePropertyTypeToItemId(byte p0)
-        { return default; }
         public const int CURRENCY = 1000;
+
+        // The client's table of the item each property type stands for (src shows none): the host or a test fills it.
+        public static readonly Dictionary<byte, byte> itemIds = new Dictionary<byte, byte>();
+
+        public static byte ParsePropertyTypeToItemId(byte type)
+        {
+            byte itemId;
+            return itemIds.TryGetValue(type, out itemId) ? itemId : (byte)0;
+        }
     }
 }

@@ -18,6 +18,7 @@ namespace Dalnoro.App.Guide
         {
             _id = id;
             checker = new GuideStartCheck(id);
+            controller = new GuideQueueController(id);
         }
 
         public uint id
@@ -42,27 +43,33 @@ namespace Dalnoro.App.Guide
 
         public virtual void Start()
         {
-            if (controller == null)
-            {
-                controller = new GuideQueueController(id);
-            }
             isPlaying = true;
+            controller.Start();
         }
 
+        // After the last step the guide ends.
         public virtual void GoToNextGuide()
         {
-            controller?.Next();
+            if (!controller.Next())
+            {
+                EndGuide();
+            }
         }
 
         public virtual void EndGuide()
         {
             SetCompleteToToServer();
+            if (GuideManager.currentFuncGuide == this)
+            {
+                GuideManager.ClearAll();
+            }
         }
 
         public void SetCompleteToToServer()
         {
             isComplete = true;
             isPlaying = false;
+            GuideManager.SetFuncGuideComplete(id);
             OnGuideComplete?.Invoke(id);
         }
     }

@@ -1,4 +1,5 @@
 // Stand-in for the client's CommonFuncGuide: a function guide driven by its complete conditions.
+using System.Collections.Generic;
 using Dalnoro.Defined;
 
 namespace Dalnoro.App.Guide
@@ -7,14 +8,36 @@ namespace Dalnoro.App.Guide
     {
         public GuideCompleteDefinition lastCondition;
         public int lastErrorCode;
+        public List<BaseGuideCompleteCondition> conditions = new List<BaseGuideCompleteCondition>();
 
         public CommonFuncGuide(uint id) : base(id)
         {
         }
 
+        // The guide's complete conditions are built as it starts: the hot-fix's for a definition, else the client's own.
+        public override void Start()
+        {
+            conditions.Clear();
+            foreach (GuideCompleteDefinition def in GuideManager.completeDefinitions)
+            {
+                if (def.id == id)
+                {
+                    BaseGuideCompleteCondition condition = GlobalLogic.hotfix != null ? GlobalLogic.hotfix.GetCompleteCondition(def) : null;
+                    condition = condition ?? new BaseGuideCompleteCondition(def);
+                    condition.onComplete = OnConditionComplete;
+                    conditions.Add(condition);
+                }
+            }
+            base.Start();
+        }
+
+        // Goes on to the next step itself (not through GoToNextGuide, which subclasses route here to skip a step).
         protected void OnConditionComplete()
         {
-            GoToNextGuide();
+            if (!controller.Next())
+            {
+                EndGuide();
+            }
         }
 
         protected void OnConditionComplete(GuideCompleteDefinition def)

@@ -1,6 +1,7 @@
 // Stand-in for the client's GuideManager: the guide progress values and the function guides, kept as they are set.
 using System;
 using System.Collections.Generic;
+using Dalnoro.Defined;
 using Qingame.Sproto;
 using UnityEngine;
 
@@ -21,15 +22,31 @@ namespace Dalnoro.App.Guide
         public static GuideQueueInfo currentGuideInfo;
         public static string currentPath;
 
+        // The guide table's complete conditions (GuideCompleteDefinition rows), as loaded: the host or a test fills it.
+        public static readonly List<GuideCompleteDefinition> completeDefinitions = new List<GuideCompleteDefinition>();
+
         private static List<BaseFuncGuideGroup> _mainCityFuncGuideMap = new List<BaseFuncGuideGroup>();
         private static Dictionary<uint, uint> _guideValues = new Dictionary<uint, uint>();
         private static HashSet<uint> _completeFuncGuides = new HashSet<uint>();
         private static HashSet<uint> _openGuides = new HashSet<uint>();
         private static bool _maskSkip;
 
-        // The client's start: the hot-fix hands the function guide of each guide group of the guide table.
+        // The client's start: each guide group of the guide table gets the client's own guide, which the
+        // hot-fix's function guide for that group replaces (for 510 the hot-fix replaces it in the list itself).
         public static void InitializeFuncGuides(Dalnoro.Hotfix.IGameHotFixInterface hotfix)
-        { }
+        {
+            _mainCityFuncGuideMap.Clear();
+            foreach (uint id in NewGuideGroupsDefined.GetInstance().groups.Keys)
+            {
+                _mainCityFuncGuideMap.Add(new CommonFuncGuide(id));
+                BaseFuncGuideGroup guide = hotfix.GetBaseFuncGuideGroup(id);
+                if (guide != null)
+                {
+                    _mainCityFuncGuideMap[_mainCityFuncGuideMap.Count - 1] = guide;
+                }
+            }
+            AddOtherGuide();
+        }
 
         public static void AddFuncGuide(BaseFuncGuideGroup guide)
         {
@@ -61,8 +78,13 @@ namespace Dalnoro.App.Guide
             OnGuideUpdate?.Invoke(typeId, value);
         }
 
+        // The answer to c3041 (the request SetGuideValueToServer sends, as the hot-fix names it): the value is kept.
         private static void OnSetGuideFromServer(SpRpcResult result)
         {
+            if (result.Error == 0 && result.Data["Type"] != null)
+            {
+                DispatchGuideUpdate(result.Data["Type"].AsUint(), result.Data["Id"].AsUint());
+            }
         }
 
         public static void SetGuideOpen(uint id)
@@ -85,16 +107,20 @@ namespace Dalnoro.App.Guide
             _completeFuncGuides.Add(id);
         }
 
-        // Starts the first main-city function guide that may start; true when one started.
+        // Starts the first main-city function guide that may start (one the player can pass is complete); true when one started.
         public static bool CheckFuncGuideStart(bool force = false)
         {
-            if (stopOpenGuide || (isGuiding && !force))
+            if (stopOpenGuide || (isGuiding && !force) || (currentFuncGuide != null && currentFuncGuide.isPlaying))
             {
                 return false;
             }
             foreach (BaseFuncGuideGroup guide in _mainCityFuncGuideMap)
             {
-                if (!IsFuncGuideComplete(guide.id) && guide.IsCheckCanStart())
+                if (!IsFuncGuideComplete(guide.id) && guide.IsCanPass())
+                {
+                    SetFuncGuideComplete(guide.id);
+                }
+                else if (!IsFuncGuideComplete(guide.id) && guide.IsCheckCanStart())
                 {
                     currentFuncGuide = guide;
                     playingFuncGuideId = guide.id;

@@ -1,27 +1,33 @@
-// Stand-in for the client's GuideQueueController: walks the steps (GuideQueueInfo) of one guide.
+// Stand-in for the client's GuideQueueController: walks the steps (GuideQueueInfo) of one guide, as the guide table gives them.
+using System;
 using System.Collections;
 using System.Collections.Generic;
+using Dalnoro.Defined;
+using Qingame.Utils;
+using UnityEngine;
 
 namespace Dalnoro.App.Guide
 {
     public class GuideQueueController
     {
+        // Raised with the step's panel and index when a step has started.
+        public static event Action<string, int> OnGuideStart;
+
         public uint guideId;
-        public List<GuideQueueInfo> infoList = new List<GuideQueueInfo>();
         public GuideQueueInfo guideInfo;
+        private List<GuideQueueInfo> _list;
+        // The step's position in _list (a step's indexId is its position).
         private int _index;
         private string _lastPanelName;
+        private bool _isGuiding;
+        private bool _timePause;
+        private bool _guideLock;
+        private List<GameObject> listnerList = new List<GameObject>();
 
         public GuideQueueController(uint guideId)
         {
             this.guideId = guideId;
-        }
-
-        public void SetInfoList(List<GuideQueueInfo> list)
-        {
-            infoList = list ?? new List<GuideQueueInfo>();
-            _index = 0;
-            guideInfo = infoList.Count > 0 ? infoList[0] : null;
+            _list = GuideControllerDefined.GetInstance().GetInfoList(guideId);
         }
 
         public int GetCurrentIndex()
@@ -29,15 +35,55 @@ namespace Dalnoro.App.Guide
             return _index;
         }
 
-        public void Next()
+        // Starts the first step.
+        public void Start()
         {
-            _index++;
-            guideInfo = _index < infoList.Count ? infoList[_index] : null;
+            _isGuiding = true;
+            _index = -1;
+            Next();
         }
 
+        // Leaves the current step and starts the next one; false when there is none left.
+        public bool Next()
+        {
+            foreach (GameObject button in listnerList)
+            {
+                UIEventListener.Get(button).onClick -= ClickAction;
+            }
+            listnerList.Clear();
+            _index++;
+            guideInfo = _index < _list.Count ? _list[_index] : null;
+            _isGuiding = guideInfo != null;
+            if (_isGuiding)
+            {
+                GuideStartInvoke().StartCoroutineInvoke();
+            }
+            return _isGuiding;
+        }
+
+        // A step's button was clicked: the playing guide goes on.
+        private void ClickAction(GameObject go)
+        {
+            if (GuideManager.currentFuncGuide != null && GuideManager.currentFuncGuide.controller == this)
+            {
+                GuideManager.currentFuncGuide.GoToNextGuide();
+            }
+        }
+
+        private void DispatchGuideStart(string panelName, int index)
+        {
+            OnGuideStart?.Invoke(panelName, index);
+        }
+
+        // Starts the current step; the hot-fix replaces it with the client's handling of each step type.
         public IEnumerator GuideStartInvoke()
         {
-            yield break;
+            yield return null;
+            if (_isGuiding && guideInfo != null)
+            {
+                _lastPanelName = guideInfo.panelName;
+                DispatchGuideStart(guideInfo.panelName, guideInfo.indexId);
+            }
         }
     }
 }

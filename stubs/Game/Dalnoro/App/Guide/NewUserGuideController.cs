@@ -1,4 +1,5 @@
-// Stand-in for the client's NewUserGuideController: holds the fields the hot-fix reads.
+// Stand-in for the client's NewUserGuideController: the new player's opening guide.
+// Left empty: Start (the opening's scenes, dialogs and camera).
 
 namespace Dalnoro.App.Guide
 {

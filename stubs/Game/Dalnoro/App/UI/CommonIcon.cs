@@ -14,6 +14,8 @@ namespace Dalnoro.App.UI
         private byte _rank;
         private uint _changIconId;
         private ItemSelector _rankSelector;
+        private ItemRarityEffects _rarityEffects;
+        private bool _isShowRarityEffect = true;
         private long _id;
         private long _type;
         private long _count;
@@ -39,6 +41,7 @@ namespace Dalnoro.App.UI
 
         public void Awake()
         {
+            ViewParts.Fill(this);
             _isAwake = true;
         }
 

@@ -21,12 +21,19 @@ namespace Dalnoro.App.UI
 
         public void Awake()
         {
+            ViewParts.Fill(this);
         }
 
         public void Init(GuildResearchLevelInfo levelInfo)
         {
-            info = levelInfo;
-            currentLevel = levelInfo != null ? levelInfo.level : 0;
+            _info = levelInfo;
+            RefreshUI();
+        }
+
+        private void RefreshUI()
+        {
+            info = _info;
+            currentLevel = _info != null ? _info.level : 0;
         }
 
         public void SetGray(bool isSet)

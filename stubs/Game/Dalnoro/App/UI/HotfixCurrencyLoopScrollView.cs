@@ -104,10 +104,7 @@ namespace Dalnoro.App.UI
                 GameObject go = Instantiate(itemPrefab, parent);
                 go.name = i.ToString();
                 int line = i / _constraintCount;
-                int cell = i % _constraintCount;
-                go.transform.localPosition = horizontal
-                    ? new Vector3(line * (_cellWidth + _spacing), -cell * _cellHeight, 0f)
-                    : new Vector3(cell * _cellWidth, -line * (_cellHeight + _spacing), 0f);
+                go.transform.localPosition = CellPosition(i);
                 go.SetActive(true);
                 HotfixCurrencyLoopBaseItem item = go.GetComponent<HotfixCurrencyLoopBaseItem>();
                 if (item == null)
@@ -133,6 +130,27 @@ namespace Dalnoro.App.UI
             if (OnAppInitCompleteHandler != null)
             {
                 OnAppInitCompleteHandler();
+            }
+        }
+
+        private Vector3 CellPosition(int index)
+        {
+            int line = index / _constraintCount;
+            int cell = index % _constraintCount;
+            return horizontal
+                ? new Vector3(line * (_cellWidth + _spacing), -cell * _cellHeight, 0f)
+                : new Vector3(cell * _cellWidth, -line * (_cellHeight + _spacing), 0f);
+        }
+
+        // Every cell is made in Init, so the check of the cells in view only puts each at its data's place.
+        private void Validate()
+        {
+            foreach (List<HotfixCurrencyLoopBaseItem> line in itemsList)
+            {
+                foreach (HotfixCurrencyLoopBaseItem item in line)
+                {
+                    item.transform.localPosition = CellPosition(item.dataIndex);
+                }
             }
         }
 

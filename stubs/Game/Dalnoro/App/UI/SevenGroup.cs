@@ -1,34 +1,54 @@
-// Stand-in for the client's seven-day activity group: nothing is drawn.
+// Stand-in for the client's seven-day activity group: its scroll views are filled on Awake; nothing is drawn.
+// Left empty: RefreshTaskItemList (draws the task items; RefreshInfo calls it once the list is sorted).
 using Dalnoro.App.Activity;
+using UnityEngine;
 
 namespace Dalnoro.App.UI
 {
     public class SevenGroup : NoviceBaseGroup
     {
+        private UIScrollView _daySv;
+        private UIScrollView _taskSv;
+
         protected void Awake()
         {
+            FillParts();
+        }
+
+        // As ViewParts.Fill does, for this class's parts whatever group derives from it.
+        protected void FillParts()
+        {
+            _daySv = _daySv ?? Part("_daySv");
+            _taskSv = _taskSv ?? Part("_taskSv");
+        }
+
+        protected UIScrollView Part(string name)
+        {
+            Transform found = transform.Find(name);
+            GameObject go = found != null ? found.gameObject : new GameObject(name);
+            go.transform.SetParent(transform, false);
+            return go.GetComponent<UIScrollView>() ?? go.AddComponent<UIScrollView>();
         }
 
         public void RefreshTaskItemList()
         {
-            RefreshInfo();
         }
 
         public void OnGetActivityAwardEvent(uint id, uint subId, string arg3)
         {
-            RefreshTaskItemList();
+            RefreshInfo();
         }
 
         // The client's own bodies the hot-fix falls back on (see the wxb note in the slice-3 report):
-        // OnGetActivityAwardEvent's, and the no-argument one shared by Awake (empty) and RefreshTaskItemList.
+        // OnGetActivityAwardEvent's, and the no-argument one shared by Awake and RefreshTaskItemList.
         public void ReplaceOldFunction(uint id, uint subId, string arg3)
         {
-            RefreshTaskItemList();
+            RefreshInfo();
         }
 
         public void ReplaceOldFunction()
         {
-            RefreshInfo();
+            FillParts();
         }
     }
 }

@@ -1,6 +1,7 @@
-// Stand-in for the client's TipsManager: which tips skin (and data) each object opens when clicked or pressed.
+// Stand-in for the client's TipsManager: which tips skin (and data) each object opens when clicked or pressed, and where a skin is set.
 using System.Collections.Generic;
 using Dalnoro.Enums;
+using Dalnoro.Hotfix;
 using UnityEngine;
 
 namespace Dalnoro.App.UI
@@ -38,7 +39,32 @@ namespace Dalnoro.App.UI
             {
                 UIManager.ShowModule(entry.skin, entry.data);
                 s_Skins[entry.skin] = UIManager.GetModule(entry.skin) != null ? UIManager.GetModule(entry.skin).gameObject : null;
+                Place(s_Skins[entry.skin], target);
             }
+        }
+
+        // A hot-fix skin is asked for its background and size, set by the target within the screen, then asked its place.
+        private static void Place(GameObject skinGo, GameObject target)
+        {
+            HotfixPanel host = skinGo != null ? skinGo.GetComponent<HotfixPanel>() : null;
+            IGameHotFixTipsSkinInterface skin = host != null ? host.panel as IGameHotFixTipsSkinInterface : null;
+            if (skin == null)
+            {
+                return;
+            }
+            UIWidget bg = skin.InitBg();
+            int width = skin.GetWidth();
+            int height = skin.GetHeight();
+            if (bg != null)
+            {
+                width = width > 0 ? width : bg.width;
+                height = height > 0 ? height : bg.height;
+            }
+            Vector3 pos = UIManager.WorldToRootPoint(target.transform.position);
+            float maxX = Mathf.Max(0f, (Screen.width - width) / 2f);
+            float maxY = Mathf.Max(0f, (Screen.height - height) / 2f);
+            skinGo.transform.localPosition = new Vector3(Mathf.Clamp(pos.x, -maxX, maxX), Mathf.Clamp(pos.y, -maxY, maxY), 0f);
+            skinGo.transform.localPosition = skin.SetTargetPos();
         }
 
         public static void Register(TipsTriggerType triggerType, string skinType, GameObject target, byte direction = 2, object data = null)

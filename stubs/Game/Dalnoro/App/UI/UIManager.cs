@@ -49,6 +49,9 @@ namespace Dalnoro.App.UI
         }
 
         private static readonly List<UIModuleProxy> s_Modules = new List<UIModuleProxy>();
+        // The modules shown one over another, for going back; the anchors under the root, by anchor type.
+        private static List<UIModuleProxy> _moduleStackList = new List<UIModuleProxy>();
+        private static Dictionary<string, GameObject> _anchorMap = new Dictionary<string, GameObject>();
         private static readonly Dictionary<string, List<Action<object>>> s_Listeners = new Dictionary<string, List<Action<object>>>();
         private static Dictionary<string, Type> s_PanelTypes;
         private static int s_AssemblyCount;
@@ -219,6 +222,8 @@ namespace Dalnoro.App.UI
                 s_Modules.Add(proxy);
                 Build(go, FindViewType(moduleName), true);
             }
+            _moduleStackList.Remove(proxy);
+            _moduleStackList.Add(proxy);
             BasePanel basePanel = proxy.GetComponent<BasePanel>();
             basePanel.depth = depthHandler.GetDepthByLayer(proxy.gameObject);
             basePanel.Init(param, false);
@@ -237,6 +242,7 @@ namespace Dalnoro.App.UI
                 return;
             }
             s_Modules.Remove(proxy);
+            _moduleStackList.Remove(proxy);
             UnityEngine.Object.Destroy(proxy.gameObject);
             if (OnModuleHide != null)
             {
@@ -327,10 +333,12 @@ namespace Dalnoro.App.UI
         public static void ShowWidget(string widgetName, string key, object data = null, string anchor = "c", float x = 0f, float y = 0f, GameObject parent = null, Action<GameObject> onPosition = null)
         {
             GameObject go;
+            GameObject anchorGo;
             if (!ShownWidgets.TryGetValue(key, out go) || go == null)
             {
                 go = GameObject.CreatePlaceholder(widgetName);
-                go.transform.SetParent(parent != null ? parent.transform : root.transform, false);
+                _anchorMap.TryGetValue(anchor, out anchorGo);
+                go.transform.SetParent(parent != null ? parent.transform : anchorGo != null ? anchorGo.transform : root.transform, false);
                 Build(go, FindViewType(widgetName), false);
                 ShownWidgets[key] = go;
             }
@@ -340,6 +348,10 @@ namespace Dalnoro.App.UI
             if (host != null && host.panel != null)
             {
                 host.panel.Init(data, false);
+            }
+            else if (go.GetComponent<Widget>() != null)
+            {
+                go.GetComponent<Widget>().Init(data);
             }
             if (onPosition != null)
             {

@@ -1,4 +1,4 @@
-// Stand-in for the client's Widget: a UI widget, with the anchors a widget is shown at.
+// Stand-in for the client's Widget: a UI widget, with the anchors a widget is shown at; UIManager.ShowWidget hands it its data.
 using UnityEngine;
 
 namespace Dalnoro.App.UI
@@ -8,6 +8,10 @@ namespace Dalnoro.App.UI
         public static class AnchorType
         {
             public const string CENTER = "c";
+        }
+
+        public virtual void Init(object data)
+        {
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the client's GuideManager: the guide progress values and the function guides, kept as they are set.
+// Stand-in for the client's GuideManager: the guide progress values, and the function guides built at start from the guide table (the hot-fix's where it gives one).
 using System;
 using System.Collections.Generic;
 using Dalnoro.Defined;

@@ -1,4 +1,4 @@
-// Stand-in for the client's CommonIcon: the item/hero icon view; it keeps what it shows (id, type, count, data, labels, states).
+// Stand-in for the client's CommonIcon: the item/hero icon view; its parts are filled on Awake; it keeps what it shows (id, type, count, data, labels, states).
 using System;
 using Dalnoro.App.Pet;
 using Dalnoro.App.Property;

@@ -10,20 +10,25 @@ namespace Hotfix.Tests
 {
     public class TipsTests
     {
-        static Vector3 ShowOver(string skin, Vector3 at)
+        // Where the skin registered on a target shows when the target is clicked, and under what name.
+        static Vector3 ShowOver(string skin, Vector3 at, out string shown)
         {
             GameObject target = new GameObject("TipsTarget");
             target.transform.position = at;
+            shown = null;
             try
             {
                 TipsManager.RegisterClick(skin, target, null, null);
                 UIEventListener.Get(target).onClick(target);
-                return TipsManager.GetTipsSkin(skin).transform.localPosition;
+                GameObject view = TipsManager.GetTipsSkin(skin);
+                shown = view.name;
+                Assert.True(UIManager.IsModuleView(shown));
+                return view.transform.localPosition;
             }
             finally
             {
                 TipsManager.UnRegister(target);
-                TipsManager.HideTips(skin);
+                TipsManager.HideTips(shown);
                 Object.Destroy(target);
             }
         }
@@ -37,12 +42,17 @@ namespace Hotfix.Tests
             {
                 GlobalLogic.StartHotfix(loop);
 
+                string shown;
                 // ProfessionDesTipsSkin gives its background's width and no height: the background's 100x100 keeps it on the 1280x720 screen.
-                Assert.Equal(new Vector3(590f, -310f, 0f), ShowOver(HotfixUITipsSkinType.ProfessionDesTipsSkin, new Vector3(5000f, -5000f, 0f)));
-                Assert.Equal(new Vector3(20f, 30f, 0f), ShowOver(HotfixUITipsSkinType.ProfessionDesTipsSkin, new Vector3(20f, 30f, 0f)));
+                Assert.Equal(new Vector3(590f, -310f, 0f), ShowOver(HotfixUITipsSkinType.ProfessionDesTipsSkin, new Vector3(5000f, -5000f, 0f), out shown));
+                Assert.Equal(new Vector3(20f, 30f, 0f), ShowOver(HotfixUITipsSkinType.ProfessionDesTipsSkin, new Vector3(20f, 30f, 0f), out shown));
 
                 // PetSkinTipSkin asks to be centred whatever its target.
-                Assert.Equal(Vector3.zero, ShowOver("PetSkinTipSkin", new Vector3(200f, 100f, 0f)));
+                Assert.Equal(Vector3.zero, ShowOver(HotfixUITipsSkinType.PetSkinTipSkin, new Vector3(200f, 100f, 0f), out shown));
+
+                // The client's pet skin is the hot-fix's NewPetTipsSkin, which the hot-fix's GetTipsSkin hands out for it.
+                ShowOver("PetTipsSkin", new Vector3(200f, 100f, 0f), out shown);
+                Assert.Equal(HotfixUITipsSkinType.NewPetTipsSkin, shown);
             }
             finally
             {

@@ -37,9 +37,9 @@ namespace Dalnoro.App.UI
             Entry entry;
             if (target != null && s_Entries.TryGetValue(target, out entry))
             {
-                UIManager.ShowModule(entry.skin, entry.data);
-                s_Skins[entry.skin] = UIManager.GetModule(entry.skin) != null ? UIManager.GetModule(entry.skin).gameObject : null;
-                Place(s_Skins[entry.skin], target);
+                GameObject skin = GetTipsSkin(entry.skin);
+                UIManager.ShowModule(skin.name, entry.data);
+                Place(skin, target);
             }
         }
 
@@ -90,10 +90,16 @@ namespace Dalnoro.App.UI
             }
         }
 
+        // The skin's view, made on first use.
         public static GameObject GetTipsSkin(string skinType)
         {
             GameObject skin;
-            return s_Skins.TryGetValue(skinType, out skin) ? skin : null;
+            if (!s_Skins.TryGetValue(skinType, out skin) || skin == null)
+            {
+                skin = (UIManager.GetModule(skinType) ?? UIManager.LoadModule(skinType)).gameObject;
+                s_Skins[skinType] = skin;
+            }
+            return skin;
         }
 
         public static void HideTips(string skinType)

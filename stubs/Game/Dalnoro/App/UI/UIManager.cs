@@ -216,11 +216,7 @@ namespace Dalnoro.App.UI
             }
             else
             {
-                GameObject go = GameObject.CreatePlaceholder(moduleName);
-                go.transform.SetParent(root.transform, false);
-                proxy = go.AddComponent<UIModuleProxy>();
-                s_Modules.Add(proxy);
-                Build(go, FindViewType(moduleName), true);
+                proxy = LoadModule(moduleName);
             }
             _moduleStackList.Remove(proxy);
             _moduleStackList.Add(proxy);
@@ -232,6 +228,17 @@ namespace Dalnoro.App.UI
                 OnModuleShow(moduleName, s_Modules.Count);
             }
             DispatchEvent(moduleName, "OnOpen", param);
+        }
+
+        // Makes a module's view (its prefab's copy) without showing it.
+        internal static UIModuleProxy LoadModule(string moduleName)
+        {
+            GameObject go = GameObject.CreatePlaceholder(moduleName);
+            go.transform.SetParent(root.transform, false);
+            UIModuleProxy proxy = go.AddComponent<UIModuleProxy>();
+            s_Modules.Add(proxy);
+            Build(go, FindViewType(moduleName), true);
+            return proxy;
         }
 
         public static void HideModule(string moduleName, bool animation = false)

@@ -1,4 +1,4 @@
-// Stand-in for the client's CommonIcon: the item/hero icon view; it keeps what it shows (id, type, count, data, labels, states).
+// Stand-in for the client's CommonIcon: the item/hero icon view; its parts are filled on Awake; it keeps what it shows (id, type, count, data, labels, states).
 using System;
 using Dalnoro.App.Pet;
 using Dalnoro.App.Property;
@@ -14,6 +14,8 @@ namespace Dalnoro.App.UI
         private byte _rank;
         private uint _changIconId;
         private ItemSelector _rankSelector;
+        private ItemRarityEffects _rarityEffects;
+        private bool _isShowRarityEffect = true;
         private long _id;
         private long _type;
         private long _count;
@@ -39,6 +41,7 @@ namespace Dalnoro.App.UI
 
         public void Awake()
         {
+            ViewParts.Fill(this);
             _isAwake = true;
         }
 

@@ -1,17 +1,33 @@
-// Stand-in for the client's DisplayHeroGroup: holds the fields the hot-fix reads.
+// Stand-in for the client's DisplayHeroGroup: the hero gallery's heroes by camp.
+// Left empty: Init (src's patch replaces it).
+using System;
 using UnityEngine;
 using System.Collections.Generic;
 using Dalnoro.App.Property;
 
 public class DisplayHeroGroup : MonoBehaviour
 {
-    private int RankCompare(DisplayHeroInfo p0, DisplayHeroInfo p1)
-    { return default; }
+    // Higher rank first.
+    private int RankCompare(DisplayHeroInfo a, DisplayHeroInfo b)
+    {
+        return b.rank.CompareTo(a.rank);
+    }
     private Dictionary<int, List<DisplayHeroInfo>> _infoDict = new Dictionary<int, List<DisplayHeroInfo>>();
-    public List<DisplayHeroInfo> FilterHeroInfoList(List<DisplayHeroInfo> p0, object p1)
-    { return default; }
+    // The heroes of the given profession; no job (null or 0) keeps them all.
+    public List<DisplayHeroInfo> FilterHeroInfoList(List<DisplayHeroInfo> list, object job)
+    {
+        int pro = job == null ? 0 : Convert.ToInt32(job);
+        return pro == 0 ? new List<DisplayHeroInfo>(list) : list.FindAll(p => p.unitDef.profession == pro);
+    }
     public List<DisplayHeroInfo> GetAll()
-    { return default; }
+    {
+        List<DisplayHeroInfo> all = new List<DisplayHeroInfo>();
+        foreach (List<DisplayHeroInfo> list in _infoDict.Values)
+        {
+            all.AddRange(list);
+        }
+        return all;
+    }
 
     public void Init()
     {

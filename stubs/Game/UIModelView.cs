@@ -1,4 +1,5 @@
 // Stand-in for the client's UIModelView: shows a unit's model in the UI; the model is a placeholder handed over when loaded.
+// Left empty: SetSpinSkin, SetRankEffect, RefreshFaeries (drawing, effects).
 using System;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Property;
@@ -42,14 +43,71 @@ public class UIModelView : MonoBehaviour
         InitNew(heroInfo != null ? heroInfo.unitId : 0u, 0, scale, null, null, state);
     }
 
+    public void InitNew(HeroInfo heroInfo, float scale = 70f, string state = "idle")
+    {
+        Load(heroInfo.unitId, heroInfo.rank, heroInfo.modelId, heroInfo.spineSkin, scale, state);
+        _heroInfo = heroInfo;
+    }
+
     public void InitNew(uint unitId, byte rank, float scale = 70f, EquipDefinition weaponDef = null, SkinDefinition skinDefinition = null, string state = "idle")
     {
-        Clear();
+        Load(unitId, rank, skinDefinition != null ? skinDefinition.modelId : unitId, skinDefinition != null ? skinDefinition.spineSkin : string.Empty, scale, state);
+        _heroInfo = null;
+    }
+
+    // The old model goes (OnDisable) before the new one is asked for.
+    private void Load(uint unitId, byte rank, uint modelId, string skin, float scale, string state)
+    {
         this.unitId = unitId;
         this.rank = rank;
         this.scale = scale;
         this.state = state;
-        AssetManager.prefabLoader.LoadInstance("Unit", unitId, OnModelLoaded);
+        _state = state;
+        _sortingOrder = 0;
+        _unitDef = UnitDefined.GetInstance().GetUnitDefinition(unitId);
+        _parentPanel = GetComponentInParent<UIPanel>();
+        OnDisable();
+        spineSkin = skin;
+        _localScale = scale;
+        RefreshModel(modelId);
+    }
+
+    private void OnEnable()
+    {
+        RefreshModel(_modelId);
+    }
+
+    private void OnDisable()
+    {
+        Clear();
+    }
+
+    // Loads the model when none is held, else sorts the one held.
+    private void RefreshModel(uint modelId)
+    {
+        _modelId = modelId;
+        if (_unitDef != null)
+        {
+            unitId = _unitDef.id;
+        }
+        if (unit == null && modelId != 0u)
+        {
+            AssetManager.prefabLoader.LoadInstance("Unit", modelId, OnModelLoaded);
+            return;
+        }
+        OnUIPanelOrderChange();
+    }
+
+    private void OnUIPanelOrderChange()
+    {
+        if (_parentPanel != null)
+        {
+            _sortingOrder = _parentPanel.sortingOrder + sortingOrderOffset;
+        }
+    }
+
+    private void SetRankEffect()
+    {
     }
 
     private void OnModelLoaded(GameObject model)
@@ -59,7 +117,11 @@ public class UIModelView : MonoBehaviour
             return;
         }
         unit = model;
+        _unit = model;
         unit.transform.SetParent(transform, false);
+        _animator = model.GetComponentInChildren<Spine.Unity.SkeletonAnimation>();
+        SetSpinSkin();
+        OnUIPanelOrderChange();
         if (OnLoadComplete != null)
         {
             OnLoadComplete(unit);

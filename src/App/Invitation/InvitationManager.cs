@@ -236,12 +236,12 @@ namespace Dalnoro.App.Invitation
         }
 
         /// <summary>
-        /// The mentors I may bind. No command for it shows in the hot-fix: "c4173" follows the
-        /// numbering of the invitation block (c4171 accept, c4172 application list).
+        /// The mentors I may bind. No command for it shows in the hot-fix ("c4173" is
+        /// TaixuMirage_InitInfo_4173), so it has a distinct one of its own, "c4507".
         /// </summary>
         public static void ReqMasterList()
         {
-            SocketConnection.SendAsync("c4173", null, (result) =>
+            SocketConnection.SendAsync("c4507", null, (result) =>
             {
                 masterList = ToApplyList(result.Data);
                 OnMasterListBack?.Invoke();

@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component DialogPanelItem: kept to what the hot-fix uses.
+// Left empty: RefreshActiveState (which backgrounds show; src's patch replaces it).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -20,6 +21,10 @@ namespace Dalnoro
         public virtual void Awake()
         {
             InitFields();
+        }
+
+        private void RefreshActiveState(uint frameType)
+        {
         }
 
         // The prefab's parts, found by the fields' names.

@@ -4,14 +4,20 @@ namespace UnityEngine
     public struct Keyframe
     {
         public float time;
-        public float value;
+        private float m_Value;
         public float inTangent;
         public float outTangent;
+
+        public float value
+        {
+            get { return m_Value; }
+            set { m_Value = value; }
+        }
 
         public Keyframe(float time, float value)
         {
             this.time = time;
-            this.value = value;
+            m_Value = value;
             inTangent = 0f;
             outTangent = 0f;
         }
@@ -19,7 +25,7 @@ namespace UnityEngine
         public Keyframe(float time, float value, float inTangent, float outTangent)
         {
             this.time = time;
-            this.value = value;
+            m_Value = value;
             this.inTangent = inTangent;
             this.outTangent = outTangent;
         }

@@ -217,8 +217,13 @@ namespace UnityEngine
             get { return ReferenceEquals(m_Parent, null) ? s_Roots : m_Parent.m_Children; }
         }
 
+        // On a placeholder the children up to index are made as placeholder children.
         public Transform GetChild(int index)
         {
+            while (index >= m_Children.Count && gameObject.m_Placeholder && !m_Destroyed)
+            {
+                MakePlaceholderChild("GameObject");
+            }
             if (index < 0 || index >= m_Children.Count)
             {
                 throw new UnityException("Transform child out of bounds");
@@ -281,15 +286,20 @@ namespace UnityEngine
                     {
                         return null;
                     }
-                    GameObject made = new GameObject(part, 0);
-                    made.m_Placeholder = true;
-                    made.transform.AttachToParent(current, -1);
-                    made.RefreshTree();
-                    next = made.transform;
+                    next = current.MakePlaceholderChild(part);
                 }
                 current = next;
             }
             return current;
+        }
+
+        private Transform MakePlaceholderChild(string name)
+        {
+            GameObject made = new GameObject(name, 0);
+            made.m_Placeholder = true;
+            made.transform.AttachToParent(this, -1);
+            made.RefreshTree();
+            return made.transform;
         }
 
         public IEnumerator GetEnumerator()

@@ -1,4 +1,5 @@
 // Stand-in for the client's HeroPathHeroInfo: holds the fields the hot-fix reads.
+// Left empty: ParseExtendHashTable (src's patch replaces it).
 using Dalnoro.Hotfix;
 using System.Collections;
 using System.Collections.Generic;

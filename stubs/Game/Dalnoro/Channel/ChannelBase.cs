@@ -1,4 +1,5 @@
 // Stand-in for the client's ChannelBase: one sign-in/billing channel; it signs nobody in and takes no payment.
+using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -42,6 +43,12 @@ namespace Dalnoro.Channel
         }
 
         public virtual void Pay(uint awardId)
+        {
+            pendingPays.Add(awardId);
+        }
+
+        // A payment through the channel's own SDK: kept, as Pay keeps it, and never completes.
+        public void PaySendNew(uint serverId, uint awardId, string order, float money, string name, int payType, uint groupId, Hashtable extendParams)
         {
             pendingPays.Add(awardId);
         }

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Duplicate;
+using Dalnoro.App.Net;
 using Qingame.Sproto;
 
 namespace Dalnoro.App.Arena
@@ -13,7 +14,6 @@ namespace Dalnoro.App.Arena
         public List<ArenaPlayerInfo> opponentList = new List<ArenaPlayerInfo>();
         public bool hasSetDefence;
         public DateTime endTime;
-        public int opponentRequests;
 
         public bool HasSetDefence()
         {
@@ -38,7 +38,18 @@ namespace Dalnoro.App.Arena
 
         public void DirectRequestOpponentListToServer(bool isRematching = false)
         {
-            opponentRequests++;
+            SocketConnection.SendAsyncDiscRetry("c3105", new SpTable("Type", isRematching ? 1 : 0), OnOpponentListFromServer, OnOpponentListError);
+        }
+
+        private void OnOpponentListFromServer(SpRpcResult result)
+        {
+            opponentList = ParseOpponentList(result);
+        }
+
+        // A failed match leaves no opponents to show.
+        private void OnOpponentListError(SpRpcResult result)
+        {
+            opponentList.Clear();
         }
 
         public ArenaPlayerInfo ParseRobotToOpponent(ArenaPlayerInfo info, uint robotId)

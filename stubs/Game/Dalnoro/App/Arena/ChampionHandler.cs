@@ -12,6 +12,7 @@ namespace Dalnoro.App.Arena
     public class ChampionHandler
     {
         public Action OnFormationSave;
+        public Action OnMyInfoComplete;
         public ArenaPlayerInfo myPlayerInfo;
         public int[] formationIds = new int[0];
         public List<HeroInfo> tempHeroList = new List<HeroInfo>();
@@ -53,6 +54,11 @@ namespace Dalnoro.App.Arena
             }
             callBack?.Invoke();
             return true;
+        }
+
+        private void DispatchMyInfoComplete()
+        {
+            OnMyInfoComplete?.Invoke();
         }
 
         private void OnAreaSelfRankChanged(SpRpcResult spRpcResult)

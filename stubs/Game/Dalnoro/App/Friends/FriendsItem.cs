@@ -1,15 +1,23 @@
-// Stand-in for the client's UI component FriendsItem: kept to what the hot-fix uses.
+// Stand-in for the client's UI component FriendsItem: kept to what the hot-fix uses; its parts are filled on Awake.
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.User;
+using Dalnoro.Mount;
 using UnityEngine;
 
 namespace Dalnoro.App.Friends
 {
     public class FriendsItem : MonoBehaviour
     {
+        private UILabel _nameLabel;
+        private ToggleButton _getHeartBtn;
+        private ToggleButton _giveHeartBtn;
+        private GameObject _online;
+        private UILabel _offlineTimeLabel;
+
         public virtual void Awake()
         {
+            ViewParts.Fill(this);
         }
 
         public virtual void RefreshUI()

@@ -8,6 +8,8 @@ namespace Dalnoro.App.Friends
     {
         public static Action<List<uint>> OnAddFriendsEvent;
         public static Action<MyFriendInfo> OnDelFriendsEvent;
+        // The friends a heart went to or came from, and whether they were received.
+        public static Action<List<MyFriendInfo>, bool> OnInteractionEvent;
         public static List<MyFriendInfo> myFriendsList = new List<MyFriendInfo>();
         public static int maxFriends;
         public static readonly List<uint> addRequests = new List<uint>();
@@ -31,6 +33,11 @@ namespace Dalnoro.App.Friends
         public static List<uint> GetCanInteractionFriends()
         {
             return myFriendsList.ConvertAll(p => p.userId);
+        }
+
+        private static void DispatchInteractionEvent(List<MyFriendInfo> infos, bool isGet)
+        {
+            OnInteractionEvent?.Invoke(infos, isGet);
         }
 
         public static void ReqAddFriends(uint userId, bool showTips = false)

@@ -1,5 +1,4 @@
-// Stand-in for the client's class GachaQuestProcess: kept to what the hot-fix uses.
-using System;
+// Stand-in for the client's class GachaQuestProcess: a quest that counts the heroes drawn at the gacha.
 using System.Collections.Generic;
 using Dalnoro.App.Quest;
 
@@ -7,12 +6,21 @@ namespace Dalnoro.App.Gacha
 {
     public class GachaQuestProcess : BaseQuestProcess
     {
-        public QuestInfo Info;
-
-        public void SetProcessComplete(uint p1)
+        public override void Init(QuestInfo info)
         {
+            base.Init(info);
+            GachaManager.OnLotteryHeroComplete += OnLotteryHeroComplete;
         }
 
-        private object _info;
+        public override void Destroy()
+        {
+            GachaManager.OnLotteryHeroComplete -= OnLotteryHeroComplete;
+            base.Destroy();
+        }
+
+        private void OnLotteryHeroComplete(byte type, int times, List<GachaResultItemInfo> getList)
+        {
+            SetProcessComplete(Info.CurrentStep + times);
+        }
     }
 }

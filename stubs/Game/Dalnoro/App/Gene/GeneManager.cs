@@ -19,6 +19,11 @@ namespace Dalnoro.App.Gene
             createNum = num;
         }
 
+        private static void DisptachCreateHero(byte type, int num)
+        {
+            OnCreateHeroEvent?.Invoke(type, num);
+        }
+
         public static void ReqComfirmHero(bool isRepalce)
         {
             isReplace = isRepalce;

@@ -1,4 +1,6 @@
 // Stand-in for the client's GuildApplyHandler: the players asking to join the guild.
+// Left empty: HandleApplyListData, OnGuildApplyNotifyFromServer (src's patches replace them).
+using System;
 using System.Collections.Generic;
 using Qingame.Sproto;
 
@@ -6,16 +8,30 @@ namespace Dalnoro.App.Guild
 {
     public class GuildApplyHandler
     {
-        public Dictionary<uint, GuildUserInfo> applyUsers = new Dictionary<uint, GuildUserInfo>();
+        private List<GuildUserInfo> _applyList = new List<GuildUserInfo>();
+
+        public event Action OnApplyListChanged;
+        // Whether another guild accepted, and that guild's id.
+        public event Action<bool, uint> OnOtherGuildAcceptOrDecline;
 
         public GuildUserInfo GetApplyUser(uint userId)
         {
-            return applyUsers.TryGetValue(userId, out GuildUserInfo info) ? info : null;
+            return _applyList.Find(p => p.userId == userId);
         }
 
         public void RemoveApplyUser(uint userId)
         {
-            applyUsers.Remove(userId);
+            _applyList.RemoveAll(p => p.userId == userId);
+        }
+
+        private void DispatchApplyListChanged()
+        {
+            OnApplyListChanged?.Invoke();
+        }
+
+        private void DispatchOtherGuildAcceptOrDecline(bool isAccept, uint guildId)
+        {
+            OnOtherGuildAcceptOrDecline?.Invoke(isAccept, guildId);
         }
 
         private void HandleApplyListData(SpRpcResult obj)

@@ -1,8 +1,11 @@
 // Stand-in for the client's GuildEliteActionHandler: the guild elite run of today.
+// The rank request's command is the stand-in's own (src names none). Left empty: LookComFight (the fight on screen).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Duplicate;
 using Dalnoro.App.Fight;
+using Dalnoro.App.Net;
+using Dalnoro.App.TimeDate;
 using Qingame.Sproto;
 
 namespace Dalnoro.App.Guild
@@ -21,12 +24,29 @@ namespace Dalnoro.App.Guild
         public long hurtNum;
         public List<SpObject> rankList;
         public FightParam fightParam;
+        // When the rank list last came from the server.
+        private DateTime _cacheTime;
+        public const string RankCommand = "GuildEliteRank";
 
         public void RequestEliteAction(SpRpcResult result)
         {
         }
 
         public void RequestEliteRank()
+        {
+            SocketConnection.SendAsync(RankCommand, null, result =>
+            {
+                rankList = SpUtil.ToSpObjectList(result.Data["RankList"]);
+                _cacheTime = TimeManager.GetServerLocalDateTime();
+            });
+        }
+
+        private void DispatchEliteActionEnd()
+        {
+            OnEliteActionEnd?.Invoke();
+        }
+
+        private void LookComFight(bool isSkip)
         {
         }
 

@@ -1,6 +1,7 @@
 // Stand-in for the client's GuildManager: the player's guild and the guild handlers, kept as the server answers set them.
 using System;
 using System.Collections.Generic;
+using Dalnoro.App.Net;
 using Dalnoro.App.Property;
 using Qingame.Sproto;
 
@@ -16,6 +17,8 @@ namespace Dalnoro.App.Guild
         public static Action OnNotInGuild;
         public static Action OnInGuild;
         public static Action<ActorGuildInfo> OnGuildInfoBack;
+        public static Action OnGuildAttrChangeBack;
+        public static Action<List<GuildInfo>> OnGuildListBack;
 
         public static ActorGuildInfo currentGuildInfo;
         public static GuildOperateHandler operateHandler = new GuildOperateHandler();
@@ -24,7 +27,11 @@ namespace Dalnoro.App.Guild
         public static GuildWarHandler warHandler = new GuildWarHandler();
         public static GuildApplyHandler applyHandler = new GuildApplyHandler();
         public static DateTime lastRecruitDate;
-        public static DateTime lastQuitDate;
+        public static DateTime lastQuitDate { get; private set; }
+        // The guilds found by searches, merged.
+        private static List<GuildInfo> _searchList = new List<GuildInfo>();
+        // The guild's experience is kept as this virtual item's count (src sets it so).
+        private const uint GuildExpItemId = 15;
         public static List<GuildMember> memberList = new List<GuildMember>();
         public static uint joinRequestId;
 
@@ -55,10 +62,49 @@ namespace Dalnoro.App.Guild
 
         public static void AlterGuildSetting(uint icon, uint fight, byte type)
         {
+            SocketConnection.SendAsyncDiscRetry("c3143", new SpTable("Icon", icon, "Fight", fight, "Approval", type), p => AlterGuildSettingFromServer(icon, fight, type));
+        }
+
+        private static void AlterGuildSettingFromServer(uint icon, uint fight, byte type)
+        {
             if (currentGuildInfo != null)
             {
                 currentGuildInfo.guildIcon = icon;
+                currentGuildInfo.fightLimit = fight;
                 currentGuildInfo.approvalType = type;
+            }
+        }
+
+        private static void ClearGuildInfo()
+        {
+            currentGuildInfo = null;
+        }
+
+        private static void DispatchGuildAttrChangeBack()
+        {
+            OnGuildAttrChangeBack?.Invoke();
+        }
+
+        private static void DispatchGuildInfoBack(ActorGuildInfo oldInfo)
+        {
+            OnGuildInfoBack?.Invoke(oldInfo);
+        }
+
+        private static void DispatchGuildListBack(List<GuildInfo> list)
+        {
+            OnGuildListBack?.Invoke(list);
+        }
+
+        private static void DispatchGuildQuit(ActorGuildInfo oldInfo)
+        {
+            OnGuildQuit?.Invoke(oldInfo);
+        }
+
+        private static void OnCountChange(uint itemId, long count)
+        {
+            if (itemId == GuildExpItemId && currentGuildInfo != null)
+            {
+                currentGuildInfo.exp = (int)count;
             }
         }
 
@@ -72,11 +118,11 @@ namespace Dalnoro.App.Guild
 
         public static void OnConfrimQuit(object confirmData = null)
         {
-            GuildInfo info = currentGuildInfo;
-            currentGuildInfo = null;
+            ActorGuildInfo info = currentGuildInfo;
+            ClearGuildInfo();
             memberList.Clear();
             lastQuitDate = DateTime.Now;
-            OnGuildQuit?.Invoke(info);
+            DispatchGuildQuit(info);
             OnNotInGuild?.Invoke();
         }
 

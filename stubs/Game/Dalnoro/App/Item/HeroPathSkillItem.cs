@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
+using Dalnoro.Module;
 using UnityEngine;
 
 namespace Dalnoro.App.Item
@@ -24,8 +25,19 @@ namespace Dalnoro.App.Item
 
         public HeroPathSkillTimesInfo Info;
 
-        private void GetDeathHeroList()
+        // The player's fallen heroes on the path, for a revive skill to choose from.
+        private List<HeroSelectItemInfo> GetDeathHeroList()
         {
+            return HeroPathManager.GetMyHeroList().FindAll(p => p.isDie).ConvertAll<HeroSelectItemInfo>(p => new HeroSelectItemData { heroInfo = p.info });
+        }
+
+        // The hero chosen in the select panel is the skill's target.
+        private void OnHeroSelect(object data, List<HeroSelectItemData> list)
+        {
+            if (list != null && list.Count > 0)
+            {
+                HeroPathManager.UseSkill(Info.def.id, list[0].heroInfo.uid);
+            }
         }
 
         private void RefreshItems()

@@ -10,6 +10,8 @@ namespace Dalnoro.App.Lab
     {
         public static Action<uint, LabItemInfo> OnSpeedEvent;
         public static Action<uint> OnCancelChooseEvent;
+        // The task started, or null when a whole batch started.
+        public static Action<LabItemInfo> OnStartEvent;
         public static List<LabItemInfo> labListInfo = new List<LabItemInfo>();
         public static uint selectedIconUId;
         public static readonly List<int> refreshRequests = new List<int>();
@@ -42,6 +44,16 @@ namespace Dalnoro.App.Lab
         public static void DispatchOnCancelChooseEvent(uint uid)
         {
             OnCancelChooseEvent?.Invoke(uid);
+        }
+
+        private static void DispatchOnSpeedEvent(uint uid, LabItemInfo info)
+        {
+            OnSpeedEvent?.Invoke(uid, info);
+        }
+
+        private static void DispatchOnStartEvent(LabItemInfo info = null)
+        {
+            OnStartEvent?.Invoke(info);
         }
 
         public static void ReqRefresh(int type)

@@ -40,10 +40,23 @@ namespace Dalnoro.App.Loader
             return AddUIComponent<T>(target.gameObject);
         }
 
-        public static T AddUIComponent<T>(GameObject go) where T : Component
+        // The client puts a new instance of T's prefab under the parent at each call.
+        public static T AddUIComponent<T>(GameObject parent) where T : Component
         {
-            T component = go.GetComponent<T>();
-            return component != null ? component : go.AddComponent<T>();
+            GameObject go = new GameObject(typeof(T).Name);
+            go.transform.SetParent(parent.transform, false);
+            return go.AddComponent<T>();
+        }
+
+        private static void InitializeLoader()
+        {
+            _iconLoader = new TextureLoader(BlankTexture);
+        }
+
+        // Drops the cached prefabs; they are made again on the next lookup.
+        private static void OnLowMemory()
+        {
+            s_Prefabs.Clear();
         }
 
         public static void PreviewLoad(string path, object id, Action<Texture2D> onComplete, Action<string> onError = null, string lang = null, bool isCache = false)

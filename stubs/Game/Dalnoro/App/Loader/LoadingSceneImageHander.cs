@@ -5,8 +5,12 @@ namespace Dalnoro.App.Loader
 {
     public class LoadingSceneImageHander : MonoBehaviour
     {
+        // The loading image shown, by its number.
+        private uint _imgIndex;
+
         public void LoadNext()
         {
+            _imgIndex++;
         }
     }
 }

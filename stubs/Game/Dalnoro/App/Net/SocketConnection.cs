@@ -26,7 +26,7 @@ namespace Dalnoro.App.Net
         private static long _heartbeatTime;
         private static readonly Dictionary<string, Action<SpRpcResult>> _commandListeners = new Dictionary<string, Action<SpRpcResult>>();
         private static readonly Dictionary<string, Action<SpRpcResult>> _errorListeners = new Dictionary<string, Action<SpRpcResult>>();
-        private static readonly HashSet<int> _ignoreErrors = new HashSet<int>();
+        private static readonly List<int> _ignoreError = new List<int>();
 
         public static void SendAsync(string command, SpObject table, Action<SpRpcResult> callback = null, Action<SpRpcResult> error = null)
         {
@@ -106,17 +106,17 @@ namespace Dalnoro.App.Net
 
         public static void AddIgnoreError(int error)
         {
-            _ignoreErrors.Add(error);
+            _ignoreError.Add(error);
         }
 
         public static void RemoveIgnoreError(int error)
         {
-            _ignoreErrors.Remove(error);
+            _ignoreError.Remove(error);
         }
 
         public static bool IsIgnoredError(int error)
         {
-            return _ignoreErrors.Contains(error);
+            return _ignoreError.Contains(error);
         }
 
         private static long NowMs()

@@ -1,9 +1,14 @@
 // Stand-in for the client's UI component SealLandItem: kept to what the hot-fix uses.
+// The fight and sweep requests' commands are the stand-in's own (src names none).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Cache;
+using Dalnoro.App.Fight;
+using Dalnoro.App.Net;
+using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.Module;
+using Qingame.Sproto;
 using UnityEngine;
 
 namespace Dalnoro.App.SealLand
@@ -32,6 +37,29 @@ namespace Dalnoro.App.SealLand
         }
 
         public SealLandItemInfo Info;
+
+        public const string FightCommand = "SealLandFight";
+        public const string SweepCommand = "SealLandSweep";
+
+        private void EnterFight(FightParam param)
+        {
+            SocketConnection.SendAsync(FightCommand, new SpTable("Camp", Info.sealLandInfo.camp, "Id", Info.definition.id), result =>
+            {
+                SealLandManager.fightTimes++;
+                SealLandManager.OnSealLandFight?.Invoke(result.Data["IsWin"] != null && result.Data["IsWin"].AsBoolean(), Info.sealLandInfo.camp, Info.definition.id);
+            });
+        }
+
+        // Only heroes of the land's camp may fight there.
+        private bool OnFilterHeroList(HeroInfo hero)
+        {
+            return hero.definition != null && hero.definition.camp == Info.sealLandInfo.camp;
+        }
+
+        private void OnSweepBack(int times, object data)
+        {
+            SocketConnection.SendAsync(SweepCommand, new SpTable("Camp", Info.sealLandInfo.camp, "Id", Info.definition.id, "Times", times), result => SealLandManager.sweepTimes += times);
+        }
 
         private UILabel _fiffLabel;
 

@@ -1,7 +1,9 @@
 // Stand-in for the client's ShopManager: the shop goods the server listed, and buy requests.
+// The list answer's fields (ShopList of Id, Times) are the stand-in's own: src reads none of them.
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Net;
+using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Qingame.Sproto;
 
@@ -39,6 +41,26 @@ namespace Dalnoro.App.Shop
                     DispatchBuyComplete(info, count);
                 }
             });
+        }
+
+        public static void SendRequestShopMessage(ShopType type, ShopRefreshType refreshType)
+        {
+            SocketConnection.SendAsyncDiscRetry("c3109", new SpTable("IsDiamond", (byte)refreshType, "Type", (uint)type),
+                p => OnRequestShopListFromServer(type, refreshType, p));
+        }
+
+        // The answer's goods replace those kept for the shop type; one already kept keeps its definition.
+        private static void OnRequestShopListFromServer(ShopType type, ShopRefreshType refreshType, SpRpcResult result)
+        {
+            List<ShopInfo> old = GetShopList(type);
+            list.RemoveAll(p => p.type == (uint)type);
+            foreach (SpObject obj in SpUtil.ToSpObjectArray(result.Data["ShopList"]))
+            {
+                uint id = obj["Id"].AsUint();
+                ShopInfo info = old.Find(p => p.shopId == id) ?? new ShopInfo { shopId = id, type = (uint)type, definition = new ShopItemDefinition { type = (byte)type } };
+                info.hasGet = obj["Times"] != null ? obj["Times"].AsInt() : 0;
+                list.Add(info);
+            }
         }
 
         public static void DispatchBuyComplete(ShopInfo info, int count)

@@ -14,6 +14,8 @@ namespace Dalnoro.App.TimeDate
         private static long _serverLocalTimestamp = _serverUtcTimestamp;
         private static long _serverTimeZone;
         private static float _syncRealtime = UnityEngine.Time.realtimeSinceStartup;
+        // The real UTC time of the last sync with the server.
+        private static DateTime _serverSyncUtcNow = DateTime.UtcNow;
         // The daily-reset listeners, under the name the hot-fix reads by reflection.
         private static Action<TimeResetType> _OnTimeReset;
         private static DateTime s_LastDay;
@@ -56,6 +58,7 @@ namespace Dalnoro.App.TimeDate
             _serverUtcTimestamp = timestamp;
             _serverLocalTimestamp = timestamp + _serverTimeZone;
             _syncRealtime = UnityEngine.Time.realtimeSinceStartup;
+            _serverSyncUtcNow = DateTime.UtcNow;
             if (loginTimestamp == 0)
             {
                 loginTimestamp = timestamp;

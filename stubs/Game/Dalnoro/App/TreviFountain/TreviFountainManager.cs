@@ -47,8 +47,13 @@ namespace Dalnoro.App.TreviFountain
                         }
                     }
                 }
-                OnGetAwardGridCompelete?.Invoke(type, times, grids);
+                DispatchGetAward(type, times, grids);
             });
+        }
+
+        private static void DispatchGetAward(TreviFountainType type, uint times, List<TreviGroupDefinition> grids)
+        {
+            OnGetAwardGridCompelete?.Invoke(type, times, grids);
         }
     }
 }

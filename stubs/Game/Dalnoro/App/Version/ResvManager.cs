@@ -8,7 +8,10 @@ namespace Dalnoro.App.Version
     {
         public static event Action<int, int, long, long> OnAutoProgress;
         public static event Action<List<string>> OnAutoComplete;
+        // The groups whose asset lists were parsed, in order.
+        public static readonly List<int> parsedGroups = new List<int>();
 
+        // The group holding the path would start downloading; every group is down here, so none starts.
         public static bool TryStartAutoGroup(string path)
         {
             return false;
@@ -16,6 +19,7 @@ namespace Dalnoro.App.Version
 
         public static void _LoadAssetParse(GroupInfo groupInfo, bool isSpare = false)
         {
+            parsedGroups.Add(groupInfo.group);
         }
 
         public static bool IsGroupDown(byte group)
@@ -45,6 +49,7 @@ namespace Dalnoro.App.Version
 
         public static void StartGroup(byte group)
         {
+            _LoadAssetParse(new GroupInfo { group = group });
             if (OnAutoComplete != null)
             {
                 OnAutoComplete(new List<string>());

@@ -1,4 +1,5 @@
-// Stand-in for the client's NewTeamArenaRecordInfo: holds the fields the hot-fix reads.
+// Stand-in for the client's NewTeamArenaRecordInfo: one fight record of the team arena, read from the server's row.
+// Keys src names nowhere (UserId, IsWin, AddScore, VideoId, TeamInfo) are the stand-in's own.
 using System.Collections.Generic;
 using Qingame.Sproto;
 
@@ -11,7 +12,16 @@ namespace Dalnoro.App.Arena
         public int userid;
         public uint[] VideoId = new uint[0];
         public bool win;
-        public static NewTeamArenaRecordInfo Parse(SpObject p0, object p1)
-        { return default; }
+        // The enemy team is the given one, else the row's.
+        public static NewTeamArenaRecordInfo Parse(SpObject obj, NewTeamArenaTeamInfo teamInfo)
+        {
+            NewTeamArenaRecordInfo info = new NewTeamArenaRecordInfo();
+            info.userid = obj["UserId"] != null ? obj["UserId"].AsInt() : 0;
+            info.win = obj["IsWin"] != null && obj["IsWin"].AsBoolean();
+            info.addScore = obj["AddScore"] != null ? obj["AddScore"].AsInt() : 0;
+            info.VideoId = SpUtil.ToUintArray(obj["VideoId"]);
+            info.fightTeamInfo = teamInfo ?? (obj["TeamInfo"] != null ? NewTeamArenaTeamInfo.Parse(obj["TeamInfo"]) : new NewTeamArenaTeamInfo());
+            return info;
+        }
     }
 }

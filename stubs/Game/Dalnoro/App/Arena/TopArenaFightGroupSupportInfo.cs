@@ -1,15 +1,39 @@
-// Stand-in for the client's TopArenaFightGroupSupportInfo: holds the fields the hot-fix reads.
+// Stand-in for the client's TopArenaFightGroupSupportInfo: the support each player of a fight group got (UserIdList and SupportGearList are parallel).
 using System.Collections.Generic;
 
 namespace Dalnoro.App.Arena
 {
     public class TopArenaFightGroupSupportInfo
     {
-        public void Add(uint p0, int p1)
-        { }
+        // Adds a bet to the player's total.
+        public void Add(uint userId, int supportGear)
+        {
+            int i = UserIdList.IndexOf(userId);
+            if (i < 0)
+            {
+                UserIdList.Add(userId);
+                SupportGearList.Add(supportGear);
+            }
+            else
+            {
+                SupportGearList[i] += supportGear;
+            }
+        }
         public int FightGroup;
-        public void Set(uint p0, int p1)
-        { }
+        // Replaces the player's total.
+        public void Set(uint userId, int supportGear)
+        {
+            int i = UserIdList.IndexOf(userId);
+            if (i < 0)
+            {
+                UserIdList.Add(userId);
+                SupportGearList.Add(supportGear);
+            }
+            else
+            {
+                SupportGearList[i] = supportGear;
+            }
+        }
         public List<int> SupportGearList = new List<int>();
         public List<uint> UserIdList = new List<uint>();
     }

@@ -1,4 +1,4 @@
-// Stand-in for the client's DialogActorHeroCtr: holds the fields the hot-fix reads.
+// Stand-in for the client's DialogActorHeroCtr: the actors of a dialog step; it keeps the step shown, and its animations (not here) end at once.
 using Dalnoro.Defined;
 using UnityEngine;
 
@@ -6,12 +6,22 @@ namespace Dalnoro.App.Dialog
 {
     public class DialogActorHeroCtr : MonoBehaviour
     {
+        public DialogItemDefinition def;
+
         public void Hide()
-        { }
+        {
+            def = null;
+            isEnd = true;
+        }
         public bool isEnd;
-        public void Show(DialogItemDefinition p0)
-        { }
+        public void Show(DialogItemDefinition def)
+        {
+            this.def = def;
+            isEnd = true;
+        }
         public void SpeedFinish()
-        { }
+        {
+            isEnd = true;
+        }
     }
 }

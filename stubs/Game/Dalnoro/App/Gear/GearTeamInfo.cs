@@ -1,4 +1,4 @@
-// Stand-in for the client's GearTeamInfo: holds the fields the hot-fix reads.
+// Stand-in for the client's GearTeamInfo: one slot of the gear team, read from the server's row (Pos is the box, as src sends it).
 using Qingame.Sproto;
 
 namespace Dalnoro.App.Gear
@@ -6,8 +6,15 @@ namespace Dalnoro.App.Gear
     public class GearTeamInfo
     {
         public uint boxId;
-        public static GearTeamInfo Create(SpObject p0)
-        { return default; }
+        public static GearTeamInfo Create(SpObject obj)
+        {
+            GearTeamInfo info = new GearTeamInfo();
+            info.boxId = obj["Pos"].AsUint();
+            info.fightType = obj["FightType"] != null ? obj["FightType"].AsInt() : 0;
+            info.userId = obj["UserId"] != null ? obj["UserId"].AsUint() : 0;
+            info.skillId = obj["SkillId"] != null ? obj["SkillId"].AsUint() : 0;
+            return info;
+        }
         public int fightType;
         public int pos;
         public uint skillId;

@@ -1,4 +1,5 @@
 // Stand-in for the client's GuildUserInfo: holds the fields the hot-fix reads.
+// Left empty: ParseExtend (src's patch replaces it and does not call it).
 using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using System.Collections.Generic;

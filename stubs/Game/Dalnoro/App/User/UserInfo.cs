@@ -1,4 +1,5 @@
 // Stand-in for the client's UserInfo: holds the fields the hot-fix reads.
+// Left empty: ParseExtend (src's patch replaces it and does not call it).
 using System.Collections.Generic;
 using Qingame.Sproto;
 

@@ -6,17 +6,24 @@ namespace Dalnoro.App.FriendTeam
 {
     public class FriendAddTeamInfo
     {
-        public void AddMember(FriendTeamMemberInfo p0)
-        { }
+        private readonly List<FriendTeamMemberInfo> _members = new List<FriendTeamMemberInfo>();
+        public void AddMember(FriendTeamMemberInfo member)
+        {
+            _members.Add(member);
+        }
         public List<FriendTeamMemberInfo> GetMembers()
-        { return default; }
+        {
+            return _members;
+        }
         public uint id;
         public bool isApplay;
         public bool isFull;
         public string Name;
         public uint num;
-        public void SetName(string p0)
-        { }
+        public void SetName(string name)
+        {
+            Name = name;
+        }
         public DateTime lastTime;
         public List<object> playerList = new List<object>();
     }

@@ -1,4 +1,5 @@
-// Stand-in for the client's PetSkillInfo: holds the fields the hot-fix reads.
+// Stand-in for the client's PetSkillInfo: one skill of a pet, read from a mirror's table (Id).
+using System;
 using System.Collections;
 
 namespace Dalnoro.App.Pet
@@ -7,7 +8,9 @@ namespace Dalnoro.App.Pet
     {
         public uint skillId;
 
-        public static PetSkillInfo CreateFromHashtable(Hashtable p0)
-        { return default; }
+        public static PetSkillInfo CreateFromHashtable(Hashtable table)
+        {
+            return new PetSkillInfo { skillId = Convert.ToUInt32(table["Id"]) };
+        }
     }
 }

@@ -1,4 +1,5 @@
 // Stand-in for the client's EquipManager: the player's equipment list and its change events.
+// Left empty: ReqMagicChangeSave, OnEquipUpdate, OnRemoveEquip, ReqEquipUp, ReqMagicUp (src's patches replace them and do not call them).
 using System;
 using System.Collections.Generic;
 using Dalnoro.Module;
@@ -25,10 +26,14 @@ namespace Dalnoro.App.Property
                 OnEquipAddEvent(info, unload);
             }
         }
-        private static void DispatchEquipMagicChangeSave()
-        { }
-        private static void DispatchEquipMagicUp(object p0, uint p1, uint p2, object p3)
-        { }
+        private static void DispatchEquipMagicChangeSave(uint heroUid, uint magicId, uint magicAttrId)
+        {
+            OnEquipMagicChangeSave?.Invoke(heroUid, magicId, magicAttrId);
+        }
+        private static void DispatchEquipMagicUp(uint heroUid, uint equipId, uint nextId, Qingame.Collections.DoubleTable attrChange)
+        {
+            OnEquipMagicUp?.Invoke(heroUid, equipId, nextId, attrChange);
+        }
         private static void DispatchEquipRemove(EquipInfo info)
         {
             if (OnEquipRemoveEvent != null)
@@ -46,8 +51,13 @@ namespace Dalnoro.App.Property
         private static uint _heroMagicUid;
         private static uint _magicAttrId;
         private static uint _magicId;
+        // Forgets the magic chosen for saving.
         public static void CleanMagicAttrId()
-        { }
+        {
+            _heroMagicUid = 0;
+            _magicId = 0;
+            _magicAttrId = 0;
+        }
         public static int GetEquipCount(uint equipId)
         {
             int count = 0;

@@ -1,4 +1,5 @@
 // Stand-in for the client's HeroGetUnit: holds the fields the hot-fix reads.
+// Left empty: Idle, Skill (animation).
 using Spine.Unity;
 using UnityEngine;
 
@@ -14,7 +15,7 @@ namespace Dalnoro.App.Property
         {
             animator = GetComponentInChildren<SkeletonAnimation>();
         }
-        public void Skill(object p0, object p1)
+        public void Skill(object skillId, object skinId)
         { }
     }
 }

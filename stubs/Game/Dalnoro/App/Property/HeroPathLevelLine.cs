@@ -1,4 +1,5 @@
 // Stand-in for the client's HeroPathLevelLine: holds the fields the hot-fix reads.
+// Left empty: Lock, Passed, Play (drawing of the line).
 
 namespace Dalnoro.App.Property
 {

@@ -1,4 +1,5 @@
 // Stand-in for the client's HeroPathOpponentInfo: holds the fields the hot-fix reads.
+// Left empty: GetFightPower (src's patch replaces it and does not call it).
 using Dalnoro.App.Fight;
 
 namespace Dalnoro.App.Property

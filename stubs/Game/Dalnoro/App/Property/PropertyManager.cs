@@ -1,12 +1,22 @@
 // Stand-in for the client's PropertyManager: collects what the player got (heroes, pets, items) until it is shown.
 using System.Collections.Generic;
+using Dalnoro.App.UI;
 
 namespace Dalnoro.App.Property
 {
     public class PropertyManager
     {
+        // Shows what was got since OpenGet, then stops collecting.
         public static void ShowItemList(string titile= "", byte type= 1)
-        { }
+        {
+            List<ItemGetInfo> all = GetAllList();
+            if (all.Count > 0)
+            {
+                UIManager.ShowModule("ItemGetPanel", new object[] { titile, all, type });
+            }
+            Clear();
+            isOpen = false;
+        }
         private static List<ItemGetInfo> _heroGetList = new List<ItemGetInfo>();
         private static List<ItemGetInfo> _itemGetList = new List<ItemGetInfo>();
         private static List<ItemGetInfo> _petGetList = new List<ItemGetInfo>();

@@ -9,15 +9,7 @@ namespace Dalnoro.App.Arena
         public void Add(uint userId, int supportGear)
         {
             int i = UserIdList.IndexOf(userId);
-            if (i < 0)
-            {
-                UserIdList.Add(userId);
-                SupportGearList.Add(supportGear);
-            }
-            else
-            {
-                SupportGearList[i] += supportGear;
-            }
+            Set(userId, (i < 0 ? 0 : SupportGearList[i]) + supportGear);
         }
         public int FightGroup;
         // Replaces the player's total.

@@ -100,11 +100,12 @@ namespace Dalnoro.App.Guild
             OnGuildQuit?.Invoke(oldInfo);
         }
 
-        private static void OnCountChange(uint itemId, long count)
+        // An item count changed by change; the guild's experience follows its item.
+        private static void OnCountChange(uint itemId, long change)
         {
             if (itemId == GuildExpItemId && currentGuildInfo != null)
             {
-                currentGuildInfo.exp = (int)count;
+                currentGuildInfo.exp = (int)ItemManager.GetItemCount(itemId);
             }
         }
 

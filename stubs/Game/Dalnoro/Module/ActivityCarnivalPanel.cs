@@ -60,17 +60,5 @@ namespace Dalnoro.Module
         public void Refresh()
         {
         }
-
-        private void OnBgImgIdComplete()
-        {
-        }
-
-        private void OnTitleImgIdComplete()
-        {
-        }
-
-        private void OnImgIdComplete()
-        {
-        }
     }
 }

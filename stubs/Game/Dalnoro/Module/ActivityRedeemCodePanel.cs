@@ -1,10 +1,10 @@
 // Stand-in for the client's ActivityRedeemCodePanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
-using Dalnoro.App.UI;
+// Left empty: OnButtonsClick (click handler).
 using UnityEngine;
 
 namespace Dalnoro.Module
 {
-    public class ActivityRedeemCodePanel : BasePanel
+    public class ActivityRedeemCodePanel : PlayerSettingPanel
     {
         public void OnButtonsClick(GameObject go)
         {

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Property;
+using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using UnityEngine;
 
@@ -15,6 +16,13 @@ namespace Dalnoro.Module
         }
 
         public int index;
+
+        private CommonIcon _icon;
+
+        private void Awake()
+        {
+            ViewParts.Fill(this);
+        }
 
         public AwardInfoDefinition award;
         public uint heroRank;

@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace Dalnoro.Module
 {
-    public class ActivityWeekCardPanel : BaseActivityPanel
+    public class ActivityWeekCardPanel : ActivityCardDayPanel
     {
         private UITexture _cardIcon;
         private UILabel _oldPrizeNumLabel;

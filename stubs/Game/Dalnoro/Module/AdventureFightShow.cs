@@ -1,14 +1,22 @@
-// Stand-in for the client's AdventureFightShow: holds the fields the hot-fix reads.
+// Stand-in for the client's AdventureFightShow: the player's lineup shown in the adventure scene; it keeps the units it is given.
+// Left empty: AddPreload (preloading), OnDisable (Unity message), OnModuleHide, OnModuleShow (src's patches replace them), SetPos (units on screen).
 using UnityEngine;
 using System.Collections.Generic;
 using Dalnoro.App.Fight;
+using Dalnoro.App.Property;
 
 namespace Dalnoro.Module
 {
     public class AdventureFightShow : MonoBehaviour
     {
+        // The hero of uid joins the lineup at the cell index.
         public void AddMyUnit(int index, uint uid)
-        { }
+        {
+            FightUnitInfo unit = new FightUnitInfo();
+            unit.cellIndex = (byte)index;
+            unit.heroInfo = HeroManager.GetInfoByUid(uid);
+            fightUnitList.Add(unit);
+        }
         public void AddPreload()
         { }
         public void OnDisable()

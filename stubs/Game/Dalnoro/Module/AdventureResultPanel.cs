@@ -1,4 +1,5 @@
-// Stand-in for the client's AdventureResultPanel: the fight result panel; its patched methods have plain bodies.
+// Stand-in for the client's AdventureResultPanel: the fight result panel; its parts are filled on Awake, Init keeps the result shown, and its patched methods have plain bodies.
+// Left empty: LossResult (drawing).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -55,6 +56,12 @@ namespace Dalnoro.Module
 
         public override void Init(object obj = null, bool isResume = false)
         {
+            base.Init(obj, isResume);
+            _duplicateResultInfo = obj as BattleResultInfo;
+        }
+
+        private void LossResult()
+        {
         }
 
         public bool ShowMvp_1(HeroInfo heroInfo)
@@ -69,6 +76,7 @@ namespace Dalnoro.Module
 
         public void Awake()
         {
+            ViewParts.Fill(this);
         }
 
         public void RefreshModel(HeroInfo heroInfo)

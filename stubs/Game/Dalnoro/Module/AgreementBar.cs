@@ -5,6 +5,13 @@ namespace Dalnoro.Module
 {
     public class AgreementBar : MonoBehaviour
     {
+        private GameObject _accountButton;
+
+        private void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+
         public void OnEnable()
         {
         }

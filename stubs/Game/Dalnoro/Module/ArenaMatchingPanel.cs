@@ -1,4 +1,5 @@
 // Stand-in for the client's ArenaMatchingPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: OnEnable, OnDisable (Unity messages).
 using System.Collections.Generic;
 using Dalnoro.App.Arena;
 using Dalnoro.App.UI;
@@ -25,6 +26,14 @@ namespace Dalnoro.Module
         }
 
         public void OnRematchingBtnClick(GameObject go)
+        {
+        }
+
+        public void OnEnable()
+        {
+        }
+
+        public void OnDisable()
         {
         }
     }

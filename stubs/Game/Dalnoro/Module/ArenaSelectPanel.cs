@@ -1,4 +1,5 @@
 // Stand-in for the client's ArenaSelectPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: OnEnable, OnDisable (Unity messages).
 using System.Collections.Generic;
 using Dalnoro.App.Loader;
 using Dalnoro.App.UI;
@@ -8,7 +9,7 @@ namespace Dalnoro.Module
 {
     public class ArenaSelectPanel : BasePanel
     {
-        private List<ArenaSelectItem> _itemList;
+        private List<ArenaSelectItem> _itemList = new List<ArenaSelectItem>();
         private GameObject _resBar;
         private GameObject _helpButton;
         private GameObject _shopButton;
@@ -20,6 +21,14 @@ namespace Dalnoro.Module
         }
 
         public override void Init(object obj = null, bool isResume = false)
+        {
+        }
+
+        public void OnEnable()
+        {
+        }
+
+        public void OnDisable()
         {
         }
 

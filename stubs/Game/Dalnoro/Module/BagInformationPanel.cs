@@ -12,5 +12,15 @@ namespace Dalnoro.Module
         {
             ViewParts.Fill(this);
         }
+
+        public override void Init(object obj = null, bool isResume = false)
+        {
+            base.Init(obj, isResume);
+        }
+
+        public override void OnClose(GameObject go = null)
+        {
+            base.OnClose(go);
+        }
     }
 }

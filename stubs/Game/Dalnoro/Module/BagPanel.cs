@@ -1,4 +1,5 @@
 // Stand-in for the client's BagPanel: the bag panel; its patched methods have plain bodies.
+// Left empty: NoItemTip (drawing).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App;
@@ -43,6 +44,10 @@ namespace Dalnoro.Module
         private int _closeShowHight;
 
         public void Awake()
+        {
+        }
+
+        private void NoItemTip()
         {
         }
 

@@ -1,4 +1,5 @@
 // Stand-in for the client's BaseActivityPanel: the base of the client's activity panels, holding the activity shown.
+// Left empty: OnBgImgIdComplete, OnTitleImgIdComplete, OnImgIdComplete (drawing of the loaded textures).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Activity;
@@ -28,6 +29,18 @@ namespace Dalnoro.Module
         public override void Init(object obj = null, bool isResume = false)
         {
             BaseInit(obj as ActivityInfo);
+        }
+
+        private void OnBgImgIdComplete(Texture2D texture)
+        {
+        }
+
+        private void OnTitleImgIdComplete(Texture2D texture)
+        {
+        }
+
+        private void OnImgIdComplete(Texture2D texture)
+        {
         }
 
         public void ResInit()

@@ -1,4 +1,5 @@
 // Stand-in for the client's ChampionArenaFormationPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: OnEnable, OnDisable (Unity messages), OnPetClose, OnFormatioSave (handlers), RefreshFormation (drawing).
 using System.Collections.Generic;
 using Dalnoro.App.Arena;
 using Dalnoro.App.Fight;
@@ -20,6 +21,57 @@ namespace Dalnoro.Module
         private void Awake()
         {
             ViewParts.Fill(this);
+        }
+
+        public override void Init(object obj = null, bool isResume = false)
+        {
+            base.Init(obj, isResume);
+        }
+
+        public void OnEnable()
+        {
+        }
+
+        public void OnDisable()
+        {
+        }
+
+        private void OnPetClose(object obj)
+        {
+        }
+
+        private void OnFormatioSave()
+        {
+        }
+
+        // Puts the hero in the given cell of the three six-cell lineups, leaving the cell it was in.
+        private void InsertHero(HeroInfo heroInfo, int cellIndex, bool needRefresh)
+        {
+            List<HeroInfo> list = ArenaManager.championHandler.tempHeroList;
+            ClearHero(heroInfo);
+            while (list.Count <= cellIndex)
+            {
+                list.Add(null);
+            }
+            list[cellIndex] = heroInfo;
+            if (needRefresh)
+            {
+                RefreshFormation();
+            }
+        }
+
+        private void ClearHero(HeroInfo heroInfo)
+        {
+            List<HeroInfo> list = ArenaManager.championHandler.tempHeroList;
+            int index = list.IndexOf(heroInfo);
+            if (index >= 0)
+            {
+                list[index] = null;
+            }
+        }
+
+        private void RefreshFormation()
+        {
         }
 
         private void LoadHeroListFromUI()

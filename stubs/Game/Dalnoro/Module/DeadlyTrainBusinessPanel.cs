@@ -1,4 +1,5 @@
 // Stand-in for the client's DeadlyTrainBusinessPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: OnEnable, OnDisable (Unity messages).
 using Dalnoro.App.UI;
 using Dalnoro.Enums;
 using UnityEngine;
@@ -15,6 +16,14 @@ namespace Dalnoro.Module
         }
 
         public override void Init(object obj = null, bool isResume = false)
+        {
+        }
+
+        public void OnEnable()
+        {
+        }
+
+        public void OnDisable()
         {
         }
     }

@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component DiamondFundGroup: kept to what the hot-fix uses.
+// Left empty: OnClickBuy (click handler).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -7,6 +8,10 @@ namespace Dalnoro.Module
 {
     public class DiamondFundGroup : MonoBehaviour
     {
-        private object _lastClickTime;
+        private long _lastClickTime;
+
+        public void OnClickBuy(GameObject go)
+        {
+        }
     }
 }

@@ -1,4 +1,5 @@
 // Stand-in for the client's DuplicateChangeFightingPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: RefreshUI (drawing).
 using System.Collections.Generic;
 using Dalnoro.Defined;
 using UnityEngine;
@@ -17,6 +18,10 @@ namespace Dalnoro.Module
         }
 
         public void OnDisable()
+        {
+        }
+
+        public void RefreshUI()
         {
         }
 

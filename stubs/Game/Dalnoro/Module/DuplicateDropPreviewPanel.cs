@@ -1,4 +1,5 @@
 // Stand-in for the client's DuplicateDropPreviewPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: OnEnable, OnDisable (Unity messages).
 using System.Collections.Generic;
 using Dalnoro.Defined;
 using UnityEngine;
@@ -21,6 +22,14 @@ namespace Dalnoro.Module
         }
 
         public void RefreshUI()
+        {
+        }
+
+        public void OnEnable()
+        {
+        }
+
+        public void OnDisable()
         {
         }
     }

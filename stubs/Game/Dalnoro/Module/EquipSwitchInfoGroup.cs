@@ -1,4 +1,5 @@
 // Stand-in for the client's EquipSwitchInfoGroup: holds the fields the hot-fix reads.
+// Left empty: RefreshUI (drawing).
 using UnityEngine;
 using System.Collections.Generic;
 using Dalnoro;
@@ -17,7 +18,5 @@ namespace Dalnoro.Module
         private HeroInfo _heroInfo;
         private CommonIcon _icon;
         private List<UIWidget> _wightList = new List<UIWidget>();
-        public EquipSwitchPanel GetComponentInParent()
-        { return default; }
     }
 }

@@ -18,6 +18,8 @@ namespace Dalnoro.Module
         private GameObject _upButton;
         private GameObject _wearBtn;
         private UILabel _wearLabel;
+        // The module to close together with this panel; none unless the opener names one.
+        private string _uiName;
 
         public void Awake()
         {

@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component FightSettingHeroListItem: kept to what the hot-fix uses.
+// Left empty: RefreshUI (drawing).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Property;
@@ -9,7 +10,7 @@ namespace Dalnoro.Module
 {
     public class FightSettingHeroListItem : MonoBehaviour
     {
-        public float hpRatio;
+        public float hpRatio { get; set; }
         public HeroInfo Info;
         public bool isDied;
         public bool isSelect;
@@ -29,6 +30,10 @@ namespace Dalnoro.Module
         {
             _icon = transform.Find("icon").GetComponent<FightSettingHeroListItemIcon>();
             _lockSprite = transform.Find("lockSprite").gameObject;
+        }
+
+        public void RefreshUI()
+        {
         }
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for the client's FightSettingPanel2: holds the fields the hot-fix reads.
+// Stand-in for the client's FightSettingPanel2: holds the fields the hot-fix reads; its parts are filled on Awake and Init keeps the fight's parameters.
+// Left empty: GetFightHeroList (src's patch replaces it), HeroSet (the client's sort keys are not shown in src), HeroSubPanel_OnDragModelOut, OnSaveButtonClick (drag and click handlers), OnDisable, OnEnable (Unity messages), SetAutoFightBtnState, UpdateFightPower, RefreshHeroList (drawing).
 using System.Collections.Generic;
 using Dalnoro.App.Fight;
 using Dalnoro.App.Property;
@@ -13,15 +14,21 @@ namespace Dalnoro.Module
         public List<HeroInfo> GetFightHeroList(FightParam p)
         { return default; }
         public void Awake()
-        { }
+        {
+            ViewParts.Fill(this);
+        }
         public void HeroSet(List<HeroInfo> list, FightParam p)
         { }
+        // The client's order is not shown in src: the list keeps the order it is given.
         public void HeroSort(List<HeroInfo> list, FightParam p)
-        { }
+        {
+        }
         public void HeroSubPanel_OnDragModelOut(HeroPositionItem model)
         { }
         public void Init(object obj= null, bool isResume= false)
-        { }
+        {
+            _fightParam = obj as FightParam;
+        }
         public void OnDisable()
         { }
         public void OnEnable()

@@ -1,4 +1,5 @@
-// Stand-in for the client's FriendInfoFormationGroup: holds the fields the hot-fix reads.
+// Stand-in for the client's FriendInfoFormationGroup: holds the fields the hot-fix reads; its parts are filled on Awake.
+// Left empty: Clear, Init, OnDisable, Refresh (src's patches replace them).
 using UnityEngine;
 using System.Collections.Generic;
 using Dalnoro.App.Cache;
@@ -9,6 +10,10 @@ namespace Dalnoro.Module
 {
     public class FriendInfoFormationGroup : MonoBehaviour
     {
+        private void Awake()
+        {
+            ViewParts.Fill(this);
+        }
         public void Clear()
         { }
         public void Init(List<HeroInfo> heroInfoList, int iconSize= 86, int rank= -1)

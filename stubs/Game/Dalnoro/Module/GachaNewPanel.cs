@@ -1,4 +1,5 @@
-// Stand-in for the client's GachaNewPanel: the draw panel; its tabs are the GachaNewTabIconItems under it, and its patched methods have plain bodies.
+// Stand-in for the client's GachaNewPanel: the draw panel; its parts are filled on Awake, its tabs are the GachaNewTabIconItems under it, and its patched methods have plain bodies.
+// Left empty: Refresh (drawing).
 using System.Collections.Generic;
 using Dalnoro.App.Gacha;
 using Dalnoro.App.Loader;
@@ -21,6 +22,13 @@ namespace Dalnoro.Module
         private byte _centerEffect;
 
         public void Awake()
+        {
+            ViewParts.Fill(this);
+            // Not a part: the tab chosen, none until OnChangeIndex.
+            _curSelectTab = null;
+        }
+
+        private void Refresh(bool reset)
         {
         }
 

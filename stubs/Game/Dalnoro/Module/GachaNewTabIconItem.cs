@@ -19,6 +19,8 @@ namespace Dalnoro.Module
         public GachaInfo info;
         public ActivityGachaData data;
         public byte gachaType;
+        // The draw group the tab shows.
+        public uint gachaGroup { get; private set; }
         public long freeTime;
         public UISprite _icon;
         public UISprite _iconSelect;

@@ -1,5 +1,4 @@
-// Stand-in for the client's UI component GeneCreateGroupItem: kept to what the hot-fix uses.
-using System;
+// Stand-in for the client's UI component GeneCreateGroupItem: one tab of the gene group; it keeps its widgets' own depths.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -7,5 +6,15 @@ namespace Dalnoro.Module
 {
     public class GeneCreateGroupItem : MonoBehaviour
     {
+        // Each widget under the tab with the depth it had on Awake, which SealLandSelectExtend offsets.
+        private Dictionary<UIWidget, int> _dict = new Dictionary<UIWidget, int>();
+
+        private void Awake()
+        {
+            foreach (UIWidget widget in GetComponentsInChildren<UIWidget>(true))
+            {
+                _dict[widget] = widget.depth;
+            }
+        }
     }
 }

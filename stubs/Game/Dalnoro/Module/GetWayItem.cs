@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component GetWayItem: kept to what the hot-fix uses.
+// Left empty: RefreshUI (drawing).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App;
@@ -24,6 +25,10 @@ namespace Dalnoro.Module
         private void InitFields()
         {
             _gotoBtn = transform.Find("gotoBtn").gameObject;
+        }
+
+        public void RefreshUI()
+        {
         }
     }
 }

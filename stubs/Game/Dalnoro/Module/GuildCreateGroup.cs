@@ -1,10 +1,17 @@
-// Stand-in for the client's GuildCreateGroup: a UI part that keeps what it is given; drawing does nothing.
+// Stand-in for the client's GuildCreateGroup: a UI part; its parts are filled on Awake; drawing does nothing.
 using UnityEngine;
 
 namespace Dalnoro.Module
 {
     public class GuildCreateGroup : MonoBehaviour
     {
+        private UIInput _desInput;
+
+        private void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+
         public void Init()
         {
         }

@@ -1,4 +1,5 @@
 // Stand-in for the client's GuildEliteActionPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: OnEnable, OnDisable (Unity messages).
 using Dalnoro.App.UI;
 using UnityEngine;
 
@@ -16,6 +17,14 @@ namespace Dalnoro.Module
         public bool OnSelectChanging(int index)
         {
             return default;
+        }
+
+        public void OnEnable()
+        {
+        }
+
+        public void OnDisable()
+        {
         }
     }
 }

@@ -1,17 +1,51 @@
 // Stand-in for the client's GuildHallPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: OnEnable, OnDisable (Unity messages).
+using Dalnoro.App.Loader;
+using Dalnoro.App.Notify;
 using Dalnoro.App.UI;
+using Dalnoro.Mount;
 using UnityEngine;
 
 namespace Dalnoro.Module
 {
     public class GuildHallPanel : BasePanel
     {
+        private GameObject _closeButton;
+        private UIDynamicLoader _bgLoader;
+        private GuildInfoGroup _infoGroup;
+        private UIGrid _buttonGrid;
+        private ToggleButton _signInButton;
+        private GameObject _eliteActionButton;
+        private GameObject _storeButton;
+        private GameObject _helpButton;
+        private PreviewLoad _bgLoad;
+
         public void Awake()
         {
+            ViewParts.Fill(this);
         }
 
         public override void Init(object obj = null, bool isResume = false)
         {
+        }
+
+        public void OnEnable()
+        {
+        }
+
+        public void OnDisable()
+        {
+        }
+
+        // Shows the red dot of the notify type on the object, as the client's notify widget does.
+        private void AddRedPoint(GameObject go, int type, int x, int y)
+        {
+            NotifyInfo info = new NotifyInfo();
+            info.attachObject = go;
+            info.type = type;
+            info.offsetX = x;
+            info.offsetY = y;
+            UIManager.ShowWidget("NotifyRoundTip", type + name, info);
         }
     }
 }

@@ -1,10 +1,21 @@
-// Stand-in for the client's GuildHurtSelfGroup: a UI part that keeps what it is given; drawing does nothing.
+// Stand-in for the client's GuildHurtSelfGroup: a UI part; its parts are filled on Awake; drawing does nothing.
+using Dalnoro.App.UI;
 using UnityEngine;
 
 namespace Dalnoro.Module
 {
     public class GuildHurtSelfGroup : MonoBehaviour
     {
+        private UILabel _hurtExpLabel;
+        private UILabel _ratioLabel;
+        private IconLoad _guildTex;
+        private UISlider _slider;
+
+        private void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+
         public void RefreshUI()
         {
         }

@@ -1,5 +1,6 @@
-// Stand-in for the client's GuildSetGroup: a UI part that keeps what it is given; drawing does nothing.
+// Stand-in for the client's GuildSetGroup: a UI part; its parts are filled on Awake; drawing does nothing.
 using Dalnoro.App.Chat;
+using Dalnoro.App.UI;
 using Dalnoro.Enums;
 using UnityEngine;
 
@@ -7,8 +8,23 @@ namespace Dalnoro.Module
 {
     public class GuildSetGroup : MonoBehaviour
     {
+        private UIInput _desInput;
+        private UIInput _noticeInput;
+        private UIInput _fightInput;
+        private IconLoad _icon;
+        private GameObject _mailBtn;
+        private GameObject _quitBtn;
+        private GameObject _automaticObj;
+        private TabBar _tabContainer;
+        // In save mode the fight button sends the limit typed in; the first tab selection sends no setting.
+        private bool _canFightSave;
+        private bool _isFirst = true;
+
         public void Awake()
         {
+            ViewParts.Fill(this);
+            _tabContainer.OnSelectChanged += OnSelectIndexChanged;
+            _tabContainer.Initialize();
         }
 
         public void ResetUI()

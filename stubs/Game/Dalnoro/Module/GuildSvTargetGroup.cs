@@ -1,11 +1,19 @@
-// Stand-in for the client's GuildSvTargetGroup: a UI part that keeps what it is given; drawing does nothing.
+// Stand-in for the client's GuildSvTargetGroup: a UI part; its parts are filled on Awake; drawing does nothing.
+// Left empty: CreateItemList (drawing of the rank rows).
 using UnityEngine;
 
 namespace Dalnoro.Module
 {
     public class GuildSvTargetGroup : MonoBehaviour
     {
+        private GuildHurtSelfGroup _guildHurt;
+
         public void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+
+        private void CreateItemList()
         {
         }
 

@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component HeadImgChangeItem: kept to what the hot-fix uses.
+// Left empty: RefreshUI (drawing).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -12,6 +13,10 @@ namespace Dalnoro.Module
         }
 
         public virtual void OnHeadUpdate(uint obj)
+        {
+        }
+
+        public void RefreshUI()
         {
         }
     }

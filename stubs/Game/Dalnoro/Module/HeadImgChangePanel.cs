@@ -13,7 +13,7 @@ using wxb;
 
 namespace Dalnoro.Module
 {
-    public class HeadImgChangePanel : BasePanel
+    public class HeadImgChangePanel : BaseAdaptiveMaskPanel
     {
         private HeadImgChangeList _list;
         private TabBar _tabBar;
@@ -43,6 +43,11 @@ namespace Dalnoro.Module
         }
 
         public void ToUse()
+        {
+        }
+
+        // The client's order is not shown in src: the list keeps the order it is given.
+        private void SortList(List<CustomizeShowDefinition> list)
         {
         }
 

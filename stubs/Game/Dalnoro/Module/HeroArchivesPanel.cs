@@ -1,4 +1,5 @@
 // Stand-in for the client's HeroArchivesPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: OnEnable, OnDisable (Unity messages).
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using UnityEngine;
@@ -15,6 +16,14 @@ namespace Dalnoro.Module
         }
 
         private void Refresh()
+        {
+        }
+
+        public void OnEnable()
+        {
+        }
+
+        public void OnDisable()
         {
         }
     }

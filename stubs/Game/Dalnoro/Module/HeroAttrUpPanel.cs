@@ -1,5 +1,7 @@
 // Stand-in for the client's HeroAttrUpPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: RefreshAttr (drawing).
 using Dalnoro.App.UI;
+using Qingame.Collections;
 using UnityEngine;
 
 namespace Dalnoro.Module
@@ -11,6 +13,10 @@ namespace Dalnoro.Module
         private void Awake()
         {
             ViewParts.Fill(this);
+        }
+
+        private void RefreshAttr(DoubleTable doubleTable, string[] heroShow)
+        {
         }
     }
 }

@@ -1,4 +1,6 @@
 // Stand-in for the client's HeroChooseList: holds the fields the hot-fix reads.
+// Left empty: Init (src's patch replaces it).
+using System;
 using UnityEngine;
 using System.Collections.Generic;
 using Dalnoro.App.Property;
@@ -14,7 +16,11 @@ namespace Dalnoro.Module
         private List<HeroInfo> _list = new List<HeroInfo>();
         public object OnHeroChoose;
         public object OnItemRefresh;
-        public void SetSelectHandler(object p0)
-        { }
+        // The check of whether a hero of the list is chosen.
+        private Func<HeroInfo, bool> _isSelect;
+        public void SetSelectHandler(Func<HeroInfo, bool> isSelect)
+        {
+            _isSelect = isSelect;
+        }
     }
 }

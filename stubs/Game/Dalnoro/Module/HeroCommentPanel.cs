@@ -1,10 +1,12 @@
 // Stand-in for the client's HeroCommentPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
-using Dalnoro.App.UI;
-using UnityEngine;
 
 namespace Dalnoro.Module
 {
-    public class HeroCommentPanel : BasePanel
+    public class HeroCommentPanel : HeroCommentInputPanel
     {
+        public override void Init(object obj = null, bool isResume = false)
+        {
+            base.Init(obj, isResume);
+        }
     }
 }

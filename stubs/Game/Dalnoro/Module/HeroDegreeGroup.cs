@@ -1,4 +1,5 @@
 // Stand-in for the client's HeroDegreeGroup: holds the fields the hot-fix reads.
+// Left empty: Awake, Init, OnDisable, OnEnable (src's patches replace them).
 using UnityEngine;
 using Dalnoro.App.Property;
 

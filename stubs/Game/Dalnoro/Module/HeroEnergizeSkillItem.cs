@@ -1,4 +1,4 @@
-// Stand-in for the client's UI component HeroEnergizeSkillItem: kept to what the hot-fix uses.
+// Stand-in for the client's UI component HeroEnergizeSkillItem: its parts are filled on Awake; kept to what the hot-fix uses.
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Property;
@@ -8,8 +8,19 @@ namespace Dalnoro.Module
 {
     public class HeroEnergizeSkillItem : MonoBehaviour
     {
+        private UITexture _icon;
+        private GameObject _effect;
+        private GameObject _lock;
+        private HeroInfo _heroInfo;
+
+        private void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+
         public virtual void Init(HeroInfo heroInfo, byte rank)
         {
+            _heroInfo = heroInfo;
         }
 
         public virtual void OnCliickSkillItem(GameObject go)

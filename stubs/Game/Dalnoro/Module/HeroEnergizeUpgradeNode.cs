@@ -1,6 +1,8 @@
-// Stand-in for the client's HeroEnergizeUpgradeNode: holds the fields the hot-fix reads.
+// Stand-in for the client's HeroEnergizeUpgradeNode: holds the fields the hot-fix reads; its parts are filled on Awake.
+// Left empty: InitHeroInfo, OnRankUpSuccess, ShowEffect (drawing), OnRankUpClick (click handler that src's patch replaces).
 using System.Collections.Generic;
 using Dalnoro.App.Property;
+using Dalnoro.Defined;
 using UnityEngine;
 
 namespace Dalnoro.Module
@@ -8,17 +10,26 @@ namespace Dalnoro.Module
     public class HeroEnergizeUpgradeNode : MonoBehaviour
     {
         public void Awake()
-        { }
+        {
+            ViewParts.Fill(this);
+        }
         public void InitHeroInfo()
-        { }
+        {
+        }
         public void OnRankUpClick(GameObject go)
-        { }
+        {
+        }
         public void OnRankUpSuccess(HeroInfo info)
-        { }
-        private int GetMin()
-        { return default; }
+        {
+        }
+        // The number of hero cost slots of the rank-up: each has a cost, a camp and a rank.
+        private int GetMin(HeroRankUpDefinition def)
+        {
+            return Mathf.Min(def.costs.Length, Mathf.Min(def.heroCamps.Length, def.heroRanks.Length));
+        }
         private void ShowEffect()
-        { }
+        {
+        }
         private GameObject _effectMask;
         private HeroInfo _heroInfo;
         private UIScrollView _itemSv;

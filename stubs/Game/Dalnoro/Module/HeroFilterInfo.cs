@@ -13,8 +13,13 @@ namespace Dalnoro.Module
         public bool isShowJob;
         public bool isShowRank;
         public List<byte> rankList = new List<byte>();
+        // Clears the chosen rank range and job.
         public void RestSelect()
-        { }
+        {
+            selectRankMin = 0;
+            selectRankMax = 0;
+            selectJob = null;
+        }
         public object selectJob;
         public int selectRankMax;
         public int selectRankMin;

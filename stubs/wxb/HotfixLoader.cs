@@ -17,6 +17,10 @@ namespace wxb
         static readonly Dictionary<RuntimeMethodHandle, MethodInfo> routes = new Dictionary<RuntimeMethodHandle, MethodInfo>();
         static readonly List<Type> autoTypes = new List<Type>();
         static readonly List<FieldInfo> filled = new List<FieldInfo>();
+        // Wrappers (replacements that call the very method they replace, with no field): [replacement, copy of the original] by id.
+        static readonly List<MethodInfo[]> wrappers = new List<MethodInfo[]>();
+        static readonly Dictionary<RuntimeMethodHandle, int> wrapperOf = new Dictionary<RuntimeMethodHandle, int>();
+        [ThreadStatic] static HashSet<int> running;
         static ModuleBuilder bodies;
         static int bodyCount;
 
@@ -85,6 +89,8 @@ namespace wxb
             }
             harmony = null;
             routes.Clear();
+            wrappers.Clear();
+            wrapperOf.Clear();
             autoTypes.Clear();
             filled.Clear();
             loaded = null;
@@ -148,6 +154,12 @@ namespace wxb
             try
             {
                 routes[original.MethodHandle] = replacement;
+                wrapperOf.Remove(original.MethodHandle);
+                if (field == null && PatchProcessor.ReadMethodBody(replacement).Any(p => p.Value is MethodBase m && m.MethodHandle == original.MethodHandle))
+                {
+                    wrapperOf[original.MethodHandle] = wrappers.Count;
+                    wrappers.Add(new[] { replacement, Copy(original) });
+                }
                 harmony.Patch(original, transpiler: new HarmonyMethod(typeof(HotfixLoader).GetMethod(nameof(Route), Statics)));
                 // The copy is made once the original is routed, so that its calls of the original reach the replacement.
                 if (field != null)
@@ -255,6 +267,34 @@ namespace wxb
             Type[] from = Parameters(method);
             Type[] to = replacement.GetParameters().Select(p => p.ParameterType).ToArray();
             List<CodeInstruction> code = new List<CodeInstruction>();
+            if (wrapperOf.TryGetValue(method.MethodHandle, out int id))
+            {
+                // A wrapper: the arguments go as an object[] to Wrapped, which runs the replacement or, inside it, the original.
+                code.Add(new CodeInstruction(OpCodes.Ldc_I4, id));
+                code.Add(new CodeInstruction(OpCodes.Ldc_I4, from.Length));
+                code.Add(new CodeInstruction(OpCodes.Newarr, typeof(object)));
+                for (int i = 0; i < from.Length; i++)
+                {
+                    Type a = from[i].IsByRef ? from[i].GetElementType() : from[i];
+                    code.Add(new CodeInstruction(OpCodes.Dup));
+                    code.Add(new CodeInstruction(OpCodes.Ldc_I4, i));
+                    code.Add(CodeInstruction.LoadArgument(i));
+                    if (from[i].IsByRef)
+                    {
+                        code.Add(new CodeInstruction(OpCodes.Ldobj, a));
+                    }
+                    Convert(code, a, typeof(object));
+                    code.Add(new CodeInstruction(OpCodes.Stelem_Ref));
+                }
+                code.Add(new CodeInstruction(OpCodes.Call, typeof(HotfixLoader).GetMethod(nameof(Wrapped), Statics)));
+                if (method.ReturnType == typeof(void))
+                {
+                    code.Add(new CodeInstruction(OpCodes.Pop));
+                }
+                Convert(code, typeof(object), method.ReturnType);
+                code.Add(new CodeInstruction(OpCodes.Ret));
+                return code;
+            }
             for (int i = 0; i < from.Length; i++)
             {
                 code.Add(CodeInstruction.LoadArgument(i));
@@ -277,6 +317,24 @@ namespace wxb
             }
             code.Add(new CodeInstruction(OpCodes.Ret));
             return code;
+        }
+
+        // Runs wrapper id's replacement; a call of its method made while the replacement runs on this thread runs the original instead.
+        static object Wrapped(int id, object[] args)
+        {
+            running ??= new HashSet<int>();
+            if (!running.Add(id))
+            {
+                return wrappers[id][1].Invoke(null, BindingFlags.DoNotWrapExceptions, null, args, null);
+            }
+            try
+            {
+                return wrappers[id][0].Invoke(null, BindingFlags.DoNotWrapExceptions, null, args, null);
+            }
+            finally
+            {
+                running.Remove(id);
+            }
         }
 
         static void Convert(List<CodeInstruction> code, Type from, Type to)

@@ -32,5 +32,12 @@ namespace Dalnoro.Defined
         }
 
         public string para2;
+        // The activity type code of the row (src sets it by reflection).
+        private int _type;
+
+        public override void ParseExtend(BS2Info bS2Info, int[] node)
+        {
+            base.ParseExtend(bS2Info, node);
+        }
     }
 }

@@ -1,4 +1,5 @@
 // Stand-in for the client's AdventureLevelInfo: holds the fields the hot-fix reads.
+// Left empty: ParseExtend (a patch of src replaces it).
 using Qingame.Sproto;
 
 namespace Dalnoro.Defined

@@ -7,8 +7,10 @@ namespace Dalnoro.Defined
 {
     public class AttributeDefinition : BaseGameHotfixBsDefineExtend
     {
-        public void ParseExtend(BS2Info bS2Info, int[] node)
-        { }
+        public override void ParseExtend(BS2Info bS2Info, int[] node)
+        {
+            base.ParseExtend(bS2Info, node);
+        }
         public double accuracy1;
         public double accuracy2;
         public string baseType;

@@ -15,8 +15,10 @@ namespace Dalnoro.Defined
             }
             return _instance;
         }
-        public ClothesDefinition GetDefinition(uint p0)
-        { return default; }
+        public ClothesDefinition GetDefinition(uint id)
+        {
+            return newSkinList.Find(d => d.id == id);
+        }
         public List<ClothesDefinition> newSkinList = new List<ClothesDefinition>();
     }
 }

@@ -1,4 +1,5 @@
 // Stand-in for the client's DeadlyTrainDefined: a definition table; holds the rows the client loads into it.
+using System.Collections.Generic;
 
 namespace Dalnoro.Defined
 {
@@ -14,7 +15,12 @@ namespace Dalnoro.Defined
             }
             return _instance;
         }
+        // The train's levels in order, as loaded.
+        public List<DeadlyTrainDefinition> levelList = new List<DeadlyTrainDefinition>();
+
         public byte GetLastLevel()
-        { return default; }
+        {
+            return (byte)levelList.Count;
+        }
     }
 }

@@ -5,21 +5,21 @@ namespace Dalnoro.Defined
 {
     public static class DefinedManager
     {
-        // Config bytes by file name, and the path each was read from.
+        // Config bytes by file name, and a table's XML text where the host gave it as text (its callers parse that instead).
         public static Dictionary<string, byte[]> files = new Dictionary<string, byte[]>();
-        public static Dictionary<string, string> paths = new Dictionary<string, string>();
+        public static Dictionary<string, string> xmls = new Dictionary<string, string>();
         public static bool isInstanced;
 
-        public static bool TryByteStream2(string name, out byte[] bytes, out string path)
+        public static bool TryByteStream2(string name, out byte[] bytes, out string xml)
         {
-            path = null;
-            if (name != null && files.TryGetValue(name, out bytes))
-            {
-                paths.TryGetValue(name, out path);
-                return true;
-            }
+            xml = null;
             bytes = null;
-            return false;
+            if (name == null)
+            {
+                return false;
+            }
+            bool found = files.TryGetValue(name, out bytes);
+            return xmls.TryGetValue(name, out xml) || found;
         }
 
         public static void Instances3()

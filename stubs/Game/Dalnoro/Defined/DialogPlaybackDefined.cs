@@ -12,24 +12,17 @@ namespace Dalnoro.Defined
             return _instance ?? (_instance = new DialogPlaybackDefined());
         }
 
-        public List<DialogPlaybackDefinition> list = new List<DialogPlaybackDefinition>();
+        // The dialogs by chapter, as loaded (src reads it by reflection).
+        private Dictionary<uint, List<DialogPlaybackDefinition>> _dialogMap = new Dictionary<uint, List<DialogPlaybackDefinition>>();
 
         public List<DialogPlaybackDefinition> GetDefinitionList(uint chapterId)
         {
-            return list.FindAll(p => p.chapter == chapterId);
+            return _dialogMap.TryGetValue(chapterId, out var list) ? list : new List<DialogPlaybackDefinition>();
         }
 
         public List<uint> GetChapters()
         {
-            List<uint> result = new List<uint>();
-            foreach (DialogPlaybackDefinition def in list)
-            {
-                if (!result.Contains(def.chapter))
-                {
-                    result.Add(def.chapter);
-                }
-            }
-            return result;
+            return new List<uint>(_dialogMap.Keys);
         }
     }
 }

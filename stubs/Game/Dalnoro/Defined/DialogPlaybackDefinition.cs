@@ -1,5 +1,6 @@
 // Stand-in for the client's DialogPlaybackDefinition: one row of its config table, as loaded.
 using Dalnoro.Hotfix;
+using Qingame.Utils;
 using System.Collections.Generic;
 
 namespace Dalnoro.Defined
@@ -13,5 +14,10 @@ namespace Dalnoro.Defined
         public uint chapter;
         public uint dialogId;
         public string chapterName;
+
+        public override void ParseExtend(BS2Info bS2Info, int[] node)
+        {
+            base.ParseExtend(bS2Info, node);
+        }
     }
 }

@@ -14,5 +14,24 @@ namespace Dalnoro.Defined
         }
 
         public DuplicateCardDefinition cardInfo = new DuplicateCardDefinition();
+
+        // Reads the card table: its first row is the card.
+        public void Initialize(byte[] bytes)
+        {
+            Qingame.Utils.BS2Info info = ConfigUtil.ByteStreamToInfo2(bytes);
+            cardInfo = new DuplicateCardDefinition();
+            if (info.nodeList.Count > 0)
+            {
+                int[] node = info.nodeList[0];
+                string v;
+                info.TryGetValue(node, "awardId", out v);
+                uint.TryParse(v, out cardInfo.awardId);
+                info.TryGetValue(node, "freeTimes", out v);
+                int.TryParse(v, out cardInfo.freeTimes);
+                info.TryGetValue(node, "keepDay", out v);
+                long.TryParse(v, out cardInfo.keepDay);
+                cardInfo.ParseExtend(info, node);
+            }
+        }
     }
 }

@@ -1,6 +1,8 @@
 // Stand-in for the client's class DuplicateCardDefinition: kept to what the hot-fix uses.
+// Left empty: ParseExtend (a patch of src replaces it).
 using System;
 using System.Collections.Generic;
+using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {
@@ -12,7 +14,7 @@ namespace Dalnoro.Defined
         public long keepDay;
         public Dictionary<string, string> passHotData = new Dictionary<string, string>();
 
-        public void ParseExtend(object p1, int[] p2)
+        public void ParseExtend(BS2Info bS2Info, int[] node)
         {
         }
     }

@@ -46,7 +46,7 @@ namespace Dalnoro.Defined
             return null;
         }
 
-        public LevelDefinition GetLevelDefinition(uint sectionId, uint difficulty, uint levelId)
+        public LevelDefinition GetLevelDefinition(uint sectionId, byte difficulty, uint levelId)
         {
             if (levels.TryGetValue(sectionId, out var list))
             {
@@ -90,7 +90,7 @@ namespace Dalnoro.Defined
             return result;
         }
 
-        public uint GetMaxLevelId(uint sectionId, uint difficulty)
+        public uint GetMaxLevelId(uint sectionId, byte difficulty)
         {
             uint max = 0;
             if (levels.TryGetValue(sectionId, out var list))
@@ -104,6 +104,34 @@ namespace Dalnoro.Defined
                 }
             }
             return max;
+        }
+
+        public byte GetDifficulty(uint sectionId, uint levelId)
+        {
+            if (levels.TryGetValue(sectionId, out var list))
+            {
+                foreach (var item in list)
+                {
+                    if (item.Key.id == levelId)
+                    {
+                        return (byte)item.Key.difficulty;
+                    }
+                }
+            }
+            return 1;
+        }
+
+        public bool GetIsBossLevel(uint sectionId, byte difficulty, uint levelId)
+        {
+            LevelDefinition def = GetLevelDefinition(sectionId, difficulty, levelId);
+            return def != null && def.isBoss;
+        }
+
+        // The last level of the difficulty in table order.
+        public LevelDefinition GetSectionLastLevel(uint sectionId, byte difficulty = 1)
+        {
+            List<LevelDefinition> list = GetLevelDefinitionList(sectionId, difficulty);
+            return list.Count > 0 ? list[list.Count - 1] : null;
         }
 
         // The level listed just before the given one in its section, or null for the first.

@@ -16,17 +16,26 @@ namespace Dalnoro.Defined
             }
             return _instance;
         }
-        public EquipArtifactDefinition GetArtifactDef(long p0)
-        { return default; }
-        public EquipDefinition GetEquipDefinition(long p0)
-        { return default; }
+        // Artifact rows by equipment id, as loaded.
+        public Dictionary<uint, EquipArtifactDefinition> artifactDict = new Dictionary<uint, EquipArtifactDefinition>();
+
+        public EquipArtifactDefinition GetArtifactDef(long equipId)
+        {
+            return artifactDict.TryGetValue((uint)equipId, out var def) ? def : null;
+        }
+        public EquipDefinition GetEquipDefinition(long id)
+        {
+            return list.Find(d => d.id == id);
+        }
         public string GetEquipName(uint p0)
         {
             EquipDefinition def = GetEquipDefinition(p0);
             return def != null ? def.name : string.Empty;
         }
-        public EquipMagicDefinition GetMagicDef(object p0)
-        { return default; }
+        public EquipMagicDefinition GetMagicDef(object magicId)
+        {
+            return _magicDict.TryGetValue(System.Convert.ToUInt32(magicId), out var def) ? def : null;
+        }
         public List<EquipDefinition> list = new List<EquipDefinition>();
     }
 }

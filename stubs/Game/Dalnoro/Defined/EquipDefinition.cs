@@ -8,7 +8,9 @@ namespace Dalnoro.Defined
     public class EquipDefinition : BasePropertyDefinition
     {
         public override void ParseExtend(BS2Info bS2Info, int[] node)
-        { }
+        {
+            base.ParseExtend(bS2Info, node);
+        }
         public long artifactGrowExp;
         public uint artifactGrowId;
         public string[] exclusiveAttr;

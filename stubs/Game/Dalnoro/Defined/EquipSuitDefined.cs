@@ -1,4 +1,5 @@
 // Stand-in for the client's EquipSuitDefined: a definition table; holds the rows the client loads into it.
+using System.Collections.Generic;
 
 namespace Dalnoro.Defined
 {
@@ -14,7 +15,11 @@ namespace Dalnoro.Defined
             }
             return _instance;
         }
-        public EquipSuitDefinition GetEquipSuitDef(uint p0)
-        { return default; }
+        // Suit rows by suit id, as loaded.
+        public Dictionary<uint, EquipSuitDefinition> dict = new Dictionary<uint, EquipSuitDefinition>();
+        public EquipSuitDefinition GetEquipSuitDef(uint suitId)
+        {
+            return dict.TryGetValue(suitId, out var def) ? def : null;
+        }
     }
 }

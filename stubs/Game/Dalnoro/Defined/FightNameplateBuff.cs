@@ -1,4 +1,5 @@
 // Stand-in for the client's FightNameplateBuff: holds the fields the hot-fix reads.
+// Left empty: Init (a patch of src replaces it).
 using UnityEngine;
 
 namespace Dalnoro.Defined

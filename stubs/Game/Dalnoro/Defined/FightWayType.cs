@@ -31,8 +31,12 @@ namespace Dalnoro.Defined
         public const int ExpeditionMulti = 25;
         public const int FightWayType51 = 51;
         public const int FightWayType52 = 52;
-        public static string GetName(int p0)
-        { return default; }
+        // Display names by fight-way code, as the host gives them; a code with none has no name.
+        public static System.Collections.Generic.Dictionary<int, string> names = new System.Collections.Generic.Dictionary<int, string>();
+        public static string GetName(int type)
+        {
+            return names.TryGetValue(type, out string name) ? name : null;
+        }
         public const int GUILD_WAR_NEW = 26;
         public const int GuildBoss = 27;
         public const int GuildBossMulti = 28;

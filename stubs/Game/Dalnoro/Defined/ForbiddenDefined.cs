@@ -12,11 +12,12 @@ namespace Dalnoro.Defined
             return _instance ?? (_instance = new ForbiddenDefined());
         }
 
-        public List<string> words = new List<string>();
+        // The words, as loaded (src reads and clears it by reflection).
+        private List<string> _list = new List<string>();
 
         public bool IsSafeText(string text)
         {
-            return text == null || !words.Exists(w => !string.IsNullOrEmpty(w) && text.Contains(w));
+            return text == null || !_list.Exists(w => !string.IsNullOrEmpty(w) && text.Contains(w));
         }
 
         public string GetSafeText(string text, bool isMask = true)
@@ -25,7 +26,7 @@ namespace Dalnoro.Defined
             {
                 return null;
             }
-            foreach (string word in words)
+            foreach (string word in _list)
             {
                 if (!string.IsNullOrEmpty(word))
                 {

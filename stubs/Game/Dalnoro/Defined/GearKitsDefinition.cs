@@ -6,8 +6,12 @@ namespace Dalnoro.Defined
     {
         public const byte Direction = 1;
         public string icon;
-        public byte IconSub(int p0)
-        { return default; }
+        // The sub icons, in order, as loaded.
+        public byte[] iconSub = new byte[0];
+        public byte IconSub(int index)
+        {
+            return index >= 0 && index < iconSub.Length ? iconSub[index] : (byte)0;
+        }
         public const byte Jump = 2;
         public string name;
         public byte type;

@@ -5,10 +5,15 @@ namespace Dalnoro.Defined
 {
     public class GearMapDefinition
     {
-        public GearMapPointDefinition GetBox(int p0, int p1)
-        { return default; }
-        public GearMapPointDefinition GetPoint(uint p0)
-        { return default; }
+        // The point whose box sits at that row and column (boxPos: row, column).
+        public GearMapPointDefinition GetBox(int row, int col)
+        {
+            return points.Find(p => p.boxPos != null && p.boxPos.Length > 1 && p.boxPos[0] == row && p.boxPos[1] == col);
+        }
+        public GearMapPointDefinition GetPoint(uint boxId)
+        {
+            return points.Find(p => p.boxId == boxId);
+        }
         public List<GearMapPointDefinition> GetStartPoint()
         { return points; }
         public List<int> mapSize = new List<int>();

@@ -15,23 +15,48 @@ namespace Dalnoro.Defined
             }
             return _instance;
         }
-        public GemstoneDefinition GetGemstoneDefinition(uint p0, long p1 = default)
-        { return default; }
-        public GemstoneGroupDefinition GetGemstoneGroupDefinition(uint p0)
-        { return default; }
+        // Gem rows (one per gem and level), and the quality rows by quality in level order, as loaded.
+        public List<GemstoneDefinition> list = new List<GemstoneDefinition>();
+        public Dictionary<uint, List<GemstoneQualityDefinition>> qualityDict = new Dictionary<uint, List<GemstoneQualityDefinition>>();
+
+        // Level 0: the gem's first row.
+        public GemstoneDefinition GetGemstoneDefinition(uint gemId, long level = default)
+        {
+            return list.Find(d => d.gemId == gemId && (level == 0 || d.level == level));
+        }
+        public GemstoneGroupDefinition GetGemstoneGroupDefinition(uint gemId)
+        {
+            return groupList.Find(d => d.gemId == gemId);
+        }
         public readonly List<GemstoneGroupDefinition> groupList = new List<GemstoneGroupDefinition>();
 
         public List<GemstoneGroupDefinition> GetGemstoneGroupDefList(byte group)
         {
             return groupList.FindAll(p => p.group == group);
         }
-        public byte GetGemstoneMax(uint p0)
-        { return default; }
-        public GemstoneQualityDefinition GetGemstoneQualityDefinition(uint p0, long p1)
-        { return default; }
-        public List<GemstoneQualityDefinition> GetGemstoneQualityDefList(byte p0)
-        { return default; }
-        public bool IsQuality(byte p0)
-        { return default; }
+        public byte GetGemstoneMax(uint gemId)
+        {
+            uint max = 0;
+            foreach (GemstoneDefinition def in list)
+            {
+                if (def.gemId == gemId && def.level > max)
+                {
+                    max = def.level;
+                }
+            }
+            return (byte)max;
+        }
+        public GemstoneQualityDefinition GetGemstoneQualityDefinition(uint quality, long level)
+        {
+            return GetGemstoneQualityDefList((byte)quality).Find(d => d.level == level);
+        }
+        public List<GemstoneQualityDefinition> GetGemstoneQualityDefList(byte quality)
+        {
+            return qualityDict.TryGetValue(quality, out var defs) ? defs : new List<GemstoneQualityDefinition>();
+        }
+        public bool IsQuality(byte quality)
+        {
+            return qualityDict.ContainsKey(quality);
+        }
     }
 }

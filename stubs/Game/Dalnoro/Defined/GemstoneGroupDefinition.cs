@@ -19,8 +19,10 @@ namespace Dalnoro.Defined
         {
             get { return _subList; }
         }
-        public void ParseExtend(BS2Info bS2Info, int[] node)
-        { }
+        public override void ParseExtend(BS2Info bS2Info, int[] node)
+        {
+            base.ParseExtend(bS2Info, node);
+        }
         private GemstoneDefinition _subDef;
         private List<GemstoneDefinition> _subList;
         public byte gemId;

@@ -6,16 +6,21 @@ namespace Dalnoro.Defined
 {
     public class HeroFetterDefiniton : BasePropertyDefinition
     {
-        public void ParseExtend(BS2Info bS2Info, int[] node)
-        { }
+        public override void ParseExtend(BS2Info bS2Info, int[] node)
+        {
+            base.ParseExtend(bS2Info, node);
+        }
         public string[] baseAttr;
         public string[] baseValue;
         public string[] exAttr;
         public string exParams;
         public int exType;
         public string[] exValue;
+        // The row's own text for its extra type, shown after the extra values.
         public object GetExTypeString()
-        { return default; }
+        {
+            return exParams ?? string.Empty;
+        }
         public string getWay;
         public uint[] heroId = new uint[0];
         public List<uint> heroRank = new List<uint>();

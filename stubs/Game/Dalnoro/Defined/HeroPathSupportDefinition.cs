@@ -1,4 +1,5 @@
 // Stand-in for the client's HeroPathSupportDefinition: one definition row, with the fields the hot-fix reads.
+// Left empty: ParseExtend (a patch of src replaces it).
 using System.Collections.Generic;
 using Qingame.Utils;
 

@@ -1,5 +1,6 @@
 // Stand-in for the client's LevelDefinition: one definition row, with the fields the hot-fix reads.
 using System.Collections.Generic;
+using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {
@@ -7,8 +8,13 @@ namespace Dalnoro.Defined
     {
         public int bgPreview;
         public uint bossId;
-        public static LevelDefinition Create(uint p0, byte p1, object p2, object p3)
-        { return default; }
+        public static LevelDefinition Create(uint sectionId, byte difficulty, BS2Info info, int[] node)
+        {
+            LevelDefinition def = DefinitionColumns.Read(new LevelDefinition(), info, node);
+            def.sectionId = sectionId;
+            def.difficulty = difficulty;
+            return def;
+        }
         public byte difficulty;
         public string drops;
         public int dropTime;

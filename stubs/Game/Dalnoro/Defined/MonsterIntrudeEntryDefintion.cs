@@ -1,11 +1,14 @@
 // Stand-in for the client's MonsterIntrudeEntryDefintion: one definition row, with the fields the hot-fix reads.
+using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {
     public class MonsterIntrudeEntryDefintion
     {
-        public static MonsterIntrudeEntryDefintion Create(object p0, object p1)
-        { return default; }
+        public static MonsterIntrudeEntryDefintion Create(BS2Info info, int[] node)
+        {
+            return DefinitionColumns.Read(new MonsterIntrudeEntryDefintion(), info, node);
+        }
         public string groupName;
         public uint id;
         public bool isDefault;

@@ -7,8 +7,10 @@ namespace Dalnoro.Defined
 {
     public class NewPetAdwanceDefintion : BaseGameHotfixBsDefineExtend
     {
-        public void ParseExtend(BS2Info bS2Info, int[] node)
-        { }
+        public override void ParseExtend(BS2Info bS2Info, int[] node)
+        {
+            base.ParseExtend(bS2Info, node);
+        }
         public uint advanceLevel;
         public List<AwardInfoDefinition> costAwards = new List<AwardInfoDefinition>();
         public Dictionary<string, double> growDic = new Dictionary<string, double>();

@@ -17,11 +17,17 @@ namespace Dalnoro.Defined
         }
         public static uint MinQuality;
         public Dictionary<uint, NewPetSpouseDefintion> dict = new Dictionary<uint, NewPetSpouseDefintion>();
-        public NewPetSpouseDefintion GetDef(uint p0)
-        { return default; }
+        public NewPetSpouseDefintion GetDef(uint pos)
+        {
+            return dict.TryGetValue(pos, out var def) ? def : null;
+        }
         public NewPetSpouseLevelDefintion GetLevelDef(NewPetSpouseDefintion def, long level)
-        { return default; }
+        {
+            return def != null ? def.list.Find(d => d.level == level) : null;
+        }
         public NewPetSpouseLevelDefintion GetLevelDef(uint pos, long level = 0)
-        { return default; }
+        {
+            return GetLevelDef(GetDef(pos), level);
+        }
     }
 }

@@ -36,10 +36,14 @@ namespace Dalnoro.Defined
         {
             return petClothesAttrDefinitionList.Find(d => d.id == p0);
         }
-        public List<PetClothesAttrDefinition> GetAttrList(uint p0)
-        { return default; }
-        public List<PetSkinDefinition> GetDefListByCultivateUids(object p0)
-        { return default; }
+        public List<PetClothesAttrDefinition> GetAttrList(uint id)
+        {
+            return petClothesAttrDefinitionList.FindAll(d => d.id == id);
+        }
+        public List<PetSkinDefinition> GetDefListByCultivateUids(object cultivateUids)
+        {
+            return petSkinDefinitionList.FindAll(d => Equals(d.cultivateUids, cultivateUids));
+        }
         public PetSkinDefinition GetSkinDefinition(uint p0)
         {
             return petSkinDefinitionList.Find(d => d.id == p0);

@@ -17,19 +17,53 @@ namespace Dalnoro.Defined
             }
             return _instance;
         }
-        public void GetAwardInfosByIdAndPhasa(uint p0, uint p1, ref List<AwardInfoDefinition> p2)
-        { }
-        public void GetAwardInfosByLevel(uint p0, uint p1, ref List<AwardInfoDefinition> p2)
-        { }
+        // Level rows by quality, indexed by level - 1; what a pet of each quality gives back on dismantling.
+        public Dictionary<uint, List<NewPetLevelDefinition>> levelDict = new Dictionary<uint, List<NewPetLevelDefinition>>();
+        public Dictionary<string, List<AwardInfoDefinition>> decomposeDict = new Dictionary<string, List<AwardInfoDefinition>>();
+
+        // Adds the costs of the phases the pet has advanced through (1 to advance).
+        public void GetAwardInfosByIdAndPhasa(uint petId, uint advance, ref List<AwardInfoDefinition> list)
+        {
+            foreach (NewPetAdwanceDefintion def in GetPetDefinedById(petId) ?? new List<NewPetAdwanceDefintion>())
+            {
+                if (def.phase >= 1 && def.phase <= advance)
+                {
+                    list.AddRange(def.costAwards);
+                }
+            }
+        }
+        // Adds the costs of the level-ups the pet has made (a level's row holds the cost to the next).
+        public void GetAwardInfosByLevel(uint quality, uint level, ref List<AwardInfoDefinition> list)
+        {
+            for (uint i = 1; i < level; i++)
+            {
+                NewPetLevelDefinition def = GetPetLevelDefinedByLevelId(i, quality);
+                if (def != null)
+                {
+                    list.AddRange(def.costAwards);
+                }
+            }
+        }
         public Dictionary<uint, List<NewPetDefinition>> GetCultivateList = new Dictionary<uint, List<NewPetDefinition>>();
-        public void GetDecomposeAwardInfosByQuality(string p0, ref List<AwardInfoDefinition> p1)
-        { }
-        public NewPetDefinition GetPetDefByCultivateUidAndQuality(object p0, uint p1)
-        { return default; }
-        public List<NewPetAdwanceDefintion> GetPetDefinedById(uint p0)
-        { return default; }
-        public NewPetAdwanceDefintion GetPetDefinedByIdAndPhase(uint p0, uint p1)
-        { return default; }
+        public void GetDecomposeAwardInfosByQuality(string quality, ref List<AwardInfoDefinition> list)
+        {
+            if (decomposeDict.TryGetValue(quality, out var awards))
+            {
+                list.AddRange(awards);
+            }
+        }
+        public NewPetDefinition GetPetDefByCultivateUidAndQuality(object cultivateUids, uint quality)
+        {
+            return newPetDefinitionList.Find(d => Equals(d.cultivateUids, cultivateUids) && d.quality == quality);
+        }
+        public List<NewPetAdwanceDefintion> GetPetDefinedById(uint petId)
+        {
+            return _newPetdvancedDict.TryGetValue(petId, out var list) ? list : null;
+        }
+        public NewPetAdwanceDefintion GetPetDefinedByIdAndPhase(uint petId, uint phase)
+        {
+            return GetPetDefinedById(petId)?.Find(d => d.phase == phase);
+        }
         public NewPetDefinition GetPetDefinitionById(uint p0)
         {
             return newPetDefinitionList.Find(d => d.id == p0);
@@ -51,14 +85,25 @@ namespace Dalnoro.Defined
         {
             return petExchangeList.Find(d => d.quality == p0 && d.targetQuality == p1);
         }
-        public byte GetPetExpMaxLevel(uint p0)
-        { return default; }
-        public NewPetLevelDefinition GetPetLevelDefinedByLevelId(uint p0, uint p1)
-        { return default; }
-        public NewPetAdwanceDefintion GetPetMaxAdvanceById(uint p0)
-        { return default; }
+        public byte GetPetExpMaxLevel(uint quality)
+        {
+            return levelDict.TryGetValue(quality, out var list) ? (byte)list.Count : (byte)0;
+        }
+        public NewPetLevelDefinition GetPetLevelDefinedByLevelId(uint level, uint quality)
+        {
+            return levelDict.TryGetValue(quality, out var list) && level >= 1 && level <= list.Count ? list[(int)level - 1] : null;
+        }
+        public NewPetAdwanceDefintion GetPetMaxAdvanceById(uint petId)
+        {
+            List<NewPetAdwanceDefintion> list = GetPetDefinedById(petId);
+            return list != null && list.Count > 0 ? list[list.Count - 1] : null;
+        }
         public Dictionary<uint, string> GetSeasonList = new Dictionary<uint, string>();
-        public bool isAd(uint p0, uint p1, uint p2, uint p3, bool p4 = default)
-        { return default; }
+        // Whether the pet must advance to level on: it stands at its phase's level cap and a next phase exists (quality, isShow not read).
+        public bool isAd(uint level, uint petId, uint advance, uint quality, bool isShow = default)
+        {
+            NewPetAdwanceDefintion def = GetPetDefinedByIdAndPhase(petId, advance);
+            return def != null && level >= def.advanceLevel && GetPetDefinedByIdAndPhase(petId, advance + 1) != null;
+        }
     }
 }

@@ -1,7 +1,9 @@
 // Stand-in for the client's class ShopTypeDefinition: kept to what the hot-fix uses.
+// Left empty: ParseExtend (a patch of src replaces it).
 using System;
 using System.Collections.Generic;
 using Dalnoro.Enums;
+using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {
@@ -16,5 +18,9 @@ namespace Dalnoro.Defined
         public ShopGroupType groupType;
 
         public byte isOrdinary;
+
+        public void ParseExtend(BS2Info bS2Info, int[] node)
+        {
+        }
     }
 }

@@ -1,4 +1,5 @@
 // Stand-in for the client's SkillDefined: a definition table; holds the rows the client loads into it.
+using System.Collections.Generic;
 
 namespace Dalnoro.Defined
 {
@@ -14,7 +15,12 @@ namespace Dalnoro.Defined
             }
             return _instance;
         }
-        public SkillDefinition GetSkillDefinition(long p0, long p1 = default)
-        { return default; }
+        public List<SkillDefinition> list = new List<SkillDefinition>();
+
+        // The skill's row for the skin, else its row for no skin (0).
+        public SkillDefinition GetSkillDefinition(long id, long skinId = default)
+        {
+            return list.Find(d => d.id == id && d.skinId == skinId) ?? list.Find(d => d.id == id && d.skinId == 0);
+        }
     }
 }

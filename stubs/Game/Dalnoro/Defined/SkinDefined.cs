@@ -15,14 +15,20 @@ namespace Dalnoro.Defined
             }
             return _instance;
         }
-        public byte GetDefaultSkinByUnitStauts(object p0, object p1, byte p2)
-        { return default; }
+        // The first skin of the unit in table order (the rows hold no gender or rank, so those are not read).
+        public byte GetDefaultSkinByUnitStauts(object unitId, object gender, byte rank)
+        {
+            SkinDefinition def = list.Find(d => d.chara == System.Convert.ToUInt32(unitId));
+            return def != null ? (byte)def.id : (byte)0;
+        }
         public SkinDefinition GetDefinition(uint p0)
         {
             return list.Find(d => d.id == p0);
         }
-        public List<SkinDefinition> GetDefinitionListByChara(uint p0)
-        { return default; }
+        public List<SkinDefinition> GetDefinitionListByChara(uint chara)
+        {
+            return list.FindAll(d => d.chara == chara);
+        }
         public List<SkinDefinition> list = new List<SkinDefinition>();
     }
 }

@@ -7,8 +7,10 @@ namespace Dalnoro.Defined
 {
     public class SkinDefinition : BaseGameHotfixBsDefineExtend
     {
-        public void ParseExtend(BS2Info bS2Info, int[] node)
-        { }
+        public override void ParseExtend(BS2Info bS2Info, int[] node)
+        {
+            base.ParseExtend(bS2Info, node);
+        }
         public object card;
         public byte chara;
         public string des;

@@ -1,4 +1,5 @@
 // Stand-in for the client's SnowZoneSkillDefinition: one definition row, with the fields the hot-fix reads.
+using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {
@@ -6,8 +7,10 @@ namespace Dalnoro.Defined
     {
         public string costIds;
         public string costNums;
-        public static SnowZoneSkillDefinition Create(object p0, object p1)
-        { return default; }
+        public static SnowZoneSkillDefinition Create(BS2Info info, int[] node)
+        {
+            return DefinitionColumns.Read(new SnowZoneSkillDefinition(), info, node);
+        }
         public string des;
         public byte id;
         public string name;

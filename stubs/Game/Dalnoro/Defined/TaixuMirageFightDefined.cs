@@ -22,9 +22,16 @@ namespace Dalnoro.Defined
         {
             return taixuMirageEventDefinitionList.Find(d => d.id == p0);
         }
-        public TaixuMirageFightDefinition GetFightDef(int p0)
-        { return default; }
-        public bool IsShopRare(uint p0)
-        { return default; }
+        // Fight rows by fight type, and the shop awards marked rare, as loaded.
+        public Dictionary<int, TaixuMirageFightDefinition> fightDict = new Dictionary<int, TaixuMirageFightDefinition>();
+        public List<uint> rareShopAwards = new List<uint>();
+        public TaixuMirageFightDefinition GetFightDef(int type)
+        {
+            return fightDict.TryGetValue(type, out var def) ? def : null;
+        }
+        public bool IsShopRare(uint awardId)
+        {
+            return rareShopAwards.Contains(awardId);
+        }
     }
 }

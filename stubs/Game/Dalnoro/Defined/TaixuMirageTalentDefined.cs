@@ -15,9 +15,15 @@ namespace Dalnoro.Defined
             }
             return _instance;
         }
-        public TaixuMirageTalentDefinition GetDef(uint p0)
-        { return default; }
-        public List<TaixuMirageTalentDefinition> GetDefListByCamp(byte p0)
-        { return default; }
+        public List<TaixuMirageTalentDefinition> list = new List<TaixuMirageTalentDefinition>();
+
+        public TaixuMirageTalentDefinition GetDef(uint id)
+        {
+            return list.Find(d => d.id == id);
+        }
+        public List<TaixuMirageTalentDefinition> GetDefListByCamp(byte camp)
+        {
+            return list.FindAll(d => d.camp == camp);
+        }
     }
 }

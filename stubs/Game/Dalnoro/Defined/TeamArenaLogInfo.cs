@@ -1,4 +1,5 @@
 // Stand-in for the client's TeamArenaLogInfo: holds the fields the hot-fix reads.
+// Left empty: ParseExtend (a patch of src replaces it).
 using Dalnoro.App.Chat;
 using Qingame.Sproto;
 

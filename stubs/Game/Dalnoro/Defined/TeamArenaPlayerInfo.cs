@@ -7,8 +7,10 @@ namespace Dalnoro.Defined
 {
     public class TeamArenaPlayerInfo : BaseGameHotFixInfoExtend
     {
-        public void ParseExtend(SpObject obj, string commandId= null)
-        { }
+        public override void ParseExtend(SpObject obj, string commandId= null)
+        {
+            base.ParseExtend(obj, commandId);
+        }
         public int userId;
     }
 }

@@ -24,8 +24,11 @@ namespace Dalnoro.Defined
         {
             return unitActivationDefinitionList.Find(d => d.id == p0);
         }
-        public UnitDefinition GetUnitDefinition(long p0)
-        { return default; }
+        public List<UnitDefinition> list = new List<UnitDefinition>();
+        public UnitDefinition GetUnitDefinition(long id)
+        {
+            return list.Find(d => d.id == id);
+        }
         public string GetUnitName(uint p0)
         {
             UnitDefinition def = GetUnitDefinition(p0);

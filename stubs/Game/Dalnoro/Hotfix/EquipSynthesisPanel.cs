@@ -1,4 +1,5 @@
 // Stand-in for the client's EquipSynthesisPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: OnEnable, OnDisable (Unity messages), OnSynthesisClick (click handler), RefreshNum (drawing).
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Module;
@@ -19,6 +20,28 @@ namespace Dalnoro.Hotfix
         private void Awake()
         {
             ViewParts.Fill(this);
+        }
+
+        private void OnEnable()
+        {
+        }
+
+        private void OnDisable()
+        {
+        }
+
+        // How many of the selected equipment's fusion cost the player holds.
+        private void RefreshUI()
+        {
+            _haveNum = _selectDef != null ? Dalnoro.App.Property.EquipManager.GetEquipCount(_selectDef.fusionNeedId) : 0;
+        }
+
+        private void OnSynthesisClick(GameObject go)
+        {
+        }
+
+        private void RefreshNum(int num)
+        {
         }
     }
 }

@@ -172,6 +172,7 @@ namespace wxb
             catch (Exception e)
             {
                 routes.Remove(original.MethodHandle);
+                wrapperOf.Remove(original.MethodHandle);
                 Report(where + ": " + Name(original) + " cannot be routed: " + e.Message);
                 return false;
             }

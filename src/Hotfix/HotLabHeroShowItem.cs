@@ -31,7 +31,7 @@ namespace Dalnoro.Hotfix
         /// Set.
         /// </summary>
         [ReplaceFunction]
-        public static void Set(HotLabHeroShowItem source, HeroInfo info)
+        public static void Set(LabHeroShowItem source, HeroInfo info)
         {
             GameObject _vacancyObj = (GameObject)(ClassPrivateTool.GetPrivateField(source, "_vacancyObj"));
             GameObject _missObj = (GameObject)(ClassPrivateTool.GetPrivateField(source, "_missObj"));
@@ -61,7 +61,7 @@ namespace Dalnoro.Hotfix
         }
 
         [ReplaceFunction]
-        public static void Clear(HotLabHeroShowItem source)
+        public static void Clear(LabHeroShowItem source)
         {
             // After the original Clear, the slot shows both the vacancy and the miss marker.
             __Hotfix_Clear.Invoke(source);

@@ -1,4 +1,5 @@
 // Stand-in for the client's HeroInfoGroup: holds the fields the hot-fix reads.
+// Left empty: OnEnable, OnDisable, OnLevelUpLongPress, OnOpenAttrClick, RefreshAdvancedUp, RefreshHeroInfo, RefreshLevelUp, RefreshSkill (drawing and handlers their patches replace; none reads what they do).
 using System.Collections.Generic;
 using Dalnoro.App.Property;
 using UnityEngine;
@@ -7,8 +8,15 @@ namespace Dalnoro.Module
 {
     public class HeroInfoGroup : MonoBehaviour
     {
+        private void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+
         public void Init(HeroInfo heroInfo, bool isTweenOver= true)
-        { }
+        {
+            _heroInfo = heroInfo;
+        }
         public void OnDisable()
         { }
         public void OnEnable()

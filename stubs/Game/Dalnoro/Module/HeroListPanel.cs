@@ -71,5 +71,10 @@ namespace Dalnoro.Module
         public void HeroListSVInit()
         {
         }
+
+        private void RefreshHeroList()
+        {
+            HeroListSVInit();
+        }
     }
 }

@@ -11,7 +11,24 @@ namespace Dalnoro.Module
         {
         }
 
-        public uint cost;
-        public uint itemId;
+        private uint _cost;
+        private bool _isHave;
+        private uint _itemId;
+        private UILabel _numLabel;
+
+        public uint cost
+        {
+            get { return _cost; }
+        }
+
+        public uint itemId
+        {
+            get { return _itemId; }
+        }
+
+        private void Awake()
+        {
+            ViewParts.Fill(this);
+        }
     }
 }

@@ -8,6 +8,7 @@ namespace Dalnoro.Module
     public class HeroPathOpponentPanel : BasePanel
     {
         private HeroPathOpponentInfo _info;
+        private UIGrid _grid;
 
         private void Awake()
         {

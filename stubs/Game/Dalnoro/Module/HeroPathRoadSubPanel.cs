@@ -1,4 +1,5 @@
 // Stand-in for the client's HeroPathRoadSubPanel: a UI component; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: RefreshItems, ShowPath (drawing the road).
 using UnityEngine;
 
 namespace Dalnoro.Module
@@ -14,6 +15,10 @@ namespace Dalnoro.Module
         }
 
         public void ShowPath()
+        {
+        }
+
+        private void RefreshItems()
         {
         }
     }

@@ -8,8 +8,14 @@ namespace Dalnoro.Module
 {
     public class HeroPositionItem : MonoBehaviour
     {
+        public virtual void Init(HeroInfo info)
+        {
+            heroInfo = info;
+        }
+
         public virtual void Clear()
         {
+            heroInfo = null;
         }
 
         public HeroInfo heroInfo;

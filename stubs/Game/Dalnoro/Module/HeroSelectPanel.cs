@@ -16,9 +16,50 @@ namespace Dalnoro.Module
             ViewParts.Fill(this);
         }
 
+        public override void Init(object obj = null, bool isResume = false)
+        {
+            base.Init(obj, isResume);
+            _data = obj as HeroSelectPassData;
+            _selectList.Clear();
+        }
+
+        private void OnEnable()
+        {
+        }
+
+        private void OnDisable()
+        {
+        }
+
+        // Confirms: the opener's callback gets its data and the chosen heroes, and the panel closes.
+        private void OnselectClick(GameObject go)
+        {
+            _data.callBackList?.Invoke(_data.data, _selectList);
+            OnClose();
+        }
+
+        // A tap adds the item's hero to the selection, or takes it out when it is in already.
+        public void SelectItem(HeroSelectItem item)
+        {
+            AddSelect(item, GetSecectNum(), !_selectList.Contains(item.Info as HeroSelectItemData));
+        }
+
+        private void AddSelect(HeroSelectItem item, long selectNum, bool isAdd)
+        {
+            HeroSelectItemData data = item.Info as HeroSelectItemData;
+            if (!isAdd)
+            {
+                _selectList.Remove(data);
+            }
+            else if (selectNum < _data.selectNum)
+            {
+                _selectList.Add(data);
+            }
+        }
+
         private long GetSecectNum()
         {
-            return default;
+            return _selectList.Count;
         }
     }
 }

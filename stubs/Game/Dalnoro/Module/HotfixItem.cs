@@ -13,7 +13,12 @@ namespace Dalnoro.Module
         private static int s_AssemblyCount;
 
         public string hotfixName;
-        public IGameHotFixItemInterface panel;
+        private IGameHotFixItemInterface _panel;
+
+        public IGameHotFixItemInterface panel
+        {
+            get { return _panel; }
+        }
 
         // The loaded hot-fix classes (IGameHotFixItemInterface subclasses) by their type name.
         internal static Type FindHotfixType(string name)
@@ -76,7 +81,7 @@ namespace Dalnoro.Module
 
         internal void Bind(IGameHotFixItemInterface item)
         {
-            panel = item;
+            _panel = item;
             Attach(this, item);
         }
 

@@ -9,6 +9,12 @@ namespace Dalnoro.Module
 {
     public class ItemGetItem : MonoBehaviour
     {
+        public void Init(ItemGetInfo info)
+        {
+            Info = info;
+            RefreshUI();
+        }
+
         public virtual void PlayTweenAlpha(float delay)
         {
         }

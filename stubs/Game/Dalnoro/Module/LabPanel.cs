@@ -15,6 +15,14 @@ namespace Dalnoro.Module
             ViewParts.Fill(this);
         }
 
+        private void OnEnable()
+        {
+        }
+
+        private void OnDisable()
+        {
+        }
+
         public void OnCommonTicketUseBtnClick(GameObject go)
         {
         }

@@ -1,14 +1,18 @@
-// Stand-in for the client's LevelNoviceGroup: holds the fields the hot-fix reads.
-using UnityEngine;
+// Stand-in for the client's LevelNoviceGroup: a seven-day style novice group (SevenGroup); nothing is drawn.
 using Dalnoro.App.UI;
 
 namespace Dalnoro.Module
 {
-    public class LevelNoviceGroup : Dalnoro.App.Activity.NoviceBaseGroup
+    public class LevelNoviceGroup : SevenGroup
     {
-        public void RefreshTaskItemList()
-        { }
-        public static void Awake(SevenGroup source)
-        { }
+        protected new void Awake()
+        {
+            base.Awake();
+        }
+
+        public new void RefreshTaskItemList()
+        {
+            base.RefreshTaskItemList();
+        }
     }
 }

@@ -18,6 +18,13 @@ namespace Dalnoro.Module
         {
         }
 
+        // Shows its offer: the purchase limit and the goods.
+        public void RefreshUI()
+        {
+            RefreshLimit();
+            RefreshList();
+        }
+
         public virtual void RefreshLimit()
         {
         }

@@ -1,5 +1,6 @@
-// Stand-in for the client's online-time reward bar: the activity it counts for; nothing is drawn.
+// Stand-in for the client's online-time reward bar: the activity and definition it counts for; its parts are filled on Awake; nothing is drawn.
 using Dalnoro.App.Activity;
+using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using UnityEngine;
 
@@ -8,12 +9,23 @@ namespace Dalnoro.Module
     public class OnlineTimeBar : MonoBehaviour
     {
         public ActivityInfo activityInfo;
-        public ActivityOnlineTimeDefinition onlineDef;
+        private ActivityOnlineTimeDefinition _def;
+        private CommonIcon _icon;
+
+        public ActivityOnlineTimeDefinition onlineDef
+        {
+            get { return _def; }
+        }
+
+        private void Awake()
+        {
+            ViewParts.Fill(this);
+        }
 
         public void Init(ActivityInfo info, ActivityOnlineTimeDefinition def)
         {
             activityInfo = info;
-            onlineDef = def;
+            _def = def;
         }
 
         public void RefreshIcon()

@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component PayRewardsItem: kept to what the hot-fix uses.
+// Left empty: OnItemClick (click handler), ShowIcon (drawing).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.UI;
@@ -10,6 +11,26 @@ namespace Dalnoro.Module
     public class PayRewardsItem : MonoBehaviour
     {
         public PayRewardsItemInfo Info;
+
+        // Shows its offer: the award it gives and its icon.
+        public void RefreshUI()
+        {
+            SetAwardInfo(AwardDefined.GetInstance().GetAwardDefinition(Info.definition.awardId));
+            ShowIcon();
+        }
+
+        public void OnItemClick(GameObject go)
+        {
+        }
+
+        private void SetAwardInfo(AwardDefinition def)
+        {
+            _awardDef = def;
+        }
+
+        private void ShowIcon()
+        {
+        }
 
         private void NeedToShowSubscripeWindow(object p1)
         {

@@ -1,4 +1,6 @@
 // Stand-in for the client's PlayerInfoPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: OnDisable (nothing to undo), OnChangeDesButtonClick (click handler).
+using Dalnoro.App.User;
 using Dalnoro.App.UI;
 using UnityEngine;
 
@@ -6,5 +8,40 @@ namespace Dalnoro.Module
 {
     public class PlayerInfoPanel : BasePanel
     {
+        private UILabel _desLabel;
+
+        private void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+
+        private void OnEnable()
+        {
+            UpdatePanelView();
+        }
+
+        private void OnDisable()
+        {
+        }
+
+        private void UpdatePanelView()
+        {
+            _desLabel.text = UserManager.signature;
+        }
+
+        private void OnChangeDesButtonClick(GameObject go)
+        {
+        }
+
+        // The signature typed in the change dialog.
+        private void OnChangeCallBack(object obj)
+        {
+            UserManager.ReqSetSignature(obj.ToString());
+        }
+
+        private void UserManager_OnSetSignatureEvent()
+        {
+            _desLabel.text = UserManager.signature;
+        }
     }
 }

@@ -36,7 +36,7 @@ namespace Dalnoro.Module
         {
         }
 
-        public void Renewal()
+        public virtual void Renewal()
         {
         }
 

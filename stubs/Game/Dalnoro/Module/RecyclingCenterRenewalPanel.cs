@@ -1,13 +1,13 @@
-// Stand-in for the client's RecyclingCenterRenewalPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
-using Dalnoro.App.UI;
+// Stand-in for the client's RecyclingCenterRenewalPanel: the fallback panel's variant that renews (resets) a hero; its patched methods have plain bodies.
 using UnityEngine;
 
 namespace Dalnoro.Module
 {
-    public class RecyclingCenterRenewalPanel : BasePanel
+    public class RecyclingCenterRenewalPanel : RecyclingCenterFallbackPanel
     {
-        public void Renewal()
+        public override void Renewal()
         {
+            base.Renewal();
         }
     }
 }

@@ -1,4 +1,5 @@
 // Stand-in for the client's SkinPreviewGroup: holds the fields the hot-fix reads.
+// Left empty: OnPayClick (click handler; its patch reads nothing it does).
 using System;
 using UnityEngine;
 

@@ -6,5 +6,8 @@ namespace Dalnoro.Module
 {
     public class TeamArenaLobbyPanel : BasePanel
     {
+        public void OnRefreshClick(GameObject go)
+        {
+        }
     }
 }

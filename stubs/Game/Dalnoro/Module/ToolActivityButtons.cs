@@ -45,5 +45,16 @@ namespace Dalnoro.Module
         public void RefreshActivity(Dalnoro.Module.ToolActivityButtonsInfo info)
         {
         }
+
+        // A red dot of the given notice type on target (the NotifyRoundTip widget unless another is named).
+        private void ShowRedNotify(GameObject target, int type, string typeName = null, int? posX = null, int? posY = null)
+        {
+            NotifyInfo info = new NotifyInfo();
+            info.attachObject = target;
+            info.type = type;
+            info.offsetX = posX ?? 0;
+            info.offsetY = posY ?? 0;
+            UIManager.ShowWidget(typeName ?? "NotifyRoundTip", target.name + type, info);
+        }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the client's main tool bar: whether it shows the fight side; nothing is drawn.
+// Stand-in for the client's main tool bar: whether it shows the fight side; its parts (the corner bars) are filled on Awake; nothing is drawn.
 using UnityEngine;
 
 namespace Dalnoro.Module
@@ -6,9 +6,12 @@ namespace Dalnoro.Module
     public class ToolBar : MonoBehaviour
     {
         public bool isShowFight;
+        private ToolBottomLeftBar _bottomLeftBar;
+        private ToolTopRightBar _topRightBar;
 
         private void Awake()
         {
+            ViewParts.Fill(this);
         }
 
         public void Init(object obj, bool isResume)

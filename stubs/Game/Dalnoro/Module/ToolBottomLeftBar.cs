@@ -1,11 +1,19 @@
-// Stand-in for the client's bottom-left tool bar: nothing is drawn.
+// Stand-in for the client's bottom-left tool bar: its button strip is filled on Awake; nothing is drawn.
+// Left empty: CheckOnline (showing the online-time button).
 using UnityEngine;
 
 namespace Dalnoro.Module
 {
     public class ToolBottomLeftBar : MonoBehaviour
     {
+        private ToolBarButtons _buttons;
+
         private void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+
+        private void CheckOnline()
         {
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for the client's bottom-right tool bar: its fight switch state and callback; nothing is drawn.
+// Stand-in for the client's bottom-right tool bar: its fight switch state and callback; its buttons are filled on Awake; nothing is drawn.
 using System;
 using UnityEngine;
 
@@ -9,8 +9,14 @@ namespace Dalnoro.Module
         public bool isShowFight;
         public Action<bool> goCallBack;
 
+        private GameObject _adventureButton;
+        private GameObject _backButton;
+        private GameObject _guildButton;
+        private GameObject _heroButton;
+
         private void Awake()
         {
+            ViewParts.Fill(this);
         }
 
         private void OnEnable()
@@ -24,6 +30,14 @@ namespace Dalnoro.Module
         private void OnAdventureButtonClick(GameObject go)
         {
             isShowFight = !isShowFight;
+            goCallBack?.Invoke(isShowFight);
+        }
+
+        // Back from the fight side to the main side.
+        private void OnBackButtonClick(GameObject go)
+        {
+            isShowFight = false;
+            RefreshButton(isShowFight);
             goCallBack?.Invoke(isShowFight);
         }
 

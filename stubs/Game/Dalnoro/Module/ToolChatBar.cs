@@ -1,4 +1,5 @@
-// Stand-in for the client's chat bar: keeps the last chat it was told of; nothing is drawn.
+// Stand-in for the client's chat bar: keeps the last chat it was told of and its time; its parts are filled on Awake; nothing is drawn.
+using System;
 using Dalnoro.App.Chat;
 using UnityEngine;
 
@@ -7,6 +8,25 @@ namespace Dalnoro.Module
     public class ToolChatBar : MonoBehaviour
     {
         public ChatInfo lastInfo;
+        private DateTime _lastPreviewChatTime;
+        private ItemSelector _categorySelector;
+        private EmojiText _chatPreviewText;
+
+        private void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+
+        // Puts text into the label, cut and ended with "..." where it is wider than the label.
+        private void SetEllipsisText(string text, UILabel label)
+        {
+            string shown = text;
+            while (shown.Length > 0 && NGUIText.CalculatePrintedSize(shown + "...").x > label.width)
+            {
+                shown = shown.Substring(0, shown.Length - 1);
+            }
+            label.text = shown.Length < text.Length ? shown + "..." : text;
+        }
 
         public void Init()
         {
@@ -23,6 +43,7 @@ namespace Dalnoro.Module
         private void OnChatNewNoticy(ChatInfo info)
         {
             lastInfo = info;
+            _lastPreviewChatTime = info.date;
         }
 
         private void OnChatClick(GameObject go)

@@ -1,14 +1,16 @@
-// Stand-in for the client's TrainingGroup: holds the fields the hot-fix reads.
-using UnityEngine;
-using Dalnoro.App.UI;
-
+// Stand-in for the client's TrainingGroup: a level-novice style group (LevelNoviceGroup); nothing is drawn.
 namespace Dalnoro.Module
 {
-    public class TrainingGroup : Dalnoro.App.Activity.NoviceBaseGroup
+    public class TrainingGroup : LevelNoviceGroup
     {
-        public static void Awake(SevenGroup source)
-        { }
-        public static void RefreshTaskItemList(LevelNoviceGroup source)
-        { }
+        protected new void Awake()
+        {
+            base.Awake();
+        }
+
+        public new void RefreshTaskItemList()
+        {
+            base.RefreshTaskItemList();
+        }
     }
 }

@@ -1,4 +1,5 @@
 // Stand-in for the client's TreviFountainsPanel: the fountain lottery panel; its patched methods have plain bodies.
+// Left empty: OnBackFinish (the end of the stick's animation).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Activity;
@@ -60,6 +61,16 @@ namespace Dalnoro.Module
 
         public void ShowGetItems(bool isPlay)
         {
+        }
+
+        private void OnBackFinish()
+        {
+        }
+
+        // The draw's animation time is up: the items won are shown.
+        private void TimeoutInvoke()
+        {
+            ShowGetItems(true);
         }
 
         public void OnGetRollingAward(TreviFountainType obj, uint times, List<TreviGroupDefinition> getList)

@@ -1,21 +1,28 @@
-// Stand-in for the client's VirtualDreamlandPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
-using Dalnoro.App.UI;
+// Stand-in for the client's VirtualDreamlandPanel: a dialog panel (DialogPanel) for the dreamland entry; its patched methods have plain bodies.
 using UnityEngine;
 
 namespace Dalnoro.Module
 {
-    public class VirtualDreamlandPanel : BasePanel
+    public class VirtualDreamlandPanel : DialogPanel
     {
+        public new void Awake()
+        {
+            base.Awake();
+        }
+
         public override void Init(object obj = null, bool isResume = false)
         {
+            base.Init(obj, isResume);
         }
 
-        public void OnDisable()
+        public new void OnDisable()
         {
+            base.OnDisable();
         }
 
-        public void OnEnable()
+        public new void OnEnable()
         {
+            base.OnEnable();
         }
     }
 }

@@ -1,15 +1,138 @@
-// Stand-in for the client's HeroMainPanel: the hero panel; its patched methods have plain bodies.
-using System;
+// Stand-in for the client's HeroMainPanel: the hero panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: OnEnable, OnDisable, OnHeroSwitch, TryShowAnimator, RefreshModel, OnLoadComplete, HeroChange, HeroRedInfo, RefreshRenewalTab (drawing the model, tabs and dots), ShowSound (sound), OnReviewClick, OnClickArchives (click handlers).
 using System.Collections.Generic;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
-using Dalnoro.Defined;
+using Dalnoro.Mount;
 using UnityEngine;
-using wxb;
 
 namespace Dalnoro.Module
 {
     public class HeroMainPanel : BasePanel
     {
+        private static GameObject _energizeTab;
+        private GameObject _archivesButton;
+        private UISprite _campSprite;
+        private HeroDegreeGroup _degreeGroup;
+        private HeroEnergizeGroup _energizeGroup;
+        private HeroEquipGroup _eqripGroup;
+        private HeroInfo _heroInfo;
+        private HeroGetUnit _heroUnit;
+        private HeroInfoGroup _infoGroup;
+        private UIPanel _infoPanel;
+        private bool _isSkillPaly;
+        private List<UILabel> _locations;
+        private GameObject _modelContainer;
+        private UILabel _nameLabel;
+        private PrefabMount _prefabMount;
+        private UISprite _proSprite;
+        private HeroRankGroup _rankGroup;
+        private GameObject _rankTab;
+        private HeroRenewalGroup _renewalGroup;
+        private GameObject _reviewButton;
+        private HeroRobotGroup _robotGroup;
+        private int _selectFlag;
+        private UIModelView _showModel;
+        private HeroSkinGroup _skinGroup;
+        private CommonIconHeroStar _starSelector;
+        private TabBar _tabBar;
+        private UIGrid _tabBarGrid;
+
+        // The shown hero is the player's own and active.
+        private bool IsActive
+        {
+            get { return _heroInfo != null && _heroInfo.isActive; }
+        }
+
+        private void Awake()
+        {
+            ViewParts.Fill(this);
+            _energizeTab = new GameObject("EnergizeTab");
+            _energizeTab.transform.SetParent(transform, false);
+        }
+
+        // obj: { open type, the hero shown, the heroes to switch between }.
+        public override void Init(object obj = null, bool isResume = false)
+        {
+            base.Init(obj, isResume);
+            _heroInfo = (obj as object[])[1] as HeroInfo;
+        }
+
+        private void OnEnable()
+        {
+        }
+
+        private void OnDisable()
+        {
+        }
+
+        private void OnHeroSwitch()
+        {
+        }
+
+        // A skin change of the shown hero shows its model again.
+        private void HeroManager_OnHeroSkinChanged(HeroInfo info, byte flag)
+        {
+            if (info == _heroInfo)
+            {
+                RefreshModel();
+            }
+        }
+
+        private void TryShowAnimator()
+        {
+        }
+
+        private void RefreshModel()
+        {
+        }
+
+        private void OnLoadComplete(GameObject obj)
+        {
+        }
+
+        // A tab was chosen: its content shows the hero.
+        private void OnSelectIndexChanged(int index)
+        {
+            _selectFlag = index;
+            HeroChange();
+        }
+
+        // The hero's info, model and tab content, in that order.
+        private void InitPanel()
+        {
+            ShowHeroInfo();
+            RefreshModel();
+            HeroChange();
+        }
+
+        private void HeroChange()
+        {
+        }
+
+        private void ShowHeroInfo()
+        {
+            _nameLabel.text = _heroInfo.name;
+        }
+
+        private void OnReviewClick(GameObject go)
+        {
+        }
+
+        private void OnClickArchives(GameObject go)
+        {
+        }
+
+        private void HeroRedInfo()
+        {
+        }
+
+        private void RefreshRenewalTab()
+        {
+        }
+
+        private void ShowSound()
+        {
+        }
     }
 }

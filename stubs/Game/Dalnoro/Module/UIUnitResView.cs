@@ -1,4 +1,5 @@
 // Stand-in for the client's UIUnitResView: shows a unit's animated model in the UI; it keeps the model, animation and facing asked for.
+// Left empty: ResetModelSort (drawing order).
 using Dalnoro.App.Loader;
 using UnityEngine;
 
@@ -9,41 +10,65 @@ namespace Dalnoro.Module
         public int sortingOrderOffset;
         public bool isHideShow;
         public uint modelId;
-        public float scale = 100f;
         public string animation;
         public bool loop;
         public bool direction;
-        public GameObject model;
+        private float _localScale = 100f;
+        private GameObject _modelContainer;
+        private GameObject _prefabFilp;
+        private GameObject _unit;
+        private Renderer[] _unitPs;
+
+        // The container the loaded model is put under.
+        private void Awake()
+        {
+            _modelContainer = new GameObject("ModelContainer");
+            _modelContainer.transform.SetParent(transform, false);
+        }
 
         public void Init(uint modelId, float scale = 100f)
         {
             Clear();
             this.modelId = modelId;
-            this.scale = scale;
-            AssetManager.prefabLoader.LoadInstance("Unit", modelId, OnLoaded);
+            _localScale = scale;
+            AssetManager.prefabLoader.LoadInstance("Unit", modelId, OnModelComplete);
         }
 
         public void Init(string modelName, float scale = 100f)
         {
             Clear();
             this.modelId = 0;
-            this.scale = scale;
+            _localScale = scale;
             AssetManager.prefabLoader.Load("Unit/" + modelName, OnLoadedPrefab);
         }
 
         private void OnLoadedPrefab(GameObject prefab)
         {
-            OnLoaded(Instantiate(prefab));
+            OnModelComplete(Instantiate(prefab));
         }
 
-        private void OnLoaded(GameObject go)
+        // The loaded model goes under the container at the view's scale.
+        private void OnModelComplete(GameObject go)
         {
             if (this == null)
             {
                 return;
             }
-            model = go;
-            model.transform.SetParent(transform, false);
+            _unit = go;
+            _unit.transform.SetParent(_modelContainer.transform, false);
+            _unit.transform.localScale = new Vector3(_localScale, _localScale, _localScale);
+            _unitPs = _unit.GetComponentsInChildren<Renderer>(true);
+            ResetModelSort();
+        }
+
+        private void ResetModelSort()
+        {
+        }
+
+        // The panel's drawing order changed: the model is sorted again.
+        private void OnUIPanelOrderChange()
+        {
+            ResetModelSort();
         }
 
         public void Play(string animation, bool loop = true)
@@ -59,13 +84,13 @@ namespace Dalnoro.Module
 
         public void Clear()
         {
-            AssetManager.prefabLoader.CancelLoad(OnLoaded);
+            AssetManager.prefabLoader.CancelLoad(OnModelComplete);
             AssetManager.prefabLoader.CancelLoad(OnLoadedPrefab);
-            if (model != null)
+            if (_unit != null)
             {
-                Destroy(model);
+                Destroy(_unit);
             }
-            model = null;
+            _unit = null;
             animation = null;
         }
     }

@@ -55,7 +55,7 @@ namespace Dalnoro.Module
         public override void Init(object obj = null, bool isResume = false)
         {
             base.Init(obj, isResume);
-            _heroInfo = (obj as object[])[1] as HeroInfo;
+            _heroInfo = obj is object[] args ? args[1] as HeroInfo : null;
         }
 
         private void OnEnable()

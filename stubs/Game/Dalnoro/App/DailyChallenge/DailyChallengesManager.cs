@@ -16,6 +16,18 @@ namespace Dalnoro.App.DailyChallenge
         public static Dictionary<int, DailyChallengeRecordInfo> records = new Dictionary<int, DailyChallengeRecordInfo>();
         public static Dictionary<int, int> leftTimes = new Dictionary<int, int>();
         public static HashSet<uint> passLevels = new HashSet<uint>();
+        // The daily challenge levels' definitions, by (section, level); the host or a test fills it.
+        public static Dictionary<(int, int), DailyChallengeLevelDefinition> levelDefs = new Dictionary<(int, int), DailyChallengeLevelDefinition>();
+
+        private static DailyChallengeLevelDefinition GetDailyChallengesDef(int sectionId, int levelId)
+        {
+            return levelDefs.TryGetValue((sectionId, levelId), out DailyChallengeLevelDefinition def) ? def : null;
+        }
+
+        private static void DispatchMopUpEvent(BattleResultInfo info, int times)
+        {
+            OnMopUpEvent?.Invoke(info, times);
+        }
 
         public static List<DailyChallengeType> GetDailyChallengeTypes()
         {

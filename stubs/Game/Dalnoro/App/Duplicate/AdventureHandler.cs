@@ -21,6 +21,8 @@ namespace Dalnoro.App.Duplicate
         public int usedFastFightTime;
         public bool isPrepareToEnter;
         private LevelDefinition _currentFight;
+        // Set until the first auto-play info since the start has been taken.
+        private bool _isFirst = true;
 
         public LevelDefinition GetCurrentFightingDefinition()
         {
@@ -103,18 +105,34 @@ namespace Dalnoro.App.Duplicate
         public void ChooseLevelToAutoFight(uint fortId, uint levelId, byte difficulty)
         {
             duplicateAutoPlayInfo.ChooseLevelToAutoFight(fortId, levelId, difficulty);
+            DispatchChooseLevelToAutoFight();
+        }
+
+        private void DispatchChooseLevelToAutoFight()
+        {
             OnChooseLevelToAutoFight?.Invoke();
         }
 
         public void GetDuplicateAutoPlayInfo()
         {
             OnRequestAutoPlayInfo?.Invoke();
+            _isFirst = false;
         }
 
         public void TakeAutoPlayAward(bool isDouble)
         {
-            OnTakeAutoPlayAward?.Invoke(duplicateAutoPlayInfo);
+            DispatchTakeAutoPlayAward(duplicateAutoPlayInfo);
             duplicateAutoPlayInfo.ClearDropAward();
+        }
+
+        private void DispatchTakeAutoPlayAward(DuplicateAutoPlayInfo info)
+        {
+            OnTakeAutoPlayAward?.Invoke(info);
+        }
+
+        private void DispatchAdventureSwpet(DuplicateAutoPlayInfo info)
+        {
+            OnAdventureSwpet?.Invoke(info);
         }
 
         private void AdventureSweptServer(uint fortId, byte difficulty, uint levelId, int count, bool isFree = false)

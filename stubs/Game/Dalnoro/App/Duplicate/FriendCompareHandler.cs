@@ -1,4 +1,5 @@
 // Stand-in for the client's FriendCompareHandler: a practice fight against a friend.
+using System;
 using Dalnoro.App.Arena;
 
 namespace Dalnoro.App.Duplicate
@@ -9,6 +10,8 @@ namespace Dalnoro.App.Duplicate
         public uint userId;
         public bool isSkipFight;
         public bool isSettled;
+        public Action<BattleResultInfo> OnFinish;
+        public Action<int> OnFinishError;
 
         public void Enter(uint userId, bool isSkipFight)
         {
@@ -20,6 +23,16 @@ namespace Dalnoro.App.Duplicate
         public void ReqSettle(bool isSkipFight = false)
         {
             isSettled = true;
+        }
+
+        private void DispatchFinish(BattleResultInfo info)
+        {
+            OnFinish?.Invoke(info);
+        }
+
+        private void DispatchFinishError(int error)
+        {
+            OnFinishError?.Invoke(error);
         }
     }
 }

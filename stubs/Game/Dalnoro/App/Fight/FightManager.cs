@@ -1,45 +1,144 @@
-// Stand-in for the client's FightManager: keeps what it is given and hands it back.
+// Stand-in for the client's FightManager: keeps what it is given and hands it back; a looked-at fight takes the
+// handler of its fight way type through the fight's steps, with no battle drawn.
 using System;
 using System.Collections.Generic;
 using System.Text;
 using Dalnoro.App.Scene;
 using Dalnoro.Defined;
+using Dalnoro.Hotfix;
 using Qingame.Sproto;
 
 namespace Dalnoro.App.Fight
 {
     public class FightManager
     {
+        // The hot-fix's fight way type names and fight handlers, handed over at the client's start.
+        public static Dictionary<int, string> fightWayTypeNames = new Dictionary<int, string>();
+        public static Dictionary<int, FightHotfixHandler> hotfixHandlers = new Dictionary<int, FightHotfixHandler>();
+        public static event Action<int, object> OnFightSubSettlement;
+        public static event Action<SpRpcResult> OnErrorFightSubSettlement;
+        private static List<ShowHeroInfo> _list = new List<ShowHeroInfo>();
+        private static SceneFightInfo _fightInfo;
+
         // The client's start: the hot-fix names its fight way types and adds its fight handlers.
-        public static void InitializeHandlers(Dalnoro.Hotfix.IGameHotFixInterface hotfix)
-        { }
+        public static void InitializeHandlers(IGameHotFixInterface hotfix)
+        {
+            fightWayTypeNames.Clear();
+            hotfixHandlers.Clear();
+            hotfix.InitializeFightWayType(fightWayTypeNames);
+            hotfix.InitFightHandler(hotfixHandlers);
+        }
+
+        public static FightHotfixHandler GetHotfixHandler(int fightWayType)
+        {
+            FightHotfixHandler handler;
+            return hotfixHandlers.TryGetValue(fightWayType, out handler) ? handler : null;
+        }
+
+        // The enemy preview of a fight way type: its handler adds the enemies.
         public static List<ShowHeroInfo> GetEnemyListByFightWayType(int fightWayType)
-        { return default; }
+        {
+            _list = new List<ShowHeroInfo>();
+            GetHotfixHandler(fightWayType)?.AddEnemyList(_list);
+            return _list;
+        }
+        // One entry of the fight log, written out as its data.
         public static void DebugLog(StringBuilder sb, SpObject data)
-        { }
+        {
+            sb.Append(data.ToString()).Append("\n");
+        }
+        // The client plays one step of the fight (nothing is drawn here), then hands it on.
         public static void FightHandle(BaseFightInfo baseInfo, Action<BaseFightInfo> callBack)
-        { }
+        {
+            callBack?.Invoke(baseInfo);
+        }
         public static void RemoveLookFight()
-        { }
+        {
+            isLookFight = false;
+        }
         public static bool isTimeSkip { get; set; }
-        public static void AddFirstWaveToList(LevelDefinition p0)
-        { }
+        // Set while a fight is only looked at (its result comes with the fight's log).
+        public static bool isLookFight;
+        public static void AddFirstWaveToList(LevelDefinition levelDef)
+        {
+            if (levelDef == null || levelDef.waveList.Length == 0)
+            {
+                return;
+            }
+            foreach (UnitSpawnerDefinition spawner in levelDef.waveList[0].spawnerList)
+            {
+                if (spawner.monsterDef != null)
+                {
+                    _list.Add(new ShowHeroInfo { unitId = (byte)spawner.monsterDef.unitId, level = (byte)spawner.monsterDef.level });
+                }
+            }
+        }
         public static void AddLookFight()
-        { }
-        public static void DispatchErrorFightSubSettlement(SpRpcResult p0)
-        { }
+        {
+            isLookFight = true;
+        }
+        public static void DispatchErrorFightSubSettlement(SpRpcResult result)
+        {
+            OnErrorFightSubSettlement?.Invoke(result);
+        }
+        // The player skips the fight: its handler hears the skip, and the fight ends skipped.
         public static void DispatchFightSkip()
-        { }
-        public static void DispatchFightSubSettlement(int p0, object p1)
-        { }
+        {
+            FightHotfixHandler handler = _fightInfo != null ? GetHotfixHandler(_fightInfo.fightWayType) : null;
+            if (handler != null)
+            {
+                handler.OnFightSkip();
+                handler.OnOver(false);
+                handler.ReqSettle(true);
+            }
+        }
+        // The settlement of the fight is here: the fight's handler settles and shows it.
+        public static void DispatchFightSubSettlement(int sceneType, object result)
+        {
+            OnFightSubSettlement?.Invoke(sceneType, result);
+            FightHotfixHandler handler = _fightInfo != null ? GetHotfixHandler(_fightInfo.fightWayType) : null;
+            if (handler != null)
+            {
+                handler.SettlementHandler();
+                handler.ShowSettlementUI(result);
+            }
+        }
         public static FightLogHandler fightLogHandler = new FightLogHandler();
         public static FightSettingHandler fightSetting = new FightSettingHandler();
         public static int fightTime;
         public static FormationHandler formationHandler = new FormationHandler();
         public static bool isShowName;
         public static bool isSuspend;
-        public static void LookFight(SceneFightInfo p0)
-        { }
+
+        // The client's fight: the scene turns to the fight, its handler starts it on the fight's log, the fight
+        // plays (nothing is drawn) to its end, and the settlement is asked for. The settlement comes back through
+        // DispatchFightSubSettlement, and leaving the fight scene (SceneManager.GotoMain) jumps back.
+        public static void LookFight(SceneFightInfo info)
+        {
+            _fightInfo = info;
+            SceneManager.GotoFight(info);
+            FightHotfixHandler handler = GetHotfixHandler(info.fightWayType);
+            if (handler == null)
+            {
+                return;
+            }
+            List<FightLogInfo> logs = fightLogHandler.logList;
+            FightLogInfo log = logs.Count > 0 ? logs[logs.Count - 1] : new FightLogInfo();
+            handler.FightStart(log);
+            handler.OnOver(true);
+            handler.ReqSettle();
+        }
+
+        // The fight whose scene is left: the hot-fix may take the jump, else the fight's handler jumps back.
+        public static void LeaveFight()
+        {
+            SceneFightInfo info = _fightInfo;
+            _fightInfo = null;
+            if (info != null && !GlobalLogic.hotfix.SceneChangeJump(info))
+            {
+                GetHotfixHandler(info.fightWayType)?.ChangeSceneJump();
+            }
+        }
         public static PetFightSettingHandler petFightSettingHandler = new PetFightSettingHandler();
         public static FightStatisticsHandler statisticsHandler = new FightStatisticsHandler();
         public static FightParam tempFightParam;

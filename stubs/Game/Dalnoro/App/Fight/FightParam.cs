@@ -44,7 +44,11 @@ namespace Dalnoro.App.Fight
         public int saveSourceFightType;
         public SceneFightDefinition sceneDef;
         public bool showEnemy;
+        // The function whose opening allows skipping this fight: the fight way type's hot-fix handler names it.
         public FuncFixedId SkipFuncId()
-        { return default; }
+        {
+            FightHotfixHandler handler = FightManager.GetHotfixHandler(fightWayType);
+            return handler != null ? handler.GetSkipFuncId() : default;
+        }
     }
 }

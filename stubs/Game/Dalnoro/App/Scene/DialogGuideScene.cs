@@ -5,6 +5,9 @@ namespace Dalnoro.App.Scene
 {
     public class DialogGuideScene : MonoBehaviour
     {
-
+        // A Unity message; the guide's dialog scene draws nothing here.
+        private void Awake()
+        {
+        }
     }
 }

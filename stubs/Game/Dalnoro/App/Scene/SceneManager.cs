@@ -1,5 +1,7 @@
-// Stand-in for the client's SceneManager: the current scene's type and info, and the switch back to the main city.
+// Stand-in for the client's SceneManager: the current scene's type and info, the switch to a fight and back to the main city.
 using System;
+using Dalnoro.App.Fight;
+using UnityEngine;
 
 namespace Dalnoro.App.Scene
 {
@@ -9,11 +11,32 @@ namespace Dalnoro.App.Scene
         public static SceneInfo currentInfo;
         public static event Action<SceneInfo> OnSceneStart;
 
+        // A fight: the hot-fix adds its scenes to preload and, when it takes the scene for a fight scene, its parts
+        // of the fight scene; nothing is drawn.
+        public static void GotoFight(SceneFightInfo info)
+        {
+            currentType = SceneType.FIGHT;
+            currentInfo = new SceneInfo { extendData = info };
+            GlobalLogic.hotfix.AddPreloadScene();
+            if (GlobalLogic.hotfix.IsFightScene(currentType))
+            {
+                GameObject go = new GameObject("FightScene");
+                go.AddComponent<FightScene>();
+                GlobalLogic.hotfix.AddHotfixFightScene(go);
+            }
+            OnSceneStart?.Invoke(currentInfo);
+        }
+
         public static void GotoMain(object extendData = null)
         {
+            bool isFight = currentType == SceneType.FIGHT;
             currentType = SceneType.MainCity;
             currentInfo = new SceneInfo { extendData = extendData };
             OnSceneStart?.Invoke(currentInfo);
+            if (isFight)
+            {
+                FightManager.LeaveFight();
+            }
         }
     }
 }

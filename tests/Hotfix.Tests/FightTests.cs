@@ -1,0 +1,70 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Dalnoro.App;
+using Dalnoro.App.DailyChallenge;
+using Dalnoro.App.Duplicate;
+using Dalnoro.App.Fight;
+using Dalnoro.App.Net;
+using Dalnoro.App.Scene;
+using Dalnoro.App.UI;
+using Dalnoro.Defined;
+using LORLALIN;
+using Qingame.Sproto;
+using Xunit;
+
+namespace Hotfix.Tests
+{
+    public class FightTests
+    {
+        [Fact]
+        public void GemDuplicateFightSettlesThroughItsHandlerAndJumpsBackToTheDailyChallenges()
+        {
+            SocketConnection.Pending.Clear();
+            int sceneType = SceneManager.currentType;
+            HotFixLoop loop = new HotFixLoop();
+            var shown = new List<string>();
+            Action<string, int> onShow = (name, count) => shown.Add(name);
+            BattleResultInfo finished = null;
+            Action<BattleResultInfo> onFinish = info => finished = info;
+            try
+            {
+                GlobalLogic.StartHotfix(loop);
+                Assert.IsType<GemDupFightHandler>(FightManager.hotfixHandlers[63]);
+                DailyChallengesManager.fightLevelDefinition = new LevelDefinition { sectionId = 10002, id = 4 };
+                DuplicateManager.dailyChallengeHandler.OnFinish += onFinish;
+                UIManager.OnModuleShow += onShow;
+
+                // Fight way type 63 is src's GemDupFightHandler: its settle request asks the daily challenge for the result.
+                FightManager.LookFight(new SceneFightInfo { fightWayType = 63 });
+                Assert.Equal(SceneType.FIGHT, SceneManager.currentType);
+                Assert.Empty(shown);
+                var request = SocketConnection.Pending.Single(r => r.Command == "dailyChallenge.finish");
+                Assert.Equal(10002u, request.Table["SectionId"].AsUint());
+                Assert.Equal(4u, request.Table["LevelId"].AsUint());
+
+                SocketConnection.Answer(request, new SpRpcResult(new SpTable("IsWin", true)));
+                Assert.True(finished.isWin);
+                Assert.Equal(4u, finished.levelId);
+                Assert.Equal(new[] { "AdventureResultPanel" }, shown);
+
+                // Leaving the fight scene jumps back where the handler says.
+                SceneManager.GotoMain();
+                Assert.Equal(new[] { "AdventureResultPanel", "DailyChallengePanel" }, shown);
+                SceneManager.GotoMain();
+                Assert.Equal(2, shown.Count);
+            }
+            finally
+            {
+                UIManager.OnModuleShow -= onShow;
+                DuplicateManager.dailyChallengeHandler.OnFinish -= onFinish;
+                DailyChallengesManager.fightLevelDefinition = null;
+                SocketConnection.Pending.Clear();
+                SceneManager.currentType = sceneType;
+                loop.OnDestroy();
+                FightManager.hotfixHandlers.Clear();
+                GlobalLogic.hotfix = null;
+            }
+        }
+    }
+}

@@ -1,4 +1,5 @@
 // Stand-in for the client's FightBaseDecode: holds the fields the hot-fix reads.
+// Left empty: SetFightResult, SetDefault (src's patches replace them whole).
 using System.Collections;
 using Qingame.Sproto;
 

@@ -1,4 +1,5 @@
 // Stand-in for the client's DeadlyTrainDifficulty: holds the fields the hot-fix reads.
+// Left empty: GetDifficultyName (src's patch replaces it whole).
 
 namespace Dalnoro.App.DeadlyTrain
 {

@@ -1,4 +1,5 @@
-// Stand-in for the client's FightHotfixHandler: keeps what it is given and hands it back.
+// Stand-in for the client's FightHotfixHandler: the base of the hot-fix's fight handlers, which FightManager calls.
+// Left empty: all of its virtual members (src's handlers override them).
 using System.Collections.Generic;
 using Dalnoro;
 using Dalnoro.Defined;

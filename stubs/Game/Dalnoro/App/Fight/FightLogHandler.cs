@@ -7,7 +7,9 @@ namespace Dalnoro.App.Fight
     public class FightLogHandler
     {
         public void Clear()
-        { }
+        {
+            logList.Clear();
+        }
         public List<FightLogInfo> logList = new List<FightLogInfo>();
     }
 }

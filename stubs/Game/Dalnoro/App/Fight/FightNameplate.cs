@@ -1,10 +1,11 @@
 // Stand-in for the client's FightNameplate: holds the fields the hot-fix reads.
+// Left empty: SetHp (drawing).
 
 namespace Dalnoro.App.Fight
 {
     public class FightNameplate
     {
-        public void SetHp(object p0, object p1)
+        public void SetHp(long hp, long maxHp)
         { }
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for the client's FightPerloadManager: keeps what it is given and hands it back.
+// Stand-in for the client's FightPerloadManager: the preloading of a fight's resources.
+// Left empty: all of its members (preloading).
 using Dalnoro;
 using Dalnoro.Defined;
 
@@ -10,11 +11,11 @@ namespace Dalnoro.App.Fight
         { }
         public static void AddLogInfo(FightLogInfo logInfo)
         { }
-        public static void AddEffectPrefab(string p0, long p1)
+        public static void AddEffectPrefab(string folder, long effectId)
         { }
-        public static void AddPrefab(string p0, object p1)
+        public static void AddPrefab(string folder, object model)
         { }
-        public static void AddSkillEffect(uint p0, int p1, bool p2)
+        public static void AddSkillEffect(uint skillId, int skinId, bool isSkill)
         { }
     }
 }

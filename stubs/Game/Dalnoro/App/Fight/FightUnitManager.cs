@@ -9,7 +9,9 @@ namespace Dalnoro.App.Fight
     public class FightUnitManager
     {
         public static uint GetFightUnitSkinId(uint skillId, FightUnitMobile unit)
-        { return default; }
+        {
+            return unit != null ? unit.skinId : 0u;
+        }
         public static void AddToFight(FightHeroMobile unit)
         {
             if (unit != null && !list.Contains(unit))
@@ -19,7 +21,9 @@ namespace Dalnoro.App.Fight
         }
         public static float BasicProportion;
         public static void Clear()
-        { }
+        {
+            list.Clear();
+        }
         public static FightUnitMobile GetUnitByPlace(int cellIndex)
         {
             return list.Find(p => p != null && p.cellIndex == cellIndex);

@@ -1,4 +1,5 @@
-// Stand-in for the client's MainFightSceneHandler: keeps what it is given and hands it back.
+// Stand-in for the client's MainFightSceneHandler: the main city's fight scene.
+// Left empty: CreateGameObject, CreateUnit, DisableAll (a fight's units on screen).
 using System.Collections.Generic;
 using Dalnoro;
 using UnityEngine;

@@ -1,4 +1,5 @@
-// Stand-in for the client's FightSceneHandler: keeps what it is given and hands it back.
+// Stand-in for the client's FightSceneHandler: plays a fight's steps on screen.
+// Left empty: CreatePaly, StartInfoList (a fight's units on screen).
 using Dalnoro.App.Fight;
 
 namespace Dalnoro.App.Scene

@@ -1,4 +1,5 @@
 // Stand-in for the client's MainCityFightSubScene: the main-city fight sub-scene's settings.
+// Left empty: RollBg (drawing).
 using System.Collections;
 
 namespace Dalnoro.App.Scene

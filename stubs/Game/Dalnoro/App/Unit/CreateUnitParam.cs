@@ -1,7 +1,9 @@
-// Stand-in for the client's CreateUnitParam: holds the fields the hot-fix reads.
+// Stand-in for the client's CreateUnitParam: fills a unit's parameters from its hero or from the given parts.
+// Left empty: ParseExtend (src's patch replaces it whole).
 using System.Collections.Generic;
 using Dalnoro.App.Guild;
 using Dalnoro.App.Property;
+using Dalnoro.Defined;
 
 namespace Dalnoro.App.Unit
 {
@@ -9,9 +11,26 @@ namespace Dalnoro.App.Unit
     {
         public static void ParseExtend(UnitParam param, HeroInfo heroInfo)
         { }
-        public static CreateUnitParam CreateMyUnitParamAllAttr(UnitParam p0, HeroInfo p1)
-        { return default; }
-        public static CreateUnitParam CreateUnitParamAfferent(UnitParam p0, object p1, object p2, object p3, object p4, object p5, object p6, object p7, object p8, float p9 = default, float p10 = default, int p11 = default, List<GuildResearchInfo> p12 = default)
-        { return default; }
+        // All of the player's hero: its parts, then the extras ParseExtend adds.
+        public static void CreateMyUnitParamAllAttr(UnitParam param, HeroInfo heroInfo)
+        {
+            CreateUnitParamAfferent(param, heroInfo.unitId, heroInfo.definition, heroInfo.rankDef, heroInfo.dataDef, heroInfo.level, heroInfo.rank, heroInfo.advanced, heroInfo.equipTotalList);
+            ParseExtend(param, heroInfo);
+        }
+        // The unit's id, definition, level, rank, advance and equipment; the stand-in keeps no more of them.
+        public static void CreateUnitParamAfferent(UnitParam param, uint unitId, UnitDefinition unitDef, HeroRankUpDefinition rankDef, object dataDef, uint level, byte rank, byte advanced, List<EquipInfo> equipList, float p9 = default, float p10 = default, int degreeLevel = default, List<GuildResearchInfo> guildResearchList = default)
+        {
+            param.unitId = unitId;
+            param.unitDef = unitDef;
+            param.level = level;
+            param.rank = rank;
+            param.advanced = advanced;
+            param.dict.Clear();
+            param.equipList.Clear();
+            if (equipList != null)
+            {
+                param.equipList.AddRange(equipList);
+            }
+        }
     }
 }

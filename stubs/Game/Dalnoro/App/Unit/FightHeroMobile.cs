@@ -1,4 +1,5 @@
 // Stand-in for the client's FightHeroMobile: holds the fields the hot-fix reads.
+// Left empty: SetXIndex (a fight's units on screen).
 using Dalnoro.App.Fight;
 using Dalnoro.App.Property;
 using UnityEngine;

@@ -8,7 +8,11 @@ namespace Dalnoro.App.Unit
     public class FightPetMobile : FightUnitMobile
     {
         public void Init(FightPetInfo info, Vector3 position, float size)
-        { }
+        {
+            petInfo = info.petInfo;
+            cellIndex = info.cellIndex;
+            transform.localPosition = position;
+        }
 
         public void Init(PetInfo petInfo, Dalnoro.Defined.PetDefinetion definetion, int cellIndex, object tag, uint level, object energy, Vector3 position, float size)
         {

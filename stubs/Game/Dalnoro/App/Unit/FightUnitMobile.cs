@@ -1,4 +1,5 @@
 // Stand-in for the client's FightUnitMobile: holds the fields the hot-fix reads.
+// Left empty: RefreshInit, Hit (a fight's units on screen).
 using System.Collections.Generic;
 using Dalnoro.App.Fight;
 using Spine.Unity;

@@ -1,4 +1,5 @@
 // Stand-in for the client's UnitShadow: holds the fields the hot-fix reads.
+// Left empty: ShowShadow (drawing).
 using UnityEngine;
 
 namespace Dalnoro.App.Unit

@@ -1,4 +1,5 @@
 // Stand-in for the client's UnitUI: holds the fields the hot-fix reads.
+// Left empty: RefreshUI, Start (drawing).
 using System.Collections.Generic;
 using Spine.Unity;
 using UnityEngine;
@@ -14,7 +15,5 @@ namespace Dalnoro.App.Unit
         private UIPanel _panel;
         private Renderer _render;
         private SkeletonRenderer _skeletonRenderer;
-        public object GetComponentInParent()
-        { return default; }
     }
 }

@@ -5,8 +5,15 @@ namespace Dalnoro.App.EasyCamera.FightEffect
 {
     public class FightSubSceneHandler
     {
+        // The fight sub-scene shows (its drawing is the scene's own).
         public void Show(object panelData)
-        { }
+        {
+            if (fightScene != null)
+            {
+                fightScene.gameObject.SetActive(true);
+            }
+            _isShow = true;
+        }
         private bool _isShow;
         public FightScene fightScene;
     }

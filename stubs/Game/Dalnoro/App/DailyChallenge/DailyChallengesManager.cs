@@ -1,4 +1,5 @@
 // Stand-in for the client's DailyChallengesManager: the daily challenge records and open types.
+// Left empty: ReqMopUp (src's patch replaces it whole).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Duplicate;
@@ -66,8 +67,24 @@ namespace Dalnoro.App.DailyChallenge
             return passLevels.Contains((uint)levelId);
         }
 
+        // A drop at least twice its level's configured count is flagged with the rounded multiple (the rule src's
+        // HotDailyChallengesManager.GetDailyChallengesRatio2 spells out for the same drops).
         public static void GetDailyChallengesRatio(BattleResultInfo duplicateResultInfo, int sectionId, int levelId)
         {
+            DailyChallengeLevelDefinition def = GetDailyChallengesDef(sectionId, levelId);
+            if (def == null)
+            {
+                return;
+            }
+            foreach (AwardInfoDefinition award in def.awards)
+            {
+                DuplicateDropBoxInfo drop = duplicateResultInfo.drops.Find(p => p.propertyType == award.type && p.id == award.id);
+                int ratio = drop != null && drop.count > award.count ? (int)Math.Round((double)drop.count / award.count) : 0;
+                if (ratio >= 2)
+                {
+                    drop.ratioFlag = ratio;
+                }
+            }
         }
 
         public static int GetFightWayTypeBySectionId(uint sectionId)

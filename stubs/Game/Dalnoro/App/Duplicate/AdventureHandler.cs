@@ -1,4 +1,5 @@
 // Stand-in for the client's AdventureHandler: the adventure levels passed, the level being fought and the auto-play.
+// Left empty: AdventureSweptServer (src's patch replaces it whole).
 using System;
 using System.Collections.Generic;
 using Dalnoro.Defined;

@@ -134,7 +134,7 @@ namespace Dalnoro.App.Fight
         {
             SceneFightInfo info = _fightInfo;
             _fightInfo = null;
-            if (info != null && !GlobalLogic.hotfix.SceneChangeJump(info))
+            if (info != null && (GlobalLogic.hotfix == null || !GlobalLogic.hotfix.SceneChangeJump(info)))
             {
                 GetHotfixHandler(info.fightWayType)?.ChangeSceneJump();
             }

@@ -11,14 +11,14 @@ namespace Dalnoro.App.Scene
         public static SceneInfo currentInfo;
         public static event Action<SceneInfo> OnSceneStart;
 
-        // A fight: the hot-fix adds its scenes to preload and, when it takes the scene for a fight scene, its parts
-        // of the fight scene; nothing is drawn.
+        // A fight: the hot-fix (once started) adds its scenes to preload and, when it takes the scene for a fight
+        // scene, its parts of the fight scene; nothing is drawn.
         public static void GotoFight(SceneFightInfo info)
         {
             currentType = SceneType.FIGHT;
             currentInfo = new SceneInfo { extendData = info };
-            GlobalLogic.hotfix.AddPreloadScene();
-            if (GlobalLogic.hotfix.IsFightScene(currentType))
+            GlobalLogic.hotfix?.AddPreloadScene();
+            if (GlobalLogic.hotfix != null && GlobalLogic.hotfix.IsFightScene(currentType))
             {
                 GameObject go = new GameObject("FightScene");
                 go.AddComponent<FightScene>();

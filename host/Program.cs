@@ -9,9 +9,12 @@ using System.IO;
 using System.Reflection;
 using Dalnoro.App;
 using Dalnoro.App.Activity;
+using Dalnoro.App.Fight;
+using Dalnoro.App.Guide;
 using Dalnoro.App.Net;
 using Dalnoro.App.Notify;
 using Dalnoro.App.UI;
+using Dalnoro.Defined;
 using Dalnoro.Hotfix;
 using Qingame.Sproto;
 using UnityEngine;
@@ -27,9 +30,8 @@ namespace Host
 
         static int failures;
 
-        // The fight handlers and function guides the hot-fix handed FightManager and GuideManager; the merge reads their tables here.
-        static readonly Func<int> FightHandlerCount = () => 0;
-        static readonly Func<int> FuncGuideCount = () => 0;
+        // The example's guide table: the function guide groups 501 to 530, for which GuideManager asks the hot-fix at start.
+        const uint FirstGuideGroup = 501, LastGuideGroup = 530;
 
         public static int Main(string[] args)
         {
@@ -46,9 +48,14 @@ namespace Host
             started = started && Run("2. create LORLALIN.HotFixLoop and start it as the client does (GlobalLogic.StartHotfix)", () =>
             {
                 loop = (IGameHotFixInterface)Activator.CreateInstance(hotfix.GetType("LORLALIN.HotFixLoop", true));
+                for (uint id = FirstGuideGroup; id <= LastGuideGroup; id++)
+                {
+                    NewGuideGroupsDefined.GetInstance().groups[id] = new GuideGroupDefinition();
+                }
                 GlobalLogic.StartHotfix(loop);
+                var guides = (System.Collections.IList)ClassPrivateTool.GetStaticNoPublicField(typeof(GuideManager), "_mainCityFuncGuideMap");
                 Console.WriteLine("handed back: " + ActivityManager.handlerCount + " activity handlers, " + NotifyManager.handlerCount
-                    + " notify handlers, " + FightHandlerCount() + " fight handlers, " + FuncGuideCount() + " function guides");
+                    + " notify handlers, " + FightManager.hotfixHandlers.Count + " fight handlers, " + guides.Count + " function guides");
             });
             if (started)
             {

@@ -25,7 +25,7 @@ namespace Dalnoro.Hotfix
         private static Dictionary<uint, uint> _dicTimes = new Dictionary<uint, uint>();
 
         [ReplaceFunction]
-        private static void Reset(HotActivityLoginDayHandler handler)
+        private static void Reset(ActivityLoginDayHandler handler)
         {
             __Hotfix_Reset.Invoke(handler);
             _dicTimes.Clear();

@@ -9,8 +9,12 @@ namespace Dalnoro.Module
     /// </summary>
     public class HotfixActivityUsualPanel : HotfixItem
     {
+        // The activity shown; its pages write a refreshed info back here by reflection.
+        private ActivityInfo _activityInfo;
+
         public void Init(ActivityInfo info)
         {
+            _activityInfo = info;
             if (panel == null)
             {
                 InitWithHotfixName(gameObject.name.Replace("(Clone)", "").Trim());

@@ -24,6 +24,14 @@ namespace Dalnoro.App.Property
         private static List<ItemInfo> _endTimeList = new List<ItemInfo>();
         private static HashSet<uint> _harmoniousIds = new HashSet<uint>();
 
+        // The server pushes the items gained under this command; src names none for it, so the stand-in's own.
+        public const string AddItemCommand = "item.add";
+
+        static ItemManager()
+        {
+            SocketConnection.AddCommandListener(AddItemCommand, OnAddItemFromServer);
+        }
+
         // The server's full item list: an array of {Id, Count, EndTime}.
         public static void Initialize(SpRpcResult obj)
         {

@@ -21,6 +21,8 @@ namespace Dalnoro.App.UI
         protected float _spacing;
         protected int _constraintCount = 1;
         protected int _index;
+        // The cells in view: the stand-in measures no panel, so one line of the layout.
+        protected int _viewCount;
 
         public void ConfigScrollView(GameObject prefab, ArrangeDirection direction, float cellWidth = 100f, float cellHeight = 100f, float spacing = 0f, int constraintCount = 1, bool initialCenter = false)
         {
@@ -30,6 +32,7 @@ namespace Dalnoro.App.UI
             _cellHeight = cellHeight;
             _spacing = spacing;
             _constraintCount = constraintCount < 1 ? 1 : constraintCount;
+            _viewCount = _constraintCount;
             if (prefab != null)
             {
                 prefab.SetActive(false);

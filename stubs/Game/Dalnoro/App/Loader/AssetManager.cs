@@ -43,7 +43,7 @@ namespace Dalnoro.App.Loader
         // The client puts a new instance of T's prefab under the parent at each call.
         public static T AddUIComponent<T>(GameObject parent) where T : Component
         {
-            GameObject go = new GameObject(typeof(T).Name);
+            GameObject go = GameObject.CreatePlaceholder(typeof(T).Name);
             go.transform.SetParent(parent.transform, false);
             return go.AddComponent<T>();
         }

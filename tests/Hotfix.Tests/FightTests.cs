@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Dalnoro.App;
 using Dalnoro.App.DailyChallenge;
 using Dalnoro.App.Duplicate;
@@ -9,8 +10,10 @@ using Dalnoro.App.Net;
 using Dalnoro.App.Scene;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
+using Dalnoro.Module;
 using LORLALIN;
 using Qingame.Sproto;
+using UnityEngine;
 using Xunit;
 
 namespace Hotfix.Tests
@@ -27,6 +30,13 @@ namespace Hotfix.Tests
             Action<string, int> onShow = (name, count) => shown.Add(name);
             BattleResultInfo finished = null;
             Action<BattleResultInfo> onFinish = info => finished = info;
+            // A function that opens on passing this level: the settlement screen notes it on a win.
+            FuncOpenTipsDefinition opened = new FuncOpenTipsDefinition { id = 77 };
+            opened.openDict[2] = new List<int> { 10002, 0, 4 };
+            opened.passHotData["isNotice"] = "1";
+            FuncOpenTipsDefined.GetInstance().funcMap[77] = opened;
+            string openFuncKey = Dalnoro.App.User.UserManager.roleId + "App.OpenFunc";
+            wxb.HotfixLoader.Load(Assembly.Load("Hotfix"));
             try
             {
                 GlobalLogic.StartHotfix(loop);
@@ -46,7 +56,10 @@ namespace Hotfix.Tests
                 SocketConnection.Answer(request, new SpRpcResult(new SpTable("IsWin", true)));
                 Assert.True(finished.isWin);
                 Assert.Equal(4u, finished.levelId);
+                Assert.True(DailyChallengesManager.GetIsPass(10002, 4));
                 Assert.Equal(new[] { "AdventureResultPanel" }, shown);
+                Assert.Same(finished, ClassPrivateTool.GetPrivateField(UIManager.GetModule("AdventureResultPanel").GetComponent<AdventureResultPanel>(), "_duplicateResultInfo"));
+                Assert.Equal(77, PlayerPrefs.GetInt(openFuncKey));
 
                 // Leaving the fight scene jumps back where the handler says.
                 SceneManager.GotoMain();
@@ -59,9 +72,13 @@ namespace Hotfix.Tests
                 UIManager.OnModuleShow -= onShow;
                 DuplicateManager.dailyChallengeHandler.OnFinish -= onFinish;
                 DailyChallengesManager.fightLevelDefinition = null;
+                DailyChallengesManager.passLevels.Remove(4);
                 SocketConnection.Pending.Clear();
                 SceneManager.currentType = sceneType;
                 loop.OnDestroy();
+                wxb.HotfixLoader.Release();
+                FuncOpenTipsDefined.GetInstance().funcMap.Remove(77);
+                PlayerPrefs.DeleteKey(openFuncKey);
                 FightManager.hotfixHandlers.Clear();
                 GlobalLogic.hotfix = null;
             }

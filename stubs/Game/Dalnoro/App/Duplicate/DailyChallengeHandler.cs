@@ -15,8 +15,9 @@ namespace Dalnoro.App.Duplicate
         public Action<BattleResultInfo> OnFinish;
         public bool isRequesting;
 
-        // The settlement of the fight of DailyChallengesManager.fightLevelDefinition. The command name is the
-        // stand-in's own; the host answers with IsWin and AwardList.
+        // The settlement of the fight of DailyChallengesManager.fightLevelDefinition: a won level is passed (the
+        // daily challenge panel shows it so), the listeners hear the result and the fight settles. The command name
+        // is the stand-in's own; the host answers with IsWin and AwardList.
         public void ReqFinish()
         {
             isRequesting = true;
@@ -34,6 +35,10 @@ namespace Dalnoro.App.Duplicate
                     }
                 }
                 DailyChallengesManager.GetDailyChallengesRatio(info, (int)def.sectionId, (int)def.id);
+                if (info.isWin)
+                {
+                    DailyChallengesManager.passLevels.Add(def.id);
+                }
                 Finish(info);
                 FightManager.DispatchFightSubSettlement(FightWayType, info);
             });

@@ -1,5 +1,5 @@
 // Stand-in for the client's BaseFightInfo: holds the fields the hot-fix reads.
-// Left empty: Reset (a step's play state for a replay; no fight is played here, so a step holds none).
+// Left empty: Reset (clears what playing the step on screen left in it, for a replay; no fight is played here, so it holds none).
 using System.Collections.Generic;
 
 namespace Dalnoro.App.Fight

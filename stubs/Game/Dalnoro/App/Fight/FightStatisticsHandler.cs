@@ -57,7 +57,7 @@ namespace Dalnoro.App.Fight
             {
                 return null;
             }
-            Dictionary<byte, UnitFightStatistics> dic = GetUnitFightStatistics((unit != null ? unit.isMember : pet.isMember) ? "Member" : "Enemy");
+            Dictionary<byte, UnitFightStatistics> dic = GetSide((unit != null ? unit.isMember : pet.isMember) ? "Member" : "Enemy");
             UnitFightStatistics statistics;
             if (!dic.TryGetValue(cellIndex, out statistics) && !isGet)
             {
@@ -68,8 +68,14 @@ namespace Dalnoro.App.Fight
         }
         private Dictionary<string, Dictionary<byte, UnitFightStatistics>> _tagMap = new Dictionary<string, Dictionary<byte, UnitFightStatistics>>();
 
-        // The statistics of one side (its tag), by cell index.
+        // The statistics of one side (its tag), by cell index, counted over the fight's log on first ask (src's
+        // statistics screen asks only this, also of the handlers it makes for the other fights of a log).
         public Dictionary<byte, UnitFightStatistics> GetUnitFightStatistics(string tag)
+        {
+            Calculation();
+            return GetSide(tag);
+        }
+        private Dictionary<byte, UnitFightStatistics> GetSide(string tag)
         {
             Dictionary<byte, UnitFightStatistics> dic;
             if (!_tagMap.TryGetValue(tag, out dic))

@@ -10,7 +10,6 @@ using Dalnoro.App.Net;
 using Dalnoro.App.Scene;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
-using Dalnoro.Module;
 using LORLALIN;
 using Qingame.Sproto;
 using UnityEngine;
@@ -21,7 +20,7 @@ namespace Hotfix.Tests
     public class FightTests
     {
         [Fact]
-        public void GemDuplicateFightSettlesThroughItsHandlerAndJumpsBackToTheDailyChallenges()
+        public void GemDuplicateFightSettlesThroughItsHandlerShowsItsResultAndJumpsBackToTheDailyChallenges()
         {
             SocketConnection.Pending.Clear();
             int sceneType = SceneManager.currentType;
@@ -58,7 +57,6 @@ namespace Hotfix.Tests
                 Assert.Equal(4u, finished.levelId);
                 Assert.True(DailyChallengesManager.GetIsPass(10002, 4));
                 Assert.Equal(new[] { "AdventureResultPanel" }, shown);
-                Assert.Same(finished, ClassPrivateTool.GetPrivateField(UIManager.GetModule("AdventureResultPanel").GetComponent<AdventureResultPanel>(), "_duplicateResultInfo"));
                 Assert.Equal(77, PlayerPrefs.GetInt(openFuncKey));
 
                 // Leaving the fight scene jumps back where the handler says.

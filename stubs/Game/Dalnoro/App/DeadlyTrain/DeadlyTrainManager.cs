@@ -33,12 +33,18 @@ namespace Dalnoro.App.DeadlyTrain
         { }
         public static void MonsterRes(SpRpcResult obj)
         { }
-        // The answer to a fight of the level: the level now reached, and the chapter's settlement to its listeners.
+        // The answer to a fight of the level: the level now reached, its drop (DropType, DropId, as src's patch
+        // reads them) kept as the current drop, and the chapter's settlement to its listeners.
         public static void OnChapterSettlementRes(SpRpcResult result, bool isSkip)
         {
             if (result.Data["Id"] != null)
             {
                 _levelId = result.Data["Id"].AsUint();
+            }
+            DeadlyTrainDropType dropType = result.Data["DropType"] != null ? (DeadlyTrainDropType)result.Data["DropType"].AsInt() : DeadlyTrainDropType.Space;
+            if (dropType != DeadlyTrainDropType.Space)
+            {
+                currentDrop = new DeadlyTrainBusinessInfo { type = dropType, awardId = result.Data["DropId"] != null ? result.Data["DropId"].AsUint() : 0 };
             }
             OnChapterSettlement?.Invoke();
         }

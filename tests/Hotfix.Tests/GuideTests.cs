@@ -24,8 +24,8 @@ namespace Hotfix.Tests
 
         static void Undo(HotFixLoop loop, params uint[] groups)
         {
-            wxb.HotfixLoader.Release();
             loop.OnDestroy();
+            wxb.HotfixLoader.Release();
             GlobalLogic.hotfix = null;
             DeadlyTrainManager.isOpening = false;
             foreach (uint id in groups)

@@ -152,7 +152,7 @@ public static class ClassPrivateTool
         return Invoke(type, obj, name, Instance, args);
     }
 
-    public static object CallpublicMethod(object obj, string name, params object[] args)
+    public static object CallpublicMethod(this object obj, string name, params object[] args)
     {
         return Invoke(obj.GetType(), obj, name, Instance, args);
     }

@@ -1,19 +1,11 @@
 // Stand-in for the client's ChannelBase: one sign-in/billing channel; it signs nobody in and takes no payment.
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace Dalnoro.Channel
 {
     public class ChannelBase
     {
-        // Calls a public method of the channel by name; null when it has none.
-        public object CallpublicMethod(string name, params object[] args)
-        {
-            MethodInfo method = GetType().GetMethod(name, BindingFlags.Public | BindingFlags.Instance);
-            return method?.Invoke(this, args);
-        }
-
         public bool isLogin;
         public string token;
         public readonly List<uint> pendingPays = new List<uint>();

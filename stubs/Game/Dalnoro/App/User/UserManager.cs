@@ -1,7 +1,11 @@
 // Stand-in for the client's UserManager: the signed-in player's profile, and a cache of other players.
+// A player's profile is asked with c3133 (src's command for it); "user.setSignature" is the stand-in's own name.
+// Left empty: DispatchNobleChanged, DispatchHeadBorderUpdate, DispatchHeadImgUpdate (no listener in src: the client's views listen);
+// IsHeadOrBorderOrBackgroundUnLock answers false (src's patch replaces it and does not call it).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Login;
+using Dalnoro.App.Net;
 using Dalnoro.Defined;
 using Qingame.Sproto;
 
@@ -35,6 +39,7 @@ namespace Dalnoro.App.User
         public static event Action<UserInfo> OnUserInfoResult;
         public static event Action OnVipExpUpdate;
         public static event Action<byte> OnVipLevelChanged;
+        public static event Action OnSetSignatureEvent;
 
         public static uint level
         {
@@ -106,18 +111,30 @@ namespace Dalnoro.App.User
             return GetUserCacheInfo(userId);
         }
 
+        // A cached profile is handed out at once; else the server is asked for it.
         public static void RequestUserInfo(uint userId, bool forceRefresh = false, Action<UserInfo> callback = null)
         {
-            UserInfo info = GetUserCacheInfo(userId);
-            if (info != null && callback != null)
+            UserInfo info = forceRefresh ? null : GetUserCacheInfo(userId);
+            if (info != null)
             {
-                callback(info);
+                DispatchUserInfoResult(info);
+                callback?.Invoke(info);
+                return;
             }
+            SocketConnection.SendAsync("c3133", new SpTable("UserId", userId), result =>
+            {
+                OnGetUserInfoResult(result);
+                callback?.Invoke(GetUserCacheInfo(userId));
+            });
         }
 
         public static void ReqSetSignature(string text)
         {
-            signature = text;
+            SocketConnection.SendAsync("user.setSignature", new SpTable("Signature", text), result =>
+            {
+                signature = text;
+                OnSetSignatureEvent?.Invoke();
+            });
         }
 
         public static void DispatchNobleChanged()
@@ -144,8 +161,12 @@ namespace Dalnoro.App.User
             }
         }
 
+        // The profile row the server sent, read as the client's UserInfo (its ParseExtend is src's hook).
         private static void OnGetUserInfoResult(SpRpcResult result)
         {
+            UserInfo info = (UserInfo)BaseUserInfo.ToFromProtoBase(new UserInfo(), result.Data);
+            info.ParseExtend(result.Data);
+            DispatchUserInfoResult(info);
         }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the client's class LabItemInfo: kept to what the hot-fix uses.
 using System;
 using System.Collections.Generic;
+using Dalnoro.App.Lab;
 
 public class LabItemInfo
 {
@@ -11,7 +12,12 @@ public class LabItemInfo
     public uint taskState;
     public uint uid;
 
-    public void StartTask(DateTime p1)
+    public DateTime startTime;
+
+    // The task is under way from time.
+    public void StartTask(DateTime time)
     {
+        startTime = time;
+        taskState = LabTimeState.DOING;
     }
 }

@@ -1,26 +1,37 @@
-// Stand-in for the client's class BagMaterailHandler: kept to what the hot-fix uses.
+// Stand-in for the client's class BagMaterailHandler: a bag tab's red dot, a notify handler told when the bag is first filled.
+// Left empty: GetCount (src's patch replaces it and does not call it).
 using System;
 using System.Collections.Generic;
+using Dalnoro.App.Notify;
+using Dalnoro.App.Property;
 
 namespace Dalnoro.Bag
 {
-    public class BagMaterailHandler
+    public class BagMaterailHandler : BaseNotifyHandle
     {
-        public virtual void Init()
+        public BagMaterailHandler(int type) : base(type)
         {
         }
 
-        public virtual void Destroy()
+        public override void Init()
         {
+            ItemManager.OnInitializeEvent += OnInitializeEvent;
         }
 
-        public virtual int GetCount()
+        public override void Destroy()
         {
-            return default;
+            base.Destroy();
+            ItemManager.OnInitializeEvent -= OnInitializeEvent;
+        }
+
+        public override int GetCount()
+        {
+            return base.GetCount();
         }
 
         private void OnInitializeEvent()
         {
+            DispatchNotify();
         }
     }
 }

@@ -16,9 +16,9 @@ namespace Dalnoro.Defined
             }
             return _instance;
         }
-        public ClothesAttrDefinion GetDefinition(uint p0, uint p1)
+        public ClothesAttrDefinion GetDefinition(uint id, uint level)
         {
-            return clothesAttrDefinionList.Find(d => d.id == p0);
+            return clothesAttrDefinionList.Find(d => d.id == id && d.level == level);
         }
     }
 }

@@ -32,9 +32,9 @@ namespace Dalnoro.Defined
                 return result;
             }
         }
-        public PetClothesAttrDefinition GetAttrDef(uint p0, int p1)
+        public PetClothesAttrDefinition GetAttrDef(uint id, int level)
         {
-            return petClothesAttrDefinitionList.Find(d => d.id == p0);
+            return petClothesAttrDefinitionList.Find(d => d.id == id && d.level == level);
         }
         public List<PetClothesAttrDefinition> GetAttrList(uint id)
         {

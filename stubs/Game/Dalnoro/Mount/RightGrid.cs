@@ -1,4 +1,5 @@
 // Stand-in for the client's right-aligned grid: its children in order; laying out moves nothing visible.
+// Left empty: Reposition (laying out: drawing).
 using System.Collections.Generic;
 using UnityEngine;
 

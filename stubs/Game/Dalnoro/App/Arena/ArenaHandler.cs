@@ -1,4 +1,5 @@
 // Stand-in for the client's ArenaHandler: the arena state of the player and the opponents the server sent.
+// Left empty: ShowPanel; ParseRobotToOpponent hands back its info (src's patches replace them and do not call them).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Duplicate;
@@ -31,9 +32,15 @@ namespace Dalnoro.App.Arena
             return info != null ? info.fightPower : 0;
         }
 
+        // The opponents of the server's answer (UserList, as src's other match answers name it).
         public List<ArenaPlayerInfo> ParseOpponentList(SpRpcResult result)
         {
-            return opponentList;
+            List<ArenaPlayerInfo> list = new List<ArenaPlayerInfo>();
+            foreach (SpObject row in SpUtil.ToSpObjectArray(result.Data["UserList"]) ?? new SpObject[0])
+            {
+                list.Add(ArenaPlayerInfo.SetArenaPlayerInfo(null, row));
+            }
+            return list;
         }
 
         public void DirectRequestOpponentListToServer(bool isRematching = false)

@@ -1,4 +1,5 @@
-// Stand-in for the client's ArenaPlayerInfo: holds the fields the hot-fix reads.
+// Stand-in for the client's ArenaPlayerInfo: an arena player as the server's row gives it (keys as the other player
+// rows: UserId, Name, Level, HeadId, HeadBorder, HeadPath; and FightPower, Rank, Score, the stand-in's own).
 // Left empty: ParseExtend (src's patch replaces it and does not call it).
 using Dalnoro.Hotfix;
 using System.Collections.Generic;
@@ -19,9 +20,21 @@ namespace Dalnoro.App.Arena
         public string name;
         public float powCoef;
         public uint rank;
-        public static ArenaPlayerInfo SetArenaPlayerInfo(ArenaPlayerInfo info, object data)
+        // Fills the given info, or a new one, from the server's row; ParseExtend is src's hook.
+        public static ArenaPlayerInfo SetArenaPlayerInfo(ArenaPlayerInfo info, SpObject data)
         {
-            return info ?? new ArenaPlayerInfo();
+            info = info ?? new ArenaPlayerInfo();
+            info.userId = data["UserId"]?.AsUint() ?? info.userId;
+            info.name = data["Name"]?.AsString() ?? info.name;
+            info.level = data["Level"]?.AsUint() ?? info.level;
+            info.headImgId = data["HeadId"]?.AsUint() ?? info.headImgId;
+            info.headBorder = data["HeadBorder"]?.AsUint() ?? info.headBorder;
+            info.headPath = data["HeadPath"]?.AsString() ?? info.headPath;
+            info.fightPower = data["FightPower"]?.AsInt() ?? info.fightPower;
+            info.rank = data["Rank"]?.AsUint() ?? info.rank;
+            info.score = data["Score"]?.AsInt() ?? info.score;
+            info.ParseExtend(data);
+            return info;
         }
         public uint showHeroUnitId;
         public uint userId;

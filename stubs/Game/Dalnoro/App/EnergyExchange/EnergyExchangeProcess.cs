@@ -1,4 +1,5 @@
-// Stand-in for the client's class EnergyExchangeProcess: kept to what the hot-fix uses.
+// Stand-in for the client's class EnergyExchangeProcess: a quest counting energy exchanges, as EnergyExchangeManager tells them.
+// Left empty: OnExchangeEvent (src's patch replaces it and does not call it).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Quest;
@@ -7,13 +8,19 @@ namespace Dalnoro.App.EnergyExchange
 {
     public class EnergyExchangeProcess : BaseQuestProcess
     {
-        public virtual void OnExchangeEvent(EnergyExchangeType type)
+        public override void Init(QuestInfo info)
         {
+            base.Init(info);
+            EnergyExchangeManager.OnExchangeEvent += OnExchangeEvent;
         }
 
-        public QuestInfo Info;
+        public override void Destroy()
+        {
+            base.Destroy();
+            EnergyExchangeManager.OnExchangeEvent -= OnExchangeEvent;
+        }
 
-        public void SetProcessComplete(object p1)
+        public virtual void OnExchangeEvent(EnergyExchangeType type)
         {
         }
     }

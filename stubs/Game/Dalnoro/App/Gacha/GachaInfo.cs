@@ -1,6 +1,8 @@
-// Stand-in for the client's class GachaInfo: kept to what the hot-fix uses.
+// Stand-in for the client's class GachaInfo: one draw pool's state, as the server's lottery answer gives it
+// (keys as src builds that answer: LastFreeTime, LimitTimes, Times). Left empty: ParseExtend (src's patch replaces it).
 using System;
 using System.Collections.Generic;
+using Dalnoro.App.TimeDate;
 using Dalnoro.Defined;
 using Qingame.Sproto;
 
@@ -21,8 +23,12 @@ namespace Dalnoro.App.Gacha
         public byte type;
         public int usedTimes;
 
-        public void SetInfoFromeServer(SpObject p1)
+        public void SetInfoFromeServer(SpObject data)
         {
+            lastFreeTime = data["LastFreeTime"] != null ? TimeUtil.ToServerLocalDateTime(data["LastFreeTime"].AsLong()) : lastFreeTime;
+            usedTimes = data["LimitTimes"]?.AsInt() ?? usedTimes;
+            Times = data["Times"]?.AsInt() ?? Times;
+            ParseExtend(data);
         }
     }
 }

@@ -1,4 +1,5 @@
 // Stand-in for the client's class GachaManager: kept to what the hot-fix uses.
+// Left empty: AddTimeClock, FreeTimeTick (src's patches replace them and do not call them); DispatchLotteryType (no listener in src).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Net;

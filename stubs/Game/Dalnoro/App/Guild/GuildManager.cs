@@ -1,4 +1,7 @@
 // Stand-in for the client's GuildManager: the player's guild and the guild handlers, kept as the server answers set them.
+// The player's guild is asked with c3066 (the command src's answer handler names).
+// Left empty: Initialize, OnGuildMyInfoBackFromServer, OnGuildAttrChangedNotify, OnGuildSendMailBack (src's patches replace
+// them; those that call the original read nothing it would do); RequestGuildUserList (src reads nothing its answer brings).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Net;
@@ -41,6 +44,7 @@ namespace Dalnoro.App.Guild
 
         public static void RequestMyGuildInfo()
         {
+            SocketConnection.SendAsync("c3066", null, OnGuildMyInfoBackFromServer);
         }
 
         public static void RequestGuildUserList()

@@ -1,6 +1,11 @@
-// Stand-in for the client's GuildResearchHandler: a plain class; its patched methods have plain bodies.
+// Stand-in for the client's GuildResearchHandler: the guild's research levels by camp, and the research request
+// ("guildResearch.research" is the stand-in's own command: src names none for it).
+// Left empty: GuildResearchReset, Initialize (src's patches replace them and do not call them); DispatchGuildResearchInfo
+// (no listener in src: the client's views listen).
 using System.Collections.Generic;
 using System;
+using Dalnoro.App.Net;
+using Qingame.Sproto;
 
 namespace Dalnoro.App.Guild
 {
@@ -20,8 +25,9 @@ namespace Dalnoro.App.Guild
         {
         }
 
-        private void DispatchGuildResearchReset(object arg0, bool arg1)
+        private void DispatchGuildResearchReset(byte pro, bool isPro)
         {
+            OnGuildResearchResetBack?.Invoke(pro, isPro);
         }
 
         public event Action<byte, uint, uint> OnReqGuildResearchBack;
@@ -43,9 +49,18 @@ namespace Dalnoro.App.Guild
             return _list.Find(p => p.pro == pro);
         }
 
-        // The request goes to the server; its answer comes back through OnReqGuildResearchBack.
+        // The research raised to level; on the answer its level is kept and OnReqGuildResearchBack raised.
         public void ReqGuildResearch(byte pro, uint researchId, uint level)
         {
+            SocketConnection.SendAsync("guildResearch.research", new SpTable("Pro", pro, "ResearchId", researchId, "Level", level), result =>
+            {
+                GuildResearchLevelInfo info = GetLevelInfoList(pro)?.Find(p => p.researchId == researchId);
+                if (info != null)
+                {
+                    info.level = level;
+                }
+                OnReqGuildResearchBack?.Invoke(pro, researchId, level);
+            });
         }
     }
 }

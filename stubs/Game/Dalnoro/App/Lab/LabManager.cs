@@ -1,4 +1,5 @@
 // Stand-in for the client's LabManager: the lab tasks and the heroes on them.
+// Left empty: OnPhyscialTimeTick (the tasks' countdown: LabTaskDefinition carries no duration to count from).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Property;

@@ -1,4 +1,4 @@
-// Stand-in for the client's UI component MailItemSV: kept to what the hot-fix uses.
+// Stand-in for the client's UI component MailItemSV: the mail list's scroll view, keeping its mails, selection and cell set-up.
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.UI;
@@ -31,19 +31,26 @@ namespace Dalnoro.App.Mail
             return pair.Value;
         }
 
-        public void RemoveInfo(object p1)
+        public void RemoveInfo(MailItemInfo info)
         {
+            datasList?.Remove(info);
         }
 
-        public void SelectIndex(int p1)
+        public void SelectIndex(int index)
         {
+            selectIndex = index;
         }
 
         public int immediatelyNum;
         public bool isImmediately;
 
-        public void ConfigScrollView(GameObject p1, ArrangeDirection p2, float p3, float p4)
+        public GameObject itemPrefab;
+
+        public void ConfigScrollView(GameObject prefab, ArrangeDirection direction, float cellWidth, float cellHeight)
         {
+            itemPrefab = prefab;
+            this.cellWidth = cellWidth;
+            this.cellHeight = cellHeight;
         }
     }
 }

@@ -1,4 +1,5 @@
 // Stand-in for the client's AuraListItem: one aura row of the aura list (name, icon, effect and attribute labels).
+// Left empty: RefreshUI (base members that subclasses override).
 using System.Collections.Generic;
 using Dalnoro.Defined;
 using UnityEngine;

@@ -1,4 +1,5 @@
 // Stand-in for wxb's ReplaceFunction attribute: marks a method that replaces the client's method of the same name.
+// Left empty: ReplaceFunctionAttribute (the attribute with no field name).
 using System;
 
 namespace wxb

@@ -1,4 +1,5 @@
 // Stand-in for Spine.Skeleton: a posed skeleton with its tint colour and skin.
+// Left empty: SetToSetupPose (animation).
 using UnityEngine;
 
 namespace Spine

@@ -1,4 +1,5 @@
 // Stand-in for the client's ChannelManager: the sign-in and billing channel; here nobody is signed in and nothing is paid.
+// Left empty: SetExtData (the channel SDK's own data: nobody signs in here); RequestPermission (the device's permission prompt; src's patch calls it and reads nothing it does).
 using System;
 using System.Collections;
 

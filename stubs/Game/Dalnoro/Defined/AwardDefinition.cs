@@ -1,4 +1,5 @@
 // Stand-in for the client's AwardDefinition: one exchange/award config row (what it costs, what it gives, how often).
+// Left empty: ParseExtend (src's patches replace them and do not call them).
 using System;
 using System.Collections.Generic;
 using Qingame.Utils;

@@ -1,4 +1,5 @@
 // Stand-in for the client's BlackBackIntroduceDefined: the black-screen introductions by id.
+// Left empty: Initialize (src's patches replace them and do not call them).
 using System.Collections.Generic;
 
 namespace Dalnoro.Defined

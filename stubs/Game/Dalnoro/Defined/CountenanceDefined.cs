@@ -1,4 +1,5 @@
 // Stand-in for the client's CountenanceDefined: chat emoticons and their replacement text.
+// Left empty: InitializeReplace (src's patches replace them and do not call them).
 using System.Collections.Generic;
 
 namespace Dalnoro.Defined

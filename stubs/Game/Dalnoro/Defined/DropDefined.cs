@@ -1,4 +1,5 @@
 // Stand-in for the client's DropDefined: the drop groups.
+// Left empty: Initialize (the table's bytes: the host or a test fills the table).
 using System.Collections.Generic;
 
 namespace Dalnoro.Defined

@@ -1,4 +1,5 @@
 // Stand-in for the client's FuncOpenTipsDefinition: one function-opening definition (its id, name, icon and opening conditions).
+// Left empty: ParseExtend (src's patches replace them and do not call them).
 using System;
 using System.Collections.Generic;
 using Dalnoro.Defined;

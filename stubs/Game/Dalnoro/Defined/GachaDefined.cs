@@ -1,4 +1,5 @@
 // Stand-in for the client's config table GachaDefined: kept to what the hot-fix uses.
+// Left empty: InitialzieDrop (src's patches replace them and do not call them).
 using System;
 using System.Collections.Generic;
 

@@ -1,4 +1,5 @@
 // Stand-in for the client's class GachaDefinition: kept to what the hot-fix uses.
+// Left empty: ParseExtend (src's patches replace them and do not call them).
 using System;
 using System.Collections.Generic;
 using Qingame.Utils;

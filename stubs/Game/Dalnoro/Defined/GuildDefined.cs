@@ -1,4 +1,5 @@
 // Stand-in for the client's GuildDefined: the guild levels.
+// Left empty: InitializeMedal (src's patches replace them and do not call them).
 using System.Collections.Generic;
 
 namespace Dalnoro.Defined

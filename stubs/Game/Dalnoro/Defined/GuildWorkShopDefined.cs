@@ -1,4 +1,5 @@
 // Stand-in for the client's config table GuildWorkShopDefined: kept to what the hot-fix uses.
+// Left empty: InitializeOrder, Initialize (src's patches replace them and do not call them).
 using System;
 using System.Collections.Generic;
 

@@ -1,4 +1,5 @@
 // Stand-in for the client's HarmoniousDefined: its config table, as loaded.
+// Left empty: Initialize (src's patches replace them and do not call them).
 using Dalnoro.App;
 
 namespace Dalnoro.Defined

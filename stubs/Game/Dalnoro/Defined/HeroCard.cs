@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component HeroCard: kept to what the hot-fix uses.
+// Left empty: Clear, SetSize, Init (drawing); Awake (drawing; src's patches call the original and read nothing it sets).
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,5 @@
 // Stand-in for the client's marquee: scrolling notice) definition.
+// Left empty: ParseExtend (src's patches replace them and do not call them).
 using Dalnoro.Hotfix;
 using Qingame.Utils;
 

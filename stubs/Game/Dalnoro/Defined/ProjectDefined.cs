@@ -146,57 +146,105 @@ namespace Dalnoro.Defined
             }
         }
 
-        // The client's own sections; the hot-fix patches these readers.
+        // The client's own sections; the hot-fix patches these readers. Which setting sits in which section is not
+        // known here, so each section sets the fields its attributes name.
         private void ParseSystem(XmlReader xr)
         {
+            ReadFields(xr);
         }
 
         private void ParseFight(XmlReader xr)
         {
+            ReadFields(xr);
         }
 
         private void ParseSealLand(XmlReader xr)
         {
+            ReadFields(xr);
         }
 
         private void ParseArena(XmlReader xr)
         {
+            ReadFields(xr);
         }
 
         private void ParseChat(XmlReader xr)
         {
+            ReadFields(xr);
         }
 
         private void ParseUnit(XmlReader xr)
         {
+            ReadFields(xr);
         }
 
         public void ParseGuild(XmlReader xr)
         {
+            ReadFields(xr);
         }
 
         private void ParseGuildBoss(XmlReader xr)
         {
+            ReadFields(xr);
         }
 
         private void ParseDuplicate(XmlReader xr)
         {
+            ReadFields(xr);
         }
 
         private void ParseRole(XmlReader xr)
         {
+            ReadFields(xr);
         }
 
         private void ParseGuildWar(XmlReader xr)
         {
+            ReadFields(xr);
         }
 
         private void ParseDreamland(XmlReader xr)
         {
+            ReadFields(xr);
         }
 
         private void ParseFriends(XmlReader xr)
         {
+            ReadFields(xr);
+        }
+
+        // Each attribute of the element that names a field of this class sets it: a number, flag or text, or a
+        // comma-separated array of them.
+        private void ReadFields(XmlReader xr)
+        {
+            foreach (System.Reflection.FieldInfo field in GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+            {
+                string value = xr.GetAttribute(field.Name);
+                Type type = field.FieldType;
+                if (value == null || !(type.IsPrimitive || type == typeof(string) || (type.IsArray && type.GetElementType().IsPrimitive)))
+                {
+                    continue;
+                }
+                if (type.IsArray)
+                {
+                    string[] parts = value.Length == 0 ? new string[0] : value.Split(',');
+                    Array array = Array.CreateInstance(type.GetElementType(), parts.Length);
+                    for (int i = 0; i < parts.Length; i++)
+                    {
+                        array.SetValue(ReadValue(parts[i], type.GetElementType()), i);
+                    }
+                    field.SetValue(this, array);
+                }
+                else
+                {
+                    field.SetValue(this, ReadValue(value, type));
+                }
+            }
+        }
+
+        private static object ReadValue(string value, Type type)
+        {
+            return type == typeof(bool) ? value == "1" || value == "true" : Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         public int GetSkillOpenIndexAdvanced(byte advanced)

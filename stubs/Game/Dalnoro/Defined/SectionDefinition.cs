@@ -1,4 +1,5 @@
 // Stand-in for the client's duplicate section definition: its levels by difficulty and its looks.
+// Left empty: ParseExtend (src's hook for its own columns, which src does not patch here).
 using System.Collections.Generic;
 using Qingame.Utils;
 

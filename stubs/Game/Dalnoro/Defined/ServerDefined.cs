@@ -1,4 +1,5 @@
 // Stand-in for the client's server definitions: the server groups (areas) it was given.
+// Left empty: InitializeGroup (src's patches replace them and do not call them).
 using System.Collections.Generic;
 
 namespace Dalnoro.Defined

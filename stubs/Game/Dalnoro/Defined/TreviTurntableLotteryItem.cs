@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component TreviTurntableLotteryItem: kept to what the hot-fix uses.
+// Left empty: DispatchIconChangeGray (no listener in src: the client's views listen); Init (drawing; src's patches call the original and read nothing it sets).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Activity;

@@ -1,4 +1,5 @@
 // Stand-in for the client's base of server data: the extra fields the hot-fix parses, kept by name.
+// Left empty: ParseExtend (base members that subclasses override).
 using System.Collections.Generic;
 using Qingame.Sproto;
 

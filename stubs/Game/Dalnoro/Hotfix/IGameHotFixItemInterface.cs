@@ -1,4 +1,5 @@
 // Stand-in for the client's IGameHotFixItemInterface: the base of every hot-fix view script, driven by the HotfixItem that hosts it.
+// Left empty: CompleteTitle, CompleteBg, ActivityListInfoToReset, OnDestory, RefreshUI, Start, OnEnable, Awake, OnDisable, PlayStartTween, OnItemSelected, OnClose (base members that subclasses override).
 using Dalnoro.App.Activity;
 using UnityEngine;
 

@@ -1,4 +1,5 @@
 // Stand-in for the client's AddictManager: the anti-addiction state of the account; nobody is verified here.
+// Left empty: OnCheckOnline (src's patches replace them and do not call them).
 
 namespace Dalnoro.App.Addict
 {

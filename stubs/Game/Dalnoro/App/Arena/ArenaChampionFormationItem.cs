@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component ArenaChampionFormationItem: kept to what the hot-fix uses.
+// Left empty: ClearHeroList, RefreshHeroList (drawing); Init (src's patches replace them and do not call them); set_index, OnItemDrop, OnEnable, OnDisable (drawing; src's patches call the original and read nothing it sets).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Fight;

@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component ArenaMainRankItem: kept to what the hot-fix uses.
+// Left empty: OnUserInfoResult (src's patches replace them and do not call them).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.User;

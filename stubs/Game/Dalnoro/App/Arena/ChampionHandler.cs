@@ -1,4 +1,5 @@
 // Stand-in for the client's ChampionHandler: the champion arena state of the player.
+// Left empty: OnAreaSelfRankChanged, ShowPanel, LoadHeroList (src's patches replace them and do not call them); Init (src's patch calls it and reads nothing it sets).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Duplicate;

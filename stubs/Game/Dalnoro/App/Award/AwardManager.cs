@@ -1,4 +1,5 @@
 // Stand-in for the client's AwardManager: how often each award/exchange was taken, as the server reported it, and exchange requests.
+// Left empty: ShowPayAlert (the paid award's alert on screen: src reads nothing back); CheckSubscribeCard (the store's subscription check: billing answers unpaid here).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Net;

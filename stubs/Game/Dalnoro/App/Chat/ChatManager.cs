@@ -1,4 +1,5 @@
 // Stand-in for the client's ChatManager: the chat lists by channel, kept as messages are added.
+// Left empty: RequestLastChatInfos (src's patches replace them and do not call them); HandleSpecialTypeInfo (src's patch calls it last and reads nothing it does; the client's other special chat types are not known here).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.User;

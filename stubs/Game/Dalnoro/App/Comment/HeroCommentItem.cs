@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component HeroCommentItem: kept to what the hot-fix uses.
+// Left empty: Init (drawing).
 using System;
 using System.Collections.Generic;
 using UnityEngine;

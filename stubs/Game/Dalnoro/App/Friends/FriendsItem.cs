@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component FriendsItem: kept to what the hot-fix uses; its parts are filled on Awake.
+// Left empty: UserManager_OnUserDetailInfoBack (src's patches replace them and do not call them); RefreshUI, OnEnable, OnDisable (drawing; src's patches call the original and read nothing it sets).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.User;

@@ -1,4 +1,5 @@
 // Stand-in for the client's FriendsManager: the friend list it is given.
+// Left empty: ReqGetFriendAdventureHeroList (src's patches replace them and do not call them).
 using System;
 using System.Collections.Generic;
 

@@ -1,4 +1,5 @@
 // Stand-in for the client's friend record: a friend's profile and online state, as the server reports it.
+// Left empty: ParseExtend (src's patches replace them and do not call them).
 using System;
 using Qingame.Sproto;
 using Dalnoro.App.User;

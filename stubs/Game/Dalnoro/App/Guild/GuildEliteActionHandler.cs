@@ -1,5 +1,6 @@
 // Stand-in for the client's GuildEliteActionHandler: the guild elite run of today.
-// The rank request's command is the stand-in's own (src names none). Left empty: LookComFight (the fight on screen).
+// The rank request's command and the guild answer's EliteUseTimes key are the stand-in's own (src names none).
+// Left empty: LookComFight (the fight on screen).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Duplicate;
@@ -28,8 +29,10 @@ namespace Dalnoro.App.Guild
         private DateTime _cacheTime;
         public const string RankCommand = "GuildEliteRank";
 
+        // Today's run, from the player's guild answer.
         public void RequestEliteAction(SpRpcResult result)
         {
+            currentInfo = new EliteInfo { useTimes = result.Data?["EliteUseTimes"]?.AsInt() ?? 0 };
         }
 
         public void RequestEliteRank()

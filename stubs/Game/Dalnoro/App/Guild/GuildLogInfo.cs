@@ -1,4 +1,5 @@
 // Stand-in for the client's GuildLogInfo: one line of the guild log.
+// Left empty: ParseExtend (src's patches replace them and do not call them).
 using System.Collections.Generic;
 using Qingame.Sproto;
 using Dalnoro.Hotfix;

@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component GuildMedalItem: kept to what the hot-fix uses.
+// Left empty: IsHide (drawing); Init (drawing; src's patches call the original and read nothing it sets).
 using System;
 using System.Collections.Generic;
 using UnityEngine;

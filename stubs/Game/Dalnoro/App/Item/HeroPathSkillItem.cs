@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component HeroPathSkillItem: kept to what the hot-fix uses.
+// Left empty: RefreshItems (drawing); OnUseButtonClick, RefreshUI (src's patches replace them and do not call them).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Property;

@@ -1,4 +1,5 @@
 // Stand-in for the client's mail: its kind, texts, attachments and read/taken state, as the server reports it.
+// Left empty: ParseExtend (src's patches replace them and do not call them).
 using System.Collections.Generic;
 using Qingame.Sproto;
 using Dalnoro.Hotfix;

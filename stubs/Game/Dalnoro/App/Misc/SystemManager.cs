@@ -1,4 +1,5 @@
 // Stand-in for the client's system manager: pause events and re-login requests.
+// Left empty: On_LongTap (input from the touch screen).
 using System;
 
 namespace Dalnoro.App.Misc

@@ -1,4 +1,5 @@
 // Stand-in for the client's connection to the game server: it keeps requests until the host answers them.
+// Left empty: OnHeartbeatServer (src's patches replace them and do not call them).
 using System;
 using System.Collections.Generic;
 using Qingame.Sproto;

@@ -1,4 +1,5 @@
 // Stand-in for the client's popup queue: keeps the module requests in priority order; nothing is shown.
+// Left empty: AutoShowNotify (drawing; src's patches call the original and read nothing it sets).
 using System.Collections.Generic;
 using Dalnoro.App.Queue;
 

@@ -1,4 +1,5 @@
 // Stand-in for the client's rank entry: one player's place on a ranking, read from the server's record.
+// Left empty: ParseExtend (src's patches replace them and do not call them).
 using System.Collections.Generic;
 using Dalnoro.Enums;
 using Qingame.Sproto;

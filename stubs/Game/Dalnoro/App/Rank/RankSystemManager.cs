@@ -1,4 +1,5 @@
 // Stand-in for the client's ranking-system manager: likes, rank awards and first-reach records, kept as the server reports them.
+// Left empty: Initialize (the client's push listeners: src names no command for them).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Net;

@@ -1,4 +1,5 @@
 // Stand-in for the client's seal-land manager: the camps' progress, fight and sweep counts, as the server reports them.
+// Left empty: LookComFight (the fight on screen; src's patch calls it only as its own wrapper).
 using System;
 using System.Collections.Generic;
 using Dalnoro.Defined;

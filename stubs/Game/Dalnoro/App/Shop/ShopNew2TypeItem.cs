@@ -1,4 +1,5 @@
 // Stand-in for the client's hot-fix item ShopNew2TypeItem: kept to what the hot-fix uses.
+// Left empty: Select (drawing).
 using System;
 using System.Collections.Generic;
 using Dalnoro.Enums;

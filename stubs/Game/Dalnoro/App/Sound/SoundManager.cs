@@ -1,4 +1,5 @@
 // Stand-in for the client's SoundManager: keeps the volumes and what is playing; no sound is made.
+// Left empty: ClearSkillSound (sound).
 using UnityEngine;
 
 namespace Dalnoro.App.Sound

@@ -1,4 +1,5 @@
 // Stand-in for the client's VIP level definition: kept to what the hot-fix uses.
+// Left empty: ParseExtend (src's patches replace them and do not call them).
 using Dalnoro.Hotfix;
 using Qingame.Utils;
 

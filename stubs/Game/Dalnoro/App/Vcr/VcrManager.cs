@@ -1,4 +1,5 @@
 // Stand-in for the client's fight-replay manager: which replay, or list of replays, is playing; nothing is shown.
+// Left empty: ResetFightVcrInfo (decoding a replay's rounds: the stand-in does not decode replays).
 using Dalnoro.App.Fight;
 using Dalnoro.App.Scene;
 

@@ -1,4 +1,5 @@
 // Stand-in for the client's platform settings: the values read from the platform XML.
+// Left empty: ParseExtend (src's patches replace them and do not call them).
 using System.Xml;
 
 namespace Dalnoro.App.Version

@@ -1,4 +1,5 @@
 // Stand-in for the client's ResvManager: the resource groups to download; here every resource is local, so each group is complete.
+// Left empty: StopGroup (every group is down here, so none runs).
 using System;
 using System.Collections.Generic;
 

@@ -1,4 +1,5 @@
 // Stand-in for the client's version manager: the version switches and texts the host sets.
+// Left empty: OpenPackageUrl (opens the store page outside the game).
 using System.Collections;
 
 namespace Dalnoro.App.Version

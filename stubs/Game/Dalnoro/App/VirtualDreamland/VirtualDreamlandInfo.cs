@@ -1,4 +1,5 @@
 // Stand-in for the client's virtual-dreamland state: the level reached, as the server reports it.
+// Left empty: ParseExtend (src's patches replace them and do not call them).
 using Dalnoro.Defined;
 using Qingame.Sproto;
 

@@ -1,4 +1,5 @@
 // Stand-in for the client's virtual-dreamland manager: the state the server last reported and the level being fought.
+// Left empty: SetFightLevelDefinition (src's patches replace them and do not call them).
 using System;
 using Dalnoro.App.Net;
 using Dalnoro.Defined;

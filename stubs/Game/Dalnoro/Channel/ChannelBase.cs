@@ -6,6 +6,14 @@ namespace Dalnoro.Channel
 {
     public class ChannelBase
     {
+        // The player's identity as the channel's sign-in gave it (src asks an Android channel for it); none, as nobody signs in here.
+        public string identity;
+
+        public string GetIdentity()
+        {
+            return identity;
+        }
+
         public bool isLogin;
         public string token;
         public readonly List<uint> pendingPays = new List<uint>();

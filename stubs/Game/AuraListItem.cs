@@ -1,5 +1,5 @@
 // Stand-in for the client's AuraListItem: one aura row of the aura list (name, icon, effect and attribute labels).
-// Left empty: RefreshUI (base members that subclasses override).
+// Left empty: RefreshUI (base members that subclasses override); GetAttrString answers no text (the aura's attributes are in no table here).
 using System.Collections.Generic;
 using Dalnoro.Defined;
 using UnityEngine;

@@ -1,17 +1,17 @@
 // Stand-in for the client's ChannelBase: one sign-in/billing channel; it signs nobody in and takes no payment.
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace Dalnoro.Channel
 {
     public class ChannelBase
     {
-        // Calls a public method of the channel by name; null when it has none.
-        public object CallpublicMethod(string name, params object[] args)
+        // The player's identity as the channel's sign-in gave it (src asks an Android channel for it); none, as nobody signs in here.
+        public string identity;
+
+        public string GetIdentity()
         {
-            MethodInfo method = GetType().GetMethod(name, BindingFlags.Public | BindingFlags.Instance);
-            return method?.Invoke(this, args);
+            return identity;
         }
 
         public bool isLogin;

@@ -47,6 +47,9 @@ namespace Hotfix.Tests
                 Assert.Equal(new Vector3(590f, -310f, 0f), ShowOver(HotfixUITipsSkinType.ProfessionDesTipsSkin, new Vector3(5000f, -5000f, 0f), out shown));
                 Assert.Equal(new Vector3(20f, 30f, 0f), ShowOver(HotfixUITipsSkinType.ProfessionDesTipsSkin, new Vector3(20f, 30f, 0f), out shown));
 
+                // TitleTipsSkin2 gives its bound's 100x100 padded by 20, and no background: 120x120.
+                Assert.Equal(new Vector3(580f, -300f, 0f), ShowOver("TitleTipsSkin2", new Vector3(5000f, -5000f, 0f), out shown));
+
                 // PetSkinTipSkin asks to be centred whatever its target.
                 Assert.Equal(Vector3.zero, ShowOver(HotfixUITipsSkinType.PetSkinTipSkin, new Vector3(200f, 100f, 0f), out shown));
 

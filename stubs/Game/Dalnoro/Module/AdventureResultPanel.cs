@@ -1,5 +1,6 @@
-// Stand-in for the client's AdventureResultPanel: the fight result panel; its parts are filled on Awake, Init keeps the result shown, and its patched methods have plain bodies.
-// Left empty: LossResult (drawing).
+// Stand-in for the client's AdventureResultPanel: the fight result panel; its parts are filled on Awake, Init keeps the result and,
+// once the panel is up (the next frame), shows the win or the loss; its other patched methods have plain bodies.
+// Left empty: ShowMvp_1, RefreshModel (the hero model, drawing), ShowLoss (the patch replaces it), OnDisable, ShowDuplicateInfo, OnFightDataClick (replaced by patches that read nothing they did).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -44,24 +45,48 @@ namespace Dalnoro.Module
 
         public override void OnClose(GameObject go = null)
         {
+            base.OnClose(go);
         }
 
         public void Win()
         {
+            transform.Find("WinGroup").gameObject.SetActive(true);
+            transform.Find("LoseGroup").gameObject.SetActive(false);
+            ShowDuplicateInfo(_duplicateResultInfo);
         }
 
         public void Loss()
         {
+            transform.Find("WinGroup").gameObject.SetActive(false);
+            transform.Find("LoseGroup").gameObject.SetActive(true);
+            StartCoroutine(ShowLoss());
         }
 
         public override void Init(object obj = null, bool isResume = false)
         {
             base.Init(obj, isResume);
             _duplicateResultInfo = obj as BattleResultInfo;
+            StartCoroutine(ShowResult());
         }
 
+        private IEnumerator ShowResult()
+        {
+            yield return null;
+            if (_duplicateResultInfo == null || _duplicateResultInfo.isWin)
+            {
+                Win();
+            }
+            else
+            {
+                Loss();
+            }
+        }
+
+        // After the loss's wait: the lose block, which ArenaHide hides for the arena fights.
         private void LossResult()
         {
+            _loseNormalObj.SetActive(true);
+            ArenaHide();
         }
 
         public bool ShowMvp_1(HeroInfo heroInfo)
@@ -69,6 +94,7 @@ namespace Dalnoro.Module
             return default(bool);
         }
 
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public IEnumerator ShowLoss()
         {
             return default(IEnumerator);

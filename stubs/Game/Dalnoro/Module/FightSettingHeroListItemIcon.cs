@@ -1,9 +1,9 @@
-// Stand-in for the client's FightSettingHeroListItemIcon: a UI component; its parts are filled on Awake and its patched methods have plain bodies.
-using UnityEngine;
+// Stand-in for the client's FightSettingHeroListItemIcon: the hero icon of a fight-setting list item, a CommonIcon (HotFightSettingHeroListItem reads it as one).
+using Dalnoro.App.UI;
 
 namespace Dalnoro.Module
 {
-    public class FightSettingHeroListItemIcon : MonoBehaviour
+    public class FightSettingHeroListItemIcon : CommonIcon
     {
     }
 }

@@ -32,8 +32,10 @@ namespace Dalnoro.Module
         {
         }
 
-        private void NeedToShowSubscripeWindow(object p1)
+        // On iOS the subscription awards (818, 820) first show the store's renewal notice, as src's SubscribeCardPanel does.
+        private bool NeedToShowSubscripeWindow(uint id)
         {
+            return Application.platform == RuntimePlatform.IPhonePlayer && (id == 818 || id == 820);
         }
 
         private AwardDefinition _awardDef;

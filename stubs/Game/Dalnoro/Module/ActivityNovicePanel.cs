@@ -1,4 +1,4 @@
-// Stand-in for the client's ActivityNovicePanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Stand-in for the client's ActivityNovicePanel: a UI panel; its parts are filled on Awake, Init keeps the activity, and its patched methods have plain bodies.
 using System.Collections.Generic;
 using System;
 using Dalnoro.App.Activity;
@@ -30,6 +30,7 @@ namespace Dalnoro.Module
 
         public override void Init(object obj = null, bool isResume = false)
         {
+            _activityInfo = obj as ActivityInfo;
         }
 
         public void OnSelectIndexChanged(int index)

@@ -1,4 +1,4 @@
-// Stand-in for the client's ActivityPilePrizeTimesPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Stand-in for the client's ActivityPilePrizeTimesPanel: a UI panel; its parts are filled on Awake, Init keeps the activity it shows, and its patched methods have plain bodies.
 using Dalnoro.App.Activity;
 using Dalnoro.App.UI;
 using Dalnoro.Mount;
@@ -19,6 +19,7 @@ namespace Dalnoro.Module
 
         public void Init(ActivityInfo info)
         {
+            _activityInfo = info;
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the client's ArenaMainPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Stand-in for the client's ArenaMainPanel: a UI panel; its parts are filled on Awake, Init keeps the arena type, and its patched methods have plain bodies.
 using Dalnoro.App.UI;
 using UnityEngine;
 
@@ -14,8 +14,13 @@ namespace Dalnoro.Module
             ViewParts.Fill(this);
         }
 
+        // Opened with the arena type (ArenaMainType).
         public override void Init(object obj = null, bool isResume = false)
         {
+            if (obj != null)
+            {
+                _arenaType = System.Convert.ToByte(obj);
+            }
         }
 
         public void RefreshRankList()

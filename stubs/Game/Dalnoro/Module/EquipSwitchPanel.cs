@@ -1,4 +1,6 @@
-// Stand-in for the client's EquipSwitchPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Stand-in for the client's EquipSwitchPanel: a UI panel; its parts are filled on Awake, Init keeps the hero and equipment it is opened with,
+// and its patched methods have plain bodies.
+// Left empty: OnDisable, OnEnable (Unity messages), OnWearClick (click handler), RefreshPutGroup, ShowWearingEquip (drawing; their patches set what shows).
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using UnityEngine;
@@ -26,8 +28,18 @@ namespace Dalnoro.Module
             ViewParts.Fill(this);
         }
 
+        // Opened with { the equipment compared (or null), the hero, the panel's own equipment }: shows the worn piece and what can be put on.
         public override void Init(object obj = null, bool isResume = false)
         {
+            object[] args = obj as object[];
+            if (args != null && args.Length > 2)
+            {
+                _otherEquipInfo = args[0] as EquipInfo;
+                _heroInfo = args[1] as HeroInfo;
+                _equipInfo = args[2] as EquipInfo;
+            }
+            ShowWearingEquip();
+            RefreshPutGroup();
         }
 
         public void OnDisable()

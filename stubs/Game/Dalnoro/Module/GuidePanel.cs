@@ -1,4 +1,4 @@
-// Stand-in for the client's GuidePanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Stand-in for the client's GuidePanel: a UI panel; its parts are filled on Awake, Init keeps the guide step's parameters, and its patched methods have plain bodies.
 using Dalnoro.App.Guide;
 using Dalnoro.App.UI;
 using UnityEngine;
@@ -18,6 +18,7 @@ namespace Dalnoro.Module
 
         public override void Init(object obj = null, bool isResume = false)
         {
+            _paramObj = obj as GuideUIParamObj;
         }
 
         public void OnDisable()

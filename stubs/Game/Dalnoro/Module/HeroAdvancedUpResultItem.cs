@@ -1,4 +1,4 @@
-// Stand-in for the client's HeroAdvancedUpResultItem: a UI component; its parts are filled on Awake and its patched methods have plain bodies.
+// Stand-in for the client's HeroAdvancedUpResultItem: a UI component; its parts are filled on Awake, Init keeps the skill it shows, and its patched methods have plain bodies.
 using Dalnoro.Defined;
 using UnityEngine;
 
@@ -16,6 +16,7 @@ namespace Dalnoro.Module
 
         public void Init(SkillDefinition skillDef, int size)
         {
+            _skillDef = skillDef;
         }
 
         public void OnDisable()

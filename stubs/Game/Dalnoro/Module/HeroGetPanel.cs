@@ -1,4 +1,5 @@
-// Stand-in for the client's HeroGetPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Stand-in for the client's HeroGetPanel: a UI panel; its parts are filled on Awake, Init keeps the hero got, and its patched methods have plain bodies.
+using System.Collections.Generic;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using UnityEngine;
@@ -15,8 +16,11 @@ namespace Dalnoro.Module
             ViewParts.Fill(this);
         }
 
+        // Opened with a hero or a list of heroes got; shows the first.
         public void Init(System.Object obj = null, bool isResume = false)
         {
+            List<HeroInfo> list = obj as List<HeroInfo>;
+            _heroInfo = list != null && list.Count > 0 ? list[0] : obj as HeroInfo;
         }
 
         public void OnSkipGachaClik(GameObject go)

@@ -1,4 +1,4 @@
-// Stand-in for the client's HeroMagicUpPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Stand-in for the client's HeroMagicUpPanel: a UI panel; its parts are filled on Awake, Init keeps the hero, and its patched methods have plain bodies.
 using System.Collections.Generic;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
@@ -32,8 +32,11 @@ namespace Dalnoro.Module
             ViewParts.Fill(this);
         }
 
+        // Opened with { whether from the bag, the hero } (HotEquipSwitchPanel) or the hero alone.
         public override void Init(object obj = null, bool isResume = false)
         {
+            object[] args = obj as object[];
+            _heroInfo = (args != null && args.Length > 1 ? args[1] : obj) as HeroInfo;
         }
 
         public void OnSaveClick(GameObject go)

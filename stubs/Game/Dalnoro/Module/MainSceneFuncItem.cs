@@ -1,4 +1,4 @@
-// Stand-in for the client's UI component MainSceneFuncItem: kept to what the hot-fix uses.
+// Stand-in for the client's UI component MainSceneFuncItem: kept to what the hot-fix uses; Init keeps the function it shows.
 using System;
 using System.Collections.Generic;
 using Dalnoro.App;
@@ -25,6 +25,7 @@ namespace Dalnoro.Module
 
         public virtual void Init(TrialPanelDefinition def)
         {
+            _def = def;
         }
 
         public virtual void OnLevelUpgrade(uint oldLevel, uint newLevel)

@@ -1,4 +1,4 @@
-// Stand-in for the client's AwardExchangePanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Stand-in for the client's AwardExchangePanel: a UI panel; its parts are filled on Awake, Init keeps the exchange it is opened with, and its patched methods have plain bodies.
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro;
@@ -15,6 +15,13 @@ namespace Dalnoro.Module
         private void Awake()
         {
             ViewParts.Fill(this);
+        }
+
+        // Opened with the exchange to show.
+        public override void Init(object obj = null, bool isResume = false)
+        {
+            _exchangeInfo = obj as AwardExchangeInfo;
+            RefreshUI();
         }
 
         public void OnBuyClick(GameObject go)

@@ -1,4 +1,4 @@
-// Stand-in for the client's UI component BagInformationShow: kept to what the hot-fix uses.
+// Stand-in for the client's UI component BagInformationShow: kept to what the hot-fix uses; Init keeps the item or equipment shown.
 using System;
 using System.Collections.Generic;
 using Dalnoro.App;
@@ -9,8 +9,19 @@ namespace Dalnoro.Module
 {
     public class BagInformationShow : MonoBehaviour
     {
+        // Shows the item or, when given, the equipment.
         public virtual void Init(ItemInfo itemInfo, EquipInfo equipInfo = null)
         {
+            _itemInfo = itemInfo;
+            _equipInfo = equipInfo;
+            if (equipInfo != null)
+            {
+                RefreshEquip();
+            }
+            else
+            {
+                RefreshItem();
+            }
         }
 
         public virtual void OnUseClick(GameObject go)

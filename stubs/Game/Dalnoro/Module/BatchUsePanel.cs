@@ -1,4 +1,4 @@
-// Stand-in for the client's BatchUsePanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Stand-in for the client's BatchUsePanel: a UI panel; its parts are filled on Awake, Init keeps the item it is opened with, and its patched methods have plain bodies.
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro;
@@ -17,6 +17,12 @@ namespace Dalnoro.Module
         private void Awake()
         {
             ViewParts.Fill(this);
+        }
+
+        // Opened with the item to use.
+        public override void Init(object obj = null, bool isResume = false)
+        {
+            _info = obj as Dalnoro.App.Property.ItemInfo;
         }
 
         public void InitUI(int maxCount)

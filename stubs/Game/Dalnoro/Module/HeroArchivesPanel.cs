@@ -1,4 +1,4 @@
-// Stand-in for the client's HeroArchivesPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Stand-in for the client's HeroArchivesPanel: a UI panel; its parts are filled on Awake, Init keeps the hero it is opened with, and its patched methods have plain bodies.
 // Left empty: OnEnable, OnDisable (Unity messages).
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
@@ -13,6 +13,14 @@ namespace Dalnoro.Module
         private void Awake()
         {
             ViewParts.Fill(this);
+        }
+
+        // Opened with { the hero's unit definition, its degree level }.
+        public override void Init(object obj = null, bool isResume = false)
+        {
+            object[] args = obj as object[];
+            _unitDef = (args != null && args.Length > 0 ? args[0] : obj) as UnitDefinition;
+            Refresh();
         }
 
         private void Refresh()

@@ -1,4 +1,4 @@
-// Stand-in for the client's UserOtherLineupPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Stand-in for the client's UserOtherLineupPanel: a UI panel; its parts are filled on Awake, Init keeps the user it is opened with, and its patched methods have plain bodies.
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
 using UnityEngine;
@@ -13,6 +13,14 @@ namespace Dalnoro.Module
         private void Awake()
         {
             ViewParts.Fill(this);
+        }
+
+        // Opened with { the user, the function that opened it }.
+        public override void Init(object obj = null, bool isResume = false)
+        {
+            object[] args = obj as object[];
+            _userInfo = (args != null && args.Length > 0 ? args[0] : obj) as UserInfo;
+            RefreshUserInfo();
         }
 
         public void RefreshUserInfo()

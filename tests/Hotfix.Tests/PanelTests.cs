@@ -1,11 +1,14 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Dalnoro.App;
+using Dalnoro.App.Duplicate;
 using Dalnoro.App.Net;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Qingame.Sproto;
 using UnityEngine;
+using LORLALIN;
 using Xunit;
 
 namespace Hotfix.Tests
@@ -44,6 +47,33 @@ namespace Hotfix.Tests
             Assert.Null(UIManager.GetModule(Module));
             Assert.True(module == null);
             Assert.Null(NewMysteryAppendManager.OnBanHero);
+        }
+
+        // The client's settlement screen, opened with a lost fight's result, shows the loss and src's patch of Loss labels its number.
+        [Fact]
+        public void SettlementScreenShowsTheLostFightsNumber()
+        {
+            wxb.HotfixLoader.Load(Assembly.Load("Hotfix"));
+            HotFixLoop loop = new HotFixLoop();
+            try
+            {
+                GlobalLogic.StartHotfix(loop);
+                UIManager.ShowModule("AdventureResultPanel", new BattleResultInfo { isWin = false, labelName = "伤害", labelNum = 77 });
+                EngineLoop.Step(0.1f);
+
+                Transform screen = UIManager.GetModule("AdventureResultPanel").transform;
+                Assert.True(screen.Find("LoseGroup").gameObject.activeSelf);
+                Assert.False(screen.Find("WinGroup").gameObject.activeSelf);
+                Assert.Equal("伤害", screen.Find("Panel/NumNameLabel").GetComponent<UILabel>().text);
+                Assert.Equal("77", screen.Find("Panel/NumNameLabel/NumLabel").GetComponent<UILabel>().text);
+                UIManager.HideModule("AdventureResultPanel");
+            }
+            finally
+            {
+                wxb.HotfixLoader.Release();
+                loop.OnDestroy();
+                GlobalLogic.hotfix = null;
+            }
         }
 
         [Fact]

@@ -94,6 +94,7 @@ namespace Dalnoro.Module
             return default(bool);
         }
 
+        // Not inlined: the loader's copy of Loss is compiled before ShowLoss is routed, and would keep this empty body.
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public IEnumerator ShowLoss()
         {

@@ -1,5 +1,4 @@
-// Stand-in for the client's UI component GetWayItem: kept to what the hot-fix uses.
-// Left empty: RefreshUI (drawing).
+// Stand-in for the client's UI component GetWayItem: kept to what the hot-fix uses; RefreshUI looks up where its source jumps to.
 using System;
 using System.Collections.Generic;
 using Dalnoro.App;
@@ -29,6 +28,7 @@ namespace Dalnoro.Module
 
         public void RefreshUI()
         {
+            _panelGoToDef = PanelGoToDefined.GetInstance().GetDefinition(Info.definition.tran);
         }
     }
 }

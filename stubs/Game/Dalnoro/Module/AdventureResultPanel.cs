@@ -65,7 +65,7 @@ namespace Dalnoro.Module
         public override void Init(object obj = null, bool isResume = false)
         {
             base.Init(obj, isResume);
-            _duplicateResultInfo = obj as BattleResultInfo;
+            _duplicateResultInfo = (obj is object[] args ? args[0] : obj) as BattleResultInfo;
             StartCoroutine(ShowResult());
         }
 
@@ -94,8 +94,6 @@ namespace Dalnoro.Module
             return default(bool);
         }
 
-        // Not inlined: the loader's copy of Loss is compiled before ShowLoss is routed, and would keep this empty body.
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public IEnumerator ShowLoss()
         {
             return default(IEnumerator);

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Dalnoro.App;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Net;
 using Dalnoro.Defined;
@@ -9,17 +10,18 @@ using Xunit;
 
 namespace Hotfix.Tests
 {
-    // The client's ActivityManager, with the hot-fix's handlers added through HotFixLoop, drives src's lantern handler.
+    // The client's ActivityManager, with the hot-fix's handlers added as the client starts it, drives src's lantern handler.
     public class ActivityTests : IDisposable
     {
         const uint Id = 990801;
         readonly ActivityLanternData data;
+        readonly HotFixLoop loop = new HotFixLoop();
 
         public ActivityTests()
         {
             ActivityDefined.GetInstance().activityMap[Id] = new ActivityDefinition { id = Id, type = "lantern" };
-            ActivityManager.InitializeHandlers(new HotFixLoop());
-            ActivityManager.InitActivityList();
+            wxb.HotfixLoader.Load(System.Reflection.Assembly.Load("Hotfix"));
+            GlobalLogic.StartHotfix(loop);
             HotfixActivityManager.activityLanternHandler.Reset();
             SocketConnection.Pending.Clear();
             data = HotfixActivityManager.activityLanternHandler.GetOrGetNewData(Id);
@@ -27,6 +29,9 @@ namespace Hotfix.Tests
 
         public void Dispose()
         {
+            loop.OnDestroy();
+            wxb.HotfixLoader.Release();
+            GlobalLogic.hotfix = null;
             ActivityDefined.GetInstance().activityMap.Remove(Id);
             ActivityManager.list.RemoveAll(p => p.id == Id);
             HotfixActivityManager.activityLanternHandler.Reset();

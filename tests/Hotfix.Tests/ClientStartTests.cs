@@ -1,6 +1,8 @@
 using System.Collections.Generic;
+using System.Linq;
 using Dalnoro.App;
 using Dalnoro.App.Activity;
+using Dalnoro.App.Net;
 using Dalnoro.App.UI;
 using Dalnoro.App.Utils;
 using Dalnoro.Defined;
@@ -11,11 +13,11 @@ using Xunit;
 
 namespace Hotfix.Tests
 {
-    // The client's managers, once the client has started the hot-fix (GlobalLogic.StartHotfix), ask it for jumps and
+    // The client's managers, once the client has loaded the hot-fix through the wxb loader and started it (GlobalLogic.StartHotfix), ask it for jumps and
     // activity panels, and run its activity handlers on the server's activity list.
     public class ClientStartTests
     {
-        const uint Monster = 990901, Dragon = 990902, DailyShop = 990903;
+        const uint Monster = 990901, Dragon = 990902, DailyShop = 990903, GoldenEggs = 990904;
 
         static void WithStartedClient(System.Action<List<string>> body, params ActivityDefinition[] defs)
         {
@@ -25,6 +27,7 @@ namespace Hotfix.Tests
             }
             var shown = new List<string>();
             System.Action<string, int> onShow = (name, count) => shown.Add(name);
+            wxb.HotfixLoader.Load(System.Reflection.Assembly.Load("Hotfix"));
             HotFixLoop loop = new HotFixLoop();
             try
             {
@@ -36,6 +39,7 @@ namespace Hotfix.Tests
             {
                 UIManager.OnModuleShow -= onShow;
                 loop.OnDestroy();
+                wxb.HotfixLoader.Release();
                 GlobalLogic.hotfix = null;
                 foreach (ActivityDefinition def in defs)
                 {
@@ -116,6 +120,46 @@ namespace Hotfix.Tests
                 Assert.Equal(new Dictionary<uint, int> { { 5, 1 } }, ActivityManager.GetActivityInfo(DailyShop).getAwardDict);
             }, new ActivityDefinition { id = Dragon, type = "dragonPrize" },
                new ActivityDefinition { id = DailyShop, type = "dailyShop" });
+        }
+
+        static void Join(MSG.ActivityGoldenEggs.Req.StateReqType type, int answer)
+        {
+            SocketConnection.Pending.Clear();
+            ActivityManager.ReqJoinActivity(GoldenEggs, 0, (int)type, 1, false, null);
+            SocketConnection.Answer(SocketConnection.Pending.Single(), new SpRpcResult(new SpTable("Id", GoldenEggs, "Param1", answer)));
+        }
+
+        [Fact]
+        public void GoldenEggsRefreshRerollsTheFinalPrizeBuyKeepsTheBoardAndAOnceOnlyPrizeRunsOut()
+        {
+            // The activity's children: one normal prize, two final prizes; each may be claimed once.
+            DefinedManager.xmls["activity_goldenEggs"] = "<r><c id='990904' subId='1' type='1' limit='1' maxCard='3'/>"
+                + "<c id='990904' subId='2' type='2' limit='1'/><c id='990904' subId='3' type='2' limit='1'/></r>";
+            try
+            {
+                WithStartedClient(shown =>
+                {
+                    ActivityInfo info = ActivityManager.GetActivityInfo(GoldenEggs);
+                    ActivityGoldenEggsInfo eggs = HotfixActivityManager.activityGoldenEggsHandler.GetInfo(info);
+                    Assert.Equal(3, eggs.maxCard);
+                    Join(MSG.ActivityGoldenEggs.Req.StateReqType.Creator, 2); // a new board, final prize 2
+                    Join(MSG.ActivityGoldenEggs.Req.StateReqType.Find, 1);    // card 1 turned
+                    Join(MSG.ActivityGoldenEggs.Req.StateReqType.Refresh, 3);
+                    Join(MSG.ActivityGoldenEggs.Req.StateReqType.Buy, 1);
+                    Assert.Equal(3u, eggs.finalSubId);
+                    Assert.Equal(new List<int> { 1 }, eggs.cardList);
+
+                    Assert.False(eggs.finalDef.IsGetAwardOver());
+                    ActivityManager.ReqGetActivityAward(GoldenEggs, 3);
+                    SocketConnection.Answer(SocketConnection.Pending.Single(r => r.Command == "c3202"), new SpRpcResult(new SpTable("Id", GoldenEggs)));
+                    Assert.True(ActivityManager.IsGetAwardOver(info, eggs.finalDef));
+                }, new ActivityDefinition { id = GoldenEggs, type = "goldenEggs" });
+            }
+            finally
+            {
+                DefinedManager.xmls.Remove("activity_goldenEggs");
+                HotfixActivityManager.activityGoldenEggsHandler.Reset();
+            }
         }
     }
 }

@@ -15,6 +15,7 @@ namespace Hotfix.Tests
         [Fact]
         public void TheClientsStartRewritesTheClientTablesAndTakesTheHotFixHandlers()
         {
+            wxb.HotfixLoader.Load(System.Reflection.Assembly.Load("Hotfix"));
             HotFixLoop loop = new HotFixLoop();
             int notifyBefore = NotifyManager.handlerCount;
             GlobalLogic.StartHotfix(loop);
@@ -37,6 +38,7 @@ namespace Hotfix.Tests
             finally
             {
                 loop.OnDestroy();
+                wxb.HotfixLoader.Release();
                 GlobalLogic.hotfix = null;
             }
             // OnDestroy takes the red-dot handlers back out.

@@ -3,15 +3,16 @@ using System.Linq;
 using Dalnoro;
 using Dalnoro.App;
 using Dalnoro.App.FriendTeam;
-using Dalnoro.App.Gacha;
 using Dalnoro.App.Net;
 using Dalnoro.App.Notify;
+using Dalnoro.App.Property;
 using Dalnoro.App.Quest;
 using Dalnoro.App.TimeDate;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
 using LORLALIN;
 using Qingame.Sproto;
+using UnityEngine;
 using Xunit;
 
 namespace Hotfix.Tests
@@ -29,12 +30,13 @@ namespace Hotfix.Tests
         public void TeamInviteDotCountsLiveInvitesUntilThePlayerHasATeam()
         {
             TimeManager.UpdateServerTimestamp(Noon);
-            SocketConnection.Pending.Clear();
             HotProjectDefined.teamInvitationTime = 3600;
             HotProjectDefined.teamMaxInvitation = 5;
             // The client starts the hot-fix: NotifyManager takes the hot-fix's red-dot handlers and starts them.
+            wxb.HotfixLoader.Load(System.Reflection.Assembly.Load("Hotfix"));
             HotFixLoop loop = new HotFixLoop();
             GlobalLogic.StartHotfix(loop);
+            SocketConnection.Pending.Clear();
             var dispatched = new List<int>();
             System.Action<int, object> seen = (type, id) => dispatched.Add(type);
             NotifyManager.OnNotifyValueChanged += seen;
@@ -61,50 +63,61 @@ namespace Hotfix.Tests
                 NotifyManager.OnNotifyValueChanged -= seen;
                 FriendTeamManager.Reset();
                 loop.OnDestroy();
+                wxb.HotfixLoader.Release();
                 GlobalLogic.hotfix = null;
             }
         }
 
         [Fact]
-        public void SeniorGachaQuestCountsOnlySeniorDrawsToItsStepMax()
+        public void AnItemGainedAndAHeroActivatedMoveTheirQuests()
         {
-            const int SeniorGacha = 10001;
-            var def = new AchieveDefinition { id = 990001, processType = SeniorGacha, stepMax = 10 };
-            AchieveDefined.GetInstance().list.Add(def);
+            // src's processes: 36 counts what is gained of the item in para2, 123 each hero of unit para2[0] activated at or
+            // ranked up to rank para2[1].
+            var itemQuest = new AchieveDefinition { id = 990001, processType = 36, stepMax = 5, para2 = "300" };
+            var heroQuest = new AchieveDefinition { id = 990002, processType = 123, stepMax = 2, para2 = "7001,3" };
+            AchieveDefined.GetInstance().list.AddRange(new[] { itemQuest, heroQuest });
+            ItemDefined.GetInstance().Add(new ItemDefinition { id = 300 });
+            var none = new SpList<SpObject>(new SpObject[0]);
+            wxb.HotfixLoader.Load(System.Reflection.Assembly.Load("Hotfix"));
             // The client starts the hot-fix; QuestProcessManager then asks it for the process of each quest's type.
             HotFixLoop loop = new HotFixLoop();
             GlobalLogic.StartHotfix(loop);
-            SocketConnection.Pending.Clear();
             try
             {
-                QuestManager.Initialize(new SpRpcResult(new SpTable()));
+                QuestManager.Initialize(new SpRpcResult(new SpTable("QuestStatusList", none, "ProcessStatusList", none)));
                 QuestProcessManager.Initialize();
-                QuestInfo quest = QuestManager.GetQuestInfo(def.id);
+                EngineLoop.Step(0.1f); // the item's process listens from the next frame on
 
-                GachaManager.RequestHeroToServer(1, 10);
-                Answer(GachaManager.LotteryCommand, new SpTable("Type", (byte)1));
-                Assert.Equal(0, quest.CurrentStep);
+                SocketConnection.Push(ItemManager.AddItemCommand, new SpList<SpObject>(new SpObject[] { new SpTable("Id", 300u, "Count", 3L) }));
+                Assert.Equal(3, ItemManager.GetItemCount(300));
+                Assert.Equal(3, QuestManager.GetQuestInfo(itemQuest.id).CurrentStep);
 
-                GachaManager.RequestHeroToServer((byte)GachaDefine.EPoolType.Senior, 9);
-                Answer(GachaManager.LotteryCommand, new SpTable("Type", (byte)GachaDefine.EPoolType.Senior));
-                Assert.False(quest.IsStepComplete);
-                GachaManager.RequestHeroToServer((byte)GachaDefine.EPoolType.Senior, 1);
-                Answer(GachaManager.LotteryCommand, new SpTable("Type", (byte)GachaDefine.EPoolType.Senior));
-                Assert.Equal(10, quest.CurrentStep);
-                Assert.True(quest.IsStepComplete);
-
-                // OnDestroy takes the process back, so later draws no longer count.
-                loop.OnDestroy();
-                GachaManager.RequestHeroToServer((byte)GachaDefine.EPoolType.Senior, 1);
-                Answer(GachaManager.LotteryCommand, new SpTable("Type", (byte)GachaDefine.EPoolType.Senior));
-                Assert.Equal(10, quest.CurrentStep);
+                // Heroes gained at rank 3 and 2: the first counts; the second counts once it is ranked up to 3.
+                SocketConnection.Push(HeroManager.AddHeroCommand, new SpTable("HeroList", new SpList<SpObject>(new SpObject[]
+                {
+                    new SpTable("Uid", 5u, "UnitId", 7001u, "Rank", (byte)3),
+                    new SpTable("Uid", 6u, "UnitId", 7001u, "Rank", (byte)2),
+                })));
+                Assert.Equal(1, QuestManager.GetQuestInfo(heroQuest.id).CurrentStep);
+                SocketConnection.Pending.Clear();
+                HeroManager.UpRankToServer(6, new List<SpObject>());
+                Answer(HeroManager.UpRankCommand, new SpTable("Uid", 6u));
+                Assert.Equal(2, QuestManager.GetQuestInfo(heroQuest.id).CurrentStep);
             }
             finally
             {
                 loop.OnDestroy();
+                wxb.HotfixLoader.Release();
                 GlobalLogic.hotfix = null;
-                AchieveDefined.GetInstance().list.Remove(def);
+                AchieveDefined.GetInstance().list.RemoveAll(d => d == itemQuest || d == heroQuest);
+                ItemDefined.GetInstance().itemMap.Remove(300);
+                ItemManager.Relogining();
+                HeroManager.GetList().Clear();
+                HeroManager.heroStateList.Clear();
                 QuestManager.Reset();
+                // src's quest manager listens for the day's reset from its Initialize on; the client drops that at re-login.
+                TimeManager.RemoveTimeResetListener((System.Action<Dalnoro.Enums.TimeResetType>)ClassPrivateTool.GetDelegate(
+                    typeof(System.Action<Dalnoro.Enums.TimeResetType>), "OnResetTime", System.Type.GetType("Dalnoro.Hotfix.HotQuestManager, Hotfix")));
             }
         }
     }

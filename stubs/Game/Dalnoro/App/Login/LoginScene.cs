@@ -1,5 +1,6 @@
 // Stand-in for the client's LoginScene: a UI part that keeps what it is given; drawing does nothing.
-// Left empty: ShowEnterLoginPanel (the channel login screen, which src does not name).
+// Left empty: ShowEnterLoginPanel (the channel login screen, which src does not name); OnChannelLoginFailure, OnGameLoginComplete,
+// EnterGame, ShowLoginBar (src's patches replace them and read nothing back of what the originals do).
 using System.Collections.Generic;
 using Dalnoro.App;
 using Dalnoro.App.Activity;

@@ -36,6 +36,12 @@ namespace Dalnoro.App.Property
         public const string FallbackCommand = "HeroFallback";
         public const string RenewalCommand = "HeroRenewal";
         public const string ShowTexCommand = "HeroShowTex";
+        public const string AddHeroCommand = "hero.add";
+
+        static HeroManager()
+        {
+            SocketConnection.AddCommandListener(AddHeroCommand, OnAddHeroFromServer);
+        }
 
         // The hero wears the equip (a magic when attrId is set), in place of the one of the same part.
         public static void HeroAddEquip(HeroInfo hInfo, uint equipId, uint attrId)
@@ -72,10 +78,10 @@ namespace Dalnoro.App.Property
         {
             HeroInfo info = GetInfoByUid(result.Data["Uid"].AsUint());
             info.rank++;
-            ReFillHeroStateList(info);
             OnRankUpEvent?.Invoke(info);
         }
-        // The unit's entry of the state list is active from now on; a first activation queues the hero for the hero-get screen.
+        // The unit's entry of the state list is active from now on; a first activation queues the hero for the hero-get screen,
+        // and listeners hear whether the unit had been active before (a re-activation).
         public static void ReFillHeroStateList(HeroInfo hInfo)
         {
             HeroInfo state = heroStateList.Find(p => p.unitId == hInfo.unitId);
@@ -89,10 +95,11 @@ namespace Dalnoro.App.Property
             {
                 heroGetList.Add(hInfo);
             }
-            OnActivateEvent?.Invoke(hInfo, false);
+            OnActivateEvent?.Invoke(hInfo, !isNew);
         }
         public static void ReqChangeEnergizeSkill(uint uid, byte rank, uint skillId)
         { }
+        // The server's hero list (the state list of every unit comes with it, as src's HeroStateListOper reads it).
         public static void ReqInitialize()
         {
             SocketConnection.SendAsync(ListCommand, null, result =>
@@ -100,18 +107,33 @@ namespace Dalnoro.App.Property
                 _list.Clear();
                 foreach (SpObject obj in SpUtil.ToSpObjectArray(result.Data["HeroList"]))
                 {
-                    HeroInfo info = new HeroInfo();
-                    info.uid = obj["Uid"].AsUint();
-                    info.unitId = obj["UnitId"].AsUint();
-                    info.level = obj["Level"] != null ? obj["Level"].AsUint() : 1;
-                    info.rank = obj["Rank"] != null ? obj["Rank"].AsByte() : (byte)0;
-                    info.advanced = obj["Advanced"] != null ? obj["Advanced"].AsByte() : (byte)0;
-                    info.fightPower = obj["FightPower"] != null ? obj["FightPower"].AsInt() : 0;
-                    info.isActive = true;
-                    info.ParseExtend(obj);
-                    _list.Add(info);
+                    _list.Add(ToHeroInfo(obj));
                 }
+                HeroStateListOper(result);
             });
+        }
+        // The server pushes the heroes gained, in the list's form; each is activated.
+        private static void OnAddHeroFromServer(SpRpcResult result)
+        {
+            foreach (SpObject obj in SpUtil.ToSpObjectArray(result.Data["HeroList"]))
+            {
+                HeroInfo info = ToHeroInfo(obj);
+                _list.Add(info);
+                ReFillHeroStateList(info);
+            }
+        }
+        private static HeroInfo ToHeroInfo(SpObject obj)
+        {
+            HeroInfo info = new HeroInfo();
+            info.uid = obj["Uid"].AsUint();
+            info.unitId = obj["UnitId"].AsUint();
+            info.level = obj["Level"] != null ? obj["Level"].AsUint() : 1;
+            info.rank = obj["Rank"] != null ? obj["Rank"].AsByte() : (byte)0;
+            info.advanced = obj["Advanced"] != null ? obj["Advanced"].AsByte() : (byte)0;
+            info.fightPower = obj["FightPower"] != null ? obj["FightPower"].AsInt() : 0;
+            info.isActive = true;
+            info.ParseExtend(obj);
+            return info;
         }
         public static void SetHeroFallBack(HeroInfo heroInfo)
         { }

@@ -6,18 +6,23 @@ namespace Dalnoro.App.Utils
 {
     public static class PanelGoToUtil
     {
-        // False when the jump is unknown or its activity is not open.
+        // The hot-fix is offered the jump first; else false when the jump is unknown or its activity is not open.
         public static bool GoTo(long id, SourceDataDefinition source = null)
         {
             PanelGoToDefinition def = PanelGoToDefined.GetInstance().GetDefinition(id);
-            if (def == null || string.IsNullOrEmpty(def.panelName) || !CheckActivity(def, source))
+            if (def == null)
             {
                 return false;
             }
-            if (GlobalLogic.hotfix == null || !GlobalLogic.hotfix.JumpToTranType(def))
+            if (GlobalLogic.hotfix != null && GlobalLogic.hotfix.JumpToTranType(def))
             {
-                UIManager.ShowModule(def.panelName, def.param);
+                return true;
             }
+            if (string.IsNullOrEmpty(def.panelName) || !CheckActivity(def, source))
+            {
+                return false;
+            }
+            UIManager.ShowModule(def.panelName, def.param);
             return true;
         }
 

@@ -1,6 +1,7 @@
 // Stand-in for the client's ActivityDefined: the activity config table (main activities by id, each with its child rows).
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using Qingame.Utils;
 
 namespace Dalnoro.Defined
@@ -76,6 +77,56 @@ namespace Dalnoro.Defined
             if (info.TryGetValue(node, "limit", out v) && int.TryParse(v, out i))
             {
                 def._limit = i;
+            }
+        }
+
+        // A child's own columns, where the client's names are not shown in src: each public field of the child's class is read
+        // from the column of its name (numbers, flags, text, comma lists; an award as "type,id,count"; an award list from the
+        // columns <name>Types, <name>Ids and <name>Nums). Other kinds of field are left as they are.
+        public void PhaseChildColumns(BaseChildActivityDefinition def, BS2Info info, int[] node)
+        {
+            Func<string, string> column = key => { string v; info.TryGetValue(node, key, out v); return v; };
+            foreach (FieldInfo field in def.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+            {
+                string v = column(field.Name);
+                Type t = field.FieldType;
+                if (t == typeof(ActivityItemList))
+                {
+                    field.SetValue(def, new ActivityItemList(column(field.Name + "Types"), column(field.Name + "Ids"), column(field.Name + "Nums")));
+                }
+                else if (v == null)
+                {
+                    continue;
+                }
+                else if (t == typeof(string))
+                {
+                    field.SetValue(def, v);
+                }
+                else if (t == typeof(bool))
+                {
+                    field.SetValue(def, v.ToBool());
+                }
+                else if (t.IsPrimitive)
+                {
+                    field.SetValue(def, Convert.ChangeType(v.ToDouble(), t));
+                }
+                else if (t == typeof(AwardInfoDefinition))
+                {
+                    uint[] a = v.ToUintArray();
+                    field.SetValue(def, a.Length < 3 ? null : new AwardInfoDefinition((byte)a[0], a[1], (int)a[2]));
+                }
+                else if (t == typeof(int[]) || t == typeof(List<int>))
+                {
+                    field.SetValue(def, t.IsArray ? (object)v.ToIntArray() : new List<int>(v.ToIntArray()));
+                }
+                else if (t == typeof(uint[]) || t == typeof(List<uint>))
+                {
+                    field.SetValue(def, t.IsArray ? (object)v.ToUintArray() : new List<uint>(v.ToUintArray()));
+                }
+                else if (t == typeof(byte[]))
+                {
+                    field.SetValue(def, v.ToByteArray());
+                }
             }
         }
     }

@@ -1,4 +1,5 @@
-// Stand-in for the client's activity child definition ActivityGhostGachaDefintion: kept to what the hot-fix uses.
+// Stand-in for the client's activity child definition ActivityGhostGachaDefintion: kept to what the hot-fix uses; its own columns are read by the
+// names of its fields (ActivityDefined.PhaseChildColumns).
 using System;
 using System.Collections.Generic;
 using Qingame.Utils;
@@ -21,6 +22,7 @@ namespace Dalnoro.Defined
         {
             ActivityGhostGachaDefintion def = new ActivityGhostGachaDefintion();
             ActivityDefined.GetInstance().PhaseChildCommonXml(def, bS2Info, node);
+            ActivityDefined.GetInstance().PhaseChildColumns(def, bS2Info, node);
             def.ParseExtend(bS2Info, node);
             return def;
         }

@@ -1,5 +1,5 @@
-// Stand-in for the client's activity child definition ActivityGoldenEggsDefinition: kept to what the hot-fix uses; its own
-// columns are read under the names of its fields (the awards: getTypes, getIds, getNums, as src's activity tables name them).
+// Stand-in for the client's activity child definition ActivityGoldenEggsDefinition: kept to what the hot-fix uses; its own columns are read
+// by the names of its fields (ActivityDefined.PhaseChildColumns).
 using System;
 using System.Collections.Generic;
 using Qingame.Utils;
@@ -23,23 +23,9 @@ namespace Dalnoro.Defined
         {
             ActivityGoldenEggsDefinition def = new ActivityGoldenEggsDefinition();
             ActivityDefined.GetInstance().PhaseChildCommonXml(def, bS2Info, node);
+            ActivityDefined.GetInstance().PhaseChildColumns(def, bS2Info, node);
             def.ParseExtend(bS2Info, node);
             return def;
-        }
-
-        public override void ParseExtend(BS2Info bS2Info, int[] node)
-        {
-            Func<string, string> column = key => { string v; bS2Info.TryGetValue(node, key, out v); return v; };
-            type = column("type").ToInt32();
-            maxCard = column("maxCard").ToInt32();
-            costId = column("costId").ToUInt32();
-            costDiamond = column("costDiamond").ToUInt32();
-            refreshDiamond = column("refreshDiamond").ToUInt32();
-            texId = column("texId").ToUInt32();
-            isSpecial = column("isSpecial").ToBool();
-            cardDes = column("cardDes");
-            getCardList = new List<int>(column("getCardList").ToIntArray());
-            getList = new ActivityItemList(column("getTypes"), column("getIds"), column("getNums"));
         }
     }
 }

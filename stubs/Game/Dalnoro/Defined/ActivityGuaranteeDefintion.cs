@@ -1,4 +1,5 @@
-// Stand-in for the client's activity child definition ActivityGuaranteeDefintion: kept to what the hot-fix uses.
+// Stand-in for the client's activity child definition ActivityGuaranteeDefintion: kept to what the hot-fix uses; its own columns are read by the
+// names of its fields (ActivityDefined.PhaseChildColumns).
 using System;
 using System.Collections.Generic;
 using Qingame.Utils;
@@ -20,6 +21,7 @@ namespace Dalnoro.Defined
         {
             ActivityGuaranteeDefintion def = new ActivityGuaranteeDefintion();
             ActivityDefined.GetInstance().PhaseChildCommonXml(def, bS2Info, node);
+            ActivityDefined.GetInstance().PhaseChildColumns(def, bS2Info, node);
             def.ParseExtend(bS2Info, node);
             return def;
         }

@@ -29,8 +29,10 @@ namespace Dalnoro.App.Activity
         public List<object> lastHeroIdList;
         public int notGetCount;
 
+        // p1 more draws today.
         public void AddData(int p1)
         {
+            dayCount += p1;
         }
     }
 }

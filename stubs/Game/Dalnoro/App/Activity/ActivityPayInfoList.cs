@@ -1,4 +1,5 @@
 // Stand-in for the client's class ActivityPayInfoList: kept to what the hot-fix uses.
+// Left empty: GetInfo, TryPay (billing's pay records; billing answers unpaid, and src only hands the record back to them).
 using System;
 using System.Collections.Generic;
 

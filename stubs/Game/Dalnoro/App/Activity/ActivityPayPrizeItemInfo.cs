@@ -12,6 +12,8 @@ namespace Dalnoro.App.Activity
 
         public void Init(ActivityInfo p1, ActivityPayPrizeDefinition p2)
         {
+            info = p1;
+            def = p2;
         }
     }
 }

@@ -1,4 +1,6 @@
-// Stand-in for the client's class ActivitySupplyData: kept to what the hot-fix uses.
+// Stand-in for the client's class ActivitySupplyData: kept to what the hot-fix uses; a supply is open once its time has come while
+// it has buys left.
+// Left empty: SetJsonData, SetGotJsonData (src's patches replace them and do not call them).
 using System;
 using System.Collections.Generic;
 
@@ -19,14 +21,15 @@ namespace Dalnoro.App.Activity
 
         public ActivitySupplyDataItem GetDataItem(uint p1)
         {
-            return default;
+            return _dataItemList.Find(p => p.def.subId == p1);
         }
 
         public List<uint> GetOpenSubIds()
         {
-            return default;
+            DateTime now = Dalnoro.App.TimeDate.TimeManager.GetServerLocalDateTime();
+            return _dataItemList.FindAll(p => p.openTime <= now && (!p.isLimit || p.GetLeftCount() > 0)).ConvertAll(p => p.def.subId);
         }
 
-        private List<ActivitySupplyDataItem> _dataItemList;
+        private List<ActivitySupplyDataItem> _dataItemList = new List<ActivitySupplyDataItem>();
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for the client's class ActivitySupplyDataItem: kept to what the hot-fix uses.
+// Stand-in for the client's class ActivitySupplyDataItem: kept to what the hot-fix uses; its buys are limited by its definition's limit.
+// Left empty: GetLeftTime (how long a supply stays open is in no data src names).
 using System;
 using System.Collections.Generic;
 using Dalnoro.Defined;
@@ -14,7 +15,7 @@ namespace Dalnoro.App.Activity
 
         public int GetLeftCount()
         {
-            return default;
+            return Math.Max(0, def.GetLimit()[0] - buyCount);
         }
 
         public int GetLeftTime()
@@ -25,6 +26,7 @@ namespace Dalnoro.App.Activity
         public void Init(ActivitySupplyDefinition p1)
         {
             def = p1;
+            isLimit = p1.GetLimit()[0] > 0;
         }
     }
 }

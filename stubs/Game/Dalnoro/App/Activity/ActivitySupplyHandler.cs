@@ -1,4 +1,5 @@
 // Stand-in for the client's ActivitySupplyHandler: the handler of the supply activity; keeps one data entry per supply activity.
+// Left empty: JoinActivity, OnActivityPush, AddGetAward, Initialize, OnlyRefresh (the supplies and their buys come in Json and GotJson).
 using System;
 using System.Collections.Generic;
 using Dalnoro.Defined;
@@ -15,16 +16,38 @@ namespace Dalnoro.App.Activity
             return dataList.Find(p => p.info != null && p.info.id == id);
         }
 
-        public override void Reset()
+        // A supply activity's data, made on its first JSON.
+        private ActivitySupplyData GetOrAddData(ActivityInfo info)
         {
+            ActivitySupplyData data = GetData(info.id);
+            if (data == null)
+            {
+                data = new ActivitySupplyData { info = info };
+                dataList.Add(data);
+            }
+            return data;
         }
 
+        public override void Reset()
+        {
+            dataList.Clear();
+        }
+
+        // Json: each supply's sub id and the time it opens; GotJson: each one's buys.
         public override void InitJson(ActivityInfo info, string json)
         {
+            if (!string.IsNullOrEmpty(json))
+            {
+                GetOrAddData(info).SetJsonData(json);
+            }
         }
 
         public override bool InitGotJson(ActivityInfo info, string gotJson)
         {
+            if (!string.IsNullOrEmpty(gotJson))
+            {
+                GetOrAddData(info).SetGotJsonData(gotJson);
+            }
             return true;
         }
 
@@ -51,6 +74,7 @@ namespace Dalnoro.App.Activity
 
         public override void OnLoginOut()
         {
+            dataList.Clear();
         }
 
         public override void OnlyRefresh(SpObject spobj, ActivityInfo info)

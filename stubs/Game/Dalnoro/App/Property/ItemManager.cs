@@ -1,4 +1,5 @@
 // Stand-in for the client's ItemManager: the items and currencies the player holds, as the server reported them.
+// Left empty: GetHeroByItemSoul (src's patch replaces it and does not call it).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Net;

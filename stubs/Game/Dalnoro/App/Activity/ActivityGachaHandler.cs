@@ -1,4 +1,6 @@
-// Stand-in for the client's activity handler ActivityGachaHandler: kept to what the hot-fix uses.
+// Stand-in for the client's activity handler ActivityGachaHandler: kept to what the hot-fix uses; one data entry per gacha activity,
+// made on its first JSON.
+// Left empty: JoinActivity (src's patch replaces it), OnActivityPush, AddGetAward, Initialize, OnlyRefresh (the data comes in Json).
 using System;
 using System.Collections.Generic;
 using Dalnoro.Defined;
@@ -10,10 +12,18 @@ namespace Dalnoro.App.Activity
     {
         public override void Reset()
         {
+            _dic.Clear();
         }
 
         public override void InitJson(ActivityInfo info, string json)
         {
+            ActivityGachaData data = GetData(info.id);
+            if (data == null)
+            {
+                data = new ActivityGachaData(info.id);
+                _dic[info.id] = data;
+            }
+            data.Init(Qingame.Utils.JsonUtil.jsonDecode(json) as System.Collections.Hashtable ?? new System.Collections.Hashtable());
         }
 
         public override bool InitGotJson(ActivityInfo info, string gotJson)
@@ -44,6 +54,7 @@ namespace Dalnoro.App.Activity
 
         public override void OnLoginOut()
         {
+            _dic.Clear();
         }
 
         public override void OnlyRefresh(SpObject spobj, ActivityInfo info)

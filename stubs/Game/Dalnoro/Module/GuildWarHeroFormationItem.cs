@@ -9,12 +9,6 @@ namespace Dalnoro.Module
 {
     public class GuildWarHeroFormationItem : MonoBehaviour
     {
-        // src calls it on the item as ClassPrivateTool's: the named public method with the given lineup.
-        public void CallpublicMethod(string name, FightMirrorInfo mirrorInfo)
-        {
-            ClassPrivateTool.CallpublicMethod(this, name, mirrorInfo);
-        }
-
         public void Init(FightMirrorInfo mirrorInfo)
         {
         }

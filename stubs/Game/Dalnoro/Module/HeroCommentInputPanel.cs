@@ -12,8 +12,6 @@ namespace Dalnoro.Module
         private void Awake()
         {
             ViewParts.Fill(this);
-            // A derived panel's Fill leaves this class's parts to it.
-            _addButton ??= transform.Find("_addButton").gameObject;
         }
     }
 }

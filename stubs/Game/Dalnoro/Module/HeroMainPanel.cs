@@ -1,5 +1,5 @@
 // Stand-in for the client's HeroMainPanel: the hero panel; its parts are filled on Awake and its patched methods have plain bodies.
-// Left empty: OnEnable, OnDisable, OnHeroSwitch, TryShowAnimator, RefreshModel, OnLoadComplete, HeroChange, HeroRedInfo, RefreshRenewalTab (drawing the model, tabs and dots), ShowSound (sound), OnReviewClick, OnClickArchives (click handlers).
+// Left empty: OnHeroSwitch, TryShowAnimator, RefreshModel, OnLoadComplete, HeroChange, HeroRedInfo, RefreshRenewalTab (drawing the model, tabs and dots), ShowSound (sound), OnReviewClick, OnClickArchives (click handlers).
 using System.Collections.Generic;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
@@ -60,10 +60,12 @@ namespace Dalnoro.Module
 
         private void OnEnable()
         {
+            HeroManager.OnHeroSkinChanged += HeroManager_OnHeroSkinChanged;
         }
 
         private void OnDisable()
         {
+            HeroManager.OnHeroSkinChanged -= HeroManager_OnHeroSkinChanged;
         }
 
         private void OnHeroSwitch()

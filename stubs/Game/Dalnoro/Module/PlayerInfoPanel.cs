@@ -1,5 +1,5 @@
 // Stand-in for the client's PlayerInfoPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
-// Left empty: OnDisable (nothing to undo), OnChangeDesButtonClick (click handler).
+// Left empty: OnChangeDesButtonClick (click handler).
 using Dalnoro.App.User;
 using Dalnoro.App.UI;
 using UnityEngine;
@@ -17,11 +17,13 @@ namespace Dalnoro.Module
 
         private void OnEnable()
         {
+            UserManager.OnSetSignatureEvent += UserManager_OnSetSignatureEvent;
             UpdatePanelView();
         }
 
         private void OnDisable()
         {
+            UserManager.OnSetSignatureEvent -= UserManager_OnSetSignatureEvent;
         }
 
         private void UpdatePanelView()

@@ -98,17 +98,9 @@ namespace Dalnoro.Defined
                 {
                     continue;
                 }
-                else if (t == typeof(string))
+                else if (DefinitionColumns.Value(t, v) is object value)
                 {
-                    field.SetValue(def, v);
-                }
-                else if (t == typeof(bool))
-                {
-                    field.SetValue(def, v.ToBool());
-                }
-                else if (t.IsPrimitive)
-                {
-                    field.SetValue(def, Convert.ChangeType(v.ToDouble(), t));
+                    field.SetValue(def, value);
                 }
                 else if (t == typeof(AwardInfoDefinition))
                 {

@@ -35,7 +35,7 @@ namespace Dalnoro.Defined
             return def;
         }
 
-        static object Value(Type type, string v)
+        internal static object Value(Type type, string v)
         {
             if (type == typeof(string) || type == typeof(object))
             {

@@ -69,10 +69,10 @@ namespace Dalnoro.App.Activity
                         // definition hp minus that value, e.g. 500 - 120 = 380.
                         foreach (DictionaryEntry item in hp as Hashtable)
                         {
-                            ActivityMonsterDefinition def = GetDef(info, (int)item.Key);
+                            ActivityMonsterDefinition def = GetDef(info, item.Key.ToString().ToInt32());
                             if (def != null)
                             {
-                                SetHP(info.id, (int)item.Key, def.hp - (int)item.Value);
+                                SetHP(info.id, item.Key.ToString().ToInt32(), def.hp - (int)item.Value);
                             }
                         }
                     }

@@ -1,5 +1,6 @@
 // Stand-in for the client's class ActivityGachaData: kept to what the hot-fix uses; its definition is its activity's gacha child.
-// Left empty: Init (the server's keys are not shown in src; src's patch reads its own "dt" and the definition).
+// src shows no key of the server's JSON for the day's draws, the free draw's time or the draws since a hit: Init reads them under
+// the stand-in's own keys "dayCount", "freeTime" and "notGetCount" (src's patch reads its own "dt" after it).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -24,6 +25,18 @@ namespace Dalnoro.App.Activity
 
         public virtual void Init(Hashtable tb)
         {
+            if (tb["dayCount"] != null)
+            {
+                dayCount = Convert.ToInt32(tb["dayCount"]);
+            }
+            if (tb["freeTime"] != null)
+            {
+                freeTime = Convert.ToInt64(tb["freeTime"]);
+            }
+            if (tb["notGetCount"] != null)
+            {
+                notGetCount = Convert.ToInt32(tb["notGetCount"]);
+            }
         }
 
         public int dayCount;

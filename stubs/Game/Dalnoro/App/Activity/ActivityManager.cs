@@ -1,4 +1,8 @@
 // Stand-in for the client's ActivityManager: the activity list, the handler registry, the type-to-panel tables and the activity requests sent to the server.
+// src names no command for the activity list or the activity push: the list request is sent as "activity.list" (the stand-in's own name)
+// and the push arrives as "activity.push" (its own name too).
+// Left empty: ExpandActivityOpenRange (src's patch replaces it whole); GetLocalHotfixNotifyType (src's patch replaces it whole);
+// PublicInfoNullDo (drawing: the client's "no info" notice on screen).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -88,7 +92,13 @@ namespace Dalnoro.App.Activity
             hotfix.InitializeActivityType(_activityTypeDict, _unActivityTypeDict);
             hotfix.InitializeActivitySubType(_subTypeDict);
             InitActivityList();
+            SocketConnection.RemoveCommandListener(PushCommand, OnActivityResult);
+            SocketConnection.AddCommandListener(PushCommand, OnActivityResult);
+            SocketConnection.SendAsync(ListCommand, null, InitializeActivityList);
         }
+
+        public const string ListCommand = "activity.list";
+        public const string PushCommand = "activity.push";
 
         public static int handlerCount
         {
@@ -147,7 +157,8 @@ namespace Dalnoro.App.Activity
             _uninitialized.Add(info);
         }
 
-        // The server's activity list: the entries under "List", or the reply itself when it is the list.
+        // The server's activity list: the entries under "List", or the reply itself when it is the list; each activity's
+        // handler is initialized again with what the server sent for it.
         public static void InitializeActivityList(SpRpcResult result)
         {
             InitializeListed();
@@ -166,6 +177,11 @@ namespace Dalnoro.App.Activity
                         if (info != null)
                         {
                             ParseActivityData(obj, info);
+                            BaseActivityHandler handler = GetHandler(info.definition.type);
+                            if (handler != null)
+                            {
+                                handler.Initialize(info);
+                            }
                         }
                     }
                 }
@@ -174,8 +190,18 @@ namespace Dalnoro.App.Activity
             OnGetActivityListInfo?.Invoke();
         }
 
+        // The notify init is done: each listed activity takes its red-dot type, and a shown one starts its count.
         public static void OnNotifyInitComplete()
         {
+            foreach (ActivityInfo info in list)
+            {
+                int type = GetLocalHotfixNotifyType(info.definition);
+                info.notifyType = type != 0 ? type : GetNotifyType(info.definition);
+                if (info.notifyType != 0 && IsShowActivity(info) == ActivityShowState.Show)
+                {
+                    Dalnoro.App.Notify.NotifyManager.SetCount(info.notifyType, 0, info.id.ToString());
+                }
+            }
         }
 
         public static void OnActivityResult(SpRpcResult obj)
@@ -348,8 +374,24 @@ namespace Dalnoro.App.Activity
             return info.definition.unInShowPanel ? ActivityShowState.Panel : ActivityShowState.Show;
         }
 
+        // The activity's level and VIP limits (its levelLimit and vipLimit columns) against the player's.
         public static ActivityShowState NotNarrowActivityOpenRange(ActivityInfo info)
         {
+            if (info == null || info.definition == null)
+            {
+                return ActivityShowState.NotInRange;
+            }
+            string value;
+            int level = info.definition.passHotData.TryGetValue("levelLimit", out value) ? value.ToInt32() : 0;
+            if (level > 0 && Dalnoro.App.User.UserManager.level <= (uint)level)
+            {
+                return ActivityShowState.NotInRange;
+            }
+            int vip = info.definition.passHotData.TryGetValue("vipLimit", out value) ? value.ToInt32() : 0;
+            if (Dalnoro.App.User.UserManager.vipLevel < vip)
+            {
+                return ActivityShowState.NotInRange;
+            }
             return ActivityShowState.PassRange;
         }
 
@@ -497,7 +539,7 @@ namespace Dalnoro.App.Activity
 
         public static bool GetActivityLook(ActivityInfo info)
         {
-            return info != null && !_lookedSet.Contains(info.id);
+            return info != null && _lookedSet.Contains(info.id);
         }
 
         public static void SetOperation(bool flag, int seconds)

@@ -1,5 +1,6 @@
 // Stand-in for the client's class ActivitySupplyDataItem: kept to what the hot-fix uses; its buys are limited by its definition's limit.
-// Left empty: GetLeftTime (how long a supply stays open is in no data src names).
+// A supply can be bought from its open time until its activity ends (the end time the server sent); an activity with no end
+// time never closes.
 using System;
 using System.Collections.Generic;
 using Dalnoro.Defined;
@@ -18,9 +19,16 @@ namespace Dalnoro.App.Activity
             return Math.Max(0, def.GetLimit()[0] - buyCount);
         }
 
+        // Seconds left to buy: negative once the activity has ended.
         public int GetLeftTime()
         {
-            return default;
+            ActivityInfo info = ActivityManager.GetActivityInfo(def.id);
+            if (info == null || info.endTime == DateTime.MinValue)
+            {
+                return int.MaxValue;
+            }
+            double left = (info.endTime - Dalnoro.App.TimeDate.TimeManager.GetServerLocalDateTime()).TotalSeconds;
+            return (int)Math.Max(int.MinValue, Math.Min(int.MaxValue, Math.Floor(left)));
         }
 
         public void Init(ActivitySupplyDefinition p1)

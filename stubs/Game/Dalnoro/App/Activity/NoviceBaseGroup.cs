@@ -1,4 +1,5 @@
 // Stand-in for the client's novice reward group: the rewards it lists; nothing is drawn.
+// Left empty: RefreshTaskItemList (drawing: each group kind draws its task items; RefreshInfo, which src replaces, calls it).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -10,6 +11,11 @@ namespace Dalnoro.App.Activity
         private List<NoviceInfo> _currentList = new List<NoviceInfo>();
         private List<NoviceInfo> currentList;
 
+        public NoviceBaseGroup()
+        {
+            currentList = _currentList;
+        }
+
         public ActivityInfo info;
         public int index;
 
@@ -17,11 +23,13 @@ namespace Dalnoro.App.Activity
         {
             this.info = info;
             this.index = index;
+            SetList(new List<NoviceInfo>(ActivityManager.activityNoviceHandler.GetListByDay(info)));
         }
 
         public void SetList(List<NoviceInfo> list)
         {
             _currentList = list ?? new List<NoviceInfo>();
+            currentList = _currentList;
             RefreshInfo();
         }
 
@@ -30,7 +38,6 @@ namespace Dalnoro.App.Activity
             currentList = _currentList;
         }
 
-        // Draws the task items of the list; each group kind has its own (drawing, left empty here).
         private void RefreshTaskItemList()
         {
         }

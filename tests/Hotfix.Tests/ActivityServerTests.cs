@@ -1,12 +1,15 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Dalnoro.App;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Net;
+using Dalnoro.App.TimeDate;
+using Dalnoro.App.UI;
+using Dalnoro.Module;
 using Dalnoro.Defined;
 using LORLALIN;
 using Qingame.Sproto;
+using UnityEngine;
 using Xunit;
 
 namespace Hotfix.Tests
@@ -14,7 +17,7 @@ namespace Hotfix.Tests
     // The activities as the server sends them to the started client: the list it asks for at its start and the pushes after.
     public class ActivityServerTests : IDisposable
     {
-        const uint Monster = 990951;
+        const uint Monster = 990951, Supply = 990952, SupplyAward = 990953;
         readonly HotFixLoop loop = new HotFixLoop();
 
         public ActivityServerTests()
@@ -22,6 +25,13 @@ namespace Hotfix.Tests
             ActivityDefinition monster = new ActivityDefinition { id = Monster, type = "monster" };
             monster.childList.Add(new ActivityMonsterDefinition { id = Monster, subId = 1, monsterType = 1, hp = 500 });
             ActivityDefined.GetInstance().activityMap[Monster] = monster;
+            ActivityDefinition supply = new ActivityDefinition { id = Supply, type = "supply", des = "supply" };
+            supply.childList.Add(new ActivitySupplyDefinition { id = Supply, subId = 1, awardId = SupplyAward, name = "pack" });
+            ActivityDefined.GetInstance().activityMap[Supply] = supply;
+            AwardDefinition award = new AwardDefinition { id = SupplyAward };
+            award.cost.Add(new AwardInfoDefinition(10, 0, 6));
+            AwardDefined.GetInstance().awardMap[SupplyAward] = award;
+            PayDefined.GetInstance().payList.Add(new PayDefinition { id = SupplyAward, awardId = SupplyAward, price = 6 });
             SocketConnection.Pending.Clear();
             wxb.HotfixLoader.Load(System.Reflection.Assembly.Load("Hotfix"));
             GlobalLogic.StartHotfix(loop);
@@ -29,21 +39,30 @@ namespace Hotfix.Tests
 
         public void Dispose()
         {
+            UIManager.HideModule("SupplyPopupPanel");
             loop.OnDestroy();
             wxb.HotfixLoader.Release();
             GlobalLogic.hotfix = null;
             ActivityDefined.GetInstance().activityMap.Remove(Monster);
-            ActivityManager.list.RemoveAll(p => p.id == Monster);
+            ActivityDefined.GetInstance().activityMap.Remove(Supply);
+            AwardDefined.GetInstance().awardMap.Remove(SupplyAward);
+            PayDefined.GetInstance().payList.RemoveAll(p => p.id == SupplyAward);
+            ActivityManager.list.RemoveAll(p => p.id == Monster || p.id == Supply);
             HotfixActivityManager.activityMonsterHandler.Reset();
+            ActivityManager.activitySupplyHandler.Reset();
             SocketConnection.Pending.Clear();
+        }
+
+        static void AnswerList(params SpObject[] entries)
+        {
+            SocketConnection.Request request = SocketConnection.Pending.Single(r => r.Command == ActivityManager.ListCommand);
+            SocketConnection.Answer(request, new SpRpcResult(new SpTable("List", new SpList<SpObject>(entries))));
         }
 
         [Fact]
         public void TheListAskedForAtStartAndAPushSetTheMonsterActivity()
         {
-            SocketConnection.Request request = SocketConnection.Pending.Single(r => r.Command == ActivityManager.ListCommand);
-            SpTable entry = new SpTable("Id", Monster, "Step", 2, "Json", "{\"n\":3}");
-            SocketConnection.Answer(request, new SpRpcResult(new SpTable("List", new SpList<SpObject>(entry))));
+            AnswerList(new SpTable("Id", Monster, "Step", 2, "Json", "{\"n\":3}"));
 
             Assert.Equal(2, ActivityManager.GetActivityInfo(Monster).step);
             Assert.Equal(3, HotfixActivityManager.activityMonsterHandler.GetActivityData(Monster).killNum);
@@ -52,6 +71,24 @@ namespace Hotfix.Tests
 
             Assert.Equal(380, HotfixActivityManager.activityMonsterHandler.GetHP(Monster, 1));
             Assert.Equal(4, HotfixActivityManager.activityMonsterHandler.GetActivityData(Monster).killNum);
+        }
+
+        [Fact]
+        public void APackOpenBeforeItsActivityEndsIsBoughtFromThePopUp()
+        {
+            long end = TimeManager.serverLocalTimestamp - TimeManager.serverTimeZone + 3600;
+            AnswerList(new SpTable("Id", Supply, "EndTime", end, "Json", "{\"1\":1}"));
+            UIManager.ShowModule("SupplyPopupPanel");
+            SupplyPopupGroup group = UIManager.GetModule("SupplyPopupPanel").GetComponentsInChildren<SupplyPopupGroup>().Single(g => g.gameObject.activeSelf);
+            GameObject buy = group.transform.Find("Tw/BuyButton").gameObject;
+            int tips = UIManager.ShownFloatTips.Count;
+
+            UIEventListener.Get(buy).onClick(buy);
+
+            Assert.Equal(tips, UIManager.ShownFloatTips.Count);
+            SocketConnection.Request join = SocketConnection.Pending.Single(r => r.Command == "c3584");
+            Assert.Equal(Supply, join.Table["Id"].AsUint());
+            Assert.Equal(1u, join.Table["SubId"].AsUint());
         }
     }
 }

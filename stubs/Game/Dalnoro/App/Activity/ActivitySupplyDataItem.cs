@@ -14,9 +14,10 @@ namespace Dalnoro.App.Activity
         public bool isLimit;
         public DateTime openTime;
 
+        // Buys left: a pack with no limit never runs out.
         public int GetLeftCount()
         {
-            return Math.Max(0, def.GetLimit()[0] - buyCount);
+            return isLimit ? Math.Max(0, def.GetLimit()[0] - buyCount) : int.MaxValue;
         }
 
         // Seconds left to buy: negative once the activity has ended.

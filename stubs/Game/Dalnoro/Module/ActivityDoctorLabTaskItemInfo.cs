@@ -1,4 +1,5 @@
-// Stand-in for the client's class ActivityDoctorLabTaskItemInfo: kept to what the hot-fix uses.
+// Stand-in for the client's class ActivityDoctorLabTaskItemInfo: kept to what the hot-fix uses; a task unlocks once the lab's
+// level reaches its row's level.
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Activity;
@@ -28,7 +29,7 @@ namespace Dalnoro.Module
 
         public bool IsUnLock()
         {
-            return false;
+            return pInfo != null && pInfo.Definition != null && doctorData != null && doctorData.level >= pInfo.Definition.level;
         }
     }
 }

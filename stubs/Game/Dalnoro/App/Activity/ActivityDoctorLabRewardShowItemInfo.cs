@@ -1,4 +1,6 @@
-// Stand-in for the client's class ActivityDoctorLabRewardShowItemInfo: kept to what the hot-fix uses.
+// Stand-in for the client's class ActivityDoctorLabRewardShowItemInfo: kept to what the hot-fix uses; a tier's normal reward
+// unlocks at its level, its super reward at its level once a meal is bought.
+// Left empty: IsOpenMeal (src's patch replaces it whole).
 using System;
 using System.Collections.Generic;
 using Dalnoro.Defined;
@@ -27,12 +29,12 @@ namespace Dalnoro.App.Activity
 
         public bool IsSuperUnlock()
         {
-            return false;
+            return superDef != null && data != null && data.level >= superDef.level && data.meal >= ActivityDoctorLabData.MEAL_NORMAL;
         }
 
         public bool IsUnlock()
         {
-            return false;
+            return normalDef != null && data != null && data.level >= normalDef.level;
         }
     }
 }

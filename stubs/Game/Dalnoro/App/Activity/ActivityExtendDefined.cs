@@ -1,4 +1,5 @@
 // Stand-in for the client's config table ActivityExtendDefined: kept to what the hot-fix uses.
+// Left empty: Initializeactivity_doctorExtend, GetDoctorLabExtendDef (src's patches replace them whole).
 using System;
 using System.Collections.Generic;
 

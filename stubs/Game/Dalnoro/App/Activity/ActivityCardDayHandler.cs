@@ -1,4 +1,9 @@
 // Stand-in for the client's activity handler ActivityCardDayHandler: kept to what the hot-fix uses.
+// The client's notify type for it appears nowhere in src: the stand-in gives it 19010.
+// Left empty: Reset, OnLoginOut (no state of its own: the card days' state is the activity's step); InitJson (src shows no JSON
+// keys for it); JoinActivity (src's patch replaces it whole); OnActivityPush (src's activity manager takes the card days' push
+// itself); AddGetAward (the claim is kept in the activity's own record by the manager); Initialize (nothing to make before the
+// server's data); OnlyRefresh (src shows no keys of the public info for it).
 using System;
 using System.Collections.Generic;
 using Dalnoro.Defined;
@@ -35,7 +40,7 @@ namespace Dalnoro.App.Activity
 
         public override int GetNotifyType(ActivityDefinition info)
         {
-            return 0;
+            return 19010;
         }
 
         public override void Initialize(ActivityInfo activityInfo)

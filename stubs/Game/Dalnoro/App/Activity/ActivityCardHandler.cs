@@ -1,4 +1,9 @@
 // Stand-in for the client's ActivityCardHandler: the handler of the month-card activity; keeps one card state per activity.
+// The client's notify type for it appears nowhere in src: the stand-in gives it 19009.
+// Left empty: InitJson (src shows no JSON keys for the month card); JoinActivity (a join only starts the card's payment: the
+// payment is not rebuilt); OnActivityPush (a push's step and JSON are already read by the manager); AddGetAward (the claim is
+// kept in the activity's own record by the manager); Initialize (nothing to make before the server's data); OnlyRefresh (src
+// shows no keys of the public info for it).
 using System;
 using System.Collections.Generic;
 using Dalnoro.Defined;
@@ -27,6 +32,7 @@ namespace Dalnoro.App.Activity
 
         public override void Reset()
         {
+            _cards.Clear();
         }
 
         public override void InitJson(ActivityInfo info, string json)
@@ -52,7 +58,7 @@ namespace Dalnoro.App.Activity
 
         public override int GetNotifyType(ActivityDefinition info)
         {
-            return 0;
+            return 19009;
         }
 
         public override void Initialize(ActivityInfo activityInfo)
@@ -61,6 +67,7 @@ namespace Dalnoro.App.Activity
 
         public override void OnLoginOut()
         {
+            _cards.Clear();
         }
 
         public override void OnlyRefresh(SpObject spobj, ActivityInfo info)

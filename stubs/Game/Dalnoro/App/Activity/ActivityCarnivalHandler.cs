@@ -1,4 +1,9 @@
-// Stand-in for the client's activity handler ActivityCarnivalHandler: kept to what the hot-fix uses.
+// Stand-in for the client's activity handler ActivityCarnivalHandler: kept to what the hot-fix uses; whether each carnival's
+// privilege card is open. The client's notify type for it appears nowhere in src: the stand-in gives it 19001.
+// Left empty: InitJson (src shows no JSON key of the client's for it; src's patch reads its own "st" and "sq" after it);
+// JoinActivity (a join only starts the card's payment: the payment is not rebuilt, so no card opens); OnActivityPush (a push's
+// JSON already went through InitJson); AddGetAward (the claim is kept in the activity's own record by the manager); Initialize
+// (nothing to make before the JSON); OnlyRefresh (src shows no keys of the public info for it).
 using System;
 using System.Collections.Generic;
 using Dalnoro.Defined;
@@ -10,6 +15,7 @@ namespace Dalnoro.App.Activity
     {
         public override void Reset()
         {
+            _openPrivilege.Clear();
         }
 
         public override void InitJson(ActivityInfo info, string json)
@@ -35,7 +41,7 @@ namespace Dalnoro.App.Activity
 
         public override int GetNotifyType(ActivityDefinition info)
         {
-            return 0;
+            return 19001;
         }
 
         public override void Initialize(ActivityInfo activityInfo)
@@ -44,6 +50,7 @@ namespace Dalnoro.App.Activity
 
         public override void OnLoginOut()
         {
+            _openPrivilege.Clear();
         }
 
         public override void OnlyRefresh(SpObject spobj, ActivityInfo info)

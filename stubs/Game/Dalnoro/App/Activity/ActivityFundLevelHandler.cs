@@ -1,4 +1,10 @@
 // Stand-in for the client's activity handler ActivityFundLevelHandler: kept to what the hot-fix uses.
+// Its notify type 10030 is the one src gives the level fund (GetLocalHotfixNotifyType, ActivityFundLevelNotifyHandler).
+// Left empty: Reset, InitJson, IsJoin, IsSubFinish (src's patches replace them whole); OnLoginOut (no state of its own: the
+// fund's data is src's, in hotfixExtendedDict); JoinActivity (no src job reads what it does: the fund's join comes back in its
+// JSON); OnActivityPush (a push's step and JSON are already read by the manager); AddGetAward (src's patch of the manager's award
+// result records the fund's claims); Initialize (nothing to make before the server's data); OnlyRefresh (src shows no keys of the
+// public info for it).
 using System;
 using System.Collections.Generic;
 using Dalnoro.Defined;
@@ -35,7 +41,7 @@ namespace Dalnoro.App.Activity
 
         public override int GetNotifyType(ActivityDefinition info)
         {
-            return 0;
+            return 10030;
         }
 
         public override void Initialize(ActivityInfo activityInfo)

@@ -1,6 +1,7 @@
 // Stand-in for the client's activity handler ActivityGachaHandler: kept to what the hot-fix uses; one data entry per gacha activity,
 // made on its first JSON.
 // Left empty: JoinActivity (src's patch replaces it), OnActivityPush, AddGetAward, Initialize, OnlyRefresh (the data comes in Json).
+// Its notify type 233 is the one src registers the gacha activity's red-dot handler under (ActivityGachaFreeNotifyHandler).
 using System;
 using System.Collections.Generic;
 using Dalnoro.Defined;
@@ -45,7 +46,7 @@ namespace Dalnoro.App.Activity
 
         public override int GetNotifyType(ActivityDefinition info)
         {
-            return 0;
+            return 233;
         }
 
         public override void Initialize(ActivityInfo activityInfo)

@@ -1,4 +1,9 @@
 // Stand-in for the client's activity handler ActivityLoginDayHandler: kept to what the hot-fix uses.
+// Its notify type 232 is the one src registers the login-day red-dot handler under (ActivitySevenDayLoginNotifyHandler).
+// Left empty: Reset, OnLoginOut (no state of its own: the days' claim counts are src's, kept by its patch); JoinActivity (no src
+// job reads what it does: a claim goes through the award request); OnActivityPush (a push's step and JSON are already read by the
+// manager); AddGetAward (the claim is kept in the activity's own record by the manager, and src counts the days itself);
+// Initialize (nothing to make before the server's data); OnlyRefresh (src shows no keys of the public info for it).
 using System;
 using System.Collections.Generic;
 using Dalnoro.Defined;
@@ -37,7 +42,7 @@ namespace Dalnoro.App.Activity
 
         public override int GetNotifyType(ActivityDefinition info)
         {
-            return 0;
+            return 232;
         }
 
         public override void Initialize(ActivityInfo activityInfo)

@@ -1,4 +1,9 @@
 // Stand-in for the client's ActivityOnlineTimeHandler: the handler of the online-time activity (awards for time spent online each day).
+// The client's notify type for it appears nowhere in src: the stand-in gives it 19002.
+// Left empty: Reset, OnLoginOut (no state of its own: the time online is the activity's step); InitJson (src shows no JSON keys
+// for it); JoinActivity (no src job reads what it does: the claim goes through the award request); OnActivityPush (a push's step
+// and JSON are already read by the manager); AddGetAward (the claim is kept in the activity's own record by the manager);
+// Initialize (nothing to make before the server's data); OnlyRefresh (src shows no keys of the public info for it).
 using System;
 using System.Collections.Generic;
 using Dalnoro.Defined;
@@ -65,7 +70,7 @@ namespace Dalnoro.App.Activity
 
         public override int GetNotifyType(ActivityDefinition info)
         {
-            return 0;
+            return 19002;
         }
 
         public override void Initialize(ActivityInfo activityInfo)

@@ -1,4 +1,9 @@
 // Stand-in for the client's activity handler ActivityPayPrizeHandler: kept to what the hot-fix uses.
+// The client's notify type for it appears nowhere in src: the stand-in gives it 19007.
+// Left empty: InitJson (src shows no JSON keys of the client's for it; src's patch makes the reward entry and reads its own "lt"
+// before it); JoinActivity (no src job reads what it does: a claim goes through the award request); OnActivityPush (a push's step
+// and JSON are already read by the manager); AddGetAward (the claim is kept in the activity's own record by the manager);
+// Initialize (nothing to make before the server's data); OnlyRefresh (src shows no keys of the public info for it).
 using System;
 using System.Collections.Generic;
 using Dalnoro.Defined;
@@ -10,6 +15,7 @@ namespace Dalnoro.App.Activity
     {
         public override void Reset()
         {
+            _rewardInfoDic.Clear();
         }
 
         public override void InitJson(ActivityInfo info, string json)
@@ -35,7 +41,7 @@ namespace Dalnoro.App.Activity
 
         public override int GetNotifyType(ActivityDefinition info)
         {
-            return 0;
+            return 19007;
         }
 
         public override void Initialize(ActivityInfo activityInfo)
@@ -44,6 +50,7 @@ namespace Dalnoro.App.Activity
 
         public override void OnLoginOut()
         {
+            _rewardInfoDic.Clear();
         }
 
         public override void OnlyRefresh(SpObject spobj, ActivityInfo info)

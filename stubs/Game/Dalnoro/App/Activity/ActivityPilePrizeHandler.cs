@@ -1,4 +1,8 @@
 // Stand-in for the client's ActivityPilePrizeHandler: the cumulative-prize activities' tiers, their progress and claims.
+// Its notify type 10069 is the one src gives the cumulative prize (GetLocalHotfixNotifyType,
+// ActivityPilePrizeSolitaryNotifyHandler).
+// Left empty: InitJson (src shows no JSON keys for it: the progress is the activity's step); JoinActivity (no src job reads what
+// it does: a claim goes through the award request); OnlyRefresh (src shows no keys of the public info for it).
 using System;
 using System.Collections.Generic;
 using Dalnoro.Defined;
@@ -115,7 +119,7 @@ namespace Dalnoro.App.Activity
 
         public override int GetNotifyType(ActivityDefinition info)
         {
-            return 0;
+            return 10069;
         }
 
         public override void Initialize(ActivityInfo activityInfo)

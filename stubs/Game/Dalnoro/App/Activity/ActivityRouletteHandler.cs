@@ -1,4 +1,9 @@
 // Stand-in for the client's ActivityRouletteHandler: the handler of the roulette activity.
+// The client's notify type for it appears nowhere in src: the stand-in gives it 19003.
+// A push tells the roulette's listeners that its time may have changed. Left empty: Reset, OnLoginOut (no state of its own: the
+// draws are the activity's own record); InitJson (src shows no JSON keys for it); JoinActivity (src shows no keys of the draw's
+// answer); AddGetAward (the claim is kept in the activity's own record by the manager); Initialize (nothing to make before the
+// server's data); OnlyRefresh (src shows no keys of the public info for it).
 using System;
 using System.Collections.Generic;
 using Dalnoro.Defined;
@@ -40,6 +45,7 @@ namespace Dalnoro.App.Activity
 
         public override void OnActivityPush(ActivityInfo info, SpRpcResult obj)
         {
+            DispatchTimeEvent();
         }
 
         public override void AddGetAward(ActivityInfo info, uint subId, string param1 = null)
@@ -48,7 +54,7 @@ namespace Dalnoro.App.Activity
 
         public override int GetNotifyType(ActivityDefinition info)
         {
-            return 0;
+            return 19003;
         }
 
         public override void Initialize(ActivityInfo activityInfo)

@@ -1,4 +1,10 @@
 // Stand-in for the client's activity handler ActivitySigninHandler: kept to what the hot-fix uses.
+// The client's notify type for it appears nowhere in src: the stand-in gives it 19011.
+// Left empty: Reset, OnLoginOut (no state of its own: the days signed are the activity's step and record); InitJson (src shows no
+// JSON keys of the client's for it; src's patch reads its own "at" after it); JoinActivity (no src job reads what it does: a
+// sign-in goes through the award request); OnActivityPush (a push's step and JSON are already read by the manager); AddGetAward
+// (the claim is kept in the activity's own record by the manager); Initialize (nothing to make before the server's data);
+// OnlyRefresh (src shows no keys of the public info for it).
 using System;
 using System.Collections.Generic;
 using Dalnoro.Defined;
@@ -35,7 +41,7 @@ namespace Dalnoro.App.Activity
 
         public override int GetNotifyType(ActivityDefinition info)
         {
-            return 0;
+            return 19011;
         }
 
         public override void Initialize(ActivityInfo activityInfo)

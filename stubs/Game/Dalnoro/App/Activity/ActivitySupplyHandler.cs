@@ -1,5 +1,6 @@
 // Stand-in for the client's ActivitySupplyHandler: the handler of the supply activity; keeps one data entry per supply activity.
 // Left empty: JoinActivity, OnActivityPush, AddGetAward, Initialize, OnlyRefresh (the supplies and their buys come in Json and GotJson).
+// The client's notify type for it appears nowhere in src: the stand-in gives it 19004.
 using System;
 using System.Collections.Generic;
 using Dalnoro.Defined;
@@ -65,7 +66,7 @@ namespace Dalnoro.App.Activity
 
         public override int GetNotifyType(ActivityDefinition info)
         {
-            return 0;
+            return 19004;
         }
 
         public override void Initialize(ActivityInfo activityInfo)

@@ -1,4 +1,10 @@
 // Stand-in for the client's ActivityWorldBossHandler: the handler of the world-boss activity.
+// The client's notify type for it appears nowhere in src: the stand-in gives it 19008.
+// Left empty: Reset, OnLoginOut (no state of its own: the boss's public info is handed to its listeners); InitJson (src shows no
+// JSON keys for it); JoinActivity (src shows no keys of the fight's answer); OnActivityPush (a push's step and JSON are already
+// read by the manager); AddGetAward (the claim is kept in the activity's own record by the manager); Initialize (nothing to make
+// before the server's data); OnlyRefresh (the public info reaches src through GetActivityPublicInfoSuccess, which src's patch
+// calls).
 using System;
 using System.Collections.Generic;
 using Dalnoro.Defined;
@@ -42,7 +48,7 @@ namespace Dalnoro.App.Activity
 
         public override int GetNotifyType(ActivityDefinition info)
         {
-            return 0;
+            return 19008;
         }
 
         public override void Initialize(ActivityInfo activityInfo)

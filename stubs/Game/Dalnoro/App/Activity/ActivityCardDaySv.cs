@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component ActivityCardDaySv: kept to what the hot-fix uses.
+// Left empty: ConfigScrollView (layout on screen).
 using System;
 using System.Collections.Generic;
 using Dalnoro.Defined;
@@ -17,6 +18,7 @@ namespace Dalnoro.App.Activity
 
         public void Init(List<ActivityCardDayIconInfo> p1)
         {
+            datasList = p1 == null ? new List<object>() : p1.ConvertAll(p => (object)p);
         }
     }
 }

@@ -1,5 +1,7 @@
 // Stand-in for the client's UI component ActivityDoctorLabMainGroup: kept to what the hot-fix uses.
-// Left empty: OnTime, OnEnable, OnDisable, OnActivityInit, RefreshPreview, RefreshState (drawing; the hot-fix's patches replace them).
+// Left empty: OnTime, OnEnable, OnDisable, OnActivityInit, RefreshPreview, RefreshState (drawing; the hot-fix's patches replace them);
+// ShowRedNotify (drawing: the red tip on a button); OnClickReward (no src job reads what it does: src calls it after a level-up
+// push and reads nothing back; the client's screen it opens is named nowhere in src).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -36,7 +38,7 @@ namespace Dalnoro.App.Activity
         {
         }
 
-        private void ShowRedNotify(object p1)
+        private void ShowRedNotify(GameObject go, int type, uint[] ids, string tipName, int x, int y)
         {
         }
 

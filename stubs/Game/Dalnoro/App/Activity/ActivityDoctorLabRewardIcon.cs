@@ -1,4 +1,6 @@
 // Stand-in for the client's ActivityDoctorLabRewardIcon: a UI component; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: SetGotState (src's patch replaces it whole); OnDisable (drawing: the icon goes back to its pool; src reads nothing
+// it does).
 using System;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;

@@ -1,4 +1,6 @@
 // Stand-in for the client's UI component ActivityDoctorLabRewardShowItem: kept to what the hot-fix uses.
+// Left empty: OnReceiveAward, OnGetActivityAwardEvent, RefreshIcon (src's patches replace them whole); RefreshUI (drawing: the
+// tier's labels and icons; src's patch reads only Info after it).
 using System;
 using System.Collections.Generic;
 using Dalnoro.Defined;

@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component ActivityDoctorLabRewardShowSv: kept to what the hot-fix uses.
+// Left empty: ConfigScrollView (layout on screen).
 using System;
 using System.Collections.Generic;
 using Dalnoro.Hotfix;

@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component ActivityDoctorLabTaskGroup: kept to what the hot-fix uses.
+// Left empty: OnEnable, OnDisable, Awake, Init (src's patches replace them whole).
 using System;
 using System.Collections.Generic;
 using UnityEngine;

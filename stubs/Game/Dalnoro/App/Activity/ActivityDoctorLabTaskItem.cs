@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component ActivityDoctorLabTaskItem: kept to what the hot-fix uses.
+// Left empty: RefreshUI (drawing: the task's labels and buttons; src's patch reads only the labels Awake found, after it).
 using System;
 using System.Collections.Generic;
 using Dalnoro.Module;

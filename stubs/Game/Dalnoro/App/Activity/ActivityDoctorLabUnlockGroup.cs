@@ -1,4 +1,7 @@
 // Stand-in for the client's UI component ActivityDoctorLabUnlockGroup: kept to what the hot-fix uses.
+// Its buy buttons are its children Normal/BuyButton and Super/BuyButton (the stand-in's own names: src names them nowhere). Left
+// empty: Init, OnClickBuyNormal, OnClickBuySuper (src's patches replace them whole); OnActivityJoinResult (drawing: the client's
+// refresh of the group after a buy; src's patch reads only the data Init kept).
 using System;
 using System.Collections.Generic;
 using Dalnoro.Module;
@@ -13,12 +16,19 @@ namespace Dalnoro.App.Activity
             InitFields();
         }
 
+        // The buy buttons and the join answers reach the group while it shows.
         public virtual void OnEnable()
         {
+            UIEventListener.Get(transform.Find("Normal/BuyButton").gameObject).onClick += OnClickBuyNormal;
+            UIEventListener.Get(transform.Find("Super/BuyButton").gameObject).onClick += OnClickBuySuper;
+            ActivityManager.OnJoinActivityEvent += OnActivityJoinResult;
         }
 
         public virtual void OnDisable()
         {
+            UIEventListener.Get(transform.Find("Normal/BuyButton").gameObject).onClick -= OnClickBuyNormal;
+            UIEventListener.Get(transform.Find("Super/BuyButton").gameObject).onClick -= OnClickBuySuper;
+            ActivityManager.OnJoinActivityEvent -= OnActivityJoinResult;
         }
 
         public virtual void Init(ActivityDoctorLabData data)

@@ -1,4 +1,6 @@
-// Stand-in for the client's UI component ActivityNewNoviceItem: kept to what the hot-fix uses.
+// Stand-in for the client's UI component ActivityNewNoviceItem: kept to what the hot-fix uses; it shows one novice reward, whose
+// award button shows while the reward can be taken and claims it.
+// Left empty: SetBoxScore, RefreshList (src's patches replace them whole).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Cache;
@@ -24,14 +26,23 @@ namespace Dalnoro.App.Activity
 
         public virtual void RefreshBtnState()
         {
+            _awardBtn.gameObject.SetActive(_info.CanGetAward && !_info.hasGetAward);
         }
 
         public virtual void OnAwardBtnClick(GameObject go)
         {
+            if (_info.CanGetAward && !_info.hasGetAward)
+            {
+                ActivityManager.ReqGetActivityAward(_info.Definition.id, _info.Definition.subId);
+            }
         }
 
         public void RefreshUI(NoviceInfo p1)
         {
+            _info = p1;
+            SetBoxScore();
+            RefreshList();
+            RefreshBtnState();
         }
 
         private UISprite _awardBtn;
@@ -53,6 +64,7 @@ namespace Dalnoro.App.Activity
             _grid = transform.Find("grid").GetComponent<UIGrid>();
             _scoreLabel = transform.Find("scoreLabel").GetComponent<UILabel>();
             _uiSv = transform.Find("uiSv").GetComponent<UIScrollView>();
+            _iconList = new ListCache<CommonIcon>(_grid.gameObject);
         }
     }
 }

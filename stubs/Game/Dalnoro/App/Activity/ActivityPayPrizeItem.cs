@@ -1,4 +1,6 @@
-// Stand-in for the client's UI component ActivityPayPrizeItem: kept to what the hot-fix uses.
+// Stand-in for the client's UI component ActivityPayPrizeItem: kept to what the hot-fix uses; its receive button claims the tier once
+// the activity's paid total (its step) reaches the tier's amount.
+// Left empty: Refresh (src's patch replaces it whole).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -22,14 +24,22 @@ namespace Dalnoro.App.Activity
 
         public virtual void OnEnable()
         {
+            UIEventListener.Get(_receiveBtn).onClick += OnClikcReceive;
         }
 
         public virtual void OnDisable()
         {
+            UIEventListener.Get(_receiveBtn).onClick -= OnClikcReceive;
         }
 
         public virtual void OnClikcReceive(GameObject go)
         {
+            if (Info.info.step < Info.def.payNum || ActivityManager.IsGetAwardOver(Info.info, Info.def))
+            {
+                Dalnoro.App.UI.UIManager.ShowFloatTips(Dalnoro.Defined.LangDefined.GetText("未到达领取条件"));
+                return;
+            }
+            ActivityManager.ReqGetActivityAward(Info.def.id, Info.def.subId);
         }
 
         public ActivityPayPrizeItemInfo Info;

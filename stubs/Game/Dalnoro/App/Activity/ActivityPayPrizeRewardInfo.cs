@@ -1,4 +1,5 @@
 // Stand-in for the client's class ActivityPayPrizeRewardInfo: kept to what the hot-fix uses.
+// Left empty: Refresh (src's patch replaces it whole).
 using System;
 using System.Collections;
 using System.Collections.Generic;

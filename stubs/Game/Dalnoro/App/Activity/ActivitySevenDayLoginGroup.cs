@@ -1,4 +1,6 @@
 // Stand-in for the client's UI component ActivitySevenDayLoginGroup: kept to what the hot-fix uses.
+// Left empty: Init, Awake, OnDisable (drawing: the seven days' list on screen; src's patches read only the activity and the
+// group's own children after them).
 using System;
 using System.Collections.Generic;
 using UnityEngine;

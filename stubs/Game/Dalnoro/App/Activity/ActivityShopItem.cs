@@ -1,6 +1,10 @@
-// Stand-in for the client's UI component ActivityShopItem: kept to what the hot-fix uses.
+// Stand-in for the client's UI component ActivityShopItem: kept to what the hot-fix uses; one currency item per cost of its row, and
+// how often the row can be bought with what the player holds.
+// Left empty: OnBuyClick, ShowTimes (src's patches replace them whole).
 using System;
 using System.Collections.Generic;
+using Dalnoro.Defined;
+using Dalnoro.Enums;
 using Dalnoro.Module;
 using UnityEngine;
 
@@ -21,14 +25,43 @@ namespace Dalnoro.App.Activity
         {
         }
 
+        // One currency item per cost of the row, reused from the last refresh; the ones left over are hidden.
         public virtual void RefreshList()
         {
+            _itemList = _itemList ?? new List<ActivityShopCurrencyItem>();
+            List<AwardInfoDefinition> costs = Info == null || Info.activityDef == null || Info.activityDef.costList == null ? new List<AwardInfoDefinition>() : Info.activityDef.costList.list;
+            for (int i = 0; i < costs.Count; i++)
+            {
+                if (i >= _itemList.Count)
+                {
+                    _itemList.Add(NGUITools.AddChild(_commoditySv.gameObject).AddComponent<ActivityShopCurrencyItem>());
+                }
+                _itemList[i].gameObject.SetActive(true);
+                _itemList[i].Init(costs[i]);
+            }
+            for (int i = costs.Count; i < _itemList.Count; i++)
+            {
+                _itemList[i].gameObject.SetActive(false);
+            }
         }
 
         public ActivityShopItemInfo Info;
 
-        private void GetMin(object p1)
+        // How often the row can be bought with the items the player holds (its other costs are not counted here).
+        private int GetMin(ActivityShopDefinition def)
         {
+            long min = int.MaxValue;
+            if (def != null && def.costList != null)
+            {
+                foreach (AwardInfoDefinition cost in def.costList.list)
+                {
+                    if (cost.type == (int)DisplayGetType.ITEM && cost.count > 0)
+                    {
+                        min = Math.Min(min, Dalnoro.App.Property.ItemManager.GetItemCount(cost.id) / cost.count);
+                    }
+                }
+            }
+            return (int)min;
         }
 
         private UISprite _buyButton;

@@ -1,5 +1,5 @@
 // Stand-in for the client's UI component ShopNewActivityItem: kept to what the hot-fix uses.
-// Left empty: OnBuyClick (a click handler; the hot-fix's patch replaces it).
+// Left empty: OnBuyClick, RefreshUI (src's patches replace them whole).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.UI;

@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component ToolActivityBar: kept to what the hot-fix uses.
+// Left empty: Init, RefreshButton (drawing: the bar's activity buttons on screen; src's patches read nothing they set).
 using System;
 using System.Collections.Generic;
 using UnityEngine;

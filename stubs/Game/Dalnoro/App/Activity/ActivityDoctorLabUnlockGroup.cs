@@ -1,5 +1,5 @@
 // Stand-in for the client's UI component ActivityDoctorLabUnlockGroup: kept to what the hot-fix uses.
-// Its buy buttons are its children Normal/BuyButton and Super/BuyButton (the stand-in's own names: src names them nowhere). Left
+// Its buy buttons are its children NormalBuyButton and SuperBuyButton (the stand-in's own names: src names them nowhere). Left
 // empty: Init, OnClickBuyNormal, OnClickBuySuper (src's patches replace them whole); OnActivityJoinResult (drawing: the client's
 // refresh of the group after a buy; src's patch reads only the data Init kept).
 using System;
@@ -19,15 +19,15 @@ namespace Dalnoro.App.Activity
         // The buy buttons and the join answers reach the group while it shows.
         public virtual void OnEnable()
         {
-            UIEventListener.Get(transform.Find("Normal/BuyButton").gameObject).onClick += OnClickBuyNormal;
-            UIEventListener.Get(transform.Find("Super/BuyButton").gameObject).onClick += OnClickBuySuper;
+            UIEventListener.Get(_buyNormalBtn).onClick += OnClickBuyNormal;
+            UIEventListener.Get(_buySuperBtn).onClick += OnClickBuySuper;
             ActivityManager.OnJoinActivityEvent += OnActivityJoinResult;
         }
 
         public virtual void OnDisable()
         {
-            UIEventListener.Get(transform.Find("Normal/BuyButton").gameObject).onClick -= OnClickBuyNormal;
-            UIEventListener.Get(transform.Find("Super/BuyButton").gameObject).onClick -= OnClickBuySuper;
+            UIEventListener.Get(_buyNormalBtn).onClick -= OnClickBuyNormal;
+            UIEventListener.Get(_buySuperBtn).onClick -= OnClickBuySuper;
             ActivityManager.OnJoinActivityEvent -= OnActivityJoinResult;
         }
 
@@ -71,6 +71,10 @@ namespace Dalnoro.App.Activity
 
         private UILabel _superTitle;
 
+        private GameObject _buyNormalBtn;
+
+        private GameObject _buySuperBtn;
+
         // The prefab's parts, found by the fields' names.
         private void InitFields()
         {
@@ -80,6 +84,20 @@ namespace Dalnoro.App.Activity
             _superDesLabel = transform.Find("superDesLabel").GetComponent<UILabel>();
             _superOldCostLabel = transform.Find("superOldCostLabel").GetComponent<UILabel>();
             _superTitle = transform.Find("superTitle").GetComponent<UILabel>();
+            _buyNormalBtn = Child("NormalBuyButton");
+            _buySuperBtn = Child("SuperBuyButton");
+        }
+
+        private GameObject Child(string name)
+        {
+            Transform found = transform.Find(name);
+            if (found != null)
+            {
+                return found.gameObject;
+            }
+            GameObject go = new GameObject(name);
+            go.transform.SetParent(transform, false);
+            return go;
         }
     }
 }

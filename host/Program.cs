@@ -1,6 +1,7 @@
 // The example host: does the client's part on the stand-ins.
 // It loads the built hot-fix (Hotfix.dll, beside this program) through the wxb loader, starts LORLALIN.HotFixLoop through
-// the client's start sequence (GlobalLogic.StartHotfix) and prints what the hot-fix handed the client's managers, steps a few frames answering each server request with an empty success (the stand-in server holds no
+// the client's start sequence (GlobalLogic.StartHotfix), with example guide, home level, gacha and gacha drop tables, and
+// prints what the hot-fix handed the client's managers, steps a few frames answering each server request with an empty success (the stand-in server holds no
 // game), opens one screen and prints what it shows, then quits and shuts the hot-fix down as the engine does. The hot-fix's own log lines (Debug)
 // come out as they happen. Run: dotnet run --project host/Host.csproj [-- ModuleName]
 using System;
@@ -10,6 +11,7 @@ using System.Reflection;
 using Dalnoro.App;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Fight;
+using Dalnoro.App.Gacha;
 using Dalnoro.App.Guide;
 using Dalnoro.App.Net;
 using Dalnoro.App.Notify;
@@ -32,6 +34,14 @@ namespace Host
 
         // The example's guide table: the function guide groups 501 to 530, for which GuideManager asks the hot-fix at start.
         const uint FirstGuideGroup = 501, LastGuideGroup = 530;
+        // The example's home level table (level, score it needs, coin cap, coins per step, rooms), which src's HomeworldManager
+        // reads every second.
+        static readonly int[][] HomeLevels = { new[] { 1, 0, 100, 5, 1 }, new[] { 2, 100, 200, 8, 2 }, new[] { 3, 300, 400, 12, 3 } };
+        // The example's gacha table (the general and the senior pool, each with a daily free draw) and its drop table, given as
+        // config XML as the client's config files are.
+        static readonly byte[] GachaPools = { 1, 2 };
+        const string GachaDrops = "<root><row id=\"1\" groupId=\"1\" type=\"5\" itemId=\"9\" number=\"10\"/>"
+            + "<row id=\"2\" groupId=\"1\" type=\"1\" itemId=\"7001\" number=\"1\"/></root>";
 
         public static int Main(string[] args)
         {
@@ -52,10 +62,22 @@ namespace Host
                 {
                     NewGuideGroupsDefined.GetInstance().groups[id] = new GuideGroupDefinition();
                 }
+                foreach (int[] row in HomeLevels)
+                {
+                    HomeworldDefined.GetInstance().levelList.Add(new HomeworldLevelDefintion { level = row[0], maxNum = row[2], awardNum = row[3], roomNum = row[4] });
+                    HomeworldDefined.GetInstance().levelScores.Add(row[1]);
+                }
+                foreach (byte type in GachaPools)
+                {
+                    GachaDefined.GetInstance().list.Add(new GachaDefinition { gachaType = type, freeTime = 1 });
+                }
+                DefinedManager.xmls[GachaDefined.DropTable] = GachaDrops;
                 GlobalLogic.StartHotfix(loop);
                 var guides = (System.Collections.IList)ClassPrivateTool.GetStaticNoPublicField(typeof(GuideManager), "_mainCityFuncGuideMap");
                 Console.WriteLine("handed back: " + ActivityManager.handlerCount + " activity handlers, " + NotifyManager.handlerCount
-                    + " notify handlers, " + FightManager.hotfixHandlers.Count + " fight handlers, " + guides.Count + " function guides");
+                    + " notify handlers, " + FightManager.hotfixHandlers.Count + " fight handlers, " + guides.Count + " function guides, "
+                    + ((System.Collections.IList)ClassPrivateTool.GetPrivateField(GachaDefined.GetInstance(), "_gachaDropList")).Count
+                    + " gacha drops read");
             });
             if (started)
             {
@@ -68,6 +90,11 @@ namespace Host
                         AnswerRequests();
                     }
                     Console.WriteLine("time " + Time.time.ToString("0.000") + " s, frame " + Time.frameCount);
+                    foreach (byte type in GachaPools)
+                    {
+                        GachaInfo pool = GachaManager.GetGachaInfo(type);
+                        Console.WriteLine("gacha pool " + type + ": " + (pool.isFreeOnce ? "a free draw" : "no free draw") + ", drawn " + pool.Times + " times");
+                    }
                 });
                 Run("4. open " + screen, () => ShowScreen(screen));
                 Run("5. WireBreakingAndReDrawing", () =>

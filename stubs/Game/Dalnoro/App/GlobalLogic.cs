@@ -1,9 +1,12 @@
-// Stand-in for the client's GlobalLogic: holds what it is given, and the client's start sequence of the hot-fix.
+// Stand-in for the client's GlobalLogic: holds what it is given, the client's start sequence of the hot-fix with the reading of
+// its tables (from the config files the host gave DefinedManager), and what a later login runs again.
 using System.Collections;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Fight;
+using Dalnoro.App.Gacha;
 using Dalnoro.App.Guide;
 using Dalnoro.App.Notify;
+using Dalnoro.Defined;
 using Dalnoro.Hotfix;
 
 namespace Dalnoro.App
@@ -19,6 +22,7 @@ namespace Dalnoro.App
         {
             hotfix = loop;
             loop.Start();
+            ReadTables();
             loop.InitAppHandler(true);
             loop.InitAppInvoke();
             loop.SetChannelStatistics(new Hashtable());
@@ -26,7 +30,33 @@ namespace Dalnoro.App
             FightManager.InitializeHandlers(loop);
             NotifyManager.InitializeHandlers(loop);
             GuideManager.InitializeFuncGuides(loop);
+            GachaManager.Initialize();
             loop.EnterMainSceneInvoke(true);
+        }
+
+        // A later login (after the hot-fix's ReLogining): its per-login set-up runs again, and the client asks the server again
+        // for the notify init and the draw pools' state.
+        public static void OnGameLogin()
+        {
+            if (hotfix == null)
+            {
+                return;
+            }
+            hotfix.InitAppHandler(false);
+            NotifyManager.RequestInit();
+            GachaManager.Initialize();
+            hotfix.EnterMainSceneInvoke(false);
+        }
+
+        // The client's tables that are read from config bytes (or XML text) the host gave, through the table's own reader.
+        private static void ReadTables()
+        {
+            byte[] bytes;
+            string xml;
+            if (DefinedManager.TryByteStream2(GachaDefined.DropTable, out bytes, out xml))
+            {
+                GachaDefined.GetInstance().InitialzieDrop(string.IsNullOrEmpty(xml) ? bytes : ConfigUtil.XmlToByteStream2(xml));
+            }
         }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the client's config table GachaDefined: kept to what the hot-fix uses.
-// Left empty: InitialzieDrop (src's patches replace them and do not call them).
+// The drop table's config file name appears nowhere in src: DropTable is the stand-in's own. The client reads it with its
+// other tables (GlobalLogic.ReadTables). Left empty: InitialzieDrop (src's patches replace them and do not call them).
 using System;
 using System.Collections.Generic;
 
@@ -8,6 +9,8 @@ namespace Dalnoro.Defined
     public class GachaDefined
     {
         private static readonly GachaDefined _instance = new GachaDefined();
+
+        public const string DropTable = "gachaDrop";
 
         public static GachaDefined GetInstance()
         {

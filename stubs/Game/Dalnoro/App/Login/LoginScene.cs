@@ -1,6 +1,8 @@
 // Stand-in for the client's LoginScene: a UI part that keeps what it is given; drawing does nothing.
-// Left empty: ShowEnterLoginPanel (the channel login screen, which src does not name); OnChannelLoginFailure, OnGameLoginComplete,
-// EnterGame, ShowLoginBar (src's patches replace them and read nothing back of what the originals do).
+// A game login to the server chosen on the login bar completes through LoginManager.OnComplete; then the client runs the
+// login's set-up again (GlobalLogic.OnGameLogin), so a login after a re-login runs the hot-fix's InitAppHandler again.
+// Left empty: ShowEnterLoginPanel (the channel login screen, which src does not name); OnChannelLoginFailure, EnterGame,
+// ShowLoginBar (src's patches replace them and read nothing back of what the originals do).
 using System.Collections.Generic;
 using Dalnoro.App;
 using Dalnoro.App.Activity;
@@ -46,6 +48,8 @@ namespace Dalnoro.App.Login
 
         public void OnGameLoginComplete()
         {
+            RemoveGameLoginEvents();
+            GlobalLogic.OnGameLogin();
         }
 
         public void EnterGame()
@@ -63,6 +67,8 @@ namespace Dalnoro.App.Login
         private void OnLoginBarComplete(ServerInfo serverInfo)
         {
             _serverInfo = serverInfo;
+            LoginManager.OnComplete -= OnGameLoginComplete;
+            LoginManager.OnComplete += OnGameLoginComplete;
         }
 
         private void RemoveGameLoginEvents()

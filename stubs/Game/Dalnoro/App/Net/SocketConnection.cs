@@ -1,4 +1,5 @@
-// Stand-in for the client's connection to the game server: it keeps requests until the host answers them.
+// Stand-in for the client's connection to the game server: it keeps requests until the host answers them. An answer goes
+// to the request's callback, or, when it was sent with none, to the command's listeners (as an error goes to its error listeners).
 // Left empty: OnHeartbeatServer (src's patches replace them and do not call them).
 using System;
 using System.Collections.Generic;
@@ -158,6 +159,11 @@ namespace Dalnoro.App.Net
             else if (request.Callback != null)
             {
                 request.Callback(result);
+            }
+            else if (_commandListeners.TryGetValue(request.Command, out handler) && handler != null)
+            {
+                // A request sent with no callback: its answer reaches the command's listeners.
+                handler(result);
             }
         }
 

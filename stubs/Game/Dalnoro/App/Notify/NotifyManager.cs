@@ -1,6 +1,10 @@
 // Stand-in for the client's red-dot notify manager: the handlers by notify type, the counts set on it, and change events.
+// At each login it asks the server for its notify init (InitCommand: src names no command for it, so the name is the
+// stand-in's own); when that is answered its init is done and it raises OnNewInitEvent, once per login.
 using System;
 using System.Collections.Generic;
+using Dalnoro.App.Net;
+using Qingame.Sproto;
 
 namespace Dalnoro.App.Notify
 {
@@ -28,6 +32,21 @@ namespace Dalnoro.App.Notify
             {
                 handle.Init();
             }
+            RequestInit();
+        }
+
+        // The notify init request's command name on the connection.
+        public const string InitCommand = "NotifyInit";
+
+        // A login's notify init: asked of the server; its answer completes it.
+        public static void RequestInit()
+        {
+            SocketConnection.SendAsync(InitCommand, null, OnInitRec);
+        }
+
+        private static void OnInitRec(SpRpcResult result)
+        {
+            OnNewInitEvent?.Invoke();
         }
 
         // How many handlers the map holds (the client's and the hot-fix's).

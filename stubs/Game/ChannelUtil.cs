@@ -1,4 +1,5 @@
 // Stand-in for the client's payment channel: orders get an id; no payment is ever made.
+// Left empty: ExecWebPay (billing: the web payment is not opened and answers unpaid; src reads no answer).
 using System;
 
 public static class ChannelUtil

@@ -52,10 +52,5 @@ namespace Dalnoro.Channel
         {
             pendingPays.Add(awardId);
         }
-
-        public bool IsPaid(uint awardId)
-        {
-            return false;
-        }
     }
 }

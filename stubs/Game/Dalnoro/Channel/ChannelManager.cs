@@ -1,7 +1,8 @@
 // Stand-in for the client's ChannelManager: the sign-in and billing channel; here nobody is signed in and nothing is paid.
-// Left empty: SetExtData (the channel SDK's own data: nobody signs in here); RequestPermission (the device's permission prompt; src's patch calls it and reads nothing it does).
+// Left empty: GetApplicationName (it goes only to the web pay, which is not opened: no src job reads it); SetExtData (the channel SDK's own data: nobody signs in here); RequestPermission (the device's permission prompt; src's patch calls it and reads nothing it does).
 using System;
 using System.Collections;
+using Dalnoro.App.Addict;
 
 namespace Dalnoro.Channel
 {
@@ -48,15 +49,20 @@ namespace Dalnoro.Channel
             _channel.CheckServer(serverId);
         }
 
-        // Nothing is signed in, so the token check answers with no token.
+        // Sign-in is not rebuilt: the typed token signs nothing in, and the check answers with no token.
         public static void DispatchTokenDebug(string token)
         {
-            OnCheckServerResult?.Invoke(token);
+            OnCheckServerResult?.Invoke(null);
         }
 
-        // Billing answers unpaid: the request is kept on the channel and never completes.
+        // Billing answers unpaid: the request is kept on the channel and never completes. An account that
+        // anti-addiction stops pays nothing.
         public static void PaySend(uint awardId)
         {
+            if (AddictManager.IsEnable() && AddictManager.CheckPay(awardId))
+            {
+                return;
+            }
             _channel.Pay(awardId);
         }
 

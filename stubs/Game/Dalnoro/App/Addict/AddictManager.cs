@@ -6,32 +6,39 @@ namespace Dalnoro.App.Addict
     public static class AddictManager
     {
         public static bool enable;
-        public static int userType;
-        public static int age;
 
         public static bool IsEnable()
         {
             return enable;
         }
 
+        // The platform account's real-name state sorts it: an account not verified is a guest (A), else its age
+        // in years gives the minor's band (B under 8, C under 16, D under 18) or an adult (E).
         public static int GetUserType()
         {
-            return userType;
+            if (Qingame.Account.AccountManager.authState == 0)
+            {
+                return AddictUserType.A;
+            }
+            int years = Qingame.Account.AccountManager.ageDay / 365;
+            return years < 8 ? AddictUserType.B : years < 16 ? AddictUserType.C : years < 18 ? AddictUserType.D : AddictUserType.E;
         }
 
         public static int GetAge()
         {
-            return age;
+            return Qingame.Account.AccountManager.ageDay / 365;
         }
 
+        // Both checks answer true when anti-addiction stops the account: with it on, only an account whose
+        // user type counts as an adult (E) goes on; nobody is verified here.
         public static bool CheckLogin()
         {
-            return !enable || userType != 0;
+            return IsEnable() && GetUserType() != AddictUserType.E;
         }
 
         public static bool CheckPay(uint cost)
         {
-            return !enable || userType != 0;
+            return IsEnable() && GetUserType() != AddictUserType.E;
         }
 
         public static void OnCheckOnline()

@@ -56,8 +56,22 @@ namespace Dalnoro.App.Quest
             growth = 0;
         }
 
+        // At the day's reset the daily quests start over.
         private static void OnResetTime(TimeResetType type)
         {
+            if (type != TimeResetType.Zero)
+            {
+                return;
+            }
+            foreach (QuestInfo info in _list.GetList())
+            {
+                if (info.Definition != null && info.Definition.dailyQuest == AchieveDailyQuestType.DailyQuest)
+                {
+                    info.CurrentStep = 0;
+                    info.hasGetAward = false;
+                    DispatchQuestUpdate(info);
+                }
+            }
         }
 
         public static QuestInfo GetQuestInfo(uint id)

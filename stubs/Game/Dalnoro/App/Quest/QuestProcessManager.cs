@@ -1,4 +1,6 @@
-// Stand-in for the client's quest process manager: the live trackers of quests, each asked of the hot-fix by its process type.
+// Stand-in for the client's quest process manager: the live trackers of quests, the client's own for its types, else asked of
+// the hot-fix by its process type. The client's number of the hero camp type appears nowhere in src: HeroCampProcessType is
+// the stand-in's own.
 using System.Collections.Generic;
 
 namespace Dalnoro.App.Quest
@@ -21,8 +23,14 @@ namespace Dalnoro.App.Quest
             _list.Clear();
         }
 
+        public const int HeroCampProcessType = 1001;
+
         public static BaseQuestProcess GetProcessByInfo(int processType)
         {
+            if (processType == HeroCampProcessType)
+            {
+                return new HeroCampQuestProcess();
+            }
             return GlobalLogic.hotfix == null ? null : GlobalLogic.hotfix.GetQuestProcess(processType);
         }
 

@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component DailyChallengesItem: kept to what the hot-fix uses.
+// Left empty: ShowRemind, SetAwardInfo (src's patches replace them whole).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Cache;

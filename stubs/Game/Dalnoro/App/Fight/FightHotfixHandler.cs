@@ -1,5 +1,6 @@
 // Stand-in for the client's FightHotfixHandler: the base of the hot-fix's fight handlers, which FightManager calls.
-// Left empty: all of its virtual members (src's handlers override them).
+// Left empty: GetSkipFuncId, AddEnemyList, ChangeSceneJump, FightStart, OnFightSkip, OnOver, ReqSettle, SettlementHandler,
+// ShowSettlementUI (virtual members src's handlers override: base default).
 using System.Collections.Generic;
 using Dalnoro;
 using Dalnoro.Defined;

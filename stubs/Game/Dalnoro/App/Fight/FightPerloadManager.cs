@@ -1,5 +1,5 @@
 // Stand-in for the client's FightPerloadManager: the preloading of a fight's resources.
-// Left empty: all of its members (preloading).
+// Left empty: AddBuffEffect, AddLogInfo, AddEffectPrefab, AddPrefab, AddSkillEffect (preloading).
 using Dalnoro;
 using Dalnoro.Defined;
 

@@ -1,4 +1,5 @@
 // Stand-in for the client's BaseFuncGuideGroup: one function guide, run step by step by its queue controller.
+// Left empty: IsCanPass (a virtual member src's guides override: base default).
 using System;
 
 namespace Dalnoro.App.Guide

@@ -1,4 +1,5 @@
 // Stand-in for the client's GuideManager: the guide progress values, and the function guides built at start from the guide table (the hot-fix's where it gives one).
+// Left empty: AddOtherGuide (src's patch replaces it whole).
 using System;
 using System.Collections.Generic;
 using Dalnoro.Defined;

@@ -45,8 +45,23 @@ namespace Dalnoro.App.Property
             return current.definition.rank > old.definition.rank;
         }
 
+        // The equipment's base attributes, one row each of baseList (made as needed) in baseColor; rows left over are hidden.
         public static void ShowEquipInfo(EquipAttrGroup attrGroup, EquipDefinition equipDef, HeroInfo heroInfo, uint attrId, Color baseColor, Color activationColor, Color notColor, Color desColor)
         {
+            int count = 0;
+            for (; equipDef != null && equipDef.typeList != null && count < equipDef.typeList.Length && count < equipDef.baseList.Count; count++)
+            {
+                if (count == attrGroup.baseList.Count)
+                {
+                    attrGroup.AddLabel(attrGroup, attrGroup.baseList);
+                }
+                attrGroup.baseList[count].gameObject.SetActive(true);
+                ShowOnesAttr(equipDef.typeList[count], (float)equipDef.baseList[count], attrGroup.baseList[count], baseColor);
+            }
+            for (int i = count; i < attrGroup.baseList.Count; i++)
+            {
+                attrGroup.baseList[i].gameObject.SetActive(false);
+            }
         }
 
         public static void ShowOnesAttr(string type, float value, EquipAttrLabel label, Color color)
@@ -58,6 +73,8 @@ namespace Dalnoro.App.Property
             AttributeDefined attrs = AttributeDefined.GetInstance();
             label.label.text = attrs.GetName(type);
             label.valueLabel.text = attrs.GetShowValue(attrs.GetAttributeDefinition(type), value);
+            label.label.color = color;
+            label.valueLabel.color = color;
         }
     }
 }

@@ -2,6 +2,7 @@
 // The requests' commands and the answers' keys are the stand-in's own (src names none): see the constants.
 // Left empty: IsHeroCanDelete, LockTeam, CalcResetAdvanceResource, CalcResetLevelResource, ClearPreviewSkin, HeroLimitAlert,
 // HeroOneKeyWearEquip, HeroStateListOper, SetHeroFallBack, ReqChangeEnergizeSkill, SetPreviewSkin (src's patches replace them and do not call them).
+// Left empty: DispatchShowHeroAttrUp (shows the attribute rise on screen: drawing; no src job listens to it).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Net;

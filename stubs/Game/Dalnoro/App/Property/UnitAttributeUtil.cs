@@ -1,4 +1,7 @@
 // Stand-in for the client's attribute builder: a unit's fixed attributes, gathered step by step (the hot-fix fills the steps).
+// Left empty: AddEquipAttribute, AddEquipAdditionalAttr (src's patches replace them whole); AddFriendShipAttr,
+// AddAllOpenSkillAttr, AddSkillAttr (the client's attribute formulas, like UnitCalculateUtil's, are not here: its friendship and
+// skill attribute data has no stand-in table, SkillDefinition carries no attributes).
 using System.Collections.Generic;
 using Dalnoro.App.Unit;
 using Dalnoro.Defined;
@@ -48,8 +51,16 @@ namespace Dalnoro.App.Property
             _incTotalMap[attrDef] = total + value;
         }
 
+        // The increase attributes (those with a base type) take their totals as parsed.
         private static void CalculateIncTotalAttribute(DoubleTable table)
         {
+            foreach (KeyValuePair<AttributeDefinition, double> pair in _incTotalMap)
+            {
+                if (!string.IsNullOrEmpty(pair.Key.baseType))
+                {
+                    table.SetValue(pair.Key.type, pair.Value);
+                }
+            }
         }
 
         private static void AddSkillAttr(DoubleTable fixedAttr, object skillDef)

@@ -1,4 +1,5 @@
 // Stand-in for the client's BaseQuestProcess: tracks the progress of one quest, kept on the QuestInfo it was given.
+// Left empty: Destroy (a virtual member src's processes override: base default).
 using System;
 
 namespace Dalnoro.App.Quest

@@ -1,4 +1,5 @@
 // Stand-in for the client's DailyChallengesQuestProcess: tracks the progress of one quest.
+// Left empty: OnFinish, OnMopUpEvent (src's patches replace them whole).
 using Dalnoro.App.Duplicate;
 
 namespace Dalnoro.App.Quest

@@ -1,4 +1,5 @@
 // Stand-in for the client's LabTaskQuestProcess: tracks the progress of one quest.
+// Left empty: OnSpeedEvent (src's patch replaces it whole).
 using Dalnoro.App.Lab;
 
 namespace Dalnoro.App.Quest

@@ -1,4 +1,5 @@
 // Stand-in for the client's quest state: one achievement quest, its progress and whether its award was taken.
+// Left empty: ParseExtend (the client's hook for a quest's extra data; src reads nothing it would set).
 using Dalnoro.Defined;
 using Qingame.Sproto;
 using Dalnoro.Hotfix;

@@ -1,4 +1,5 @@
 // Stand-in for the client's BaseAdaptiveMaskPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: BaseAwake (the panel's mask, tween and sorting set-up: drawing).
 using UnityEngine;
 
 namespace Dalnoro.App.UI

@@ -1,4 +1,6 @@
 // Stand-in for the client's BasePanel: the component at the root of every module the UIManager opens.
+// Left empty: BaseAwake (the panel's tween and sorting set-up: drawing); Init (a virtual member each panel overrides:
+// base default).
 using UnityEngine;
 
 namespace Dalnoro.App.UI

@@ -1,4 +1,5 @@
 // Stand-in for the client's CommonIcon: the item/hero icon view; its parts are filled on Awake; it keeps what it shows (id, type, count, data, labels, states).
+// Left empty: Refresh (redraws the icon from what it keeps: drawing; src's patch reads nothing it sets).
 using System;
 using Dalnoro.App.Pet;
 using Dalnoro.App.Property;

@@ -1,4 +1,6 @@
 // Stand-in for the client's PlayerHeadIcon: a player's head icon (head image, border, path) with its name and level labels.
+// Left empty: Awake, Refresh, OnLoadBorderConplect (the head's image and border drawn on screen: drawing; src's patches
+// read nothing they set).
 using UnityEngine;
 
 namespace Dalnoro.App.UI

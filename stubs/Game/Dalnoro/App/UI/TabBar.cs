@@ -1,4 +1,5 @@
 // Stand-in for the client's TabBar: tabs made from its children; clicking one selects it and tells the listeners.
+// Left empty: the TabButton constructor without a target (a tab made bare, its parts set after; nothing to keep).
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,10 +1,15 @@
 // Stand-in for the client's TextNotifyHandler: a plain class; its patched methods have plain bodies.
+// Left empty: Initialize, OnLoginNotifyComplete, OnTextNotifyComplete, ShowModuleNotifyPanel (src's patches replace them whole).
 using System;
+using UnityEngine;
 
 namespace Dalnoro.App.UI
 {
     public class TextNotifyHandler
     {
+        // The announcement last shown is kept in the player's prefs under this key (the stand-in's own name).
+        private const string TextNotifyKey = "App.TextNotify";
+
         private DateTime _textNotifyTime;
 
         public void Initialize(string str)
@@ -25,10 +30,12 @@ namespace Dalnoro.App.UI
 
         private void WriteTextNotify(string arg0)
         {
+            PlayerPrefs.SetString(TextNotifyKey, arg0);
         }
 
-        private void ReadTextNotify()
+        private string ReadTextNotify()
         {
+            return PlayerPrefs.GetString(TextNotifyKey, null);
         }
 
         public bool isNotify;

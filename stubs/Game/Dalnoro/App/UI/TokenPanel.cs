@@ -1,4 +1,6 @@
 // Stand-in for the client's TokenPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Its login button's name, LoginButton, is the stand-in's own (src names none).
+// Left empty: OnLoginClick (src's patch replaces it whole).
 using UnityEngine;
 
 namespace Dalnoro.App.UI
@@ -12,12 +14,15 @@ namespace Dalnoro.App.UI
             ViewParts.Fill(this);
         }
 
+        // The login button signs in with the typed token while the panel shows.
         public void OnDisable()
         {
+            UIEventListener.Get(transform.Find("LoginButton").gameObject).onClick -= OnLoginClick;
         }
 
         public void OnEnable()
         {
+            UIEventListener.Get(transform.Find("LoginButton").gameObject).onClick += OnLoginClick;
         }
 
         public void OnLoginClick(GameObject go)

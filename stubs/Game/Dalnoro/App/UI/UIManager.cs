@@ -1,4 +1,7 @@
 // Stand-in for the client's UIManager: opens modules (hot-fix panels on placeholder prefabs), widgets, alerts and float tips, and keeps them.
+// Left empty: SetSubSortingOrder (sorting of drawn panels: drawing); UpdateAbovePosition, SetAnchor,
+// AddAnchorCompatibilityAspectRatio, InitEvery (the root's anchors and widget positions: layout on screen; src's
+// patches read nothing they set); OnReloadAssets (reloading the UI's assets: preloading).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -222,6 +225,7 @@ namespace Dalnoro.App.UI
             _moduleStackList.Add(proxy);
             BasePanel basePanel = proxy.GetComponent<BasePanel>();
             basePanel.depth = depthHandler.GetDepthByLayer(proxy.gameObject);
+            proxy.GetComponent<UIPanel>().depth = basePanel.depth;
             basePanel.Init(param, false);
             if (OnModuleShow != null)
             {
@@ -230,11 +234,12 @@ namespace Dalnoro.App.UI
             DispatchEvent(moduleName, "OnOpen", param);
         }
 
-        // Makes a module's view (its prefab's copy) without showing it.
+        // Makes a module's view (its prefab's copy, whose root carries the module's UIPanel) without showing it.
         internal static UIModuleProxy LoadModule(string moduleName)
         {
             GameObject go = GameObject.CreatePlaceholder(moduleName);
             go.transform.SetParent(root.transform, false);
+            go.AddComponent<UIPanel>();
             UIModuleProxy proxy = go.AddComponent<UIModuleProxy>();
             s_Modules.Add(proxy);
             Build(go, FindViewType(moduleName), true);

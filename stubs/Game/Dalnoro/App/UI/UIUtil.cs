@@ -1,4 +1,5 @@
 // Stand-in for the client's UIUtil: helpers that fill icons, titles and honors, order panels and name sprites.
+// Left empty: SetColor (tints a model's renderers: drawing).
 using System;
 using System.Collections.Generic;
 using System.Reflection;

@@ -5,8 +5,12 @@ namespace Dalnoro.App.Unit
 {
     public class UnitAnimatorHandler
     {
-        private void SetAnimName()
+        // The name of the animation the unit plays.
+        private string _animName;
+
+        private void SetAnimName(string name)
         {
+            _animName = name;
         }
 
         public SkeletonAnimation animator;

@@ -1,4 +1,5 @@
 // Stand-in for the client's component helpers: the resource bar entries for a list of item ids.
+// Left empty: OnBlueDiamondAddButtonBack (src's patch replaces it whole).
 using System.Collections.Generic;
 using Dalnoro.App.UI;
 
@@ -6,7 +7,6 @@ namespace Dalnoro.App.Utils
 {
     public static class ComponentUtil
     {
-        // The "+" of the blue-diamond entry: nothing happens in the stand-in.
         private static void OnBlueDiamondAddButtonBack(uint itemId)
         {
         }

@@ -31,8 +31,13 @@ namespace Dalnoro.App.Utils
             return true;
         }
 
+        // Every module shown is closed.
         private static void ClearAllPanel()
         {
+            foreach (UIModuleProxy proxy in UIManager.GetModuleList())
+            {
+                UIManager.HideModule(proxy.gameObject.name);
+            }
         }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the client's ResvManager: the resource groups to download; here every resource is local, so each group is complete.
-// Left empty: StopGroup (every group is down here, so none runs).
+// Left empty: StopGroup (every group is down here, so none runs); TryStartAutoGroup, GetLoadSizeSize, GetAllSize (every
+// resource is local and nothing reaches the network: no group starts a download, and nothing is left to download).
 using System;
 using System.Collections.Generic;
 

@@ -1,4 +1,6 @@
-// Stand-in for the client's BatchUsePanel: a UI panel; its parts are filled on Awake, Init keeps the item it is opened with, and its patched methods have plain bodies.
+// Stand-in for the client's BatchUsePanel: a UI panel; its parts are filled on Awake, Init keeps the item it is opened with and
+// sets up the counter (InitUI, with no cap of its own); the OK click uses the counted items (UseItem) and closes the panel.
+// Left empty: InitUI, UseItem (src's patch replaces them whole); OnChangeBack (drawing of the counter's preview text).
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro;
@@ -23,6 +25,7 @@ namespace Dalnoro.Module
         public override void Init(object obj = null, bool isResume = false)
         {
             _info = obj as Dalnoro.App.Property.ItemInfo;
+            InitUI(0);
         }
 
         public void InitUI(int maxCount)
@@ -35,6 +38,11 @@ namespace Dalnoro.Module
 
         public void OnOkButtonClick(GameObject ob)
         {
+            if (_info != null && _counter.CurrentValue > 0)
+            {
+                UseItem(_info.itemId, _counter.CurrentValue);
+            }
+            UIManager.HideModule("BatchUsePanel", true);
         }
 
         public void UseItem(uint itemId, long count, uint _paramData = 0)

@@ -1,4 +1,5 @@
 // Stand-in for the client's ActivityCardDayIcon: a UI component; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: RefreshUI (src's patch replaces it whole).
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using UnityEngine;

@@ -1,4 +1,5 @@
 // Stand-in for the client's ActivityCarnivalIcon: a UI component; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: Init (drawing of its award icon); OnClickLock (src's patch replaces it whole); OnDisable (returns its icon: drawing).
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using UnityEngine;

@@ -1,4 +1,7 @@
-// Stand-in for the client's ActivityCarnivalPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Stand-in for the client's ActivityCarnivalPanel: a UI panel; its parts are filled on Awake. While enabled it listens to the
+// activity pushes (OnPushActivity: its own activity is shown again) and the activity list (ActivityListInfoToReset); Refresh
+// shows the buy button while the card is not bought (the activity's step is 0).
+// Left empty: ActivityListInfoToReset, Init, OnClickBuyCard, OnTime (src's patch replaces them whole).
 using System.Collections.Generic;
 using System;
 using Dalnoro.App.Activity;
@@ -43,14 +46,22 @@ namespace Dalnoro.Module
 
         public void OnDisable()
         {
+            ActivityManager.OnServicePushActivityChange -= OnPushActivity;
+            ActivityManager.OnGetActivityListInfo -= ActivityListInfoToReset;
         }
 
         public void OnEnable()
         {
+            ActivityManager.OnServicePushActivityChange += OnPushActivity;
+            ActivityManager.OnGetActivityListInfo += ActivityListInfoToReset;
         }
 
         public void OnPushActivity(uint id, bool flag)
         {
+            if (activityInfo != null && id == activityInfo.id)
+            {
+                Init(activityInfo);
+            }
         }
 
         public void OnTime()
@@ -59,6 +70,7 @@ namespace Dalnoro.Module
 
         public void Refresh()
         {
+            _buyButton.SetActive(activityInfo == null || activityInfo.step <= 0);
         }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the client's UI component HeadImgChangeItem: kept to what the hot-fix uses.
-// Left empty: RefreshUI (drawing).
+// Left empty: RefreshUI (drawing); Awake (the client's wiring of the prefab: src's patch reads none of it); OnHeadUpdate
+// (src's patch replaces it whole).
 using System;
 using System.Collections.Generic;
 using UnityEngine;

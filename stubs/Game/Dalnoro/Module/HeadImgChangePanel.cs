@@ -1,13 +1,17 @@
 // Stand-in for the client's HeadImgChangePanel: the head image panel; its patched methods have plain bodies.
+// A head or border put to use is sent as "user.setHead" (the stand-in's own name: src names none).
+// Left empty: Awake, OnSelectIndexChanged (src's patch replaces them whole); RefreshUI (drawing: the head icon).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Loader;
+using Dalnoro.App.Net;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using Dalnoro.Mount;
+using Qingame.Sproto;
 using UnityEngine;
 using wxb;
 
@@ -30,8 +34,11 @@ namespace Dalnoro.Module
         {
         }
 
+        // Opens on the first tab, with nothing picked yet.
         public override void Init(object obj = null, bool isResume = false)
         {
+            _selectDef = null;
+            _tabBar.SelectIndex = 0;
         }
 
         public void RefreshUI()
@@ -42,21 +49,44 @@ namespace Dalnoro.Module
         {
         }
 
+        // The picked head or border, once unlocked and not in use, is asked to be put to use.
         public void ToUse()
         {
+            uint inUse = _selectDef.type == CustomizeShowType.HeadInfo ? UserManager.HeadImgId : UserManager.HeadBorderId;
+            if (_selectDef.itemId == inUse)
+            {
+                return;
+            }
+            if (!UserManager.IsHeadOrBorderOrBackgroundUnLock(_selectDef))
+            {
+                UIManager.ShowFloatTips(LangDefined.GetText("尚未解锁！"), 1f);
+                return;
+            }
+            SocketConnection.SendAsync("user.setHead", new SpTable("Id", _selectDef.itemId, "Type", (byte)_selectDef.type));
         }
 
-        // The client's order is not shown in src: the list keeps the order it is given.
+        // The table's order: by id.
         private void SortList(List<CustomizeShowDefinition> list)
         {
+            list.Sort((x, y) => x.id.CompareTo(y.id));
         }
 
+        private void OnUseBtnClick(GameObject go)
+        {
+            ToUse();
+        }
+
+        // A tab picked shows its list; the use button puts the pick to use.
         public void OnEnable()
         {
+            _tabBar.OnSelectChanged += OnSelectIndexChanged;
+            UIEventListener.Get(_useBtn).onClick += OnUseBtnClick;
         }
 
         public void OnDisable()
         {
+            _tabBar.OnSelectChanged -= OnSelectIndexChanged;
+            UIEventListener.Get(_useBtn).onClick -= OnUseBtnClick;
         }
     }
 }

@@ -69,6 +69,11 @@ namespace Dalnoro.Module
             {
                 return this;
             }
+            // With no class name set, the item takes its object's name as the class name.
+            if (string.IsNullOrEmpty(hotfixName))
+            {
+                hotfixName = gameObject.name;
+            }
             Type type = FindHotfixType(hotfixName);
             if (type == null)
             {

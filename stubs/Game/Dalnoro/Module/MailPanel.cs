@@ -1,5 +1,7 @@
 // Stand-in for the client's MailPanel: the mail panel; its parts are filled on Awake and its patched methods have plain bodies.
-// Left empty: OnMailItemClick (click handler).
+// Left empty: OnMailItemClick (click handler); OnNewNofity, Init, InitNotify, UpdateMailCount, GetCurrentType, OnTabSelect,
+// SelectFristItem, UpdateLeftView, MailManager_OnMailAttachmentGet, OnGetAllButtonClick, StopLoadingNext (src's patch replaces them
+// whole); UpdatePerTime (the client's per-frame paging check while the list is dragged; nothing here calls it each frame).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App;
@@ -33,12 +35,16 @@ namespace Dalnoro.Module
 
         public float maskAlpha = 0.8f;
 
+        // Stops listening to the tabs.
         public void OnDisable()
         {
+            _tabBar.OnSelectChanged -= OnTabSelect;
         }
 
+        // A tab selected shows its mail list.
         public void OnEnable()
         {
+            _tabBar.OnSelectChanged += OnTabSelect;
         }
 
         public void OnNewNofity(byte arg1, int arg2, bool arg3)
@@ -82,10 +88,23 @@ namespace Dalnoro.Module
             AddMailList(list, type);
         }
 
-        // The client's rule is not shown here: no mail goes before another, so the list keeps its order.
+        // Mail with attachments not yet taken goes first, then the newer (higher id) first; as src's own copy of the rule
+        // (HotMailPanel.HotfixOnMailSort) orders them.
         private int OnMailSort(MailItemInfo x, MailItemInfo y)
         {
-            return 0;
+            if (x == null)
+            {
+                return y == null ? 0 : 1;
+            }
+            if (y == null)
+            {
+                return -1;
+            }
+            if (x.mailInfo.isGot != y.mailInfo.isGot)
+            {
+                return x.mailInfo.isGot ? 1 : -1;
+            }
+            return y.mailInfo.id.CompareTo(x.mailInfo.id);
         }
 
         // A red dot of the given notice type on target.
@@ -120,21 +139,48 @@ namespace Dalnoro.Module
             return default(byte);
         }
 
+        // Whether the mail's type list (System or Private) already holds the mail.
         public bool isContainMailId(MailInfo mailInfo)
         {
-            return default(bool);
+            List<MailItemInfo> list = ListOf(mailInfo.type).datasList;
+            return list != null && list.FindIndex(x => x.DataId() == mailInfo.id) >= 0;
         }
 
+        // The mail leaves its type's list; the list asks for the next page when five or fewer rows are left.
         public void OnMailRemoved(MailInfo info)
         {
+            MailItemSV sv = ListOf(info.type);
+            if (sv.datasList != null)
+            {
+                sv.RemoveInfo(sv.datasList.Find(x => x.DataId() == info.id));
+            }
+            if (MailManager.canLoadNextPage || (sv.datasList != null && sv.datasList.Count > 0))
+            {
+                ChangeToInfoView(info.type);
+            }
+            else
+            {
+                ChangeToStartView(info.type);
+            }
+            if (!isLoadingNext && MailManager.canLoadNextPage && (sv.datasList == null || sv.datasList.Count <= 5))
+            {
+                StartLoadingNext(info.type);
+            }
+            UpdateMailCount();
         }
 
         public void OnTabSelect(int index)
         {
         }
 
+        // The shown type's list in the client's order.
         public void SortList()
         {
+            List<MailItemInfo> list = ListOf(GetCurrentType()).datasList;
+            if (list != null)
+            {
+                list.Sort(OnMailSort);
+            }
         }
 
         public bool SelectFristItem()
@@ -142,8 +188,25 @@ namespace Dalnoro.Module
             return default(bool);
         }
 
+        // The type's mails not listed yet join its list, which is sorted and shown.
         public void AddMailList(List<MailInfo> list, byte type)
         {
+            MailItemSV sv = ListOf(type);
+            if (sv.datasList == null)
+            {
+                sv.datasList = new List<MailItemInfo>();
+            }
+            foreach (MailInfo info in list)
+            {
+                if (info.type == type && !isContainMailId(info))
+                {
+                    sv.datasList.Add(new MailItemInfo(info));
+                }
+            }
+            sv.datasList.Sort(OnMailSort);
+            ChangeToInfoView(type);
+            sv.Init(sv.datasList, isWaitStartAni ? 0 : -1, false);
+            isWaitStartAni = false;
         }
 
         public void UpdatePerTime()
@@ -158,16 +221,38 @@ namespace Dalnoro.Module
         {
         }
 
+        // The type's list is sorted again and the counts updated.
         public void MailManager_OnRemoveAllReadAndGetedMail(byte type)
         {
+            MailItemSV sv = ListOf(type);
+            if (sv.datasList != null)
+            {
+                sv.datasList.Sort(OnMailSort);
+                sv.Init(sv.datasList, -1, false);
+            }
+            UpdateMailCount();
         }
 
         public void OnGetAllButtonClick(GameObject go)
         {
         }
 
+        // A new mail goes into its type's list, unless it is there already.
         public void AddMailInfo(MailInfo info)
         {
+            if (isContainMailId(info))
+            {
+                return;
+            }
+            MailItemSV sv = ListOf(info.type);
+            if (sv.datasList == null)
+            {
+                sv.datasList = new List<MailItemInfo>();
+            }
+            sv.datasList.Insert(0, new MailItemInfo(info));
+            sv.datasList.Sort(OnMailSort);
+            ChangeToInfoView(info.type);
+            sv.Init(sv.datasList, -1, false);
         }
 
         public void StopLoadingNext(List<MailInfo> list)

@@ -14,6 +14,7 @@ namespace Dalnoro.App.Mail
         public MailItemInfo(MailInfo mailInfo)
         {
             this.mailInfo = mailInfo;
+            id = mailInfo.id;
         }
 
         public uint id;

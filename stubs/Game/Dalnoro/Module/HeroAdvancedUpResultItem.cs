@@ -1,4 +1,5 @@
 // Stand-in for the client's HeroAdvancedUpResultItem: a UI component; its parts are filled on Awake, Init keeps the skill it shows, and its patched methods have plain bodies.
+// Left empty: OnDisable, RefreshUI (src's patch replaces them whole).
 using Dalnoro.Defined;
 using UnityEngine;
 

@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component HeroAdvancedUpSkillItem: kept to what the hot-fix uses.
+// Left empty: Init (drawing: the skill's icon and texts).
 using System;
 using System.Collections.Generic;
 using Dalnoro.Defined;

@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component HeroEnergizeSkillItem: its parts are filled on Awake; kept to what the hot-fix uses.
+// Left empty: OnCliickSkillItem (drawing: the skill's tips shown on a click).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Property;

@@ -1,4 +1,5 @@
 // Stand-in for the client's HeroEquipIconItem: a UI component; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: Hide (drawing: the slot's icon and flags).
 using Dalnoro.App.Property;
 using UnityEngine;
 
@@ -18,8 +19,12 @@ namespace Dalnoro.Module
         {
         }
 
+        // Keeps the hero, the equipment and the slot it shows.
         public void Init(HeroInfo hInfo, EquipInfo equipinfo, byte part)
         {
+            heroInfo = hInfo;
+            Info = equipinfo;
+            this.part = part;
         }
 
         public EquipInfo Info;

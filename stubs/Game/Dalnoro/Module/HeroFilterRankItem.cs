@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component HeroFilterRankItem: kept to what the hot-fix uses.
+// Left empty: Init (drawing: the rank label of the ranks below the awakened ones, whose text src does not set).
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -33,8 +33,14 @@ namespace Dalnoro.Module
         { }
         public void RefreshSkill()
         { }
+        // Shows the hero's info, skills, level-up and advance parts again.
         private void Refresh()
-        { }
+        {
+            RefreshHeroInfo(false);
+            RefreshSkill();
+            RefreshLevelUp(false);
+            RefreshAdvancedUp();
+        }
         private AdvancedComponent _advancedComponent;
         private GameObject _advancedUpButton;
         private List<NumberAddLabel> _attAddList = new List<NumberAddLabel>();

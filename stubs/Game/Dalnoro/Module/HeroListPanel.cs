@@ -1,4 +1,5 @@
 // Stand-in for the client's HeroListPanel: the hero list panel; its patched methods have plain bodies.
+// Left empty: ToSort, RefreshPictureShowList, DisplaySVInit, OnFilterBtnClick (src's patch replaces them whole).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App;
@@ -34,14 +35,18 @@ namespace Dalnoro.Module
 
         public void Awake()
         {
+            ViewParts.Fill(this);
+            _filterInfo = new HeroFilterInfo();
         }
 
         public void ToSort(List<HeroInfo> list)
         {
         }
 
+        // The hero clicked opens in the hero screen, which switches between the listed heroes.
         public void OpenMainPanel(HeroListItem item)
         {
+            UIManager.ShowModule("HeroMainPanel", new object[] { (byte)0, item.Info, _heroStateList });
         }
 
         public void RefreshPictureShowList()
@@ -54,26 +59,45 @@ namespace Dalnoro.Module
 
         public void OnDisable()
         {
+            _tabBar.OnSelectChanged -= OnTabChange;
         }
 
+        // A tab picked shows its view.
         public void OnEnable()
         {
+            _tabBar.OnSelectChanged += OnTabChange;
         }
 
+        // The list tab shows the player's heroes; the showcase tab the heroes to collect.
         public void OnTabChange(int index)
         {
+            _heroListSV.gameObject.SetActive(index == HeroListFlag.List);
+            displayHeroSV.gameObject.SetActive(index == HeroListFlag.Display);
+            if (index == HeroListFlag.List)
+            {
+                RefreshHeroList();
+            }
+            else if (index == HeroListFlag.Display)
+            {
+                DisplaySVInit();
+            }
         }
 
         public void OnFilterBtnClick(GameObject go)
         {
         }
 
+        // The list view shows the heroes listed.
         public void HeroListSVInit()
         {
+            _heroListSV.Init(_heroStateList);
         }
 
+        // The player's heroes, sorted, into the list view.
         private void RefreshHeroList()
         {
+            _heroStateList = new List<HeroInfo>(HeroManager.heroStateList);
+            ToSort(_heroStateList);
             HeroListSVInit();
         }
     }

@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component HeroMagicUpItem: kept to what the hot-fix uses.
+// Left empty: ShowNum (src's patch replaces it whole).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -29,6 +30,15 @@ namespace Dalnoro.Module
         private void Awake()
         {
             ViewParts.Fill(this);
+        }
+
+        // The item needed and how many, shown with its count.
+        internal void Init(uint itemId, uint cost)
+        {
+            _itemId = itemId;
+            _cost = cost;
+            _isHave = false;
+            ShowNum();
         }
     }
 }

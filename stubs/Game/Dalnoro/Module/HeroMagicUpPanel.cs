@@ -1,8 +1,13 @@
 // Stand-in for the client's HeroMagicUpPanel: a UI panel; its parts are filled on Awake, Init keeps the hero, and its patched methods have plain bodies.
+// The upgrade or conversion is sent as "hero.magicUp" (the stand-in's own name: src names none).
+// Left empty: OnSaveClick, RefreshUI (src's patch replaces them whole).
 using System.Collections.Generic;
+using Dalnoro.App.Net;
 using Dalnoro.App.Property;
+using Dalnoro.Defined;
 using Dalnoro.App.UI;
 using Dalnoro;
+using Qingame.Sproto;
 using UnityEngine;
 
 namespace Dalnoro.Module
@@ -43,20 +48,48 @@ namespace Dalnoro.Module
         {
         }
 
+        // Asks to upgrade (or convert) the hero's magic, keeping its attribute when locked.
         public void OnUpClick(GameObject go)
         {
+            SocketConnection.SendAsync("hero.magicUp", new SpTable("Uid", _heroInfo.uid, "Id", _magicInfo.equipId, "IsUp", _isUp, "IsLock", _isLock));
         }
 
         public void RefreshUI()
         {
         }
 
+        // The upgrade's cost: one needed item per cost of the magic's definition.
         private void ShowCost()
         {
+            EquipDefinition def = _magicInfo.definition;
+            int count = def.magicGrowCostId != null ? def.magicGrowCostId.Length : 0;
+            SetNeeds(count);
+            for (int i = 0; i < count; i++)
+            {
+                _needList[i].Init(def.magicGrowCostId[i], (uint)def.magicGrowCostNum[i]);
+            }
         }
 
-        private void ShowResources()
+        // The conversion's cost: the one item given.
+        private void ShowResources(int costId, int costNum)
         {
+            SetNeeds(1);
+            _needList[0].Init((uint)costId, (uint)costNum);
+        }
+
+        // Exactly count needed items under the grid.
+        private void SetNeeds(int count)
+        {
+            while (_needList.Count < count)
+            {
+                GameObject go = new GameObject("NeedItem" + _needList.Count);
+                go.transform.SetParent(_grid.transform, false);
+                _needList.Add(go.AddComponent<HeroMagicUpItem>());
+            }
+            if (_needList.Count > count)
+            {
+                _needList.RemoveRange(count, _needList.Count - count);
+            }
         }
     }
 }

@@ -1,4 +1,6 @@
 // Stand-in for the client's HeroMainPanelTipsSkin: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: Init, OnEnable, OnDisable (src's patch replaces them whole); BaseAwake, InitBg, BaseOnEnable, BaseOnDisable (drawing:
+// the panel's mask, background and opening tween).
 using Dalnoro.App.UI;
 using UnityEngine;
 

@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component HeroPathDreamItem: kept to what the hot-fix uses.
+// Left empty: ChangeStatus (src's patch replaces it whole).
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,5 @@
 // Stand-in for the client's HeroPathDreamPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: OnItemClick (src's patch replaces it whole); OnEnable, OnDisable (drawing: the client's view of the dream levels).
 using Dalnoro.App.UI;
 using UnityEngine;
 

@@ -1,8 +1,10 @@
 // Stand-in for the client's UI component HeroPathLevelItem: kept to what the hot-fix uses.
+// Left empty: RefreshUI (src's patch replaces it whole); ChangeStatus (drawing: the level's sprites of its status).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Property;
 using Dalnoro.Defined;
+using Dalnoro.App;
 using UnityEngine;
 
 namespace Dalnoro.Module
@@ -17,8 +19,15 @@ namespace Dalnoro.Module
         {
         }
 
-        private void GetShowHero()
+        // On the level being played, the player's first hero still standing on the path.
+        private HeroPathHeroInfo GetShowHero()
         {
+            int status = HeroPathManager.GetPathStatus(_def.id);
+            if (status != 1 && status != 3)
+            {
+                return null;
+            }
+            return HeroPathManager.GetMyHeroList().Find(p => !p.isDie);
         }
 
         private HeroPathDefinition _def;

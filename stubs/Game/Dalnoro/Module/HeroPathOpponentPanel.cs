@@ -1,6 +1,8 @@
 // Stand-in for the client's HeroPathOpponentPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: OnHandleItemFunc, UpdateUI, OnEnable, OnDisable (drawing: the opponent's view and the fight set-up's hero items).
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
+using Dalnoro.App;
 using UnityEngine;
 
 namespace Dalnoro.Module
@@ -23,14 +25,22 @@ namespace Dalnoro.Module
         {
         }
 
+        // A hero fallen on the path is not listed for its fights.
         private bool OnFilterHeroList(HeroInfo arg0)
         {
-            return default;
+            return !IsDead(arg0);
         }
 
+        // A hero can fight on the path while it has not fallen there.
         private bool OnHeroCanFight(HeroInfo arg0, bool arg1)
         {
-            return default;
+            return !IsDead(arg0);
+        }
+
+        private static bool IsDead(HeroInfo info)
+        {
+            HeroPathHeroInfo hero = HeroPathManager.GetMyHeroList().Find(p => p.info != null && p.info.uid == info.uid);
+            return hero != null && hero.isDie;
         }
 
         public void OnEnable()

@@ -1,4 +1,5 @@
 // Stand-in for the client's HeroRankUpResultPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: ShowInfo (src's patch replaces it whole); OnDisable (effects: the result's effect and tweens).
 using System.Collections.Generic;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Property;

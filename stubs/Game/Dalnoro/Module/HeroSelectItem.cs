@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component HeroSelectItem: kept to what the hot-fix uses.
+// Left empty: RefreshUI (drawing: the hero's icon); CheckLock (src's patch replaces it whole).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App;
@@ -10,8 +11,10 @@ namespace Dalnoro.Module
 {
     public class HeroSelectItem : MonoBehaviour
     {
+        // Keeps the entry it shows.
         public virtual void Init(Dalnoro.Module.HeroSelectItemInfo info)
         {
+            Info = info;
         }
 
         public virtual void RefreshUI()

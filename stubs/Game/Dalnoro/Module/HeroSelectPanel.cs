@@ -1,4 +1,5 @@
 // Stand-in for the client's HeroSelectPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: OnEnable, OnDisable (the client's listeners of its own view; src's patch adds its own and reads nothing they set).
 using System.Collections.Generic;
 using Dalnoro.App.UI;
 using UnityEngine;

@@ -1,4 +1,5 @@
 // Stand-in for the client's HeroSelectSubPanel: a UI component; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: Init (src's patch replaces it whole); RefreshItem (drawing: the hero's item in the list).
 using Dalnoro.App.Property;
 using UnityEngine;
 

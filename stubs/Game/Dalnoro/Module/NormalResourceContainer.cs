@@ -1,4 +1,5 @@
 // Stand-in for the client's NormalResourceContainer: a UI component; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: OnClickAddDiamon (src's patch replaces it whole).
 using UnityEngine;
 
 namespace Dalnoro.Module
@@ -16,8 +17,10 @@ namespace Dalnoro.Module
         {
         }
 
+        // The original Awake, which src's Awake patch calls before reading _addDiamonBtn.
         public void ReplaceOldFunction()
         {
+            ViewParts.Fill(this);
         }
     }
 }

@@ -1,4 +1,6 @@
 // Stand-in for the client's UI component NoviceItem: kept to what the hot-fix uses.
+// Left empty: RefreshUI (src's patch replaces it whole); ReplaceOldFunction (the original RefreshUI, drawing the day's
+// rows; src's patch sets the labels it reads itself).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Activity;

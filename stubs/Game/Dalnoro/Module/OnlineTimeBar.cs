@@ -1,4 +1,5 @@
 // Stand-in for the client's online-time reward bar: the activity and definition it counts for; its parts are filled on Awake; nothing is drawn.
+// Left empty: RefreshIcon (src's patch replaces it whole).
 using Dalnoro.App.Activity;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;

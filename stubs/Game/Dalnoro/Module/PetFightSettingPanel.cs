@@ -1,4 +1,7 @@
 // Stand-in for the client's PetFightSettingPanel: a hot-fix style panel (the hot-fix reaches its transform through IGameHotFixItemInterface); its parts are filled on Awake and its patched methods have plain bodies.
+// OnSaveSuccess closes the panel, as src's own save does.
+// Left empty: Init, OnSaveButtonClick (src's patches replace them whole); OnEnable, OnDisable (the client's own event
+// wiring; src reads nothing they set); UpdateFightPower (drawing the power label).
 using Dalnoro.App.Fight;
 using Dalnoro.App.UI;
 using Dalnoro.Hotfix;
@@ -43,6 +46,8 @@ namespace Dalnoro.Module
 
         private void OnSaveSuccess(FightSettingInfo arg0)
         {
+            OnClose(null);
+            UIManager.HideModule("PetFightSettingPanel", true);
         }
     }
 }

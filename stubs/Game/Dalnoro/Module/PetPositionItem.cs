@@ -1,4 +1,5 @@
 // Stand-in for the client's PetPositionItem: a hot-fix style item (the hot-fix reaches its gameObject/transform through IGameHotFixItemInterface); kept to what the hot-fix uses.
+// Left empty: RefreshUIWithPetInfo, InitWithParams (src's patches replace them whole).
 using System;
 using System.Collections.Generic;
 using Dalnoro.Hotfix;

@@ -1,4 +1,9 @@
 // Stand-in for the client's PlayerSettingPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// The sound clicks turn their volume in the saved settings off when it is on and on (full) when it is off.
+// Left empty: Init, OnEnable, OnDisable (setting up the view and the client's own listeners; src's patches read only
+// prefab parts after them); OnExchangeClick (opens the client's code exchange screen; src reads nothing after it);
+// OnQualitySelect, OnPushSelect, OnLogoutClick (src's patches replace them whole).
+using Dalnoro.App.Prefs;
 using Dalnoro.App.UI;
 using Dalnoro.Mount;
 using UnityEngine;
@@ -23,6 +28,7 @@ namespace Dalnoro.Module
 
         public void OnBackSoundClick(GameObject go)
         {
+            PrefsManager.musicVolume = Toggled(PrefsManager.musicVolume);
         }
 
         public void OnDisable()
@@ -39,6 +45,8 @@ namespace Dalnoro.Module
 
         public void OnGameSoundClick(GameObject go)
         {
+            PrefsManager.soundEffectVolume = Toggled(PrefsManager.soundEffectVolume);
+            _gameSoundBtn.selected = PrefsManager.soundEffectVolume > 0.001f;
         }
 
         public static void OnLogoutClick(GameObject go)
@@ -55,6 +63,12 @@ namespace Dalnoro.Module
 
         public void OnTaskSoundClick(GameObject go)
         {
+            PrefsManager.soundDialogVolume = Toggled(PrefsManager.soundDialogVolume);
+        }
+
+        private static float Toggled(float volume)
+        {
+            return volume > 0.001f ? 0f : 1f;
         }
     }
 }

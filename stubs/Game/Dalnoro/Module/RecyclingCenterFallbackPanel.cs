@@ -1,4 +1,8 @@
 // Stand-in for the client's RecyclingCenterFallbackPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// SetDefinitionInfo adds a rank-up row's hero costs to the list shown (and the heroes' count); GetMin is how many cost
+// entries the row has in all its columns.
+// Left empty: Init, OnRenewalButton, Renewal, SetItemListInfo (src's patches replace them whole); RefreshItemList
+// (drawing the cost list src's patch has made).
 using System.Collections.Generic;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
@@ -46,11 +50,30 @@ namespace Dalnoro.Module
 
         private void SetDefinitionInfo(object arg0)
         {
+            HeroRankUpDefinition def = (HeroRankUpDefinition)arg0;
+            int num = GetMin(def);
+            for (int i = 0; i < num; i++)
+            {
+                HeroRenewalInfo info = renewalInfoList.Find(p => p.rank == def.heroRanks[i] && p.camp == def.heroCamps[i] && p.heroId == def.heroIds[i]);
+                if (info == null)
+                {
+                    info = new HeroRenewalInfo();
+                    info.rank = def.heroRanks[i];
+                    info.camp = def.heroCamps[i];
+                    info.heroId = def.heroIds[i];
+                    renewalInfoList.Add(info);
+                }
+                info.num += def.costs[i];
+                if (def.heroIds[i] != 0)
+                {
+                    _heroCount += def.costs[i];
+                }
+            }
         }
 
         private int GetMin(HeroRankUpDefinition arg0)
         {
-            return default;
+            return System.Math.Min(System.Math.Min(arg0.heroIds.Length, arg0.heroCamps.Length), System.Math.Min(arg0.heroRanks.Length, arg0.costs.Length));
         }
     }
 }

@@ -1,4 +1,6 @@
 // Stand-in for the client's SealLandPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: RefreshUI (src's patch replaces it whole); Clear, SetAwardInfo (clearing and drawing the list and award
+// icons; src reads nothing they set).
 using System;
 using Dalnoro.App.Cache;
 using Dalnoro.App.UI;

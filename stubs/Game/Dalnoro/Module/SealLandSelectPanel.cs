@@ -1,4 +1,8 @@
 // Stand-in for the client's SealLandSelectPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// A tab chosen selects its camp (tab index + 1); the fight click opens the seal land list of the selected camp.
+// Left empty: Init, RefreshTims, OnDisable, OnCloseBack (drawing the tabs, times and closing animation; src's patches
+// read only prefab parts after them); InitTween (tab tweens on screen); OnLeftButton, OnRightButton, OnSweepAddClick
+// (src's patches replace them whole); BaseAwake (no src job reaches it: src calls BasePanel's).
 using System.Collections.Generic;
 using Dalnoro.App.Loader;
 using Dalnoro.App.UI;
@@ -54,6 +58,9 @@ namespace Dalnoro.Module
 
         public void OnFightClick(GameObject go)
         {
+            _sealLandPanel.gameObject.SetActive(true);
+            ClassPrivateTool.SetPrivateField(_sealLandPanel, "_camp", _selectCamp);
+            _sealLandPanel.RefreshUI();
         }
 
         public void OnLeftButton(GameObject go)
@@ -66,6 +73,7 @@ namespace Dalnoro.Module
 
         public void OnSelectChanged(int index)
         {
+            _selectCamp = (byte)(index + 1);
         }
 
         public void OnSweepAddClick(GameObject go)

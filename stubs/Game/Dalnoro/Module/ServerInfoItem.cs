@@ -1,4 +1,4 @@
-// Stand-in for the client's UI component ServerInfoItem: kept to what the hot-fix uses.
+// Stand-in for the client's UI component ServerInfoItem: kept to what the hot-fix uses. Init keeps the server it shows.
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Login;
@@ -10,6 +10,7 @@ namespace Dalnoro.Module
     {
         public virtual void Init(ServerInfo serverInfo)
         {
+            this.serverInfo = serverInfo;
         }
 
         public Dalnoro.App.Login.ServerInfo serverInfo;

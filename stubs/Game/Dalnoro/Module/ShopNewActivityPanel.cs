@@ -1,4 +1,5 @@
 // Stand-in for the client's ShopNewActivityPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: OnEnable, OnDisable (the client's own listeners; src's patches read only prefab parts after them).
 using Dalnoro.App.UI;
 using UnityEngine;
 

@@ -1,4 +1,7 @@
 // Stand-in for the client's UI component ShopNewItem: kept to what the hot-fix uses.
+// The buy click opens the shop buy panel on its entry.
+// Left empty: RefreshUI (drawing the entry; src's patch sets what it reads itself); OnEnable, OnDisable (the client's
+// own listeners; src reads nothing they set).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Shop;
@@ -12,6 +15,7 @@ namespace Dalnoro.Module
 
         public void OnBuyClick(GameObject p1)
         {
+            UIManager.ShowModule(ModuleDefined.ShopBuyPanel, Info);
         }
 
         public void OnDisable()

@@ -1,4 +1,7 @@
 // Stand-in for the client's ShopNewPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// A type item clicked is selected.
+// Left empty: Init, OnEnable, OnDisable, AddBar, RefreshActivityList (src's patches replace them whole); OnSelectChanged,
+// SelectItem, OnTextClick (the client's own shop tabs, items and description; src's patches read nothing after them).
 using System.Collections.Generic;
 using Dalnoro.App.Activity;
 using Dalnoro.App.UI;
@@ -58,8 +61,9 @@ namespace Dalnoro.Module
         {
         }
 
-        private void OnItemClick()
+        private void OnItemClick(GameObject go)
         {
+            SelectItem(go.GetComponent<ShopNewTypeItem>());
         }
     }
 }

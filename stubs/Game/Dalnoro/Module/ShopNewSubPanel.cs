@@ -1,4 +1,6 @@
 // Stand-in for the client's ShopNewSubPanel: a UI component; its parts are filled on Awake and its patched methods have plain bodies.
+// Init takes its shop type's definition (then shows its refresh time when there is one).
+// Left empty: RefreshRefTime (src's patch replaces it whole).
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using UnityEngine;
@@ -16,6 +18,11 @@ namespace Dalnoro.Module
 
         public void Init(ShopType shopType)
         {
+            typeDef = ShopDefined.GetInstance().GetShopTypeDefinition(shopType);
+            if (typeDef != null)
+            {
+                RefreshRefTime();
+            }
         }
 
         public void RefreshRefTime()

@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component ShopNewTypeItem: kept to what the hot-fix uses.
+// Left empty: Select (showing the item chosen).
 using System;
 using System.Collections.Generic;
 using Dalnoro.Enums;

@@ -1,4 +1,5 @@
 // Stand-in for the client's SkillTipsSkin: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: Init (src's patch replaces it whole); BaseAwake (the tips' mask on screen; src sets what it reads after it).
 using Dalnoro.App.UI;
 using UnityEngine;
 

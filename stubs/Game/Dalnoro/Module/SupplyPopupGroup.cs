@@ -1,4 +1,5 @@
 // Stand-in for the client's supply popup group: the supply item it shows; nothing is drawn.
+// Left empty: Awake, OnEnable, OnDisable (src's patches replace them whole).
 using Dalnoro.App.Activity;
 using UnityEngine;
 

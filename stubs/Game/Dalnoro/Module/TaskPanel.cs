@@ -1,4 +1,6 @@
 // Stand-in for the client's TaskPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: OnSelectChanged (src's patch replaces it whole); Init, InitNotify, OnEnable, OnDisable (setting up the tabs,
+// their red dots and the client's own listeners; src's patches read only prefab parts after them).
 using Dalnoro.App.UI;
 using Dalnoro.Mount;
 using UnityEngine;

@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component TeamArenaAwardSV: kept to what the hot-fix uses.
+// Left empty: ConfigScrollView, Init (laying out and drawing the award list on screen).
 using System;
 using System.Collections.Generic;
 using Dalnoro.Defined;

@@ -1,4 +1,6 @@
 // Stand-in for the client's TeamArenaDefenceInfoPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: GetFriendFightHeroInfoSuccess, UpdateUI (drawing the defence heroes' icons and the player's info; src's
+// patches read only what its opener set and the prefab's parts after them).
 using Dalnoro.App.Arena;
 using Dalnoro.App.Cache;
 using Dalnoro.App.UI;

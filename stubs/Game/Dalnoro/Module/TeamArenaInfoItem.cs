@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component TeamArenaInfoItem: kept to what the hot-fix uses.
+// Left empty: RefreshHero (drawing the heroes' icons; src's patch only moves them on screen).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Cache;

@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component TeamArenaMatchingItem: kept to what the hot-fix uses.
+// Left empty: RefreshUI (drawing the team; src's patch reads _info, which its list sets).
 using System;
 using System.Collections.Generic;
 using Dalnoro.Defined;

@@ -1,4 +1,5 @@
 // Stand-in for the client's ToolActivityButtonsInfo: pairs a main-screen activity button with the activity it shows.
+// Left empty: ShowRedNotify (src's patch replaces it whole).
 using Dalnoro.App.Activity;
 using Dalnoro.App.UI;
 using UnityEngine;

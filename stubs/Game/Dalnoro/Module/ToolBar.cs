@@ -1,4 +1,5 @@
 // Stand-in for the client's main tool bar: whether it shows the fight side; its parts (the corner bars) are filled on Awake; nothing is drawn.
+// Left empty: Init (setting up the corner bars on screen; src's patch reads only prefab parts after it).
 using UnityEngine;
 
 namespace Dalnoro.Module

@@ -1,4 +1,5 @@
 // Stand-in for the client's ToolBarButtons: a UI component; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: Init, OnNotifyClick (src's patches replace them whole).
 using UnityEngine;
 
 namespace Dalnoro.Module

@@ -1,5 +1,6 @@
 // Stand-in for the client's bottom-left tool bar: its button strip is filled on Awake; nothing is drawn.
-// Left empty: CheckOnline (showing the online-time button).
+// Left empty: CheckOnline (showing the online-time button); OnEnable, OnDisable (the client's own listeners; src's
+// patches read only prefab parts after them); OnClickButtonBtn, OnloneTimeClick (src's patches replace them whole).
 using UnityEngine;
 
 namespace Dalnoro.Module

@@ -1,4 +1,6 @@
 // Stand-in for the client's bottom-right tool bar: its fight switch state and callback; its buttons are filled on Awake; nothing is drawn.
+// Left empty: OnEnable, OnDisable (the client's own listeners; src's patches read only prefab parts after them);
+// RefreshButton (showing the main or fight side's buttons).
 using System;
 using UnityEngine;
 

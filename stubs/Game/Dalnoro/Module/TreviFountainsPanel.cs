@@ -1,5 +1,9 @@
 // Stand-in for the client's TreviFountainsPanel: the fountain lottery panel; its patched methods have plain bodies.
-// Left empty: OnBackFinish (the end of the stick's animation).
+// Its parts are filled on Awake, where its tabs are wired to OnSelectChanged; Init opens the first tab when none is
+// chosen; a tab chosen takes its turntable (tab 0 the small one, else the big one); while enabled it hears the spins'
+// results.
+// Left empty: OnBackFinish (the end of the stick's animation); OnRefreshUI (drawing the turntable; src's patch reads
+// only prefab parts after it); TryLottery, ShowGetItems, OnGetRollingAward (src's patches replace them whole).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Activity;
@@ -39,8 +43,15 @@ namespace Dalnoro.Module
         public const string AniName = "TreviFountainsAni";
         public static float AinTime = 1f;
 
+        private void Awake()
+        {
+            ViewParts.Fill(this);
+            _tabBar.OnSelectChanged += OnSelectChanged;
+        }
+
         public void OnSelectChanged(int obj)
         {
+            _turntableInfo = TreviFountainManager.TryGetTurntableInfoList(obj == 0 ? TreviFountainType.SMALL : TreviFountainType.BIG);
         }
 
         public void OnRefreshUI(TreviFountainType type, byte refreshType)
@@ -53,10 +64,12 @@ namespace Dalnoro.Module
 
         public void OnEnable()
         {
+            TreviFountainManager.OnGetAwardGridCompelete += OnGetRollingAward;
         }
 
         public void OnDisable()
         {
+            TreviFountainManager.OnGetAwardGridCompelete -= OnGetRollingAward;
         }
 
         public void ShowGetItems(bool isPlay)
@@ -79,6 +92,10 @@ namespace Dalnoro.Module
 
         public override void Init(object obj = null, bool isResume = false)
         {
+            if (_tabBar.SelectIndex < 0)
+            {
+                _tabBar.SelectIndex = 0;
+            }
         }
     }
 }

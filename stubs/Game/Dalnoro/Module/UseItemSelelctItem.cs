@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component UseItemSelelctItem: kept to what the hot-fix uses.
+// Left empty: Init, SetSelect (drawing the choice's icon and its chosen mark; src's patch reads only the prefab's _icon).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.UI;

@@ -1,4 +1,6 @@
 // Stand-in for the client's UseItemSelelctPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// A choice clicked becomes the chosen one.
+// Left empty: Init (src's patch replaces it whole).
 using System.Collections.Generic;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
@@ -31,8 +33,14 @@ namespace Dalnoro.Module
         {
         }
 
-        private void OnItemClick()
+        private void OnItemClick(GameObject go)
         {
+            if (_selectItem != null)
+            {
+                _selectItem.SetSelect(false);
+            }
+            _selectItem = go.GetComponent<UseItemSelelctItem>();
+            _selectItem.SetSelect(true);
         }
 
         public GameObject UseItemSelelctItem;

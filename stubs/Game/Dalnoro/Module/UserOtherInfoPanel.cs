@@ -1,4 +1,6 @@
 // Stand-in for the client's UserOtherInfoPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: Init, OnEnable, OnDisable (src's patches replace them whole); BaseAwake (the panel's mask on screen; src
+// sets what it reads after it).
 using Dalnoro.App.UI;
 using UnityEngine;
 

@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component UserOtherLineupItem: kept to what the hot-fix uses.
+// Left empty: Init, RefreshHero (drawing the line-up's hero icons; src's patches only fill and size the icons).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Cache;

@@ -1,4 +1,5 @@
 // Stand-in for the client's UserOtherLineupPanel: a UI panel; its parts are filled on Awake, Init keeps the user it is opened with, and its patched methods have plain bodies.
+// Left empty: RefreshUserInfo (drawing the user's info; src's patch reads what Init kept and the prefab's parts).
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
 using UnityEngine;

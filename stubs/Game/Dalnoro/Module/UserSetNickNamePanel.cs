@@ -1,5 +1,9 @@
 // Stand-in for the client's UserSetNickNamePanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Init shows the player's current name in the input.
+// Left empty: OnEnable, OnDisable (the client's own listeners; src's patches read only prefab parts after them);
+// OnRandomClick (the client's own random-name request: src's patch sends that request itself after it).
 using Dalnoro.App.UI;
+using Dalnoro.App.User;
 using UnityEngine;
 
 namespace Dalnoro.Module
@@ -15,6 +19,7 @@ namespace Dalnoro.Module
 
         public override void Init(object obj = null, bool isResume = false)
         {
+            _nameLabel.value = UserManager.nickname;
         }
 
         public void OnDisable()

@@ -1,4 +1,5 @@
 // Stand-in for the client's VipLevelUpPopupPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: Init (drawing the new VIP level; src's patch reads only prefab parts after it).
 using Dalnoro.App.UI;
 using UnityEngine;
 

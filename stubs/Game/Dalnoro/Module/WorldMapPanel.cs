@@ -1,4 +1,5 @@
 // Stand-in for the client's WorldMapPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: Init (drawing the map's sections; src's patch reads only the prefab's _mapTabList after it).
 using Dalnoro.App.UI;
 using UnityEngine;
 

@@ -1,39 +1,46 @@
-// Stand-in for the client's GameObject/Transform helpers: components added when missing, parenting, child activity.
+// Stand-in for the client's GameObject/Transform helpers: components added (AddComponent, AddHComponent: a new one at
+// each call) or got and else added (GetOrAddHComponent), parenting, child activity.
 using Qingame.Utils;
 using UnityEngine;
 
 public static class TransformExtend
 {
-    // On any component (a transform, an icon…): the component T of its object, added when missing.
+    // On any component (a transform, an icon…): a new component T on its object, as GameObject.AddComponent.
     public static T AddComponent<T>(this Component owner) where T : Component
     {
-        T component = owner.GetComponent<T>();
-        return component != null ? component : owner.gameObject.AddComponent<T>();
+        return owner.gameObject.AddComponent<T>();
+    }
+
+    // The component T of the object, added when missing.
+    private static T GetOrAdd<T>(GameObject go) where T : Component
+    {
+        T component = go.GetComponent<T>();
+        return component != null ? component : go.AddComponent<T>();
     }
 
     public static T GetOrAddHComponent<T>(this GameObject go) where T : Component
     {
-        return go.transform.AddComponent<T>();
+        return GetOrAdd<T>(go);
     }
 
     public static T GetOrAddHComponent<T>(this Transform transform) where T : Component
     {
-        return transform.AddComponent<T>();
+        return GetOrAdd<T>(transform.gameObject);
     }
 
     public static T AddHComponent<T>(this Transform transform) where T : Component
     {
-        return transform.AddComponent<T>();
+        return transform.gameObject.AddComponent<T>();
     }
 
     public static T AddUIComponent<T>(this Transform transform) where T : Component
     {
-        return transform.AddComponent<T>();
+        return GetOrAdd<T>(transform.gameObject);
     }
 
     public static T AddUIComponent<T>(this GameObject go) where T : Component
     {
-        return go.transform.AddComponent<T>();
+        return GetOrAdd<T>(go);
     }
 
     public static GameObject PrefabInstantiate(this GameObject prefab)

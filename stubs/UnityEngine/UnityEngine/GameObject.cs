@@ -46,7 +46,7 @@ namespace UnityEngine
         }
 
         // The stand-in's blank placeholder for a prefab that is not here: transform.Find makes the named
-        // child on first lookup, and GetComponent<T> adds T when it is absent.
+        // child on first lookup, and GetComponent<T> adds T when it is absent, unless T is a hot-fix host.
         public static GameObject CreatePlaceholder(string name)
         {
             GameObject go = new GameObject(name);
@@ -182,7 +182,22 @@ namespace UnityEngine
 
         private static bool CanAdd(Type type)
         {
-            return typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface && !type.ContainsGenericParameters;
+            return typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface && !type.ContainsGenericParameters
+                && !IsHotfixHost(type);
+        }
+
+        // The client's hot-fix hosts (HotfixItem and its kinds, HotfixPanel, HotfixList, HotfixListItem,
+        // HotfixCurrencyLoopScrollView) are added and set up by the code that uses them, never made up by a placeholder.
+        private static bool IsHotfixHost(Type type)
+        {
+            for (Type t = type; t != null; t = t.BaseType)
+            {
+                if (t.Name.StartsWith("Hotfix", StringComparison.Ordinal))
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         public T GetComponent<T>()

@@ -1,4 +1,5 @@
-// Stand-in for the client's GachaResultItemInfo: one thing a draw gave (a hero, or an item with its count).
+// Stand-in for the client's GachaResultItemInfo: one thing a draw gave (a hero, or an item with its count), read from one
+// entry of a draw answer's IdsList with the keys src builds it with (Type, Id, Count, and a drawn hero's Uid).
 using Dalnoro.App.Property;
 using Qingame.Sproto;
 
@@ -16,17 +17,21 @@ namespace Dalnoro.App.Gacha
             GachaResultItemInfo info = new GachaResultItemInfo();
             if (data != null)
             {
-                if (data.ContainsKey("type"))
+                if (data["Type"] != null)
                 {
-                    info.type = data["type"].AsByte();
+                    info.type = data["Type"].AsByte();
                 }
-                if (data.ContainsKey("itemId"))
+                if (data["Id"] != null)
                 {
-                    info.itemId = data["itemId"].AsUint();
+                    info.itemId = data["Id"].AsUint();
                 }
-                if (data.ContainsKey("number"))
+                if (data["Count"] != null)
                 {
-                    info.number = data["number"].AsInt();
+                    info.number = data["Count"].AsInt();
+                }
+                if (data["Uid"] != null)
+                {
+                    info.heroInfo = HeroManager.GetInfoByUid(data["Uid"].AsUint());
                 }
             }
             return info;

@@ -1,0 +1,101 @@
+using System.Collections.Generic;
+using System.Linq;
+using Dalnoro.App;
+using Dalnoro.App.Comment;
+using Dalnoro.App.Gacha;
+using Dalnoro.App.Net;
+using Dalnoro.App.Property;
+using Dalnoro.App.UI;
+using Dalnoro.Defined;
+using LORLALIN;
+using Qingame.Sproto;
+using UnityEngine;
+using Xunit;
+
+namespace Hotfix.Tests
+{
+    // The client's draw pools, made from the gacha table at the hot-fix's start, take their state from the server; a draw
+    // clicked on src's points draw panel is answered and counted on its pool. An answer to a request src sends with no
+    // callback reaches the listener src put on its command.
+    public class GachaTests
+    {
+        const byte Points = 4;
+        const uint PointItem = 990301;
+
+        static SpList<SpObject> List(params SpObject[] items)
+        {
+            return new SpList<SpObject>(items);
+        }
+
+        [Fact]
+        public void APointsDrawClickedIsAnsweredAndCountedOnItsPool()
+        {
+            var pool = new GachaDefinition { gachaType = Points, costItem = PointItem, costNum1 = 100, des = "points" };
+            GachaDefined.GetInstance().list.Add(pool);
+            ItemDefined.GetInstance().Add(new ItemDefinition { id = PointItem });
+            List<GachaResultItemInfo> results = GachaManager.resultList;
+            wxb.HotfixLoader.Load(System.Reflection.Assembly.Load("Hotfix"));
+            HotFixLoop loop = new HotFixLoop();
+            GlobalLogic.StartHotfix(loop);
+            try
+            {
+                // The server gives the pool's state (drawn 3 times), then the points the draw costs.
+                SocketConnection.Answer(SocketConnection.Pending.Single(r => r.Command == GachaManager.InfoCommand),
+                    new SpRpcResult(new SpTable("List", List(new SpTable("Type", Points, "Times", 3)))));
+                Assert.Equal(3, GachaManager.GetGachaInfo(Points).Times);
+                SocketConnection.Push(ItemManager.AddItemCommand, List(new SpTable("Id", PointItem, "Count", 100L)));
+
+                UIManager.ShowModule("ScoreGachaNewPanel");
+                GameObject ok = UIManager.GetModule("ScoreGachaNewPanel").transform.Find("OkButton").gameObject;
+                UIEventListener.Get(ok).onClick(ok);
+
+                SocketConnection.Request draw = SocketConnection.Pending.Single(r => r.Command == GachaManager.LotteryCommand);
+                Assert.Equal(Points, draw.Table["Type"].AsByte());
+                SocketConnection.Answer(draw, new SpRpcResult(new SpTable("Type", Points, "Times", 4,
+                    "IdsList", List(new SpTable("Type", 1, "Id", 7001u, "Count", 2)))));
+
+                Assert.Equal(4, GachaManager.GetGachaInfo(Points).Times);
+                GachaResultItemInfo got = GachaManager.resultList.Single();
+                Assert.Equal(7001u, got.itemId);
+                Assert.Equal(2, got.number);
+            }
+            finally
+            {
+                UIManager.HideModule("ScoreGachaNewPanel");
+                loop.OnDestroy();
+                wxb.HotfixLoader.Release();
+                GlobalLogic.hotfix = null;
+                GachaDefined.GetInstance().list.Remove(pool);
+                ((List<GachaInfo>)ClassPrivateTool.GetStaticNoPublicField(typeof(GachaManager), "_list")).Clear();
+                GachaManager.resultList = results;
+                ItemDefined.GetInstance().itemMap.Remove(PointItem);
+                ItemManager.Relogining();
+                SocketConnection.Pending.Clear();
+            }
+        }
+
+        [Fact]
+        public void TheAnswerToTheLikesRequestSentWithNoCallbackReachesItsCommandListener()
+        {
+            wxb.HotfixLoader.Load(System.Reflection.Assembly.Load("Hotfix"));
+            HotFixLoop loop = new HotFixLoop();
+            GlobalLogic.StartHotfix(loop);
+            try
+            {
+                // At start src asks for the player's own likes (c3743) and waits for the answer on the command's listener.
+                SocketConnection.Request likes = SocketConnection.Pending.Single(r => r.Command == "c3743");
+                Assert.Null(likes.Callback);
+                SocketConnection.Answer(likes, new SpRpcResult(new SpTable("LikeUnitId", new SpList<uint>(new uint[0]))));
+                Assert.True(HeroCommentManager.isReqLikeList);
+            }
+            finally
+            {
+                loop.OnDestroy();
+                wxb.HotfixLoader.Release();
+                GlobalLogic.hotfix = null;
+                HeroCommentManager.Clear();
+                SocketConnection.Pending.Clear();
+            }
+        }
+    }
+}

@@ -1,4 +1,5 @@
 // Stand-in for the client's BaseNotifyHandle: a red-dot handler for one notify id, which counts and tells the notify manager when its count may have changed.
+// Left empty: Init, Reset, Destroy, GetCount (virtual members src's handlers and the client's override; the base handler counts nothing).
 using System;
 
 namespace Dalnoro.App.Notify

@@ -1,4 +1,5 @@
 // Stand-in for the client's LabTaskFinishNotifyHandle: keeps the state its callers set.
+// Left empty: Refresh (src's patch replaces it whole).
 using Dalnoro.App;
 using Dalnoro.App.Lab;
 

@@ -1,4 +1,5 @@
 // Stand-in for the client's combined notify handler: its count is the sum of the notify types set under it.
+// Left empty: MultiNotifyHandle (the constructor's work is its base constructor call).
 namespace Dalnoro.App.Notify
 {
     public class MultiNotifyHandle : BaseNotifyHandle

@@ -1,4 +1,5 @@
 // Stand-in for the client's new-mail red dot: counts the unread mails of one mail type.
+// Left empty: NewMailNotifyHandle(int) (the constructor's work is its call of the other constructor with its mail type).
 using Dalnoro.App.Mail;
 
 namespace Dalnoro.App.Notify

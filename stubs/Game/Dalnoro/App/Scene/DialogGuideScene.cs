@@ -1,4 +1,5 @@
 // Stand-in for the client's DialogGuideScene: a UI part that keeps what it is given; drawing does nothing.
+// Left empty: Awake (the dialog scene's drawing; src's patch reads nothing it sets).
 using UnityEngine;
 
 namespace Dalnoro.App.Scene

@@ -1,4 +1,5 @@
 // Stand-in for the client's ActivityDoctorLabLevelBuyPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: OnActionJoinReslute, OnClickBuyLimitTime, RrefreshLevelBuyShow (src's patch replaces them whole).
 using System;
 using Dalnoro.App.Activity;
 using Dalnoro.App.UI;

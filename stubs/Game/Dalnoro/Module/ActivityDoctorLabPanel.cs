@@ -1,4 +1,8 @@
-// Stand-in for the client's ActivityDoctorLabPanel: the lab activity panel; its patched methods have plain bodies.
+// Stand-in for the client's ActivityDoctorLabPanel: the lab activity panel. OpenMainGroup and OpenTaskGroup show their group
+// (its MainGroup or TaskGroup child) with the activity, data and task activities Init kept; OpenUnlockGroup opens the unlock
+// panel with the data; BackFormUnlockGroup shows the main group again; OnClose closes the panel.
+// Left empty: Awake (its parts are found when first opened); OnEnable, OnDisable (the client's own event hooks: src reads nothing
+// they set); Init (src's patch replaces it whole).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Activity;
@@ -38,22 +42,52 @@ namespace Dalnoro.Module
 
         public override void OnClose(GameObject go = null)
         {
+            base.OnClose(go);
         }
 
         public void OpenMainGroup()
         {
+            if (_mainGroup == null)
+            {
+                _mainGroup = Part<ActivityDoctorLabMainGroup>("MainGroup");
+            }
+            _mainGroup.gameObject.SetActive(true);
+            if (_taskGroup != null)
+            {
+                _taskGroup.gameObject.SetActive(false);
+            }
+            _mainGroup.Init(_activityInfo, _activityData as ActivityDoctorLabData, _activityTaskList as List<ActivityInfo>);
         }
 
         public void OpenUnlockGroup()
         {
+            UIManager.ShowModule("ActivityDoctorLabUnlockPanel", _activityData);
         }
 
         public void BackFormUnlockGroup()
         {
+            if (_mainGroup != null)
+            {
+                _mainGroup.gameObject.SetActive(true);
+            }
         }
 
         public void OpenTaskGroup()
         {
+            if (_taskGroup == null)
+            {
+                _taskGroup = Part<ActivityDoctorLabTaskGroup>("TaskGroup");
+            }
+            _taskGroup.gameObject.SetActive(true);
+            _taskGroup.Init(_activityTaskList as List<ActivityInfo>, _activityData as ActivityDoctorLabData);
+        }
+
+        // The named child's group, as the prefab holds it.
+        private T Part<T>(string name) where T : Component
+        {
+            GameObject go = transform.Find(name).gameObject;
+            T part = go.GetComponent<T>();
+            return part != null ? part : go.AddComponent<T>();
         }
     }
 }

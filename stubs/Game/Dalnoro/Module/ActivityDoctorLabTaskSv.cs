@@ -1,4 +1,7 @@
-// Stand-in for the client's UI component ActivityDoctorLabTaskSv: kept to what the hot-fix uses.
+// Stand-in for the client's UI component ActivityDoctorLabTaskSv: kept to what the hot-fix uses. Its tasks sort with those whose
+// prize can be taken first, then those not done, then those taken, each by sub id.
+// Left empty: ConfigScrollView (the cells' layout on screen); GetItem (the list's cells are not drawn here: src takes a cell only
+// for the position of its claim animation, an effect).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -9,7 +12,17 @@ namespace Dalnoro.Module
     {
         public virtual int Sort(ActivityDoctorLabTaskItemInfo x, ActivityDoctorLabTaskItemInfo y)
         {
-            return default;
+            int byState = State(x).CompareTo(State(y));
+            return byState != 0 ? byState : x.pInfo.subId.CompareTo(y.pInfo.subId);
+        }
+
+        private static int State(ActivityDoctorLabTaskItemInfo info)
+        {
+            if (info.pInfo.CanGetAward)
+            {
+                return 0;
+            }
+            return info.pInfo.hasGetAward ? 2 : 1;
         }
 
         public int immediatelyNum;

@@ -1,4 +1,5 @@
 // Stand-in for the client's ActivityDoctorLabUnlockSuccessPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: Init (drawing of the unlock result's texts and rewards: src's patch reads only its argument).
 using Dalnoro.App.UI;
 using UnityEngine;
 

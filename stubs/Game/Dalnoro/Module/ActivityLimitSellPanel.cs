@@ -1,5 +1,8 @@
-// Stand-in for the client's ActivityLimitSellPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Stand-in for the client's ActivityLimitSellPanel: a UI panel; its parts are filled on Awake; SecondsInvoke writes the time left
+// until the activity ends in its time label.
+// Left empty: Init (src's patch replaces it whole).
 using Dalnoro.App.Activity;
+using Dalnoro.App.TimeDate;
 using Dalnoro.Mount;
 using UnityEngine;
 
@@ -24,6 +27,10 @@ namespace Dalnoro.Module
 
         private void SecondsInvoke()
         {
+            if (activityInfo != null)
+            {
+                _timeLabel.text = TimeUtil.Format((long)(activityInfo.endTime - TimeManager.GetServerLocalDateTime()).TotalSeconds, true, true);
+            }
         }
     }
 }

@@ -1,5 +1,8 @@
-// Stand-in for the client's ActivityLoginDayPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Stand-in for the client's ActivityLoginDayPanel: a UI panel; its parts are filled on Awake; Init lists the activity's login
+// days (its ActivityLoginDayDefinition children), one cell each.
+using System.Collections.Generic;
 using Dalnoro.App.Activity;
+using Dalnoro.Defined;
 using Dalnoro.App.UI;
 using Dalnoro.Mount;
 using UnityEngine;
@@ -18,6 +21,19 @@ namespace Dalnoro.Module
 
         public void Init(ActivityInfo info)
         {
+            List<ActivityLoginDayInfo> list = new List<ActivityLoginDayInfo>();
+            foreach (BaseChildActivityDefinition child in info.definition.childList)
+            {
+                ActivityLoginDayDefinition def = child as ActivityLoginDayDefinition;
+                if (def != null)
+                {
+                    ActivityLoginDayInfo day = new ActivityLoginDayInfo();
+                    day.activityDef = def;
+                    day.activityInfo = info;
+                    list.Add(day);
+                }
+            }
+            _scrollView.Init(list);
         }
     }
 }

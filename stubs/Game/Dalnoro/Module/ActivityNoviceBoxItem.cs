@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component ActivityNoviceBoxItem: kept to what the hot-fix uses.
+// Left empty: RefreshList (drawing of the reward icons).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Activity;

@@ -1,4 +1,6 @@
-// Stand-in for the client's ActivityNovicePanel: a UI panel; its parts are filled on Awake, Init keeps the activity, and its patched methods have plain bodies.
+// Stand-in for the client's ActivityNovicePanel: a UI panel; its parts are filled on Awake, Init keeps the activity; a tab chosen
+// (OnSelectIndexChanged) shows that tab's group, made on first choice (CreateGroup), and hides the others.
+// Left empty: CreateGroup (src's patch replaces it whole); RefreshModel (the unit model on screen: drawing).
 using System.Collections.Generic;
 using System;
 using Dalnoro.App.Activity;
@@ -35,6 +37,14 @@ namespace Dalnoro.Module
 
         public void OnSelectIndexChanged(int index)
         {
+            if (index >= 0 && !_dic.ContainsKey(index))
+            {
+                CreateGroup(index);
+            }
+            foreach (KeyValuePair<int, NoviceBaseGroup> pair in _dic)
+            {
+                pair.Value.gameObject.SetActive(pair.Key == index);
+            }
         }
 
         public void RefreshModel(uint resId)

@@ -1,4 +1,6 @@
-// Stand-in for the client's UI component ActivityNoviceShopItem: kept to what the hot-fix uses.
+// Stand-in for the client's UI component ActivityNoviceShopItem: kept to what the hot-fix uses. The pay click asks to join the
+// activity for its entry (ActivityManager.ReqJoinActivity), whose answer starts the payment.
+// Left empty: RefreshItemList, GetLockCountDown (src's patch replaces them whole); RefreshButton (drawing of the pay button).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Activity;
@@ -22,6 +24,7 @@ namespace Dalnoro.Module
 
         public virtual void OnPayClick(GameObject go)
         {
+            ActivityManager.ReqJoinActivity(_activityInfo.id, Convert.ToUInt32(_subId));
         }
 
         public virtual long GetLockCountDown()

@@ -1,4 +1,6 @@
-// Stand-in for the client's ActivityPayPrizePanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Stand-in for the client's ActivityPayPrizePanel: a UI panel; its parts are filled on Awake; while enabled it listens to the
+// activity list and the activity pushes (OnGetActivityListInfo, OnServicePushActivityChange).
+// Left empty: OnGetActivityListInfo, OnServicePushActivityChange, Refresh (src's patch replaces them whole).
 using Dalnoro.App.Activity;
 using UnityEngine;
 
@@ -17,10 +19,14 @@ namespace Dalnoro.Module
 
         public void OnDisable()
         {
+            ActivityManager.OnGetActivityListInfo -= OnGetActivityListInfo;
+            ActivityManager.OnServicePushActivityChange -= OnServicePushActivityChange;
         }
 
         public void OnEnable()
         {
+            ActivityManager.OnGetActivityListInfo += OnGetActivityListInfo;
+            ActivityManager.OnServicePushActivityChange += OnServicePushActivityChange;
         }
 
         public void OnGetActivityListInfo()

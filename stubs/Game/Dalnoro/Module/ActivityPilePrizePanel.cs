@@ -1,4 +1,7 @@
-// Stand-in for the client's ActivityPilePrizePanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Stand-in for the client's ActivityPilePrizePanel: a UI panel; its parts are filled on Awake; Init keeps the activity and shows
+// its list, rounds and title (RefreshItem, SetStepShow, SetUnitPaint).
+// Left empty: RefreshItem, SetStepShow, SetUnitPaint (src's patch replaces them whole); OnDisable (the client's own event hooks:
+// src reads nothing it sets).
 using Dalnoro.App.Activity;
 using Dalnoro.Mount;
 using UnityEngine;
@@ -20,6 +23,11 @@ namespace Dalnoro.Module
 
         public void Init(ActivityInfo info)
         {
+            BaseInit(info);
+            _activityInfo = info;
+            RefreshItem();
+            SetStepShow();
+            SetUnitPaint();
         }
 
         public void OnDisable()

@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component ActivitySevenDayLoginItem: kept to what the hot-fix uses.
+// Left empty: RefreshUI (drawing of its icon and labels).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.UI;

@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component ActivityShopCurrencyItem: kept to what the hot-fix uses.
+// Left empty: IsCanSelect (src's patch replaces it whole).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Property;

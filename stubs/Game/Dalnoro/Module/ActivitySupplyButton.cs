@@ -1,4 +1,5 @@
 // Stand-in for the client's ActivitySupplyButton: a UI component; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: OnClickItem (src's patch replaces it whole); Init (no src job reaches it: src builds the supply button's state itself in HotToolActivityButtons).
 using System;
 using UnityEngine;
 

@@ -1,4 +1,5 @@
 // Stand-in for the client's ActivityTabItem: an activity's tab, holding the activity it opens.
+// Left empty: ShowActivityFlag (drawing of the tab's flags).
 using System;
 using System.Collections.Generic;
 using Dalnoro;

@@ -1,6 +1,13 @@
-// Stand-in for the client's ActivityWeekCardPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Stand-in for the client's ActivityWeekCardPanel: a UI panel; its parts are filled on Awake. Init keeps the activity, shows the
+// card's price (its award's pay definition) and refreshes; the buy click starts the card's payment (AwardManager.PayStart: billing
+// answers unpaid here, nothing is paid); a click on the card shows its rewards (OnClickShow).
+// Left empty: IsCanJoin, OnTime (src's patch replaces them whole); Refresh (drawing of its labels, which src's patch rewrites).
 using System;
 using Dalnoro.App.Activity;
+using Dalnoro.App.Award;
+using Dalnoro.App.TimeDate;
+using Dalnoro.Channel;
+using Dalnoro.Defined;
 using UnityEngine;
 
 namespace Dalnoro.Module
@@ -27,10 +34,22 @@ namespace Dalnoro.Module
 
         public void Init(ActivityInfo info)
         {
+            BaseInit(info);
+            ActivityCardDayDefinition def = info.definition.childList[0] as ActivityCardDayDefinition;
+            _prizeNumLabel.text = PayDefined.GetInstance().GetPayConvertShow(ChannelManager.GetCountryCode(), PayDefined.GetInstance().GetPayDefinitionByAwardId(def.awardId));
+            Refresh();
+            OnTime();
         }
 
         public void OnClickBuy(GameObject go)
         {
+            if (activityInfo == null || activityInfo.definition.childList.Count == 0)
+            {
+                return;
+            }
+            ActivityCardDayDefinition def = activityInfo.definition.childList[0] as ActivityCardDayDefinition;
+            _lastPayTime = TimeManager.GetServerLocalDateTime();
+            AwardManager.PayStart(def.awardId);
         }
 
         public void OnTime()
@@ -41,8 +60,9 @@ namespace Dalnoro.Module
         {
         }
 
-        private void OnClickCard()
+        private void OnClickCard(GameObject go)
         {
+            OnClickShow(go);
         }
     }
 }

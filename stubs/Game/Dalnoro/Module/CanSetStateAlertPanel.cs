@@ -21,8 +21,22 @@ namespace Dalnoro.Module
             ViewParts.Fill(this);
         }
 
+        // Opened by UIManager.ShowAlert with its AlertInfo, which the alert keeps (in BaseAlertPanel's field).
+        public override void Init(object obj = null, bool isResume = false)
+        {
+            base.Init(obj, isResume);
+            ClassPrivateTool.SetPrivateField(this, "_alertInfo", obj as AlertInfo, typeof(BaseAlertPanel));
+        }
+
+        // The alert's cancel: its OnCancel is told (with the alert's extra data) and the alert closes.
         public void OnCancelClick(GameObject go)
         {
+            AlertInfo info = ClassPrivateTool.GetPrivateField(this, "_alertInfo", typeof(BaseAlertPanel)) as AlertInfo;
+            if (info != null && info.OnCancel != null)
+            {
+                info.OnCancel(info.extraData);
+            }
+            OnClose(go);
         }
 
         private List<HeroSelectItemInfo> GetDeathHeroList()

@@ -26,6 +26,7 @@ namespace Dalnoro.Module
         public override void Init(object obj = null, bool isResume = false)
         {
             base.Init(obj, isResume);
+            _fightParam = obj as FightParam;
         }
 
         public void OnEnable()
@@ -78,13 +79,23 @@ namespace Dalnoro.Module
         {
         }
 
+        // A hero picked in the list leaves the lineups if it is in them, else takes their first free cell.
         private void OnHeroChoose(HeroInfo arg0)
         {
+            List<HeroInfo> list = ArenaManager.championHandler.tempHeroList;
+            if (list.Contains(arg0))
+            {
+                ClearHero(arg0);
+                RefreshFormation();
+                return;
+            }
+            int cell = list.IndexOf(null);
+            InsertHero(arg0, cell >= 0 ? cell : list.Count, true);
         }
 
         private bool IsHeroChoose(HeroInfo arg0)
         {
-            return default;
+            return ArenaManager.championHandler.tempHeroList.Contains(arg0);
         }
     }
 }

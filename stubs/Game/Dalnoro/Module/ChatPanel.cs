@@ -1,6 +1,7 @@
 // Stand-in for the client's ChatPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
 using System.Collections.Generic;
 using Dalnoro.App.UI;
+using Dalnoro.Enums;
 using Dalnoro.Mount;
 using UnityEngine;
 
@@ -52,9 +53,14 @@ namespace Dalnoro.Module
         {
         }
 
-        private int GetChatTypeIndex()
+        // The place among the tab bar's tabs of the tab of a chat type; -1 if none is.
+        private int GetChatTypeIndex(ChatType type)
         {
-            return default;
+            if (_tabBar == null || _tabBar.items == null)
+            {
+                return -1;
+            }
+            return _tabBar.items.FindIndex(item => item is ChatTab && (uint)((ChatTab)item).type == (uint)type);
         }
     }
 }

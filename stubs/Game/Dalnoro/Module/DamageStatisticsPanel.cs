@@ -8,9 +8,10 @@ namespace Dalnoro.Module
 {
     public class DamageStatisticsPanel : BasePanel
     {
+        // The statistics of one side (its tag) of the fight just shown, as the fight's statistics handler counts them.
         public List<UnitFightStatistics> GetList(string tag)
         {
-            return default;
+            return new List<UnitFightStatistics>(FightManager.statisticsHandler.GetUnitFightStatistics(tag).Values);
         }
     }
 }

@@ -23,9 +23,16 @@ namespace Dalnoro.Module
         {
         }
 
-        private FightHeroBuffItem GetItem()
+        // The buff slot at an index, a new one (a copy of the slot prefab) made under the grid when there is none yet.
+        private FightHeroBuffItem GetItem(int index)
         {
-            return default;
+            while (_itemList.Count <= index)
+            {
+                GameObject go = GameObject.CreatePlaceholder("FightHeroBuffItem");
+                go.transform.SetParent(_grid, false);
+                _itemList.Add(go.AddComponent<FightHeroBuffItem>());
+            }
+            return _itemList[index];
         }
     }
 }

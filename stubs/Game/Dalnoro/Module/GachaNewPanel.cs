@@ -32,8 +32,26 @@ namespace Dalnoro.Module
         {
         }
 
+        // The tabs under the panel, each given its pool (GachaManager's), and the one of the draw type asked (a byte) chosen,
+        // else the first.
         public override void Init(object obj = null, bool isResume = false)
         {
+            _tabItemList.Clear();
+            _tabItemList.AddRange(GetComponentsInChildren<GachaNewTabIconItem>(true));
+            GachaNewTabIconItem chosen = null;
+            foreach (GachaNewTabIconItem tab in _tabItemList)
+            {
+                tab.Init(GachaManager.GetGachaInfo(tab.gachaType));
+                if (obj is byte && tab.gachaType == (byte)obj)
+                {
+                    chosen = tab;
+                }
+            }
+            if (chosen == null && _tabItemList.Count > 0)
+            {
+                chosen = _tabItemList[0];
+            }
+            OnChangeIndex(chosen);
         }
 
         public void OnEnable()
@@ -44,12 +62,21 @@ namespace Dalnoro.Module
         {
         }
 
+        // A draw of the chosen tab's pool, once or ten times: the lottery request (GachaManager's).
         public void OnClickOnce(GameObject go)
         {
+            if (_curSelectTab != null && _curSelectTab.info != null)
+            {
+                GachaManager.RequestApproachHero(_curSelectTab.info.type, 1);
+            }
         }
 
         public void OnClickTen(GameObject go)
         {
+            if (_curSelectTab != null && _curSelectTab.info != null)
+            {
+                GachaManager.RequestApproachHero(_curSelectTab.info.type, 10);
+            }
         }
 
         public void OnGachaHeroComplete(byte type, int times, List<GachaResultItemInfo> getList)
@@ -62,6 +89,7 @@ namespace Dalnoro.Module
 
         public void OnChangeIndex(GachaNewTabIconItem nowGachaType)
         {
+            _curSelectTab = nowGachaType;
         }
 
         public void AniStart()

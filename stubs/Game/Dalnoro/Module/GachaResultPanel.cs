@@ -60,8 +60,10 @@ namespace Dalnoro.Module
         {
         }
 
+        // Ten draws more of the pool shown: the lottery request (GachaManager's).
         private void OnTenGacha(GameObject arg0)
         {
+            GachaManager.RequestApproachHero(_gachaType, 10);
         }
 
         private void StartAni()

@@ -1,4 +1,5 @@
 // Stand-in for the client's CanSetStateAlertPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: GetDeathHeroList, RefreshItems, OnHeroSelect (no src job reaches them).
 using System.Collections.Generic;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;

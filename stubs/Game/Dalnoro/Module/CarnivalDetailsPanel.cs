@@ -1,4 +1,5 @@
 // Stand-in for the client's CarnivalDetailsPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: OnClickBuyCard (a card purchase: billing stays unpaid, and the card's goods are the client's carnival data, not here).
 using System;
 using Dalnoro.App.UI;
 using UnityEngine;

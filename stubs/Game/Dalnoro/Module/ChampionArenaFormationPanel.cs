@@ -1,5 +1,5 @@
 // Stand-in for the client's ChampionArenaFormationPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
-// Left empty: OnEnable, OnDisable (Unity messages), OnPetClose, OnFormatioSave (handlers), RefreshFormation (drawing).
+// Left empty: OnEnable, OnDisable (Unity messages), OnPetClose, OnFormatioSave (handlers), RefreshFormation (drawing); LoadHeroListFromUI (the lineups are kept in championHandler.tempHeroList itself, which InsertHero and ClearHero write: there is no copy on screen to load).
 using System.Collections.Generic;
 using Dalnoro.App.Arena;
 using Dalnoro.App.Fight;

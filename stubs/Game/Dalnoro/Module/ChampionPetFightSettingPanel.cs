@@ -1,4 +1,5 @@
 // Stand-in for the client's ChampionPetFightSettingPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: Init (src's patch replaces it whole); OnEnable, OnDisable (Unity messages); UpdateFightPower (drawing of the fight power); OnSaveButtonClick, OnSaveSuccess (the pets chosen stay in championHandler.tempPetInfo: no src job reads what these do); PetListPanel_OnItemSelect, PetListPanel_OnItemSelecting, PetSubPanel_OnDragModelOut, OnDragReplacing (raised only by the client's pet list and model drag, which do nothing here: no src job reaches them).
 using Dalnoro.App.Fight;
 using Dalnoro.App.Loader;
 using Dalnoro.App.Pet;

@@ -1,4 +1,5 @@
 // Stand-in for the client's ChatListScrollView: a UI component; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: AddChatInfo (drawing of the message's row); CheckNeedToScrollToBottom (layout on screen).
 using System.Collections.Generic;
 using System;
 using Dalnoro.App.Chat;

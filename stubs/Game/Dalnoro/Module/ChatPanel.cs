@@ -1,4 +1,6 @@
 // Stand-in for the client's ChatPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: CreateChatTabs, OnSendButtonClick, Start (src's patches replace them whole); Init (drawing); OnEnable, OnDisable (Unity messages).
+using Dalnoro.App.Chat;
 using System.Collections.Generic;
 using Dalnoro.App.UI;
 using Dalnoro.Enums;
@@ -41,8 +43,14 @@ namespace Dalnoro.Module
         {
         }
 
+        // The channel of the tab chosen becomes the chat's channel.
         public void OnSelectIndexChanged(int index)
         {
+            ChatTab tab = _tabBar.SelectItem as ChatTab;
+            if (tab != null)
+            {
+                ChatManager.ChangeChannel(tab.type);
+            }
         }
 
         public void OnSendButtonClick(GameObject go)

@@ -1,4 +1,5 @@
 // Stand-in for the client's CountenanceSelectPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: OnShow (layout of the faces on screen).
 using System.Collections.Generic;
 using Dalnoro.App.UI;
 using UnityEngine;

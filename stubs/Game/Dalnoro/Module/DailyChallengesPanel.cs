@@ -1,4 +1,5 @@
 // Stand-in for the client's DailyChallengesPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: IsOpen, OnAddBtnClick, SetList, SetRedPoint, SetTimesInfo (src's patches replace them whole); Init, SetDesInfo, OnHelpBtnClick (drawing); OnEnable, OnDisable (Unity messages).
 using System.Collections.Generic;
 using Dalnoro.App.DailyChallenge;
 using Dalnoro.App.UI;

@@ -1,5 +1,5 @@
 // Stand-in for the client's DeadlyTrainBusinessPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
-// Left empty: OnEnable, OnDisable (Unity messages).
+// Left empty: OnEnable, OnDisable (Unity messages); Init (drawing of the goods).
 using Dalnoro.App.UI;
 using Dalnoro.Enums;
 using UnityEngine;

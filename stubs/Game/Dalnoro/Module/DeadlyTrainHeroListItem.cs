@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component DeadlyTrainHeroListItem: kept to what the hot-fix uses.
+// Left empty: RefreshItemView (src's patch replaces it whole); RefreshUI, RefreshFightItem, RefreshSettingIcon (drawing of the row).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Property;

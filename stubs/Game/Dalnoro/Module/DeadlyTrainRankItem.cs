@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component DeadlyTrainRankItem: kept to what the hot-fix uses.
+// Left empty: Init (drawing of the rank row).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Rank;

@@ -1,4 +1,5 @@
 // Stand-in for the client's DeadlyTrainRankPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: RefreshRank (src's patch replaces it whole); RefreshOwnRank (drawing).
 using System.Collections.Generic;
 using Dalnoro.App.Rank;
 using Dalnoro.App.UI;

@@ -1,4 +1,5 @@
 // Stand-in for the client's DeadlyTrainSettingPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: OnItemClick (src's patch replaces it whole); RefreshShowTable (drawing).
 using Dalnoro.App.UI;
 using UnityEngine;
 

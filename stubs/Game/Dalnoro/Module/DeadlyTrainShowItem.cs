@@ -1,4 +1,6 @@
 // Stand-in for the client's UI component DeadlyTrainShowItem: kept to what the hot-fix uses.
+// Left empty: InitWithParams (drawing of the row).
+using Dalnoro.App.Property;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -11,7 +13,7 @@ namespace Dalnoro.Module
         {
         }
 
-        public uint heroInfo;
+        public HeroInfo heroInfo;
 
         private UILabel _power;
 

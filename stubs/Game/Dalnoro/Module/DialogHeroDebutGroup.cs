@@ -1,4 +1,5 @@
 // Stand-in for the client's DialogHeroDebutGroup: holds the fields the hot-fix reads.
+// Left empty: Init (no src job calls it; the debut is drawing).
 using UnityEngine;
 using System;
 

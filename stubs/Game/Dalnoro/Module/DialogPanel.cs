@@ -1,4 +1,5 @@
 // Stand-in for the client's DialogPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: Init, OnDestroy, OnEnable, OnDisable (src's patches replace them whole).
 using Dalnoro.App.UI;
 using UnityEngine;
 

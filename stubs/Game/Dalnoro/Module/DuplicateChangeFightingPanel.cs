@@ -1,5 +1,5 @@
 // Stand-in for the client's DuplicateChangeFightingPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
-// Left empty: RefreshUI (drawing).
+// Left empty: RefreshUI (drawing); OnEnable, OnDisable (Unity messages).
 using System.Collections.Generic;
 using Dalnoro.Defined;
 using UnityEngine;

@@ -1,4 +1,5 @@
 // Stand-in for the client's DuplicateDropPreviewBasePanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: AddActivityDropList (the activities' extra drops are the client's activity drop data, which no stand-in holds: the list stays as given).
 using System.Collections.Generic;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;

@@ -1,5 +1,6 @@
 // Stand-in for the client's DuplicateDropPreviewPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
-// Left empty: OnEnable, OnDisable (Unity messages).
+// Left empty: OnEnable, OnDisable (Unity messages); OnGetClick (src's patch replaces it whole).
+using Dalnoro.App.Duplicate;
 using System.Collections.Generic;
 using Dalnoro.Defined;
 using UnityEngine;
@@ -21,8 +22,10 @@ namespace Dalnoro.Module
         {
         }
 
+        // The preview is of the level being fought.
         public void RefreshUI()
         {
+            _def = DuplicateManager.adventureHandler.GetCurrentFightingDefinition();
         }
 
         public void OnEnable()

@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component EnergyExchangeItem: kept to what the hot-fix uses.
+// Left empty: OnExchangeSuccess (src's patch replaces it whole); SetBtnState (drawing).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App;

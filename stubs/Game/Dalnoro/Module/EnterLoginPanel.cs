@@ -1,4 +1,5 @@
 // Stand-in for the client's EnterLoginPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: Init (drawing); OnEnable, OnDisable (Unity messages); ParseUserSelect (sign-in: the stand-ins leave the player not signed in).
 using Dalnoro.App.UI;
 using UnityEngine;
 

@@ -1,4 +1,5 @@
 // Stand-in for the client's EquipRankUpPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: OnUpClick, Reset (src's patches replace them whole).
 using System.Collections.Generic;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;

@@ -1,4 +1,5 @@
 // Stand-in for the client's FightHeroBuffPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: RefreshItemList (src's patch replaces it whole).
 using System.Collections.Generic;
 using Dalnoro.App.UI;
 using Dalnoro.App.Unit;

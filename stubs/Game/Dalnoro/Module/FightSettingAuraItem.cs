@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component FightSettingAuraItem: kept to what the hot-fix uses.
+// Left empty: GetNum (src's patch replaces it whole); RefreshUI (drawing of the auras).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App;

@@ -1,5 +1,5 @@
 // Stand-in for the client's FightSettingPanel2: holds the fields the hot-fix reads; its parts are filled on Awake and Init keeps the fight's parameters.
-// Left empty: GetFightHeroList (src's patch replaces it), HeroSet (the client's sort keys are not shown in src), HeroSubPanel_OnDragModelOut, OnSaveButtonClick (drag and click handlers), OnDisable, OnEnable (Unity messages), SetAutoFightBtnState, UpdateFightPower, RefreshHeroList (drawing).
+// Left empty: GetFightHeroList (src's patch replaces it), HeroSet (the client's sort keys are not shown in src), HeroSubPanel_OnDragModelOut, OnSaveButtonClick (drag and click handlers), OnDisable, OnEnable (Unity messages), SetAutoFightBtnState, UpdateFightPower, RefreshHeroList (drawing); HeroSort (the client's sort keys are not shown in src: the list keeps the order it is given).
 using System.Collections.Generic;
 using Dalnoro.App.Fight;
 using Dalnoro.App.Property;

@@ -1,4 +1,5 @@
 // Stand-in for the client's FriendsPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: Init (src's patch replaces it whole); OnEnable, OnDisable (Unity messages); OnSelectChanged (drawing of the tab's group).
 using System.Collections.Generic;
 using Dalnoro.App.UI;
 using UnityEngine;

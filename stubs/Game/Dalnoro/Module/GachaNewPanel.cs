@@ -1,5 +1,5 @@
 // Stand-in for the client's GachaNewPanel: the draw panel; its parts are filled on Awake, its tabs are the GachaNewTabIconItems under it, and its patched methods have plain bodies.
-// Left empty: Refresh (drawing).
+// Left empty: Refresh (drawing); AniStart, OnClickScoreBtn, AddRedPoint (src's patches replace them whole); OnEnable, OnDisable (Unity messages); RefreshButtons (drawing); OnGachaHeroComplete, PlayGachaEffect, OnClickJumpGacha, EggAniFinish (effects: the draw's animation).
 using System.Collections.Generic;
 using Dalnoro.App.Gacha;
 using Dalnoro.App.Loader;

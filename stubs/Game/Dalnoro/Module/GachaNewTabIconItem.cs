@@ -1,4 +1,5 @@
 // Stand-in for the client's GachaNewTabIconItem: a draw tab, holding the draw it stands for.
+// Left empty: Awake, GetFreeCountDown (src's patches replace them whole).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Activity;

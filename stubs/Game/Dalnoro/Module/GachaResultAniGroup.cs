@@ -1,4 +1,5 @@
 // Stand-in for the client's GachaResultAniGroup: a UI component; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: Init (drawing of the results); AniStart, EggAniFinish, OnClickSkip (effects: the results' animation).
 using System.Collections.Generic;
 using System;
 using Dalnoro.App.Gacha;

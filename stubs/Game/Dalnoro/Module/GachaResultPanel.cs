@@ -1,4 +1,5 @@
 // Stand-in for the client's GachaResultPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: Init, SkipTitle (src's patches replace them whole); OnEnable, OnDisable (Unity messages); ButtonState, ShowBtnIcon (drawing); StartAni (effects).
 using System.Collections.Generic;
 using System;
 using Dalnoro.App.Gacha;

@@ -1,4 +1,5 @@
 // Stand-in for the client's GrowGroup: holds what it is given.
+// Left empty: RefreshTaskItemList (src's patch replaces it whole).
 using Dalnoro.App.Activity;
 
 namespace Dalnoro.Module

@@ -1,4 +1,5 @@
 // Stand-in for the client's GuideMaskPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: Init (drawing of the mask); OnDisable (Unity messages); OnMaskClick (the mask only holds back the click).
 using Dalnoro.App.UI;
 using UnityEngine;
 

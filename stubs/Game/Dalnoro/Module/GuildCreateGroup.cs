@@ -1,4 +1,5 @@
 // Stand-in for the client's GuildCreateGroup: a UI part; its parts are filled on Awake; drawing does nothing.
+// Left empty: Init (drawing of the form); OnEnable, OnDisable (Unity messages).
 using UnityEngine;
 
 namespace Dalnoro.Module

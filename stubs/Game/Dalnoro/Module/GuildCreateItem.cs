@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component GuildCreateItem: its parts are filled on Awake; kept to what the hot-fix uses.
+// Left empty: RefreshUI (drawing of the row); OnEnable, OnDisable (Unity messages).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Guild;

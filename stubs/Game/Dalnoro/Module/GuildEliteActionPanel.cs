@@ -1,5 +1,5 @@
 // Stand-in for the client's GuildEliteActionPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
-// Left empty: OnEnable, OnDisable (Unity messages).
+// Left empty: OnEnable, OnDisable (Unity messages); OnSelectChanging (src's patch replaces it whole).
 using Dalnoro.App.UI;
 using UnityEngine;
 

@@ -1,5 +1,5 @@
 // Stand-in for the client's GuildHallPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
-// Left empty: OnEnable, OnDisable (Unity messages).
+// Left empty: OnEnable, OnDisable (Unity messages); Init (drawing).
 using Dalnoro.App.Loader;
 using Dalnoro.App.Notify;
 using Dalnoro.App.UI;

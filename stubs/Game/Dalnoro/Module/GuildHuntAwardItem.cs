@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component GuildHuntAwardItem: kept to what the hot-fix uses.
+// Left empty: Init (drawing of the award).
 using System;
 using System.Collections.Generic;
 using Dalnoro.Defined;

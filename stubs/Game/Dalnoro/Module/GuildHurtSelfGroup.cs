@@ -1,4 +1,5 @@
 // Stand-in for the client's GuildHurtSelfGroup: a UI part; its parts are filled on Awake; drawing does nothing.
+// Left empty: RefreshUI (src's patch replaces it whole).
 using Dalnoro.App.UI;
 using UnityEngine;
 

@@ -1,4 +1,5 @@
 // Stand-in for the client's GuildJoinGroup: a UI part that keeps the guild list it is given; its parts are filled on Awake; drawing does nothing.
+// Left empty: Init, OnFindClick, OnRefreshClick (src's patches replace them whole); OnEnable, OnDisable (Unity messages).
 using Dalnoro.App.Guild;
 using System.Collections.Generic;
 using UnityEngine;

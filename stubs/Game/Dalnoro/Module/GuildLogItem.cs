@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component GuildLogItem: kept to what the hot-fix uses.
+// Left empty: RefreshUI (src's patch replaces it whole); AddRedPoint, ShowRedNotify (no src job reaches them).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Guild;

@@ -1,4 +1,5 @@
 // Stand-in for the client's GuildMailSubPanel: a UI component; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: RefreshUI (drawing).
 using UnityEngine;
 
 namespace Dalnoro.Module

@@ -1,4 +1,5 @@
 // Stand-in for the client's GuildMainPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: Init (drawing); RefreshUI, BaseAwake, AddRedPoint, ShowRedNotify, OnApplyClick, OnGuildUserCountChanged (no src job reaches them).
 using System.Collections.Generic;
 using Dalnoro.App.Guild;
 using Dalnoro.App.Loader;

@@ -1,4 +1,5 @@
 // Stand-in for the client's GuildMedalPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: Init (src's patch replaces it whole).
 using System.Collections.Generic;
 using Dalnoro.App.Guild;
 using Dalnoro.App.UI;
@@ -22,8 +23,21 @@ namespace Dalnoro.Module
         {
         }
 
+        // The badge clicked becomes the one chosen (its place among the badges, from 1), shown instead of the last.
         public void OnItemClick(GameObject go)
         {
+            GuildMedalItem item = go.GetComponent<GuildMedalItem>();
+            if (item == null || !_itemList.Contains(item))
+            {
+                return;
+            }
+            if (_lastItem != null)
+            {
+                _lastItem.IsHide(true);
+            }
+            item.IsHide(false);
+            _lastItem = item;
+            _selectId = (uint)(_itemList.IndexOf(item) + 1);
         }
 
         public GameObject iconItem;

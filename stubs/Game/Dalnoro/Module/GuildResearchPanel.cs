@@ -1,4 +1,5 @@
 // Stand-in for the client's GuildResearchPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: Init, OnEnable, OnDisable (src's patches replace them whole); BaseAwake, BaseOnEnable, BaseOnDisable (the base panel's own steps: drawing).
 using Dalnoro.App.UI;
 using UnityEngine;
 

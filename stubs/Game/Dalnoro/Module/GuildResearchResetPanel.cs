@@ -1,4 +1,5 @@
 // Stand-in for the client's GuildResearchResetPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: Init, OnResetClick (src's patches replace them whole).
 using Dalnoro.App.Guild;
 using Dalnoro.App.UI;
 using UnityEngine;

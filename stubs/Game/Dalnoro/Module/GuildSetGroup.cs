@@ -1,4 +1,5 @@
 // Stand-in for the client's GuildSetGroup: a UI part; its parts are filled on Awake; drawing does nothing.
+// Left empty: OnFightClick, OnChatInfoAdd, OnNoticeClick, OnDesClick, OnGuildNoticClick, OnRecruitClick, OnQuitClick, OnMailClick, OnSelectIndexChanged (src's patches replace them whole); OnEnable, OnDisable (Unity messages); ResetUI, OnGuildAttrChangeBack, OnGuildNoticeChanged (drawing).
 using Dalnoro.App.Chat;
 using Dalnoro.App.UI;
 using Dalnoro.Enums;

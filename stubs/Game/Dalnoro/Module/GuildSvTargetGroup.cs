@@ -1,5 +1,5 @@
 // Stand-in for the client's GuildSvTargetGroup: a UI part; its parts are filled on Awake; drawing does nothing.
-// Left empty: CreateItemList (drawing of the rank rows).
+// Left empty: CreateItemList (drawing of the rank rows); Init (src's patch replaces it whole); OnEnable, OnDisable (Unity messages).
 using UnityEngine;
 
 namespace Dalnoro.Module

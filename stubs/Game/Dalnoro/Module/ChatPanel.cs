@@ -1,6 +1,9 @@
 // Stand-in for the client's ChatPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: CreateChatTabs, OnSendButtonClick, Start (src's patches replace them whole); Init (drawing); OnEnable, OnDisable (Unity messages).
+using Dalnoro.App.Chat;
 using System.Collections.Generic;
 using Dalnoro.App.UI;
+using Dalnoro.Enums;
 using Dalnoro.Mount;
 using UnityEngine;
 
@@ -40,8 +43,14 @@ namespace Dalnoro.Module
         {
         }
 
+        // The channel of the tab chosen becomes the chat's channel.
         public void OnSelectIndexChanged(int index)
         {
+            ChatTab tab = _tabBar.SelectItem as ChatTab;
+            if (tab != null)
+            {
+                ChatManager.ChangeChannel(tab.type);
+            }
         }
 
         public void OnSendButtonClick(GameObject go)
@@ -52,9 +61,14 @@ namespace Dalnoro.Module
         {
         }
 
-        private int GetChatTypeIndex()
+        // The place among the tab bar's tabs of the tab of a chat type; -1 if none is.
+        private int GetChatTypeIndex(ChatType type)
         {
-            return default;
+            if (_tabBar == null || _tabBar.items == null)
+            {
+                return -1;
+            }
+            return _tabBar.items.FindIndex(item => item is ChatTab && (uint)((ChatTab)item).type == (uint)type);
         }
     }
 }

@@ -1,4 +1,5 @@
 // Stand-in for the client's FightHeroBuffPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: RefreshItemList (src's patch replaces it whole).
 using System.Collections.Generic;
 using Dalnoro.App.UI;
 using Dalnoro.App.Unit;
@@ -23,9 +24,16 @@ namespace Dalnoro.Module
         {
         }
 
-        private FightHeroBuffItem GetItem()
+        // The buff slot at an index, a new one (a copy of the slot prefab) made under the grid when there is none yet.
+        private FightHeroBuffItem GetItem(int index)
         {
-            return default;
+            while (_itemList.Count <= index)
+            {
+                GameObject go = GameObject.CreatePlaceholder("FightHeroBuffItem");
+                go.transform.SetParent(_grid, false);
+                _itemList.Add(go.AddComponent<FightHeroBuffItem>());
+            }
+            return _itemList[index];
         }
     }
 }

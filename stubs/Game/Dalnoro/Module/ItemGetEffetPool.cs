@@ -1,4 +1,5 @@
 // Stand-in for the client's ItemGetEffetPool: a pool of item-get effects under one root object.
+// Left empty: OnDestory (src's patch replaces it whole).
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,6 @@
 // Stand-in for the client's UI component ItemGetItem: kept to what the hot-fix uses.
+// Left empty: PlayTweenAlpha, OnFinished, OnDisable (effects: the item's fade-in and its rarity effect); RefreshUI (drawing: its icon
+// and name).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Property;

@@ -1,4 +1,5 @@
 // Stand-in for the client's LabPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: OnCommonTicketUseBtnClick, OnHighTicketUseBtnBtnClick, OnRefreshEvent, SetLabListInfo (src's patch replaces them whole).
 using Dalnoro.App.Lab;
 using Dalnoro.App.UI;
 using UnityEngine;
@@ -15,12 +16,15 @@ namespace Dalnoro.Module
             ViewParts.Fill(this);
         }
 
+        // A task that changes shows in the list.
         private void OnEnable()
         {
+            LabManager.OnSpeedEvent += SetLabListInfo;
         }
 
         private void OnDisable()
         {
+            LabManager.OnSpeedEvent -= SetLabListInfo;
         }
 
         public void OnCommonTicketUseBtnClick(GameObject go)

@@ -1,4 +1,5 @@
 // Stand-in for the client's MailSendPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: IsCanSendMail (src's patch replaces it whole).
 using Dalnoro.App.UI;
 using UnityEngine;
 

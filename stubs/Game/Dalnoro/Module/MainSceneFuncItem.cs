@@ -1,8 +1,12 @@
 // Stand-in for the client's UI component MainSceneFuncItem: kept to what the hot-fix uses; Init keeps the function it shows.
+// Left empty: SetTime (src's patch replaces it whole); AddRedPoint (drawing: the red dot of the tiles src leaves to it);
+// OnLevelUpgrade (drawing: the tile's name greyed while closed).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App;
 using Dalnoro.App.Property;
+using Dalnoro.App.User;
+using Dalnoro.App.Utils;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
 using UnityEngine;
@@ -19,8 +23,13 @@ namespace Dalnoro.Module
         {
         }
 
+        // A tap on an open function jumps to its screen.
         public virtual void OnItemClick(GameObject go)
         {
+            if (LevelOpenVerify.IsOpen(_def.funcId, true))
+            {
+                PanelGoToUtil.GoTo(_def.jumpId);
+            }
         }
 
         public virtual void Init(TrialPanelDefinition def)
@@ -32,12 +41,17 @@ namespace Dalnoro.Module
         {
         }
 
+        // Taps on the tile, and the player's level-ups, reach it while shown.
         public virtual void OnEnable()
         {
+            UIEventListener.Get(gameObject).onClick += OnItemClick;
+            UserManager.OnLevelUpgrade += OnLevelUpgrade;
         }
 
         public virtual void OnDisable()
         {
+            UIEventListener.Get(gameObject).onClick -= OnItemClick;
+            UserManager.OnLevelUpgrade -= OnLevelUpgrade;
         }
 
         public uint id;

@@ -13,12 +13,27 @@ namespace Dalnoro.Module
             ViewParts.Fill(this);
         }
 
+        // Shows the first notice waiting.
         public override void Init(object obj = null, bool isResume = false)
         {
+            ShowNext();
         }
 
+        // The notice has scrolled by: the next one shows, or the panel closes when none waits.
         private void OnTweenFinished()
         {
+            ShowNext();
+        }
+
+        private void ShowNext()
+        {
+            if (MarqueeManager.texts.Count == 0)
+            {
+                UIManager.HideModule(gameObject.name);
+                return;
+            }
+            _label.text = MarqueeManager.texts[0];
+            MarqueeManager.texts.RemoveAt(0);
         }
     }
 }

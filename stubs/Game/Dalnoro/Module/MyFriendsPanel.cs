@@ -1,4 +1,7 @@
 // Stand-in for the client's MyFriendsPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// ReplaceOldFunction stands for the originals src's patch calls: ReplaceOldFunction(userid) is Init's, ReplaceOldFunction() is
+// OnEnable's on its first call and OnDisable's on the next.
+// Left empty: GetFriendsList, Init, OnEnable, OnDisable, RefreshFriendsList (src's patch replaces them whole).
 using System.Collections.Generic;
 using Dalnoro.App.Friends;
 using Dalnoro.App.UI;
@@ -38,12 +41,39 @@ namespace Dalnoro.Module
         {
         }
 
+        private bool _listening;
+
+        // OnEnable's original (friends added or removed show in the list), then OnDisable's (they no longer do).
         public void ReplaceOldFunction()
         {
+            if (!_listening)
+            {
+                FriendsManager.OnAddFriendsEvent += OnFriendsAdded;
+                FriendsManager.OnDelFriendsEvent += OnFriendDeleted;
+            }
+            else
+            {
+                FriendsManager.OnAddFriendsEvent -= OnFriendsAdded;
+                FriendsManager.OnDelFriendsEvent -= OnFriendDeleted;
+            }
+            _listening = !_listening;
         }
 
+        // Init's original: the list opens on the friend given.
         public void ReplaceOldFunction(uint userid)
         {
+            _selectUserId = userid;
+            RefreshFriendsList();
+        }
+
+        private void OnFriendsAdded(List<uint> ids)
+        {
+            RefreshFriendsList();
+        }
+
+        private void OnFriendDeleted(MyFriendInfo info)
+        {
+            RefreshFriendsList();
         }
     }
 }

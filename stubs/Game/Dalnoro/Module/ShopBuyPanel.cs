@@ -1,6 +1,6 @@
 // Stand-in for the client's ShopBuyPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
 // Init takes the shop entry (a ShopInfo) or the activity shop entry (an ActivityShopDefinition, its activity looked up)
-// and starts the counter at one; a join answer for its entry closes it.
+// and starts the counter at one; its buy button is wired to OnBuyClick on Awake; a join answer for its entry closes it.
 // Left empty: OnBuyClick (src's patch replaces it whole); RefreshPrize (drawing icon, name and price; src's patch sets
 // what it shows before calling it and reads nothing after); OnEnable, OnDisable (src's patches only track the panel).
 using Dalnoro.App.Activity;
@@ -21,10 +21,12 @@ namespace Dalnoro.Module
         private UILabel _desLabel;
         private ActivityInfo _activityInfo;
         private ActivityShopDefinition _activityShopDef;
+        private GameObject _buyButton;
 
         public void Awake()
         {
             ViewParts.Fill(this);
+            UIEventListener.Get(_buyButton).onClick = OnBuyClick;
         }
 
         public override void Init(object obj = null, bool isResume = false)

@@ -1,0 +1,62 @@
+using System;
+using System.Linq;
+using Dalnoro.App;
+using Dalnoro.App.Net;
+using Dalnoro.App.Shop;
+using Dalnoro.App.UI;
+using Dalnoro.Defined;
+using LORLALIN;
+using Qingame.Sproto;
+using UnityEngine;
+using Xunit;
+
+namespace Hotfix.Tests
+{
+    // The client's shop buy panel, opened on a shop entry, buys through src's buy click and src's shop request.
+    public class ModuleNZTests : IDisposable
+    {
+        const uint ShopId = 990401;
+        readonly HotFixLoop loop = new HotFixLoop();
+        readonly ShopInfo info = new ShopInfo { shopId = ShopId, definition = new ShopItemDefinition() };
+        readonly int alerts = UIManager.ShownAlerts.Count;
+
+        public ModuleNZTests()
+        {
+            wxb.HotfixLoader.Load(System.Reflection.Assembly.Load("Hotfix"));
+            GlobalLogic.StartHotfix(loop);
+            SocketConnection.Pending.Clear();
+            ShopManager.list.Add(info);
+        }
+
+        public void Dispose()
+        {
+            UIManager.HideModule(ModuleDefined.ShopBuyPanel);
+            UIManager.HideModule("DefaultConfirmAlertPanel");
+            UIManager.ShownAlerts.RemoveRange(alerts, UIManager.ShownAlerts.Count - alerts);
+            SocketConnection.Pending.Clear();
+            ShopManager.list.Remove(info);
+            loop.OnDestroy();
+            wxb.HotfixLoader.Release();
+            GlobalLogic.hotfix = null;
+        }
+
+        [Fact]
+        public void ABuyClickedAndConfirmedSendsTheEntryAndTheCountAndClosesThePanel()
+        {
+            UIManager.ShowModule(ModuleDefined.ShopBuyPanel, info);
+            GameObject buy = UIManager.GetModule(ModuleDefined.ShopBuyPanel).transform.Find("_buyButton").gameObject;
+            UIEventListener.Get(buy).onClick(buy);
+
+            // The player confirms the purchase alert.
+            UIManager.ShownAlerts[alerts].Value.OnConfirm(null);
+
+            // src's buy sends c3116; its answer counts the entry bought.
+            SocketConnection.Request request = SocketConnection.Pending.Single(r => r.Command == "c3116");
+            Assert.Equal(ShopId, request.Table["Id"].AsUint());
+            Assert.Equal(1, request.Table["Times"].AsInt());
+            Assert.False(UIManager.IsModuleActiveInHierarchy(ModuleDefined.ShopBuyPanel));
+            SocketConnection.Answer(request, new SpRpcResult(new SpTable()));
+            Assert.Equal(1, info.hasGet);
+        }
+    }
+}

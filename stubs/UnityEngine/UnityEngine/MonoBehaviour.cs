@@ -22,6 +22,12 @@ namespace UnityEngine
         [NonSerialized]
         private List<KeyValuePair<string, float>> m_Invokes;
 
+        // Whether OnEnable has run and OnDisable not since (false during Awake).
+        internal bool onEnableCalled
+        {
+            get { return m_OnEnableCalled; }
+        }
+
         internal override void RefreshState()
         {
             if (m_Destroyed || ReferenceEquals(m_GameObject, null))

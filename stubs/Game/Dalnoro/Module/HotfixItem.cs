@@ -85,14 +85,15 @@ namespace Dalnoro.Module
             Attach(this, item);
         }
 
-        // Gives a hot-fix instance its host's object and runs its Awake (and OnEnable when the host is enabled).
+        // Gives a hot-fix instance its host's object and runs its Awake (and OnEnable when the host's OnEnable has run; in the
+        // host's Awake its own OnEnable follows).
         internal static void Attach(MonoBehaviour host, IGameHotFixItemInterface item)
         {
             item.gameObject = host.gameObject;
             item.transform = host.transform;
             item.panel = host;
             item.Awake();
-            if (host.isActiveAndEnabled)
+            if (host.onEnableCalled)
             {
                 item.OnEnable();
             }

@@ -1,4 +1,5 @@
 // Stand-in for NGUI's UIPanel: a widget group with depth, sorting order, alpha and a clip region.
+// Left empty: Refresh (drawing: the panel redraws its widgets).
 using System;
 using UnityEngine;
 

@@ -1,4 +1,5 @@
 // Stand-in for NGUI's UIRect: the base of widgets and panels, with alpha and anchors.
+// Left empty: ResetAnchors, UpdateAnchors (layout on screen: anchors place nothing here).
 using UnityEngine;
 
 public abstract class UIRect : MonoBehaviour

@@ -1,4 +1,5 @@
 // Stand-in for NGUI's UITweener: runs a tween from 0 to 1 as frames step and calls onFinished at its end.
+// Left empty: SetStartToCurrentValue, SetEndToCurrentValue (virtual: each tween overrides them with its own value).
 using System.Collections.Generic;
 using UnityEngine;
 

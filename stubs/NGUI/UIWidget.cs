@@ -1,4 +1,5 @@
 // Stand-in for NGUI's UIWidget: a rectangle with size, depth, colour and pivot; drawing does nothing.
+// Left empty: ResizeCollider (layout on screen: the collider follows the drawn size).
 using UnityEngine;
 
 public class UIWidget : UIRect

@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine.Animation: legacy clip player (moves nothing); keeps the state of each clip it was told to play.
+// Left empty: Sample (drawing: it poses the clip, and nothing moves here).
 using System.Collections.Generic;
 
 namespace UnityEngine

@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine.Application: the running player's platform, version and settings.
+// Left empty: OpenURL (the device's browser: nothing leaves this host, and src reads nothing back).
 using System;
 using System.IO;
 using System.Reflection;

@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine.Behaviour: a component that can be enabled and disabled.
+// Left empty: RefreshState (virtual: MonoBehaviour overrides it with its messages).
 using System;
 
 namespace UnityEngine

@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine.Component: something attached to a GameObject.
+// Left empty: OnDestroyed (virtual: MonoBehaviour overrides it with its messages).
 using System;
 using System.Collections.Generic;
 

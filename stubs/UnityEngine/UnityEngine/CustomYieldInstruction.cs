@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine.CustomYieldInstruction: a coroutine wait that lasts while keepWaiting is true.
+// Left empty: Reset (virtual base default; no coroutine is reset).
 using System.Collections;
 
 namespace UnityEngine

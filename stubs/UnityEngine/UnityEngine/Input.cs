@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine.Input: the pointer and touch state; no pointer or touch reaches this host.
+// Left empty: GetMouseButtonDown answers no press (no pointer reaches this host).
 namespace UnityEngine
 {
     public static class Input

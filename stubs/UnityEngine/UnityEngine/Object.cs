@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine.Object: engine objects whose == and bool mean "not destroyed"; Destroy and Instantiate.
+// Left empty: DontDestroyOnLoad (no scene is unloaded here; only stand-ins call it, no src job reaches it).
 using System;
 using System.Collections;
 using System.Collections.Generic;

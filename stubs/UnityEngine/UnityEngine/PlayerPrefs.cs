@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine.PlayerPrefs: saved preferences, kept in memory.
+// Left empty: Save (the preferences are kept in memory: nothing to write).
 using System.Collections.Generic;
 
 namespace UnityEngine

@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine.Texture2D: a 2D image whose pixels are kept.
+// Left empty: Apply (drawing: it uploads the pixels, which stay readable here).
 namespace UnityEngine
 {
     public class Texture2D : Texture

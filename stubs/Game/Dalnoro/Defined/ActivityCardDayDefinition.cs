@@ -1,4 +1,5 @@
 // Stand-in for the client's activity child definition ActivityCardDayDefinition: kept to what the hot-fix uses.
+// Left empty: ParseExtend (src's patch replaces it whole; the columns are read by ActivityDefined.PhaseChildColumns).
 using System;
 using System.Collections.Generic;
 using Qingame.Utils;

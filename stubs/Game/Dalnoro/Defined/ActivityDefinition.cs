@@ -1,4 +1,5 @@
 // Stand-in for the client's ActivityDefinition: one main activity's config row and its child rows.
+// Left empty: ParseExtend (src's patch replaces it whole).
 using System;
 using System.Collections.Generic;
 using Dalnoro.Enums;

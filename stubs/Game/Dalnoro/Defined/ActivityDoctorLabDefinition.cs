@@ -7,10 +7,6 @@ namespace Dalnoro.Defined
 {
     public class ActivityDoctorLabDefinition : BaseChildActivityDefinition
     {
-        public override void ParseExtend(BS2Info bS2Info, int[] node)
-        {
-        }
-
         public uint actType;
     }
 }

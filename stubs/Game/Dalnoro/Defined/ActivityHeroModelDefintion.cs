@@ -14,9 +14,5 @@ namespace Dalnoro.Defined
         public uint rewardType;
         public uint rewardNum;
         public uint mailId;
-
-        public override void ParseExtend(BS2Info bS2Info, int[] node)
-        {
-        }
     }
 }

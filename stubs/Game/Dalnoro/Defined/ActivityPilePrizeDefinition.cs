@@ -28,7 +28,7 @@ namespace Dalnoro.Defined
 
         public override bool IsHaveAward(byte type, uint id)
         {
-            return false;
+            return getList != null && getList.IsHaveAward(type, id);
         }
 
         public string para2;

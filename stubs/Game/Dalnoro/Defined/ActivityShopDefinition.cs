@@ -1,4 +1,5 @@
 // Stand-in for the client's activity child definition ActivityShopDefinition: kept to what the hot-fix uses.
+// Left empty: ParseExtend (src's patch replaces it whole).
 using System;
 using System.Collections.Generic;
 using Qingame.Utils;

@@ -1,4 +1,5 @@
 // Stand-in for the client's BaseChildActivityDefinition: one child row of an activity (id, sub id and its claim limit).
+// Left empty: IsHaveAward, ParseExtend (virtual: the child definitions, src's among them, override them).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App;

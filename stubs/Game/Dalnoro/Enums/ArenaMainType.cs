@@ -7,9 +7,10 @@ namespace Dalnoro.Enums
         public const byte Arena = 1;
         public const byte Champion = 2;
 
+        // The rank board of a tab: the champion tab's board, else the arena's (src's rank items tell the two apart).
         public static RankType GetRankType(byte type)
         {
-            return default(RankType);
+            return type == Champion ? RankType.Champion : RankType.ArenaRank;
         }
 
         public static string GetTextFixedId(byte type)

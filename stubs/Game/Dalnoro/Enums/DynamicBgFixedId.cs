@@ -1,4 +1,5 @@
 // Stand-in for the client's DynamicBgFixedId: the background ids of panels, which the hot-fix may reassign.
+// Left empty: GetHeroEffect (src's patch replaces it whole).
 
 namespace Dalnoro.Enums
 {

@@ -1,8 +1,11 @@
 // Stand-in for the client's EquipSynthesisPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
-// Left empty: OnEnable, OnDisable (Unity messages), OnSynthesisClick (click handler), RefreshNum (drawing).
+// Left empty: OnEnable, OnDisable (Unity messages), RefreshNum (drawing).
+// The synthesis click sends "equip.synthesis", the stand-in's own command (src names none for it).
+using Dalnoro.App.Net;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Module;
+using Qingame.Sproto;
 using UnityEngine;
 
 namespace Dalnoro.Hotfix
@@ -36,8 +39,16 @@ namespace Dalnoro.Hotfix
             _haveNum = _selectDef != null ? Dalnoro.App.Property.EquipManager.GetEquipCount(_selectDef.fusionNeedId) : 0;
         }
 
+        // Asks the server to make the selected equipment as many times as the count field says (src's patch puts the
+        // slider's count there first).
         private void OnSynthesisClick(GameObject go)
         {
+            if (_selectDef == null)
+            {
+                return;
+            }
+            int num = _cntLabel != null ? _cntLabel.value.ToInt32() : 1;
+            SocketConnection.SendAsync("equip.synthesis", new SpTable("Id", _selectDef.id, "Num", num));
         }
 
         private void RefreshNum(int num)

@@ -1,4 +1,5 @@
 // Stand-in for the client's IGameHotFixTipsSkinInterface: the hot-fix body of a tips window, which tells its size and place.
+// Left empty: GetWidth, GetHeight, InitBg (virtual: src's tips skins override them).
 using UnityEngine;
 
 namespace Dalnoro.Hotfix

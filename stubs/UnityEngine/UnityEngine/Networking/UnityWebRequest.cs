@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine.Networking.UnityWebRequest: there is no network here, so a sent request ends at once in a network error.
+// Left empty: Dispose (no connection is held: nothing reaches the network).
 using System;
 
 namespace UnityEngine.Networking

@@ -1,6 +1,7 @@
 // Stand-in for the client's AdventureResultPanel: the fight result panel; its parts are filled on Awake, Init keeps the result and,
 // once the panel is up (the next frame), shows the win or the loss; its other patched methods have plain bodies.
 // Left empty: ShowMvp_1, RefreshModel (the hero model, drawing), ShowLoss (the patch replaces it), OnDisable, ShowDuplicateInfo, OnFightDataClick (replaced by patches that read nothing they did).
+// Left empty: ArenaHide (src's patch replaces it whole).
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,5 @@
 // Stand-in for the client's ArenaMainPanel: a UI panel; its parts are filled on Awake, Init keeps the arena type, and its patched methods have plain bodies.
+// Left empty: RefreshRankList (drawing of the rank list: src's patch only resets its scroll position after it).
 using Dalnoro.App.UI;
 using UnityEngine;
 

@@ -1,7 +1,9 @@
-// Stand-in for the client's ArenaMatchingPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
-// Left empty: OnEnable, OnDisable (Unity messages).
+// Stand-in for the client's ArenaMatchingPanel: a UI panel; its parts are filled on Awake. Init keeps the arena type it is opened
+// with (ArenaMainType) and shows the arena's opponents; the rematch click asks the arena handler for new opponents.
+// Left empty: OnEnable, OnDisable (Unity messages); OnMatchignListRefresh (drawing of the opponents).
 using System.Collections.Generic;
 using Dalnoro.App.Arena;
+using Dalnoro.Enums;
 using Dalnoro.App.UI;
 using UnityEngine;
 
@@ -17,8 +19,13 @@ namespace Dalnoro.Module
             ViewParts.Fill(this);
         }
 
-        public void Init(System.Object obj = null, bool isResume = false)
+        public override void Init(System.Object obj = null, bool isResume = false)
         {
+            if (obj != null)
+            {
+                _arenaType = System.Convert.ToByte(obj);
+            }
+            OnMatchignListRefresh(ArenaManager.arenaHandler.opponentList);
         }
 
         public void OnMatchignListRefresh(List<ArenaPlayerInfo> infoList)
@@ -27,6 +34,10 @@ namespace Dalnoro.Module
 
         public void OnRematchingBtnClick(GameObject go)
         {
+            if (_arenaType == ArenaMainType.Arena)
+            {
+                ArenaManager.arenaHandler.DirectRequestOpponentListToServer(true);
+            }
         }
 
         public void OnEnable()

@@ -1,4 +1,5 @@
 // Stand-in for the client's ArenaRecordPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Left empty: Init (no src job reaches it: src opens this panel only for the daily brawl, whose records its patch shows itself); OnEnable, OnDisable (the client's own event hooks: src reads nothing they set).
 using System.Collections.Generic;
 using Dalnoro.App.Arena;
 using Dalnoro.App.UI;

@@ -1,8 +1,14 @@
-// Stand-in for the client's UI component ArenaSelectItem: kept to what the hot-fix uses.
+// Stand-in for the client's UI component ArenaSelectItem: kept to what the hot-fix uses. Init keeps the entry's type and
+// refreshes; a click on the arena entry opens the arena panel on its arena tab (the client's other entries open screens of
+// the client's own, not here); OnUpdateTime3 writes the given text and time left in the time label.
+// Left empty: RefreshUI, RefreshTIme (drawing of the entry and its countdown); OnDisable (the client's own event hooks: src
+// reads nothing it sets).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App;
+using Dalnoro.App.TimeDate;
 using Dalnoro.App.UI;
+using Dalnoro.Enums;
 using Dalnoro.Hotfix;
 using UnityEngine;
 
@@ -17,6 +23,8 @@ namespace Dalnoro.Module
 
         public virtual void Init(int v)
         {
+            _typeFlag = (byte)v;
+            RefreshUI();
         }
 
         public virtual void RefreshUI()
@@ -25,6 +33,10 @@ namespace Dalnoro.Module
 
         public virtual void OnItemClick(GameObject go)
         {
+            if (_typeFlag == ArenaSelectFlag.Arena)
+            {
+                UIManager.ShowModule("ArenaMainPanel", ArenaMainType.Arena);
+            }
         }
 
         public virtual void RefreshTIme()
@@ -37,6 +49,7 @@ namespace Dalnoro.Module
 
         public void OnUpdateTime3(string p1, long p2)
         {
+            _timeLabel.text = p1 + TimeUtil.Format(p2, true, true);
         }
 
         private UILabel _desLabel;

@@ -1,5 +1,6 @@
-// Stand-in for the client's ArenaSelectPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
-// Left empty: OnEnable, OnDisable (Unity messages).
+// Stand-in for the client's ArenaSelectPanel: a UI panel; its parts are filled on Awake; Init gives each entry of its list its
+// type, in list order from 1 (ArenaSelectFlag).
+// Left empty: OnEnable, OnDisable (Unity messages); BaseAwake (no src job reaches it: src calls BasePanel's BaseAwake).
 using System.Collections.Generic;
 using Dalnoro.App.Loader;
 using Dalnoro.App.UI;
@@ -22,6 +23,10 @@ namespace Dalnoro.Module
 
         public override void Init(object obj = null, bool isResume = false)
         {
+            for (int i = 0; i < _itemList.Count; i++)
+            {
+                _itemList[i].Init(i + 1);
+            }
         }
 
         public void OnEnable()

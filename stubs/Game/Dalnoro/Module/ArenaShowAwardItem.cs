@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component ArenaShowAwardItem: kept to what the hot-fix uses.
+// Left empty: RefreshAward (drawing of the award icons: src's patch only lays out the grid after it).
 using System;
 using System.Collections.Generic;
 using Dalnoro.Hotfix;

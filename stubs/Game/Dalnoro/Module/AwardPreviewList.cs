@@ -1,4 +1,5 @@
 // Stand-in for the client's AwardPreviewList: a scroll list of award previews, one cell per entry.
+// Left empty: ResetPosition (the scroll position on screen: drawing).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.UI;

@@ -1,4 +1,5 @@
 // Stand-in for the client's bag icon helper (BagInformationBox._iconUtil): sets a cell's labels and finds its parts; frames, borders and materials are drawing and do nothing.
+// Left empty: SetDefaultFrame, SetColorBorder, UnLoadTexstr (drawing of an icon's frame, border and texture).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Property;

@@ -1,4 +1,6 @@
-// Stand-in for the client's UI component BagInformationBox: kept to what the hot-fix uses.
+// Stand-in for the client's UI component BagInformationBox: kept to what the hot-fix uses. Init keeps the model of the box
+// it is given.
+// Left empty: RefreshItem (src's patch replaces it whole); GetSlotTexture, SetItem (drawing of a slot's texture, icon and check box).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Property;
@@ -31,6 +33,11 @@ namespace Dalnoro.Module
 
         public void Init(object p1)
         {
+            BagInformationModel model = p1 as BagInformationModel;
+            if (model != null)
+            {
+                _model = model;
+            }
         }
     }
 }

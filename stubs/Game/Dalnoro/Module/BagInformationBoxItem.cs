@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component BagInformationBoxItem: kept to what the hot-fix uses.
+// Left empty: RefreshUI (src's patch replaces it whole).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.UI;

@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component BagInformationGet: kept to what the hot-fix uses.
+// Left empty: Init (drawing of the rows of the item's ways to get it: src's patch only hides the rows past them and lays out).
 using System;
 using System.Collections.Generic;
 using Dalnoro.Defined;

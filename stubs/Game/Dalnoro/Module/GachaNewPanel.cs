@@ -1,5 +1,5 @@
 // Stand-in for the client's GachaNewPanel: the draw panel; its parts are filled on Awake, its tabs are the GachaNewTabIconItems under it, and its patched methods have plain bodies.
-// Left empty: Refresh (drawing); AniStart, OnClickScoreBtn, AddRedPoint (src's patches replace them whole); OnEnable, OnDisable (Unity messages); RefreshButtons (drawing); OnGachaHeroComplete, PlayGachaEffect, OnClickJumpGacha, EggAniFinish (effects: the draw's animation).
+// Left empty: Refresh (drawing); AniStart, OnClickScoreBtn, AddRedPoint (src's patches replace them whole); RefreshButtons (drawing); OnGachaHeroComplete, PlayGachaEffect, OnClickJumpGacha, EggAniFinish (effects: the draw's animation).
 using System.Collections.Generic;
 using Dalnoro.App.Gacha;
 using Dalnoro.App.Loader;
@@ -32,16 +32,22 @@ namespace Dalnoro.Module
         {
         }
 
-        // The tabs under the panel, each given its pool (GachaManager's), and the one of the draw type asked (a byte) chosen,
-        // else the first.
+        // The tabs under the panel whose pool the player has (GachaManager's), each given its pool, the others hidden; the
+        // one of the draw type asked (a byte) chosen, else the first.
         public override void Init(object obj = null, bool isResume = false)
         {
             _tabItemList.Clear();
-            _tabItemList.AddRange(GetComponentsInChildren<GachaNewTabIconItem>(true));
             GachaNewTabIconItem chosen = null;
-            foreach (GachaNewTabIconItem tab in _tabItemList)
+            foreach (GachaNewTabIconItem tab in GetComponentsInChildren<GachaNewTabIconItem>(true))
             {
-                tab.Init(GachaManager.GetGachaInfo(tab.gachaType));
+                GachaInfo info = GachaManager.GetGachaInfo(tab.gachaType);
+                tab.gameObject.SetActive(info != null);
+                if (info == null)
+                {
+                    continue;
+                }
+                tab.Init(info);
+                _tabItemList.Add(tab);
                 if (obj is byte && tab.gachaType == (byte)obj)
                 {
                     chosen = tab;
@@ -54,12 +60,15 @@ namespace Dalnoro.Module
             OnChangeIndex(chosen);
         }
 
+        // While shown, the panel hears each draw's result.
         public void OnEnable()
         {
+            GachaManager.OnLotteryHeroComplete += OnGachaHeroComplete;
         }
 
         public void OnDisable()
         {
+            GachaManager.OnLotteryHeroComplete -= OnGachaHeroComplete;
         }
 
         // A draw of the chosen tab's pool, once or ten times: the lottery request (GachaManager's).

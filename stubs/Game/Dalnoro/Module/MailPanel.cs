@@ -55,9 +55,15 @@ namespace Dalnoro.Module
         {
         }
 
+        // The prefab's parts; its tab bar has four tabs (System, Guild, Private, GM), none picked yet.
         public void Awake()
         {
             ViewParts.Fill(this);
+            for (int i = 0; i < 4; i++)
+            {
+                _tabBar.transform.Find("item" + i);
+            }
+            _tabBar.Initialize("item", -1);
         }
 
         // The list view of a mail type: the System list, else the Private one.

@@ -13,10 +13,13 @@ namespace Dalnoro.Module
             ViewParts.Fill(this);
         }
 
-        // Shows the first notice waiting.
+        // Shows the first notice waiting, if any.
         public override void Init(object obj = null, bool isResume = false)
         {
-            ShowNext();
+            if (MarqueeManager.texts.Count > 0)
+            {
+                ShowNext();
+            }
         }
 
         // The notice has scrolled by: the next one shows, or the panel closes when none waits.

@@ -12,6 +12,11 @@ namespace Dalnoro.Module
 {
     public class TeamArenaDefenceInfoPanel : BasePanel
     {
+        private void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+
         public void GetFriendFightHeroInfoSuccess(ArenaDefenceInfo info)
         {
         }

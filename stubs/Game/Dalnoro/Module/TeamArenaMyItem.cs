@@ -1,8 +1,10 @@
 // Stand-in for the client's UI component TeamArenaMyItem: kept to what the hot-fix uses.
-// Left empty: Awake (the prefab's parts; src's patch finds what it reads itself); OnIconClick (opens the player's info
-// screen; src's patch reads nothing after it).
+// The icon click asks for its player's profile and opens it.
+// Left empty: Awake (the prefab's parts; src's patch finds what it reads itself).
 using System;
 using System.Collections.Generic;
+using Dalnoro.App.UI;
+using Dalnoro.App.User;
 using UnityEngine;
 
 namespace Dalnoro.Module
@@ -15,6 +17,10 @@ namespace Dalnoro.Module
 
         public virtual void OnIconClick(GameObject go)
         {
+            if (info != null)
+            {
+                UserManager.RequestUserInfo((uint)info.userId, false, user => UIManager.ShowModule("UserOtherInfoPanel", user));
+            }
         }
 
         public Dalnoro.Defined.TeamArenaPlayerInfo info;

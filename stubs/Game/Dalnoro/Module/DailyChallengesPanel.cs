@@ -1,5 +1,5 @@
 // Stand-in for the client's DailyChallengesPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
-// Left empty: IsOpen, OnAddBtnClick, SetList, SetRedPoint, SetTimesInfo (src's patches replace them whole); Init, SetDesInfo, OnHelpBtnClick (drawing); OnEnable, OnDisable (Unity messages).
+// Left empty: IsOpen, OnAddBtnClick, SetList, SetRedPoint, SetTimesInfo (src's patches replace them whole); SetDesInfo, OnHelpBtnClick (drawing); OnEnable, OnDisable (Unity messages).
 using System.Collections.Generic;
 using Dalnoro.App.DailyChallenge;
 using Dalnoro.App.UI;
@@ -34,8 +34,15 @@ namespace Dalnoro.Module
             return default;
         }
 
+        // Opened for a challenge type (else the one it had): its stages listed and its times shown.
         public override void Init(object obj = null, bool isResume = false)
         {
+            if (obj is DailyChallengeType)
+            {
+                _type = (DailyChallengeType)obj;
+            }
+            SetList();
+            SetTimesInfo();
         }
 
         public void OnAddBtnClick(GameObject go)

@@ -1,5 +1,5 @@
 // Stand-in for the client's GuildJoinGroup: a UI part that keeps the guild list it is given; its parts are filled on Awake; drawing does nothing.
-// Left empty: Init, OnFindClick, OnRefreshClick (src's patches replace them whole); OnEnable, OnDisable (Unity messages).
+// Left empty: Init, OnFindClick, OnRefreshClick (src's patches replace them whole).
 using Dalnoro.App.Guild;
 using System.Collections.Generic;
 using UnityEngine;
@@ -42,12 +42,15 @@ namespace Dalnoro.Module
         {
         }
 
+        // While shown, the group hears the guild lists the server answers.
         public void OnEnable()
         {
+            GuildManager.OnGuildListBack += OnGuildListBack;
         }
 
         public void OnDisable()
         {
+            GuildManager.OnGuildListBack -= OnGuildListBack;
         }
     }
 }

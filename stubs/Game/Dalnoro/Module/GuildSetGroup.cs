@@ -1,5 +1,6 @@
 // Stand-in for the client's GuildSetGroup: a UI part; its parts are filled on Awake; drawing does nothing.
-// Left empty: OnFightClick, OnChatInfoAdd, OnNoticeClick, OnDesClick, OnGuildNoticClick, OnRecruitClick, OnQuitClick, OnMailClick, OnSelectIndexChanged (src's patches replace them whole); OnEnable, OnDisable (Unity messages); ResetUI, OnGuildAttrChangeBack, OnGuildNoticeChanged (drawing).
+// Left empty: OnFightClick, OnChatInfoAdd, OnNoticeClick, OnDesClick, OnGuildNoticClick, OnRecruitClick, OnQuitClick, OnMailClick, OnSelectIndexChanged (src's patches replace them whole); ResetUI, OnGuildAttrChangeBack, OnGuildNoticeChanged (drawing).
+using Dalnoro.App.Guild;
 using Dalnoro.App.Chat;
 using Dalnoro.App.UI;
 using Dalnoro.Enums;
@@ -72,12 +73,21 @@ namespace Dalnoro.Module
         {
         }
 
+        // While shown, the group hears chat messages and the guild's settings answered, and its quit and mail buttons.
         public void OnDisable()
         {
+            ChatManager.OnChatInfoAdd -= OnChatInfoAdd;
+            GuildManager.OnGuildAttrChangeBack -= OnGuildAttrChangeBack;
+            UIEventListener.Get(_quitBtn).onClick -= OnQuitClick;
+            UIEventListener.Get(_mailBtn).onClick -= OnMailClick;
         }
 
         public void OnEnable()
         {
+            ChatManager.OnChatInfoAdd += OnChatInfoAdd;
+            GuildManager.OnGuildAttrChangeBack += OnGuildAttrChangeBack;
+            UIEventListener.Get(_quitBtn).onClick += OnQuitClick;
+            UIEventListener.Get(_mailBtn).onClick += OnMailClick;
         }
 
         public void OnGuildNoticeChanged(string name, GuildNameType type)

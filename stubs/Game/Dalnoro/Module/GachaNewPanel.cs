@@ -26,6 +26,8 @@ namespace Dalnoro.Module
             ViewParts.Fill(this);
             // Not a part: the tab chosen, none until OnChangeIndex.
             _curSelectTab = null;
+            UIEventListener.Get(_gachaBtn.gameObject).onClick += OnClickOnce;
+            UIEventListener.Get(_gacha10Btn.gameObject).onClick += OnClickTen;
         }
 
         private void Refresh(bool reset)

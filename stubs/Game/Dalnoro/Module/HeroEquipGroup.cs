@@ -1,7 +1,7 @@
 // Stand-in for the client's HeroEquipGroup: the equipment slots of a hero; its parts are filled on Awake.
-// Left empty: OnDisable, OnEnable (Unity messages), OnItemClick (click handler), RefreshEquip (drawing).
 using System.Collections.Generic;
 using Dalnoro.App.Property;
+using Dalnoro.App.UI;
 using UnityEngine;
 
 namespace Dalnoro.Module
@@ -18,14 +18,40 @@ namespace Dalnoro.Module
             _heroInfo = heroInfo;
             RefreshEquip();
         }
+        // A tap on a slot reaches OnItemClick while shown.
         public void OnDisable()
-        { }
+        {
+            foreach (HeroEquipIconItem item in _equipItemList)
+            {
+                UIEventListener.Get(item.gameObject).onClick -= OnItemClick;
+            }
+        }
         public void OnEnable()
-        { }
+        {
+            foreach (HeroEquipIconItem item in _equipItemList)
+            {
+                UIEventListener.Get(item.gameObject).onClick += OnItemClick;
+            }
+        }
+        // The slot tapped opens the equipment switch for the hero and the piece worn there.
         public void OnItemClick(GameObject go)
-        { }
+        {
+            HeroEquipIconItem item = go.GetComponent<HeroEquipIconItem>();
+            UIManager.ShowModule("EquipSwitchPanel", new object[] { null, _heroInfo, item.Info });
+        }
+        // Each slot shows the hero's piece of its part (the slots are parts 1, 2, ... in order).
         private void RefreshEquip()
-        { }
+        {
+            if (_heroInfo == null)
+            {
+                return;
+            }
+            for (int i = 0; i < _equipItemList.Count; i++)
+            {
+                byte part = (byte)(i + 1);
+                _equipItemList[i].Init(_heroInfo, _heroInfo.GetEquipInfoByPart(part), part);
+            }
+        }
         private List<HeroEquipIconItem> _equipItemList = new List<HeroEquipIconItem>();
         private HeroInfo _heroInfo;
         private GameObject _unloadButton;

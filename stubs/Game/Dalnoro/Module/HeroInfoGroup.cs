@@ -1,7 +1,11 @@
 // Stand-in for the client's HeroInfoGroup: holds the fields the hot-fix reads.
-// Left empty: OnEnable, OnDisable, OnLevelUpLongPress, OnOpenAttrClick, RefreshAdvancedUp, RefreshHeroInfo, RefreshLevelUp, RefreshSkill (drawing and handlers their patches replace; none reads what they do).
+// A level-up is sent as "hero.levelUp" (the stand-in's own name: src names none).
+// Left empty: OnOpenAttrClick, RefreshAdvancedUp, RefreshSkill (src's patch replaces them whole); RefreshHeroInfo, RefreshLevelUp
+// (drawing: the hero's info and level-up parts).
 using System.Collections.Generic;
+using Dalnoro.App.Net;
 using Dalnoro.App.Property;
+using Qingame.Sproto;
 using UnityEngine;
 
 namespace Dalnoro.Module
@@ -17,12 +21,23 @@ namespace Dalnoro.Module
         {
             _heroInfo = heroInfo;
         }
+        // Pressing the level-up button reaches OnLevelUpLongPress while shown.
         public void OnDisable()
-        { }
+        {
+            UIEventListener.Get(_levelUp).onPress -= OnLevelUpLongPress;
+        }
         public void OnEnable()
-        { }
+        {
+            UIEventListener.Get(_levelUp).onPress += OnLevelUpLongPress;
+        }
+        // A press asks to level the hero up by one.
         public void OnLevelUpLongPress(GameObject go, bool state)
-        { }
+        {
+            if (state)
+            {
+                SocketConnection.SendAsync("hero.levelUp", new SpTable("Uid", _heroInfo.uid, "Count", 1));
+            }
+        }
         public void OnOpenAttrClick(GameObject go)
         { }
         public void RefreshAdvancedUp()

@@ -1,5 +1,5 @@
 // Stand-in for the client's HeroMainPanel: the hero panel; its parts are filled on Awake and its patched methods have plain bodies.
-// Left empty: OnHeroSwitch, TryShowAnimator, RefreshModel, OnLoadComplete, HeroChange, HeroRedInfo, RefreshRenewalTab (drawing the model, tabs and dots), ShowSound (sound), OnReviewClick, OnClickArchives (click handlers).
+// Left empty: OnHeroSwitch, TryShowAnimator, RefreshModel, OnLoadComplete, HeroChange, HeroRedInfo, RefreshRenewalTab (drawing the model, tabs and dots), ShowSound (sound), OnReviewClick, OnClickArchives (src's patch replaces them whole).
 using System.Collections.Generic;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;

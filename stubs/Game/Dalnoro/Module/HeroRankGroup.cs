@@ -1,5 +1,6 @@
 // Stand-in for the client's HeroRankGroup: holds the fields the hot-fix reads.
-// Left empty: HeroRankUp (replaced by a patch that does not call it), InitUI (drawing), OnRankUpClick (click handler).
+// Left empty: HeroRankUp (replaced by a patch that does not call it), InitUI (drawing).
+// The rank-up's costs go as { Uid } for a hero and { ItemId, Count } for an item (the stand-in's own keys: src names none).
 using System.Collections;
 using System.Collections.Generic;
 using Dalnoro.App.Property;
@@ -15,8 +16,27 @@ namespace Dalnoro.Module
         { return default; }
         public void InitUI()
         { }
+        // Ranks the hero up with the heroes and items picked: the effect plays, then HeroRankUp sends the request.
         public void OnRankUpClick(GameObject go)
-        { }
+        {
+            List<SpObject> costList = new List<SpObject>();
+            foreach (List<HeroRankSubstituteInfo> picked in _selectDict.Values)
+            {
+                foreach (HeroRankSubstituteInfo sub in picked)
+                {
+                    if (sub.heroInfo != null)
+                    {
+                        costList.Add(new SpTable("Uid", sub.heroInfo.uid));
+                    }
+                    else if (sub.itemInfo != null)
+                    {
+                        costList.Add(new SpTable("ItemId", sub.itemInfo.itemId, "Count", sub.selectNum));
+                    }
+                }
+            }
+            _effectMask.SetActive(true);
+            StartCoroutine(HeroRankUp(costList));
+        }
         // A rank-up of the shown hero shows it again.
         public void OnRankUpEvent(HeroInfo info)
         {
@@ -24,6 +44,10 @@ namespace Dalnoro.Module
             {
                 Init(info);
             }
+        }
+        private void Awake()
+        {
+            ViewParts.Fill(this);
         }
         private GameObject _effectGruop;
         private GameObject _effectMask;

@@ -1,5 +1,5 @@
 // Stand-in for the client's MailPanel: the mail panel; its parts are filled on Awake and its patched methods have plain bodies.
-// Left empty: OnMailItemClick (click handler); OnNewNofity, Init, InitNotify, UpdateMailCount, GetCurrentType, OnTabSelect,
+// Left empty: OnMailItemClick (drawing: the mail clicked shown in the info part); OnNewNofity, Init, InitNotify, UpdateMailCount, GetCurrentType, OnTabSelect,
 // SelectFristItem, UpdateLeftView, MailManager_OnMailAttachmentGet, OnGetAllButtonClick, StopLoadingNext (src's patch replaces them
 // whole); UpdatePerTime (the client's per-frame paging check while the list is dragged; nothing here calls it each frame).
 using System;

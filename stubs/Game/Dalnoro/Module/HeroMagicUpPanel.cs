@@ -2,11 +2,11 @@
 // The upgrade or conversion is sent as "hero.magicUp" (the stand-in's own name: src names none).
 // Left empty: OnSaveClick, RefreshUI (src's patch replaces them whole).
 using System.Collections.Generic;
+using Dalnoro;
 using Dalnoro.App.Net;
 using Dalnoro.App.Property;
-using Dalnoro.Defined;
 using Dalnoro.App.UI;
-using Dalnoro;
+using Dalnoro.Defined;
 using Qingame.Sproto;
 using UnityEngine;
 

@@ -2,11 +2,11 @@
 // The skill picked is sent as "heroPathDream.selectSkill" (the stand-in's own name: src names none).
 // Left empty: OnIconClick (src's patch replaces it whole); RefreshUI, OnEnable, OnDisable (drawing: the skills offered).
 using System.Collections.Generic;
+using Dalnoro.App;
 using Dalnoro.App.Cache;
 using Dalnoro.App.Duplicate;
-using Dalnoro.App.UI;
-using Dalnoro.App;
 using Dalnoro.App.Net;
+using Dalnoro.App.UI;
 using Qingame.Sproto;
 using UnityEngine;
 

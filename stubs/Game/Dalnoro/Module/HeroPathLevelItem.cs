@@ -2,9 +2,9 @@
 // Left empty: RefreshUI (src's patch replaces it whole); ChangeStatus (drawing: the level's sprites of its status).
 using System;
 using System.Collections.Generic;
+using Dalnoro.App;
 using Dalnoro.App.Property;
 using Dalnoro.Defined;
-using Dalnoro.App;
 using UnityEngine;
 
 namespace Dalnoro.Module

@@ -1,8 +1,8 @@
 // Stand-in for the client's HeroPathOpponentPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
 // Left empty: OnHandleItemFunc, UpdateUI, OnEnable, OnDisable (drawing: the opponent's view and the fight set-up's hero items).
+using Dalnoro.App;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
-using Dalnoro.App;
 using UnityEngine;
 
 namespace Dalnoro.Module

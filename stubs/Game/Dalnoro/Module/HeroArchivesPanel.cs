@@ -1,6 +1,6 @@
 // Stand-in for the client's HeroArchivesPanel: a UI panel; its parts are filled on Awake, Init keeps the hero it is opened with, and its patched methods have plain bodies.
-// Left empty: OnEnable, OnDisable (the client's own listeners of its view; src's patch adds its own and reads nothing they set).
-// Left empty: Refresh (drawing: the hero's archive page; src's patch sets what it shows after it).
+// Left empty: Refresh (drawing: the hero's archive page; src's patch sets what it shows after it); OnEnable, OnDisable (the client's
+// own listeners of its view; src's patch adds its own and reads nothing they set).
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using UnityEngine;

@@ -1,6 +1,5 @@
 // Stand-in for the client's HeroPathRoadSubPanel: a UI component; its parts are filled on Awake and its patched methods have plain bodies.
-// Left empty: RefreshItems, ShowPath (drawing the road).
-// Left empty: RefreshUI (src's patch replaces it whole).
+// Left empty: RefreshItems, ShowPath (drawing the road); RefreshUI (src's patch replaces it whole).
 using UnityEngine;
 
 namespace Dalnoro.Module

@@ -79,6 +79,7 @@ namespace Hotfix.Tests
         {
             wxb.HotfixLoader.Load(System.Reflection.Assembly.Load("Hotfix"));
             HotFixLoop loop = new HotFixLoop();
+            SocketConnection.Pending.Clear();
             GlobalLogic.StartHotfix(loop);
             try
             {

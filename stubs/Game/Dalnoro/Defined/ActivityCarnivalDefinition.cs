@@ -1,4 +1,5 @@
 // Stand-in for the client's activity child definition ActivityCarnivalDefinition: kept to what the hot-fix uses.
+// Left empty: ParseExtend (src's patch replaces it whole).
 using System;
 using System.Collections.Generic;
 using Qingame.Utils;
@@ -7,6 +8,10 @@ namespace Dalnoro.Defined
 {
     public class ActivityCarnivalDefinition : BaseChildActivityDefinition
     {
+        public override void ParseExtend(BS2Info bS2Info, int[] node)
+        {
+        }
+
         public uint awardId;
         public uint normalSubId;
         public uint relatedId;

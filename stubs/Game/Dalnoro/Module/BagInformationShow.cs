@@ -1,8 +1,16 @@
 // Stand-in for the client's UI component BagInformationShow: kept to what the hot-fix uses; Init keeps the item or equipment shown.
+// The use click opens the batch use panel for more than one item, else uses the one item (ItemManager.UseItemToServer); the
+// equipment's sell click asks the server to sell it: src names no command for it, so the request is sent as "EquipSell"
+// (EquipId, Count), a name of the stand-in's own.
+// Left empty: RefreshItem, RefreshEquip (drawing of the labels and buttons, which src's patches rewrite); OnEnable, OnDisable
+// (the client's own event hooks: src reads nothing they set).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App;
+using Dalnoro.App.Net;
 using Dalnoro.App.Property;
+using Dalnoro.App.UI;
+using Qingame.Sproto;
 using UnityEngine;
 
 namespace Dalnoro.Module
@@ -26,6 +34,18 @@ namespace Dalnoro.Module
 
         public virtual void OnUseClick(GameObject go)
         {
+            if (_itemInfo == null)
+            {
+                return;
+            }
+            if (_itemInfo.count > 1)
+            {
+                UIManager.ShowModule("BatchUsePanel", _itemInfo);
+            }
+            else if (ItemManager.ItemUseVerify(_itemInfo.itemId, 1))
+            {
+                ItemManager.UseItemToServer(_itemInfo.itemId, 1);
+            }
         }
 
         public virtual void RefreshItem()
@@ -47,8 +67,14 @@ namespace Dalnoro.Module
         public event Action<object> OnGetBack;
         public event Action<object> OnProbabilityBack;
 
+        public const string SellCommand = "EquipSell";
+
         private void OnSellClick(object p1)
         {
+            if (_equipInfo != null)
+            {
+                SocketConnection.SendDiscRetry(SellCommand, new SpTable("EquipId", _equipInfo.equipId, "Count", _equipInfo.count));
+            }
         }
 
         private UIGrid _bottomGrid;

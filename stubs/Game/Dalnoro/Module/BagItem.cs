@@ -1,4 +1,7 @@
-// Stand-in for the client's UI component BagItem: kept to what the hot-fix uses.
+// Stand-in for the client's UI component BagItem: kept to what the hot-fix uses. Init keeps the cell's entry (and the item, when
+// it is one).
+// Left empty: RefreshUI (drawing of the cell's icon); UpdateUI (src's patch replaces it whole); OnDisable (returns its icon:
+// drawing).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Property;
@@ -43,6 +46,8 @@ namespace Dalnoro.Module
 
         public void Init(ILoopItemInfo p1)
         {
+            Info = p1;
+            _itemInfo = p1 as ItemInfo;
         }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the client's BaseActivityPanel: the base of the client's activity panels, holding the activity shown.
-// Left empty: OnBgImgIdComplete, OnTitleImgIdComplete, OnImgIdComplete (drawing of the loaded textures).
+// Left empty: OnBgImgIdComplete, OnTitleImgIdComplete, OnImgIdComplete (drawing of the loaded textures); ResInit (the resources
+// toolbar on screen: drawing, src's patch only moves it); SetHeroModel (the hero model on screen: drawing).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Activity;
@@ -24,6 +25,7 @@ namespace Dalnoro.Module
         public void BaseInit(ActivityInfo info)
         {
             activityInfo = info;
+            _activityInfo = info;
         }
 
         public override void Init(object obj = null, bool isResume = false)

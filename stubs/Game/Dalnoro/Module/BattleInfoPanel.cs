@@ -1,4 +1,9 @@
-// Stand-in for the client's BattleInfoPanel: the in-fight info panel; its patched methods have plain bodies.
+// Stand-in for the client's BattleInfoPanel: the in-fight info panel; its parts are filled on Awake, Init keeps the fight it is
+// opened with; the skip click skips the fight (OnConfirm) once the player's level reaches the skip level or the fight may skip
+// in time (the client's VIP privileges are not here).
+// Left empty: RefreshArua, OnFightSetStartFirst, SetAllEffect, RefreshStop, OnStopButton, OnConfirm (src's patch replaces them
+// whole); OnTimeScaleChange (drawing of the speed button, which src's patch redraws); OnEnable, OnDisable (the client's own event
+// hooks: src reads nothing they set).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Cache;
@@ -25,6 +30,7 @@ namespace Dalnoro.Module
 
         public void Awake()
         {
+            ViewParts.Fill(this);
         }
 
         public void RefreshArua(BattleAuraItem auraItem, List<Dalnoro.App.Fight.FightUnitInfo> unitList)
@@ -41,6 +47,7 @@ namespace Dalnoro.Module
 
         public override void Init(object obj = null, bool isResume = false)
         {
+            _fightInfo = obj as SceneFightInfo;
         }
 
         public void OnTimeScaleChange(float obj)
@@ -69,6 +76,10 @@ namespace Dalnoro.Module
 
         public void OnSkipBtnClick(GameObject go)
         {
+            if (FightManager.isTimeSkip || Dalnoro.App.User.UserManager.level >= ProjectDefined.GetInstance().fightSkipLevel)
+            {
+                OnConfirm(null);
+            }
         }
     }
 }

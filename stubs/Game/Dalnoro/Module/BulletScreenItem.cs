@@ -1,4 +1,5 @@
-// Stand-in for the client's UI component BulletScreenItem: kept to what the hot-fix uses.
+// Stand-in for the client's UI component BulletScreenItem: kept to what the hot-fix uses. Run shows the chat message in its label
+// (its flight across the screen is drawing).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Chat;
@@ -10,6 +11,7 @@ namespace Dalnoro.Module
     {
         public virtual void Run(ChatInfo chatInfo)
         {
+            _chatLabel.emojiText = chatInfo.message;
         }
 
         private EmojiText _chatLabel;

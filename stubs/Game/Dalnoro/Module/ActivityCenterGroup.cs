@@ -27,7 +27,9 @@ namespace Dalnoro.Module
         {
             for (int i = grid.transform.childCount - 1; i >= 0; i--)
             {
-                Destroy(grid.transform.GetChild(i).gameObject);
+                Transform old = grid.transform.GetChild(i);
+                old.parent = null;
+                Destroy(old.gameObject);
             }
             for (int i = 0; i < showPanelList.Count; i++)
             {

@@ -17,9 +17,11 @@ namespace Dalnoro.Module
         private UIGrid _grid;
         private BatchCounter _batchCounter;
 
+        // The buy button (PayBtn, as src names it) calls OnBuyClick.
         private void Awake()
         {
             ViewParts.Fill(this);
+            UIEventListener.Get(transform.Find("PayBtn").gameObject).onClick = OnBuyClick;
         }
 
         // Opened with the exchange to show.

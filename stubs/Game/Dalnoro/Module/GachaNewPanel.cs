@@ -1,5 +1,5 @@
 // Stand-in for the client's GachaNewPanel: the draw panel; its parts are filled on Awake, its tabs are the GachaNewTabIconItems under it, and its patched methods have plain bodies.
-// Left empty: Refresh (drawing).
+// Left empty: Refresh (drawing); AniStart, OnClickScoreBtn, AddRedPoint (src's patches replace them whole); RefreshButtons (drawing); OnGachaHeroComplete, PlayGachaEffect, OnClickJumpGacha, EggAniFinish (effects: the draw's animation).
 using System.Collections.Generic;
 using Dalnoro.App.Gacha;
 using Dalnoro.App.Loader;
@@ -26,30 +26,68 @@ namespace Dalnoro.Module
             ViewParts.Fill(this);
             // Not a part: the tab chosen, none until OnChangeIndex.
             _curSelectTab = null;
+            UIEventListener.Get(_gachaBtn.gameObject).onClick += OnClickOnce;
+            UIEventListener.Get(_gacha10Btn.gameObject).onClick += OnClickTen;
         }
 
         private void Refresh(bool reset)
         {
         }
 
+        // The tabs under the panel whose pool the player has (GachaManager's), each given its pool, the others hidden; the
+        // one of the draw type asked (a byte) chosen, else the first.
         public override void Init(object obj = null, bool isResume = false)
         {
+            _tabItemList.Clear();
+            GachaNewTabIconItem chosen = null;
+            foreach (GachaNewTabIconItem tab in GetComponentsInChildren<GachaNewTabIconItem>(true))
+            {
+                GachaInfo info = GachaManager.GetGachaInfo(tab.gachaType);
+                tab.gameObject.SetActive(info != null);
+                if (info == null)
+                {
+                    continue;
+                }
+                tab.Init(info);
+                _tabItemList.Add(tab);
+                if (obj is byte && tab.gachaType == (byte)obj)
+                {
+                    chosen = tab;
+                }
+            }
+            if (chosen == null && _tabItemList.Count > 0)
+            {
+                chosen = _tabItemList[0];
+            }
+            OnChangeIndex(chosen);
         }
 
+        // While shown, the panel hears each draw's result.
         public void OnEnable()
         {
+            GachaManager.OnLotteryHeroComplete += OnGachaHeroComplete;
         }
 
         public void OnDisable()
         {
+            GachaManager.OnLotteryHeroComplete -= OnGachaHeroComplete;
         }
 
+        // A draw of the chosen tab's pool, once or ten times: the lottery request (GachaManager's).
         public void OnClickOnce(GameObject go)
         {
+            if (_curSelectTab != null && _curSelectTab.info != null)
+            {
+                GachaManager.RequestApproachHero(_curSelectTab.info.type, 1);
+            }
         }
 
         public void OnClickTen(GameObject go)
         {
+            if (_curSelectTab != null && _curSelectTab.info != null)
+            {
+                GachaManager.RequestApproachHero(_curSelectTab.info.type, 10);
+            }
         }
 
         public void OnGachaHeroComplete(byte type, int times, List<GachaResultItemInfo> getList)
@@ -62,6 +100,7 @@ namespace Dalnoro.Module
 
         public void OnChangeIndex(GachaNewTabIconItem nowGachaType)
         {
+            _curSelectTab = nowGachaType;
         }
 
         public void AniStart()

@@ -35,16 +35,20 @@ namespace Dalnoro.Module
 
         public float maskAlpha = 0.8f;
 
-        // Stops listening to the tabs.
+        // Stops listening to the tabs and the mail manager.
         public void OnDisable()
         {
             _tabBar.OnSelectChanged -= OnTabSelect;
+            MailManager.OnMailListFromServer -= OnMailListFromServer;
+            MailManager.OnNewMail -= OnNewNofity;
         }
 
-        // A tab selected shows its mail list.
+        // A tab selected shows its mail list; the server's mail lists and new mail reach the panel.
         public void OnEnable()
         {
             _tabBar.OnSelectChanged += OnTabSelect;
+            MailManager.OnMailListFromServer += OnMailListFromServer;
+            MailManager.OnNewMail += OnNewNofity;
         }
 
         public void OnNewNofity(byte arg1, int arg2, bool arg3)
@@ -88,9 +92,14 @@ namespace Dalnoro.Module
         {
         }
 
-        // The server's mail list of a type goes into the panel's list.
+        // The server's mail list of a type goes into the panel's list; the next page asked for ends the loading.
         private void OnMailListFromServer(List<MailInfo> list, bool isFirst, byte type)
         {
+            if (isLoadingNext)
+            {
+                StopLoadingNext(list);
+                return;
+            }
             AddMailList(list, type);
         }
 

@@ -1,4 +1,6 @@
 // Stand-in for the client's mail manager: the mails the server sent, per-type counts, and list requests.
+// The command names are the stand-in's own (src names none): "mail.list" (answered with a MailList), "mail.attachment", and
+// the server's push of new mail, "mail.new" ({Type, Count, Attachment}).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Net;
@@ -17,14 +19,31 @@ namespace Dalnoro.App.Mail
         public static bool canLoadNextPage;
         public static bool isRequestedFirstUser;
         public static bool isRequestedFirstSystem;
-        public static bool isRequestedFirstGm;
-        public static bool isRequestedFirstGuildMail;
 
         public static Action<byte, int, int> OnUnReadCountChanged;
+        // A page of a type's mails answered (the page, whether it was the first request, the type).
+        public static Action<List<MailInfo>, bool, byte> OnMailListFromServer;
+        // New mail of a type pushed (the type, how many, whether any holds attachments).
+        public static Action<byte, int, bool> OnNewMail;
+        public const string NewMailCommand = "mail.new";
 
         private static readonly List<MailInfo> _list = new List<MailInfo>();
         private static readonly Dictionary<byte, NewMailCount> _readCounts = new Dictionary<byte, NewMailCount>();
         private static readonly Dictionary<byte, NewMailCount> _newCounts = new Dictionary<byte, NewMailCount>();
+
+        static MailManager()
+        {
+            SocketConnection.AddCommandListener(NewMailCommand, OnNewMailFromServer);
+        }
+
+        // The new mail is counted for its type until a list request from the top fetches it.
+        private static void OnNewMailFromServer(SpRpcResult result)
+        {
+            byte type = result.Data["Type"].AsByte();
+            int count = result.Data["Count"].AsInt();
+            GetNewCountByType(type).count += count;
+            OnNewMail?.Invoke(type, count, result.Data["Attachment"] != null && result.Data["Attachment"].AsBoolean());
+        }
 
         public static List<MailInfo> getList()
         {
@@ -67,20 +86,33 @@ namespace Dalnoro.App.Mail
             return last != null ? last.id : 0;
         }
 
-        // The command names are the stand-in's own; the host answers with a MailList.
+        // The answer's mails join the list and go to the listeners; a first request marks its type requested, and one
+        // from the top (lastId 0) fetches the type's new mail.
         public static void RequestMailList(uint lastId, int count, bool first, byte type)
         {
             SpTable table = new SpTable("LastId", lastId, "Count", count, "Type", type);
             SocketConnection.SendAsync("mail.list", table, result =>
             {
                 SpObject[] mails = SpUtil.ToSpObjectArray(result.Data != null ? result.Data["MailList"] : null);
+                List<MailInfo> page = new List<MailInfo>();
                 foreach (SpObject obj in mails)
                 {
                     MailInfo info = MailInfo.ToFromProto(obj);
                     _list.RemoveAll(m => m.id == info.id);
                     _list.Add(info);
+                    page.Add(info);
                 }
                 canLoadNextPage = mails.Length >= count;
+                if (lastId == 0)
+                {
+                    GetNewCountByType(type).count = 0;
+                }
+                if (first)
+                {
+                    isRequestedFirstSystem |= type == MailType.System;
+                    isRequestedFirstUser |= type == MailType.Private;
+                }
+                OnMailListFromServer?.Invoke(page, first, type);
             });
         }
 

@@ -3,8 +3,8 @@ namespace Dalnoro.Enums
 {
     public readonly struct TreviFountainType
     {
-        public static readonly TreviFountainType SMALL = new TreviFountainType(0);
-        public static readonly TreviFountainType BIG = new TreviFountainType(1);
+        public static readonly TreviFountainType SMALL = new TreviFountainType(1);
+        public static readonly TreviFountainType BIG = new TreviFountainType(2);
 
         public readonly byte value;
 

@@ -2,6 +2,7 @@
 // Left empty: OnEnable, OnDisable (Unity messages), RefreshNum (drawing).
 // The synthesis click sends "equip.synthesis", the stand-in's own command (src names none for it).
 using Dalnoro.App.Net;
+using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Module;
@@ -40,7 +41,7 @@ namespace Dalnoro.Hotfix
         }
 
         // Asks the server to make the selected equipment as many times as the count field says (src's patch puts the
-        // slider's count there first).
+        // slider's count there first); the answer tells the synthesis listeners.
         private void OnSynthesisClick(GameObject go)
         {
             if (_selectDef == null)
@@ -48,7 +49,8 @@ namespace Dalnoro.Hotfix
                 return;
             }
             int num = _cntLabel != null ? _cntLabel.value.ToInt32() : 1;
-            SocketConnection.SendAsync("equip.synthesis", new SpTable("Id", _selectDef.id, "Num", num));
+            uint id = _selectDef.id;
+            SocketConnection.SendAsync("equip.synthesis", new SpTable("Id", id, "Num", num), result => EquipManager.DispatchEquipSynthesis(id, num));
         }
 
         private void RefreshNum(int num)

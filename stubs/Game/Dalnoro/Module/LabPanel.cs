@@ -16,15 +16,17 @@ namespace Dalnoro.Module
             ViewParts.Fill(this);
         }
 
-        // A task that changes shows in the list.
+        // A task that changes, and the tasks refreshed, show in the list.
         private void OnEnable()
         {
             LabManager.OnSpeedEvent += SetLabListInfo;
+            LabManager.OnRefreshEvent += OnRefreshEvent;
         }
 
         private void OnDisable()
         {
             LabManager.OnSpeedEvent -= SetLabListInfo;
+            LabManager.OnRefreshEvent -= OnRefreshEvent;
         }
 
         public void OnCommonTicketUseBtnClick(GameObject go)

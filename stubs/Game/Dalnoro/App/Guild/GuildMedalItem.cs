@@ -1,5 +1,5 @@
 // Stand-in for the client's UI component GuildMedalItem: kept to what the hot-fix uses.
-// Left empty: IsHide (drawing); Init (drawing; src's patches call the original and read nothing it sets).
+// Left empty: IsHide (drawing).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -8,8 +8,10 @@ namespace Dalnoro.App.Guild
 {
     public class GuildMedalItem : MonoBehaviour
     {
+        // The medal the item shows.
         public virtual void Init(uint id)
         {
+            this.id = id;
         }
 
         public uint id;

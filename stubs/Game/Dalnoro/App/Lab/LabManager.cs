@@ -1,9 +1,14 @@
 // Stand-in for the client's LabManager: the lab tasks and the heroes on them.
-// Left empty: OnPhyscialTimeTick (the tasks' countdown: LabTaskDefinition carries no duration to count from).
+// Left empty: OnPhyscialTimeTick (the tasks' countdown: LabTaskDefinition carries no duration to count from); ReqSpeed (src's
+// patch replaces it whole, sending its "c4001").
+// A refresh sends "lab.refresh", the stand-in's own command (src names none for it); its answer's "LabList" ({Uid, Id} each)
+// takes the place of the tasks not locked.
 using System;
 using System.Collections.Generic;
+using Dalnoro.App.Net;
 using Dalnoro.App.Property;
 using Dalnoro.Enums;
+using Qingame.Sproto;
 
 namespace Dalnoro.App.Lab
 {
@@ -13,14 +18,13 @@ namespace Dalnoro.App.Lab
         public static Action<uint> OnCancelChooseEvent;
         // The task started, or null when a whole batch started.
         public static Action<LabItemInfo> OnStartEvent;
+        // The tasks not locked were refreshed.
+        public static Action OnRefreshEvent;
         public static List<LabItemInfo> labListInfo = new List<LabItemInfo>();
         public static uint selectedIconUId;
-        public static readonly List<int> refreshRequests = new List<int>();
-        public static readonly List<KeyValuePair<uint, int>> speedRequests = new List<KeyValuePair<uint, int>>();
 
         public static List<HeroInfo> heroList = new List<HeroInfo>();
         public static HashSet<uint> usedHeroUids = new HashSet<uint>();
-        public static HashSet<uint> lockedTaskUids = new HashSet<uint>();
 
         public static bool IsUsed(uint heroUid)
         {
@@ -34,7 +38,7 @@ namespace Dalnoro.App.Lab
 
         public static int GetTaskCountByLockState(bool isLock)
         {
-            return labListInfo.FindAll(p => lockedTaskUids.Contains(p.uid) == isLock).Count;
+            return labListInfo.FindAll(p => p.isLock == isLock).Count;
         }
 
         public static List<HeroInfo> GetNotUseHeroInfo()
@@ -57,14 +61,22 @@ namespace Dalnoro.App.Lab
             OnStartEvent?.Invoke(info);
         }
 
+        // Refreshes the tasks not locked with a ticket of the given item (type).
         public static void ReqRefresh(int type)
         {
-            refreshRequests.Add(type);
+            SocketConnection.SendAsync("lab.refresh", new SpTable("Type", type), result =>
+            {
+                labListInfo.RemoveAll(p => !p.isLock);
+                foreach (SpObject obj in SpUtil.ToSpObjectArray(result.Data != null ? result.Data["LabList"] : null))
+                {
+                    labListInfo.Add(new LabItemInfo { uid = obj["Uid"].AsUint(), id = obj["Id"].AsUint(), heroList = new List<uint>() });
+                }
+                OnRefreshEvent?.Invoke();
+            });
         }
 
         public static void ReqSpeed(uint uid, int type)
         {
-            speedRequests.Add(new KeyValuePair<uint, int>(uid, type));
         }
 
         public static int TaskSort(LabItemInfo a, LabItemInfo b)

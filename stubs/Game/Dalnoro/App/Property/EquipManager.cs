@@ -41,6 +41,11 @@ namespace Dalnoro.App.Property
                 OnEquipRemoveEvent(info);
             }
         }
+        // The synthesis panel's request answered: id made num times.
+        internal static void DispatchEquipSynthesis(uint id, int num)
+        {
+            OnEquipSynthesis?.Invoke(id, num);
+        }
         private static void DispatchEquipUp(uint id, uint nextId)
         {
             if (OnEquipUp != null)

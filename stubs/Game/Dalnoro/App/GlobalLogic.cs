@@ -1,13 +1,16 @@
 // Stand-in for the client's GlobalLogic: holds what it is given, the client's start sequence of the hot-fix with the reading of
-// its tables (from the config files the host gave DefinedManager), and what a later login runs again.
+// its tables (from the config files the host gave DefinedManager), and what a later login runs again. The client starts in its
+// login scene: its LoginScene is made once, at the first start, and lives for the client's run.
 using System.Collections;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Fight;
 using Dalnoro.App.Gacha;
 using Dalnoro.App.Guide;
+using Dalnoro.App.Login;
 using Dalnoro.App.Notify;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
+using UnityEngine;
 
 namespace Dalnoro.App
 {
@@ -16,11 +19,17 @@ namespace Dalnoro.App
         public static object initHotfix;
         // The hot-fix's entry, once started; the client's managers ask it where the client does.
         public static IGameHotFixInterface hotfix;
+        // The client's login scene.
+        public static LoginScene loginScene;
 
         // Stand-in only: the host hands over the hot-fix's loop once, and the client's start sequence runs through it.
         public static void StartHotfix(IGameHotFixInterface loop)
         {
             hotfix = loop;
+            if (loginScene == null)
+            {
+                loginScene = new GameObject("LoginScene").AddComponent<LoginScene>();
+            }
             loop.Start();
             ReadTables();
             loop.InitAppHandler(true);

@@ -1,4 +1,6 @@
 // Stand-in for the client's ChannelManager: the sign-in and billing channel; here nobody is signed in and nothing is paid.
+// A logout leaves the channel and tells its listeners (OnLogout: the login scene listens). Logout's notify (whether the channel's
+// SDK is told too) changes nothing here, as no SDK holds a session.
 // Left empty: GetApplicationName (it goes only to the web pay, which is not opened: no src job reads it); SetExtData (the channel SDK's own data: nobody signs in here); RequestPermission (the device's permission prompt; src's patch calls it and reads nothing it does).
 using System;
 using System.Collections;
@@ -9,6 +11,7 @@ namespace Dalnoro.Channel
     public static class ChannelManager
     {
         public static Action<string> OnCheckServerResult;
+        public static Action OnLogout;
 
         private static ChannelBase _channel = new ChannelBase();
 
@@ -42,6 +45,7 @@ namespace Dalnoro.Channel
         public static void Logout(bool notify = true)
         {
             _channel.Logout();
+            OnLogout?.Invoke();
         }
 
         public static void CheckServer(uint serverId)

@@ -1,4 +1,5 @@
-// Stand-in for the client's SceneManager: the current scene's type and info, the switch to a fight and back to the main city.
+// Stand-in for the client's SceneManager: the current scene's type and info, the switch to a fight and back to the main city,
+// and back to the login scene after a logout.
 using System;
 using Dalnoro.App.Fight;
 using UnityEngine;
@@ -25,6 +26,13 @@ namespace Dalnoro.App.Scene
                 GlobalLogic.hotfix.AddHotfixFightScene(go);
             }
             OnSceneStart?.Invoke(currentInfo);
+        }
+
+        // Back to the login scene (its LoginScene lives for the client's run): no fight is left on the way.
+        public static void GotoLogin()
+        {
+            currentType = SceneType.Login;
+            currentInfo = new SceneInfo();
         }
 
         public static void GotoMain(object extendData = null)

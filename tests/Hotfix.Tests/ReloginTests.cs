@@ -26,6 +26,7 @@ namespace Hotfix.Tests
         readonly uint oldRoleId = UserManager.roleId;
         readonly string oldNickname = UserManager.nickname;
         readonly bool oldAutoLogin = PrefsManager.GetBool("App.AllowAutoLogin");
+        readonly bool oldStart1 = HotFixLoop.isStart1;
 
         public ReloginTests()
         {
@@ -48,7 +49,7 @@ namespace Hotfix.Tests
             loop.OnDestroy();
             wxb.HotfixLoader.Release();
             GlobalLogic.hotfix = null;
-            HotFixLoop.isStart1 = true;
+            HotFixLoop.isStart1 = oldStart1;
         }
 
         static void Click(Transform panel, string path)

@@ -20,15 +20,15 @@ namespace Dalnoro.App
         // The hot-fix's entry, once started; the client's managers ask it where the client does.
         public static IGameHotFixInterface hotfix;
         // The client's login scene.
-        public static LoginScene loginScene;
+        private static LoginScene _loginScene;
 
         // Stand-in only: the host hands over the hot-fix's loop once, and the client's start sequence runs through it.
         public static void StartHotfix(IGameHotFixInterface loop)
         {
             hotfix = loop;
-            if (loginScene == null)
+            if (_loginScene == null)
             {
-                loginScene = new GameObject("LoginScene").AddComponent<LoginScene>();
+                _loginScene = new GameObject("LoginScene").AddComponent<LoginScene>();
             }
             loop.Start();
             ReadTables();

@@ -28,7 +28,7 @@ namespace Dalnoro.App.Scene
             OnSceneStart?.Invoke(currentInfo);
         }
 
-        // Back to the login scene (its LoginScene lives for the client's run): no fight is left on the way.
+        // Back to the login scene after a logout (its LoginScene lives for the client's run).
         public static void GotoLogin()
         {
             currentType = SceneType.Login;

@@ -68,8 +68,7 @@ namespace Hotfix.Tests
             // The player asks for the account's deletion with its role id and name, and the server takes it.
             UIManager.ShowModule("UserDeleteDataPanel");
             Transform panel = UIManager.GetModule("UserDeleteDataPanel").transform;
-            // The agreement is ticked (the box's own click and the panel's click each flip it, so it is set as the player leaves it).
-            panel.Find("Agreement/UserToggle").GetComponent<Dalnoro.Mount.ToggleButton>().selected = true;
+            Click(panel, "Agreement/UserToggle");
             Click(panel, "ConfirmButton");
             panel.Find("InfoSet/IdInput").GetComponent<UIInput>().value = RoleId.ToString();
             panel.Find("InfoSet/NameInput").GetComponent<UIInput>().value = Nickname;

@@ -1,4 +1,5 @@
-// Stand-in for the client's ToggleButton: a button that keeps an on/off state and flips it when clicked.
+// Stand-in for the client's ToggleButton: a button that keeps an on/off state; its clicks are its panel's, which flips it
+// (src's panels set `selected` or call Toggle on their own click).
 using System;
 using UnityEngine;
 
@@ -12,11 +13,6 @@ namespace Dalnoro.Mount
         {
             get { return _selected; }
             set { _selected = value; }
-        }
-
-        private void Awake()
-        {
-            UIEventListener.Get(gameObject).onClick += go => Toggle();
         }
 
         public void Toggle()

@@ -160,6 +160,11 @@ namespace Host
             EngineLoop.Step(FrameTime);
             AnswerRequests();
             UIModuleProxy module = UIManager.GetModule(screen);
+            if (module == null)
+            {
+                Console.WriteLine(screen + ": closed itself on opening");
+                return;
+            }
             HotfixPanel view = module.GetComponent<HotfixPanel>();
             Console.WriteLine(screen + " (" + (view != null && view.panel != null ? view.panel.GetType().FullName : "no hot-fix panel")
                 + "), " + (module.gameObject.activeInHierarchy ? "shown" : "hidden") + ", what it shows:");

@@ -1,7 +1,6 @@
 // Stand-in for the platform SDK's account manager: the signed-in account's id and real-name state (none until signed in),
 // and its account service. Sign-in is not rebuilt: the service refuses every change, answering with its code and message.
 using System;
-using System.Collections.Generic;
 
 namespace Qingame.Account
 {
@@ -14,13 +13,9 @@ namespace Qingame.Account
         public static int authState;
         public static int ageDay;
 
-        // Changes handed to the service, in order: old and new password, card id, name, and the captcha pair.
-        public static readonly List<string[]> modifyRequests = new List<string[]>();
-
         // A password change: the service refuses it, and onFail hears the refusal's code and message.
         public static void ModifyPassword(string oldpw, string pw, string cordId, string name, string ct, string cv, Action<string, string> onFail)
         {
-            modifyRequests.Add(new string[] { oldpw, pw, cordId, name, ct, cv });
             onFail(RefusedCode, "not signed in");
         }
     }

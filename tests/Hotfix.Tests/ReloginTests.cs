@@ -6,9 +6,7 @@ using Dalnoro.App.Net;
 using Dalnoro.App.Notify;
 using Dalnoro.App.Prefs;
 using Dalnoro.App.UI;
-using Dalnoro.App.User;
 using LORLALIN;
-using Qingame.Sproto;
 using UnityEngine;
 using Xunit;
 
@@ -19,12 +17,7 @@ namespace Hotfix.Tests
     // the stand-ins do not give, so no game login to a server follows.
     public class ReloginTests : IDisposable
     {
-        const uint RoleId = 990601;
-        const string Nickname = "Relogin";
         readonly HotFixLoop loop = new HotFixLoop();
-        readonly int alerts = UIManager.ShownAlerts.Count;
-        readonly uint oldRoleId = UserManager.roleId;
-        readonly string oldNickname = UserManager.nickname;
         readonly bool oldAutoLogin = PrefsManager.GetBool("App.AllowAutoLogin");
         readonly bool oldStart1 = HotFixLoop.isStart1;
 
@@ -33,18 +26,12 @@ namespace Hotfix.Tests
             wxb.HotfixLoader.Load(System.Reflection.Assembly.Load("Hotfix"));
             GlobalLogic.StartHotfix(loop);
             SocketConnection.Pending.Clear();
-            UserManager.roleId = RoleId;
-            UserManager.nickname = Nickname;
         }
 
         public void Dispose()
         {
-            UIManager.HideModule("UserDeleteDataPanel");
-            UIManager.HideModule("DefaultConfirmAlertPanel");
-            UIManager.ShownAlerts.RemoveRange(alerts, UIManager.ShownAlerts.Count - alerts);
+            UIManager.HideModule("PlayerSettingPanel");
             SocketConnection.Pending.Clear();
-            UserManager.roleId = oldRoleId;
-            UserManager.nickname = oldNickname;
             PrefsManager.SetBool("App.AllowAutoLogin", oldAutoLogin);
             loop.OnDestroy();
             wxb.HotfixLoader.Release();
@@ -52,31 +39,16 @@ namespace Hotfix.Tests
             HotFixLoop.isStart1 = oldStart1;
         }
 
-        static void Click(Transform panel, string path)
-        {
-            GameObject go = panel.Find(path).gameObject;
-            UIEventListener.Get(go).onClick(go);
-        }
-
         [Fact]
-        public void ALogoutAfterTheAccountDeletionDropsTheAccountAndGoesBackToTheLoginStart()
+        public void TheSettingsLogoutDropsTheAccountAndGoesBackToTheLoginStart()
         {
             Func<bool> loopHearsNotifyInit = () => NotifyManager.OnNewInitEvent != null
                 && NotifyManager.OnNewInitEvent.GetInvocationList().Any(d => d.Target == loop);
             Assert.True(loopHearsNotifyInit());
 
-            // The player asks for the account's deletion with its role id and name, and the server takes it.
-            UIManager.ShowModule("UserDeleteDataPanel");
-            Transform panel = UIManager.GetModule("UserDeleteDataPanel").transform;
-            Click(panel, "Agreement/UserToggle");
-            Click(panel, "ConfirmButton");
-            panel.Find("InfoSet/IdInput").GetComponent<UIInput>().value = RoleId.ToString();
-            panel.Find("InfoSet/NameInput").GetComponent<UIInput>().value = Nickname;
-            Click(panel, "ConfirmButton");
-            SocketConnection.Answer(SocketConnection.Pending.Single(r => r.Command == "c3001"), new SpRpcResult(new SpTable()));
-
-            // The player leaves the game from the alert that follows.
-            UIManager.ShownAlerts[alerts].Value.OnCancel(null);
+            UIManager.ShowModule("PlayerSettingPanel");
+            GameObject logout = UIManager.GetModule("PlayerSettingPanel").transform.Find("Btns/LogoutButton").gameObject;
+            UIEventListener.Get(logout).onClick(logout);
 
             // The hot-fix dropped the account (ReLogining), and src's login start ran (it takes off the earlier session's
             // listeners once per start) with auto-login cleared by src's logout: it asks for a channel sign-in.

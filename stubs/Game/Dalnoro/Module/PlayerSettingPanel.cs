@@ -1,7 +1,8 @@
 // Stand-in for the client's PlayerSettingPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
 // The sound clicks turn their volume in the saved settings off when it is on and on (full) when it is off.
-// Left empty: Init, OnEnable, OnDisable (setting up the view and the client's own listeners; src's patches read only
-// prefab parts after them); OnExchangeClick (opens the client's code exchange screen; src reads nothing after it);
+// OnEnable wires the client's own clicks (the game sound and push toggles, and the logout button, "Btns/LogoutButton": the
+// stand-in's own name, as src names none); OnDisable takes them off.
+// Left empty: Init (setting up the view; src's patch reads only prefab parts after it); OnExchangeClick (opens the client's code exchange screen; src reads nothing after it);
 // OnQualitySelect, OnPushSelect, OnLogoutClick (src's patches replace them whole).
 using Dalnoro.App.Prefs;
 using Dalnoro.App.UI;
@@ -16,6 +17,8 @@ namespace Dalnoro.Module
         private ToggleButton _gameSoundBtn;
         private GameObject _accountBtn;
         private ToggleButton _pushBar;
+
+        private const string LogoutButton = "Btns/LogoutButton";
 
         private void Awake()
         {
@@ -33,10 +36,16 @@ namespace Dalnoro.Module
 
         public void OnDisable()
         {
+            UIEventListener.Get(_gameSoundBtn.gameObject).onClick -= OnGameSoundClick;
+            UIEventListener.Get(_pushBar.gameObject).onClick -= OnPushSelect;
+            UIEventListener.Get(transform.Find(LogoutButton).gameObject).onClick -= OnLogoutClick;
         }
 
         public void OnEnable()
         {
+            UIEventListener.Get(_gameSoundBtn.gameObject).onClick += OnGameSoundClick;
+            UIEventListener.Get(_pushBar.gameObject).onClick += OnPushSelect;
+            UIEventListener.Get(transform.Find(LogoutButton).gameObject).onClick += OnLogoutClick;
         }
 
         public void OnExchangeClick(GameObject go)

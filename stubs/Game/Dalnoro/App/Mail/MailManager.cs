@@ -36,13 +36,16 @@ namespace Dalnoro.App.Mail
             SocketConnection.AddCommandListener(NewMailCommand, OnNewMailFromServer);
         }
 
-        // The new mail is counted for its type until a list request from the top fetches it.
+        // The new mail is counted for its type until a list request from the top fetches it, and is unread.
         private static void OnNewMailFromServer(SpRpcResult result)
         {
             byte type = result.Data["Type"].AsByte();
             int count = result.Data["Count"].AsInt();
+            bool attachment = result.Data["Attachment"] != null && result.Data["Attachment"].AsBoolean();
             GetNewCountByType(type).count += count;
-            OnNewMail?.Invoke(type, count, result.Data["Attachment"] != null && result.Data["Attachment"].AsBoolean());
+            NewMailCount unread = GetReadCount(type);
+            SetUnReadCount(type, unread.count + count, unread.attachmentCount + (attachment ? count : 0));
+            OnNewMail?.Invoke(type, count, attachment);
         }
 
         public static List<MailInfo> getList()

@@ -1,4 +1,5 @@
-// Stand-in for the client's new-mail red dot: counts the unread mails of one mail type.
+// Stand-in for the client's new-mail red dot: counts the unread mails of one mail type; from its Init it hears the new-mail
+// pushes (MailManager.OnNewMail), each one its Dispatch with the mail's type.
 // Left empty: NewMailNotifyHandle(int) (the constructor's work is its call of the other constructor with its mail type).
 using Dalnoro.App.Mail;
 
@@ -36,6 +37,22 @@ namespace Dalnoro.App.Notify
             {
                 DispatchNotify();
             }
+        }
+
+        public override void Init()
+        {
+            MailManager.OnNewMail -= OnNewMail;
+            MailManager.OnNewMail += OnNewMail;
+        }
+
+        public override void Destroy()
+        {
+            MailManager.OnNewMail -= OnNewMail;
+        }
+
+        private void OnNewMail(byte mailType, int count, bool hasAttachment)
+        {
+            Dispatch(mailType);
         }
 
         public override int GetCount()

@@ -7,6 +7,7 @@ using Dalnoro.App.Fight;
 using Dalnoro.App.Gacha;
 using Dalnoro.App.Guide;
 using Dalnoro.App.Login;
+using Dalnoro.App.Net;
 using Dalnoro.App.Notify;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
@@ -44,7 +45,7 @@ namespace Dalnoro.App
         }
 
         // A later login (after the hot-fix's ReLogining): its per-login set-up runs again, and the client asks the server again
-        // for the notify init and the draw pools' state.
+        // for the activity list, the notify init and the draw pools' state.
         public static void OnGameLogin()
         {
             if (hotfix == null)
@@ -52,6 +53,7 @@ namespace Dalnoro.App
                 return;
             }
             hotfix.InitAppHandler(false);
+            SocketConnection.SendAsync(ActivityManager.ListCommand, null, ActivityManager.InitializeActivityList);
             NotifyManager.RequestInit();
             GachaManager.Initialize();
             hotfix.EnterMainSceneInvoke(false);

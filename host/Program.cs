@@ -14,6 +14,7 @@ using Dalnoro.App.Fight;
 using Dalnoro.App.Gacha;
 using Dalnoro.App.Guide;
 using Dalnoro.App.Net;
+using Dalnoro.App.Quest;
 using Dalnoro.App.Notify;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
@@ -133,8 +134,9 @@ namespace Host
             }
         }
 
-        // The host's side of the connection: each request the hot-fix sent gets an empty success. An exception in the
-        // hot-fix's handling of one answer is printed and counted, and the other requests are still answered.
+        // The host's side of the connection: each request the hot-fix sent gets an empty success (the quest list, a player
+        // with no quest started: its two empty lists). An exception in the hot-fix's handling of one answer is printed and
+        // counted, and the other requests are still answered.
         static void AnswerRequests()
         {
             foreach (SocketConnection.Request request in SocketConnection.Pending.ToArray())
@@ -142,7 +144,9 @@ namespace Host
                 Console.WriteLine("request #" + request.Session + " " + request.Command + " " + request.Table + " -> empty success");
                 try
                 {
-                    SocketConnection.Answer(request, new SpRpcResult(new SpObject()));
+                    SocketConnection.Answer(request, new SpRpcResult(request.Command == QuestManager.ListCommand
+                        ? new SpTable("QuestStatusList", new SpList<SpObject>(new SpObject[0]), "ProcessStatusList", new SpList<SpObject>(new SpObject[0]))
+                        : new SpObject()));
                 }
                 catch (Exception e)
                 {

@@ -9,6 +9,7 @@ using Dalnoro.App.Guide;
 using Dalnoro.App.Login;
 using Dalnoro.App.Net;
 using Dalnoro.App.Notify;
+using Dalnoro.App.Quest;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
 using UnityEngine;
@@ -41,11 +42,12 @@ namespace Dalnoro.App
             NotifyManager.InitializeHandlers(loop);
             GuideManager.InitializeFuncGuides(loop);
             GachaManager.Initialize();
+            QuestManager.RequestQuestList();
             loop.EnterMainSceneInvoke(true);
         }
 
         // A later login (after the hot-fix's ReLogining): its per-login set-up runs again, and the client asks the server again
-        // for the activity list, the notify init and the draw pools' state.
+        // for the activity list, the notify init, the draw pools' state and the quests.
         public static void OnGameLogin()
         {
             if (hotfix == null)
@@ -56,6 +58,7 @@ namespace Dalnoro.App
             SocketConnection.SendAsync(ActivityManager.ListCommand, null, ActivityManager.InitializeActivityList);
             NotifyManager.RequestInit();
             GachaManager.Initialize();
+            QuestManager.RequestQuestList();
             hotfix.EnterMainSceneInvoke(false);
         }
 

@@ -13,6 +13,19 @@ namespace Dalnoro.App.Quest
     {
         private static DictionaryList<uint, QuestInfo> _list = new DictionaryList<uint, QuestInfo>();
 
+        // The login's request of the player's quests and their progress (src's c3090, whose answer src's ReqQuest hands to
+        // Initialize and then QuestProcessManager.Initialize, as the client does at login).
+        public const string ListCommand = "c3090";
+
+        public static void RequestQuestList()
+        {
+            SocketConnection.SendAsync(ListCommand, null, delegate (SpRpcResult sp)
+            {
+                Initialize(sp);
+                QuestProcessManager.Initialize();
+            });
+        }
+
         public static int liveness;
         public static int growth;
 

@@ -55,8 +55,9 @@ namespace Hotfix.Tests
                 SocketConnection.Pending.Clear();
 
                 // The hero list's one-key rank button, then the quick rank screen's confirm button.
-                Assembly.Load("Hotfix").GetType("Dalnoro.Hotfix.HotHeroListPanel")
-                    .GetMethod("OnRankClick", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { null });
+                UIManager.ShowModule("HeroListPanel");
+                GameObject rank = UIManager.GetModule("HeroListPanel").transform.Find("OnePutRankBtn").gameObject;
+                UIEventListener.Get(rank).onClick(rank);
                 GameObject sure = UIManager.GetModule("HeroQuickyRankPanel").transform.Find("SureBtn").gameObject;
                 UIEventListener.Get(sure).onClick(sure);
                 SocketConnection.Request request = SocketConnection.Pending.Single(r => r.Command == "c4184");
@@ -68,6 +69,7 @@ namespace Hotfix.Tests
             finally
             {
                 UIManager.HideModule("HeroQuickyRankPanel");
+                UIManager.HideModule("HeroListPanel");
                 UIManager.HideModule("ItemGetPanel");
                 QuestProcessManager.ClearList();
                 loop.OnDestroy();

@@ -1,5 +1,6 @@
 // Stand-in for the client's BatchUsePanel: a UI panel; its parts are filled on Awake, Init keeps the item it is opened with and
 // sets up the counter (InitUI, with no cap of its own); the OK click uses the counted items (UseItem) and closes the panel.
+// Its OK button, "OkButton" (the stand-in's own name: src names none), is wired to OnOkButtonClick on Awake.
 // Left empty: InitUI, UseItem (src's patch replaces them whole); OnChangeBack (drawing of the counter's preview text).
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
@@ -19,6 +20,7 @@ namespace Dalnoro.Module
         private void Awake()
         {
             ViewParts.Fill(this);
+            UIEventListener.Get(transform.Find("OkButton").gameObject).onClick = OnOkButtonClick;
         }
 
         // Opened with the item to use.

@@ -1,9 +1,11 @@
 // Stand-in for the client's GachaNewPanel: the draw panel; its parts are filled on Awake, its tabs are the GachaNewTabIconItems under it, and its patched methods have plain bodies.
+// The prefab's tabs: one per gacha table row ("Tab" and the draw type: the stand-in's own names), made on Awake.
 // Left empty: Refresh (drawing); AniStart, OnClickScoreBtn, AddRedPoint (src's patches replace them whole); RefreshButtons (drawing); OnGachaHeroComplete, PlayGachaEffect, OnClickJumpGacha, EggAniFinish (effects: the draw's animation).
 using System.Collections.Generic;
 using Dalnoro.App.Gacha;
 using Dalnoro.App.Loader;
 using Dalnoro.App.UI;
+using Dalnoro.Defined;
 using UnityEngine;
 
 namespace Dalnoro.Module
@@ -26,6 +28,13 @@ namespace Dalnoro.Module
             ViewParts.Fill(this);
             // Not a part: the tab chosen, none until OnChangeIndex.
             _curSelectTab = null;
+            foreach (GachaDefinition def in GachaDefined.GetInstance().list)
+            {
+                if (GetItem(def.gachaType) == null)
+                {
+                    transform.Find("Tab" + def.gachaType).gameObject.AddComponent<GachaNewTabIconItem>().gachaType = def.gachaType;
+                }
+            }
             UIEventListener.Get(_gachaBtn.gameObject).onClick += OnClickOnce;
             UIEventListener.Get(_gacha10Btn.gameObject).onClick += OnClickTen;
         }

@@ -38,9 +38,9 @@ namespace Host
         // The example's home level table (level, score it needs, coin cap, coins per step, rooms), which src's HomeworldManager
         // reads every second.
         static readonly int[][] HomeLevels = { new[] { 1, 0, 100, 5, 1 }, new[] { 2, 100, 200, 8, 2 }, new[] { 3, 300, 400, 12, 3 } };
-        // The example's gacha table (the general and the senior pool, each with a daily free draw) and its drop table, given as
+        // The example's gacha table (the general, the senior and the points pool, each with a daily free draw) and its drop table, given as
         // config XML as the client's config files are.
-        static readonly byte[] GachaPools = { 1, 2 };
+        static readonly byte[] GachaPools = { 1, 2, 4 };
         const string GachaDrops = "<root><row id=\"1\" groupId=\"1\" type=\"5\" itemId=\"9\" number=\"10\"/>"
             + "<row id=\"2\" groupId=\"1\" type=\"1\" itemId=\"7001\" number=\"1\"/></root>";
 

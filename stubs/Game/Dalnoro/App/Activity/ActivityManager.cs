@@ -235,13 +235,15 @@ namespace Dalnoro.App.Activity
             {
                 info.step = data["Step"].AsLong();
             }
+            // Times the server sends are the activity's online-configured times too (severStartTime/severEndTime stay
+            // MinValue for an activity whose times come from its table alone).
             if (data["StartTime"] != null)
             {
-                info.startTime = ToLocalTime(data["StartTime"].AsLong());
+                info.startTime = info.severStartTime = ToLocalTime(data["StartTime"].AsLong());
             }
             if (data["EndTime"] != null)
             {
-                info.endTime = ToLocalTime(data["EndTime"].AsLong());
+                info.endTime = info.severEndTime = ToLocalTime(data["EndTime"].AsLong());
             }
             BaseActivityHandler handler = GetHandler(info.definition.type);
             if (data["Json"] != null)
@@ -368,6 +370,12 @@ namespace Dalnoro.App.Activity
         public static ActivityShowState IsShowActivity(ActivityInfo info)
         {
             if (info == null || GetActivityOpenState(info) != ActivityOpenState.Activity)
+            {
+                return ActivityShowState.Hide;
+            }
+            // Out of the player's level or VIP range it is hidden, unless its range is expanded.
+            ActivityShowState range = NotNarrowActivityOpenRange(info);
+            if ((range == ActivityShowState.NotInRange || range == ActivityShowState.Hide) && !ExpandActivityOpenRange(info))
             {
                 return ActivityShowState.Hide;
             }

@@ -7,7 +7,6 @@ using Dalnoro.App.Fight;
 using Dalnoro.App.Gacha;
 using Dalnoro.App.Guide;
 using Dalnoro.App.Login;
-using Dalnoro.App.Net;
 using Dalnoro.App.Notify;
 using Dalnoro.App.Quest;
 using Dalnoro.Defined;
@@ -55,7 +54,7 @@ namespace Dalnoro.App
                 return;
             }
             hotfix.InitAppHandler(false);
-            SocketConnection.SendAsync(ActivityManager.ListCommand, null, ActivityManager.InitializeActivityList);
+            ActivityManager.RequestActivityList();
             NotifyManager.RequestInit();
             GachaManager.Initialize();
             QuestManager.RequestQuestList();

@@ -94,6 +94,12 @@ namespace Dalnoro.App.Activity
             InitActivityList();
             SocketConnection.RemoveCommandListener(PushCommand, OnActivityResult);
             SocketConnection.AddCommandListener(PushCommand, OnActivityResult);
+            RequestActivityList();
+        }
+
+        // A login's activity list: asked of the server; its answer is the list.
+        public static void RequestActivityList()
+        {
             SocketConnection.SendAsync(ListCommand, null, InitializeActivityList);
         }
 

@@ -1,6 +1,5 @@
 // Stand-in for the client's GuildInfoGroup: a UI part; its parts are filled on Awake; drawing does nothing.
 using Dalnoro.App.Notify;
-using Dalnoro.App.UI;
 using UnityEngine;
 
 namespace Dalnoro.Module
@@ -17,12 +16,7 @@ namespace Dalnoro.Module
         // Shows the red dot of the notify type on the object, as the client's notify widget does.
         private void AddRedPoint(GameObject go, int type, int x, int y)
         {
-            NotifyInfo info = new NotifyInfo();
-            info.attachObject = go;
-            info.type = type;
-            info.offsetX = x;
-            info.offsetY = y;
-            UIManager.ShowWidget("NotifyRoundTip", type + name, info);
+            NotifyInfo.Show("NotifyRoundTip", type + name, go, type, x, y);
         }
     }
 }

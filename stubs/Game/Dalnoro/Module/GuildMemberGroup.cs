@@ -30,12 +30,7 @@ namespace Dalnoro.Module
         // Shows the red dot widget of the notify type on the target.
         private void ShowRedNotify(GameObject target, int type, string typeName, int posX, int posY)
         {
-            NotifyInfo info = new NotifyInfo();
-            info.attachObject = target;
-            info.type = type;
-            info.offsetX = posX;
-            info.offsetY = posY;
-            UIManager.ShowWidget(typeName, type + name, info);
+            NotifyInfo.Show(typeName, type + name, target, type, posX, posY);
         }
     }
 }

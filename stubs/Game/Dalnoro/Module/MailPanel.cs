@@ -125,12 +125,7 @@ namespace Dalnoro.Module
         // A red dot of the given notice type on target.
         private void ShowRedNotify(GameObject target, int type, string typeName, int posX, int posY)
         {
-            NotifyInfo info = new NotifyInfo();
-            info.attachObject = target;
-            info.type = type;
-            info.offsetX = posX;
-            info.offsetY = posY;
-            UIManager.ShowWidget(typeName, target.name + type, info);
+            NotifyInfo.Show(typeName, target.name + type, target, type, posX, posY);
         }
 
         // Asks the server for the next page of the type's mail after the last one held.

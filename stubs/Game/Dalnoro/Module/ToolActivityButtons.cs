@@ -84,12 +84,7 @@ namespace Dalnoro.Module
         // A red dot of the given notice type on target (the NotifyRoundTip widget unless another is named).
         private void ShowRedNotify(GameObject target, int type, string typeName = null, int? posX = null, int? posY = null)
         {
-            NotifyInfo info = new NotifyInfo();
-            info.attachObject = target;
-            info.type = type;
-            info.offsetX = posX ?? 0;
-            info.offsetY = posY ?? 0;
-            UIManager.ShowWidget(typeName ?? "NotifyRoundTip", target.name + type, info);
+            NotifyInfo.Show(typeName ?? "NotifyRoundTip", target.name + type, target, type, posX ?? 0, posY ?? 0);
         }
     }
 }

@@ -54,7 +54,8 @@ internal static class ViewParts
         }
     }
 
-    private static GameObject Child(Transform root, string name)
+    // The named child of root, made when it is not there.
+    internal static GameObject Child(Transform root, string name)
     {
         Transform found = root.Find(name);
         if (found != null)

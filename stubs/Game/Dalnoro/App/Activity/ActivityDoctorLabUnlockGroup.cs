@@ -84,20 +84,8 @@ namespace Dalnoro.App.Activity
             _superDesLabel = transform.Find("superDesLabel").GetComponent<UILabel>();
             _superOldCostLabel = transform.Find("superOldCostLabel").GetComponent<UILabel>();
             _superTitle = transform.Find("superTitle").GetComponent<UILabel>();
-            _buyNormalBtn = Child("NormalBuyButton");
-            _buySuperBtn = Child("SuperBuyButton");
-        }
-
-        private GameObject Child(string name)
-        {
-            Transform found = transform.Find(name);
-            if (found != null)
-            {
-                return found.gameObject;
-            }
-            GameObject go = new GameObject(name);
-            go.transform.SetParent(transform, false);
-            return go;
+            _buyNormalBtn = ViewParts.Child(transform, "NormalBuyButton");
+            _buySuperBtn = ViewParts.Child(transform, "SuperBuyButton");
         }
     }
 }

@@ -24,9 +24,7 @@ namespace Dalnoro.App.UI
 
         protected UIScrollView Part(string name)
         {
-            Transform found = transform.Find(name);
-            GameObject go = found != null ? found.gameObject : new GameObject(name);
-            go.transform.SetParent(transform, false);
+            GameObject go = ViewParts.Child(transform, name);
             return go.GetComponent<UIScrollView>() ?? go.AddComponent<UIScrollView>();
         }
 

@@ -61,15 +61,12 @@ namespace Dalnoro.App
             hotfix.EnterMainSceneInvoke(false);
         }
 
-        // The client's tables that are read from config bytes (or XML text) the host gave, through the table's own reader.
+        // The client's tables, each read from the config the host gave (by the table's file name) through its own reader.
         private static void ReadTables()
         {
-            byte[] bytes;
-            string xml;
-            if (DefinedManager.TryByteStream2(GachaDefined.DropTable, out bytes, out xml))
-            {
-                GachaDefined.GetInstance().InitialzieDrop(string.IsNullOrEmpty(xml) ? bytes : ConfigUtil.XmlToByteStream2(xml));
-            }
+            // Tables read whole.
+            DefinedManager.Read(GachaDefined.DropTable, GachaDefined.GetInstance().InitialzieDrop);
+            // Tables of rows.
         }
     }
 }

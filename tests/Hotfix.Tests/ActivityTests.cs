@@ -19,7 +19,7 @@ namespace Hotfix.Tests
 
         public ActivityTests()
         {
-            ActivityDefined.GetInstance().activityMap[Id] = new ActivityDefinition { id = Id, type = "lantern" };
+            DefinedManager.xmls[ActivityDefined.Table] = "<root><row id='990801' type='lantern'/></root>";
             wxb.HotfixLoader.Load(System.Reflection.Assembly.Load("Hotfix"));
             GlobalLogic.StartHotfix(loop);
             HotfixActivityManager.activityLanternHandler.Reset();
@@ -32,6 +32,7 @@ namespace Hotfix.Tests
             loop.OnDestroy();
             wxb.HotfixLoader.Release();
             GlobalLogic.hotfix = null;
+            DefinedManager.xmls.Remove(ActivityDefined.Table);
             ActivityDefined.GetInstance().activityMap.Remove(Id);
             ActivityManager.list.RemoveAll(p => p.id == Id);
             HotfixActivityManager.activityLanternHandler.Reset();

@@ -2,6 +2,7 @@
 // its tables (from the config files the host gave DefinedManager), and what a later login runs again. The client starts in its
 // login scene: its LoginScene is made once, at the first start, and lives for the client's run.
 using System.Collections;
+using System.Collections.Generic;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Fight;
 using Dalnoro.App.Gacha;
@@ -67,6 +68,31 @@ namespace Dalnoro.App
             // Tables read whole.
             DefinedManager.Read(GachaDefined.DropTable, GachaDefined.GetInstance().InitialzieDrop);
             // Tables of rows.
+            ActivityDefined activity = ActivityDefined.GetInstance();
+            DefinitionColumns.ReadTable<ActivityDefinition>(ActivityDefined.Table, activity.activityMap.Clear, activity.Add);
+            activity.ReadChildren<ActivityCardDayDefinition>(ActivityDefined.CardDayTable);
+            activity.ReadChildren<ActivityCarnivalDefinition>(ActivityDefined.CarnivalTable);
+            activity.ReadChildren<ActivityDoctorLabDefinition>(ActivityDefined.DoctorLabTable);
+            activity.ReadChildren<ActivityFundLevelDefinition>(ActivityDefined.FundLevelTable);
+            activity.ReadChildren<ActivityGachaDefinition>(ActivityDefined.GachaTable);
+            activity.ReadChildren<ActivityLoginDayDefinition>(ActivityDefined.LoginDayTable);
+            activity.ReadChildren<ActivityNoviceDefinition>(ActivityDefined.NoviceTable);
+            activity.ReadChildren<ActivityPayPrizeDefinition>(ActivityDefined.PayPrizeTable);
+            activity.ReadChildren<ActivityRouletteDefinition>(ActivityDefined.RouletteTable);
+            activity.ReadChildren<ActivityShopDefinition>(ActivityDefined.ShopTable);
+            activity.ReadChildren<ActivitySupplyDefinition>(ActivityDefined.SupplyTable);
+            List<AchieveDefinition> quests = AchieveDefined.GetInstance().list;
+            DefinitionColumns.ReadTable<AchieveDefinition>(AchieveDefined.Table, quests.Clear, quests.Add);
+            List<GachaDefinition> pools = GachaDefined.GetInstance().list;
+            DefinitionColumns.ReadTable<GachaDefinition>(GachaDefined.Table, pools.Clear, pools.Add);
+            ItemDefined items = ItemDefined.GetInstance();
+            DefinitionColumns.ReadTable<ItemDefinition>(ItemDefined.Table, items.itemMap.Clear, items.Add);
+            AwardDefined awards = AwardDefined.GetInstance();
+            DefinitionColumns.ReadTable<AwardDefinition>(AwardDefined.Table, awards.awardMap.Clear, awards.Add);
+            FuncOpenTipsDefined funcs = FuncOpenTipsDefined.GetInstance();
+            DefinitionColumns.ReadTable<FuncOpenTipsDefinition>(FuncOpenTipsDefined.Table, funcs.funcMap.Clear, funcs.Add);
+            ShopDefined shops = ShopDefined.GetInstance();
+            DefinitionColumns.ReadTable<ShopItemDefinition>(ShopDefined.ItemTable, shops.itemMap.Clear, shops.AddItem);
         }
     }
 }

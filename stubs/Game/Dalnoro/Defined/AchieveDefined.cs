@@ -1,4 +1,4 @@
-// Stand-in for the client's AchieveDefined: the quest table.
+// Stand-in for the client's AchieveDefined: the quest table. Its config file name appears nowhere in src: Table is the stand-in's own.
 using System.Collections.Generic;
 
 namespace Dalnoro.Defined
@@ -11,6 +11,8 @@ namespace Dalnoro.Defined
         {
             return _instance ?? (_instance = new AchieveDefined());
         }
+
+        public const string Table = "achieve";
 
         public List<AchieveDefinition> list = new List<AchieveDefinition>();
 

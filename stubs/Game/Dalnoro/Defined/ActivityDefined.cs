@@ -1,4 +1,6 @@
 // Stand-in for the client's ActivityDefined: the activity config table (main activities by id, each with its child rows).
+// The config file names of the main table and of the child tables of the client's own activity kinds appear nowhere in src:
+// Table and the *Table names below are the stand-in's own (src names those of its own kinds, HotfixActivityDefined).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -10,11 +12,22 @@ namespace Dalnoro.Defined
     {
         private static readonly ActivityDefined _instance = new ActivityDefined();
 
+        public const string Table = "activity";
+        public const string CardDayTable = "activity_cardDay", CarnivalTable = "activity_carnival", DoctorLabTable = "activity_doctor",
+            FundLevelTable = "activity_fundLevel", GachaTable = "activity_gacha", LoginDayTable = "activity_loginDay",
+            NoviceTable = "activity_novice", PayPrizeTable = "activity_payPrize", RouletteTable = "activity_roulette",
+            ShopTable = "activity_shop", SupplyTable = "activity_supply";
+
         public Dictionary<uint, ActivityDefinition> activityMap = new Dictionary<uint, ActivityDefinition>();
 
         public static ActivityDefined GetInstance()
         {
             return _instance;
+        }
+
+        public void Add(ActivityDefinition def)
+        {
+            activityMap[def.id] = def;
         }
 
         public ActivityDefinition GetActivityDefinition(uint id)
@@ -48,36 +61,41 @@ namespace Dalnoro.Defined
             }
         }
 
-        // The columns every child row has.
+        // The columns every child row has: those of BaseChildActivityDefinition's fields, by their names, and its claim limit.
         public void PhaseChildCommonXml(BaseChildActivityDefinition def, BS2Info info, int[] node)
         {
             if (def == null || info == null)
             {
                 return;
             }
+            DefinitionColumns.Read<BaseChildActivityDefinition>(def, info, node);
             string v;
-            uint u;
             int i;
-            if (info.TryGetValue(node, "id", out v) && uint.TryParse(v, out u))
-            {
-                def.id = u;
-            }
-            if (info.TryGetValue(node, "subId", out v) && uint.TryParse(v, out u))
-            {
-                def.subId = u;
-            }
-            if (info.TryGetValue(node, "des", out v))
-            {
-                def.des = v;
-            }
-            if (info.TryGetValue(node, "processType", out v) && int.TryParse(v, out i))
-            {
-                def.processType = i;
-            }
             if (info.TryGetValue(node, "limit", out v) && int.TryParse(v, out i))
             {
                 def._limit = i;
             }
+        }
+
+        // A child table of the client's own activity kinds: each row read as every child row is (the common columns, its own,
+        // then its extra columns), and the rows of one activity handed to it as its child list.
+        public void ReadChildren<T>(string name) where T : BaseChildActivityDefinition, new()
+        {
+            Dictionary<uint, List<BaseChildActivityDefinition>> lists = new Dictionary<uint, List<BaseChildActivityDefinition>>();
+            DefinedManager.ReadRows(name, (info, node) =>
+            {
+                T def = new T();
+                PhaseChildCommonXml(def, info, node);
+                PhaseChildColumns(def, info, node);
+                def.ParseExtend(info, node);
+                List<BaseChildActivityDefinition> list;
+                if (!lists.TryGetValue(def.id, out list))
+                {
+                    lists[def.id] = list = new List<BaseChildActivityDefinition>();
+                    SetMainActivity(list, def.id);
+                }
+                list.Add(def);
+            });
         }
 
         // A child's own columns, where the client's names are not shown in src: each public field of the child's class is read

@@ -1,4 +1,5 @@
-// Stand-in for the client's AwardDefined: the award/exchange config table, keyed by award id.
+// Stand-in for the client's AwardDefined: the award/exchange config table, keyed by award id. Its config file name appears
+// nowhere in src: Table is the stand-in's own.
 using System;
 using System.Collections.Generic;
 
@@ -7,6 +8,8 @@ namespace Dalnoro.Defined
     public class AwardDefined
     {
         private static readonly AwardDefined _instance = new AwardDefined();
+
+        public const string Table = "award";
 
         public Dictionary<uint, AwardDefinition> awardMap = new Dictionary<uint, AwardDefinition>();
 

@@ -2,13 +2,14 @@
 // Left empty: ParseExtend (src's patches replace them and do not call them).
 using System;
 using System.Collections.Generic;
+using Dalnoro.Hotfix;
 using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {
-    public class AwardDefinition
+    public class AwardDefinition : BaseGameHotfixBsDefineExtend
     {
-        public virtual void ParseExtend(BS2Info bS2Info, int[] node)
+        public override void ParseExtend(BS2Info bS2Info, int[] node)
         {
         }
 
@@ -19,7 +20,6 @@ namespace Dalnoro.Defined
         public uint id;
         public int limit;
         public string name;
-        public Dictionary<string, string> passHotData = new Dictionary<string, string>();
         public uint prePrice;
         public List<AwardInfoDefinition> reward = new List<AwardInfoDefinition>();
         public string _costNumString;

@@ -1,4 +1,5 @@
-// Stand-in for the client's FuncOpenTipsDefined: the table of function-opening definitions by id, as loaded.
+// Stand-in for the client's FuncOpenTipsDefined: the table of function-opening definitions by id, as loaded. Its config file name
+// appears nowhere in src: Table is the stand-in's own.
 using System.Collections.Generic;
 
 namespace Dalnoro.Defined
@@ -7,7 +8,14 @@ namespace Dalnoro.Defined
     {
         private static FuncOpenTipsDefined s_Instance;
 
+        public const string Table = "funcOpenTips";
+
         public readonly Dictionary<uint, FuncOpenTipsDefinition> funcMap = new Dictionary<uint, FuncOpenTipsDefinition>();
+
+        public void Add(FuncOpenTipsDefinition def)
+        {
+            funcMap[def.id] = def;
+        }
 
         public static FuncOpenTipsDefined GetInstance()
         {

@@ -4,11 +4,12 @@ using System;
 using System.Collections.Generic;
 using Dalnoro.Defined;
 using Qingame;
+using Dalnoro.Hotfix;
 using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {
-    public class FuncOpenTipsDefinition
+    public class FuncOpenTipsDefinition : BaseGameHotfixBsDefineExtend
     {
         public enum OpenType : byte
         {
@@ -24,9 +25,8 @@ namespace Dalnoro.Defined
         public string preViewDetail1;
         public string preViewDes;
         public Dictionary<byte, List<int>> openDict = new Dictionary<byte, List<int>>();
-        public Dictionary<string, string> passHotData = new Dictionary<string, string>();
 
-        public void ParseExtend(BS2Info bS2Info, int[] node)
+        public override void ParseExtend(BS2Info bS2Info, int[] node)
         {
         }
     }

@@ -1,5 +1,5 @@
 // Stand-in for the client's config table GachaDefined: kept to what the hot-fix uses.
-// The drop table's config file name appears nowhere in src: DropTable is the stand-in's own. The client reads it with its
+// The config file names of the gacha table and its drop table appear nowhere in src: Table and DropTable are the stand-in's own. The client reads it with its
 // other tables (GlobalLogic.ReadTables). Left empty: InitialzieDrop (src's patches replace them and do not call them).
 using System;
 using System.Collections.Generic;
@@ -10,6 +10,7 @@ namespace Dalnoro.Defined
     {
         private static readonly GachaDefined _instance = new GachaDefined();
 
+        public const string Table = "gacha";
         public const string DropTable = "gachaDrop";
 
         public static GachaDefined GetInstance()

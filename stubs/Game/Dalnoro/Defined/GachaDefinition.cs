@@ -2,13 +2,14 @@
 // Left empty: ParseExtend (src's patches replace them and do not call them).
 using System;
 using System.Collections.Generic;
+using Dalnoro.Hotfix;
 using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {
-    public class GachaDefinition
+    public class GachaDefinition : BaseGameHotfixBsDefineExtend
     {
-        public virtual void ParseExtend(BS2Info dict, int[] node)
+        public override void ParseExtend(BS2Info dict, int[] node)
         {
         }
 
@@ -20,7 +21,6 @@ namespace Dalnoro.Defined
         public int diamondNum1;
         public int diamondNum10;
         public byte gachaType;
-        public Dictionary<string, string> passHotData = new Dictionary<string, string>();
         public byte vipLimit;
 
         public int freeTime;

@@ -1,4 +1,5 @@
-// Stand-in for the client's ItemDefined: the item config table, keyed by item id.
+// Stand-in for the client's ItemDefined: the item config table, keyed by item id. Its config file name appears nowhere
+// in src: Table is the stand-in's own.
 using System;
 using System.Collections.Generic;
 
@@ -7,6 +8,8 @@ namespace Dalnoro.Defined
     public class ItemDefined
     {
         private static readonly ItemDefined _instance = new ItemDefined();
+
+        public const string Table = "item";
 
         public Dictionary<uint, ItemDefinition> itemMap = new Dictionary<uint, ItemDefinition>();
 

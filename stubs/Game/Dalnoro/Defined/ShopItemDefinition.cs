@@ -2,18 +2,19 @@
 // Left empty: ParseExtend (src's patches replace them and do not call them).
 using System;
 using System.Collections.Generic;
+using Dalnoro.Hotfix;
 using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {
-    public class ShopItemDefinition
+    public class ShopItemDefinition : BaseGameHotfixBsDefineExtend
     {
-        public virtual void ParseExtend(BS2Info bS2Info, int[] node)
+        public override void ParseExtend(BS2Info bS2Info, int[] node)
         {
         }
 
+        public uint id;
         public int grid;
-        public Dictionary<string, string> passHotData = new Dictionary<string, string>();
 
         public int limit;
         public byte type;

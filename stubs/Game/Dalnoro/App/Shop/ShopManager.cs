@@ -49,7 +49,7 @@ namespace Dalnoro.App.Shop
                 p => OnRequestShopListFromServer(type, refreshType, p));
         }
 
-        // The answer's goods replace those kept for the shop type; one already kept keeps its definition.
+        // The answer's goods replace those kept for the shop type; each good's definition is its row of the shop goods table.
         private static void OnRequestShopListFromServer(ShopType type, ShopRefreshType refreshType, SpRpcResult result)
         {
             List<ShopInfo> old = GetShopList(type);
@@ -57,7 +57,7 @@ namespace Dalnoro.App.Shop
             foreach (SpObject obj in SpUtil.ToSpObjectArray(result.Data["ShopList"]))
             {
                 uint id = obj["Id"].AsUint();
-                ShopInfo info = old.Find(p => p.shopId == id) ?? new ShopInfo { shopId = id, type = (uint)type, definition = new ShopItemDefinition { type = (byte)type } };
+                ShopInfo info = old.Find(p => p.shopId == id) ?? new ShopInfo { shopId = id, type = (uint)type, definition = ShopDefined.GetInstance().GetShopItemDefinition(id) };
                 info.hasGet = obj["Times"] != null ? obj["Times"].AsInt() : 0;
                 list.Add(info);
             }

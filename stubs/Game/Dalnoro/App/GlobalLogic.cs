@@ -9,6 +9,7 @@ using Dalnoro.App.Guide;
 using Dalnoro.App.Login;
 using Dalnoro.App.Notify;
 using Dalnoro.App.Quest;
+using Dalnoro.App.Version;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
 using UnityEngine;
@@ -64,8 +65,31 @@ namespace Dalnoro.App
         // The client's tables, each read from the config the host gave (by the table's file name) through its own reader.
         private static void ReadTables()
         {
-            // Tables read whole.
+            // Tables read whole (a class whose readers are its own private methods reads its tables in its Load).
+            DefinedManager.ReadXml(ProjectDefined.Table, ProjectDefined.GetInstance().Initialize);
+            DefinedManager.ReadXml(PlatSettingDefined.Table, PlatSettingDefined.GetInstance().Initialize);
+            SystemTimeDefined.GetInstance().Load();
+            ServerDefined.GetInstance().Load();
+            NotifyControllerDefined.GetInstance().Load();
+            SpaceShipDefined.GetInstance().Load();
+            SpaceShipDuplicateDefined.GetInstance().Load();
+            TrialPanelDefined.GetInstance().Load();
             DefinedManager.Read(GachaDefined.DropTable, GachaDefined.GetInstance().InitialzieDrop);
+            DefinedManager.Read(ActivityExtendDefined.DoctorExtendTable, ActivityExtendDefined.GetInstance().Initializeactivity_doctorExtend);
+            DefinedManager.Read(ArenaTeamDailyPrizeDefined.Table, ArenaTeamDailyPrizeDefined.GetInstance().Initialize);
+            DefinedManager.Read(BlackBackIntroduceDefined.Table, BlackBackIntroduceDefined.GetInstance().Initialize);
+            DefinedManager.Read(CountenanceDefined.ReplaceTable, CountenanceDefined.GetInstance().InitializeReplace);
+            DefinedManager.Read(DuplicateCardDefined.Table, DuplicateCardDefined.GetInstance().Initialize);
+            DefinedManager.Read(GuildDefined.MedalTable, GuildDefined.GetInstance().InitializeMedal);
+            DefinedManager.Read(GuildWorkShopDefined.Table, GuildWorkShopDefined.GetInstance().Initialize);
+            DefinedManager.Read(GuildWorkShopDefined.OrderTable, GuildWorkShopDefined.GetInstance().InitializeOrder);
+            DefinedManager.Read(GuildWorldFBossDefined.Table, GuildWorldFBossDefined.GetInstance().Initialize);
+            DefinedManager.Read(HarmoniousDefined.Table, HarmoniousDefined.GetInstance().Initialize);
+            DefinedManager.Read(ImgNotifyDefined.Table, ImgNotifyDefined.GetInstance().Initialize);
+            DefinedManager.Read(ImgNotifyDefined.ToolBarTable, ImgNotifyDefined.GetInstance().InitializeToolBar);
+            DefinedManager.Read(InteractionDefined.Table, InteractionDefined.GetInstance().Initialize);
+            DefinedManager.Read(OfflineModelDefined.Table, OfflineModelDefined.GetInstance().Init);
+            DefinedManager.Read(StoryInBattleDefined.Table, StoryInBattleDefined.GetInstance().Initialize);
             // Tables of rows.
         }
     }

@@ -1,4 +1,5 @@
 // Stand-in for the client's BlackBackIntroduceDefined: the black-screen introductions by id.
+// Its config file name (Table "blackBackIntroduce") appears nowhere in src: the stand-in's own. The client reads it at its start (GlobalLogic.ReadTables).
 // Left empty: Initialize (src's patches replace them and do not call them).
 using System.Collections.Generic;
 
@@ -6,6 +7,8 @@ namespace Dalnoro.Defined
 {
     public class BlackBackIntroduceDefined
     {
+        public const string Table = "blackBackIntroduce";
+
         private static BlackBackIntroduceDefined _instance;
 
         public static BlackBackIntroduceDefined GetInstance()

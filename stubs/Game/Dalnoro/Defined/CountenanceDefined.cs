@@ -1,4 +1,5 @@
 // Stand-in for the client's CountenanceDefined: chat emoticons and their replacement text.
+// Its config file name (ReplaceTable "countenanceReplace") appears nowhere in src: the stand-in's own. The client reads it at its start (GlobalLogic.ReadTables).
 // Left empty: InitializeReplace (src's patches replace them and do not call them).
 using System.Collections.Generic;
 
@@ -6,6 +7,8 @@ namespace Dalnoro.Defined
 {
     public class CountenanceDefined
     {
+        public const string ReplaceTable = "countenanceReplace";
+
         private static CountenanceDefined _instance;
 
         public static CountenanceDefined GetInstance()

@@ -1,4 +1,5 @@
 // Stand-in for the client's config table DuplicateCardDefined: kept to what the hot-fix uses.
+// Its config file name (Table "duplicateCard") appears nowhere in src: the stand-in's own. The client reads it at its start (GlobalLogic.ReadTables).
 using System;
 using System.Collections.Generic;
 
@@ -6,6 +7,8 @@ namespace Dalnoro.Defined
 {
     public class DuplicateCardDefined
     {
+        public const string Table = "duplicateCard";
+
         private static readonly DuplicateCardDefined _instance = new DuplicateCardDefined();
 
         public static DuplicateCardDefined GetInstance()

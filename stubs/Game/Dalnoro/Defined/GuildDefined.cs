@@ -1,4 +1,5 @@
 // Stand-in for the client's GuildDefined: the guild levels.
+// Its config file name (MedalTable "guildMedal") appears nowhere in src: the stand-in's own. The client reads it at its start (GlobalLogic.ReadTables).
 // Left empty: InitializeMedal (src's patches replace them and do not call them).
 using System.Collections.Generic;
 
@@ -6,6 +7,8 @@ namespace Dalnoro.Defined
 {
     public class GuildDefined
     {
+        public const string MedalTable = "guildMedal";
+
         private static GuildDefined _instance;
 
         public static GuildDefined GetInstance()

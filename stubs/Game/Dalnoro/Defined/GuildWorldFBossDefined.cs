@@ -1,4 +1,5 @@
 // Stand-in for the client's GuildWorldFBossDefined: its config table, as loaded.
+// Its config file name (Table "guildWorldFBoss") appears nowhere in src: the stand-in's own. The client reads it at its start (GlobalLogic.ReadTables).
 // Left empty: Initialize (src's patches replace them and do not call them).
 using Dalnoro.App;
 
@@ -6,6 +7,8 @@ namespace Dalnoro.Defined
 {
     public class GuildWorldFBossDefined
     {
+        public const string Table = "guildWorldFBoss";
+
         private static GuildWorldFBossDefined _instance;
 
         public static GuildWorldFBossDefined GetInstance()

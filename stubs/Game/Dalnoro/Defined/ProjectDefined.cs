@@ -1,4 +1,5 @@
-// Stand-in for the client's project settings definition: one instance read from the project XML, section by section.
+// Stand-in for the client's project settings definition: one instance read from the project XML, section by section. The
+// client reads it at its start from the config file Table, "project" (src's messages name it project.xml).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -8,6 +9,8 @@ namespace Dalnoro.Defined
 {
     public class ProjectDefined
     {
+        public const string Table = "project";
+
         private static ProjectDefined _instance;
 
         public uint headBorderId;
@@ -135,7 +138,12 @@ namespace Dalnoro.Defined
                 case "sealLand": ParseSealLand(xr); break;
                 case "arena": ParseArena(xr); break;
                 case "chat": ParseChat(xr); break;
-                case "unit": ParseUnit(xr); break;
+                case "unit":
+                    using (XmlReader unit = xr.ReadSubtree())
+                    {
+                        ParseUnit(unit);
+                    }
+                    break;
                 case "guild": ParseGuild(xr); break;
                 case "guildBoss": ParseGuildBoss(xr); break;
                 case "duplicate": ParseDuplicate(xr); break;
@@ -173,9 +181,16 @@ namespace Dalnoro.Defined
             ReadFields(xr);
         }
 
+        // The unit section comes with its child elements: xr is its subtree.
         private void ParseUnit(XmlReader xr)
         {
-            ReadFields(xr);
+            while (xr.Read())
+            {
+                if (xr.NodeType == XmlNodeType.Element)
+                {
+                    ReadFields(xr);
+                }
+            }
         }
 
         public void ParseGuild(XmlReader xr)

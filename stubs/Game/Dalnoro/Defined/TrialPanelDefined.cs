@@ -1,4 +1,5 @@
 // Stand-in for the client's trial panel definitions: the entries read from their table, in order.
+// Its config file name (Table "trialPanel") appears nowhere in src: the stand-in's own. The client reads it at its start (GlobalLogic.ReadTables).
 using System.Collections.Generic;
 using Dalnoro.Enums;
 using Qingame.Utils;
@@ -7,6 +8,8 @@ namespace Dalnoro.Defined
 {
     public class TrialPanelDefined
     {
+        public const string Table = "trialPanel";
+
         private static TrialPanelDefined _instance;
 
         public List<TrialPanelDefinition> list = new List<TrialPanelDefinition>();
@@ -14,6 +17,12 @@ namespace Dalnoro.Defined
         public static TrialPanelDefined GetInstance()
         {
             return _instance ?? (_instance = new TrialPanelDefined());
+        }
+
+        // The client's loading of this class's tables: each given table goes to its reader.
+        public void Load()
+        {
+            DefinedManager.Read(Table, Initialize);
         }
 
         private void Initialize(byte[] bytes)

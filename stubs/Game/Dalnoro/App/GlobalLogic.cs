@@ -74,7 +74,6 @@ namespace Dalnoro.App
             NotifyControllerDefined.GetInstance().Load();
             SpaceShipDefined.GetInstance().Load();
             SpaceShipDuplicateDefined.GetInstance().Load();
-            TrialPanelDefined.GetInstance().Load();
             DefinedManager.Read(GachaDefined.DropTable, GachaDefined.GetInstance().InitialzieDrop);
             DefinedManager.Read(ActivityExtendDefined.DoctorExtendTable, ActivityExtendDefined.GetInstance().Initializeactivity_doctorExtend);
             DefinedManager.Read(ArenaTeamDailyPrizeDefined.Table, ArenaTeamDailyPrizeDefined.GetInstance().Initialize);
@@ -117,6 +116,8 @@ namespace Dalnoro.App
             DefinitionColumns.ReadTable<FuncOpenTipsDefinition>(FuncOpenTipsDefined.Table, funcs.funcMap.Clear, funcs.Add);
             ShopDefined shops = ShopDefined.GetInstance();
             DefinitionColumns.ReadTable<ShopItemDefinition>(ShopDefined.ItemTable, shops.itemMap.Clear, shops.AddItem);
+            // The trial panel table sorts its rows by their function-opening tips, so it is read after that table.
+            TrialPanelDefined.GetInstance().Load();
         }
     }
 }

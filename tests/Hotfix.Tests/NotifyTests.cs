@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Dalnoro;
 using Dalnoro.App;
+using Dalnoro.App.Activity;
 using Dalnoro.App.FriendTeam;
 using Dalnoro.App.Net;
 using Dalnoro.App.Notify;
@@ -65,6 +66,37 @@ namespace Hotfix.Tests
                 loop.OnDestroy();
                 wxb.HotfixLoader.Release();
                 GlobalLogic.hotfix = null;
+            }
+        }
+
+        [Fact]
+        public void AnOpenRouletteWithAFreeDrawCountsOnItsRedDot()
+        {
+            const uint Roulette = 990003;
+            // The roulette's table rows, put in by hand: a draw costs item 301, and there are free draws.
+            var roulette = new ActivityDefinition { id = Roulette, type = "roulette" };
+            roulette.childList.Add(new ActivityRouletteDefinition { id = Roulette, subId = 1, costId = 301, timesLimit = 1 });
+            ActivityDefined.GetInstance().activityMap[Roulette] = roulette;
+            SocketConnection.Pending.Clear();
+            wxb.HotfixLoader.Load(System.Reflection.Assembly.Load("Hotfix"));
+            HotFixLoop loop = new HotFixLoop();
+            GlobalLogic.StartHotfix(loop);
+            try
+            {
+                // The activity list and the notify init the client asks for at its start: then each activity takes its red-dot type.
+                Answer(ActivityManager.ListCommand, new SpTable("List", new SpList<SpObject>(new SpObject[] { new SpTable("Id", Roulette) })));
+                Answer(NotifyManager.InitCommand, new SpTable());
+                ActivityInfo info = ActivityManager.GetActivityInfo(Roulette);
+                Assert.Equal(1, NotifyManager.GetCount(info.notifyType, info.id));
+            }
+            finally
+            {
+                loop.OnDestroy();
+                wxb.HotfixLoader.Release();
+                GlobalLogic.hotfix = null;
+                ActivityDefined.GetInstance().activityMap.Remove(Roulette);
+                ActivityManager.list.RemoveAll(p => p.id == Roulette);
+                SocketConnection.Pending.Clear();
             }
         }
 

@@ -1,4 +1,7 @@
 // Stand-in for the client's quest process types: their codes, and whether a lower count wins.
+// The client's numbers of ARENA and TRIAL_TOWER appear nowhere in src: the stand-in gives them 0 and 1.
+// Left empty: isLessProcess answers false (src shows no type of the client's own where a lower count wins: the arena to trial tower
+// range src's patch answers itself, and the rank types 138-141 are the hot-fix's own).
 namespace Dalnoro.Enums
 {
     public static class QuestProcessType
@@ -6,14 +9,9 @@ namespace Dalnoro.Enums
         public const int ARENA = 0;
         public const int TRIAL_TOWER = 1;
 
-        // The rank processes, where a lower count is better: the fair arena and top arena rank levels (138, 139),
-        // whose src processes keep the smaller rank, and the three and six thrones' final places (140, 141).
-        private const int FirstRankProcess = 138;
-        private const int LastRankProcess = 141;
-
         public static bool isLessProcess(int type)
         {
-            return type >= FirstRankProcess && type <= LastRankProcess;
+            return false;
         }
     }
 }

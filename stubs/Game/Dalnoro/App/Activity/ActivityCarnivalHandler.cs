@@ -1,5 +1,6 @@
 // Stand-in for the client's activity handler ActivityCarnivalHandler: kept to what the hot-fix uses; whether each carnival's
-// privilege card is open. The client's notify type for it appears nowhere in src: the stand-in gives it 19001.
+// privilege card is open. The client's notify type for it appears nowhere in src: the stand-in gives it 19001. (src's
+// SnowZoneCarnivalNotifyHandler, 10128, is registered nowhere.)
 // Left empty: InitJson (src shows no JSON key of the client's for it; src's patch reads its own "st" and "sq" after it);
 // JoinActivity (a join only starts the card's payment: the payment is not rebuilt, so no card opens); OnActivityPush (a push's
 // JSON already went through InitJson); AddGetAward (the claim is kept in the activity's own record by the manager); Initialize

@@ -1,6 +1,7 @@
 // Stand-in for the client's activity handler ActivityDoctorLabHandler: kept to what the hot-fix uses; one lab data entry per
 // doctor-lab activity, set from its JSON.
-// The client's notify type for it appears nowhere in src: the stand-in gives it 19005.
+// The client's notify type for it appears nowhere in src: the stand-in gives it 19005. (The labs are counted by the client's own
+// ActivityDoctorLabNotifyHandle, which src patches.)
 // Left empty: JoinActivity (src's patch replaces it whole); OnActivityPush (a push's JSON already went through InitJson);
 // AddGetAward (the claim is kept in the activity's own record by the manager); OnlyRefresh (src shows no keys of the
 // public info for the lab).

@@ -388,21 +388,11 @@ namespace Dalnoro.App.Activity
             return info.definition.unInShowPanel ? ActivityShowState.Panel : ActivityShowState.Show;
         }
 
-        // The activity's level and VIP limits (its levelLimit and vipLimit columns) against the player's.
+        // A defined activity is in the client's range: its definition holds no level or VIP limit (those are the hot-fix's own
+        // columns, which src's patch checks before it asks this).
         public static ActivityShowState NotNarrowActivityOpenRange(ActivityInfo info)
         {
             if (info == null || info.definition == null)
-            {
-                return ActivityShowState.NotInRange;
-            }
-            string value;
-            int level = info.definition.passHotData.TryGetValue("levelLimit", out value) ? value.ToInt32() : 0;
-            if (level > 0 && Dalnoro.App.User.UserManager.level <= (uint)level)
-            {
-                return ActivityShowState.NotInRange;
-            }
-            int vip = info.definition.passHotData.TryGetValue("vipLimit", out value) ? value.ToInt32() : 0;
-            if (Dalnoro.App.User.UserManager.vipLevel < vip)
             {
                 return ActivityShowState.NotInRange;
             }

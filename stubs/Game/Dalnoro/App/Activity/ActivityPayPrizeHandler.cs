@@ -1,5 +1,6 @@
 // Stand-in for the client's activity handler ActivityPayPrizeHandler: kept to what the hot-fix uses.
-// The client's notify type for it appears nowhere in src: the stand-in gives it 19007.
+// The client's notify type for it appears nowhere in src: the stand-in gives it 19007. (The pay prizes are counted by the client's
+// own ActivityPayPrizeNotifyHandler, which src patches; src's FirstPayNotifyHandler, 10036, counts only the first-pay activity.)
 // Left empty: InitJson (src shows no JSON keys of the client's for it; src's patch makes the reward entry and reads its own "lt"
 // before it); JoinActivity (no src job reads what it does: a claim goes through the award request); OnActivityPush (a push's step
 // and JSON are already read by the manager); AddGetAward (the claim is kept in the activity's own record by the manager);

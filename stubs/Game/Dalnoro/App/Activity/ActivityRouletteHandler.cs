@@ -1,5 +1,5 @@
 // Stand-in for the client's ActivityRouletteHandler: the handler of the roulette activity.
-// The client's notify type for it appears nowhere in src: the stand-in gives it 19003.
+// Its notify type 10129 is the one src registers the roulette red-dot handler under (ActivityRouletteNewNotifyHandler).
 // A push tells the roulette's listeners that its time may have changed. Left empty: Reset, OnLoginOut (no state of its own: the
 // draws are the activity's own record); InitJson (src shows no JSON keys for it); JoinActivity (src shows no keys of the draw's
 // answer); AddGetAward (the claim is kept in the activity's own record by the manager); Initialize (nothing to make before the
@@ -54,7 +54,7 @@ namespace Dalnoro.App.Activity
 
         public override int GetNotifyType(ActivityDefinition info)
         {
-            return 19003;
+            return 10129;
         }
 
         public override void Initialize(ActivityInfo activityInfo)

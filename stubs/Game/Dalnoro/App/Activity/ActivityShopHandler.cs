@@ -1,5 +1,6 @@
 // Stand-in for the client's activity handler ActivityShopHandler: kept to what the hot-fix uses.
-// The client's notify type for it appears nowhere in src: the stand-in gives it 19006.
+// The client's notify type for it appears nowhere in src: the stand-in gives it 19006. (src's ActivityShopFreeNotifyHandler, 10097,
+// counts shops, but src itself hands it only the shops of its luxury goody-bag panels, through GetLocalHotfixNotifyType.)
 // Left empty: InitJson (src shows no JSON keys for the shop); JoinActivity (no src job reads what it does: a buy goes through the
 // award request); OnActivityPush (a push's step and JSON are already read by the manager); AddGetAward (the claim is kept in the
 // activity's own record by the manager); Initialize (nothing to make before the server's data); OnlyRefresh (src shows no keys of

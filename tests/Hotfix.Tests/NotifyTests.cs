@@ -73,10 +73,9 @@ namespace Hotfix.Tests
         public void AnOpenRouletteWithAFreeDrawCountsOnItsRedDot()
         {
             const uint Roulette = 990003;
-            // The roulette's table rows, put in by hand: a draw costs item 301, and there are free draws.
-            var roulette = new ActivityDefinition { id = Roulette, type = "roulette" };
-            roulette.childList.Add(new ActivityRouletteDefinition { id = Roulette, subId = 1, costId = 301, timesLimit = 1 });
-            ActivityDefined.GetInstance().activityMap[Roulette] = roulette;
+            // The roulette's config: a draw costs item 301, and there are free draws.
+            DefinedManager.xmls[ActivityDefined.Table] = "<root><row id='990003' type='roulette'/></root>";
+            DefinedManager.xmls[ActivityDefined.RouletteTable] = "<root><row id='990003' subId='1' costId='301' timesLimit='1'/></root>";
             SocketConnection.Pending.Clear();
             wxb.HotfixLoader.Load(System.Reflection.Assembly.Load("Hotfix"));
             HotFixLoop loop = new HotFixLoop();
@@ -94,6 +93,8 @@ namespace Hotfix.Tests
                 loop.OnDestroy();
                 wxb.HotfixLoader.Release();
                 GlobalLogic.hotfix = null;
+                DefinedManager.xmls.Remove(ActivityDefined.Table);
+                DefinedManager.xmls.Remove(ActivityDefined.RouletteTable);
                 ActivityDefined.GetInstance().activityMap.Remove(Roulette);
                 ActivityManager.list.RemoveAll(p => p.id == Roulette);
                 SocketConnection.Pending.Clear();
@@ -105,24 +106,24 @@ namespace Hotfix.Tests
         {
             // src's processes: 36 counts what is gained of the item in para2, 123 each hero of unit para2[0] activated at or
             // ranked up to rank para2[1].
-            var itemQuest = new AchieveDefinition { id = 990001, processType = 36, stepMax = 5, para2 = "300" };
-            var heroQuest = new AchieveDefinition { id = 990002, processType = 123, stepMax = 2, para2 = "7001,3" };
-            AchieveDefined.GetInstance().list.AddRange(new[] { itemQuest, heroQuest });
-            ItemDefined.GetInstance().Add(new ItemDefinition { id = 300 });
+            DefinedManager.xmls[AchieveDefined.Table] = "<root><row id='990001' processType='36' stepMax='5' para2='300'/>"
+                + "<row id='990002' processType='123' stepMax='2' para2='7001,3'/></root>";
+            DefinedManager.xmls[ItemDefined.Table] = "<root><row id='300'/></root>";
             var none = new SpList<SpObject>(new SpObject[0]);
+            SocketConnection.Pending.Clear();
             wxb.HotfixLoader.Load(System.Reflection.Assembly.Load("Hotfix"));
-            // The client starts the hot-fix; QuestProcessManager then asks it for the process of each quest's type.
+            // The client starts the hot-fix; once its quest list is answered, QuestProcessManager asks the hot-fix for the
+            // process of each quest's type.
             HotFixLoop loop = new HotFixLoop();
             GlobalLogic.StartHotfix(loop);
             try
             {
-                QuestManager.Initialize(new SpRpcResult(new SpTable("QuestStatusList", none, "ProcessStatusList", none)));
-                QuestProcessManager.Initialize();
+                Answer(QuestManager.ListCommand, new SpTable("QuestStatusList", none, "ProcessStatusList", none));
                 EngineLoop.Step(0.1f); // the item's process listens from the next frame on
 
                 SocketConnection.Push(ItemManager.AddItemCommand, new SpList<SpObject>(new SpObject[] { new SpTable("Id", 300u, "Count", 3L) }));
                 Assert.Equal(3, ItemManager.GetItemCount(300));
-                Assert.Equal(3, QuestManager.GetQuestInfo(itemQuest.id).CurrentStep);
+                Assert.Equal(3, QuestManager.GetQuestInfo(990001).CurrentStep);
 
                 // Heroes gained at rank 3 and 2: the first counts; the second counts once it is ranked up to 3.
                 SocketConnection.Push(HeroManager.AddHeroCommand, new SpTable("HeroList", new SpList<SpObject>(new SpObject[]
@@ -130,18 +131,20 @@ namespace Hotfix.Tests
                     new SpTable("Uid", 5u, "UnitId", 7001u, "Rank", (byte)3),
                     new SpTable("Uid", 6u, "UnitId", 7001u, "Rank", (byte)2),
                 })));
-                Assert.Equal(1, QuestManager.GetQuestInfo(heroQuest.id).CurrentStep);
+                Assert.Equal(1, QuestManager.GetQuestInfo(990002).CurrentStep);
                 SocketConnection.Pending.Clear();
                 HeroManager.UpRankToServer(6, new List<SpObject>());
                 Answer(HeroManager.UpRankCommand, new SpTable("Uid", 6u));
-                Assert.Equal(2, QuestManager.GetQuestInfo(heroQuest.id).CurrentStep);
+                Assert.Equal(2, QuestManager.GetQuestInfo(990002).CurrentStep);
             }
             finally
             {
                 loop.OnDestroy();
                 wxb.HotfixLoader.Release();
                 GlobalLogic.hotfix = null;
-                AchieveDefined.GetInstance().list.RemoveAll(d => d == itemQuest || d == heroQuest);
+                DefinedManager.xmls.Remove(AchieveDefined.Table);
+                DefinedManager.xmls.Remove(ItemDefined.Table);
+                AchieveDefined.GetInstance().list.RemoveAll(d => d.id == 990001 || d.id == 990002);
                 ItemDefined.GetInstance().itemMap.Remove(300);
                 ItemManager.Relogining();
                 HeroManager.GetList().Clear();

@@ -1,6 +1,7 @@
 // Stand-in for the client's GlobalLogic: holds what it is given, the client's start sequence of the hot-fix with the reading of
 // its tables (from the config files the host gave DefinedManager), and what a later login runs again. The client starts in its
-// login scene: its LoginScene is made once, at the first start, and lives for the client's run.
+// login scene: its LoginScene is made once, at the first start, and lives for the client's run. The start and each later login
+// ask the server for the player's quests and heroes.
 using System.Collections;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Fight;
@@ -8,6 +9,7 @@ using Dalnoro.App.Gacha;
 using Dalnoro.App.Guide;
 using Dalnoro.App.Login;
 using Dalnoro.App.Notify;
+using Dalnoro.App.Property;
 using Dalnoro.App.Quest;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
@@ -42,11 +44,12 @@ namespace Dalnoro.App
             GuideManager.InitializeFuncGuides(loop);
             GachaManager.Initialize();
             QuestManager.RequestQuestList();
+            HeroManager.ReqInitialize();
             loop.EnterMainSceneInvoke(true);
         }
 
         // A later login (after the hot-fix's ReLogining): its per-login set-up runs again, and the client asks the server again
-        // for the activity list, the notify init, the draw pools' state and the quests.
+        // for the activity list, the notify init, the draw pools' state, the quests and the heroes.
         public static void OnGameLogin()
         {
             if (hotfix == null)
@@ -58,6 +61,7 @@ namespace Dalnoro.App
             NotifyManager.RequestInit();
             GachaManager.Initialize();
             QuestManager.RequestQuestList();
+            HeroManager.ReqInitialize();
             hotfix.EnterMainSceneInvoke(false);
         }
 

@@ -1,10 +1,12 @@
-// Stand-in for the client's ChannelLoginType: the sign-in kinds a channel offers.
+// Stand-in for the client's ChannelLoginType: the sign-in kinds a channel offers: the platform's own account ("qin", as src's
+// anti-addiction names it; its real-name state is the platform account's), a guest, and in debug builds an internal one.
 using System.Collections.Generic;
 
 namespace Dalnoro.Channel
 {
     public static class ChannelLoginType
     {
+        public const string Qin = "qin";
         public const string Guest = "guest";
         public const string Internal = "internal";
 
@@ -20,6 +22,7 @@ namespace Dalnoro.Channel
             {
                 list.Add(Internal);
             }
+            list.Add(Qin);
             list.Add(Guest);
             return list;
         }

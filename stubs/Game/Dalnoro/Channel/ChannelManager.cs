@@ -1,7 +1,9 @@
-// Stand-in for the client's ChannelManager: the sign-in and billing channel; here nobody is signed in and nothing is paid.
-// A logout leaves the channel and tells its listeners (OnLogout: the login scene listens). Logout's notify (whether the channel's
-// SDK is told too) changes nothing here, as no SDK holds a session.
-// Left empty: GetApplicationName (it goes only to the web pay, which is not opened: no src job reads it); SetExtData (the channel SDK's own data: nobody signs in here); RequestPermission (the device's permission prompt; src's patch calls it and reads nothing it does).
+// Stand-in for the client's ChannelManager: the sign-in and billing channel; a sign-in succeeds as this machine's guest account
+// (see ChannelBase) and nothing is paid. The channel's sign-in tells OnLoginSuccess or OnLoginFailure (names of the stand-in's own,
+// as src names none; the login scene listens). A logout leaves the channel and tells its listeners (OnLogout: the login scene
+// listens). Logout's notify (whether the channel's SDK is told too) changes nothing here, as no SDK holds a session.
+// Left empty: DispatchTokenDebug (a sign-in with a typed debug token: no sign-in service here takes a token, so it signs nothing in);
+// GetApplicationName (it goes only to the web pay, which is not opened: no src job reads it); SetExtData (the player's game data handed to the channel SDK, which no SDK keeps here); RequestPermission (the device's permission prompt; src's patch calls it and reads nothing it does).
 using System;
 using System.Collections;
 using Dalnoro.App.Addict;
@@ -12,6 +14,8 @@ namespace Dalnoro.Channel
     {
         public static Action<string> OnCheckServerResult;
         public static Action OnLogout;
+        public static Action OnLoginSuccess;
+        public static Action OnLoginFailure;
 
         private static ChannelBase _channel = new ChannelBase();
 
@@ -53,10 +57,8 @@ namespace Dalnoro.Channel
             _channel.CheckServer(serverId);
         }
 
-        // Sign-in is not rebuilt: the typed token signs nothing in, and the check answers with no token.
         public static void DispatchTokenDebug(string token)
         {
-            OnCheckServerResult?.Invoke(null);
         }
 
         // Billing answers unpaid: the request is kept on the channel and never completes. An account that

@@ -14,7 +14,8 @@ namespace Dalnoro.App.UI
             ViewParts.Fill(this);
         }
 
-        // The login button signs in with the typed token while the panel shows.
+        // The login button is wired to OnLoginClick while the panel shows (src's patch replaces it: it hands the typed token to
+        // ChannelManager.DispatchTokenDebug, which signs nothing in).
         public void OnDisable()
         {
             UIEventListener.Get(transform.Find("LoginButton").gameObject).onClick -= OnLoginClick;

@@ -1,61 +1,48 @@
 using System;
 using System.Linq;
-using Dalnoro.App;
 using Dalnoro.App.Login;
 using Dalnoro.App.Net;
 using Dalnoro.App.Notify;
-using Dalnoro.App.Prefs;
+using Dalnoro.App.Property;
+using Dalnoro.App.Scene;
 using Dalnoro.App.UI;
-using LORLALIN;
-using UnityEngine;
+using Dalnoro.Channel;
+using Qingame.Sproto;
 using Xunit;
 
 namespace Hotfix.Tests
 {
-    // A logout, once the client has started the hot-fix, reaches the client's login scene: the hot-fix drops the account
-    // (ReLogining) and the client is back at its login start. src's login start then asks for a channel sign-in, which
-    // the stand-ins do not give, so no game login to a server follows.
-    public class ReloginTests : IDisposable
+    // A logout, then the login again: the hot-fix drops the account (ReLogining), src's login start shows the channel login
+    // screen, where the agreement must be ticked, and the login bar's enter brings the player back into the game.
+    public class ReloginTests : LoginTestBase
     {
-        readonly HotFixLoop loop = new HotFixLoop();
-        readonly bool oldAutoLogin = PrefsManager.GetBool("App.AllowAutoLogin");
-        readonly bool oldStart1 = HotFixLoop.isStart1;
-
-        public ReloginTests()
-        {
-            wxb.HotfixLoader.Load(System.Reflection.Assembly.Load("Hotfix"));
-            GlobalLogic.StartHotfix(loop);
-            SocketConnection.Pending.Clear();
-        }
-
-        public void Dispose()
-        {
-            UIManager.HideModule("PlayerSettingPanel");
-            SocketConnection.Pending.Clear();
-            PrefsManager.SetBool("App.AllowAutoLogin", oldAutoLogin);
-            loop.OnDestroy();
-            wxb.HotfixLoader.Release();
-            GlobalLogic.hotfix = null;
-            HotFixLoop.isStart1 = oldStart1;
-        }
-
         [Fact]
-        public void TheSettingsLogoutDropsTheAccountAndGoesBackToTheLoginStart()
+        public void AfterALogoutASignInWithTheAgreementTickedAndTheBarsEnterBringThePlayerBackIntoTheGame()
         {
             Func<bool> loopHearsNotifyInit = () => NotifyManager.OnNewInitEvent != null
                 && NotifyManager.OnNewInitEvent.GetInvocationList().Any(d => d.Target == loop);
-            Assert.True(loopHearsNotifyInit());
-
-            UIManager.ShowModule("PlayerSettingPanel");
-            GameObject logout = UIManager.GetModule("PlayerSettingPanel").transform.Find("Btns/LogoutButton").gameObject;
-            UIEventListener.Get(logout).onClick(logout);
-
-            // The hot-fix dropped the account (ReLogining), and src's login start ran (it takes off the earlier session's
-            // listeners once per start) with auto-login cleared by src's logout: it asks for a channel sign-in.
+            LogOut();
             Assert.False(loopHearsNotifyInit());
-            Assert.False(HotFixLoop.isStart1);
-            Assert.False(PrefsManager.GetBool("App.AllowAutoLogin"));
-            Assert.DoesNotContain(SocketConnection.Pending, r => r.Command == LoginScene.GameLoginCommand);
+
+            // The agreement not ticked: src's choice of a login type shows the tip and signs nobody in.
+            UIToggle agreement = UIManager.GetModule("EnterLoginPanel").transform.Find("_userToggle").GetComponent<UIToggle>();
+            agreement.value = false;
+            int tips = UIManager.ShownFloatTips.Count;
+            Click("EnterLoginPanel", "_loginGrid/" + ChannelLoginType.Guest);
+            Assert.Equal(tips + 1, UIManager.ShownFloatTips.Count);
+            Assert.False(ChannelManager.script.isLogin);
+
+            agreement.value = true;
+            SignIn();
+            Click("LoginBar", "_enterButton");
+            Answer(LoginScene.GameLoginCommand, new SpTable());
+
+            // src's EnterGame took the player to the main city, the hot-fix's InitAppHandler ran again, and src asks for the
+            // skins before the heroes.
+            Assert.Equal(SceneType.MainCity, SceneManager.currentType);
+            Assert.True(loopHearsNotifyInit());
+            Answer("c4186", new SpObject());
+            Assert.Contains(SocketConnection.Pending, r => r.Command == HeroManager.ListCommand);
         }
     }
 }

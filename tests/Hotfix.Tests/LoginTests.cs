@@ -1,0 +1,102 @@
+using System;
+using System.Linq;
+using Dalnoro.App;
+using Dalnoro.App.Login;
+using Dalnoro.App.Net;
+using Dalnoro.App.Prefs;
+using Dalnoro.App.Scene;
+using Dalnoro.App.UI;
+using Dalnoro.App.User;
+using Dalnoro.Channel;
+using Dalnoro.Module;
+using LORLALIN;
+using Qingame.Sproto;
+using UnityEngine;
+using Xunit;
+
+namespace Hotfix.Tests
+{
+    // The client started, then logged out through the settings panel; the login that follows goes through src's login patches as
+    // the client's login scene joins them. The test answers as the login server and the game server.
+    public abstract class LoginTestBase : IDisposable
+    {
+        protected const uint Account = 990701, First = 990711, Second = 990712;
+        protected readonly HotFixLoop loop = new HotFixLoop();
+        readonly bool oldAutoLogin = PrefsManager.GetBool("App.AllowAutoLogin");
+        readonly bool oldStart1 = HotFixLoop.isStart1;
+        readonly uint oldServer = UserManager.serverId;
+        readonly int oldScene = SceneManager.currentType;
+
+        protected LoginTestBase()
+        {
+            wxb.HotfixLoader.Load(System.Reflection.Assembly.Load("Hotfix"));
+            GlobalLogic.StartHotfix(loop);
+            SocketConnection.Pending.Clear();
+        }
+
+        public void Dispose()
+        {
+            foreach (string module in new[] { "PlayerSettingPanel", "EnterLoginPanel", "LoginBar", "ServerListPanel", "DefaultConfirmAlertPanel" })
+            {
+                UIManager.HideModule(module);
+            }
+            SocketConnection.Pending.Clear();
+            PrefsManager.SetBool("App.AllowAutoLogin", oldAutoLogin);
+            LoginManager.loginInfo = null;
+            UserManager.serverId = oldServer;
+            SceneManager.currentType = oldScene;
+            loop.OnDestroy();
+            wxb.HotfixLoader.Release();
+            GlobalLogic.hotfix = null;
+            HotFixLoop.isStart1 = oldStart1;
+        }
+
+        protected static void Click(string module, string path)
+        {
+            GameObject button = UIManager.GetModule(module).transform.Find(path).gameObject;
+            UIEventListener.Get(button).onClick(button);
+        }
+
+        protected static void Answer(string command, SpObject data)
+        {
+            SocketConnection.Answer(SocketConnection.Pending.Single(r => r.Command == command), new SpRpcResult(data));
+        }
+
+        protected static void LogOut()
+        {
+            UIManager.ShowModule("PlayerSettingPanel");
+            Click("PlayerSettingPanel", "Btns/LogoutButton");
+        }
+
+        // The guest login chosen on the channel login screen; the login server answers the account, its two servers (a role on
+        // the first) and the first as its last.
+        protected static void SignIn()
+        {
+            Click("EnterLoginPanel", "_loginGrid/" + ChannelLoginType.Guest);
+            Answer(LoginScene.LoginServerCommand, new SpTable("AccountId", Account, "LastServerId", First,
+                "ServerList", new SpList<SpObject>(new SpObject[] { new SpTable("Id", First, "Name", "1", "Area", 1), new SpTable("Id", Second, "Name", "2", "Area", 1) }),
+                "RoleList", new SpList<SpObject>(new SpTable("ServerId", First, "RoleId", 5))));
+        }
+    }
+
+    public class LoginTests : LoginTestBase
+    {
+        [Fact]
+        public void AServerChosenInTheLoginScenesListAndConfirmedIsEnteredAtTheNextSignIn()
+        {
+            LogOut();
+            SignIn();
+            Click("LoginBar", "_serverButton");
+            GameObject second = UIManager.GetModule("ServerListPanel").transform.Find("_serverGrid")
+                .GetComponentsInChildren<ServerInfoItem>().Single(i => i.serverInfo.id == Second).gameObject;
+            UIEventListener.Get(second).onClick(second);
+            UIManager.ShownAlerts.Last().Value.OnConfirm(null);
+
+            // src's confirm logged out keeping the server; after the next sign-in src's ShowLoginBar sends the game login to it.
+            SignIn();
+            Assert.Equal(Second, SocketConnection.Pending.Single(r => r.Command == LoginScene.GameLoginCommand).Table["serverId"].AsUint());
+            Answer(LoginScene.GameLoginCommand, new SpTable());
+            Assert.Equal(Second, UserManager.serverId);
+        }
+    }
+}

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Reflection;
 using Dalnoro.App;
@@ -11,69 +12,61 @@ using Xunit;
 
 namespace Hotfix.Tests
 {
-    public class MailTests
+    // The mail panel and its tabs' red dots, as src's HotMailPanel and HotNewMailNotifyHandle patch them.
+    public class MailTests : IDisposable
     {
-        // The mail panel opened asks for its first tab's mail; the server's answer marks the type requested and reaches the
-        // panel's list through the mail manager.
-        [Fact]
-        public void TheMailListAnswerReachesTheMailPanel()
+        const byte Gm = 2, Guild = 3;
+        readonly HotFixLoop loop = new HotFixLoop();
+
+        public MailTests()
         {
             wxb.HotfixLoader.Load(Assembly.Load("Hotfix"));
-            HotFixLoop loop = new HotFixLoop();
-            try
-            {
-                GlobalLogic.StartHotfix(loop);
-                SocketConnection.Pending.Clear();
-
-                UIManager.ShowModule("MailPanel");
-                SocketConnection.Request request = SocketConnection.Pending.Single(r => r.Command == "mail.list");
-                Assert.Equal(MailType.System, request.Table["Type"].AsByte());
-                SpObject mail = new SpTable("Id", 7u, "Type", MailType.System, "Title", "Hello");
-                SocketConnection.Answer(request, new SpRpcResult(new SpTable("MailList", new SpList<SpObject>(new[] { mail }))));
-
-                Assert.True(MailManager.isRequestedFirstSystem);
-                MailItemSV list = UIManager.GetModule("MailPanel").transform.Find("_mailSystemSv").GetComponent<MailItemSV>();
-                Assert.Equal("Hello", list.datasList.Single().mailInfo.mailTitle);
-                UIManager.HideModule("MailPanel");
-            }
-            finally
-            {
-                MailManager.getList().Clear();
-                MailManager.isRequestedFirstSystem = false;
-                MailManager.canLoadNextPage = false;
-                SocketConnection.Pending.Clear();
-                loop.OnDestroy();
-                wxb.HotfixLoader.Release();
-                GlobalLogic.hotfix = null;
-            }
+            GlobalLogic.StartHotfix(loop);
+            SocketConnection.Pending.Clear();
         }
 
-        // New GM mail pushed by the server counts on the GM tab's red dot (src's 10019 handle) and tells the red dots.
-        [Fact]
-        public void NewMailPushedCountsOnItsTabsRedDot()
+        public void Dispose()
         {
-            wxb.HotfixLoader.Load(Assembly.Load("Hotfix"));
-            HotFixLoop loop = new HotFixLoop();
-            int told = 0;
-            System.Action<int, object> onChanged = (type, id) => told += type == 10019 ? 1 : 0;
-            try
-            {
-                GlobalLogic.StartHotfix(loop);
-                NotifyManager.OnNotifyValueChanged += onChanged;
-                SocketConnection.Push(MailManager.NewMailCommand, new SpTable("Type", (byte)2, "Count", 1));
-                Assert.Equal(1, told);
-                Assert.Equal(1, NotifyManager.GetCount(10019, null));
-            }
-            finally
-            {
-                NotifyManager.OnNotifyValueChanged -= onChanged;
-                MailManager.SetUnReadCount(2, 0, 0);
-                MailManager.GetNewCountByType(2).count = 0;
-                SocketConnection.Pending.Clear();
-                loop.OnDestroy();
-                wxb.HotfixLoader.Release();
-                GlobalLogic.hotfix = null;
-            }
+            UIManager.HideModule("MailPanel");
+            MailManager.getList().Clear();
+            MailManager.canLoadNextPage = false;
+            MailManager.SetUnReadCount(Guild, 0, 0);
+            MailManager.GetNewCountByType(Guild).count = 0;
+            SocketConnection.Pending.Clear();
+            loop.OnDestroy();
+            wxb.HotfixLoader.Release();
+            GlobalLogic.hotfix = null;
+        }
+
+        static void AnswerMailList(byte type, SpObject mail)
+        {
+            SocketConnection.Request request = SocketConnection.Pending.Single(r => r.Command == "mail.list");
+            Assert.Equal(type, request.Table["Type"].AsByte());
+            SocketConnection.Answer(request, new SpRpcResult(new SpTable("MailList", new SpList<SpObject>(new[] { mail }))));
+        }
+
+        // The mail panel opened on the GM tab asks for GM mail; the server's answer fills the GM list.
+        [Fact]
+        public void TheGmMailListAnswerReachesTheMailPanelsGmList()
+        {
+            UIManager.ShowModule("MailPanel", (object)new object[] { Gm });
+            AnswerMailList(Gm, new SpTable("Id", 7u, "Type", Gm, "Title", "Hello", "Content", "Hi"));
+
+            MailItemSV list = UIManager.GetModule("MailPanel").transform.Find("MailGmView").GetComponent<MailItemSV>();
+            Assert.Equal("Hello", list.datasList.Single().mailInfo.mailTitle);
+        }
+
+        // The guild mail's red dot (10020) counts the unread guild mail, a new one pushed, and each loaded one whose attachment
+        // is not taken.
+        [Fact]
+        public void NewMailAndAttachmentsNotTakenCountOnTheGuildMailRedDot()
+        {
+            UIManager.ShowModule("MailPanel", (object)new object[] { Guild });
+            AnswerMailList(Guild, new SpTable("Id", 8u, "Type", Guild, "Title", "Gift",
+                "Attachment", new SpList<SpObject>(new SpObject[] { new SpTable("Id", 1u, "Type", (byte)1, "Count", 5L) })));
+            SocketConnection.Push(MailManager.NewMailCommand, new SpTable("Type", Guild, "Count", 1));
+
+            Assert.Equal(2, NotifyManager.GetCount(10020, null));
         }
     }
 }

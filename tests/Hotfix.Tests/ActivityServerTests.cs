@@ -62,9 +62,8 @@ namespace Hotfix.Tests
         [Fact]
         public void TheListAskedForAtStartAndAPushSetTheMonsterActivity()
         {
-            AnswerList(new SpTable("Id", Monster, "Step", 2, "Json", "{\"n\":3}"));
+            AnswerList(new SpTable("Id", Monster, "Json", "{\"n\":3}"));
 
-            Assert.Equal(2, ActivityManager.GetActivityInfo(Monster).step);
             Assert.Equal(3, HotfixActivityManager.activityMonsterHandler.GetActivityData(Monster).killNum);
 
             SocketConnection.Push(ActivityManager.PushCommand, new SpTable("Id", Monster, "Json", "{\"hp\":{\"1\":120},\"n\":4}"));

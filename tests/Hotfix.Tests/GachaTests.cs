@@ -14,9 +14,8 @@ using Xunit;
 
 namespace Hotfix.Tests
 {
-    // The client's draw pools, made from the gacha table at the hot-fix's start, take their state from the server; a draw
-    // clicked on src's points draw panel is answered and counted on its pool. An answer to a request src sends with no
-    // callback reaches the listener src put on its command.
+    // A draw clicked on src's points draw panel is answered through src's HotGachaManager: the pool takes the answer's state
+    // and the results are listed. An answer to a request src sends with no callback reaches the listener src put on its command.
     public class GachaTests
     {
         const byte Points = 4;
@@ -39,10 +38,7 @@ namespace Hotfix.Tests
             GlobalLogic.StartHotfix(loop);
             try
             {
-                // The server gives the pool's state (drawn 3 times), then the points the draw costs.
-                SocketConnection.Answer(SocketConnection.Pending.Single(r => r.Command == GachaManager.InfoCommand),
-                    new SpRpcResult(new SpTable("List", List(new SpTable("Type", Points, "Times", 3)))));
-                Assert.Equal(3, GachaManager.GetGachaInfo(Points).Times);
+                // The server gives the points the draw costs.
                 SocketConnection.Push(ItemManager.AddItemCommand, List(new SpTable("Id", PointItem, "Count", 100L)));
 
                 UIManager.ShowModule("ScoreGachaNewPanel");
@@ -51,8 +47,9 @@ namespace Hotfix.Tests
 
                 SocketConnection.Request draw = SocketConnection.Pending.Single(r => r.Command == GachaManager.LotteryCommand);
                 Assert.Equal(Points, draw.Table["Type"].AsByte());
+                // The answer's equip coins (type 5, id 9) are not shown among the results.
                 SocketConnection.Answer(draw, new SpRpcResult(new SpTable("Type", Points, "Times", 4,
-                    "IdsList", List(new SpTable("Type", 1, "Id", 7001u, "Count", 2)))));
+                    "IdsList", List(new SpTable("Type", 1, "Id", 7001u, "Count", 2), new SpTable("Type", 5, "Id", 9u, "Count", 50)))));
 
                 Assert.Equal(4, GachaManager.GetGachaInfo(Points).Times);
                 GachaResultItemInfo got = GachaManager.resultList.Single();

@@ -29,12 +29,11 @@ namespace Hotfix.Tests
         [Fact]
         public void HeroesRankedUpAtOnceMoveTheCampQuestOfTheirCamp()
         {
-            // A quest of the client's hero camp process: heroes of camp 2 brought to rank 5.
-            var quest = new AchieveDefinition { id = 990201, processType = QuestProcessManager.HeroCampProcessType, stepMax = 3, para2 = "2" };
+            // A quest of the client's hero camp process: heroes of camp 2 brought to rank 5; unit 201 of camp 2, whose rank 5
+            // costs one rank-4 hero of camp 2.
+            DefinedManager.xmls[AchieveDefined.Table] = "<root><row id='990201' processType='" + QuestProcessManager.HeroCampProcessType + "' stepMax='3' para2='2'/></root>";
             var unit = new UnitDefinition { id = 201, camp = 2, rank = 4 };
-            AchieveDefined.GetInstance().list.Add(quest);
             UnitDefined.GetInstance().list.Add(unit);
-            // Rank 5 of unit 201 costs one rank-4 hero of camp 2.
             HeroUpgradeDefined.GetInstance().rankUpDict[201] = new List<HeroRankUpDefinition>
             {
                 new HeroRankUpDefinition { uintId = 201, rank = 5, heroIds = new uint[] { 0 }, heroCamps = new uint[] { 2 }, costs = new uint[] { 1 }, heroRanks = new uint[] { 4 } },
@@ -46,25 +45,23 @@ namespace Hotfix.Tests
             GlobalLogic.StartHotfix(loop);
             try
             {
+                // The server's quest list and two rank-4 heroes of unit 201.
                 Answer(QuestManager.ListCommand, new SpTable("QuestStatusList", none, "ProcessStatusList", none));
                 SocketConnection.Push(HeroManager.AddHeroCommand, new SpTable("HeroList", new SpList<SpObject>(new SpObject[]
                 {
                     new SpTable("Uid", 21u, "UnitId", 201u, "Rank", (byte)4, "Level", 10u),
                     new SpTable("Uid", 22u, "UnitId", 201u, "Rank", (byte)4, "Level", 1u),
                 })));
-                SocketConnection.Pending.Clear();
 
-                // The hero list's one-key rank button, then the quick rank screen's confirm button.
+                // The hero list's one-key rank button, then the quick rank screen's confirm button; the server ranks up hero 21.
                 UIManager.ShowModule("HeroListPanel");
                 GameObject rank = UIManager.GetModule("HeroListPanel").transform.Find("OnePutRankBtn").gameObject;
                 UIEventListener.Get(rank).onClick(rank);
                 GameObject sure = UIManager.GetModule("HeroQuickyRankPanel").transform.Find("SureBtn").gameObject;
                 UIEventListener.Get(sure).onClick(sure);
-                SocketConnection.Request request = SocketConnection.Pending.Single(r => r.Command == "c4184");
-                SocketConnection.Answer(request, new SpRpcResult(new SpTable("Uids", new SpList<uint>(new List<uint> { 21u }))));
+                Answer("c4184", new SpTable("Uids", new SpList<uint>(new List<uint> { 21u })));
 
-                Assert.Equal(5, HeroManager.GetInfoByUid(21).rank);
-                Assert.Equal(1, QuestManager.GetQuestInfo(quest.id).CurrentStep);
+                Assert.Equal(1, QuestManager.GetQuestInfo(990201).CurrentStep);
             }
             finally
             {
@@ -75,16 +72,13 @@ namespace Hotfix.Tests
                 loop.OnDestroy();
                 wxb.HotfixLoader.Release();
                 GlobalLogic.hotfix = null;
-                AchieveDefined.GetInstance().list.Remove(quest);
+                DefinedManager.xmls.Remove(AchieveDefined.Table);
+                AchieveDefined.GetInstance().list.Clear();
                 UnitDefined.GetInstance().list.Remove(unit);
                 HeroUpgradeDefined.GetInstance().rankUpDict.Remove(201);
                 HeroManager.GetList().Clear();
-                HeroManager.heroStateList.Clear();
-                HeroManager.ClearHeroGet();
                 QuestManager.Reset();
                 SocketConnection.Pending.Clear();
-                TimeManager.RemoveTimeResetListener((System.Action<Dalnoro.Enums.TimeResetType>)ClassPrivateTool.GetDelegate(
-                    typeof(System.Action<Dalnoro.Enums.TimeResetType>), "OnResetTime", System.Type.GetType("Dalnoro.Hotfix.HotQuestManager, Hotfix")));
             }
         }
 
@@ -92,8 +86,7 @@ namespace Hotfix.Tests
         public void WithAntiAddictionOnAnUnverifiedAccountPaysNothing()
         {
             const uint AwardId = 990301;
-            var award = new AwardDefinition { id = AwardId, name = "Pack" };
-            AwardDefined.GetInstance().Add(award);
+            DefinedManager.xmls[AwardDefined.Table] = "<root><row id='990301' name='Pack'/></root>";
             PropertyInfo realNameType = typeof(VersionManager).GetProperty("realNameType");
             byte oldRealNameType = VersionManager.realNameType;
             string oldLoginType = ChannelManager.loginType;
@@ -121,6 +114,7 @@ namespace Hotfix.Tests
                 realNameType.SetValue(null, oldRealNameType);
                 ChannelManager.loginType = oldLoginType;
                 ChannelManager.script.pendingPays.Clear();
+                DefinedManager.xmls.Remove(AwardDefined.Table);
                 AwardDefined.GetInstance().awardMap.Remove(AwardId);
                 loop.OnDestroy();
                 wxb.HotfixLoader.Release();

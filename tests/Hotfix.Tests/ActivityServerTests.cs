@@ -18,19 +18,16 @@ namespace Hotfix.Tests
     public class ActivityServerTests : IDisposable
     {
         const uint Monster = 990951, Supply = 990952, SupplyAward = 990953;
+        const string MonsterTable = "activity_Monster";
         readonly HotFixLoop loop = new HotFixLoop();
 
         public ActivityServerTests()
         {
-            ActivityDefinition monster = new ActivityDefinition { id = Monster, type = "monster" };
-            monster.childList.Add(new ActivityMonsterDefinition { id = Monster, subId = 1, monsterType = 1, hp = 500 });
-            ActivityDefined.GetInstance().activityMap[Monster] = monster;
-            ActivityDefinition supply = new ActivityDefinition { id = Supply, type = "supply", des = "supply" };
-            supply.childList.Add(new ActivitySupplyDefinition { id = Supply, subId = 1, awardId = SupplyAward, name = "pack" });
-            ActivityDefined.GetInstance().activityMap[Supply] = supply;
-            AwardDefinition award = new AwardDefinition { id = SupplyAward };
-            award.cost.Add(new AwardInfoDefinition(10, 0, 6));
-            AwardDefined.GetInstance().awardMap[SupplyAward] = award;
+            // The activities, the monster activity's child table (src's own, activity_Monster) and the supply pack's, its award.
+            DefinedManager.xmls[ActivityDefined.Table] = "<root><row id='990951' type='monster'/><row id='990952' type='supply' des='supply'/></root>";
+            DefinedManager.xmls[MonsterTable] = "<root><row id='990951' subId='1' monsterType='1' monsterHel='500'/></root>";
+            DefinedManager.xmls[ActivityDefined.SupplyTable] = "<root><row id='990952' subId='1' awardId='990953' name='pack'/></root>";
+            DefinedManager.xmls[AwardDefined.Table] = "<root><row id='990953' costTypes='10' costIds='0' costNums='6'/></root>";
             PayDefined.GetInstance().payList.Add(new PayDefinition { id = SupplyAward, awardId = SupplyAward, price = 6 });
             SocketConnection.Pending.Clear();
             wxb.HotfixLoader.Load(System.Reflection.Assembly.Load("Hotfix"));
@@ -43,6 +40,10 @@ namespace Hotfix.Tests
             loop.OnDestroy();
             wxb.HotfixLoader.Release();
             GlobalLogic.hotfix = null;
+            DefinedManager.xmls.Remove(ActivityDefined.Table);
+            DefinedManager.xmls.Remove(MonsterTable);
+            DefinedManager.xmls.Remove(ActivityDefined.SupplyTable);
+            DefinedManager.xmls.Remove(AwardDefined.Table);
             ActivityDefined.GetInstance().activityMap.Remove(Monster);
             ActivityDefined.GetInstance().activityMap.Remove(Supply);
             AwardDefined.GetInstance().awardMap.Remove(SupplyAward);

@@ -29,9 +29,9 @@ namespace Hotfix.Tests
         [Fact]
         public void APointsDrawClickedIsAnsweredAndCountedOnItsPool()
         {
-            var pool = new GachaDefinition { gachaType = Points, costItem = PointItem, costNum1 = 100, des = "points" };
-            GachaDefined.GetInstance().list.Add(pool);
-            ItemDefined.GetInstance().Add(new ItemDefinition { id = PointItem });
+            // The points pool and the item it costs.
+            DefinedManager.xmls[GachaDefined.Table] = "<root><row gachaType='4' costItem='990301' costNum1='100' des='points'/></root>";
+            DefinedManager.xmls[ItemDefined.Table] = "<root><row id='990301'/></root>";
             List<GachaResultItemInfo> results = GachaManager.resultList;
             wxb.HotfixLoader.Load(System.Reflection.Assembly.Load("Hotfix"));
             HotFixLoop loop = new HotFixLoop();
@@ -62,7 +62,9 @@ namespace Hotfix.Tests
                 loop.OnDestroy();
                 wxb.HotfixLoader.Release();
                 GlobalLogic.hotfix = null;
-                GachaDefined.GetInstance().list.Remove(pool);
+                DefinedManager.xmls.Remove(GachaDefined.Table);
+                DefinedManager.xmls.Remove(ItemDefined.Table);
+                GachaDefined.GetInstance().list.RemoveAll(p => p.gachaType == Points);
                 ((List<GachaInfo>)ClassPrivateTool.GetStaticNoPublicField(typeof(GachaManager), "_list")).Clear();
                 GachaManager.resultList = results;
                 ItemDefined.GetInstance().itemMap.Remove(PointItem);

@@ -102,6 +102,37 @@ namespace Hotfix.Tests
         }
 
         [Fact]
+        public void APayPrizeCountsOnItsRedDotOnceAPaymentReachesItsRow()
+        {
+            const uint PayPrize = 990004;
+            // Two rows, at 6 and 30 paid: with 10 paid, the first can be claimed and the second not yet.
+            DefinedManager.xmls[ActivityDefined.Table] = "<root><row id='990004' type='payPrize'/></root>";
+            DefinedManager.xmls[ActivityDefined.PayPrizeTable] = "<root><row id='990004' subId='1' payNum='6'/><row id='990004' subId='2' payNum='30'/></root>";
+            SocketConnection.Pending.Clear();
+            wxb.HotfixLoader.Load(System.Reflection.Assembly.Load("Hotfix"));
+            HotFixLoop loop = new HotFixLoop();
+            GlobalLogic.StartHotfix(loop);
+            try
+            {
+                Answer(ActivityManager.ListCommand, new SpTable("List", new SpList<SpObject>(new SpObject[] { new SpTable("Id", PayPrize, "Step", 10L) })));
+                Answer(NotifyManager.InitCommand, new SpTable());
+                ActivityInfo info = ActivityManager.GetActivityInfo(PayPrize);
+                Assert.Equal(1, NotifyManager.GetCount(info.notifyType, info.id));
+            }
+            finally
+            {
+                loop.OnDestroy();
+                wxb.HotfixLoader.Release();
+                GlobalLogic.hotfix = null;
+                DefinedManager.xmls.Remove(ActivityDefined.Table);
+                DefinedManager.xmls.Remove(ActivityDefined.PayPrizeTable);
+                ActivityDefined.GetInstance().activityMap.Remove(PayPrize);
+                ActivityManager.list.RemoveAll(p => p.id == PayPrize);
+                SocketConnection.Pending.Clear();
+            }
+        }
+
+        [Fact]
         public void AnItemGainedAndAHeroActivatedMoveTheirQuests()
         {
             // src's processes: 36 counts what is gained of the item in para2, 123 each hero of unit para2[0] activated at or

@@ -1,13 +1,14 @@
 // Stand-in for the client's activity handler ActivityDoctorLabHandler: kept to what the hot-fix uses; one lab data entry per
 // doctor-lab activity, set from its JSON.
-// The client's notify type for it appears nowhere in src: the stand-in gives it 19005. (The labs are counted by the client's own
-// ActivityDoctorLabNotifyHandle, which src patches.)
+// The client's notify type for it appears nowhere in src: the stand-in gives it its own, NotifyManager.DoctorLabType, under which
+// the client's own ActivityDoctorLabNotifyHandle, which src patches, counts the labs.
 // Left empty: JoinActivity (src's patch replaces it whole); OnActivityPush (a push's JSON already went through InitJson);
 // AddGetAward (the claim is kept in the activity's own record by the manager); OnlyRefresh (src shows no keys of the
 // public info for the lab).
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using Dalnoro.App.Notify;
 using Dalnoro.Defined;
 using Qingame.Sproto;
 
@@ -45,7 +46,7 @@ namespace Dalnoro.App.Activity
 
         public override int GetNotifyType(ActivityDefinition info)
         {
-            return 19005;
+            return NotifyManager.DoctorLabType;
         }
 
         public override void Initialize(ActivityInfo activityInfo)

@@ -1,12 +1,14 @@
 // Stand-in for the client's activity handler ActivityPayPrizeHandler: kept to what the hot-fix uses.
-// The client's notify type for it appears nowhere in src: the stand-in gives it 19007. (The pay prizes are counted by the client's
-// own ActivityPayPrizeNotifyHandler, which src patches; src's FirstPayNotifyHandler, 10036, counts only the first-pay activity.)
+// The client's notify type for it appears nowhere in src: the stand-in gives it its own, NotifyManager.PayPrizeType, under which
+// the client's own ActivityPayPrizeNotifyHandler, which src patches, counts the pay prizes (src's FirstPayNotifyHandler, 10036,
+// counts only the first-pay activity).
 // Left empty: InitJson (src shows no JSON keys of the client's for it; src's patch makes the reward entry and reads its own "lt"
 // before it); JoinActivity (no src job reads what it does: a claim goes through the award request); OnActivityPush (a push's step
 // and JSON are already read by the manager); AddGetAward (the claim is kept in the activity's own record by the manager);
 // Initialize (nothing to make before the server's data); OnlyRefresh (src shows no keys of the public info for it).
 using System;
 using System.Collections.Generic;
+using Dalnoro.App.Notify;
 using Dalnoro.Defined;
 using Qingame.Sproto;
 
@@ -42,7 +44,7 @@ namespace Dalnoro.App.Activity
 
         public override int GetNotifyType(ActivityDefinition info)
         {
-            return 19007;
+            return NotifyManager.PayPrizeType;
         }
 
         public override void Initialize(ActivityInfo activityInfo)

@@ -1,9 +1,15 @@
 // Stand-in for the client's red-dot notify manager: the handlers by notify type, the counts set on it, and change events.
 // At each login it asks the server for its notify init (InitCommand: src names no command for it, so the name is the
 // stand-in's own); when that is answered its init is done and it raises OnNewInitEvent, once per login.
+// The client's own red-dot handlers are in its map from the start, before the hot-fix adds its own: the mail tabs under src's
+// numbers (NotifyType.TaskPush, ActiveWarn), the others under notify types that appear nowhere in src, so the stand-in gives
+// them distinct values of its own (DoctorLabType, PayPrizeType: the doctor-lab and pay-prize activities' types, which their
+// activity handlers answer; DailyChallengeType, DoctorLabAwardType, LabTaskFinishType, EquipBoxType, BagMaterialType, BagGiftType).
 using System;
 using System.Collections.Generic;
+using Dalnoro.App.Activity;
 using Dalnoro.App.Net;
+using Dalnoro.Bag;
 using Qingame.Sproto;
 
 namespace Dalnoro.App.Notify
@@ -19,14 +25,46 @@ namespace Dalnoro.App.Notify
         public static Action OnNewInitEvent;
         public static Action<int, object> OnNotifyValueChanged;
 
+        public const int DoctorLabType = 19005;
+        public const int PayPrizeType = 19007;
+        public const int DailyChallengeType = 19101;
+        public const int DoctorLabAwardType = 19102;
+        public const int LabTaskFinishType = 19103;
+        public const int EquipBoxType = 19104;
+        public const int BagMaterialType = 19105;
+        public const int BagGiftType = 19106;
+
+        private static readonly BaseNotifyHandle[] _clientHandlers =
+        {
+            new ActivityDoctorLabNotifyHandle(DoctorLabType),
+            new ActivityPayPrizeNotifyHandler(PayPrizeType),
+            new NewMailNotifyHandle((int)NotifyType.TaskPush),
+            new NewMailNotifyHandle((int)NotifyType.ActiveWarn),
+            new DailyChallegeNotifyHandle(DailyChallengeType),
+            new DoctorLabAwardNotifyHandler(DoctorLabAwardType),
+            new LabTaskFinishNotifyHandle(LabTaskFinishType),
+            new EquipBoxNotifyHandler(EquipBoxType),
+            new BagMaterailHandler(BagMaterialType),
+            new BagGiftHandler(BagGiftType),
+        };
+
         static NotifyManager()
         {
             BaseNotifyHandle.OnDispatch += DispatchNotify;
+            foreach (BaseNotifyHandle handle in _clientHandlers)
+            {
+                Register(handle);
+            }
         }
 
-        // The client's start: the hot-fix adds its red-dot handlers, and each handler is started.
+        // The client's start: the hot-fix adds its red-dot handlers, and each handler is started. The client's own handlers,
+        // started at an earlier start (the host's or a test's), are stopped first, so that each start leaves them started once.
         public static void InitializeHandlers(Dalnoro.Hotfix.IGameHotFixInterface hotfix)
         {
+            foreach (BaseNotifyHandle handle in _clientHandlers)
+            {
+                handle.Destroy();
+            }
             hotfix.AddHotfixNotify(_notifyMap);
             foreach (BaseNotifyHandle handle in new List<BaseNotifyHandle>(_notifyMap.Values))
             {

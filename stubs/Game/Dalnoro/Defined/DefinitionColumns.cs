@@ -102,7 +102,7 @@ namespace Dalnoro.Defined
             }
             if (type.IsEnum)
             {
-                return Enum.ToObject(type, Value(Enum.GetUnderlyingType(type), v));
+                return System.Enum.ToObject(type, Value(System.Enum.GetUnderlyingType(type), v));
             }
             return type.IsPrimitive ? Convert.ChangeType(double.Parse(v, System.Globalization.CultureInfo.InvariantCulture), type) : null;
         }

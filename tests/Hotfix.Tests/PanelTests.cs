@@ -4,6 +4,7 @@ using System.Reflection;
 using Dalnoro.App;
 using Dalnoro.App.Duplicate;
 using Dalnoro.App.Net;
+using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Qingame.Sproto;
@@ -73,6 +74,33 @@ namespace Hotfix.Tests
                 wxb.HotfixLoader.Release();
                 loop.OnDestroy();
                 GlobalLogic.hotfix = null;
+            }
+        }
+
+        // The hero got screen, opened through UIManager with the heroes got, shows the first one's profession (src's patch of Init).
+        [Fact]
+        public void HeroGotScreenShowsTheHerosProfession()
+        {
+            // The client's unit table has no reader from config here (src patches none): its one row is put in as ClientChecksTests does.
+            var unit = new UnitDefinition { id = 990301, profession = 3 };
+            UnitDefined.GetInstance().list.Add(unit);
+            wxb.HotfixLoader.Load(Assembly.Load("Hotfix"));
+            HotFixLoop loop = new HotFixLoop();
+            try
+            {
+                GlobalLogic.StartHotfix(loop);
+                UIManager.ShowModule("HeroGetPanel", new List<HeroInfo> { new HeroInfo { unitId = 990301 } });
+
+                Transform screen = UIManager.GetModule("HeroGetPanel").transform;
+                Assert.Equal(UIUtil.GetCommonIconProfessionNoBg(3), screen.Find("Grid/ProSprite").GetComponent<UISprite>().spriteName);
+                UIManager.HideModule("HeroGetPanel");
+            }
+            finally
+            {
+                wxb.HotfixLoader.Release();
+                loop.OnDestroy();
+                GlobalLogic.hotfix = null;
+                UnitDefined.GetInstance().list.Remove(unit);
             }
         }
 

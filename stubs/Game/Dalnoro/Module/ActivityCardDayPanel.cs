@@ -35,13 +35,13 @@ namespace Dalnoro.Module
             return default;
         }
 
-        public void Init(ActivityInfo info)
+        public override void Init(ActivityInfo info)
         {
             BaseInit(info);
             Refresh();
         }
 
-        public void OnClickBuy(GameObject go)
+        public virtual void OnClickBuy(GameObject go)
         {
             if (activityInfo == null || activityInfo.definition.childList.Count == 0)
             {
@@ -61,11 +61,11 @@ namespace Dalnoro.Module
         {
         }
 
-        public void OnTime()
+        public virtual void OnTime()
         {
         }
 
-        public void Refresh()
+        public virtual void Refresh()
         {
         }
     }

@@ -36,7 +36,7 @@ namespace Dalnoro.Module
             ViewParts.Fill(this);
         }
 
-        public void Init(App.Activity.ActivityInfo info)
+        public override void Init(App.Activity.ActivityInfo info)
         {
         }
 

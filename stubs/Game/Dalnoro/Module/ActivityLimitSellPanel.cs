@@ -21,7 +21,7 @@ namespace Dalnoro.Module
             ViewParts.Fill(this);
         }
 
-        public void Init(ActivityInfo info)
+        public override void Init(ActivityInfo info)
         {
         }
 

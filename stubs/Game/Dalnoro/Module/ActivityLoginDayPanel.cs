@@ -1,5 +1,5 @@
 // Stand-in for the client's ActivityLoginDayPanel: a UI panel; its parts are filled on Awake; Init lists the activity's login
-// days (its ActivityLoginDayDefinition children), one cell each.
+// days (its ActivityLoginDayDefinition children), one cell each; opened as a module, it is given its activity.
 using System.Collections.Generic;
 using Dalnoro.App.Activity;
 using Dalnoro.Defined;
@@ -34,6 +34,12 @@ namespace Dalnoro.Module
                 }
             }
             _scrollView.Init(list);
+        }
+
+        // Opened as a module with its activity.
+        public override void Init(object obj = null, bool isResume = false)
+        {
+            Init(obj as ActivityInfo);
         }
     }
 }

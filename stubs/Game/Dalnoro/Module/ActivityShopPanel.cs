@@ -45,17 +45,12 @@ namespace Dalnoro.Module
             ViewParts.Fill(this);
         }
 
-        public void Init(ActivityInfo info)
+        public override void Init(ActivityInfo info)
         {
             BaseInit(info);
             InitInfo(info);
             RefreshUI();
             SecondsInvoke();
-        }
-
-        public override void Init(object obj = null, bool isResume = false)
-        {
-            Init(obj as ActivityInfo);
         }
 
         public void RefreshUI()

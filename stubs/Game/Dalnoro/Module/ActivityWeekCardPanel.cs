@@ -1,11 +1,9 @@
 // Stand-in for the client's ActivityWeekCardPanel: a UI panel; its parts are filled on Awake. Init keeps the activity, shows the
-// card's price (its award's pay definition) and refreshes; the buy click starts the card's payment (AwardManager.PayStart: billing
-// answers unpaid here, nothing is paid); a click on the card shows its rewards (OnClickShow).
+// card's price (its award's pay definition) and refreshes; the buy click is the day card's (ActivityCardDayPanel.OnClickBuy); a
+// click on the card shows its rewards (OnClickShow).
 // Left empty: IsCanJoin, OnTime (src's patch replaces them whole); Refresh (drawing of its labels, which src's patch rewrites).
 using System;
 using Dalnoro.App.Activity;
-using Dalnoro.App.Award;
-using Dalnoro.App.TimeDate;
 using Dalnoro.Channel;
 using Dalnoro.Defined;
 using UnityEngine;
@@ -32,7 +30,7 @@ namespace Dalnoro.Module
             return default;
         }
 
-        public void Init(ActivityInfo info)
+        public override void Init(ActivityInfo info)
         {
             BaseInit(info);
             ActivityCardDayDefinition def = info.definition.childList[0] as ActivityCardDayDefinition;
@@ -41,22 +39,16 @@ namespace Dalnoro.Module
             OnTime();
         }
 
-        public void OnClickBuy(GameObject go)
+        public override void OnClickBuy(GameObject go)
         {
-            if (activityInfo == null || activityInfo.definition.childList.Count == 0)
-            {
-                return;
-            }
-            ActivityCardDayDefinition def = activityInfo.definition.childList[0] as ActivityCardDayDefinition;
-            _lastPayTime = TimeManager.GetServerLocalDateTime();
-            AwardManager.PayStart(def.awardId);
+            base.OnClickBuy(go);
         }
 
-        public void OnTime()
+        public override void OnTime()
         {
         }
 
-        public void Refresh()
+        public override void Refresh()
         {
         }
 

@@ -28,9 +28,16 @@ namespace Dalnoro.Module
             _activityInfo = info;
         }
 
+        // The activity shown: what the activity panel that holds it calls, and what opening it as a module with its activity
+        // comes to.
+        public virtual void Init(ActivityInfo info)
+        {
+            BaseInit(info);
+        }
+
         public override void Init(object obj = null, bool isResume = false)
         {
-            BaseInit(obj as ActivityInfo);
+            Init(obj as ActivityInfo);
         }
 
         private void OnBgImgIdComplete(Texture2D texture)

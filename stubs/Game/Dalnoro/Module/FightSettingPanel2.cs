@@ -1,4 +1,4 @@
-// Stand-in for the client's FightSettingPanel2: holds the fields the hot-fix reads; its parts are filled on Awake and Init keeps the fight's parameters.
+// Stand-in for the client's FightSettingPanel2, a module opened with a fight's parameters: holds the fields the hot-fix reads; its parts are filled on Awake and Init keeps the fight's parameters.
 // Left empty: GetFightHeroList (src's patch replaces it), HeroSet (the client's sort keys are not shown in src), HeroSubPanel_OnDragModelOut, OnSaveButtonClick (drag and click handlers), OnDisable, OnEnable (Unity messages), SetAutoFightBtnState, UpdateFightPower, RefreshHeroList (drawing); HeroSort (the client's sort keys are not shown in src: the list keeps the order it is given).
 using System.Collections.Generic;
 using Dalnoro.App.Fight;
@@ -9,7 +9,7 @@ using UnityEngine;
 
 namespace Dalnoro.Module
 {
-    public class FightSettingPanel2 : MonoBehaviour
+    public class FightSettingPanel2 : BasePanel
     {
         public List<HeroInfo> GetFightHeroList(FightParam p)
         { return default; }
@@ -25,7 +25,7 @@ namespace Dalnoro.Module
         }
         public void HeroSubPanel_OnDragModelOut(HeroPositionItem model)
         { }
-        public void Init(object obj= null, bool isResume= false)
+        public override void Init(object obj= null, bool isResume= false)
         {
             _fightParam = obj as FightParam;
         }

@@ -18,7 +18,7 @@ namespace Dalnoro.Module
         }
 
         // Opened with a hero or a list of heroes got; shows the first.
-        public void Init(System.Object obj = null, bool isResume = false)
+        public override void Init(System.Object obj = null, bool isResume = false)
         {
             List<HeroInfo> list = obj as List<HeroInfo>;
             _heroInfo = list != null && list.Count > 0 ? list[0] : obj as HeroInfo;

@@ -29,6 +29,12 @@ namespace Dalnoro.Module
         {
         }
 
+        // Opened as a module with the friend to show (none: 0).
+        public override void Init(object obj = null, bool isResume = false)
+        {
+            Init(obj is uint userid ? userid : 0u);
+        }
+
         public void OnDisable()
         {
         }

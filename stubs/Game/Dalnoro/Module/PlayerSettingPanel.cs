@@ -29,6 +29,12 @@ namespace Dalnoro.Module
         {
         }
 
+        // Opened as a module: it takes no argument.
+        public override void Init(object obj = null, bool isResume = false)
+        {
+            Init();
+        }
+
         public void OnBackSoundClick(GameObject go)
         {
             PrefsManager.musicVolume = Toggled(PrefsManager.musicVolume);

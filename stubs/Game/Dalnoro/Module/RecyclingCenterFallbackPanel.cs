@@ -32,6 +32,12 @@ namespace Dalnoro.Module
         {
         }
 
+        // Opened as a module with the hero to take back.
+        public override void Init(object obj = null, bool isResume = false)
+        {
+            Init(obj as HeroInfo);
+        }
+
         public void OnRenewalButton(GameObject go)
         {
         }

@@ -1,10 +1,11 @@
-// Stand-in for the client's main tool bar: whether it shows the fight side; its parts (the corner bars) are filled on Awake; nothing is drawn.
+// Stand-in for the client's main tool bar, the module "ToolBar": whether it shows the fight side; its parts (the corner bars) are filled on Awake; nothing is drawn.
 // Left empty: Init (setting up the corner bars on screen; src's patch reads only prefab parts after it).
+using Dalnoro.App.UI;
 using UnityEngine;
 
 namespace Dalnoro.Module
 {
-    public class ToolBar : MonoBehaviour
+    public class ToolBar : BasePanel
     {
         public bool isShowFight;
         private ToolBottomLeftBar _bottomLeftBar;
@@ -15,7 +16,7 @@ namespace Dalnoro.Module
             ViewParts.Fill(this);
         }
 
-        public void Init(object obj, bool isResume)
+        public override void Init(object obj = null, bool isResume = false)
         {
         }
 

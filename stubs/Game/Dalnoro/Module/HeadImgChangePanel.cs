@@ -1,6 +1,7 @@
 // Stand-in for the client's HeadImgChangePanel: the head image panel; its patched methods have plain bodies.
 // A head or border put to use is sent as "user.setHead" (the stand-in's own name: src names none).
-// Left empty: Awake, OnSelectIndexChanged (src's patch replaces them whole); RefreshUI (drawing: the head icon).
+// Left empty: Awake, OnSelectIndexChanged (src's patch replaces them whole); RefreshUI (drawing: the head icon); SortList (the
+// client's order is not shown in src: the list keeps the order it has).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Loader;
@@ -65,10 +66,8 @@ namespace Dalnoro.Module
             SocketConnection.SendAsync("user.setHead", new SpTable("Id", _selectDef.itemId, "Type", (byte)_selectDef.type));
         }
 
-        // The table's order: by id.
         private void SortList(List<CustomizeShowDefinition> list)
         {
-            list.Sort((x, y) => x.id.CompareTo(y.id));
         }
 
         private void OnUseBtnClick(GameObject go)

@@ -19,11 +19,11 @@ namespace Dalnoro.Module
         {
         }
 
-        // On the level being played, the player's first hero still standing on the path.
+        // On a level being played (status 1 or 3) or passed (0), the player's first hero still standing on the path.
         private HeroPathHeroInfo GetShowHero()
         {
             int status = HeroPathManager.GetPathStatus(_def.id);
-            if (status != 1 && status != 3)
+            if (status != 0 && status != 1 && status != 3)
             {
                 return null;
             }

@@ -11,13 +11,10 @@ namespace Dalnoro.Module
         public Enums.CenterType centerType;
         public bool selected;
 
-        public int notifyType;
-
-        // The category the bar stands for, and its red dot's notify type.
+        // The category the bar stands for; its red dot's notify type (p2) is only drawn.
         public void Init(CenterType p1, int p2)
         {
             centerType = p1;
-            notifyType = p2;
         }
     }
 }

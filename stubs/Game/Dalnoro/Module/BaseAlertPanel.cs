@@ -6,7 +6,7 @@ namespace Dalnoro.Module
 {
     public class BaseAlertPanel : BasePanel
     {
-        private AlertInfo _alertInfo;
+        protected AlertInfo _alertInfo;
 
         private void Awake()
         {

@@ -26,13 +26,13 @@ namespace Dalnoro.Module
         public override void Init(object obj = null, bool isResume = false)
         {
             base.Init(obj, isResume);
-            ClassPrivateTool.SetPrivateField(this, "_alertInfo", obj as AlertInfo, typeof(BaseAlertPanel));
+            _alertInfo = obj as AlertInfo;
         }
 
         // The alert's cancel: its OnCancel is told (with the alert's extra data) and the alert closes.
         public void OnCancelClick(GameObject go)
         {
-            AlertInfo info = ClassPrivateTool.GetPrivateField(this, "_alertInfo", typeof(BaseAlertPanel)) as AlertInfo;
+            AlertInfo info = _alertInfo;
             if (info != null && info.OnCancel != null)
             {
                 info.OnCancel(info.extraData);

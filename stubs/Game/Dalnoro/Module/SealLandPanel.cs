@@ -13,7 +13,7 @@ namespace Dalnoro.Module
         private SealLandScrollView _scrollView;
         private UILabel _fiffLabel;
         private ListCache<CommonIcon> _iconList;
-        private byte _camp;
+        internal byte _camp;
         private GameObject _campTitle;
         private UISprite _campSp;
 

@@ -59,7 +59,7 @@ namespace Dalnoro.Module
         public void OnFightClick(GameObject go)
         {
             _sealLandPanel.gameObject.SetActive(true);
-            ClassPrivateTool.SetPrivateField(_sealLandPanel, "_camp", _selectCamp);
+            _sealLandPanel._camp = _selectCamp;
             _sealLandPanel.RefreshUI();
         }
 

@@ -1,9 +1,12 @@
 // Stand-in for the client's VIP definitions: the levels it was given and which level opens a function.
+// Its config file name (Table) appears nowhere in src: the stand-in's own.
 using System.Collections.Generic;
 using Dalnoro.App.User;
 
 public class VIPDefined
 {
+    public const string Table = "vip";
+
     private static VIPDefined _instance;
 
     public readonly List<VIPDefinition> list = new List<VIPDefinition>();

@@ -4,12 +4,14 @@
 using System.Collections;
 using System.Collections.Generic;
 using Dalnoro.App.Activity;
+using Dalnoro.App.DailyChallenge;
 using Dalnoro.App.Fight;
 using Dalnoro.App.Gacha;
 using Dalnoro.App.Guide;
 using Dalnoro.App.Login;
 using Dalnoro.App.Notify;
 using Dalnoro.App.Quest;
+using Dalnoro.App.User;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
 using UnityEngine;
@@ -81,10 +83,8 @@ namespace Dalnoro.App
             activity.ReadChildren<ActivityRouletteDefinition>(ActivityDefined.RouletteTable);
             activity.ReadChildren<ActivityShopDefinition>(ActivityDefined.ShopTable);
             activity.ReadChildren<ActivitySupplyDefinition>(ActivityDefined.SupplyTable);
-            List<AchieveDefinition> quests = AchieveDefined.GetInstance().list;
-            DefinitionColumns.ReadTable<AchieveDefinition>(AchieveDefined.Table, quests.Clear, quests.Add);
-            List<GachaDefinition> pools = GachaDefined.GetInstance().list;
-            DefinitionColumns.ReadTable<GachaDefinition>(GachaDefined.Table, pools.Clear, pools.Add);
+            DefinitionColumns.ReadTable(AchieveDefined.Table, AchieveDefined.GetInstance().list);
+            DefinitionColumns.ReadTable(GachaDefined.Table, GachaDefined.GetInstance().list);
             ItemDefined items = ItemDefined.GetInstance();
             DefinitionColumns.ReadTable<ItemDefinition>(ItemDefined.Table, items.itemMap.Clear, items.Add);
             AwardDefined awards = AwardDefined.GetInstance();
@@ -93,6 +93,31 @@ namespace Dalnoro.App
             DefinitionColumns.ReadTable<FuncOpenTipsDefinition>(FuncOpenTipsDefined.Table, funcs.funcMap.Clear, funcs.Add);
             ShopDefined shops = ShopDefined.GetInstance();
             DefinitionColumns.ReadTable<ShopItemDefinition>(ShopDefined.ItemTable, shops.itemMap.Clear, shops.AddItem);
+            DefinitionColumns.ReadTable(ShopDefined.Table, shops.list);
+            ArenaRobotDefined robots = ArenaRobotDefined.GetInstance();
+            DefinitionColumns.ReadTable<ArenaRobotDefinition>(ArenaRobotDefined.Table, robots.dict.Clear, robots.Add);
+            DefinitionColumns.ReadTable(AttributeDefined.Table, AttributeDefined.GetInstance().list);
+            DefinitionColumns.ReadTable(AuraDefined.Table, AuraDefined.GetInstance().list);
+            DefinitionColumns.ReadTable(CustomizeShowDefined.Table, CustomizeShowDefined.GetInstance().list);
+            DailyChallengeDefined challenges = DailyChallengeDefined.GetInstance();
+            DefinitionColumns.ReadTable<DailyChallengeDefinition>(DailyChallengeDefined.Table, challenges.dict.Clear, challenges.Add);
+            Dictionary<(int, int), DailyChallengeLevelDefinition> levels = DailyChallengesManager.levelDefs;
+            DefinitionColumns.ReadTable<DailyChallengeLevelDefinition>(DailyChallengeDefined.LevelTable, levels.Clear, def => levels[(def.sectionId, def.levelId)] = def);
+            DialogPlaybackDefined dialogs = DialogPlaybackDefined.GetInstance();
+            DefinitionColumns.ReadTable<DialogPlaybackDefinition>(DialogPlaybackDefined.Table, dialogs.Clear, dialogs.Add);
+            DefinitionColumns.ReadTable(EquipDefined.Table, EquipDefined.GetInstance().list);
+            DefinitionColumns.ReadTable(GemstoneDefined.GroupTable, GemstoneDefined.GetInstance().groupList);
+            GeneDefined genes = GeneDefined.GetInstance();
+            DefinitionColumns.ReadTable<GeneLabDefinition>(GeneDefined.LabTable, genes.labDict.Clear, genes.AddLab);
+            DefinitionColumns.ReadTable(GeneDefined.DropTable, genes.dropList);
+            DefinitionColumns.ReadTable(GuildDefinition.Table, GuildDefined.GetInstance().list);
+            DefinitionColumns.ReadTable(HeroFetterDefined.Table, HeroFetterDefined.GetInstance().heroFetterDefinitonList);
+            DefinitionColumns.ReadTable(HeroPathSupportDefined.Table, HeroPathSupportDefined.GetInstance().list);
+            DefinitionColumns.ReadTable(MarqueeDefined.Table, MarqueeDefined.GetInstance().list);
+            PetUpgradeDefined pets = PetUpgradeDefined.GetInstance();
+            DefinitionColumns.ReadTable<NewPetAdwanceDefintion>(PetUpgradeDefined.AdvanceTable, pets.ClearAdvances, pets.AddAdvance);
+            DefinitionColumns.ReadTable(SkinDefined.Table, SkinDefined.GetInstance().list);
+            DefinitionColumns.ReadTable(VIPDefined.Table, VIPDefined.GetInstance().list);
         }
     }
 }

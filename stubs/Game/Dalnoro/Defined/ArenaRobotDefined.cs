@@ -1,10 +1,13 @@
 // Stand-in for the client's ArenaRobotDefined: the arena robots by id.
+// Its config file name (Table) appears nowhere in src: the stand-in's own.
 using System.Collections.Generic;
 
 namespace Dalnoro.Defined
 {
     public class ArenaRobotDefined
     {
+        public const string Table = "arenaRobot";
+
         private static ArenaRobotDefined _instance;
 
         public static ArenaRobotDefined GetInstance()
@@ -13,6 +16,11 @@ namespace Dalnoro.Defined
         }
 
         public Dictionary<uint, ArenaRobotDefinition> dict = new Dictionary<uint, ArenaRobotDefinition>();
+
+        public void Add(ArenaRobotDefinition def)
+        {
+            dict[def.id] = def;
+        }
 
         public ArenaRobotDefinition GetInfo(uint id)
         {

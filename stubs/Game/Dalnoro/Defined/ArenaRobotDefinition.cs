@@ -7,6 +7,7 @@ namespace Dalnoro.Defined
 {
     public class ArenaRobotDefinition : BaseGameHotfixBsDefineExtend
     {
+        public uint id;
         public uint[] unitList = new uint[0];
         public string name;
         public byte[] heroRank = new byte[0];

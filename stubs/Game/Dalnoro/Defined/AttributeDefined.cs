@@ -1,10 +1,13 @@
 // Stand-in for the client's AttributeDefined: the table of attribute definitions, keyed by type name.
+// Its config file name (Table) appears nowhere in src: the stand-in's own.
 using System.Collections.Generic;
 
 namespace Dalnoro.Defined
 {
     public class AttributeDefined
     {
+        public const string Table = "attribute";
+
         private static AttributeDefined _instance;
 
         public List<AttributeDefinition> list = new List<AttributeDefinition>();

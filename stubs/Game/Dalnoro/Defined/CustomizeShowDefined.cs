@@ -1,4 +1,5 @@
 // Stand-in for the client's CustomizeShowDefined: the customisable looks by kind.
+// Its config file name (Table) appears nowhere in src: the stand-in's own.
 using System.Collections.Generic;
 using Dalnoro.Enums;
 
@@ -6,6 +7,8 @@ namespace Dalnoro.Defined
 {
     public class CustomizeShowDefined
     {
+        public const string Table = "customizeShow";
+
         private static CustomizeShowDefined _instance;
 
         public static CustomizeShowDefined GetInstance()

@@ -1,10 +1,14 @@
 // Stand-in for the client's DailyChallengeDefined: the daily challenges by section.
+// The config file names of the challenges and of their levels (Table, LevelTable, read into DailyChallengesManager.levelDefs) appear nowhere in src: the stand-in's own.
 using System.Collections.Generic;
 
 namespace Dalnoro.Defined
 {
     public class DailyChallengeDefined
     {
+        public const string Table = "dailyChallenge";
+        public const string LevelTable = "dailyChallengeLevel";
+
         private static DailyChallengeDefined _instance;
 
         public static DailyChallengeDefined GetInstance()
@@ -13,6 +17,11 @@ namespace Dalnoro.Defined
         }
 
         public Dictionary<uint, DailyChallengeDefinition> dict = new Dictionary<uint, DailyChallengeDefinition>();
+
+        public void Add(DailyChallengeDefinition def)
+        {
+            dict[def.sectionId] = def;
+        }
 
         public DailyChallengeDefinition GetDefinition(uint sectionId)
         {

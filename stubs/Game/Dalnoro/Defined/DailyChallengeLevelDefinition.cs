@@ -11,6 +11,8 @@ namespace Dalnoro.Defined
         {
             base.ParseExtend(bS2Info, node);
         }
+        public int sectionId;
+        public int levelId;
         public List<AwardInfoDefinition> awards = new List<AwardInfoDefinition>();
     }
 }

@@ -12,9 +12,9 @@ namespace Dalnoro.Defined
     internal static class DefinitionColumns
     {
         // A table of rows, where its config is given: the table is emptied (as the client does before it reads one), then each row
-        // is read into a new definition (by read, the definition's own reading, or else its columns by field name), which reads
-        // its extra columns (ParseExtend, which src patches) and is added.
-        public static void ReadTable<T>(string name, Action clear, Action<T> add, Func<BS2Info, int[], T> read = null) where T : new()
+        // is read into a new definition (its columns by field name), which reads its extra columns (ParseExtend, which src
+        // patches) and is added.
+        public static void ReadTable<T>(string name, Action clear, Action<T> add) where T : new()
         {
             byte[] bytes;
             string xml;
@@ -25,10 +25,16 @@ namespace Dalnoro.Defined
             clear();
             DefinedManager.ReadRows(name, (info, node) =>
             {
-                T def = read != null ? read(info, node) : Read(new T(), info, node);
+                T def = Read(new T(), info, node);
                 (def as BaseGameHotfixBsDefineExtend)?.ParseExtend(info, node);
                 add(def);
             });
+        }
+
+        // A table of rows kept as a list.
+        public static void ReadTable<T>(string name, ICollection<T> list) where T : new()
+        {
+            ReadTable<T>(name, list.Clear, list.Add);
         }
 
         // Numbers, enums, strings and bools ("1"/"true") as they are, arrays and lists of them split at ','; an award list from

@@ -1,10 +1,13 @@
 // Stand-in for the client's DialogPlaybackDefined: the replayable story dialogs by chapter.
+// Its config file name (Table) appears nowhere in src: the stand-in's own.
 using System.Collections.Generic;
 
 namespace Dalnoro.Defined
 {
     public class DialogPlaybackDefined
     {
+        public const string Table = "dialogPlayback";
+
         private static DialogPlaybackDefined _instance;
 
         public static DialogPlaybackDefined GetInstance()
@@ -14,6 +17,21 @@ namespace Dalnoro.Defined
 
         // The dialogs by chapter, as loaded (src reads it by reflection).
         private Dictionary<uint, List<DialogPlaybackDefinition>> _dialogMap = new Dictionary<uint, List<DialogPlaybackDefinition>>();
+
+        public void Add(DialogPlaybackDefinition def)
+        {
+            List<DialogPlaybackDefinition> list;
+            if (!_dialogMap.TryGetValue(def.chapter, out list))
+            {
+                _dialogMap[def.chapter] = list = new List<DialogPlaybackDefinition>();
+            }
+            list.Add(def);
+        }
+
+        public void Clear()
+        {
+            _dialogMap.Clear();
+        }
 
         public List<DialogPlaybackDefinition> GetDefinitionList(uint chapterId)
         {

@@ -1,10 +1,13 @@
 // Stand-in for the client's EquipDefined: a definition table; holds the rows the client loads into it.
+// Its config file name (Table) appears nowhere in src: the stand-in's own.
 using System.Collections.Generic;
 
 namespace Dalnoro.Defined
 {
     public class EquipDefined
     {
+        public const string Table = "equip";
+
         private Dictionary<uint, EquipMagicDefinition> _magicDict = new Dictionary<uint, EquipMagicDefinition>();
         private static EquipDefined _instance;
 

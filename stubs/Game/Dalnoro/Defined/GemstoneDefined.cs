@@ -1,10 +1,13 @@
 // Stand-in for the client's GemstoneDefined: a definition table; holds the rows the client loads into it.
+// The gem group table's config file name (GroupTable) appears nowhere in src: the stand-in's own.
 using System.Collections.Generic;
 
 namespace Dalnoro.Defined
 {
     public class GemstoneDefined
     {
+        public const string GroupTable = "gemstoneGroup";
+
         private static GemstoneDefined _instance;
 
         public static GemstoneDefined GetInstance()

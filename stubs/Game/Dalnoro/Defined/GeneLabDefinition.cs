@@ -6,6 +6,7 @@ namespace Dalnoro.Defined
 {
     public class GeneLabDefinition : BaseGameHotfixBsDefineExtend
     {
+        public uint type;
         public int indexId;
 
         public override void ParseExtend(BS2Info bS2Info, int[] node)

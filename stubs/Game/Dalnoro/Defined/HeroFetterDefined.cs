@@ -1,10 +1,13 @@
 // Stand-in for the client's HeroFetterDefined: a definition table; holds the rows the client loads into it.
+// Its config file name (Table) appears nowhere in src: the stand-in's own.
 using System.Collections.Generic;
 
 namespace Dalnoro.Defined
 {
     public class HeroFetterDefined
     {
+        public const string Table = "heroFetter";
+
         public List<HeroFetterDefiniton> heroFetterDefinitonList = new List<HeroFetterDefiniton>();
         private static HeroFetterDefined _instance;
 

@@ -10,7 +10,7 @@ namespace Dalnoro.Defined
         public uint id;
         public string message;
 
-        public void ParseExtend(BS2Info bS2Info, int[] node)
+        public override void ParseExtend(BS2Info bS2Info, int[] node)
         {
         }
     }

@@ -1,10 +1,13 @@
 // Stand-in for the client's PetUpgradeDefined: a definition table; holds the rows the client loads into it.
+// The pet advance table's config file name (AdvanceTable) appears nowhere in src: the stand-in's own.
 using System.Collections.Generic;
 
 namespace Dalnoro.Defined
 {
     public class PetUpgradeDefined
     {
+        public const string AdvanceTable = "newPetAdvance";
+
         public List<NewPetDefinition> newPetDefinitionList = new List<NewPetDefinition>();
         private Dictionary<uint, List<NewPetAdwanceDefintion>> _newPetdvancedDict = new Dictionary<uint, List<NewPetAdwanceDefintion>>();
         private static PetUpgradeDefined _instance;
@@ -56,6 +59,22 @@ namespace Dalnoro.Defined
         {
             return newPetDefinitionList.Find(d => Equals(d.cultivateUids, cultivateUids) && d.quality == quality);
         }
+        // An advance row, among those of its pet (its id).
+        public void AddAdvance(NewPetAdwanceDefintion def)
+        {
+            List<NewPetAdwanceDefintion> list;
+            if (!_newPetdvancedDict.TryGetValue(def.id, out list))
+            {
+                _newPetdvancedDict[def.id] = list = new List<NewPetAdwanceDefintion>();
+            }
+            list.Add(def);
+        }
+
+        public void ClearAdvances()
+        {
+            _newPetdvancedDict.Clear();
+        }
+
         public List<NewPetAdwanceDefintion> GetPetDefinedById(uint petId)
         {
             return _newPetdvancedDict.TryGetValue(petId, out var list) ? list : null;

@@ -3,23 +3,23 @@
 using System;
 using System.Collections.Generic;
 using Dalnoro.Enums;
+using Dalnoro.Hotfix;
 using Qingame.Utils;
 
 namespace Dalnoro.Defined
 {
-    public class ShopTypeDefinition
+    public class ShopTypeDefinition : BaseGameHotfixBsDefineExtend
     {
         public string des;
         public uint iconId;
         public string name;
-        public Dictionary<string, string> passHotData = new Dictionary<string, string>();
         public ShopRefreshCycleType refreshType;
         public byte type;
         public ShopGroupType groupType;
 
         public byte isOrdinary;
 
-        public void ParseExtend(BS2Info bS2Info, int[] node)
+        public override void ParseExtend(BS2Info bS2Info, int[] node)
         {
         }
     }

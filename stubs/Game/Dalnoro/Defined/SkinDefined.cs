@@ -1,10 +1,13 @@
 // Stand-in for the client's SkinDefined: a definition table; holds the rows the client loads into it.
+// Its config file name (Table) appears nowhere in src: the stand-in's own.
 using System.Collections.Generic;
 
 namespace Dalnoro.Defined
 {
     public class SkinDefined
     {
+        public const string Table = "skin";
+
         private static SkinDefined _instance;
 
         public static SkinDefined GetInstance()

@@ -17,7 +17,7 @@ namespace Dalnoro.App.DailyChallenge
         public static Dictionary<int, DailyChallengeRecordInfo> records = new Dictionary<int, DailyChallengeRecordInfo>();
         public static Dictionary<int, int> leftTimes = new Dictionary<int, int>();
         public static HashSet<uint> passLevels = new HashSet<uint>();
-        // The daily challenge levels' definitions, by (section, level); the host or a test fills it.
+        // The daily challenge levels' definitions, by (section, level), read from their table (DailyChallengeDefined.LevelTable).
         public static Dictionary<(int, int), DailyChallengeLevelDefinition> levelDefs = new Dictionary<(int, int), DailyChallengeLevelDefinition>();
 
         private static DailyChallengeLevelDefinition GetDailyChallengesDef(int sectionId, int levelId)

@@ -12,7 +12,7 @@ namespace Dalnoro.App.User
         public string des;
         public float dropAddRatio;
 
-        public void ParseExtend(BS2Info bS2Info, int[] node)
+        public override void ParseExtend(BS2Info bS2Info, int[] node)
         {
         }
     }

@@ -1,8 +1,8 @@
 // The example host: does the client's part on the stand-ins.
 // It loads the built hot-fix (Hotfix.dll, beside this program) through the wxb loader, starts LORLALIN.HotFixLoop through
-// the client's start sequence (GlobalLogic.StartHotfix), with example guide, home level, gacha and gacha drop tables, and
-// prints what the hot-fix handed the client's managers, steps a few frames answering each server request with an empty success (the stand-in server holds no
-// game), opens one screen and prints what it shows, then quits and shuts the hot-fix down as the engine does. The hot-fix's own log lines (Debug)
+// the client's start sequence (GlobalLogic.StartHotfix), which reads the example guide group, home level, gacha and gacha drop tables
+// given as config, and prints what the hot-fix handed the client's managers, steps a few frames answering each server request with an
+// empty success (the stand-in server holds no game; the quest list gets its two lists, empty), opens one screen and prints what it shows, then quits and shuts the hot-fix down as the engine does. The hot-fix's own log lines (Debug)
 // come out as they happen. Run: dotnet run --project host/Host.csproj [-- ModuleName]
 using System;
 using System.Collections.Generic;
@@ -33,13 +33,14 @@ namespace Host
 
         static int failures;
 
-        // The example's guide table: the function guide groups 501 to 530, for which GuideManager asks the hot-fix at start.
+        // The example's tables, given as config XML as the client's config files are. The guide group table: the function guide
+        // groups 501 to 530, for which GuideManager asks the hot-fix at start.
         const uint FirstGuideGroup = 501, LastGuideGroup = 530;
-        // The example's home level table (level, score it needs, coin cap, coins per step, rooms), which src's HomeworldManager
-        // reads every second.
-        static readonly int[][] HomeLevels = { new[] { 1, 0, 100, 5, 1 }, new[] { 2, 100, 200, 8, 2 }, new[] { 3, 300, 400, 12, 3 } };
-        // The example's gacha table (the general, the senior and the points pool, each with a daily free draw) and its drop table, given as
-        // config XML as the client's config files are.
+        // The home level table (level, score it needs, coin cap, coins per step, rooms), which src's HomeworldManager reads every second.
+        const string HomeLevels = "<root><row level=\"1\" score=\"0\" maxNum=\"100\" awardNum=\"5\" roomNum=\"1\"/>"
+            + "<row level=\"2\" score=\"100\" maxNum=\"200\" awardNum=\"8\" roomNum=\"2\"/>"
+            + "<row level=\"3\" score=\"300\" maxNum=\"400\" awardNum=\"12\" roomNum=\"3\"/></root>";
+        // The gacha table (the general, the senior and the points pool, each with a daily free draw) and its drop table.
         static readonly byte[] GachaPools = { 1, 2, 4 };
         const string GachaDrops = "<root><row id=\"1\" groupId=\"1\" type=\"5\" itemId=\"9\" number=\"10\"/>"
             + "<row id=\"2\" groupId=\"1\" type=\"1\" itemId=\"7001\" number=\"1\"/></root>";
@@ -59,26 +60,27 @@ namespace Host
             started = started && Run("2. create LORLALIN.HotFixLoop and start it as the client does (GlobalLogic.StartHotfix)", () =>
             {
                 loop = (IGameHotFixInterface)Activator.CreateInstance(hotfix.GetType("LORLALIN.HotFixLoop", true));
+                string groups = "";
                 for (uint id = FirstGuideGroup; id <= LastGuideGroup; id++)
                 {
-                    NewGuideGroupsDefined.GetInstance().groups[id] = new GuideGroupDefinition();
+                    groups += "<row id=\"" + id + "\"/>";
                 }
-                foreach (int[] row in HomeLevels)
-                {
-                    HomeworldDefined.GetInstance().levelList.Add(new HomeworldLevelDefintion { level = row[0], maxNum = row[2], awardNum = row[3], roomNum = row[4] });
-                    HomeworldDefined.GetInstance().levelScores.Add(row[1]);
-                }
+                DefinedManager.xmls[NewGuideGroupsDefined.Table] = "<root>" + groups + "</root>";
+                DefinedManager.xmls[HomeworldDefined.LevelTable] = HomeLevels;
+                string pools = "";
                 foreach (byte type in GachaPools)
                 {
-                    GachaDefined.GetInstance().list.Add(new GachaDefinition { gachaType = type, freeTime = 1 });
+                    pools += "<row gachaType=\"" + type + "\" freeTime=\"1\"/>";
                 }
+                DefinedManager.xmls[GachaDefined.Table] = "<root>" + pools + "</root>";
                 DefinedManager.xmls[GachaDefined.DropTable] = GachaDrops;
                 GlobalLogic.StartHotfix(loop);
                 var guides = (System.Collections.IList)ClassPrivateTool.GetStaticNoPublicField(typeof(GuideManager), "_mainCityFuncGuideMap");
                 Console.WriteLine("handed back: " + ActivityManager.handlerCount + " activity handlers, " + NotifyManager.handlerCount
                     + " notify handlers, " + FightManager.hotfixHandlers.Count + " fight handlers, " + guides.Count + " function guides, "
                     + ((System.Collections.IList)ClassPrivateTool.GetPrivateField(GachaDefined.GetInstance(), "_gachaDropList")).Count
-                    + " gacha drops read");
+                    + " gacha drops read; read from config: " + NewGuideGroupsDefined.GetInstance().groups.Count + " guide groups, "
+                    + HomeworldDefined.GetInstance().levelList.Count + " home levels, " + GachaDefined.GetInstance().list.Count + " gacha pools");
             });
             if (started)
             {
@@ -134,17 +136,19 @@ namespace Host
             }
         }
 
-        // The host's side of the connection: each request the hot-fix sent gets an empty success (the quest list, a player
-        // with no quest started: its two empty lists). An exception in the hot-fix's handling of one answer is printed and
+        // The host's side of the connection: each request the hot-fix sent gets an empty success, but the quest list, which gets
+        // a player with no quest started (its two lists, empty). An exception in the hot-fix's handling of one answer is printed and
         // counted, and the other requests are still answered.
         static void AnswerRequests()
         {
             foreach (SocketConnection.Request request in SocketConnection.Pending.ToArray())
             {
-                Console.WriteLine("request #" + request.Session + " " + request.Command + " " + request.Table + " -> empty success");
+                bool quests = request.Command == QuestManager.ListCommand;
+                Console.WriteLine("request #" + request.Session + " " + request.Command + " " + request.Table
+                    + (quests ? " -> success: no quest started (QuestStatusList and ProcessStatusList empty)" : " -> empty success"));
                 try
                 {
-                    SocketConnection.Answer(request, new SpRpcResult(request.Command == QuestManager.ListCommand
+                    SocketConnection.Answer(request, new SpRpcResult(quests
                         ? new SpTable("QuestStatusList", new SpList<SpObject>(new SpObject[0]), "ProcessStatusList", new SpList<SpObject>(new SpObject[0]))
                         : new SpObject()));
                 }

@@ -1,9 +1,12 @@
-// Stand-in for the client's guide group definitions: the ones it was given, by id.
+// Stand-in for the client's guide group definitions: the ones read from its config table, by id. The table's config file name
+// appears nowhere in src: Table is the stand-in's own.
 using System.Collections.Generic;
 using Dalnoro.Defined;
 
 public class NewGuideGroupsDefined
 {
+    public const string Table = "guideGroup";
+
     private static NewGuideGroupsDefined _instance;
 
     public readonly Dictionary<uint, GuideGroupDefinition> groups = new Dictionary<uint, GuideGroupDefinition>();
@@ -11,6 +14,11 @@ public class NewGuideGroupsDefined
     public static NewGuideGroupsDefined GetInstance()
     {
         return _instance ?? (_instance = new NewGuideGroupsDefined());
+    }
+
+    public void Add(GuideGroupDefinition def)
+    {
+        groups[def.id] = def;
     }
 
     public GuideGroupDefinition GetDefinition(uint id)

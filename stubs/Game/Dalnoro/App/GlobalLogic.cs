@@ -118,6 +118,11 @@ namespace Dalnoro.App
             DefinitionColumns.ReadTable<NewPetAdwanceDefintion>(PetUpgradeDefined.AdvanceTable, pets.ClearAdvances, pets.AddAdvance);
             DefinitionColumns.ReadTable(SkinDefined.Table, SkinDefined.GetInstance().list);
             DefinitionColumns.ReadTable(VIPDefined.Table, VIPDefined.GetInstance().list);
+            NewGuideGroupsDefined guides = NewGuideGroupsDefined.GetInstance();
+            DefinitionColumns.ReadTable<GuideGroupDefinition>(NewGuideGroupsDefined.Table, guides.groups.Clear, guides.Add);
+            GuideControllerDefined steps = GuideControllerDefined.GetInstance();
+            DefinitionColumns.ReadTable<GuideQueueInfo>(GuideControllerDefined.Table, steps.dict.Clear, steps.Add);
+            DefinitionColumns.ReadTable(HomeworldDefined.LevelTable, HomeworldDefined.GetInstance().levelList);
         }
     }
 }

@@ -1,10 +1,13 @@
-// Stand-in for the client's GuideControllerDefined: the steps of each guide.
+// Stand-in for the client's GuideControllerDefined: the steps of each guide. Its config file name appears nowhere in src: Table
+// is the stand-in's own.
 using System.Collections.Generic;
 
 namespace Dalnoro.Defined
 {
     public class GuideControllerDefined
     {
+        public const string Table = "guide";
+
         private static GuideControllerDefined _instance;
 
         public static GuideControllerDefined GetInstance()
@@ -13,6 +16,17 @@ namespace Dalnoro.Defined
         }
 
         public Dictionary<uint, List<GuideQueueInfo>> dict = new Dictionary<uint, List<GuideQueueInfo>>();
+
+        // A step, among those of its guide (its groupId).
+        public void Add(GuideQueueInfo info)
+        {
+            List<GuideQueueInfo> list;
+            if (!dict.TryGetValue(info.groupId, out list))
+            {
+                dict[info.groupId] = list = new List<GuideQueueInfo>();
+            }
+            list.Add(info);
+        }
 
         public List<GuideQueueInfo> GetInfoList(uint guideId)
         {

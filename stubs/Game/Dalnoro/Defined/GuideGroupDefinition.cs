@@ -6,6 +6,8 @@ namespace Dalnoro.Defined
 {
     public class GuideGroupDefinition : BaseGameHotfixBsDefineExtend
     {
+        public uint id;
+
         public override void ParseExtend(BS2Info bS2Info, int[] node)
         {
             base.ParseExtend(bS2Info, node);

@@ -1,10 +1,13 @@
-// Stand-in for the client's HomeworldDefined: the home furniture, suits and levels.
+// Stand-in for the client's HomeworldDefined: the home furniture, suits and levels. The level table's config file name appears
+// nowhere in src: LevelTable is the stand-in's own.
 using System.Collections.Generic;
 
 namespace Dalnoro.Defined
 {
     public class HomeworldDefined
     {
+        public const string LevelTable = "homeLevel";
+
         private static HomeworldDefined _instance;
 
         public static HomeworldDefined GetInstance()
@@ -15,9 +18,8 @@ namespace Dalnoro.Defined
         public List<HomeworldFurnitureDefintion> furnitureList = new List<HomeworldFurnitureDefintion>();
         public List<HomeworldFurnitureSuitDefintion> suitList = new List<HomeworldFurnitureSuitDefintion>();
         public Dictionary<uint, HomeworldFurnitureSuitGroupDefintion> suitGroupDict = new Dictionary<uint, HomeworldFurnitureSuitGroupDefintion>();
-        // Home levels in order, with the score each needs.
+        // Home levels in order.
         public List<HomeworldLevelDefintion> levelList = new List<HomeworldLevelDefintion>();
-        public List<long> levelScores = new List<long>();
         // Furniture experience rows by quality, index = level - 1.
         public Dictionary<uint, List<HomeworldFurnitrueExpDefintion>> expDict = new Dictionary<uint, List<HomeworldFurnitrueExpDefintion>>();
 
@@ -60,9 +62,9 @@ namespace Dalnoro.Defined
         public HomeworldLevelDefintion GetCurLevelDefine(long score)
         {
             HomeworldLevelDefintion result = levelList.Count > 0 ? levelList[0] : null;
-            for (int i = 0; i < levelList.Count && i < levelScores.Count; i++)
+            for (int i = 0; i < levelList.Count; i++)
             {
-                if (score >= levelScores[i])
+                if (score >= levelList[i].score)
                 {
                     result = levelList[i];
                 }

@@ -1,4 +1,5 @@
-// Stand-in for the client's HomeworldLevelDefintion: one definition row, with the fields the hot-fix reads.
+// Stand-in for the client's HomeworldLevelDefintion: one definition row, with the fields the hot-fix reads, and the score the
+// level needs (the client's HomeworldDefined reads it).
 
 namespace Dalnoro.Defined
 {
@@ -11,5 +12,6 @@ namespace Dalnoro.Defined
         public int maxNum;
         public object name;
         public int roomNum;
+        public long score;
     }
 }

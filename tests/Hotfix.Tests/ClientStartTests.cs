@@ -19,12 +19,10 @@ namespace Hotfix.Tests
     {
         const uint Monster = 990901, Dragon = 990902, DailyShop = 990903, GoldenEggs = 990904;
 
-        static void WithStartedClient(System.Action<List<string>> body, params ActivityDefinition[] defs)
+        // The client started with the activity table's rows given as config.
+        static void WithStartedClient(System.Action<List<string>> body, string activities = "")
         {
-            foreach (ActivityDefinition def in defs)
-            {
-                ActivityDefined.GetInstance().activityMap[def.id] = def;
-            }
+            DefinedManager.xmls[ActivityDefined.Table] = "<root>" + activities + "</root>";
             var shown = new List<string>();
             System.Action<string, int> onShow = (name, count) => shown.Add(name);
             wxb.HotfixLoader.Load(System.Reflection.Assembly.Load("Hotfix"));
@@ -41,11 +39,9 @@ namespace Hotfix.Tests
                 loop.OnDestroy();
                 wxb.HotfixLoader.Release();
                 GlobalLogic.hotfix = null;
-                foreach (ActivityDefinition def in defs)
-                {
-                    ActivityDefined.GetInstance().activityMap.Remove(def.id);
-                    ActivityManager.list.RemoveAll(p => p.id == def.id);
-                }
+                DefinedManager.xmls.Remove(ActivityDefined.Table);
+                ActivityManager.list.RemoveAll(p => ActivityDefined.GetInstance().activityMap.ContainsKey(p.id));
+                ActivityDefined.GetInstance().activityMap.Clear();
                 HotfixActivityManager.activityDragonPrizeHandler.Reset();
             }
         }
@@ -89,7 +85,7 @@ namespace Hotfix.Tests
                 Assert.Equal(Monster, info.id);
                 Assert.Equal(new[] { "ActivityMonsterPanel" }, shown);
                 UIManager.HideModule("ActivityMonsterPanel");
-            }, new ActivityDefinition { id = Monster, type = "monster" });
+            }, "<row id='990901' type='monster'/>");
         }
 
         [Fact]
@@ -118,8 +114,7 @@ namespace Hotfix.Tests
                 // A pushed record replaces the daily shop's claimed goods.
                 ActivityManager.OnActivityResult(new SpRpcResult(new SpTable("Id", DailyShop, "GotJson", "{\"5\":1}")));
                 Assert.Equal(new Dictionary<uint, int> { { 5, 1 } }, ActivityManager.GetActivityInfo(DailyShop).getAwardDict);
-            }, new ActivityDefinition { id = Dragon, type = "dragonPrize" },
-               new ActivityDefinition { id = DailyShop, type = "dailyShop" });
+            }, "<row id='990902' type='dragonPrize'/><row id='990903' type='dailyShop'/>");
         }
 
         static void Join(MSG.ActivityGoldenEggs.Req.StateReqType type, int answer)
@@ -153,7 +148,7 @@ namespace Hotfix.Tests
                     ActivityManager.ReqGetActivityAward(GoldenEggs, 3);
                     SocketConnection.Answer(SocketConnection.Pending.Single(r => r.Command == "c3202"), new SpRpcResult(new SpTable("Id", GoldenEggs)));
                     Assert.True(ActivityManager.IsGetAwardOver(info, eggs.finalDef));
-                }, new ActivityDefinition { id = GoldenEggs, type = "goldenEggs" });
+                }, "<row id='990904' type='goldenEggs'/>");
             }
             finally
             {

@@ -29,11 +29,9 @@ namespace Hotfix.Tests
             Action<string, int> onShow = (name, count) => shown.Add(name);
             BattleResultInfo finished = null;
             Action<BattleResultInfo> onFinish = info => finished = info;
-            // A function that opens on passing this level: the settlement screen notes it on a win.
-            FuncOpenTipsDefinition opened = new FuncOpenTipsDefinition { id = 77 };
-            opened.openDict[2] = new List<int> { 10002, 0, 4 };
-            opened.passHotData["isNotice"] = "1";
-            FuncOpenTipsDefined.GetInstance().funcMap[77] = opened;
+            // A function that opens on passing this level (its open condition 2: section, difficulty, level): the settlement
+            // screen notes it on a win.
+            DefinedManager.xmls[FuncOpenTipsDefined.Table] = "<root><row id='77' openDict2='10002,0,4' isNotice='1'/></root>";
             string openFuncKey = Dalnoro.App.User.UserManager.roleId + "App.OpenFunc";
             wxb.HotfixLoader.Load(Assembly.Load("Hotfix"));
             try
@@ -75,6 +73,7 @@ namespace Hotfix.Tests
                 SceneManager.currentType = sceneType;
                 loop.OnDestroy();
                 wxb.HotfixLoader.Release();
+                DefinedManager.xmls.Remove(FuncOpenTipsDefined.Table);
                 FuncOpenTipsDefined.GetInstance().funcMap.Remove(77);
                 PlayerPrefs.DeleteKey(openFuncKey);
                 FightManager.hotfixHandlers.Clear();

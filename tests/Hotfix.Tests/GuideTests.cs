@@ -28,6 +28,8 @@ namespace Hotfix.Tests
             wxb.HotfixLoader.Release();
             GlobalLogic.hotfix = null;
             DeadlyTrainManager.isOpening = false;
+            DefinedManager.xmls.Remove(NewGuideGroupsDefined.Table);
+            DefinedManager.xmls.Remove(GuideControllerDefined.Table);
             foreach (uint id in groups)
             {
                 NewGuideGroupsDefined.GetInstance().groups.Remove(id);
@@ -43,10 +45,7 @@ namespace Hotfix.Tests
         public void StartGivesEachGuideGroupTheHotfixFunctionGuideElseTheClientsOwn()
         {
             uint[] groups = { 501, 510, DeadlyTrain, 9999 };
-            foreach (uint id in groups)
-            {
-                NewGuideGroupsDefined.GetInstance().groups[id] = new GuideGroupDefinition();
-            }
+            DefinedManager.xmls[NewGuideGroupsDefined.Table] = "<root>" + string.Concat(groups.Select(id => "<row id='" + id + "'/>")) + "</root>";
             wxb.HotfixLoader.Load(Assembly.Load("Hotfix"));
             HotFixLoop loop = new HotFixLoop();
             try
@@ -70,13 +69,10 @@ namespace Hotfix.Tests
         [Fact]
         public void FunctionGuideChecksThenWalksItsStepsByClickAndByCompleteCondition()
         {
-            NewGuideGroupsDefined.GetInstance().groups[DeadlyTrain] = new GuideGroupDefinition();
+            DefinedManager.xmls[NewGuideGroupsDefined.Table] = "<root><row id='527'/></root>";
             GameObject button = new GameObject("GuideTestButton");
-            GuideControllerDefined.GetInstance().dict[DeadlyTrain] = new List<GuideQueueInfo>
-            {
-                new GuideQueueInfo { id = 90001, indexId = 0, type = 1, panelName = "MainScenePanel", pathInfo = "GuideTestButton", clickAction = true },
-                new GuideQueueInfo { id = 90002, indexId = 1, type = 0, panelName = "DeadlyTrainPanel" },
-            };
+            DefinedManager.xmls[GuideControllerDefined.Table] = "<root><row id='90001' groupId='527' indexId='0' type='1' panelName='MainScenePanel'"
+                + " pathInfo='GuideTestButton' clickAction='1'/><row id='90002' groupId='527' indexId='1' type='0' panelName='DeadlyTrainPanel'/></root>";
             GuideManager.completeDefinitions.Add(new GuideCompleteDefinition { id = DeadlyTrain, index = 1, mainType = GuideCompleteConditionType.LevelCheckpointPass });
             wxb.HotfixLoader.Load(Assembly.Load("Hotfix"));
             HotFixLoop loop = new HotFixLoop();

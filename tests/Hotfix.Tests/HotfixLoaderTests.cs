@@ -3,7 +3,6 @@ using System.Reflection;
 using Dalnoro.App.Fight;
 using Dalnoro.App.Version;
 using Dalnoro.Defined;
-using Dalnoro.Defined.Hotfix;
 using Dalnoro.Hotfix;
 using UnityEngine;
 using Xunit;
@@ -66,14 +65,16 @@ namespace Hotfix.Tests
         [Fact]
         public void PilePrizeParseExtendPatchRunsAsTheChallengeTableIsRead()
         {
-            // HotActivityPilePrizeDefinition.ParseExtend keeps the optional columns and defaults sequence to 1.
+            // HotActivityPilePrizeDefinition.ParseExtend keeps the optional columns and defaults sequence to 1; the hot-fix reads
+            // the challenge table at the client's start, under the activity the client read from its own table.
             const uint id = 9101;
+            DefinedManager.xmls[ActivityDefined.Table] = "<root><row id='9101'/></root>";
             DefinedManager.xmls["activity_challenge"] = "<root><row id='9101' subId='1' processType='2' awardId='55'/><row id='9101' subId='2' processType='2' sequence='3'/></root>";
-            ActivityDefined.GetInstance().activityMap[id] = new ActivityDefinition { id = id };
             wxb.HotfixLoader.Load(Assembly.Load("Hotfix"));
+            LORLALIN.HotFixLoop loop = new LORLALIN.HotFixLoop();
             try
             {
-                HotfixActivityDefined.ParseActivityConfig();
+                Dalnoro.App.GlobalLogic.StartHotfix(loop);
                 var children = ActivityDefined.GetInstance().GetActivityDefinition(id).childList;
                 ActivityPilePrizeDefinition first = ((ActivityChallengeDefinition)children[0]).def;
                 ActivityPilePrizeDefinition second = ((ActivityChallengeDefinition)children[1]).def;
@@ -84,9 +85,13 @@ namespace Hotfix.Tests
             }
             finally
             {
+                loop.OnDestroy();
                 wxb.HotfixLoader.Release();
+                Dalnoro.App.GlobalLogic.hotfix = null;
+                DefinedManager.xmls.Remove(ActivityDefined.Table);
                 DefinedManager.xmls.Remove("activity_challenge");
                 ActivityDefined.GetInstance().activityMap.Remove(id);
+                Dalnoro.App.Activity.ActivityManager.list.RemoveAll(p => p.id == id);
             }
         }
 

@@ -12,19 +12,22 @@ using Xunit;
 
 namespace Hotfix.Tests
 {
-    // The client's shop buy panel, opened on a shop entry, buys through src's buy click and src's shop request.
+    // The client's shop buy panel, opened on a shop entry (its definition read from the shop goods config), buys through src's buy
+    // click and src's shop request.
     public class ModuleNZTests : IDisposable
     {
         const uint ShopId = 990401;
         readonly HotFixLoop loop = new HotFixLoop();
-        readonly ShopInfo info = new ShopInfo { shopId = ShopId, definition = new ShopItemDefinition() };
+        readonly ShopInfo info;
         readonly int alerts = UIManager.ShownAlerts.Count;
 
         public ModuleNZTests()
         {
             wxb.HotfixLoader.Load(System.Reflection.Assembly.Load("Hotfix"));
+            DefinedManager.xmls[ShopDefined.ItemTable] = "<root><row id='990401'/></root>";
             GlobalLogic.StartHotfix(loop);
             SocketConnection.Pending.Clear();
+            info = new ShopInfo { shopId = ShopId, definition = ShopDefined.GetInstance().GetShopItemDefinition(ShopId) };
             ShopManager.list.Add(info);
         }
 
@@ -35,6 +38,8 @@ namespace Hotfix.Tests
             UIManager.ShownAlerts.RemoveRange(alerts, UIManager.ShownAlerts.Count - alerts);
             SocketConnection.Pending.Clear();
             ShopManager.list.Remove(info);
+            DefinedManager.xmls.Remove(ShopDefined.ItemTable);
+            ShopDefined.GetInstance().itemMap.Remove(ShopId);
             loop.OnDestroy();
             wxb.HotfixLoader.Release();
             GlobalLogic.hotfix = null;

@@ -102,7 +102,8 @@ namespace Dalnoro.App
             DailyChallengeDefined challenges = DailyChallengeDefined.GetInstance();
             DefinitionColumns.ReadTable<DailyChallengeDefinition>(DailyChallengeDefined.Table, challenges.dict.Clear, challenges.Add);
             Dictionary<(int, int), DailyChallengeLevelDefinition> levels = DailyChallengesManager.levelDefs;
-            DefinitionColumns.ReadTable<DailyChallengeLevelDefinition>(DailyChallengeDefined.LevelTable, levels.Clear, def => levels[(def.sectionId, def.levelId)] = def);
+            DefinitionColumns.ReadTable<DailyChallengeLevelDefinition>(DailyChallengeDefined.LevelTable, levels.Clear,
+                def => levels[(def.sectionId, def.levelId)] = def);
             DialogPlaybackDefined dialogs = DialogPlaybackDefined.GetInstance();
             DefinitionColumns.ReadTable<DialogPlaybackDefinition>(DialogPlaybackDefined.Table, dialogs.Clear, dialogs.Add);
             DefinitionColumns.ReadTable(EquipDefined.Table, EquipDefined.GetInstance().list);

@@ -11,7 +11,6 @@ using Dalnoro.App.Guide;
 using Dalnoro.App.Login;
 using Dalnoro.App.Notify;
 using Dalnoro.App.Quest;
-using Dalnoro.App.User;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
 using UnityEngine;

@@ -1,6 +1,7 @@
 // Stand-in for the client's GlobalLogic: holds what it is given, the client's start sequence of the hot-fix with the reading of
 // its tables (from the config files the host gave DefinedManager), and what a later login runs again. The client starts in its
-// login scene: its LoginScene is made once, at the first start, and lives for the client's run.
+// login scene: its LoginScene is made once, at the first start, and lives for the client's run. The start and each later login
+// ask the server for the player's quests and heroes.
 using System.Collections;
 using System.Collections.Generic;
 using Dalnoro.App.Activity;
@@ -10,7 +11,9 @@ using Dalnoro.App.Gacha;
 using Dalnoro.App.Guide;
 using Dalnoro.App.Login;
 using Dalnoro.App.Notify;
+using Dalnoro.App.Property;
 using Dalnoro.App.Quest;
+using Dalnoro.App.Version;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
 using UnityEngine;
@@ -44,11 +47,12 @@ namespace Dalnoro.App
             GuideManager.InitializeFuncGuides(loop);
             GachaManager.Initialize();
             QuestManager.RequestQuestList();
+            HeroManager.ReqInitialize();
             loop.EnterMainSceneInvoke(true);
         }
 
         // A later login (after the hot-fix's ReLogining): its per-login set-up runs again, and the client asks the server again
-        // for the activity list, the notify init, the draw pools' state and the quests.
+        // for the activity list, the notify init, the draw pools' state, the quests and the heroes.
         public static void OnGameLogin()
         {
             if (hotfix == null)
@@ -60,14 +64,37 @@ namespace Dalnoro.App
             NotifyManager.RequestInit();
             GachaManager.Initialize();
             QuestManager.RequestQuestList();
+            HeroManager.ReqInitialize();
             hotfix.EnterMainSceneInvoke(false);
         }
 
         // The client's tables, each read from the config the host gave (by the table's file name) through its own reader.
         private static void ReadTables()
         {
-            // Tables read whole.
+            // Tables read whole (a class whose readers are its own private methods reads its tables in its Load).
+            DefinedManager.ReadXml(ProjectDefined.Table, ProjectDefined.GetInstance().Initialize);
+            DefinedManager.ReadXml(PlatSettingDefined.Table, PlatSettingDefined.GetInstance().Initialize);
+            SystemTimeDefined.GetInstance().Load();
+            ServerDefined.GetInstance().Load();
+            NotifyControllerDefined.GetInstance().Load();
+            SpaceShipDefined.GetInstance().Load();
+            SpaceShipDuplicateDefined.GetInstance().Load();
             DefinedManager.Read(GachaDefined.DropTable, GachaDefined.GetInstance().InitialzieDrop);
+            DefinedManager.Read(ActivityExtendDefined.DoctorExtendTable, ActivityExtendDefined.GetInstance().Initializeactivity_doctorExtend);
+            DefinedManager.Read(ArenaTeamDailyPrizeDefined.Table, ArenaTeamDailyPrizeDefined.GetInstance().Initialize);
+            DefinedManager.Read(BlackBackIntroduceDefined.Table, BlackBackIntroduceDefined.GetInstance().Initialize);
+            DefinedManager.Read(CountenanceDefined.ReplaceTable, CountenanceDefined.GetInstance().InitializeReplace);
+            DefinedManager.Read(DuplicateCardDefined.Table, DuplicateCardDefined.GetInstance().Initialize);
+            DefinedManager.Read(GuildDefined.MedalTable, GuildDefined.GetInstance().InitializeMedal);
+            DefinedManager.Read(GuildWorkShopDefined.Table, GuildWorkShopDefined.GetInstance().Initialize);
+            DefinedManager.Read(GuildWorkShopDefined.OrderTable, GuildWorkShopDefined.GetInstance().InitializeOrder);
+            DefinedManager.Read(GuildWorldFBossDefined.Table, GuildWorldFBossDefined.GetInstance().Initialize);
+            DefinedManager.Read(HarmoniousDefined.Table, HarmoniousDefined.GetInstance().Initialize);
+            DefinedManager.Read(ImgNotifyDefined.Table, ImgNotifyDefined.GetInstance().Initialize);
+            DefinedManager.Read(ImgNotifyDefined.ToolBarTable, ImgNotifyDefined.GetInstance().InitializeToolBar);
+            DefinedManager.Read(InteractionDefined.Table, InteractionDefined.GetInstance().Initialize);
+            DefinedManager.Read(OfflineModelDefined.Table, OfflineModelDefined.GetInstance().Init);
+            DefinedManager.Read(StoryInBattleDefined.Table, StoryInBattleDefined.GetInstance().Initialize);
             // Tables of rows.
             ActivityDefined activity = ActivityDefined.GetInstance();
             DefinitionColumns.ReadTable<ActivityDefinition>(ActivityDefined.Table, activity.activityMap.Clear, activity.Add);
@@ -123,6 +150,8 @@ namespace Dalnoro.App
             GuideControllerDefined steps = GuideControllerDefined.GetInstance();
             DefinitionColumns.ReadTable<GuideQueueInfo>(GuideControllerDefined.Table, steps.dict.Clear, steps.Add);
             DefinitionColumns.ReadTable(HomeworldDefined.LevelTable, HomeworldDefined.GetInstance().levelList);
+            // The trial panel table sorts its rows by their function-opening tips, so it is read after that table.
+            TrialPanelDefined.GetInstance().Load();
         }
     }
 }

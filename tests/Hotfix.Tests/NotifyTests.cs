@@ -180,6 +180,7 @@ namespace Hotfix.Tests
                 ItemManager.Relogining();
                 HeroManager.GetList().Clear();
                 HeroManager.heroStateList.Clear();
+                HeroManager.ClearHeroGet();
                 QuestManager.Reset();
                 // src's quest manager listens for the day's reset from its Initialize on; the client drops that at re-login.
                 TimeManager.RemoveTimeResetListener((System.Action<Dalnoro.Enums.TimeResetType>)ClassPrivateTool.GetDelegate(

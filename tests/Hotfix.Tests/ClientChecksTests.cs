@@ -78,6 +78,9 @@ namespace Hotfix.Tests
                 HeroUpgradeDefined.GetInstance().rankUpDict.Remove(201);
                 HeroManager.GetList().Clear();
                 QuestManager.Reset();
+                // src's quest manager listens for the day's reset from its Initialize on; the client drops that at re-login.
+                TimeManager.RemoveTimeResetListener((System.Action<Dalnoro.Enums.TimeResetType>)ClassPrivateTool.GetDelegate(
+                    typeof(System.Action<Dalnoro.Enums.TimeResetType>), "OnResetTime", System.Type.GetType("Dalnoro.Hotfix.HotQuestManager, Hotfix")));
                 SocketConnection.Pending.Clear();
             }
         }

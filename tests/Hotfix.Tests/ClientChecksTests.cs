@@ -77,6 +77,7 @@ namespace Hotfix.Tests
                 UnitDefined.GetInstance().list.Remove(unit);
                 HeroUpgradeDefined.GetInstance().rankUpDict.Remove(201);
                 HeroManager.GetList().Clear();
+                HeroManager.ClearHeroGet();
                 QuestManager.Reset();
                 // src's quest manager listens for the day's reset from its Initialize on; the client drops that at re-login.
                 TimeManager.RemoveTimeResetListener((System.Action<Dalnoro.Enums.TimeResetType>)ClassPrivateTool.GetDelegate(

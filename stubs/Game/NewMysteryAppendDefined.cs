@@ -1,9 +1,12 @@
-// Stand-in for the client's mystery-path (append) definitions: the rounds, cards, heroes and passives it was given.
+// Stand-in for the client's mystery-path (append) definitions: the rounds, cards, heroes and passives it was given. The rounds
+// table's config file name appears nowhere in src: Table is the stand-in's own.
 using System.Collections.Generic;
 using Dalnoro.Defined;
 
 public class NewMysteryAppendDefined
 {
+    public const string Table = "newMysteryAppend";
+
     private static NewMysteryAppendDefined _instance;
 
     public readonly List<NewMysteryAppendDefintion> list = new List<NewMysteryAppendDefintion>();

@@ -28,7 +28,7 @@ namespace Hotfix.Tests
             DefinedManager.xmls[MonsterTable] = "<root><row id='990951' subId='1' monsterType='1' monsterHel='500'/></root>";
             DefinedManager.xmls[ActivityDefined.SupplyTable] = "<root><row id='990952' subId='1' awardId='990953' name='pack'/></root>";
             DefinedManager.xmls[AwardDefined.Table] = "<root><row id='990953' costTypes='10' costIds='0' costNums='6'/></root>";
-            PayDefined.GetInstance().payList.Add(new PayDefinition { id = SupplyAward, awardId = SupplyAward, price = 6 });
+            DefinedManager.xmls[PayDefined.Table] = "<root><row id='990953' awardId='990953' price='6'/></root>";
             SocketConnection.Pending.Clear();
             wxb.HotfixLoader.Load(System.Reflection.Assembly.Load("Hotfix"));
             GlobalLogic.StartHotfix(loop);
@@ -44,6 +44,7 @@ namespace Hotfix.Tests
             DefinedManager.xmls.Remove(MonsterTable);
             DefinedManager.xmls.Remove(ActivityDefined.SupplyTable);
             DefinedManager.xmls.Remove(AwardDefined.Table);
+            DefinedManager.xmls.Remove(PayDefined.Table);
             ActivityDefined.GetInstance().activityMap.Remove(Monster);
             ActivityDefined.GetInstance().activityMap.Remove(Supply);
             AwardDefined.GetInstance().awardMap.Remove(SupplyAward);

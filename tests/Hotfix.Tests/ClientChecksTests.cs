@@ -32,12 +32,8 @@ namespace Hotfix.Tests
             // A quest of the client's hero camp process: heroes of camp 2 brought to rank 5; unit 201 of camp 2, whose rank 5
             // costs one rank-4 hero of camp 2.
             DefinedManager.xmls[AchieveDefined.Table] = "<root><row id='990201' processType='" + QuestProcessManager.HeroCampProcessType + "' stepMax='3' para2='2'/></root>";
-            var unit = new UnitDefinition { id = 201, camp = 2, rank = 4 };
-            UnitDefined.GetInstance().list.Add(unit);
-            HeroUpgradeDefined.GetInstance().rankUpDict[201] = new List<HeroRankUpDefinition>
-            {
-                new HeroRankUpDefinition { uintId = 201, rank = 5, heroIds = new uint[] { 0 }, heroCamps = new uint[] { 2 }, costs = new uint[] { 1 }, heroRanks = new uint[] { 4 } },
-            };
+            DefinedManager.xmls[UnitDefined.Table] = "<root><row id='201' camp='2' rank='4'/></root>";
+            DefinedManager.xmls[HeroUpgradeDefined.RankUpTable] = "<root><row uintId='201' rank='5' heroIds='0' heroCamps='2' costs='1' heroRanks='4'/></root>";
             var none = new SpList<SpObject>(new SpObject[0]);
             wxb.HotfixLoader.Load(Assembly.Load("Hotfix"));
             HotFixLoop loop = new HotFixLoop();
@@ -74,7 +70,9 @@ namespace Hotfix.Tests
                 GlobalLogic.hotfix = null;
                 DefinedManager.xmls.Remove(AchieveDefined.Table);
                 AchieveDefined.GetInstance().list.Clear();
-                UnitDefined.GetInstance().list.Remove(unit);
+                DefinedManager.xmls.Remove(UnitDefined.Table);
+                DefinedManager.xmls.Remove(HeroUpgradeDefined.RankUpTable);
+                UnitDefined.GetInstance().list.RemoveAll(d => d.id == 201);
                 HeroUpgradeDefined.GetInstance().rankUpDict.Remove(201);
                 HeroManager.GetList().Clear();
                 QuestManager.Reset();

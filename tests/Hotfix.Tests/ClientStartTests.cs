@@ -49,28 +49,27 @@ namespace Hotfix.Tests
         [Fact]
         public void AJumpTheHotFixTakesOpensNoPanelAndTheOthersOpenTheirOwn()
         {
-            var gacha = new PanelGoToDefinition { id = 990911, panelName = "ActivityGachaNewPanel", isAvtivity = true, activityType = "noSuchGacha" };
-            var plain = new PanelGoToDefinition { id = 990912, panelName = "PlainJumpPanel" };
-            PanelGoToDefined.GetInstance().list.Add(gacha);
-            PanelGoToDefined.GetInstance().list.Add(plain);
+            const uint Gacha = 990911, Plain = 990912;
+            DefinedManager.xmls[PanelGoToDefined.Table] = "<root><row id='990911' panelName='ActivityGachaNewPanel' isAvtivity='1' activityType='noSuchGacha'/>"
+                + "<row id='990912' panelName='PlainJumpPanel'/></root>";
             int tips = UIManager.ShownFloatTips.Count;
             try
             {
                 WithStartedClient(shown =>
                 {
                     // No gacha activity is open: the hot-fix says so and takes the jump.
-                    Assert.True(PanelGoToUtil.GoTo(gacha.id));
+                    Assert.True(PanelGoToUtil.GoTo(Gacha));
                     Assert.Empty(shown);
                     Assert.Equal("活动未开启或已结束", UIManager.ShownFloatTips[tips]);
 
-                    Assert.True(PanelGoToUtil.GoTo(plain.id));
+                    Assert.True(PanelGoToUtil.GoTo(Plain));
                     Assert.Equal(new[] { "PlainJumpPanel" }, shown);
                 });
             }
             finally
             {
-                PanelGoToDefined.GetInstance().list.Remove(gacha);
-                PanelGoToDefined.GetInstance().list.Remove(plain);
+                DefinedManager.xmls.Remove(PanelGoToDefined.Table);
+                PanelGoToDefined.GetInstance().list.RemoveAll(d => d.id == Gacha || d.id == Plain);
                 UIManager.HideModule("PlainJumpPanel");
             }
         }

@@ -30,6 +30,7 @@ namespace Hotfix.Tests
             DeadlyTrainManager.isOpening = false;
             DefinedManager.xmls.Remove(NewGuideGroupsDefined.Table);
             DefinedManager.xmls.Remove(GuideControllerDefined.Table);
+            DefinedManager.xmls.Remove(GuideManager.CompleteTable);
             foreach (uint id in groups)
             {
                 NewGuideGroupsDefined.GetInstance().groups.Remove(id);
@@ -73,7 +74,7 @@ namespace Hotfix.Tests
             GameObject button = new GameObject("GuideTestButton");
             DefinedManager.xmls[GuideControllerDefined.Table] = "<root><row id='90001' groupId='527' indexId='0' type='1' panelName='MainScenePanel'"
                 + " pathInfo='GuideTestButton' clickAction='1'/><row id='90002' groupId='527' indexId='1' type='0' panelName='DeadlyTrainPanel'/></root>";
-            GuideManager.completeDefinitions.Add(new GuideCompleteDefinition { id = DeadlyTrain, index = 1, mainType = GuideCompleteConditionType.LevelCheckpointPass });
+            DefinedManager.xmls[GuideManager.CompleteTable] = "<root><row id='527' index='1' mainType='" + (int)GuideCompleteConditionType.LevelCheckpointPass + "'/></root>";
             wxb.HotfixLoader.Load(Assembly.Load("Hotfix"));
             HotFixLoop loop = new HotFixLoop();
             var started = new List<string>();

@@ -18,11 +18,17 @@ namespace Hotfix.Tests
     {
         const string Module = "NewMysteryLimitHeroPanel";
 
-        // Round 7 asks the player to ban 2 heroes.
+        // Round 7 asks the player to ban 2 heroes: the client reads it from its round table's config at its start.
         static void GiveRound()
         {
-            NewMysteryAppendDefined.GetInstance().list.RemoveAll(d => d.id == 7);
-            NewMysteryAppendDefined.GetInstance().list.Add(new NewMysteryAppendDefintion { id = 7, banHeroNum = 2 });
+            DefinedManager.xmls[NewMysteryAppendDefined.Table] = "<root><row id='7' banHeroNum='2'/></root>";
+            wxb.HotfixLoader.Load(Assembly.Load("Hotfix"));
+            HotFixLoop loop = new HotFixLoop();
+            GlobalLogic.StartHotfix(loop);
+            loop.OnDestroy();
+            wxb.HotfixLoader.Release();
+            GlobalLogic.hotfix = null;
+            DefinedManager.xmls.Remove(NewMysteryAppendDefined.Table);
             NewMysteryAppendManager._data = new NewMysteryAppendData { Id = 7 };
         }
 
@@ -81,9 +87,7 @@ namespace Hotfix.Tests
         [Fact]
         public void HeroGotScreenShowsTheHerosProfession()
         {
-            // The client's unit table has no reader from config here (src patches none): its one row is put in as ClientChecksTests does.
-            var unit = new UnitDefinition { id = 990301, profession = 3 };
-            UnitDefined.GetInstance().list.Add(unit);
+            DefinedManager.xmls[UnitDefined.Table] = "<root><row id='990301' profession='3'/></root>";
             wxb.HotfixLoader.Load(Assembly.Load("Hotfix"));
             HotFixLoop loop = new HotFixLoop();
             try
@@ -100,7 +104,8 @@ namespace Hotfix.Tests
                 wxb.HotfixLoader.Release();
                 loop.OnDestroy();
                 GlobalLogic.hotfix = null;
-                UnitDefined.GetInstance().list.Remove(unit);
+                DefinedManager.xmls.Remove(UnitDefined.Table);
+                UnitDefined.GetInstance().list.RemoveAll(d => d.id == 990301);
             }
         }
 

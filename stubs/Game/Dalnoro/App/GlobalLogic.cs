@@ -150,6 +150,13 @@ namespace Dalnoro.App
             GuideControllerDefined steps = GuideControllerDefined.GetInstance();
             DefinitionColumns.ReadTable<GuideQueueInfo>(GuideControllerDefined.Table, steps.dict.Clear, steps.Add);
             DefinitionColumns.ReadTable(HomeworldDefined.LevelTable, HomeworldDefined.GetInstance().levelList);
+            DefinitionColumns.ReadTable(PayDefined.Table, PayDefined.GetInstance().payList);
+            DefinitionColumns.ReadTable(UnitDefined.Table, UnitDefined.GetInstance().list);
+            HeroUpgradeDefined upgrades = HeroUpgradeDefined.GetInstance();
+            DefinitionColumns.ReadTable<HeroRankUpDefinition>(HeroUpgradeDefined.RankUpTable, upgrades.rankUpDict.Clear, upgrades.AddRankUp);
+            DefinitionColumns.ReadTable(PanelGoToDefined.Table, PanelGoToDefined.GetInstance().list);
+            DefinitionColumns.ReadTable(NewMysteryAppendDefined.Table, NewMysteryAppendDefined.GetInstance().list);
+            DefinitionColumns.ReadTable(GuideManager.CompleteTable, GuideManager.completeDefinitions);
             // The trial panel table sorts its rows by their function-opening tips, so it is read after that table.
             TrialPanelDefined.GetInstance().Load();
         }

@@ -1,4 +1,5 @@
 // Stand-in for the client's HeroUpgradeDefined: a definition table; holds the rows the client loads into it.
+// The rank-up table's config file name (RankUpTable) appears nowhere in src: the stand-in's own.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -6,6 +7,8 @@ namespace Dalnoro.Defined
 {
     public class HeroUpgradeDefined
     {
+        public const string RankUpTable = "heroRankUp";
+
         private static HeroUpgradeDefined _instance;
 
         public static HeroUpgradeDefined GetInstance()
@@ -19,6 +22,16 @@ namespace Dalnoro.Defined
         // Advance rows by hero unit id, indexed by advance (from 0), and rank-up rows by hero unit id, as loaded.
         public Dictionary<uint, List<HeroAdvancedDefinition>> advancedDict = new Dictionary<uint, List<HeroAdvancedDefinition>>();
         public Dictionary<uint, List<HeroRankUpDefinition>> rankUpDict = new Dictionary<uint, List<HeroRankUpDefinition>>();
+
+        // A rank-up row goes to the rank-ups of its hero unit (uintId).
+        public void AddRankUp(HeroRankUpDefinition def)
+        {
+            if (!rankUpDict.TryGetValue(def.uintId, out var list))
+            {
+                rankUpDict[def.uintId] = list = new List<HeroRankUpDefinition>();
+            }
+            list.Add(def);
+        }
 
         public HeroAdvancedDefinition GetAdvancedDefinition(uint unitId, uint advanced)
         {

@@ -1,4 +1,5 @@
-// Stand-in for the client's PayDefined: the paid-offer config table (which award each offer gives, at what price).
+// Stand-in for the client's PayDefined: the paid-offer config table (which award each offer gives, at what price). Its config
+// file name appears nowhere in src: Table is the stand-in's own.
 using System;
 using System.Collections.Generic;
 
@@ -7,6 +8,8 @@ namespace Dalnoro.Defined
     public class PayDefined
     {
         private static readonly PayDefined _instance = new PayDefined();
+
+        public const string Table = "pay";
 
         public List<PayDefinition> payList = new List<PayDefinition>();
 

@@ -1,10 +1,13 @@
 // Stand-in for the client's UnitDefined: a definition table; holds the rows the client loads into it.
+// Its config file name (Table) appears nowhere in src: the stand-in's own.
 using System.Collections.Generic;
 
 namespace Dalnoro.Defined
 {
     public class UnitDefined
     {
+        public const string Table = "unit";
+
         public List<UnitActivationDefinition> unitActivationDefinitionList = new List<UnitActivationDefinition>();
         private static UnitDefined _instance;
 

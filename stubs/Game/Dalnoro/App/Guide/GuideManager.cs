@@ -1,5 +1,6 @@
 // Stand-in for the client's GuideManager: the guide progress values, and the function guides built at start from the guide table (the hot-fix's where it gives one).
-// Left empty: AddOtherGuide (src's patch replaces it whole).
+// Left empty: AddOtherGuide (src's patch replaces it whole). The complete conditions table's config file name (CompleteTable)
+// appears nowhere in src: the stand-in's own.
 using System;
 using System.Collections.Generic;
 using Dalnoro.Defined;
@@ -23,7 +24,9 @@ namespace Dalnoro.App.Guide
         public static GuideQueueInfo currentGuideInfo;
         public static string currentPath;
 
-        // The guide table's complete conditions (GuideCompleteDefinition rows), as loaded: the host or a test fills it.
+        public const string CompleteTable = "guideComplete";
+
+        // The guide table's complete conditions (GuideCompleteDefinition rows), as read from config.
         public static readonly List<GuideCompleteDefinition> completeDefinitions = new List<GuideCompleteDefinition>();
 
         private static List<BaseFuncGuideGroup> _mainCityFuncGuideMap = new List<BaseFuncGuideGroup>();

@@ -9,6 +9,7 @@ using Dalnoro.Defined;
 using Dalnoro.Hotfix;
 using LORLALIN;
 using Qingame.Sproto;
+using UnityEngine;
 using Xunit;
 
 namespace Hotfix.Tests
@@ -18,6 +19,7 @@ namespace Hotfix.Tests
     public class ClientStartTests
     {
         const uint Monster = 990901, Dragon = 990902, DailyShop = 990903, GoldenEggs = 990904;
+        const string EggsPanel = "ActivityGoldenEggsPanel";
 
         // The client started with the activity table's rows given as config.
         static void WithStartedClient(System.Action<List<string>> body, string activities = "")
@@ -29,6 +31,7 @@ namespace Hotfix.Tests
             HotFixLoop loop = new HotFixLoop();
             try
             {
+                SocketConnection.Pending.Clear();
                 GlobalLogic.StartHotfix(loop);
                 UIManager.OnModuleShow += onShow;
                 body(shown);
@@ -76,16 +79,24 @@ namespace Hotfix.Tests
         }
 
         [Fact]
-        public void AnActivityOpensThePanelTheHotFixNamesForItsType()
+        public void AJumpToAnOpenActivityTypeOpensThePanelTheHotFixNamesForThatType()
         {
-            WithStartedClient(shown =>
+            var jump = new PanelGoToDefinition { id = 990913, panelName = "ActivityCenterPanel", isAvtivity = true, activityType = "monster" };
+            PanelGoToDefined.GetInstance().list.Add(jump);
+            try
             {
-                ActivityInfo info;
-                ActivityManager.OpenActivityPanel(Monster, out info);
-                Assert.Equal(Monster, info.id);
-                Assert.Equal(new[] { "ActivityMonsterPanel" }, shown);
-                UIManager.HideModule("ActivityMonsterPanel");
-            }, "<row id='990901' type='monster'/>");
+                // src's check of the jump opens the activity's panel itself, and the client opens no panel of the jump's.
+                WithStartedClient(shown =>
+                {
+                    Assert.False(PanelGoToUtil.GoTo(jump.id));
+                    Assert.Equal(new[] { "ActivityMonsterPanel" }, shown);
+                    UIManager.HideModule("ActivityMonsterPanel");
+                }, "<row id='990901' type='monster' centerFlag='1'/>");
+            }
+            finally
+            {
+                PanelGoToDefined.GetInstance().list.Remove(jump);
+            }
         }
 
         [Fact]
@@ -96,9 +107,9 @@ namespace Hotfix.Tests
                 ActivityInfo info = ActivityManager.GetActivityInfo(Dragon);
                 Assert.NotNull(info);
 
-                // The server's activity list: the dragon prize board's walked tiles and place, its claimed layers, and a
-                // daily shop's claimed goods.
-                ActivityManager.InitializeActivityList(new SpRpcResult(new SpTable("List", new SpList<SpObject>(new SpObject[]
+                // The server answers the activity list the client asked for at its start: the dragon prize board's walked tiles
+                // and place, its claimed layers, and a daily shop's claimed goods.
+                SocketConnection.Answer(SocketConnection.Pending.Single(r => r.Command == ActivityManager.ListCommand), new SpRpcResult(new SpTable("List", new SpList<SpObject>(new SpObject[]
                 {
                     new SpTable("Id", Dragon, "Json", "{\"s\":[2,3],\"c\":3}", "GotJson", "[1,2]"),
                     new SpTable("Id", DailyShop, "GotJson", "{\"4\":2}"),
@@ -112,40 +123,53 @@ namespace Hotfix.Tests
                 Assert.Equal(2, ActivityManager.GetActivityInfo(DailyShop).getAwardDict[4]);
 
                 // A pushed record replaces the daily shop's claimed goods.
-                ActivityManager.OnActivityResult(new SpRpcResult(new SpTable("Id", DailyShop, "GotJson", "{\"5\":1}")));
+                SocketConnection.Push(ActivityManager.PushCommand, new SpTable("Id", DailyShop, "GotJson", "{\"5\":1}"));
                 Assert.Equal(new Dictionary<uint, int> { { 5, 1 } }, ActivityManager.GetActivityInfo(DailyShop).getAwardDict);
             }, "<row id='990902' type='dragonPrize'/><row id='990903' type='dailyShop'/>");
         }
 
-        static void Join(MSG.ActivityGoldenEggs.Req.StateReqType type, int answer)
+        // A button of the golden eggs panel, confirmed in the alert it shows; and the server's answer to the panel's join request.
+        static void ClickAndConfirm(string path)
         {
-            SocketConnection.Pending.Clear();
-            ActivityManager.ReqJoinActivity(GoldenEggs, 0, (int)type, 1, false, null);
-            SocketConnection.Answer(SocketConnection.Pending.Single(), new SpRpcResult(new SpTable("Id", GoldenEggs, "Param1", answer)));
+            GameObject button = UIManager.GetModule(EggsPanel).transform.Find(path).gameObject;
+            UIEventListener.Get(button).onClick(button);
+            UIManager.ShownAlerts.Last().Value.OnConfirm(null);
+        }
+
+        static void AnswerJoin(MSG.ActivityGoldenEggs.Req.StateReqType type, int answer)
+        {
+            SocketConnection.Request request = SocketConnection.Pending.Single(r => r.Command == "c3584");
+            Assert.Equal((int)type, request.Table["Param1"].AsInt());
+            SocketConnection.Answer(request, new SpRpcResult(new SpTable("Id", GoldenEggs, "Param1", answer)));
         }
 
         [Fact]
-        public void GoldenEggsRefreshRerollsTheFinalPrizeBuyKeepsTheBoardAndAOnceOnlyPrizeRunsOut()
+        public void GoldenEggsRefreshRerollsTheFinalPrizeKeepingTheCardsAndAOnceOnlyPrizeRunsOut()
         {
-            // The activity's children: one normal prize, two final prizes; each may be claimed once.
-            DefinedManager.xmls["activity_goldenEggs"] = "<r><c id='990904' subId='1' type='1' limit='1' maxCard='3'/>"
-                + "<c id='990904' subId='2' type='2' limit='1'/><c id='990904' subId='3' type='2' limit='1'/></r>";
+            // The activity's children: card 1's prize and two final prizes, each to be claimed once (no card count: a placeholder
+            // prefab has no card tiles).
+            DefinedManager.xmls["activity_goldenEggs"] = "<r><c id='990904' subId='1' type='1' limit='1' getCardList='1'/>"
+                + "<c id='990904' subId='2' type='3' limit='1'/><c id='990904' subId='3' type='3' limit='1'/></r>";
             try
             {
                 WithStartedClient(shown =>
                 {
                     ActivityInfo info = ActivityManager.GetActivityInfo(GoldenEggs);
                     ActivityGoldenEggsInfo eggs = HotfixActivityManager.activityGoldenEggsHandler.GetInfo(info);
-                    Assert.Equal(3, eggs.maxCard);
-                    Join(MSG.ActivityGoldenEggs.Req.StateReqType.Creator, 2); // a new board, final prize 2
-                    Join(MSG.ActivityGoldenEggs.Req.StateReqType.Find, 1);    // card 1 turned
-                    Join(MSG.ActivityGoldenEggs.Req.StateReqType.Refresh, 3);
-                    Join(MSG.ActivityGoldenEggs.Req.StateReqType.Buy, 1);
+
+                    // The panel, opened with no board, asks for one: final prize 2. The server then pushes card 1 turned.
+                    UIManager.ShowModule(EggsPanel, info);
+                    AnswerJoin(MSG.ActivityGoldenEggs.Req.StateReqType.Creator, 2);
+                    SocketConnection.Push(ActivityManager.PushCommand, new SpTable("Id", GoldenEggs, "Json", "{\"fd\":2,\"cd\":[1]}"));
+                    // Its refresh button, confirmed, rerolls the final prize.
+                    ClickAndConfirm("RefreshButton");
+                    AnswerJoin(MSG.ActivityGoldenEggs.Req.StateReqType.Refresh, 3);
                     Assert.Equal(3u, eggs.finalSubId);
                     Assert.Equal(new List<int> { 1 }, eggs.cardList);
 
+                    // The final prize's icon, confirmed, claims it.
                     Assert.False(eggs.finalDef.IsGetAwardOver());
-                    ActivityManager.ReqGetActivityAward(GoldenEggs, 3);
+                    ClickAndConfirm("Icon/ActivityGoldenEggsAward");
                     SocketConnection.Answer(SocketConnection.Pending.Single(r => r.Command == "c3202"), new SpRpcResult(new SpTable("Id", GoldenEggs)));
                     Assert.True(ActivityManager.IsGetAwardOver(info, eggs.finalDef));
                 }, "<row id='990904' type='goldenEggs'/>");
@@ -154,6 +178,10 @@ namespace Hotfix.Tests
             {
                 DefinedManager.xmls.Remove("activity_goldenEggs");
                 HotfixActivityManager.activityGoldenEggsHandler.Reset();
+                foreach (string module in new[] { EggsPanel, "CanSetStateAlertPanel", "DefaultConfirmAlertPanel" })
+                {
+                    UIManager.HideModule(module);
+                }
             }
         }
     }

@@ -57,11 +57,11 @@ namespace Hotfix.Tests
                 Assert.Equal(new[] { "AdventureResultPanel" }, shown);
                 Assert.Equal(77, PlayerPrefs.GetInt(openFuncKey));
 
-                // Leaving the fight scene jumps back where the handler says.
-                SceneManager.GotoMain();
+                // The result's close button leaves the fight scene, which jumps back where the handler says.
+                GameObject close = UIManager.GetModule("AdventureResultPanel").transform.Find("_closeButton").gameObject;
+                UIEventListener.Get(close).onClick(close);
+                Assert.Equal(SceneType.MainCity, SceneManager.currentType);
                 Assert.Equal(new[] { "AdventureResultPanel", "DailyChallengePanel" }, shown);
-                SceneManager.GotoMain();
-                Assert.Equal(2, shown.Count);
             }
             finally
             {

@@ -33,17 +33,20 @@ namespace Hotfix.Tests
             TimeManager.UpdateServerTimestamp(Noon);
             HotProjectDefined.teamInvitationTime = 3600;
             HotProjectDefined.teamMaxInvitation = 5;
-            // The client starts the hot-fix: NotifyManager takes the hot-fix's red-dot handlers and starts them.
+            // The client starts the hot-fix: NotifyManager takes the hot-fix's red-dot handlers and starts them, and src's team
+            // manager asks for the player's team.
+            SocketConnection.Pending.Clear();
             wxb.HotfixLoader.Load(System.Reflection.Assembly.Load("Hotfix"));
             HotFixLoop loop = new HotFixLoop();
             GlobalLogic.StartHotfix(loop);
-            SocketConnection.Pending.Clear();
             var dispatched = new List<int>();
             System.Action<int, object> seen = (type, id) => dispatched.Add(type);
             NotifyManager.OnNotifyValueChanged += seen;
             try
             {
-                FriendTeamManager.ReqInvationList();
+                // No team yet; then an invite is pushed, and src asks for the invite list.
+                Answer("c4256", new SpObject());
+                SocketConnection.Push("c2229", new SpTable());
                 Answer("c4255", new SpTable("InviteList", new SpList<SpObject>(new SpObject[]
                 {
                     new SpTable("Id", 1, "Time", Noon - 60),
@@ -54,8 +57,8 @@ namespace Hotfix.Tests
                 Assert.Contains(10086, dispatched);
                 Assert.Equal(2, NotifyManager.GetCount(10086, null));
 
-                // Once the player is in a team, pending invites no longer light the dot.
-                FriendTeamManager.ReqTeamData();
+                // Once the player is in a team (pushed as joined, whose team src then asks for), pending invites no longer light the dot.
+                SocketConnection.Push("c2230", new SpTable("UserId", 8u));
                 Answer("c4256", new SpTable("Name", "Crew", "Id", 7));
                 Assert.Equal(0, NotifyManager.GetCount(10086, null));
             }

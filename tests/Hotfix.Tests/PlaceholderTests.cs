@@ -52,7 +52,7 @@ namespace Hotfix.Tests
             finally
             {
                 ProjectDefined.GetInstance().Initialize("<invitation/>");
-                InvitationManager.ReLogining();
+                loop.ReLogining(); // as at a logout: src drops the invitations
                 SocketConnection.Pending.Clear();
                 loop.OnDestroy();
                 wxb.HotfixLoader.Release();

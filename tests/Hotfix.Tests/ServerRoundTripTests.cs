@@ -1,7 +1,10 @@
 using System.Linq;
+using System.Reflection;
+using Dalnoro.App;
 using Dalnoro.App.Net;
 using Dalnoro.App.StrokeCat;
 using Dalnoro.App.TimeDate;
+using LORLALIN;
 using Qingame.Sproto;
 using Xunit;
 
@@ -18,20 +21,32 @@ namespace Hotfix.Tests
         {
             TimeManager.UpdateServerTimestamp(Noon);
             SocketConnection.Pending.Clear();
+            wxb.HotfixLoader.Load(Assembly.Load("Hotfix"));
+            HotFixLoop loop = new HotFixLoop();
+            try
+            {
+                // The client's start, where src asks for the day's cat stroke.
+                GlobalLogic.StartHotfix(loop);
+                SocketConnection.Request request = SocketConnection.Pending.Single(r => r.Command == "c4292");
+                SocketConnection.Answer(request, new SpRpcResult(new SpTable("FirstTime", Noon - 3600, "RandomTimes", 2, "RandomAwardNum", 1)));
 
-            StrokeCatManager.RefCatStrokeInit();
-            SocketConnection.Request request = SocketConnection.Pending.Single(r => r.Command == "c4292");
-            SocketConnection.Answer(request, new SpRpcResult(new SpTable("FirstTime", Noon - 3600, "RandomTimes", 2, "RandomAwardNum", 1)));
+                Assert.True(StrokeCatManager.isGetToday);
+                Assert.Equal(2, StrokeCatManager.randomTimes);
+                Assert.Equal(1, StrokeCatManager.randomAwardNum);
 
-            Assert.True(StrokeCatManager.isGetToday);
-            Assert.Equal(2, StrokeCatManager.randomTimes);
-            Assert.Equal(1, StrokeCatManager.randomAwardNum);
+                TimeManager.UpdateServerTimestamp(NextNoon);
 
-            TimeManager.UpdateServerTimestamp(NextNoon);
-
-            Assert.False(StrokeCatManager.isGetToday);
-            Assert.Equal(0, StrokeCatManager.randomTimes);
-            Assert.Equal(0, StrokeCatManager.randomAwardNum);
+                Assert.False(StrokeCatManager.isGetToday);
+                Assert.Equal(0, StrokeCatManager.randomTimes);
+                Assert.Equal(0, StrokeCatManager.randomAwardNum);
+            }
+            finally
+            {
+                loop.OnDestroy();
+                wxb.HotfixLoader.Release();
+                GlobalLogic.hotfix = null;
+                SocketConnection.Pending.Clear();
+            }
         }
     }
 }

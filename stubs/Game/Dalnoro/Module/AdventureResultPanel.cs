@@ -2,6 +2,8 @@
 // once the panel is up (the next frame), shows the win or the loss; its other patched methods have plain bodies.
 // Left empty: ShowMvp_1, RefreshModel (the hero model, drawing), ShowLoss (the patch replaces it), OnDisable, ShowDuplicateInfo, OnFightDataClick (replaced by patches that read nothing they did).
 // Left empty: ArenaHide (src's patch replaces it whole).
+// Its close button (_closeButton: src names none, so the stand-in's own) closes it; closed in a fight, it takes the player back to
+// the main city.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -43,10 +45,16 @@ namespace Dalnoro.Module
         private UIModelView _showModel;
         private GameObject _modelContainer;
         private object _model;
+        private GameObject _closeButton;
 
         public override void OnClose(GameObject go = null)
         {
+            bool inFight = SceneManager.currentType == SceneType.FIGHT;
             base.OnClose(go);
+            if (inFight)
+            {
+                SceneManager.GotoMain();
+            }
         }
 
         public void Win()
@@ -103,6 +111,7 @@ namespace Dalnoro.Module
         public void Awake()
         {
             ViewParts.Fill(this);
+            UIEventListener.Get(_closeButton).onClick = go => OnClose(go);
         }
 
         public void RefreshModel(HeroInfo heroInfo)

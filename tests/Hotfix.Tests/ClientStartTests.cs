@@ -80,21 +80,22 @@ namespace Hotfix.Tests
         [Fact]
         public void AJumpToAnOpenActivityTypeOpensThePanelTheHotFixNamesForThatType()
         {
-            var jump = new PanelGoToDefinition { id = 990913, panelName = "ActivityCenterPanel", isAvtivity = true, activityType = "monster" };
-            PanelGoToDefined.GetInstance().list.Add(jump);
+            const uint Jump = 990913;
+            DefinedManager.xmls[PanelGoToDefined.Table] = "<root><row id='990913' panelName='ActivityCenterPanel' isAvtivity='1' activityType='monster'/></root>";
             try
             {
                 // src's check of the jump opens the activity's panel itself, and the client opens no panel of the jump's.
                 WithStartedClient(shown =>
                 {
-                    Assert.False(PanelGoToUtil.GoTo(jump.id));
+                    Assert.False(PanelGoToUtil.GoTo(Jump));
                     Assert.Equal(new[] { "ActivityMonsterPanel" }, shown);
                     UIManager.HideModule("ActivityMonsterPanel");
                 }, "<row id='990901' type='monster' centerFlag='1'/>");
             }
             finally
             {
-                PanelGoToDefined.GetInstance().list.Remove(jump);
+                DefinedManager.xmls.Remove(PanelGoToDefined.Table);
+                PanelGoToDefined.GetInstance().list.RemoveAll(d => d.id == Jump);
             }
         }
 

@@ -18,10 +18,10 @@ namespace Hotfix.Tests
     {
         const string Module = "NewMysteryLimitHeroPanel";
 
-        // Round 7 asks the player to ban 2 heroes: the client reads it from its round table's config at its start.
-        static void GiveRound()
+        // Round 7 asks the player to ban the given number of heroes: the client reads it from its round table's config at its start.
+        static void GiveRound(int ban = 2)
         {
-            DefinedManager.xmls[NewMysteryAppendDefined.Table] = "<root><row id='7' banHeroNum='2'/></root>";
+            DefinedManager.xmls[NewMysteryAppendDefined.Table] = "<root><row id='7' banHeroNum='" + ban + "'/></root>";
             wxb.HotfixLoader.Load(Assembly.Load("Hotfix"));
             HotFixLoop loop = new HotFixLoop();
             GlobalLogic.StartHotfix(loop);
@@ -112,11 +112,13 @@ namespace Hotfix.Tests
         [Fact]
         public void PanelClosesItselfWhenTheServerConfirmsTheBan()
         {
-            GiveRound();
+            // A round that asks for no ban: the next button sends the (empty) ban at once.
+            GiveRound(0);
             SocketConnection.Pending.Clear();
             UIManager.ShowModule(Module);
 
-            NewMysteryAppendManager.BanHero(new List<uint>());
+            GameObject next = UIManager.GetModule(Module).transform.Find("NextButton").gameObject;
+            UIEventListener.Get(next).onClick(next);
             Assert.NotNull(UIManager.GetModule(Module));
 
             SocketConnection.Answer(SocketConnection.Pending.Single(r => r.Command == "c4423"), new SpRpcResult(new SpTable()));

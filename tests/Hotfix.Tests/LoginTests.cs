@@ -1,12 +1,15 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using Dalnoro.App;
+using Dalnoro.App.Addict;
 using Dalnoro.App.Login;
 using Dalnoro.App.Net;
 using Dalnoro.App.Prefs;
 using Dalnoro.App.Scene;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
+using Dalnoro.App.Version;
 using Dalnoro.Channel;
 using Dalnoro.Module;
 using LORLALIN;
@@ -36,7 +39,7 @@ namespace Hotfix.Tests
 
         public void Dispose()
         {
-            foreach (string module in new[] { "PlayerSettingPanel", "EnterLoginPanel", "LoginBar", "ServerListPanel", "DefaultConfirmAlertPanel" })
+            foreach (string module in new[] { "PlayerSettingPanel", "EnterLoginPanel", "LoginBar", "ServerListPanel", "DefaultConfirmAlertPanel", "DefaultAlertPanel" })
             {
                 UIManager.HideModule(module);
             }
@@ -68,11 +71,11 @@ namespace Hotfix.Tests
             Click("PlayerSettingPanel", "Btns/LogoutButton");
         }
 
-        // The guest login chosen on the channel login screen; the login server answers the account, its two servers (a role on
-        // the first) and the first as its last.
-        protected static void SignIn()
+        // The login chosen on the channel login screen (a guest's unless given); the login server answers the account, its two
+        // servers (a role on the first) and the first as its last.
+        protected static void SignIn(string loginType = ChannelLoginType.Guest)
         {
-            Click("EnterLoginPanel", "_loginGrid/" + ChannelLoginType.Guest);
+            Click("EnterLoginPanel", "_loginGrid/" + loginType);
             Answer(LoginScene.LoginServerCommand, new SpTable("AccountId", Account, "LastServerId", First,
                 "ServerList", new SpList<SpObject>(new SpObject[] { new SpTable("Id", First, "Name", "1", "Area", 1), new SpTable("Id", Second, "Name", "2", "Area", 1) }),
                 "RoleList", new SpList<SpObject>(new SpTable("ServerId", First, "RoleId", 5))));
@@ -97,6 +100,32 @@ namespace Hotfix.Tests
             Assert.Equal(Second, SocketConnection.Pending.Single(r => r.Command == LoginScene.GameLoginCommand).Table["serverId"].AsUint());
             Answer(LoginScene.GameLoginCommand, new SpTable());
             Assert.Equal(Second, UserManager.serverId);
+        }
+
+        [Fact]
+        public void WithAntiAddictionOnAnUnverifiedPlatformAccountIsNotLetIntoTheGame()
+        {
+            PropertyInfo realNameType = typeof(VersionManager).GetProperty("realNameType");
+            byte oldRealNameType = VersionManager.realNameType;
+            try
+            {
+                // A server that asks for real names before entry (2), anti-addiction on, the platform's own account not verified.
+                realNameType.SetValue(null, (byte)2);
+                AddictManager.enable = true;
+                LogOut();
+                SignIn(ChannelLoginType.Qin);
+                Click("LoginBar", "_enterButton");
+                Answer(LoginScene.GameLoginCommand, new SpTable());
+
+                // src's EnterGame asked src's CheckLogin, which showed the anti-addiction alert instead of the main city.
+                Assert.Equal(SceneType.Login, SceneManager.currentType);
+                Assert.Equal("DefaultAlertPanel", UIManager.ShownAlerts.Last().Key);
+            }
+            finally
+            {
+                AddictManager.enable = false;
+                realNameType.SetValue(null, oldRealNameType);
+            }
         }
     }
 }

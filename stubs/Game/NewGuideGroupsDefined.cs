@@ -16,11 +16,6 @@ public class NewGuideGroupsDefined
         return _instance ?? (_instance = new NewGuideGroupsDefined());
     }
 
-    public void Add(GuideGroupDefinition def)
-    {
-        groups[def.id] = def;
-    }
-
     public GuideGroupDefinition GetDefinition(uint id)
     {
         GuideGroupDefinition def;

@@ -25,11 +25,6 @@ namespace Dalnoro.Defined
             return _instance;
         }
 
-        public void Add(ActivityDefinition def)
-        {
-            activityMap[def.id] = def;
-        }
-
         public ActivityDefinition GetActivityDefinition(uint id)
         {
             ActivityDefinition def;

@@ -17,11 +17,6 @@ namespace Dalnoro.Defined
 
         public Dictionary<uint, ArenaRobotDefinition> dict = new Dictionary<uint, ArenaRobotDefinition>();
 
-        public void Add(ArenaRobotDefinition def)
-        {
-            dict[def.id] = def;
-        }
-
         public ArenaRobotDefinition GetInfo(uint id)
         {
             return dict.TryGetValue(id, out var def) ? def : null;

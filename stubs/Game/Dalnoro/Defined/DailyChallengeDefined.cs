@@ -18,11 +18,6 @@ namespace Dalnoro.Defined
 
         public Dictionary<uint, DailyChallengeDefinition> dict = new Dictionary<uint, DailyChallengeDefinition>();
 
-        public void Add(DailyChallengeDefinition def)
-        {
-            dict[def.sectionId] = def;
-        }
-
         public DailyChallengeDefinition GetDefinition(uint sectionId)
         {
             return dict.TryGetValue(sectionId, out var def) ? def : null;

@@ -37,6 +37,26 @@ namespace Dalnoro.Defined
             ReadTable<T>(name, list.Clear, list.Add);
         }
 
+        // A table of rows kept by a key of each row.
+        public static void ReadMap<K, T>(string name, IDictionary<K, T> map, Func<T, K> key) where T : new()
+        {
+            ReadTable<T>(name, map.Clear, def => map[key(def)] = def);
+        }
+
+        // A table of rows kept in lists, one list a key of the rows.
+        public static void ReadGroups<K, T>(string name, IDictionary<K, List<T>> map, Func<T, K> key) where T : new()
+        {
+            ReadTable<T>(name, map.Clear, def =>
+            {
+                List<T> list;
+                if (!map.TryGetValue(key(def), out list))
+                {
+                    map[key(def)] = list = new List<T>();
+                }
+                list.Add(def);
+            });
+        }
+
         // Numbers, enums, strings and bools ("1"/"true") as they are, arrays and lists of them split at ','; an award list from
         // the columns <name>Types, <name>Ids and <name>Nums (as ActivityItemList); a map of lists from the columns <name><key> (key a number).
         // A column the row lacks leaves its field.

@@ -18,19 +18,10 @@ namespace Dalnoro.Defined
         // The dialogs by chapter, as loaded (src reads it by reflection).
         private Dictionary<uint, List<DialogPlaybackDefinition>> _dialogMap = new Dictionary<uint, List<DialogPlaybackDefinition>>();
 
-        public void Add(DialogPlaybackDefinition def)
+        // The client's loading of this table: each dialog among those of its chapter.
+        public void Load()
         {
-            List<DialogPlaybackDefinition> list;
-            if (!_dialogMap.TryGetValue(def.chapter, out list))
-            {
-                _dialogMap[def.chapter] = list = new List<DialogPlaybackDefinition>();
-            }
-            list.Add(def);
-        }
-
-        public void Clear()
-        {
-            _dialogMap.Clear();
+            DefinitionColumns.ReadGroups(Table, _dialogMap, def => def.chapter);
         }
 
         public List<DialogPlaybackDefinition> GetDefinitionList(uint chapterId)

@@ -12,11 +12,6 @@ namespace Dalnoro.Defined
 
         public readonly Dictionary<uint, FuncOpenTipsDefinition> funcMap = new Dictionary<uint, FuncOpenTipsDefinition>();
 
-        public void Add(FuncOpenTipsDefinition def)
-        {
-            funcMap[def.id] = def;
-        }
-
         public static FuncOpenTipsDefined GetInstance()
         {
             if (s_Instance == null)

@@ -20,11 +20,6 @@ namespace Dalnoro.Defined
 
         public List<GeneLabDropDefinition> dropList = new List<GeneLabDropDefinition>();
 
-        public void AddLab(GeneLabDefinition def)
-        {
-            labDict[def.type] = def;
-        }
-
         public GeneLabDefinition GetLabDefinitionByType(uint type)
         {
             return labDict.TryGetValue(type, out var def) ? def : null;

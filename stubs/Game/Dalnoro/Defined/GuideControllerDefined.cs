@@ -17,17 +17,6 @@ namespace Dalnoro.Defined
 
         public Dictionary<uint, List<GuideQueueInfo>> dict = new Dictionary<uint, List<GuideQueueInfo>>();
 
-        // A step, among those of its guide (its groupId).
-        public void Add(GuideQueueInfo info)
-        {
-            List<GuideQueueInfo> list;
-            if (!dict.TryGetValue(info.groupId, out list))
-            {
-                dict[info.groupId] = list = new List<GuideQueueInfo>();
-            }
-            list.Add(info);
-        }
-
         public List<GuideQueueInfo> GetInfoList(uint guideId)
         {
             return dict.TryGetValue(guideId, out var list) ? list : new List<GuideQueueInfo>();

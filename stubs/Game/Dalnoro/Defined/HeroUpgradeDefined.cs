@@ -23,16 +23,6 @@ namespace Dalnoro.Defined
         public Dictionary<uint, List<HeroAdvancedDefinition>> advancedDict = new Dictionary<uint, List<HeroAdvancedDefinition>>();
         public Dictionary<uint, List<HeroRankUpDefinition>> rankUpDict = new Dictionary<uint, List<HeroRankUpDefinition>>();
 
-        // A rank-up row goes to the rank-ups of its hero unit (uintId).
-        public void AddRankUp(HeroRankUpDefinition def)
-        {
-            if (!rankUpDict.TryGetValue(def.uintId, out var list))
-            {
-                rankUpDict[def.uintId] = list = new List<HeroRankUpDefinition>();
-            }
-            list.Add(def);
-        }
-
         public HeroAdvancedDefinition GetAdvancedDefinition(uint unitId, uint advanced)
         {
             return advancedDict.TryGetValue(unitId, out var list) && advanced < list.Count ? list[(int)advanced] : null;

@@ -59,20 +59,10 @@ namespace Dalnoro.Defined
         {
             return newPetDefinitionList.Find(d => Equals(d.cultivateUids, cultivateUids) && d.quality == quality);
         }
-        // An advance row, among those of its pet (its id).
-        public void AddAdvance(NewPetAdwanceDefintion def)
+        // The client's loading of the advance table: each row among those of its pet (its id).
+        public void Load()
         {
-            List<NewPetAdwanceDefintion> list;
-            if (!_newPetdvancedDict.TryGetValue(def.id, out list))
-            {
-                _newPetdvancedDict[def.id] = list = new List<NewPetAdwanceDefintion>();
-            }
-            list.Add(def);
-        }
-
-        public void ClearAdvances()
-        {
-            _newPetdvancedDict.Clear();
+            DefinitionColumns.ReadGroups(AdvanceTable, _newPetdvancedDict, def => def.id);
         }
 
         public List<NewPetAdwanceDefintion> GetPetDefinedById(uint petId)

@@ -26,11 +26,6 @@ namespace Dalnoro.Defined
             return list.Find(p => p.type == (byte)type);
         }
 
-        public void AddItem(ShopItemDefinition def)
-        {
-            itemMap[def.id] = def;
-        }
-
         public ShopItemDefinition GetShopItemDefinition(uint id)
         {
             ShopItemDefinition def;

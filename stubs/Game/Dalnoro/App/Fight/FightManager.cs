@@ -110,24 +110,34 @@ namespace Dalnoro.App.Fight
         public static bool isShowName;
         public static bool isSuspend;
 
-        // The client's fight: the scene turns to the fight, its handler starts it on the fight's log, the fight
-        // plays (nothing is drawn) to its end, and the settlement is asked for. The settlement comes back through
-        // DispatchFightSubSettlement, and leaving the fight scene (SceneManager.GotoMain) jumps back.
+        // The client's fight: the scene turns to the fight, the fight's log is preloaded, its handler starts it on the
+        // log, the fight scene's handler plays the log (nothing is drawn) to its end, and the settlement is asked for.
+        // The settlement comes back through DispatchFightSubSettlement, and leaving the fight scene
+        // (SceneManager.GotoMain) jumps back. A fight of no hot-fix handler is settled by the fight scene: the guild
+        // duplicate's by its SettlementHandler_GuildDuplicateHunt.
         public static void LookFight(SceneFightInfo info)
         {
             _fightInfo = info;
             SceneManager.GotoFight(info);
             FightHotfixHandler handler = GetHotfixHandler(info.fightWayType);
-            if (handler == null)
-            {
-                return;
-            }
             List<FightLogInfo> logs = fightLogHandler.logList;
             FightLogInfo log = logs.Count > 0 ? logs[logs.Count - 1] : new FightLogInfo();
-            handler.FightStart(log);
+            FightPerloadManager.AddLogInfo(log);
+            handler?.FightStart(log);
+            _sceneHandler.Play(log);
+            if (handler == null)
+            {
+                if (info.fightWayType == FightType.GuildDuplicate && FightScene.current != null)
+                {
+                    FightScene.current.SettlementHandler_GuildDuplicateHunt();
+                }
+                return;
+            }
             handler.OnOver(true);
             handler.ReqSettle();
         }
+        // The fight scene's handler, which plays a fight's log.
+        private static FightSceneHandler _sceneHandler = new FightSceneHandler();
 
         // The fight whose scene is left: the hot-fix may take the jump, else the fight's handler jumps back.
         public static void LeaveFight()

@@ -1,5 +1,6 @@
 // Stand-in for the client's FightPerloadManager: the preloading of a fight's resources.
-// Left empty: AddBuffEffect, AddLogInfo, AddEffectPrefab, AddPrefab, AddSkillEffect (preloading).
+// Left empty: AddBuffEffect, AddLogInfo, AddEffectPrefab, AddPrefab, AddSkillEffect (preloading; FightManager.LookFight preloads
+// the looked-at fight's log through AddLogInfo).
 using Dalnoro;
 using Dalnoro.Defined;
 

@@ -1,4 +1,5 @@
-// Stand-in for the client's FightScene: holds the fields the hot-fix reads.
+// Stand-in for the client's FightScene: the scene of the fight being fought (SceneManager.GotoFight makes it); a fight
+// the client settles itself ends in the scene's settlement of its fight way type (FightManager.LookFight).
 // Left empty: SettlementHandler_GuildDuplicateHunt (src's patch replaces it whole), RefreshRes (drawing).
 using Dalnoro.App.UI;
 using UnityEngine;
@@ -7,6 +8,13 @@ namespace Dalnoro.App.Scene
 {
     public class FightScene : MonoBehaviour
     {
+        // The fight scene made last, the one being fought.
+        internal static FightScene current;
+
+        public void Awake()
+        {
+            current = this;
+        }
         public void SettlementHandler_GuildDuplicateHunt()
         { }
         // The hero path fight's result screen.

@@ -1,6 +1,6 @@
-// Stand-in for the client's BattleInfoPanel: the in-fight info panel; its parts are filled on Awake, Init keeps the fight it is
-// opened with; the skip click skips the fight (OnConfirm) once the player's level reaches the skip level or the fight may skip
-// in time (the client's VIP privileges are not here).
+// Stand-in for the client's BattleInfoPanel: the in-fight info panel; its parts are filled on Awake, where its skip and stop
+// buttons are wired; Init keeps the fight it is opened with; the skip click skips the fight (OnConfirm) once the player's level
+// reaches the skip level or the fight may skip in time (the client's VIP privileges are not here).
 // Left empty: RefreshArua, OnFightSetStartFirst, SetAllEffect, RefreshStop, OnStopButton, OnConfirm (src's patch replaces them
 // whole); OnTimeScaleChange (drawing of the speed button, which src's patch redraws); OnEnable, OnDisable (the client's own event
 // hooks: src reads nothing they set).
@@ -26,11 +26,14 @@ namespace Dalnoro.Module
         private GameObject _skipButton;
         private SceneFightInfo _fightInfo;
         private GameObject _speedButton;
+        private GameObject _stopButton;
         private bool _isShowEffect;
 
         public void Awake()
         {
             ViewParts.Fill(this);
+            UIEventListener.Get(_skipButton).onClick += OnSkipBtnClick;
+            UIEventListener.Get(_stopButton).onClick += OnStopButton;
         }
 
         public void RefreshArua(BattleAuraItem auraItem, List<Dalnoro.App.Fight.FightUnitInfo> unitList)

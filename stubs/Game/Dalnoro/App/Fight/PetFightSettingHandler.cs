@@ -27,10 +27,16 @@ namespace Dalnoro.App.Fight
         {
             return newInfo != null && newInfo.list.Count > 0;
         }
-        // The heroes and pets set are saved as the formation of the scene type (FormationHandler sends it).
+        // The heroes and pets set are saved as the formation of the scene type (FormationHandler sends it), when it
+        // holds a hero.
         public bool SaveToServer(int sceneType)
         {
-            FightManager.formationHandler.SaveFormation(ParseToFightSettingParams(sceneType));
+            FightSettingInfo newInfo = ParseToFightSettingParams(sceneType);
+            if (!IsHaveHeroFormation(sceneType, newInfo))
+            {
+                return false;
+            }
+            FightManager.formationHandler.SaveFormation(newInfo);
             return true;
         }
         public FightSettingInfo ParseToFightSettingParams(int sceneType)

@@ -27,7 +27,8 @@ namespace Dalnoro.Module
         { }
         public void SetPos()
         { }
-        private MainFightSceneHandler fightSceneHandler;
+        // The show's fight scene handler (src's ToolFightBar patch sets its delay as screens hide and show).
+        private MainFightSceneHandler fightSceneHandler = new MainFightSceneHandler();
         public List<FightUnitInfo> fightUnitList = new List<FightUnitInfo>();
     }
 }

@@ -57,7 +57,7 @@ namespace Dalnoro.App.Duplicate
 
         public bool CheckIsCanFight(uint sectionId, uint difficulty, uint levelId, bool isShowTip = true)
         {
-            return levelList.Count == 0 || GetLevelIsPass(sectionId, difficulty, levelId) || GetNextIndex() == IndexOf(sectionId, difficulty, levelId);
+            return DuplicateVerify.VerifyCanFight(sectionId, (byte)difficulty, levelId, isShowTip);
         }
 
         public bool IsCanSwept(uint sectionId, byte difficulty, uint levelId)
@@ -91,16 +91,6 @@ namespace Dalnoro.App.Duplicate
                 }
             }
             return last;
-        }
-
-        private int IndexOf(uint sectionId, uint difficulty, uint levelId)
-        {
-            return levelList.FindIndex(p => p.sectionId == sectionId && p.difficulty == difficulty && p.id == levelId);
-        }
-
-        private int GetNextIndex()
-        {
-            return levelList.FindIndex(p => !GetLevelIsPass(p.sectionId, p.difficulty, p.id));
         }
 
         public void ChooseLevelToAutoFight(uint fortId, uint levelId, byte difficulty)

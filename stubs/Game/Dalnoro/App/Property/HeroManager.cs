@@ -283,10 +283,10 @@ namespace Dalnoro.App.Property
         {
             SocketConnection.SendAsync(UpRankCommand, new SpTable("Uid", uid, "CostList", new SpList<SpObject>(costList)), OnUpRankServer);
         }
-        // Whether count more heroes fit under the limit (0: none); the tip is not drawn here.
+        // Whether count more heroes fit under the limit (0: none) beside those that count towards it (hasHeroCount); the tip is not drawn here.
         public static bool VerifyHeroCount(long count, bool showTips = false)
         {
-            return limitCount <= 0 || _list.Count + count <= limitCount;
+            return limitCount <= 0 || hasHeroCount + count <= limitCount;
         }
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for the client's attribute builder: a unit's fixed attributes, gathered step by step (the hot-fix fills the steps).
+// Stand-in for the client's attribute builder: a unit's fixed attributes, gathered step by step (the hot-fix fills the steps):
+// the unit's equipment (its pieces, then their gems, sets and artifacts), its friendship and its open skills.
 // Left empty: AddEquipAttribute, AddEquipAdditionalAttr (src's patches replace them whole); AddFriendShipAttr,
 // AddAllOpenSkillAttr, AddSkillAttr (the client's attribute formulas, like UnitCalculateUtil's, are not here: its friendship and
 // skill attribute data has no stand-in table, SkillDefinition carries no attributes).
@@ -24,6 +25,8 @@ namespace Dalnoro.App.Property
         // The client's own attribute tables are not here, so each step adds nothing by itself.
         private static void SetFixedAttribute(DoubleTable fixedAttr, UnitParam unitParam, bool isFight = false)
         {
+            AddEquipAttribute(fixedAttr, unitParam.equipList);
+            AddEquipAdditionalAttr(fixedAttr, unitParam.unitDef, unitParam.equipList, isFight);
             AddFriendShipAttr(fixedAttr, unitParam);
             AddAllOpenSkillAttr(fixedAttr, unitParam, isFight);
         }

@@ -1,6 +1,7 @@
 // Stand-in for the client's EquipSynthesisPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
 // Left empty: OnEnable, OnDisable (Unity messages), RefreshNum (drawing).
-// The synthesis click sends "equip.synthesis", the stand-in's own command (src names none for it).
+// The synthesis click sends "equip.synthesis", the stand-in's own command (src names none for it); its button is
+// _synthesisBtn (the stand-in's own name, after the handler: src names none), wired on Awake.
 using Dalnoro.App.Net;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
@@ -20,10 +21,12 @@ namespace Dalnoro.Hotfix
         private int _haveNum;
         private UILabel _costEquipNumLabel;
         private UILabel _costItemLabel;
+        private GameObject _synthesisBtn;
 
         private void Awake()
         {
             ViewParts.Fill(this);
+            UIEventListener.Get(_synthesisBtn).onClick += OnSynthesisClick;
         }
 
         private void OnEnable()

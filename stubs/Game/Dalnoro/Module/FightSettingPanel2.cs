@@ -1,5 +1,7 @@
-// Stand-in for the client's FightSettingPanel2, a module opened with a fight's parameters: holds the fields the hot-fix reads; its parts are filled on Awake and Init keeps the fight's parameters.
-// Left empty: GetFightHeroList (src's patch replaces it), HeroSet (the client's sort keys are not shown in src), HeroSubPanel_OnDragModelOut, OnSaveButtonClick (drag and click handlers), OnDisable, OnEnable (Unity messages), SetAutoFightBtnState, UpdateFightPower, RefreshHeroList (drawing); HeroSort (the client's sort keys are not shown in src: the list keeps the order it is given).
+// Stand-in for the client's FightSettingPanel2, a module opened with a fight's parameters: holds the fields the hot-fix reads; its parts are filled on Awake.
+// Init keeps the fight's parameters, lists the heroes that can fight (the fight's hero list, set and sorted) and sets the
+// auto-fight button's state.
+// Left empty: GetFightHeroList (src's patch replaces it), HeroSet (the client's sort keys are not shown in src), HeroSubPanel_OnDragModelOut, OnSaveButtonClick (drag and click handlers), OnDisable, OnEnable (Unity messages), SetAutoFightBtnState, UpdateFightPower (drawing); HeroSort (the client's sort keys are not shown in src: the list keeps the order it is given).
 using System.Collections.Generic;
 using Dalnoro.App.Fight;
 using Dalnoro.App.Property;
@@ -28,6 +30,8 @@ namespace Dalnoro.Module
         public override void Init(object obj= null, bool isResume= false)
         {
             _fightParam = obj as FightParam;
+            RefreshHeroList();
+            SetAutoFightBtnState();
         }
         public void OnDisable()
         { }
@@ -39,8 +43,13 @@ namespace Dalnoro.Module
         { }
         public void UpdateFightPower(byte type)
         { }
+        // The heroes that can fight in this fight, given their sort keys and sorted (drawing them does nothing).
         private void RefreshHeroList()
-        { }
+        {
+            List<HeroInfo> list = GetFightHeroList(_fightParam);
+            HeroSet(list, _fightParam);
+            HeroSort(list, _fightParam);
+        }
         private TabBar _campTabBar;
         private FightParam _fightParam;
         private UILabel _fightPowerLabel;

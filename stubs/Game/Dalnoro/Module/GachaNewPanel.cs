@@ -1,5 +1,6 @@
 // Stand-in for the client's GachaNewPanel: the draw panel; its parts are filled on Awake, its tabs are the GachaNewTabIconItems under it, and its patched methods have plain bodies.
-// The prefab's tabs: one per gacha table row ("Tab" and the draw type: the stand-in's own names), made on Awake.
+// The prefab's tabs: one per gacha table row ("Tab" and the draw type: the stand-in's own names), made on Awake. The
+// animation's skip button is _jumpGachaBtn (the stand-in's own name, after its handler OnClickJumpGacha: src names none).
 // Left empty: Refresh (drawing); AniStart, OnClickScoreBtn, AddRedPoint (src's patches replace them whole); RefreshButtons (drawing); OnGachaHeroComplete, PlayGachaEffect, OnClickJumpGacha, EggAniFinish (effects: the draw's animation).
 using System.Collections.Generic;
 using Dalnoro.App.Gacha;
@@ -20,6 +21,7 @@ namespace Dalnoro.Module
         private List<GachaNewTabIconItem> _tabItemList;
         private Animation _eggAnimator;
         private ButtonGroup _gachaBtn;
+        private GameObject _jumpGachaBtn;
 
         private byte _centerEffect;
 
@@ -37,6 +39,7 @@ namespace Dalnoro.Module
             }
             UIEventListener.Get(_gachaBtn.gameObject).onClick += OnClickOnce;
             UIEventListener.Get(_gacha10Btn.gameObject).onClick += OnClickTen;
+            UIEventListener.Get(_jumpGachaBtn).onClick += OnClickJumpGacha;
         }
 
         private void Refresh(bool reset)

@@ -1,4 +1,5 @@
 // Stand-in for the client's GachaResultAniGroup: a UI component; its parts are filled on Awake and its patched methods have plain bodies.
+// Its skip button (_skipBtn, src's name) reaches OnClickSkip, wired on Awake.
 // Left empty: Init (drawing of the results); AniStart, EggAniFinish, OnClickSkip (effects: the results' animation).
 using System.Collections.Generic;
 using System;
@@ -20,6 +21,7 @@ namespace Dalnoro.Module
         public void Awake()
         {
             ViewParts.Fill(this);
+            UIEventListener.Get(_skipBtn).onClick += OnClickSkip;
         }
 
         public void EggAniFinish()

@@ -1,5 +1,7 @@
 // Stand-in for the client's GeneCreateGroup: a UI part; its parts are filled on Awake and its patched methods have plain bodies.
-// Left empty: Init, OnItemSelectClick, OnRightClick, OnLeftClick, OnEnable, OnDisable (drawing, click handlers, Unity messages).
+// While shown, a tab picked on its tab bar reaches OnItemSelectClick and its left and right buttons OnLeftClick and
+// OnRightClick: wired on OnEnable, as src's patch replaces the group's Awake whole and keeps OnEnable.
+// Left empty: Init, OnItemSelectClick, OnRightClick, OnLeftClick (drawing, click handlers).
 using System.Collections.Generic;
 using Dalnoro.App.UI;
 using Dalnoro.UI;
@@ -47,10 +49,16 @@ namespace Dalnoro.Module
 
         private void OnEnable()
         {
+            _tabBar.OnSelectChanged += OnItemSelectClick;
+            UIEventListener.Get(_leftBtn).onClick += OnLeftClick;
+            UIEventListener.Get(_rightRtn).onClick += OnRightClick;
         }
 
         private void OnDisable()
         {
+            _tabBar.OnSelectChanged -= OnItemSelectClick;
+            UIEventListener.Get(_leftBtn).onClick -= OnLeftClick;
+            UIEventListener.Get(_rightRtn).onClick -= OnRightClick;
         }
     }
 }

@@ -1,4 +1,7 @@
 // Stand-in for the client's GuildSetGroup: a UI part; its parts are filled on Awake; drawing does nothing.
+// While shown it hears the guild's texts changed (GuildManager.operateHandler.OnAlterGuild), and its notice-edit and
+// guild-war notice buttons reach OnNoticeClick and OnGuildNoticClick (_noticeBtn, _guildNoticBtn: the stand-in's own
+// names, after the handlers: src names none).
 // Left empty: OnFightClick, OnChatInfoAdd, OnNoticeClick, OnDesClick, OnGuildNoticClick, OnRecruitClick, OnQuitClick, OnMailClick, OnSelectIndexChanged (src's patches replace them whole); ResetUI, OnGuildAttrChangeBack, OnGuildNoticeChanged (drawing).
 using Dalnoro.App.Guild;
 using Dalnoro.App.Chat;
@@ -16,6 +19,8 @@ namespace Dalnoro.Module
         private IconLoad _icon;
         private GameObject _mailBtn;
         private GameObject _quitBtn;
+        private GameObject _noticeBtn;
+        private GameObject _guildNoticBtn;
         private GameObject _automaticObj;
         private TabBar _tabContainer;
         // In save mode the fight button sends the limit typed in; the first tab selection sends no setting.
@@ -73,13 +78,16 @@ namespace Dalnoro.Module
         {
         }
 
-        // While shown, the group hears chat messages and the guild's settings answered, and its quit and mail buttons.
+        // While shown, the group hears chat messages, the guild's settings answered and its texts changed, and its buttons.
         public void OnDisable()
         {
             ChatManager.OnChatInfoAdd -= OnChatInfoAdd;
             GuildManager.OnGuildAttrChangeBack -= OnGuildAttrChangeBack;
             UIEventListener.Get(_quitBtn).onClick -= OnQuitClick;
             UIEventListener.Get(_mailBtn).onClick -= OnMailClick;
+            UIEventListener.Get(_noticeBtn).onClick -= OnNoticeClick;
+            UIEventListener.Get(_guildNoticBtn).onClick -= OnGuildNoticClick;
+            GuildManager.operateHandler.OnAlterGuild -= OnGuildNoticeChanged;
         }
 
         public void OnEnable()
@@ -88,6 +96,9 @@ namespace Dalnoro.Module
             GuildManager.OnGuildAttrChangeBack += OnGuildAttrChangeBack;
             UIEventListener.Get(_quitBtn).onClick += OnQuitClick;
             UIEventListener.Get(_mailBtn).onClick += OnMailClick;
+            UIEventListener.Get(_noticeBtn).onClick += OnNoticeClick;
+            UIEventListener.Get(_guildNoticBtn).onClick += OnGuildNoticClick;
+            GuildManager.operateHandler.OnAlterGuild += OnGuildNoticeChanged;
         }
 
         public void OnGuildNoticeChanged(string name, GuildNameType type)

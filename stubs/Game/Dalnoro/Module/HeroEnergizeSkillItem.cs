@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component HeroEnergizeSkillItem: its parts are filled on Awake; kept to what the hot-fix uses.
+// A click on the item reaches OnCliickSkillItem, wired on Awake.
 // Left empty: OnCliickSkillItem (drawing: the skill's tips shown on a click).
 using System;
 using System.Collections.Generic;
@@ -17,6 +18,7 @@ namespace Dalnoro.Module
         private void Awake()
         {
             ViewParts.Fill(this);
+            UIEventListener.Get(gameObject).onClick += OnCliickSkillItem;
         }
 
         public virtual void Init(HeroInfo heroInfo, byte rank)

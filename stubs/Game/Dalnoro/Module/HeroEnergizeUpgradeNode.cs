@@ -1,4 +1,6 @@
 // Stand-in for the client's HeroEnergizeUpgradeNode: holds the fields the hot-fix reads; its parts are filled on Awake.
+// Its rank-up button (_rankUpBtn: the stand-in's own name, after the handler: src names none) reaches OnRankUpClick,
+// wired on Awake; while shown it hears the heroes ranked up (HeroManager.OnRankUpEvent).
 // Left empty: InitHeroInfo, OnRankUpSuccess, ShowEffect (drawing), OnRankUpClick (click handler that src's patch replaces).
 using System.Collections.Generic;
 using Dalnoro.App.Property;
@@ -12,6 +14,15 @@ namespace Dalnoro.Module
         public void Awake()
         {
             ViewParts.Fill(this);
+            UIEventListener.Get(_rankUpBtn).onClick += OnRankUpClick;
+        }
+        private void OnEnable()
+        {
+            HeroManager.OnRankUpEvent += OnRankUpSuccess;
+        }
+        private void OnDisable()
+        {
+            HeroManager.OnRankUpEvent -= OnRankUpSuccess;
         }
         public void InitHeroInfo()
         {
@@ -31,6 +42,7 @@ namespace Dalnoro.Module
         {
         }
         private GameObject _effectMask;
+        private GameObject _rankUpBtn;
         private HeroInfo _heroInfo;
         private UIScrollView _itemSv;
         private Dictionary<int, List<HeroRankSubstituteInfo>> _selectDict = new Dictionary<int, List<HeroRankSubstituteInfo>>();

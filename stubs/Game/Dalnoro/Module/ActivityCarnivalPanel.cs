@@ -1,6 +1,6 @@
 // Stand-in for the client's ActivityCarnivalPanel: a UI panel; its parts are filled on Awake. While enabled it listens to the
 // activity pushes (OnPushActivity: its own activity is shown again) and the activity list (ActivityListInfoToReset); Refresh
-// shows the buy button while the card is not bought (the activity's step is 0).
+// shows the buy button while the card is not bought (the activity's step is 0); a click on it buys the card (OnClickBuyCard).
 // Left empty: ActivityListInfoToReset, Init, OnClickBuyCard, OnTime (src's patch replaces them whole).
 using System.Collections.Generic;
 using System;
@@ -34,6 +34,7 @@ namespace Dalnoro.Module
         public void Awake()
         {
             ViewParts.Fill(this);
+            UIEventListener.Get(_buyButton).onClick += OnClickBuyCard;
         }
 
         public override void Init(App.Activity.ActivityInfo info)

@@ -1,6 +1,7 @@
 // Stand-in for the client's ActivityDoctorLabPanel: the lab activity panel. OpenMainGroup and OpenTaskGroup show their group
-// (its MainGroup or TaskGroup child) with the activity, data and task activities Init kept; OpenUnlockGroup opens the unlock
-// panel with the data; BackFormUnlockGroup shows the main group again; OnClose closes the panel.
+// (its MainGroup or TaskGroup child) with the activity, data and task activities Init kept; OpenUnlockGroup shows its unlock group
+// (its UnlockGroup child, over the main group) with the data, whose way back (its close button, OnGoBackAction) is
+// BackFormUnlockGroup, which hides it and shows the main group again; OnClose closes the panel.
 // Left empty: Awake (its parts are found when first opened); OnEnable, OnDisable (the client's own event hooks: src reads nothing
 // they set); Init (src's patch replaces it whole).
 using System;
@@ -20,6 +21,7 @@ namespace Dalnoro.Module
     {
         private ActivityDoctorLabMainGroup _mainGroup;
         private ActivityDoctorLabTaskGroup _taskGroup;
+        private ActivityDoctorLabUnlockGroup _unlockGroup;
         private ActivityInfo _activityInfo;
         private object _activityData;
         private object _activityTaskList;
@@ -61,11 +63,18 @@ namespace Dalnoro.Module
 
         public void OpenUnlockGroup()
         {
-            UIManager.ShowModule("ActivityDoctorLabUnlockPanel", _activityData);
+            if (_unlockGroup == null)
+            {
+                _unlockGroup = Part<ActivityDoctorLabUnlockGroup>("UnlockGroup");
+                _unlockGroup.OnGoBackAction = BackFormUnlockGroup;
+            }
+            _unlockGroup.gameObject.SetActive(true);
+            _unlockGroup.Init(_activityData as ActivityDoctorLabData);
         }
 
         public void BackFormUnlockGroup()
         {
+            _unlockGroup.gameObject.SetActive(false);
             if (_mainGroup != null)
             {
                 _mainGroup.gameObject.SetActive(true);

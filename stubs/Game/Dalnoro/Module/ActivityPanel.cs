@@ -1,6 +1,8 @@
 // Stand-in for the client's ActivityPanel: a UI panel; its parts are filled on Awake. A tab chosen in its centre group
-// (SelectItem) shows that activity's child panel, made once per panel name from the panel's prefabs (ChildPanelOper).
+// (SelectItem) shows that activity's child panel, made once per panel name from the panel's prefabs (ChildPanelOper): the prefab of
+// a panel name carries the client's activity panel of that name (ActivityShopPanel, ActivityPayPrizePanel, ...).
 // Left empty: Init (src's patch replaces it whole).
+using System;
 using System.Collections.Generic;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Loader;
@@ -42,7 +44,12 @@ namespace Dalnoro.Module
                 child = NGUITools.AddChild(gameObject, prefab);
                 _childPanelList.Add(name, child);
             }
-            return child.GetComponent<BaseActivityPanel>();
+            Type type = typeof(BaseActivityPanel).Assembly.GetType(typeof(BaseActivityPanel).Namespace + "." + name);
+            if (type == null || !typeof(BaseActivityPanel).IsAssignableFrom(type))
+            {
+                type = typeof(BaseActivityPanel);
+            }
+            return (BaseActivityPanel)child.GetComponent(type);
         }
 
         public override void Init(object obj = null, bool isResume = false)

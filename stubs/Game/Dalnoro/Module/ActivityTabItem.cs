@@ -1,4 +1,5 @@
-// Stand-in for the client's ActivityTabItem: an activity's tab, holding the activity it opens.
+// Stand-in for the client's ActivityTabItem: an activity's tab, holding the activity it opens; its parts are filled on Awake, and
+// Init shows the activity's flags (ShowActivityFlag).
 // Left empty: ShowActivityFlag (drawing of the tab's flags).
 using System;
 using System.Collections.Generic;
@@ -21,9 +22,15 @@ namespace Dalnoro.Module
         public ActivityInfo Info;
         public int notifyType;
 
+        private void Awake()
+        {
+            ViewParts.Fill(this);
+        }
+
         public void Init(ActivityInfo info)
         {
             Info = info;
+            ShowActivityFlag();
         }
 
         public void Show()

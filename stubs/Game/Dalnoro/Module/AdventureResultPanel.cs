@@ -1,5 +1,6 @@
 // Stand-in for the client's AdventureResultPanel: the fight result panel; its parts are filled on Awake, Init keeps the result and,
 // once the panel is up (the next frame), shows the win or the loss; its other patched methods have plain bodies.
+// Its statistics buttons (_dateBtnWin, _dateBtnLose: src's names) show the fight's statistics (OnFightDataClick).
 // Left empty: ShowMvp_1, RefreshModel (the hero model, drawing), ShowLoss (the patch replaces it), OnDisable, ShowDuplicateInfo, OnFightDataClick (replaced by patches that read nothing they did).
 // Left empty: ArenaHide (src's patch replaces it whole).
 // Its close button (_closeButton: src names none, so the stand-in's own) closes it; closed in a fight, it takes the player back to
@@ -112,6 +113,8 @@ namespace Dalnoro.Module
         {
             ViewParts.Fill(this);
             UIEventListener.Get(_closeButton).onClick = go => OnClose(go);
+            UIEventListener.Get(_dateBtnWin).onClick += OnFightDataClick;
+            UIEventListener.Get(_dateBtnLose).onClick += OnFightDataClick;
         }
 
         public void RefreshModel(HeroInfo heroInfo)

@@ -1,5 +1,6 @@
 // Stand-in for the client's ArenaMatchingPanel: a UI panel; its parts are filled on Awake. Init keeps the arena type it is opened
-// with (ArenaMainType) and shows the arena's opponents; the rematch click asks the arena handler for new opponents.
+// with (ArenaMainType) and shows the arena's opponents; the rematch click (its _matchingButton, as src names it) asks the arena
+// handler for new opponents.
 // Left empty: OnEnable, OnDisable (Unity messages); OnMatchignListRefresh (drawing of the opponents).
 using System.Collections.Generic;
 using Dalnoro.App.Arena;
@@ -17,6 +18,7 @@ namespace Dalnoro.Module
         private void Awake()
         {
             ViewParts.Fill(this);
+            UIEventListener.Get(_matchingButton).onClick += OnRematchingBtnClick;
         }
 
         public override void Init(System.Object obj = null, bool isResume = false)

@@ -1,6 +1,7 @@
-// Stand-in for the client's UI component ArenaSelectItem: kept to what the hot-fix uses. Init keeps the entry's type and
-// refreshes; a click on the arena entry opens the arena panel on its arena tab (the client's other entries open screens of
-// the client's own, not here); OnUpdateTime3 writes the given text and time left in the time label.
+// Stand-in for the client's UI component ArenaSelectItem: kept to what the hot-fix uses. Init keeps the entry's type, shows its
+// background (ArenaSelectFlag.GetItemBgId, in _tex under "Preview/ArenaSelect", the stand-in's own path) and refreshes; a click
+// on the arena entry opens the arena panel on its arena tab (the client's other entries open screens of the client's own, not
+// here); OnUpdateTime3 writes the given text and time left in the time label.
 // Left empty: RefreshUI, RefreshTIme (drawing of the entry and its countdown); OnDisable (the client's own event hooks: src
 // reads nothing it sets).
 using System;
@@ -24,6 +25,7 @@ namespace Dalnoro.Module
         public virtual void Init(int v)
         {
             _typeFlag = (byte)v;
+            _tex.Init("Preview/ArenaSelect", ArenaSelectFlag.GetItemBgId(_typeFlag));
             RefreshUI();
         }
 

@@ -1,7 +1,7 @@
 // Stand-in for the client's BagPanel: the bag panel; its parts are filled on Awake. A tab chosen (OnTabSelect, TabSelect) lists
 // the bag's items of that tab (ItemManager.GetItemsByPanelFlag), or for the god weapon tab the equipment of that tab
-// (EquipListFilter, filtered by the quality chosen: OnQualitySelect); while enabled it follows the item counts (RefreshItem) and
-// the equipment added and removed (AddEquip, RemoveEquip).
+// (EquipListFilter, filtered by the quality chosen in its quality tabs, _tabQuality: OnQualitySelect); while enabled it follows
+// the item counts (RefreshItem) and the equipment added and removed (AddEquip, RemoveEquip).
 // Left empty: NoItemTip, OnClickSwitchBtn (drawing: the empty-bag tip, the quality drop-down); RefreshItem (src's patch replaces
 // it whole); OnShowItemInfo (the item's tips on screen: drawing; src's patch reads only the cell clicked).
 using System;
@@ -50,6 +50,7 @@ namespace Dalnoro.Module
         public void Awake()
         {
             ViewParts.Fill(this);
+            _tabQuality.OnSelectChanged += OnQualitySelect;
         }
 
         private void NoItemTip()

@@ -1,4 +1,5 @@
-// Stand-in for the client's BaseActivityPanel: the base of the client's activity panels, holding the activity shown.
+// Stand-in for the client's BaseActivityPanel: the base of the client's activity panels, holding the activity shown; BaseInit
+// keeps the activity and sets up its hero model (SetHeroModel).
 // Left empty: OnBgImgIdComplete, OnTitleImgIdComplete, OnImgIdComplete (drawing of the loaded textures); ResInit (the resources
 // toolbar on screen: drawing, src's patch only moves it); SetHeroModel (the hero model on screen: drawing).
 using System;
@@ -26,6 +27,7 @@ namespace Dalnoro.Module
         {
             activityInfo = info;
             _activityInfo = info;
+            SetHeroModel();
         }
 
         // The activity shown: what the activity panel that holds it calls, and what opening it as a module with its activity

@@ -1,5 +1,8 @@
 // Stand-in for the client's ChatNewsShow: a chat line of the chat list, showing the ChatInfo it is given; its parts are filled on Awake; drawing does nothing.
-// Left empty: RefreshUI, ParseMessageLabel (drawing), OnMessageClick (click handler).
+// Its refresh lays out the message (ParseMessageLabel); a click on the message's box (_bgBox, whose collider src turns off for a
+// message that cannot be clicked) runs OnMessageClick.
+// Left empty: ParseMessageLabel (drawing); OnMessageClick (the client's own kinds of clicked message, named nowhere in src: src's
+// patch handles its kinds).
 using Dalnoro.App.Chat;
 using Dalnoro.App.UI;
 using UnityEngine;
@@ -21,6 +24,7 @@ namespace Dalnoro.Module
         private void Awake()
         {
             ViewParts.Fill(this);
+            UIEventListener.Get(_bgBox).onClick += OnMessageClick;
         }
 
         public override void UpdateItem(ChatInfo info, int index)
@@ -32,6 +36,7 @@ namespace Dalnoro.Module
 
         public void RefreshUI()
         {
+            ParseMessageLabel();
         }
 
         public void OnMessageClick(GameObject go)

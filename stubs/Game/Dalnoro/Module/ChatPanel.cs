@@ -1,4 +1,5 @@
-// Stand-in for the client's ChatPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Stand-in for the client's ChatPanel: a UI panel; its parts are filled on Awake, which makes its channel tabs (CreateChatTabs) and
+// wires its send button (_sendButton) to OnSendButtonClick; its patched methods have plain bodies.
 // Left empty: CreateChatTabs, OnSendButtonClick, Start (src's patches replace them whole); Init (drawing); OnEnable, OnDisable (Unity messages).
 using Dalnoro.App.Chat;
 using System.Collections.Generic;
@@ -25,6 +26,8 @@ namespace Dalnoro.Module
         public void Awake()
         {
             ViewParts.Fill(this);
+            CreateChatTabs();
+            UIEventListener.Get(_sendButton.gameObject).onClick += OnSendButtonClick;
         }
 
         public void CreateChatTabs()

@@ -1,4 +1,5 @@
-// Stand-in for the client's DailyChallengesPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Stand-in for the client's DailyChallengesPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies;
+// its add button (_addBtn) buys more challenge times (OnAddBtnClick).
 // Left empty: IsOpen, OnAddBtnClick, SetList, SetRedPoint, SetTimesInfo (src's patches replace them whole); SetDesInfo, OnHelpBtnClick (drawing); OnEnable, OnDisable (Unity messages).
 using System.Collections.Generic;
 using Dalnoro.App.DailyChallenge;
@@ -27,6 +28,7 @@ namespace Dalnoro.Module
         private void Awake()
         {
             ViewParts.Fill(this);
+            UIEventListener.Get(_addBtn).onClick += OnAddBtnClick;
         }
 
         public bool IsOpen(int id, bool isShowTip)

@@ -1,4 +1,5 @@
-// Stand-in for the client's UI component ActivityDoctorLabMainGroup: kept to what the hot-fix uses.
+// Stand-in for the client's UI component ActivityDoctorLabMainGroup: kept to what the hot-fix uses. Its task button (ButtonGrid/TaskBtn,
+// src's path) opens the lab panel's task group (ActivityDoctorLabPanel.OpenTaskGroup), as its reward button takes it back to the main one.
 // Left empty: OnTime, OnEnable, OnDisable, OnActivityInit, RefreshPreview, RefreshState (drawing; the hot-fix's patches replace them);
 // ShowRedNotify (drawing: the red tip on a button); OnClickReward (no src job reads what it does: src calls it after a level-up
 // push and reads nothing back; the client's screen it opens is named nowhere in src).
@@ -63,6 +64,12 @@ namespace Dalnoro.App.Activity
         public virtual void Awake()
         {
             InitFields();
+            UIEventListener.Get(_taskBtn).onClick += OnClickTask;
+        }
+
+        private void OnClickTask(GameObject go)
+        {
+            GetComponentInParent<Module.ActivityDoctorLabPanel>().OpenTaskGroup();
         }
 
         // The prefab's parts, found by the fields' names.
@@ -70,7 +77,7 @@ namespace Dalnoro.App.Activity
         {
             _rewardPreview = transform.Find("rewardPreview").GetComponent<ActivityDoctorLabRewardShowItem>();
             _rewardShowSv = transform.Find("rewardShowSv").GetComponent<ActivityDoctorLabRewardShowSv>();
-            _taskBtn = transform.Find("taskBtn").gameObject;
+            _taskBtn = transform.Find("ButtonGrid/TaskBtn").gameObject;
             _timeLabel = transform.Find("timeLabel").GetComponent<UILabel>();
         }
     }

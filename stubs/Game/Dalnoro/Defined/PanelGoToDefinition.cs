@@ -1,7 +1,11 @@
-// Stand-in for the client's jump definition: which panel (or activity) a "go to" opens and with what.
+// Stand-in for the client's jump definition: which panel (or activity) a "go to" opens and with what. Its param cell is read
+// as its parts split at ',' (a string[], as src reads it).
+using Dalnoro.Hotfix;
+using Qingame.Utils;
+
 namespace Dalnoro.Defined
 {
-    public class PanelGoToDefinition
+    public class PanelGoToDefinition : BaseGameHotfixBsDefineExtend
     {
         public uint id;
         public string panelName;
@@ -9,5 +13,14 @@ namespace Dalnoro.Defined
         public bool isAvtivity;
         public string activityType;
         public uint funcOpenId;
+
+        public override void ParseExtend(BS2Info bS2Info, int[] node)
+        {
+            string v;
+            if (bS2Info.TryGetValue(node, "param", out v) && !string.IsNullOrEmpty(v))
+            {
+                param = v.Split(',');
+            }
+        }
     }
 }

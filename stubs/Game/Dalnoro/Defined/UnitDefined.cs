@@ -37,6 +37,10 @@ namespace Dalnoro.Defined
             UnitDefinition def = GetUnitDefinition(p0);
             return def != null ? def.name : string.Empty;
         }
-        public List<UnitDefinition> userHeroList = new List<UnitDefinition>();
+        // Every unit row read is also a user hero, in the table's order (the unit table holds heroes: monsters have their own).
+        public List<UnitDefinition> userHeroList
+        {
+            get { return list; }
+        }
     }
 }

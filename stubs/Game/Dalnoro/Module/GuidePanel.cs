@@ -1,4 +1,4 @@
-// Stand-in for the client's GuidePanel: a UI panel; its parts are filled on Awake, Init keeps the guide step's parameters, and its patched methods have plain bodies.
+// Stand-in for the client's GuidePanel: the guide screen GuideManager shows for a guide step; its parts are filled on Awake, Init keeps the step's parameters, and its patched methods have plain bodies.
 // Left empty: OnJumpBtnClick (src's patch replaces it whole); OnDisable (Unity messages); OnTimeTick (drawing of the guide's pointer).
 using Dalnoro.App.Guide;
 using Dalnoro.App.UI;

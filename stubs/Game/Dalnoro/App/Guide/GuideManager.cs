@@ -1,8 +1,10 @@
-// Stand-in for the client's GuideManager: the guide progress values, and the function guides built at start from the guide table (the hot-fix's where it gives one).
+// Stand-in for the client's GuideManager: the guide progress values, the function guides built at start from the guide table (the
+// hot-fix's where it gives one), and the guide screen (GuidePanel) shown for a step.
 // Left empty: AddOtherGuide (src's patch replaces it whole). The complete conditions table's config file name (CompleteTable)
 // appears nowhere in src: the stand-in's own.
 using System;
 using System.Collections.Generic;
+using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Qingame.Sproto;
 using UnityEngine;
@@ -25,6 +27,8 @@ namespace Dalnoro.App.Guide
         public static string currentPath;
 
         public const string CompleteTable = "guideComplete";
+        // The guide screen's module name.
+        internal const string GuidePanelName = "GuidePanel";
 
         // The guide table's complete conditions (GuideCompleteDefinition rows), as read from config.
         public static readonly List<GuideCompleteDefinition> completeDefinitions = new List<GuideCompleteDefinition>();
@@ -156,11 +160,20 @@ namespace Dalnoro.App.Guide
             return StartInteractive(info, null);
         }
 
+        // The step is kept and the guide screen shown with it (its target: the object at the step's path, none for a click on
+        // the screen); the step's end closes it (GuideQueueController.Next, ClearAll).
         private static bool StartInteractive(GuideQueueInfo info, string path)
         {
             currentGuideInfo = info;
             currentPath = path;
-            return info != null;
+            if (info == null)
+            {
+                return false;
+            }
+            GuideUIParamObj paramObj = new GuideUIParamObj();
+            paramObj.interactiveObj = path != null ? GameObject.Find(path) : null;
+            UIManager.ShowModule(GuidePanelName, paramObj);
+            return true;
         }
 
         public static void DispatchClickGuideButtonEven(string name)
@@ -175,6 +188,7 @@ namespace Dalnoro.App.Guide
 
         public static void ClearAll()
         {
+            UIManager.HideModule(GuidePanelName);
             currentFuncGuide = null;
             currentGuideInfo = null;
             currentPath = null;

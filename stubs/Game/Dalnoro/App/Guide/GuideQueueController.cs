@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Qingame.Utils;
 using UnityEngine;
@@ -43,9 +44,10 @@ namespace Dalnoro.App.Guide
             Next();
         }
 
-        // Leaves the current step and starts the next one; false when there is none left.
+        // Leaves the current step (its guide screen closes) and starts the next one; false when there is none left.
         public bool Next()
         {
+            UIManager.HideModule(GuideManager.GuidePanelName);
             foreach (GameObject button in listnerList)
             {
                 UIEventListener.Get(button).onClick -= ClickAction;

@@ -1,4 +1,5 @@
-// Stand-in for the client's GemstoneGroupDefinition: one definition row, with the fields the hot-fix reads.
+// Stand-in for the client's GemstoneGroupDefinition: one definition row, with the fields the hot-fix reads; its subDef and subList
+// getters (src's patches name them get_subDef / get_subList) are GetSubDef and GetSubList.
 using Dalnoro.Hotfix;
 using System.Collections.Generic;
 using Qingame.Utils;
@@ -13,11 +14,11 @@ namespace Dalnoro.Defined
         { return _subList; }
         public GemstoneDefinition subDef
         {
-            get { return _subDef; }
+            get { return GetSubDef(); }
         }
         public List<GemstoneDefinition> subList
         {
-            get { return _subList; }
+            get { return GetSubList(); }
         }
         public override void ParseExtend(BS2Info bS2Info, int[] node)
         {

@@ -1,5 +1,7 @@
-// Stand-in for the client's CommonFuncGuide: a function guide driven by its complete conditions.
+// Stand-in for the client's CommonFuncGuide: a function guide driven by its complete conditions; while it plays it hears the
+// server's errors (SocketConnection.OnResultError).
 using System.Collections.Generic;
+using Dalnoro.App.Net;
 using Dalnoro.Defined;
 
 namespace Dalnoro.App.Guide
@@ -28,7 +30,16 @@ namespace Dalnoro.App.Guide
                     conditions.Add(condition);
                 }
             }
+            SocketConnection.OnResultError -= SocketConnection_OnResultError;
+            SocketConnection.OnResultError += SocketConnection_OnResultError;
             base.Start();
+        }
+
+        // The guide hears the server's errors from its start to its end.
+        public override void EndGuide()
+        {
+            SocketConnection.OnResultError -= SocketConnection_OnResultError;
+            base.EndGuide();
         }
 
         // Goes on to the next step itself (not through GoToNextGuide, which subclasses route here to skip a step).

@@ -1,5 +1,6 @@
 // Stand-in for the client's connection to the game server: it keeps requests until the host answers them. An answer goes
-// to the request's callback, or, when it was sent with none, to the command's listeners (as an error goes to its error listeners).
+// to the request's callback, or, when it was sent with none, to the command's listeners (as an error goes to its error listeners;
+// every error is also raised as OnResultError).
 // Left empty: OnHeartbeatServer (src's patches replace them and do not call them).
 using System;
 using System.Collections.Generic;
@@ -17,6 +18,9 @@ namespace Dalnoro.App.Net
             public Action<SpRpcResult> Callback;
             public Action<SpRpcResult> ErrorCallback;
         }
+
+        // Raised with the error of each request answered with one.
+        public static event Action<int> OnResultError;
 
         public const string HeartbeatCommand = "heartbeat";
         private const long HeartbeatIntervalMs = 30000;
@@ -147,6 +151,7 @@ namespace Dalnoro.App.Net
             Pending.Remove(request);
             if (result.Error != 0)
             {
+                OnResultError?.Invoke(result.Error);
                 if (_errorListeners.TryGetValue(request.Command, out handler) && handler != null)
                 {
                     handler(result);

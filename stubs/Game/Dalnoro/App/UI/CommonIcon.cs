@@ -1,5 +1,5 @@
 // Stand-in for the client's CommonIcon: the item/hero icon view; its parts are filled on Awake; it keeps what it shows (id, type, count, data, labels, states).
-// Left empty: Refresh (redraws the icon from what it keeps: drawing; src's patch reads nothing it sets).
+// Init redraws it (Refresh: an equipment's image name, RefreshEquipView; the drawing itself is left out).
 using System;
 using Dalnoro.App.Pet;
 using Dalnoro.App.Property;
@@ -75,6 +75,7 @@ namespace Dalnoro.App.UI
             {
                 _changIconId = (uint)iconId;
             }
+            Refresh();
         }
 
         public void Init(object kind, object data, bool isShowBorder, int rank = 0, uint iconId = 0)
@@ -92,8 +93,14 @@ namespace Dalnoro.App.UI
             return _data != null ? _data.ToString() : string.Empty;
         }
 
+        // The icon's redraw: an equipment's (kind 3, as src's Init of an EquipInfo gives it) takes its image's name; the drawing
+        // itself is left out.
         public void Refresh()
         {
+            if (_type == 3)
+            {
+                RefreshEquipView();
+            }
         }
 
         public void Clear()

@@ -1,4 +1,5 @@
-// Stand-in for the client's UIUtil: helpers that fill icons, titles and honors, order panels and name sprites.
+// Stand-in for the client's UIUtil: helpers that fill icons (a fetter's and a pet skin's through RefreshFetterIcon and
+// RefreshPetSkinIcon), titles and honors, order panels and name sprites.
 // Left empty: SetColor (tints a model's renderers: drawing).
 using System;
 using System.Collections.Generic;
@@ -18,6 +19,15 @@ namespace Dalnoro.App.UI
 
         public static BasePropertyDefinition UpdateIcon(CommonIcon icon, long id, long type, long count = 0, bool isShowBetter = false, bool isTrigger = true, long depth = 0, GameObject gameObject = null, TipsTriggerType tipsType = TipsTriggerType.Click, byte iconTipsType = 0)
         {
+            // A fetter's and a pet skin's icon (property types 17 and 19, src's HotfixPropertyType.Fetter and PetSkin).
+            if (type == 17)
+            {
+                return RefreshFetterIcon(icon, (uint)id, gameObject, tipsType, iconTipsType);
+            }
+            if (type == 19)
+            {
+                return RefreshPetSkinIcon(icon, (uint)id, gameObject, tipsType, iconTipsType);
+            }
             if (icon != null)
             {
                 icon.SetData(id, type, count);

@@ -1,7 +1,9 @@
-// Stand-in for the client's component helpers: the resource bar entries for a list of item ids.
+// Stand-in for the client's component helpers: the resource bar entries for a list of item ids (the blue diamond's add button
+// answered by OnBlueDiamondAddButtonBack).
 // Left empty: OnBlueDiamondAddButtonBack (src's patch replaces it whole).
 using System.Collections.Generic;
 using Dalnoro.App.UI;
+using Dalnoro.Enums;
 
 namespace Dalnoro.App.Utils
 {
@@ -18,7 +20,12 @@ namespace Dalnoro.App.Utils
             {
                 foreach (uint id in itemIds)
                 {
-                    list.Add(new ResourcesBarItemInfo { itemId = id });
+                    ResourcesBarItemInfo info = new ResourcesBarItemInfo(id);
+                    if (id == (uint)ItemFixedId.BlueDiamond)
+                    {
+                        info.addButtonBack = OnBlueDiamondAddButtonBack;
+                    }
+                    list.Add(info);
                 }
             }
             return list;

@@ -11,10 +11,13 @@ namespace Dalnoro.Module
     {
         private HeroInfo _heroInfo;
         private UISprite _proSprite;
+        private GameObject _skipGachaButton;
 
+        // The prefab's parts; the skip button skips the draw.
         private void Awake()
         {
             ViewParts.Fill(this);
+            UIEventListener.Get(_skipGachaButton).onClick += OnSkipGachaClik;
         }
 
         // Opened with a hero or a list of heroes got; shows the first.

@@ -1,4 +1,5 @@
 // Stand-in for the client's HeroListPanel: the hero list panel; its patched methods have plain bodies.
+// The screening button opens the filter (OnFilterBtnClick); the showcase tab shows its list through RefreshPictureShowList.
 // Left empty: ToSort, RefreshPictureShowList, DisplaySVInit, OnFilterBtnClick (src's patch replaces them whole).
 using System;
 using System.Collections.Generic;
@@ -37,6 +38,7 @@ namespace Dalnoro.Module
         {
             ViewParts.Fill(this);
             _filterInfo = new HeroFilterInfo();
+            UIEventListener.Get(_screeningButton).onClick += OnFilterBtnClick;
         }
 
         public void ToSort(List<HeroInfo> list)
@@ -79,7 +81,7 @@ namespace Dalnoro.Module
             }
             else if (index == HeroListFlag.Display)
             {
-                DisplaySVInit();
+                RefreshPictureShowList();
             }
         }
 

@@ -1,4 +1,5 @@
 // Stand-in for the client's HeroMainPanel: the hero panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Its archives and review buttons open the hero's archives (OnClickArchives) and introduction (OnReviewClick).
 // Left empty: OnHeroSwitch, TryShowAnimator, RefreshModel, OnLoadComplete, HeroChange, HeroRedInfo, RefreshRenewalTab (drawing the model, tabs and dots), ShowSound (sound), OnReviewClick, OnClickArchives (src's patch replaces them whole).
 using System.Collections.Generic;
 using Dalnoro.App.Property;
@@ -47,6 +48,8 @@ namespace Dalnoro.Module
         private void Awake()
         {
             ViewParts.Fill(this);
+            UIEventListener.Get(_archivesButton).onClick += OnClickArchives;
+            UIEventListener.Get(_reviewButton).onClick += OnReviewClick;
             _energizeTab = new GameObject("EnergizeTab");
             _energizeTab.transform.SetParent(transform, false);
         }

@@ -1,4 +1,5 @@
 // Stand-in for the client's HeroPathMainPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Its parts: the description button (OnDesButtonClick) and the road sub panel.
 // Left empty: OnDesButtonClick (src's patch replaces it whole).
 using Dalnoro.App.UI;
 using UnityEngine;
@@ -8,6 +9,8 @@ namespace Dalnoro.Module
     public class HeroPathMainPanel : BasePanel
     {
         private static bool _dreamMode;
+        private GameObject _desButton;
+        private HeroPathRoadSubPanel _roadSubPanel;
 
         private static bool IsDreamMode()
         {
@@ -16,6 +19,8 @@ namespace Dalnoro.Module
 
         public void Awake()
         {
+            ViewParts.Fill(this);
+            UIEventListener.Get(_desButton).onClick += OnDesButtonClick;
         }
 
         public void OnDesButtonClick(GameObject go)

@@ -45,10 +45,13 @@ namespace Dalnoro.Module
                 Init(info);
             }
         }
+        // The prefab's parts; the rank-up button ranks the hero up.
         private void Awake()
         {
             ViewParts.Fill(this);
+            UIEventListener.Get(_rankUpButton).onClick += OnRankUpClick;
         }
+        private GameObject _rankUpButton;
         private GameObject _effectGruop;
         private GameObject _effectMask;
         private HeroInfo _heroInfo;

@@ -1,5 +1,6 @@
 // Stand-in for the client's UI component HeroSelectItem: kept to what the hot-fix uses.
-// Left empty: RefreshUI (drawing: the hero's icon); CheckLock (src's patch replaces it whole).
+// RefreshUI shows the item's lock (CheckLock).
+// Left empty: RefreshUI's drawing of the hero's icon; CheckLock (src's patch replaces it whole).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App;
@@ -19,6 +20,7 @@ namespace Dalnoro.Module
 
         public virtual void RefreshUI()
         {
+            CheckLock();
         }
 
         public virtual void CheckLock()

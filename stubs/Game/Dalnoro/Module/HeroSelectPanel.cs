@@ -11,10 +11,13 @@ namespace Dalnoro.Module
         private TabBar _tabBar;
         private HeroSelectPassData _data;
         private List<Dalnoro.Module.HeroSelectItemData> _selectList;
+        private GameObject _selectButton;
 
+        // The prefab's parts; the select button confirms.
         private void Awake()
         {
             ViewParts.Fill(this);
+            UIEventListener.Get(_selectButton).onClick += OnselectClick;
         }
 
         public override void Init(object obj = null, bool isResume = false)

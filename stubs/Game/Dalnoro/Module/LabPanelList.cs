@@ -1,4 +1,4 @@
-// Stand-in for the client's LabPanelList: the list of lab tasks shown.
+// Stand-in for the client's LabPanelList: the list of lab tasks shown; Init makes an item (a LabItem prefab's copy) per task.
 using System.Collections.Generic;
 using Dalnoro.App.Lab;
 using UnityEngine;
@@ -14,6 +14,16 @@ namespace Dalnoro.Module
         {
             this.list = list;
             isInit = true;
+            foreach (LabItem item in GetComponentsInChildren<LabItem>(true))
+            {
+                DestroyImmediate(item.gameObject);
+            }
+            foreach (LabItemInfo info in list)
+            {
+                GameObject go = GameObject.CreatePlaceholder("LabItem");
+                go.transform.SetParent(transform, false);
+                go.AddComponent<LabItem>();
+            }
         }
 
         public void ChangeListNoInit(List<LabItemInfo> list)

@@ -1,4 +1,5 @@
 // Stand-in for the client's MailPanel: the mail panel; its parts are filled on Awake and its patched methods have plain bodies.
+// The get-all button takes the shown type's attachments (OnGetAllButtonClick); attachments taken reach MailManager_OnMailAttachmentGet.
 // Left empty: OnMailItemClick (drawing: the mail clicked shown in the info part); OnNewNofity, Init, InitNotify, UpdateMailCount, GetCurrentType, OnTabSelect,
 // SelectFristItem, UpdateLeftView, MailManager_OnMailAttachmentGet, OnGetAllButtonClick, StopLoadingNext (src's patch replaces them
 // whole); UpdatePerTime (the client's per-frame paging check while the list is dragged; nothing here calls it each frame).
@@ -41,14 +42,16 @@ namespace Dalnoro.Module
             _tabBar.OnSelectChanged -= OnTabSelect;
             MailManager.OnMailListFromServer -= OnMailListFromServer;
             MailManager.OnNewMail -= OnNewNofity;
+            MailManager.OnMailAttachmentGet -= MailManager_OnMailAttachmentGet;
         }
 
-        // A tab selected shows its mail list; the server's mail lists and new mail reach the panel.
+        // A tab selected shows its mail list; the server's mail lists, new mail and attachments taken reach the panel.
         public void OnEnable()
         {
             _tabBar.OnSelectChanged += OnTabSelect;
             MailManager.OnMailListFromServer += OnMailListFromServer;
             MailManager.OnNewMail += OnNewNofity;
+            MailManager.OnMailAttachmentGet += MailManager_OnMailAttachmentGet;
         }
 
         public void OnNewNofity(byte arg1, int arg2, bool arg3)
@@ -59,10 +62,11 @@ namespace Dalnoro.Module
         {
         }
 
-        // The prefab's parts; its tab bar has four tabs (System, Guild, Private, GM), none picked yet.
+        // The prefab's parts; its tab bar has four tabs (System, Guild, Private, GM), none picked yet; the get-all button.
         public void Awake()
         {
             ViewParts.Fill(this);
+            UIEventListener.Get(_getAllButton).onClick += OnGetAllButtonClick;
             for (int i = 0; i < 4; i++)
             {
                 _tabBar.transform.Find("item" + i);

@@ -1,4 +1,5 @@
 // Stand-in for the client's NormalResourceContainer: a UI component; its parts are filled on Awake and its patched methods have plain bodies.
+// The add-diamond button opens the pay screen (OnClickAddDiamon).
 // Left empty: OnClickAddDiamon (src's patch replaces it whole).
 using UnityEngine;
 
@@ -10,7 +11,7 @@ namespace Dalnoro.Module
 
         public void Awake()
         {
-            ViewParts.Fill(this);
+            ReplaceOldFunction();
         }
 
         public void OnClickAddDiamon(GameObject go)
@@ -21,6 +22,7 @@ namespace Dalnoro.Module
         public void ReplaceOldFunction()
         {
             ViewParts.Fill(this);
+            UIEventListener.Get(_addDiamonBtn).onClick += OnClickAddDiamon;
         }
     }
 }

@@ -1,8 +1,8 @@
 // Stand-in for the client's PayPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
-// Init shows the player's own VIP level; LoadVipInfo writes the player's VIP experience into its label.
-// Left empty: LoadVipReward, OnSeletLeftTab (drawing the reward icons and the chosen page; src's patches read only
-// prefab parts and _showLevel after them); LoadMonthCardInfo (src's patch replaces it whole); OnEnable, OnDisable (the
-// client's own event wiring; src reads nothing they set).
+// Init shows the player's own VIP level and its rewards; LoadVipInfo writes the player's VIP experience into its label.
+// While enabled, a left tab chosen shows its page (OnSeletLeftTab); the month card tab (1) loads the month cards.
+// Left empty: LoadVipReward, OnSeletLeftTab's drawing (the reward icons and the chosen page; src's patches read only
+// prefab parts and _showLevel after them); LoadMonthCardInfo (src's patch replaces it whole).
 using Dalnoro.App.Cache;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
@@ -29,6 +29,7 @@ namespace Dalnoro.Module
         public override void Init(object obj = null, bool isResume = false)
         {
             _showLevel = UserManager.vipLevel;
+            LoadVipReward();
         }
 
         public void LoadMonthCardInfo()
@@ -46,14 +47,20 @@ namespace Dalnoro.Module
 
         public void OnDisable()
         {
+            _LeftTabBar.OnSelectChanged -= OnSeletLeftTab;
         }
 
         public void OnEnable()
         {
+            _LeftTabBar.OnSelectChanged += OnSeletLeftTab;
         }
 
         public void OnSeletLeftTab(int index)
         {
+            if (index == 1)
+            {
+                LoadMonthCardInfo();
+            }
         }
     }
 }

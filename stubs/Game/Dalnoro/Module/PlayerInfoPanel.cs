@@ -1,5 +1,6 @@
 // Stand-in for the client's PlayerInfoPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
-// Left empty: OnChangeDesButtonClick (click handler).
+// The change-description button is wired to OnChangeDesButtonClick.
+// Left empty: OnChangeDesButtonClick (the client's signature input dialog is not named in src).
 using Dalnoro.App.User;
 using Dalnoro.App.UI;
 using UnityEngine;
@@ -9,10 +10,12 @@ namespace Dalnoro.Module
     public class PlayerInfoPanel : BasePanel
     {
         private UILabel _desLabel;
+        private GameObject _changeDesButton;
 
         private void Awake()
         {
             ViewParts.Fill(this);
+            UIEventListener.Get(_changeDesButton).onClick += OnChangeDesButtonClick;
         }
 
         private void OnEnable()

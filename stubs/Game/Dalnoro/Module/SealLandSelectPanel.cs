@@ -1,8 +1,10 @@
 // Stand-in for the client's SealLandSelectPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
 // A tab chosen selects its camp (tab index + 1); the fight click opens the seal land list of the selected camp.
-// Left empty: Init, RefreshTims, OnDisable, OnCloseBack (drawing the tabs, times and closing animation; src's patches
-// read only prefab parts after them); InitTween (tab tweens on screen); OnLeftButton, OnRightButton, OnSweepAddClick
-// (src's patches replace them whole); BaseAwake (no src job reaches it: src calls BasePanel's).
+// Init shows the fight and sweep times (RefreshTims). While enabled, its left, right and sweep-add buttons are wired (src's
+// Awake replaces the client's whole and wires none).
+// Left empty: RefreshTims, OnCloseBack (drawing the times and closing animation; src's patches read only prefab parts after
+// them); InitTween (tab tweens on screen); OnLeftButton, OnRightButton, OnSweepAddClick (src's patches replace them whole);
+// BaseAwake (no src job reaches it: src calls BasePanel's).
 using System.Collections.Generic;
 using Dalnoro.App.Loader;
 using Dalnoro.App.UI;
@@ -46,6 +48,14 @@ namespace Dalnoro.Module
 
         public override void Init(object obj = null, bool isResume = false)
         {
+            RefreshTims();
+        }
+
+        public void OnEnable()
+        {
+            UIEventListener.Get(_leftButton).onClick += OnLeftButton;
+            UIEventListener.Get(_rightButton).onClick += OnRightButton;
+            UIEventListener.Get(_sweepAddButton).onClick += OnSweepAddClick;
         }
 
         public void OnCloseBack()
@@ -54,6 +64,9 @@ namespace Dalnoro.Module
 
         public void OnDisable()
         {
+            UIEventListener.Get(_leftButton).onClick -= OnLeftButton;
+            UIEventListener.Get(_rightButton).onClick -= OnRightButton;
+            UIEventListener.Get(_sweepAddButton).onClick -= OnSweepAddClick;
         }
 
         public void OnFightClick(GameObject go)

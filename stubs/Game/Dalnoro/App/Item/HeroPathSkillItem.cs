@@ -1,4 +1,5 @@
 // Stand-in for the client's UI component HeroPathSkillItem: kept to what the hot-fix uses.
+// Its use button uses the skill (OnUseButtonClick).
 // Left empty: RefreshItems (drawing); OnUseButtonClick, RefreshUI (src's patches replace them and do not call them).
 using System;
 using System.Collections.Generic;
@@ -14,6 +15,7 @@ namespace Dalnoro.App.Item
         public virtual void Awake()
         {
             InitFields();
+            UIEventListener.Get(_useButton).onClick += OnUseButtonClick;
         }
 
         public virtual void RefreshUI()
@@ -51,6 +53,8 @@ namespace Dalnoro.App.Item
 
         private UIGrid _grid;
 
+        private GameObject _useButton;
+
         private object _heroInfo;
 
         private CommonIcon _icon;
@@ -64,6 +68,7 @@ namespace Dalnoro.App.Item
         {
             _grid = transform.Find("grid").GetComponent<UIGrid>();
             _icon = transform.Find("icon").GetComponent<CommonIcon>();
+            _useButton = transform.Find("useButton").gameObject;
         }
     }
 }

@@ -25,6 +25,8 @@ namespace Dalnoro.App.Mail
         public static Action<List<MailInfo>, bool, byte> OnMailListFromServer;
         // New mail of a type pushed (the type, how many, whether any holds attachments).
         public static Action<byte, int, bool> OnNewMail;
+        // A mail's attachments taken (the mail, or null when all of a type's were taken).
+        public static Action<MailInfo> OnMailAttachmentGet;
         public const string NewMailCommand = "mail.new";
 
         private static readonly List<MailInfo> _list = new List<MailInfo>();
@@ -131,6 +133,7 @@ namespace Dalnoro.App.Mail
                         mail.isGot = true;
                     }
                 }
+                OnMailAttachmentGet?.Invoke(info);
             });
         }
     }

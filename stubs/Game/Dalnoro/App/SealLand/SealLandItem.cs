@@ -1,5 +1,5 @@
 // Stand-in for the client's UI component SealLandItem: kept to what the hot-fix uses.
-// The fight and sweep requests' commands are the stand-in's own (src names none).
+// The fight and sweep requests' commands are the stand-in's own (src names none); its fight and mop-up buttons start them.
 // Left empty: SetAwardInfo, OnMopUpBtnClick, OnFightBtnClick, RefreshUI (src's patches replace them and do not call them).
 using System;
 using System.Collections.Generic;
@@ -19,6 +19,8 @@ namespace Dalnoro.App.SealLand
         public virtual void Awake()
         {
             InitFields();
+            UIEventListener.Get(_fightBtn).onClick += OnFightBtnClick;
+            UIEventListener.Get(_mopUpBtn).onClick += OnMopUpBtnClick;
         }
 
         public virtual void RefreshUI()
@@ -70,11 +72,17 @@ namespace Dalnoro.App.SealLand
 
         private SweepSetInfo _sweepSet;
 
+        private GameObject _fightBtn;
+
+        private GameObject _mopUpBtn;
+
         // The prefab's parts, found by the fields' names.
         private void InitFields()
         {
             _fiffLabel = transform.Find("fiffLabel").GetComponent<UILabel>();
             _scrollView = transform.Find("scrollView").GetComponent<UIScrollView>();
+            _fightBtn = transform.Find("fightBtn").gameObject;
+            _mopUpBtn = transform.Find("mopUpBtn").gameObject;
         }
     }
 }

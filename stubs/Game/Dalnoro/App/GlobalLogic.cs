@@ -1,7 +1,7 @@
 // Stand-in for the client's GlobalLogic: holds what it is given, the client's start sequence of the hot-fix with the reading of
 // its tables (from the config files the host gave DefinedManager), and what a later login runs again. The client starts in its
-// login scene: its LoginScene is made once, at the first start, and lives for the client's run. The start and each later login
-// ask the server for the player's quests and heroes.
+// login scene (SceneManager.GotoLogin): its LoginScene is made once, at the first start, and lives for the client's run. The start
+// and each later login ask the server for the player's quests and heroes.
 using System.Collections;
 using Dalnoro.App.Activity;
 using Dalnoro.App.DailyChallenge;
@@ -12,6 +12,7 @@ using Dalnoro.App.Login;
 using Dalnoro.App.Notify;
 using Dalnoro.App.Property;
 using Dalnoro.App.Quest;
+using Dalnoro.App.Scene;
 using Dalnoro.App.Version;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
@@ -31,6 +32,7 @@ namespace Dalnoro.App
         public static void StartHotfix(IGameHotFixInterface loop)
         {
             hotfix = loop;
+            SceneManager.GotoLogin();
             if (_loginScene == null)
             {
                 _loginScene = new GameObject("LoginScene").AddComponent<LoginScene>();

@@ -1,5 +1,7 @@
-// Stand-in for the client's main-city scene behaviour: nothing is drawn.
-// Left empty: Awake, Start (the main city's drawing, camera and lights; src's patches read nothing they set).
+// Stand-in for the client's main-city scene behaviour: made when the client enters the main city (SceneManager.GotoMain); on its
+// Start it opens the main city's screens, MainScenePanel and ToolBar; nothing is drawn.
+// Left empty: Awake (the main city's drawing, camera and lights; src's patch reads nothing it sets).
+using Dalnoro.App.UI;
 using UnityEngine;
 
 namespace Dalnoro.App.Scene
@@ -12,6 +14,8 @@ namespace Dalnoro.App.Scene
 
         private void Start()
         {
+            UIManager.ShowModule("MainScenePanel");
+            UIManager.ShowModule("ToolBar");
         }
     }
 }

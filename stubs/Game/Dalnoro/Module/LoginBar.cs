@@ -2,7 +2,8 @@
 // button (_enterButton) enters that server: where the platform needs it (OperatePlatform.NeedCheckServerInSdk) the channel checks the
 // server first and its answer (OnCheckServerResult) lets the bar go on; entering tells the login scene the server (OnComplete). Its
 // server button (_serverButton) opens the server list with the account's servers (LoginManager.loginInfo). The buttons' names and
-// OnComplete are the stand-in's own, as src names none. OnEnable wires the buttons, OnDisable takes them off.
+// OnComplete are the stand-in's own, as src names none. OnEnable wires the buttons, OnDisable takes them off. Its agreement bar
+// (AgreementBar) is a part of it, filled on Awake.
 using System;
 using Dalnoro.App.Login;
 using Dalnoro.App.UI;
@@ -18,6 +19,7 @@ namespace Dalnoro.Module
 
         private GameObject _enterButton;
         private GameObject _serverButton;
+        private AgreementBar _agreementBar;
         private ServerInfo _serverInfo;
 
         private void Awake()

@@ -1,7 +1,8 @@
 // Stand-in for the client's PlayerSettingPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
 // The sound clicks turn their volume in the saved settings off when it is on and on (full) when it is off.
-// OnEnable wires the client's own clicks (the game sound and push toggles, and the logout button, "Btns/LogoutButton": the
-// stand-in's own name, as src names none); OnDisable takes them off.
+// OnEnable wires the client's own clicks (the game, back and task sound toggles, the push toggle, the code exchange button, the
+// quality tabs' change, and the logout button, "Btns/LogoutButton"; _backSoundBtn, _taskSoundBtn, _exchangeBtn and the logout
+// button's path are the stand-in's own names, as src names none); OnDisable takes them off.
 // Left empty: Init (setting up the view; src's patch reads only prefab parts after it); OnExchangeClick (opens the client's code exchange screen; src reads nothing after it);
 // OnQualitySelect, OnPushSelect, OnLogoutClick (src's patches replace them whole).
 using Dalnoro.App.Prefs;
@@ -17,6 +18,9 @@ namespace Dalnoro.Module
         private ToggleButton _gameSoundBtn;
         private GameObject _accountBtn;
         private ToggleButton _pushBar;
+        private ToggleButton _backSoundBtn;
+        private ToggleButton _taskSoundBtn;
+        private GameObject _exchangeBtn;
 
         private const string LogoutButton = "Btns/LogoutButton";
 
@@ -44,6 +48,10 @@ namespace Dalnoro.Module
         {
             UIEventListener.Get(_gameSoundBtn.gameObject).onClick -= OnGameSoundClick;
             UIEventListener.Get(_pushBar.gameObject).onClick -= OnPushSelect;
+            UIEventListener.Get(_backSoundBtn.gameObject).onClick -= OnBackSoundClick;
+            UIEventListener.Get(_taskSoundBtn.gameObject).onClick -= OnTaskSoundClick;
+            UIEventListener.Get(_exchangeBtn).onClick -= OnExchangeClick;
+            _qualityBar.OnSelectChanged -= OnQualitySelect;
             UIEventListener.Get(transform.Find(LogoutButton).gameObject).onClick -= OnLogoutClick;
         }
 
@@ -51,6 +59,10 @@ namespace Dalnoro.Module
         {
             UIEventListener.Get(_gameSoundBtn.gameObject).onClick += OnGameSoundClick;
             UIEventListener.Get(_pushBar.gameObject).onClick += OnPushSelect;
+            UIEventListener.Get(_backSoundBtn.gameObject).onClick += OnBackSoundClick;
+            UIEventListener.Get(_taskSoundBtn.gameObject).onClick += OnTaskSoundClick;
+            UIEventListener.Get(_exchangeBtn).onClick += OnExchangeClick;
+            _qualityBar.OnSelectChanged += OnQualitySelect;
             UIEventListener.Get(transform.Find(LogoutButton).gameObject).onClick += OnLogoutClick;
         }
 

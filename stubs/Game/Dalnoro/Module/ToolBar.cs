@@ -1,5 +1,7 @@
-// Stand-in for the client's main tool bar, the module "ToolBar": whether it shows the fight side; its parts (the corner bars) are filled on Awake; nothing is drawn.
-// Left empty: Init (setting up the corner bars on screen; src's patch reads only prefab parts after it).
+// Stand-in for the client's main tool bar, the module "ToolBar", shown in the main city on its main side or, opened with true, on
+// its fight side; its parts (the corner bars and the chat bar) are filled on Awake, and Init sets up the top-left and chat bars
+// and shows the side. The bottom-right bar (src's "BOTTOM_RIGHT") switches the side through OnSwitchBack. The fight side's bar,
+// ToolFightBar (src's "Centre/Fight"), shows only on the fight side and is set up each time it shows. Nothing is drawn.
 using Dalnoro.App.UI;
 using UnityEngine;
 
@@ -10,19 +12,37 @@ namespace Dalnoro.Module
         public bool isShowFight;
         private ToolBottomLeftBar _bottomLeftBar;
         private ToolTopRightBar _topRightBar;
+        private ToolTopLeftBar _topLeftBar;
+        private ToolChatBar _chatBar;
 
         private void Awake()
         {
             ViewParts.Fill(this);
+            transform.Find("BOTTOM_RIGHT").GetComponent<ToolBottomRightBar>().goCallBack = OnSwitchBack;
         }
 
         public override void Init(object obj = null, bool isResume = false)
         {
+            isShowFight = obj is bool && (bool)obj;
+            _topLeftBar.Init(obj);
+            _chatBar.Init();
+            ShowSide();
         }
 
         public void OnSwitchBack(bool isShowFight)
         {
             this.isShowFight = isShowFight;
+            ShowSide();
+        }
+
+        private void ShowSide()
+        {
+            GameObject fight = transform.Find("Centre/Fight").gameObject;
+            fight.SetActive(isShowFight);
+            if (isShowFight)
+            {
+                fight.GetComponent<ToolFightBar>().Init();
+            }
         }
     }
 }

@@ -1,6 +1,7 @@
-// Stand-in for the client's bottom-left tool bar: its button strip is filled on Awake; nothing is drawn.
-// Left empty: CheckOnline (showing the online-time button); OnEnable, OnDisable (the client's own listeners; src's
-// patches read only prefab parts after them); OnClickButtonBtn, OnloneTimeClick (src's patches replace them whole).
+// Stand-in for the client's bottom-left tool bar: its button strip, the strip's button and the online-time bar are filled on Awake;
+// OnEnable wires the strip's button (_buttonBtn: OnClickButtonBtn) and the online-time bar (_onlineTimeBar: OnloneTimeClick), the
+// stand-in's own names as src names none; OnDisable takes them off; nothing is drawn.
+// Left empty: CheckOnline (showing the online-time button); OnClickButtonBtn, OnloneTimeClick (src's patches replace them whole).
 using UnityEngine;
 
 namespace Dalnoro.Module
@@ -8,6 +9,8 @@ namespace Dalnoro.Module
     public class ToolBottomLeftBar : MonoBehaviour
     {
         private ToolBarButtons _buttons;
+        private GameObject _buttonBtn;
+        private OnlineTimeBar _onlineTimeBar;
 
         private void Awake()
         {
@@ -20,10 +23,14 @@ namespace Dalnoro.Module
 
         public void OnEnable()
         {
+            UIEventListener.Get(_buttonBtn).onClick += OnClickButtonBtn;
+            UIEventListener.Get(_onlineTimeBar.gameObject).onClick += OnloneTimeClick;
         }
 
         public void OnDisable()
         {
+            UIEventListener.Get(_buttonBtn).onClick -= OnClickButtonBtn;
+            UIEventListener.Get(_onlineTimeBar.gameObject).onClick -= OnloneTimeClick;
         }
 
         public void OnClickButtonBtn(GameObject go)

@@ -1,6 +1,6 @@
-// Stand-in for the client's bottom-right tool bar: its fight switch state and callback; its buttons are filled on Awake; nothing is drawn.
-// Left empty: OnEnable, OnDisable (the client's own listeners; src's patches read only prefab parts after them);
-// RefreshButton (showing the main or fight side's buttons).
+// Stand-in for the client's bottom-right tool bar: its fight switch state and callback (ToolBar's OnSwitchBack); its buttons are
+// filled on Awake; OnEnable wires the adventure and back buttons' clicks, OnDisable takes them off; nothing is drawn.
+// Left empty: RefreshButton (showing the main or fight side's buttons).
 using System;
 using UnityEngine;
 
@@ -23,10 +23,14 @@ namespace Dalnoro.Module
 
         private void OnEnable()
         {
+            UIEventListener.Get(_adventureButton).onClick += OnAdventureButtonClick;
+            UIEventListener.Get(_backButton).onClick += OnBackButtonClick;
         }
 
         private void OnDisable()
         {
+            UIEventListener.Get(_adventureButton).onClick -= OnAdventureButtonClick;
+            UIEventListener.Get(_backButton).onClick -= OnBackButtonClick;
         }
 
         private void OnAdventureButtonClick(GameObject go)

@@ -1,4 +1,5 @@
-// Stand-in for the client's chat bar: keeps the last chat it was told of and its time; its parts are filled on Awake; nothing is drawn.
+// Stand-in for the client's chat bar, a part of ToolBar (which sets it up in its Init): keeps the last chat it was told of and its
+// time; its parts are filled on Awake; nothing is drawn.
 // Left empty: Init, OnEnable, OnDisable (drawing the preview and the client's own chat listeners; src's patches read
 // only prefab parts after them); OnChatClick (src's patch replaces it whole).
 using System;

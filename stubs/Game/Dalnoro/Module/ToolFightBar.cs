@@ -1,4 +1,5 @@
-// Stand-in for the client's ToolFightBar: the idle-fight bar; its parts are filled on Awake and it shows the level being fought.
+// Stand-in for the client's ToolFightBar: the idle-fight bar, the fight side's part of ToolBar (src's "Centre/Fight"), which sets
+// it up each time it shows; its parts are filled on Awake and it shows the level being fought.
 // Left empty: OnBossClick (click handler), RefreshBox (the patch replaces it and does not call it).
 using Dalnoro.App.Duplicate;
 using UnityEngine;

@@ -1,5 +1,6 @@
 // Stand-in for the client's TeamArenaHandler: the player's arena team, its applicants and the team requests.
-// The command names are the stand-in's own (src names none for these requests).
+// The command names are the stand-in's own (src names none for these requests), and so are those of the server's pushes: a
+// player joined the team, "teamArena.join" (UserId), and a message of the team's chat, "teamArena.chat" (a chat row).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Chat;
@@ -13,6 +14,15 @@ namespace Dalnoro.App
 {
     public class TeamArenaHandler
     {
+        public const string JoinCommand = "teamArena.join";
+        public const string ChatCommand = "teamArena.chat";
+
+        public TeamArenaHandler()
+        {
+            SocketConnection.AddCommandListener(JoinCommand, TeamArenaJoin);
+            SocketConnection.AddCommandListener(ChatCommand, OnTeamChatFromServer);
+        }
+
         // The server's push: a player joined the team.
         public void TeamArenaJoin(SpRpcResult sp)
         {
@@ -23,6 +33,11 @@ namespace Dalnoro.App
         public static ChatInfo NewChatInfo(SpObject obj)
         {
             return ChatInfo.CreateFromProto(obj);
+        }
+        // A teammate's message, added to the chat.
+        private static void OnTeamChatFromServer(SpRpcResult sp)
+        {
+            ChatManager.AddOtherNew(NewChatInfo(sp.Data), true);
         }
         public TeamArenaTeamInfo info;
         public void ReqMyTeamRankInfo()

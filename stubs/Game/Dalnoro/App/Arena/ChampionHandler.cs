@@ -1,9 +1,11 @@
 // Stand-in for the client's ChampionHandler: the champion arena state of the player.
+// The server pushes the player's changed rank (Rank, Score, as src reads them) as "champion.selfRank": the stand-in's own name.
 // Left empty: OnAreaSelfRankChanged, ShowPanel, LoadHeroList (src's patches replace them and do not call them); Init (src's patch calls it and reads nothing it sets).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Duplicate;
 using Dalnoro.App.Fight;
+using Dalnoro.App.Net;
 using Dalnoro.App.Pet;
 using Dalnoro.App.Property;
 using Qingame.Sproto;
@@ -22,6 +24,12 @@ namespace Dalnoro.App.Arena
         public DateTime matchEndTime;
         public bool isOpen;
         public int realTimeFightPower;
+        public const string SelfRankCommand = "champion.selfRank";
+
+        public ChampionHandler()
+        {
+            SocketConnection.AddCommandListener(SelfRankCommand, OnAreaSelfRankChanged);
+        }
 
         public bool IsOpen(bool showTips)
         {

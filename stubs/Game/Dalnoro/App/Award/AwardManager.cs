@@ -1,4 +1,5 @@
 // Stand-in for the client's AwardManager: how often each award/exchange was taken, as the server reported it, and exchange requests.
+// The server pushes an exchange's state (Id, Count, Time, IsNotice, as src reads them) as "award.exchangeNotify": the stand-in's own name.
 // Left empty: ShowPayAlert (the paid award's alert on screen: src reads nothing back); CheckSubscribeCard (the store's subscription check: billing answers unpaid here).
 using System;
 using System.Collections.Generic;
@@ -14,6 +15,7 @@ namespace Dalnoro.App.Award
     {
         // The exchange request's command name on the connection.
         public const string ExchangeCommand = "AwardExchange";
+        public const string ExchangeNotifyCommand = "award.exchangeNotify";
 
         public static uint readyPayId;
 
@@ -22,6 +24,11 @@ namespace Dalnoro.App.Award
         public static event Action<AwardTimesInfo> OnExchanged;
 
         private static Dictionary<uint, AwardTimesInfo> _timesDict = new Dictionary<uint, AwardTimesInfo>();
+
+        static AwardManager()
+        {
+            SocketConnection.AddCommandListener(ExchangeNotifyCommand, OnExchangeNotifyFromServer);
+        }
 
         // The server's full list: an array of {Id, Count, Time}.
         public static void Initialize(SpRpcResult obj)

@@ -1,7 +1,10 @@
 // Stand-in for the client's ChatManager: the chat lists by channel, kept as messages are added.
+// A message is sent as "chat.send" (Type, Message, TargetId, Param), and the server pushes the messages others sent as "chat.new"
+// (a chat row): the stand-in's own names, src names none.
 // Left empty: RequestLastChatInfos (src's patches replace them and do not call them); HandleSpecialTypeInfo (src's patch calls it last and reads nothing it does; the client's other special chat types are not known here).
 using System;
 using System.Collections.Generic;
+using Dalnoro.App.Net;
 using Dalnoro.App.User;
 using Dalnoro.Enums;
 using Qingame.Sproto;
@@ -17,12 +20,36 @@ namespace Dalnoro.App.Chat
         public static ChatType currentChannel;
         public static int maxCount = 100;
         public static Dictionary<ChatType, uint> cdTimes = new Dictionary<ChatType, uint>();
-        public static readonly List<ChatInfo> sendList = new List<ChatInfo>();
+        public const string SendCommand = "chat.send";
+        public const string NewChatCommand = "chat.new";
 
         private static Dictionary<ChatType, DateTime> _lastChatTime = new Dictionary<ChatType, DateTime>();
         private static Dictionary<ChatType, List<ChatInfo>> _chatDict = new Dictionary<ChatType, List<ChatInfo>>();
         private static List<ChatInfo> _previewList = new List<ChatInfo>();
         private static HashSet<uint> _shieldUsers = new HashSet<uint>();
+
+        static ChatManager()
+        {
+            SocketConnection.AddCommandListener(NewChatCommand, OnNewChatFromServer);
+        }
+
+        // Another player's message (or the server's): a marquee is handled as its special type, the rest join their channel.
+        private static void OnNewChatFromServer(SpRpcResult result)
+        {
+            ChatInfo info = ChatInfo.CreateFromProto(result.Data);
+            if (IsShield(info.userId))
+            {
+                return;
+            }
+            if (info.type == ChatType.Marquee)
+            {
+                HandleSpecialTypeInfo(info);
+            }
+            else
+            {
+                AddOtherNew(info, true);
+            }
+        }
 
         public static List<ChatInfo> GetChatList(ChatType type)
         {
@@ -87,25 +114,27 @@ namespace Dalnoro.App.Chat
             return new ChatInfo { type = type, message = message, paramId = targetId, targetName = targetName, date = DateTime.Now };
         }
 
-        // The message is kept as sent; the server's answer adds it to the channel.
+        // The message is sent; the server's answer adds it to the channel.
         public static void SendChatMessage(string message, ChatType type, uint targetId = 0, string targetName = null, int param = 0, bool isAddCool = true)
         {
             if (!VerifySend(type, message, targetId))
             {
                 return;
             }
+            SocketConnection.SendAsync(SendCommand, new SpTable("Type", (uint)type, "Message", message, "TargetId", targetId, "Param", param),
+                result => OnChatSendMessageFromServer(result, message, type, targetId, targetName, isAddCool));
+        }
+
+        // The send answered: the channel's cooldown starts, and the message joins it as the player's own.
+        private static void OnChatSendMessageFromServer(SpRpcResult result, string message, ChatType type, uint targetId = 0, string targetName = null, bool isAddCool = true)
+        {
             ChatInfo info = CreateChatInfoByMyInfo(type, message, targetId, targetName);
-            sendList.Add(info);
             if (isAddCool)
             {
                 _lastChatTime[type] = DateTime.Now;
             }
+            AddChatInfo(info);
             OnMessageSend?.Invoke(info);
-        }
-
-        private static void OnChatSendMessageFromServer(SpRpcResult result, string message, ChatType type, uint targetId = 0, string targetName = null, bool isAddCool = true)
-        {
-            AddChatInfo(CreateChatInfoByMyInfo(type, message, targetId, targetName));
         }
 
         public static bool IsShield(uint userId)

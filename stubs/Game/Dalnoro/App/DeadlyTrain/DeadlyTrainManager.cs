@@ -1,6 +1,7 @@
 // Stand-in for the client's DeadlyTrainManager: keeps what it is given and hands it back.
 // Left empty: IsPassAll, GetDifficute, GetDifficuteName, InitMonster, MonsterRes (src's patches replace them whole).
-// The command names of its requests are the stand-in's own (the host answers them).
+// The command names of its requests are the stand-in's own (the host answers them); the level's monsters are asked with
+// "deadlyTrain.monster" (answered with BackLevelId and MonsterList, as src reads them).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Net;
@@ -152,8 +153,18 @@ namespace Dalnoro.App.DeadlyTrain
                 isSetHeroList = totalHeroList.Count > 0;
                 CalculateStateAndTime();
                 OnGetDeadlyTrainInfoEvent?.Invoke();
+                if (isSetHeroList)
+                {
+                    ReqMonster();
+                }
             });
         }
+        // The monsters of the level reached, for a train whose heroes are set.
+        public static void ReqMonster()
+        {
+            SocketConnection.SendAsync(MonsterCommand, new SpTable("Id", _levelId), MonsterRes);
+        }
+        public const string MonsterCommand = "deadlyTrain.monster";
         public static DateTime startTime;
         public static List<DeadlyTrainHeroInfo> totalHeroList = new List<DeadlyTrainHeroInfo>();
     }

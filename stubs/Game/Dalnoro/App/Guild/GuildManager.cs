@@ -1,5 +1,6 @@
 // Stand-in for the client's GuildManager: the player's guild and the guild handlers, kept as the server answers set them.
-// The player's guild is asked with c3066 (the command src's answer handler names).
+// The player's guild is asked with c3066 (the command src's answer handler names). The server pushes the guild's changed
+// attributes as "guild.attrChanged", and the guild mail is sent as "guild.sendMail" (Title, Content): the stand-in's own names.
 // Left empty: Initialize, OnGuildMyInfoBackFromServer, OnGuildAttrChangedNotify, OnGuildSendMailBack (src's patches replace
 // them; those that call the original read nothing it would do); RequestGuildUserList (src reads nothing its answer brings).
 using System;
@@ -37,6 +38,13 @@ namespace Dalnoro.App.Guild
         private const uint GuildExpItemId = 15;
         public static List<GuildMember> memberList = new List<GuildMember>();
         public static uint joinRequestId;
+        public const string AttrChangedCommand = "guild.attrChanged";
+        public const string SendMailCommand = "guild.sendMail";
+
+        static GuildManager()
+        {
+            SocketConnection.AddCommandListener(AttrChangedCommand, OnGuildAttrChangedNotify);
+        }
 
         public static void Initialize()
         {
@@ -49,6 +57,12 @@ namespace Dalnoro.App.Guild
 
         public static void RequestGuildUserList()
         {
+        }
+
+        // A mail to the guild's members.
+        public static void SendGuildMail(string title, string content)
+        {
+            SocketConnection.SendAsync(SendMailCommand, new SpTable("Title", title, "Content", content), OnGuildSendMailBack);
         }
 
         public static void JoinGuild(uint guildId, string name, uint level)

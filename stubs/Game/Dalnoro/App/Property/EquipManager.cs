@@ -1,7 +1,10 @@
 // Stand-in for the client's EquipManager: the player's equipment list and its change events.
 // Left empty: ReqMagicChangeSave, OnEquipUpdate, OnRemoveEquip, ReqEquipUp, ReqMagicUp (src's patches replace them and do not call them).
+// The server pushes equipment gained or changed as "equip.update" and removed as "equip.remove" (each a list of {Id, Count}, as
+// src's handlers read them): the stand-in's own names, src names none.
 using System;
 using System.Collections.Generic;
+using Dalnoro.App.Net;
 using Dalnoro.Module;
 using Qingame.Sproto;
 
@@ -9,6 +12,15 @@ namespace Dalnoro.App.Property
 {
     public class EquipManager
     {
+        public const string UpdateCommand = "equip.update";
+        public const string RemoveCommand = "equip.remove";
+
+        static EquipManager()
+        {
+            SocketConnection.AddCommandListener(UpdateCommand, OnEquipUpdate);
+            SocketConnection.AddCommandListener(RemoveCommand, OnRemoveEquip);
+        }
+
         public static bool ReqMagicChangeSave(HeroInfo heroInfo)
         { return default; }
         public static void OnEquipUpdate(SpRpcResult obj)

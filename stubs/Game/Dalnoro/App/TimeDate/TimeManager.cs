@@ -1,6 +1,8 @@
 // Stand-in for the client's TimeManager: the server clock, set from the server's timestamp and moving with the engine's frames.
+// The server's push of the zone's daily reset is "time.zoneReset" (with an optional timestamp), the stand-in's own name: src names none.
 using System;
 using System.Collections.Generic;
+using Dalnoro.App.Net;
 using Dalnoro.Enums;
 using Qingame.Utils;
 using Qingame.Sproto;
@@ -19,6 +21,13 @@ namespace Dalnoro.App.TimeDate
         // The daily-reset listeners, under the name the hot-fix reads by reflection.
         private static Action<TimeResetType> _OnTimeReset;
         private static DateTime s_LastDay;
+
+        public const string ZoneResetCommand = "time.zoneReset";
+
+        static TimeManager()
+        {
+            SocketConnection.AddCommandListener(ZoneResetCommand, OnZoneResetTimeFromServer);
+        }
 
         public static long loginTimestamp { get; set; }
         public static DateTime openServerDateTime { get; set; }
@@ -113,7 +122,7 @@ namespace Dalnoro.App.TimeDate
             _OnTimeReset -= listener;
         }
 
-        // The server's reply at the daily reset: it carries the new server time, and the listeners are told.
+        // The server's push at the daily reset: it may carry the new server time, and the listeners are told.
         private static void OnZoneResetTimeFromServer(SpRpcResult result)
         {
             if (result != null && result.Data != null && result.Data.ContainsKey("timestamp"))

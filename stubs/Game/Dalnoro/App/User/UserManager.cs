@@ -1,5 +1,7 @@
 // Stand-in for the client's UserManager: the signed-in player's profile, and a cache of other players.
-// A player's profile is asked with c3133 (src's command for it); "user.setSignature" is the stand-in's own name.
+// A player's profile is asked with c3133 (src's command for it); "user.setSignature" is the stand-in's own name, and so are the
+// server's pushes of the player's properties, "user.property" (Diamond, as src reads it; Gold, Level) and VIP, "user.vip"
+// (VipLevel, VipExp): src names none.
 // Left empty: DispatchNobleChanged, DispatchHeadBorderUpdate, DispatchHeadImgUpdate (no listener in src: the client's views listen);
 // IsHeadOrBorderOrBackgroundUnLock answers false (src's patch replaces it and does not call it).
 using System;
@@ -24,7 +26,7 @@ namespace Dalnoro.App.User
         public static int payDiamondMonth;
         public static byte showDrawId;
         public static byte vipLevel;
-        public static byte vipExp;
+        public static uint vipExp;
 
         private static uint _level;
         private static uint _oldLvShow;
@@ -69,22 +71,57 @@ namespace Dalnoro.App.User
 
         public static string signature { get; private set; }
 
+        public const string PropertyCommand = "user.property";
+        public const string VipCommand = "user.vip";
+
+        static UserManager()
+        {
+            SocketConnection.AddCommandListener(PropertyCommand, OnProperty);
+            SocketConnection.AddCommandListener(VipCommand, OnVIP);
+        }
+
         public static void Initialize(uint roleId, ServerInfo serverInfo, Dictionary<object, SpObject> table)
         {
             UserManager.roleId = roleId;
         }
 
+        // The player's properties pushed: each value sent is kept, and a level risen shows the level-up.
         public static void OnProperty(SpRpcResult result)
         {
+            SpObject data = result.Data;
+            if (data["Diamond"] != null)
+            {
+                blueDiamond = data["Diamond"].AsUint();
+            }
+            if (data["Gold"] != null)
+            {
+                gold = data["Gold"].AsLong();
+            }
+            if (data["Level"] != null && data["Level"].AsUint() > _level)
+            {
+                level = data["Level"].AsUint();
+                ShowLevelUp();
+            }
             if (OnPropertyUpdate != null)
             {
                 OnPropertyUpdate();
             }
         }
 
+        // The player's VIP pushed: its experience, and its level when that changed.
         public static void OnVIP(SpRpcResult result)
         {
-            if (OnVipLevelChanged != null)
+            byte oldLevel = vipLevel;
+            if (result.Data["VipLevel"] != null)
+            {
+                vipLevel = result.Data["VipLevel"].AsByte();
+            }
+            if (result.Data["VipExp"] != null)
+            {
+                vipExp = result.Data["VipExp"].AsUint();
+            }
+            OnVipExpUpdate?.Invoke();
+            if (vipLevel != oldLevel && OnVipLevelChanged != null)
             {
                 OnVipLevelChanged(vipLevel);
             }

@@ -1,5 +1,6 @@
 // Stand-in for the client's UI component ArenaChampionFormationItem: kept to what the hot-fix uses.
-// Left empty: ClearHeroList, RefreshHeroList (drawing); Init (src's patches replace them and do not call them); set_index, OnItemDrop, OnEnable, OnDisable (drawing; src's patches call the original and read nothing it sets).
+// Left empty: ClearHeroList, RefreshHeroList (drawing); Init (src's patches replace them and do not call them); OnItemDrop, OnEnable, OnDisable (drawing; src's patches call the original and read nothing it sets).
+// index is a property, as src's patch of its setter (set_index) shows.
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Fight;
@@ -15,10 +16,6 @@ namespace Dalnoro.App.Arena
         {
         }
 
-        public virtual void set_index(int value)
-        {
-        }
-
         public virtual void OnItemDrop(GameObject go, GameObject obj)
         {
         }
@@ -31,7 +28,7 @@ namespace Dalnoro.App.Arena
         {
         }
 
-        public int index;
+        public int index { get; set; }
 
         private void ClearHeroList()
         {

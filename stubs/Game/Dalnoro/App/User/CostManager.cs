@@ -1,5 +1,8 @@
 // Stand-in for the client's CostManager: checks what the player can pay and opens the panels to get more.
+// The alert's text for diamonds short is the stand-in's own.
 using System;
+using Dalnoro.App.UI;
+using Dalnoro.Defined;
 
 namespace Dalnoro.App.User
 {
@@ -20,12 +23,15 @@ namespace Dalnoro.App.User
             OnShowBuyGold?.Invoke(obj);
         }
 
-        // The blue diamonds the player holds, as the host last set them.
-        public static long blueDiamond;
-
+        // The player's diamonds cover the cost; else the player is asked whether to buy more, and a confirm goes to buy them.
         public static bool VerifyBlueDiamond(uint cost)
         {
-            return blueDiamond >= cost;
+            if (UserManager.blueDiamond >= cost)
+            {
+                return true;
+            }
+            UIManager.ShowAlert("DefaultConfirmAlertPanel", LangDefined.GetText("钻石不足，是否前往购买？"), GotoBuyBlueDiamond);
+            return false;
         }
 
         public static void GotoBuyBlueDiamond(object obj)

@@ -1,11 +1,13 @@
 // Stand-in for the client's FightSettingPanel2, a module opened with a fight's parameters: holds the fields the hot-fix reads; its parts are filled on Awake.
-// Init keeps the fight's parameters, lists the heroes that can fight (the fight's hero list, set and sorted) and sets the
-// auto-fight button's state.
+// Init keeps the fight's parameters, lists the heroes that can fight (the fight's hero list, set and sorted), sets the
+// auto-fight button's state, keeps the enemy preview of the fight's way type when the fight shows its enemies, and hands
+// the parameters to its hero formation part (HeroSubPanel, made on Awake; the field's name is the stand-in's own).
 // Left empty: GetFightHeroList (src's patch replaces it), HeroSet (the client's sort keys are not shown in src), HeroSubPanel_OnDragModelOut, OnSaveButtonClick (drag and click handlers), OnDisable, OnEnable (Unity messages), SetAutoFightBtnState, UpdateFightPower (drawing); HeroSort (the client's sort keys are not shown in src: the list keeps the order it is given).
 using System.Collections.Generic;
 using Dalnoro.App.Fight;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
+using Dalnoro.Defined;
 using Dalnoro.Mount;
 using UnityEngine;
 
@@ -32,6 +34,8 @@ namespace Dalnoro.Module
             _fightParam = obj as FightParam;
             RefreshHeroList();
             SetAutoFightBtnState();
+            _enemyList = _fightParam.showEnemy ? FightManager.GetEnemyListByFightWayType(_fightParam.fightWayType) : null;
+            _heroSubPanel.Init(_fightParam);
         }
         public void OnDisable()
         { }
@@ -52,6 +56,8 @@ namespace Dalnoro.Module
         }
         private TabBar _campTabBar;
         private FightParam _fightParam;
+        private HeroSubPanel _heroSubPanel;
+        private List<ShowHeroInfo> _enemyList;
         private UILabel _fightPowerLabel;
         private ToggleButton _skipFightBtn;
         public List<object> deathList = new List<object>();

@@ -1,4 +1,6 @@
 // Stand-in for the client's HeroEquipGroup: the equipment slots of a hero; its parts are filled on Awake.
+// While shown, a tap on a slot reaches OnItemClick and its wear button puts the best equipment on the hero
+// (HeroManager.HeroOneKeyWearEquip); the wear button's handler name is the stand-in's own.
 using System.Collections.Generic;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
@@ -18,9 +20,9 @@ namespace Dalnoro.Module
             _heroInfo = heroInfo;
             RefreshEquip();
         }
-        // A tap on a slot reaches OnItemClick while shown.
         public void OnDisable()
         {
+            UIEventListener.Get(_wearButton).onClick -= OnWearButtonClick;
             foreach (HeroEquipIconItem item in _equipItemList)
             {
                 UIEventListener.Get(item.gameObject).onClick -= OnItemClick;
@@ -28,6 +30,7 @@ namespace Dalnoro.Module
         }
         public void OnEnable()
         {
+            UIEventListener.Get(_wearButton).onClick += OnWearButtonClick;
             foreach (HeroEquipIconItem item in _equipItemList)
             {
                 UIEventListener.Get(item.gameObject).onClick += OnItemClick;
@@ -38,6 +41,10 @@ namespace Dalnoro.Module
         {
             HeroEquipIconItem item = go.GetComponent<HeroEquipIconItem>();
             UIManager.ShowModule("EquipSwitchPanel", new object[] { null, _heroInfo, item.Info });
+        }
+        private void OnWearButtonClick(GameObject go)
+        {
+            HeroManager.HeroOneKeyWearEquip(_heroInfo);
         }
         // Each slot shows the hero's piece of its part (the slots are parts 1, 2, ... in order).
         private void RefreshEquip()

@@ -1,6 +1,8 @@
 // Stand-in for the client's ShopNewSubPanel: a UI component; its parts are filled on Awake and its patched methods have plain bodies.
-// Init takes its shop type's definition (then shows its refresh time when there is one).
+// Init takes its shop type's definition (then shows its refresh time when there is one) and asks the server for the shop's
+// goods (not a paid refresh), whose answer ShopManager keeps for the shop type.
 // Left empty: RefreshRefTime (src's patch replaces it whole).
+using Dalnoro.App.Shop;
 using Dalnoro.Defined;
 using Dalnoro.Enums;
 using UnityEngine;
@@ -23,6 +25,7 @@ namespace Dalnoro.Module
             {
                 RefreshRefTime();
             }
+            ShopManager.SendRequestShopMessage(shopType, (ShopRefreshType)0);
         }
 
         public void RefreshRefTime()

@@ -5,6 +5,7 @@
 // Left empty: DispatchShowHeroAttrUp (shows the attribute rise on screen: drawing; no src job listens to it).
 using System;
 using System.Collections.Generic;
+using Dalnoro.App.Fight;
 using Dalnoro.App.Net;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
@@ -66,12 +67,13 @@ namespace Dalnoro.App.Property
         { }
         public static void HeroStateListOper(SpRpcResult result)
         { }
-        // The heroes (uids in list) go back; once the server agrees they leave the list.
+        // The heroes (uids in list) go back; once the server agrees they leave the list and every team.
         public static void OnReturnConfirm(List<uint> list, List<HeroInfo> heroInfo)
         {
             SocketConnection.SendAsync(ReturnCommand, new SpTable("Uids", new SpList<uint>(list)), result =>
             {
                 _list.RemoveAll(heroInfo.Contains);
+                heroInfo.ForEach(FightManager.formationHandler.RemoveHeroFromAllTeam);
                 DispatchHeroRemove(heroInfo);
             });
         }

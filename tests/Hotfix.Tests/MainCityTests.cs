@@ -1,3 +1,4 @@
+using Dalnoro.App.Award;
 using Dalnoro.App.Light;
 using Dalnoro.App.Login;
 using Dalnoro.App.Net;
@@ -19,7 +20,7 @@ namespace Hotfix.Tests
             LogOut();
             SignIn();
             // The server's state of the month card's ticket (award exchange 818): it ends in two days.
-            SocketConnection.Push("award.exchangeNotify", new SpTable("Id", 818, "Count", 1,
+            SocketConnection.Push(AwardManager.ExchangeNotifyCommand, new SpTable("Id", 818, "Count", 1,
                 "Time", TimeManager.serverLocalTimestamp - TimeManager.serverTimeZone + 2 * 86400));
             Click("LoginBar", "_enterButton");
             Answer(LoginScene.GameLoginCommand, new SpTable());

@@ -1,5 +1,6 @@
 // Stand-in for the client's HeroMagicUpPanel: a UI panel; its parts are filled on Awake, Init keeps the hero, and its patched methods have plain bodies.
-// The upgrade or conversion is sent as "hero.magicUp" (the stand-in's own name: src names none).
+// Its save and up buttons (_saveButton, and _upButton: the stand-in's own name) are wired on Awake. An upgrade goes through
+// EquipManager.ReqMagicUp to the magic's next grade; a conversion is sent as "hero.magicUp" (the stand-in's own name: src names none).
 // Left empty: OnSaveClick, RefreshUI (src's patch replaces them whole).
 using System.Collections.Generic;
 using Dalnoro;
@@ -16,6 +17,7 @@ namespace Dalnoro.Module
     {
         private HeroInfo _heroInfo;
         private GameObject _saveButton;
+        private GameObject _upButton;
         private List<HeroMagicUpItem> _needList;
         private bool _isUp;
         private MagicInfo _magicInfo;
@@ -35,6 +37,8 @@ namespace Dalnoro.Module
         private void Awake()
         {
             ViewParts.Fill(this);
+            UIEventListener.Get(_saveButton).onClick += OnSaveClick;
+            UIEventListener.Get(_upButton).onClick += OnUpClick;
         }
 
         // Opened with { whether from the bag, the hero } (HotEquipSwitchPanel) or the hero alone.
@@ -51,6 +55,11 @@ namespace Dalnoro.Module
         // Asks to upgrade (or convert) the hero's magic, keeping its attribute when locked.
         public void OnUpClick(GameObject go)
         {
+            if (_isUp)
+            {
+                EquipManager.ReqMagicUp(_heroInfo, _magicInfo.equipId, _magicInfo.definition.artifactGrowId, _isLock);
+                return;
+            }
             SocketConnection.SendAsync("hero.magicUp", new SpTable("Uid", _heroInfo.uid, "Id", _magicInfo.equipId, "IsUp", _isUp, "IsLock", _isLock));
         }
 

@@ -5,6 +5,7 @@
 using System;
 using Dalnoro.App.Fight;
 using Dalnoro.App.UI;
+using Dalnoro.Defined;
 using UnityEngine;
 
 namespace Dalnoro.App.Scene
@@ -62,6 +63,7 @@ namespace Dalnoro.App.Scene
             DropMainCity();
             currentType = SceneType.MainCity;
             currentInfo = new SceneInfo { extendData = extendData };
+            new MainCityLoader().Load(currentInfo);
             _mainCity = new GameObject("MainCityScene").AddComponent<MainCityScene>();
             OnSceneStart?.Invoke(currentInfo);
             if (isFight)

@@ -1,18 +1,29 @@
 // Stand-in for the client's GlobalLogic: holds what it is given, the client's start sequence of the hot-fix with the reading of
 // its tables (from the config files the host gave DefinedManager), and what a later login runs again. The client starts in its
 // login scene (SceneManager.GotoLogin): its LoginScene is made once, at the first start, and lives for the client's run. The start
-// and each later login ask the server for the player's quests and heroes.
+// and each later login ask the server for the player's quests and heroes. The managers that hear the server's pushes start
+// listening with the client.
+using System;
 using System.Collections;
+using System.Runtime.CompilerServices;
 using Dalnoro.App.Activity;
+using Dalnoro.App.Arena;
+using Dalnoro.App.Award;
+using Dalnoro.App.Chat;
 using Dalnoro.App.DailyChallenge;
+using Dalnoro.App.Duplicate;
 using Dalnoro.App.Fight;
 using Dalnoro.App.Gacha;
 using Dalnoro.App.Guide;
+using Dalnoro.App.Guild;
 using Dalnoro.App.Login;
+using Dalnoro.App.Mail;
 using Dalnoro.App.Notify;
 using Dalnoro.App.Property;
 using Dalnoro.App.Quest;
 using Dalnoro.App.Scene;
+using Dalnoro.App.TimeDate;
+using Dalnoro.App.User;
 using Dalnoro.App.Version;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
@@ -36,6 +47,12 @@ namespace Dalnoro.App
             if (_loginScene == null)
             {
                 _loginScene = new GameObject("LoginScene").AddComponent<LoginScene>();
+            }
+            foreach (Type manager in new Type[] { typeof(UserManager), typeof(TimeManager), typeof(ItemManager), typeof(EquipManager),
+                typeof(HeroManager), typeof(AwardManager), typeof(GuildManager), typeof(ArenaManager), typeof(DuplicateManager),
+                typeof(ChatManager), typeof(MailManager), typeof(ActivityManager) })
+            {
+                RuntimeHelpers.RunClassConstructor(manager.TypeHandle);
             }
             loop.Start();
             ReadTables();

@@ -93,7 +93,7 @@ namespace Hotfix.Tests
             GameObject second = UIManager.GetModule("ServerListPanel").transform.Find("_serverGrid")
                 .GetComponentsInChildren<ServerInfoItem>().Single(i => i.serverInfo.id == Second).gameObject;
             UIEventListener.Get(second).onClick(second);
-            UIManager.ShownAlerts.Last().Value.OnConfirm(null);
+            Click(UIManager.ShownAlerts.Last().Key, "_confirmBtn");
 
             // src's confirm logged out keeping the server; after the next sign-in src's ShowLoginBar sends the game login to it.
             SignIn();

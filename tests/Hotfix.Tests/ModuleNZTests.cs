@@ -53,7 +53,8 @@ namespace Hotfix.Tests
             UIEventListener.Get(buy).onClick(buy);
 
             // The player confirms the purchase alert.
-            UIManager.ShownAlerts[alerts].Value.OnConfirm(null);
+            GameObject confirm = UIManager.GetModule(UIManager.ShownAlerts[alerts].Key).transform.Find("_confirmBtn").gameObject;
+            UIEventListener.Get(confirm).onClick(confirm);
 
             // src's buy sends c3116; its answer counts the entry bought.
             SocketConnection.Request request = SocketConnection.Pending.Single(r => r.Command == "c3116");

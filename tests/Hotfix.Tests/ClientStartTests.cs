@@ -133,7 +133,8 @@ namespace Hotfix.Tests
         {
             GameObject button = UIManager.GetModule(EggsPanel).transform.Find(path).gameObject;
             UIEventListener.Get(button).onClick(button);
-            UIManager.ShownAlerts.Last().Value.OnConfirm(null);
+            GameObject confirm = UIManager.GetModule(UIManager.ShownAlerts.Last().Key).transform.Find("_confirmBtn").gameObject;
+            UIEventListener.Get(confirm).onClick(confirm);
         }
 
         static void AnswerJoin(MSG.ActivityGoldenEggs.Req.StateReqType type, int answer)

@@ -1,4 +1,5 @@
 // Stand-in for the client's CanSetStateAlertPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
+// Its confirm and cancel buttons (_confirmBtn, _cancelBtn, as the default alerts') are wired on Awake.
 // Left empty: GetDeathHeroList, RefreshItems, OnHeroSelect (no src job reaches them).
 using System.Collections.Generic;
 using Dalnoro.App.Property;
@@ -16,10 +17,14 @@ namespace Dalnoro.Module
         private bool _state;
         private CommonIcon _icon;
         private HeroPathSkillTimesInfo _heroInfo;
+        private GameObject _confirmBtn;
+        private GameObject _cancelBtn;
 
         private void Awake()
         {
             ViewParts.Fill(this);
+            UIEventListener.Get(_confirmBtn).onClick += OnConfirmClick;
+            UIEventListener.Get(_cancelBtn).onClick += OnCancelClick;
         }
 
         // Opened by UIManager.ShowAlert with its AlertInfo, which the alert keeps (in BaseAlertPanel's field).

@@ -26,17 +26,7 @@ namespace Dalnoro.Module
             _alertInfo = (args != null && args.Length > 0 ? args[0] : obj) as AlertInfo;
         }
 
-        // The alert closes before its callback runs, so that a callback showing another alert keeps that one shown.
-        private void OnConfirmClick(GameObject go)
-        {
-            AlertInfo info = _alertInfo;
-            OnClose(go);
-            if (info != null && info.OnConfirm != null)
-            {
-                info.OnConfirm(info.extraData);
-            }
-        }
-
+        // The cancel closes the alert too, before its callback.
         private void OnCancelClick(GameObject go)
         {
             AlertInfo info = _alertInfo;

@@ -1,5 +1,5 @@
 // Stand-in for the client's SceneManager: the current scene's type and info, the switch to a fight and back to the main city,
-// and back to the login scene after a logout. The main city is its scene, MainCityScene (made on entering it, dropped on leaving
+// and back to the login scene after a logout. The main city is loaded by its MainCityLoader, and is its scene, MainCityScene (made on entering it, dropped on leaving
 // it), which shows the main city's screens. Entering the game closes the login scene's screens; going back to the login closes
 // every screen shown in the game.
 using System;

@@ -50,7 +50,7 @@ namespace Dalnoro.App
             }
             foreach (Type manager in new Type[] { typeof(UserManager), typeof(TimeManager), typeof(ItemManager), typeof(EquipManager),
                 typeof(HeroManager), typeof(AwardManager), typeof(GuildManager), typeof(ArenaManager), typeof(DuplicateManager),
-                typeof(ChatManager), typeof(MailManager), typeof(ActivityManager) })
+                typeof(ChatManager), typeof(MailManager) })
             {
                 RuntimeHelpers.RunClassConstructor(manager.TypeHandle);
             }

@@ -1,5 +1,6 @@
 // Stand-in for the client's LabPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
 // Opened, it shows the lab's tasks in its list; its ticket buttons use the common and high tickets.
+// The ticket buttons' names (_commonTicketUseBtn, _highTicketUseBtnBtn) are the stand-in's own; src names none.
 // Left empty: OnCommonTicketUseBtnClick, OnHighTicketUseBtnBtnClick, OnRefreshEvent, SetLabListInfo (src's patch replaces them whole).
 using Dalnoro.App.Lab;
 using Dalnoro.App.UI;

@@ -1,5 +1,6 @@
 // Stand-in for the client's PlayerInfoPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
 // The change-description button is wired to OnChangeDesButtonClick.
+// The button's name (_changeDesButton) is the stand-in's own; src names none.
 // Left empty: OnChangeDesButtonClick (the client's signature input dialog is not named in src).
 using Dalnoro.App.User;
 using Dalnoro.App.UI;

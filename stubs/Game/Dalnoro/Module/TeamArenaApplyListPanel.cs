@@ -1,5 +1,6 @@
 // Stand-in for the client's TeamArenaApplyListPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
 // Its delete-all button refuses every applicant (DelAll).
+// The button's name (_delAllBtn) is the stand-in's own; src names none.
 // Left empty: DelAll (src's patch replaces it whole).
 using Dalnoro.App.UI;
 using UnityEngine;

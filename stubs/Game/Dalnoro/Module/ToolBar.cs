@@ -2,6 +2,7 @@
 // its fight side; its parts (the corner bars and the chat bar) are filled on Awake, and Init sets up the top-left and chat bars
 // and shows the side. The bottom-right bar (src's "BOTTOM_RIGHT") switches the side through OnSwitchBack. The fight side's bar,
 // ToolFightBar (src's "Centre/Fight"), shows only on the fight side and is set up each time it shows. Nothing is drawn.
+// The top-left and chat bars' names (_topLeftBar, _chatBar) are the stand-in's own; src names neither.
 using Dalnoro.App.UI;
 using UnityEngine;
 

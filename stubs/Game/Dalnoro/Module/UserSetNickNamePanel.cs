@@ -1,5 +1,6 @@
 // Stand-in for the client's UserSetNickNamePanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
 // Init shows the player's current name in the input.
+// The random button's name (_randomButton) is the stand-in's own; src names none.
 // Left empty: OnEnable, OnDisable (the client's own listeners; src's patches read only prefab parts after them);
 // OnRandomClick (the client's own random-name request: src's patch sends that request itself after it), which the random
 // button is wired to.

@@ -55,7 +55,7 @@ namespace Dalnoro.App.Arena
         private void InitFields()
         {
             _fightLabel = transform.Find("fightLabel").GetComponent<UILabel>();
-            _petIcon = transform.Find("petIcon").GetComponent<CommonIcon>();
+            _petIcon = transform.Find("PetIcon").GetComponent<CommonIcon>();
         }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the client's UI component HeroPathSkillItem: kept to what the hot-fix uses.
 // Its use button uses the skill (OnUseButtonClick).
+// The parts' child names (grid, icon, useButton) and _useButton are the stand-in's own; src names none.
 // Left empty: RefreshItems (drawing); OnUseButtonClick, RefreshUI (src's patches replace them and do not call them).
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,6 @@
 // Stand-in for the client's UI component SealLandItem: kept to what the hot-fix uses.
 // The fight and sweep requests' commands are the stand-in's own (src names none); its fight and mop-up buttons start them.
+// The parts' child names (fiffLabel, scrollView, fightBtn, mopUpBtn), _fightBtn and _mopUpBtn are the stand-in's own.
 // Left empty: SetAwardInfo, OnMopUpBtnClick, OnFightBtnClick, RefreshUI (src's patches replace them and do not call them).
 using System;
 using System.Collections.Generic;

@@ -85,7 +85,7 @@ namespace Dalnoro.App.User
             UserManager.roleId = roleId;
         }
 
-        // The player's properties pushed: each value sent is kept, and a level risen shows the level-up.
+        // The player's properties pushed: each value sent is kept, a Level only when risen (which shows the level-up).
         public static void OnProperty(SpRpcResult result)
         {
             SpObject data = result.Data;

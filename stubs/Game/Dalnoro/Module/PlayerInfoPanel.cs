@@ -1,7 +1,7 @@
 // Stand-in for the client's PlayerInfoPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
-// The change-description button is wired to OnChangeDesButtonClick.
-// The button's name (_changeDesButton) is the stand-in's own; src names none.
-// Left empty: OnChangeDesButtonClick (the client's signature input dialog is not named in src).
+// The change-description button is wired to OnChangeDesButtonClick, which puts the signature in the input; its
+// confirm button hands what is typed to OnChangeCallBack. The parts' names (_changeDesButton, _desInput,
+// _desConfirmButton) are the stand-in's own; src names none.
 using Dalnoro.App.User;
 using Dalnoro.App.UI;
 using UnityEngine;
@@ -12,11 +12,14 @@ namespace Dalnoro.Module
     {
         private UILabel _desLabel;
         private GameObject _changeDesButton;
+        private UIInput _desInput;
+        private GameObject _desConfirmButton;
 
         private void Awake()
         {
             ViewParts.Fill(this);
             UIEventListener.Get(_changeDesButton).onClick += OnChangeDesButtonClick;
+            UIEventListener.Get(_desConfirmButton).onClick += go => OnChangeCallBack(_desInput.value);
         }
 
         private void OnEnable()
@@ -37,6 +40,7 @@ namespace Dalnoro.Module
 
         private void OnChangeDesButtonClick(GameObject go)
         {
+            _desInput.value = UserManager.signature;
         }
 
         // The signature typed in the change dialog.

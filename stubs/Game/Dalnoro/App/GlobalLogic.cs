@@ -2,7 +2,7 @@
 // its tables (from the config files the host gave DefinedManager), and what a later login runs again. The client starts in its
 // login scene (SceneManager.GotoLogin): its LoginScene is made once, at the first start, and lives for the client's run. The start
 // and each later login ask the server for the player's quests and heroes. The managers that hear the server's pushes start
-// listening with the client.
+// listening with the client. The start sets up the client's loaders (AssetManager.InitializeLoader) first.
 using System;
 using System.Collections;
 using System.Runtime.CompilerServices;
@@ -16,6 +16,7 @@ using Dalnoro.App.Fight;
 using Dalnoro.App.Gacha;
 using Dalnoro.App.Guide;
 using Dalnoro.App.Guild;
+using Dalnoro.App.Loader;
 using Dalnoro.App.Login;
 using Dalnoro.App.Mail;
 using Dalnoro.App.Notify;
@@ -54,6 +55,7 @@ namespace Dalnoro.App
             {
                 RuntimeHelpers.RunClassConstructor(manager.TypeHandle);
             }
+            AssetManager.InitializeLoader();
             loop.Start();
             ReadTables();
             loop.InitAppHandler(true);

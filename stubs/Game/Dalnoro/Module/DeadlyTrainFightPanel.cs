@@ -1,6 +1,10 @@
 // Stand-in for the client's DeadlyTrainFightPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
 // The retreat (OnBackConfirm) sends a command of the stand-in's own name, deadlyTrain.back: src names none.
-// Left empty: RefreshStage, SetBtnState (src's patches replace them whole); OnEnable, OnDisable (Unity messages); DispatchGetDropItem (shows the drop on screen); OnConfirm (closes the drop's alert: no src job reads what it does); AddRedPoint, RefreshDrug, RefreshShowTable (drawing); OnBackCanel (the retreat declined: nothing to do).
+// While shown, a fight's settlement (DeadlyTrainManager.OnChapterSettlement) hands the manager's current drop to
+// DispatchGetDropItem.
+// Left empty: RefreshStage, SetBtnState (src's patches replace them whole); DispatchGetDropItem (shows the drop on screen);
+// OnConfirm (closes the drop's alert: no src job reads what it does); AddRedPoint, RefreshDrug, RefreshShowTable (drawing);
+// OnBackCanel (the retreat declined: nothing to do).
 using Qingame.Sproto;
 using Dalnoro.App.Net;
 using Dalnoro.App.DeadlyTrain;
@@ -34,10 +38,17 @@ namespace Dalnoro.Module
 
         public void OnDisable()
         {
+            DeadlyTrainManager.OnChapterSettlement -= OnSettlement;
         }
 
         public void OnEnable()
         {
+            DeadlyTrainManager.OnChapterSettlement += OnSettlement;
+        }
+
+        private void OnSettlement()
+        {
+            DispatchGetDropItem(DeadlyTrainManager.currentDrop as DeadlyTrainBusinessInfo);
         }
 
         public void RefreshStage()

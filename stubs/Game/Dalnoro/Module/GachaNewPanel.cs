@@ -1,7 +1,9 @@
 // Stand-in for the client's GachaNewPanel: the draw panel; its parts are filled on Awake, its tabs are the GachaNewTabIconItems under it, and its patched methods have plain bodies.
 // The prefab's tabs: one per gacha table row ("Tab" and the draw type: the stand-in's own names), made on Awake. The
 // animation's skip button is _jumpGachaBtn (the stand-in's own name, after its handler OnClickJumpGacha: src names none).
-// Left empty: Refresh (drawing); AniStart, OnClickScoreBtn, AddRedPoint (src's patches replace them whole); RefreshButtons (drawing); OnGachaHeroComplete, PlayGachaEffect, OnClickJumpGacha, EggAniFinish (effects: the draw's animation).
+// A draw's result (OnGachaHeroComplete) starts the draw's animation (AniStart).
+// Left empty: Refresh (drawing); AniStart, OnClickScoreBtn, AddRedPoint (src's patches replace them whole); RefreshButtons
+// (drawing); PlayGachaEffect, OnClickJumpGacha, EggAniFinish (effects: the draw's animation).
 using System.Collections.Generic;
 using Dalnoro.App.Gacha;
 using Dalnoro.App.Loader;
@@ -104,6 +106,7 @@ namespace Dalnoro.Module
 
         public void OnGachaHeroComplete(byte type, int times, List<GachaResultItemInfo> getList)
         {
+            AniStart();
         }
 
         public void RefreshButtons()

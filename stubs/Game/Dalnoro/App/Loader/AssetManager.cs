@@ -48,7 +48,8 @@ namespace Dalnoro.App.Loader
             return go.AddComponent<T>();
         }
 
-        private static void InitializeLoader()
+        // The client's start sets up its loaders (GlobalLogic.StartHotfix).
+        internal static void InitializeLoader()
         {
             _iconLoader = new TextureLoader(BlankTexture);
         }

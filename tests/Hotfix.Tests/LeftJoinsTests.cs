@@ -37,7 +37,8 @@ namespace Hotfix.Tests
         {
             UIManager.ShowModule("PlayerInfoPanel");
             Transform panel = UIManager.GetModule("PlayerInfoPanel").transform;
-            GameObject change = panel.Find("_changeDesButton").gameObject, confirm = panel.Find("_desConfirmButton").gameObject;
+            GameObject change = panel.Find("_changeDesButton").gameObject;
+            GameObject confirm = panel.Find("_desConfirmButton").gameObject;
             UIEventListener.Get(change).onClick(change);
             SocketConnection.Pending.Clear();
 
@@ -48,7 +49,8 @@ namespace Hotfix.Tests
 
             panel.Find("_desInput").GetComponent<UIInput>().value = "Hello";
             UIEventListener.Get(confirm).onClick(confirm);
-            Assert.Equal("Hello", SocketConnection.Pending.Single(r => r.Command == "user.setSignature").Table["Signature"].AsString());
+            SocketConnection.Request sent = SocketConnection.Pending.Single(r => r.Command == "user.setSignature");
+            Assert.Equal("Hello", sent.Table["Signature"].AsString());
         }
     }
 }

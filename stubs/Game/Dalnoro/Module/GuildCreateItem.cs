@@ -1,5 +1,7 @@
 // Stand-in for the client's UI component GuildCreateItem: its parts are filled on Awake; kept to what the hot-fix uses.
-// Left empty: RefreshUI (drawing of the row); OnEnable, OnDisable (Unity messages).
+// A row of the join group's guild list, given its guild by Init (the stand-in's own name); while shown its apply button
+// applies to join.
+// Left empty: RefreshUI (drawing of the row).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Guild;
@@ -18,6 +20,12 @@ namespace Dalnoro.Module
             ViewParts.Fill(this);
         }
 
+        public void Init(GuildInfo info)
+        {
+            _info = info;
+            RefreshUI();
+        }
+
         // Applies to join the item's guild.
         private void OnApplyClick(GameObject go)
         {
@@ -30,10 +38,12 @@ namespace Dalnoro.Module
 
         public virtual void OnEnable()
         {
+            UIEventListener.Get(_applyBtn).onClick += OnApplyClick;
         }
 
         public virtual void OnDisable()
         {
+            UIEventListener.Get(_applyBtn).onClick -= OnApplyClick;
         }
     }
 }

@@ -1,4 +1,6 @@
 // Stand-in for the client's GuildJoinGroup: a UI part that keeps the guild list it is given; its parts are filled on Awake; drawing does nothing.
+// Its find and refresh buttons reach OnFindClick and OnRefreshClick; its list shows a GuildCreateItem per guild
+// (_findBtn, _refreshBtn, _grid: the stand-in's own names, src names none).
 // Left empty: Init, OnFindClick, OnRefreshClick (src's patches replace them whole).
 using Dalnoro.App.Guild;
 using System.Collections.Generic;
@@ -10,6 +12,9 @@ namespace Dalnoro.Module
     {
         private UIInput _input;
         private GameObject _noSearchedSign;
+        private GameObject _findBtn;
+        private GameObject _refreshBtn;
+        private UIGrid _grid;
         // The last guild list the server answered; null until the first answer.
         private List<GuildInfo> _infoList;
 
@@ -17,6 +22,8 @@ namespace Dalnoro.Module
         {
             ViewParts.Fill(this);
             _infoList = null;
+            UIEventListener.Get(_findBtn).onClick += OnFindClick;
+            UIEventListener.Get(_refreshBtn).onClick += OnRefreshClick;
         }
 
         public void OnGuildListBack(List<GuildInfo> infoList)
@@ -25,9 +32,20 @@ namespace Dalnoro.Module
             RefreshUI();
         }
 
+        // A row per guild listed, in the list's order; rows left over are hidden.
         private void RefreshUI()
         {
             _noSearchedSign.SetActive(_infoList == null || _infoList.Count == 0);
+            foreach (Transform row in _grid.transform)
+            {
+                row.gameObject.SetActive(false);
+            }
+            for (int i = 0; _infoList != null && i < _infoList.Count; i++)
+            {
+                GameObject row = _grid.transform.GetChild(i).gameObject;
+                row.SetActive(true);
+                row.GetComponent<GuildCreateItem>().Init(_infoList[i]);
+            }
         }
 
         public void Init(bool refresh)

@@ -1,5 +1,8 @@
 // Stand-in for the client's GuildMainPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
-// Left empty: Init (drawing); RefreshUI, BaseAwake, AddRedPoint, ShowRedNotify, OnApplyClick, OnGuildUserCountChanged (no src job reaches them).
+// The guild screen: without a guild it shows its join and create groups; with one, its member group, and its set group
+// in the management view (opened with true). The groups' names (_memberGroup, _setGroup, _joinGroup, _createGroup) are the
+// stand-in's own.
+// Left empty: RefreshUI, BaseAwake, AddRedPoint, ShowRedNotify, OnApplyClick, OnGuildUserCountChanged (no src job reaches them).
 using System.Collections.Generic;
 using Dalnoro.App.Guild;
 using Dalnoro.App.Loader;
@@ -30,6 +33,10 @@ namespace Dalnoro.Module
         private GameObject _storeButton;
         private GameObject _helpButton;
         private PreviewLoad _bgLoad;
+        private GuildMemberGroup _memberGroup;
+        private GuildSetGroup _setGroup;
+        private GuildJoinGroup _joinGroup;
+        private GuildCreateGroup _createGroup;
 
         private void Awake()
         {
@@ -38,6 +45,16 @@ namespace Dalnoro.Module
 
         public override void Init(object obj = null, bool isResume = false)
         {
+            bool inGuild = GuildManager.currentGuildInfo != null;
+            _memberGroup.gameObject.SetActive(inGuild);
+            _setGroup.gameObject.SetActive(inGuild && obj is bool && (bool)obj);
+            _joinGroup.gameObject.SetActive(!inGuild);
+            _createGroup.gameObject.SetActive(!inGuild);
+            if (!inGuild)
+            {
+                _joinGroup.Init(false);
+                _createGroup.Init();
+            }
         }
 
         private void RefreshUI()

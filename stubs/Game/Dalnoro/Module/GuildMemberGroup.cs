@@ -1,5 +1,6 @@
 // Stand-in for the client's GuildMemberGroup: a UI part; its parts are filled on Awake; drawing does nothing.
-// Left empty: OnDisable (Unity message).
+// Its tab container has two tabs, the members' and the applicants'; the applicants' tab asks for the applicants
+// (GuildApplyHandler.RequestApplyList). While shown it hears the guild's member count changed.
 using Dalnoro.App.Guild;
 using Dalnoro.App.Notify;
 using Dalnoro.App.UI;
@@ -14,11 +15,28 @@ namespace Dalnoro.Module
         public void Awake()
         {
             ViewParts.Fill(this);
+            _tabContainer.transform.GetChild(1);
+            _tabContainer.OnSelectChanged += OnTabSelect;
             _tabContainer.Initialize();
+        }
+
+        // The second tab lists the players asking to join.
+        private void OnTabSelect(int index)
+        {
+            if (index == 1)
+            {
+                GuildManager.applyHandler.RequestApplyList();
+            }
+        }
+
+        public void OnEnable()
+        {
+            GuildManager.OnGuildUserCountChanged += OnGuildUserCountChanged;
         }
 
         public void OnDisable()
         {
+            GuildManager.OnGuildUserCountChanged -= OnGuildUserCountChanged;
         }
 
         // The guild's member count changed: the member list is asked for again.

@@ -1,8 +1,11 @@
 // Stand-in for the client's GuildSetGroup: a UI part; its parts are filled on Awake; drawing does nothing.
-// While shown it hears the guild's texts changed (GuildManager.operateHandler.OnAlterGuild), and its notice-edit and
-// guild-war notice buttons reach OnNoticeClick and OnGuildNoticClick (_noticeBtn, _guildNoticBtn: the stand-in's own
-// names, after the handlers: src names none).
-// Left empty: OnFightClick, OnChatInfoAdd, OnNoticeClick, OnDesClick, OnGuildNoticClick, OnRecruitClick, OnQuitClick, OnMailClick, OnSelectIndexChanged (src's patches replace them whole); ResetUI, OnGuildAttrChangeBack, OnGuildNoticeChanged (drawing).
+// While shown it hears the guild's texts changed (GuildManager.operateHandler.OnAlterGuild), is drawn anew (ResetUI), and
+// its notice-edit, guild-war notice, motto, recruit and fight-limit buttons reach OnNoticeClick, OnGuildNoticClick,
+// OnDesClick, OnRecruitClick and OnFightClick (_noticeBtn, _guildNoticBtn, _desBtn, _recruitBtn, _fightBtn: the stand-in's
+// own names, after the handlers: src names none).
+// Left empty: OnFightClick, OnChatInfoAdd, OnNoticeClick, OnDesClick, OnGuildNoticClick, OnRecruitClick, OnQuitClick,
+// OnMailClick, OnSelectIndexChanged (src's patches replace them whole); ResetUI, OnGuildAttrChangeBack, OnGuildNoticeChanged
+// (drawing).
 using Dalnoro.App.Guild;
 using Dalnoro.App.Chat;
 using Dalnoro.App.UI;
@@ -21,6 +24,9 @@ namespace Dalnoro.Module
         private GameObject _quitBtn;
         private GameObject _noticeBtn;
         private GameObject _guildNoticBtn;
+        private GameObject _desBtn;
+        private GameObject _recruitBtn;
+        private GameObject _fightBtn;
         private GameObject _automaticObj;
         private TabBar _tabContainer;
         // In save mode the fight button sends the limit typed in; the first tab selection sends no setting.
@@ -87,6 +93,9 @@ namespace Dalnoro.Module
             UIEventListener.Get(_mailBtn).onClick -= OnMailClick;
             UIEventListener.Get(_noticeBtn).onClick -= OnNoticeClick;
             UIEventListener.Get(_guildNoticBtn).onClick -= OnGuildNoticClick;
+            UIEventListener.Get(_desBtn).onClick -= OnDesClick;
+            UIEventListener.Get(_recruitBtn).onClick -= OnRecruitClick;
+            UIEventListener.Get(_fightBtn).onClick -= OnFightClick;
             GuildManager.operateHandler.OnAlterGuild -= OnGuildNoticeChanged;
         }
 
@@ -98,7 +107,11 @@ namespace Dalnoro.Module
             UIEventListener.Get(_mailBtn).onClick += OnMailClick;
             UIEventListener.Get(_noticeBtn).onClick += OnNoticeClick;
             UIEventListener.Get(_guildNoticBtn).onClick += OnGuildNoticClick;
+            UIEventListener.Get(_desBtn).onClick += OnDesClick;
+            UIEventListener.Get(_recruitBtn).onClick += OnRecruitClick;
+            UIEventListener.Get(_fightBtn).onClick += OnFightClick;
             GuildManager.operateHandler.OnAlterGuild += OnGuildNoticeChanged;
+            ResetUI();
         }
 
         public void OnGuildNoticeChanged(string name, GuildNameType type)

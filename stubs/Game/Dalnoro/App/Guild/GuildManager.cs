@@ -1,12 +1,14 @@
 // Stand-in for the client's GuildManager: the player's guild and the guild handlers, kept as the server answers set them.
 // The player's guild is asked with c3066 (the command src's answer handler names). The server pushes the guild's changed
-// attributes as "guild.attrChanged", and the guild mail is sent as "guild.sendMail" (Title, Content): the stand-in's own names.
+// attributes as "guild.attrChanged", the guild mail is sent as "guild.sendMail" (Title, Content), and a new guild as
+// "guild.create" (Name, Des; answered with its Id): the stand-in's own names.
 // Left empty: Initialize, OnGuildMyInfoBackFromServer, OnGuildAttrChangedNotify, OnGuildSendMailBack (src's patches replace
 // them; those that call the original read nothing it would do); RequestGuildUserList (src reads nothing its answer brings).
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Net;
 using Dalnoro.App.Property;
+using Dalnoro.Enums;
 using Qingame.Sproto;
 
 namespace Dalnoro.App.Guild
@@ -40,6 +42,7 @@ namespace Dalnoro.App.Guild
         public static uint joinRequestId;
         public const string AttrChangedCommand = "guild.attrChanged";
         public const string SendMailCommand = "guild.sendMail";
+        public const string CreateCommand = "guild.create";
 
         static GuildManager()
         {
@@ -63,6 +66,13 @@ namespace Dalnoro.App.Guild
         public static void SendGuildMail(string title, string content)
         {
             SocketConnection.SendAsync(SendMailCommand, new SpTable("Title", title, "Content", content), OnGuildSendMailBack);
+        }
+
+        // A new guild of the player's, with its name and motto.
+        public static void CreateGuild(string name, string des)
+        {
+            SocketConnection.SendAsync(CreateCommand, new SpTable("Name", name, "Des", des),
+                p => OnCreateGuildBack(new ActorGuildInfo { id = p.Data["Id"].AsUint(), name = name, des = des }));
         }
 
         public static void JoinGuild(uint guildId, string name, uint level)
@@ -164,8 +174,12 @@ namespace Dalnoro.App.Guild
             return new GuildUserInfo();
         }
 
+        // The new guild, with its creator as its leader.
         public static void OnCreateGuildBack(ActorGuildInfo info)
         {
+            info.me = createGuildInfoFromMySelf();
+            info.me.Role = GuildRole.Leader;
+            info.AddUser(info.me, true);
             currentGuildInfo = info;
             OnGuildInfoBack?.Invoke(info);
             DispatchInGuild();

@@ -67,7 +67,8 @@ namespace Hotfix.Tests
             UIManager.ShowModule("GuildMainPanel");
 
             Click(Part("_memberGroup/_tabContainer").GetChild(1));
-            Answer(GuildApplyHandler.ApplyListCommand, new SpTable("ApplyList", List(new SpTable("Id", 7u, "Name", "Ann", "Level", 12u))));
+            Answer(GuildApplyHandler.ApplyListCommand,
+                new SpTable("ApplyList", List(new SpTable("Id", 7u, "Name", "Ann", "Level", 12u))));
 
             GuildUserInfo applicant = GuildManager.applyHandler.GetApplyUser(7);
             Assert.Equal("Ann", applicant.nickname);

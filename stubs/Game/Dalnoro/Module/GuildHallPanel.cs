@@ -1,5 +1,6 @@
 // Stand-in for the client's GuildHallPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
-// Left empty: OnEnable, OnDisable (Unity messages); Init (drawing).
+// While shown its elite action button opens GuildEliteActionPanel (as src's elite fight goes back to the hall and it).
+// Left empty: Init (drawing).
 using Dalnoro.App.Loader;
 using Dalnoro.App.Notify;
 using Dalnoro.App.UI;
@@ -31,10 +32,17 @@ namespace Dalnoro.Module
 
         public void OnEnable()
         {
+            UIEventListener.Get(_eliteActionButton).onClick += OnEliteActionClick;
         }
 
         public void OnDisable()
         {
+            UIEventListener.Get(_eliteActionButton).onClick -= OnEliteActionClick;
+        }
+
+        private void OnEliteActionClick(GameObject go)
+        {
+            UIManager.ShowModule("GuildEliteActionPanel");
         }
 
         // Shows the red dot of the notify type on the object, as the client's notify widget does.

@@ -1,5 +1,7 @@
 // Stand-in for the client's GuildInfoGroup: a UI part; its parts are filled on Awake; drawing does nothing.
+// Its member button opens the guild's member screen, GuildMainPanel (whose applicants tab bears the same red dot, 180).
 using Dalnoro.App.Notify;
+using Dalnoro.App.UI;
 using UnityEngine;
 
 namespace Dalnoro.Module
@@ -11,6 +13,7 @@ namespace Dalnoro.Module
         public void Awake()
         {
             ViewParts.Fill(this);
+            UIEventListener.Get(_memberButton).onClick += go => UIManager.ShowModule("GuildMainPanel");
         }
 
         // Shows the red dot of the notify type on the object, as the client's notify widget does.

@@ -2,7 +2,8 @@
 // The guild screen: without a guild it shows its join and create groups; with one, its member group, and its set group
 // in the management view (opened with true). The groups' names (_memberGroup, _setGroup, _joinGroup, _createGroup) are the
 // stand-in's own.
-// Left empty: RefreshUI, BaseAwake, AddRedPoint, ShowRedNotify, OnApplyClick, OnGuildUserCountChanged (no src job reaches them).
+// Left empty: RefreshUI, BaseAwake, AddRedPoint, ShowRedNotify, OnApplyClick, OnGuildUserCountChanged (no src job
+// reaches them).
 using System.Collections.Generic;
 using Dalnoro.App.Guild;
 using Dalnoro.App.Loader;

@@ -1,5 +1,7 @@
 // Stand-in for the client's HeroListPanel: the hero list panel; its patched methods have plain bodies.
 // The screening button opens the filter (OnFilterBtnClick); the showcase tab shows its list through RefreshPictureShowList.
+// It opens on the list tab, whose view makes a HeroListItem cell per hero from its PrefabMount's "HeroListItem" (the
+// stand-in's own name: src names none); a cell clicked opens its hero (OpenMainPanel).
 // Left empty: ToSort, RefreshPictureShowList, DisplaySVInit, OnFilterBtnClick (src's patch replaces them whole).
 using System;
 using System.Collections.Generic;
@@ -38,7 +40,18 @@ namespace Dalnoro.Module
         {
             ViewParts.Fill(this);
             _filterInfo = new HeroFilterInfo();
+            _heroListSV.ConfigScrollView(GetComponent<PrefabMount>().GetGameObject("HeroListItem"),
+                ArrangeDirection.Vertical);
             UIEventListener.Get(_screeningButton).onClick += OnFilterBtnClick;
+        }
+
+        public override void Init(object obj = null, bool isResume = false)
+        {
+            base.Init(obj, isResume);
+            if (_tabBar.SelectIndex < 0)
+            {
+                _tabBar.SelectIndex = HeroListFlag.List;
+            }
         }
 
         public void ToSort(List<HeroInfo> list)
@@ -98,7 +111,7 @@ namespace Dalnoro.Module
         // The player's heroes, sorted, into the list view.
         private void RefreshHeroList()
         {
-            _heroStateList = new List<HeroInfo>(HeroManager.heroStateList);
+            _heroStateList = new List<HeroInfo>(HeroManager.GetList());
             ToSort(_heroStateList);
             HeroListSVInit();
         }

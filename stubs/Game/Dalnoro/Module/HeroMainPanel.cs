@@ -1,5 +1,7 @@
 // Stand-in for the client's HeroMainPanel: the hero panel; its parts are filled on Awake and its patched methods have plain bodies.
-// Its archives and review buttons open the hero's archives (OnClickArchives) and introduction (OnReviewClick).
+// Its archives and review buttons open the hero's archives (OnClickArchives) and introduction (OnReviewClick); its previous
+// and next buttons (_prevButton, _nextButton: the stand-in's own names) show the hero before or after in the list it was
+// opened with (OnHeroSwitch).
 // Left empty: OnHeroSwitch, TryShowAnimator, RefreshModel, OnLoadComplete, HeroChange, HeroRedInfo, RefreshRenewalTab (drawing the model, tabs and dots), ShowSound (sound), OnReviewClick, OnClickArchives (src's patch replaces them whole).
 using System.Collections.Generic;
 using Dalnoro.App.Property;
@@ -18,6 +20,9 @@ namespace Dalnoro.Module
         private HeroEnergizeGroup _energizeGroup;
         private HeroEquipGroup _eqripGroup;
         private HeroInfo _heroInfo;
+        private List<HeroInfo> _heroList;
+        private GameObject _prevButton;
+        private GameObject _nextButton;
         private HeroGetUnit _heroUnit;
         private HeroInfoGroup _infoGroup;
         private UIPanel _infoPanel;
@@ -50,6 +55,8 @@ namespace Dalnoro.Module
             ViewParts.Fill(this);
             UIEventListener.Get(_archivesButton).onClick += OnClickArchives;
             UIEventListener.Get(_reviewButton).onClick += OnReviewClick;
+            UIEventListener.Get(_prevButton).onClick += go => SwitchHero(-1);
+            UIEventListener.Get(_nextButton).onClick += go => SwitchHero(1);
             _energizeTab = new GameObject("EnergizeTab");
             _energizeTab.transform.SetParent(transform, false);
         }
@@ -58,7 +65,9 @@ namespace Dalnoro.Module
         public override void Init(object obj = null, bool isResume = false)
         {
             base.Init(obj, isResume);
-            _heroInfo = obj is object[] args ? args[1] as HeroInfo : null;
+            object[] args = obj as object[];
+            _heroInfo = args != null ? args[1] as HeroInfo : null;
+            _heroList = args != null ? args[2] as List<HeroInfo> : null;
         }
 
         private void OnEnable()
@@ -69,6 +78,17 @@ namespace Dalnoro.Module
         private void OnDisable()
         {
             HeroManager.OnHeroSkinChanged -= HeroManager_OnHeroSkinChanged;
+        }
+
+        // The hero step places away in the list, from the last back to the first and the other way round.
+        private void SwitchHero(int step)
+        {
+            if (_heroList == null || _heroList.Count == 0)
+            {
+                return;
+            }
+            _heroInfo = _heroList[(_heroList.IndexOf(_heroInfo) + step + _heroList.Count) % _heroList.Count];
+            OnHeroSwitch();
         }
 
         private void OnHeroSwitch()

@@ -1,7 +1,8 @@
 // Stand-in for the client's TreviFountainsPanel: the fountain lottery panel; its patched methods have plain bodies.
 // Its parts are filled on Awake, where its tabs are wired to OnSelectChanged; Init opens the first tab when none is
 // chosen; a tab chosen takes its turntable (tab 0 the small one, else the big one); while enabled it hears the spins'
-// results.
+// results and the turntables' answers (OnRefreshUI). Its once and ten times buttons (_onceButton, _tenButton: the
+// stand-in's own names) try a draw (TryLottery).
 // Left empty: OnBackFinish (the end of the stick's animation); OnRefreshUI (drawing the turntable; src's patch reads
 // only prefab parts after it); TryLottery, ShowGetItems, OnGetRollingAward (src's patches replace them whole).
 using System;
@@ -37,6 +38,8 @@ namespace Dalnoro.Module
         private GameObject _bambooMask;
         private List<TreviTurntableLotteryItem> _lotteryPool;
         private GameObject _refreshGroupBtn;
+        private GameObject _onceButton;
+        private GameObject _tenButton;
         private Vector3 _stickItemPos;
         private bool _isOnLottery;
 
@@ -47,6 +50,8 @@ namespace Dalnoro.Module
         {
             ViewParts.Fill(this);
             _tabBar.OnSelectChanged += OnSelectChanged;
+            UIEventListener.Get(_onceButton).onClick += go => TryLottery(1);
+            UIEventListener.Get(_tenButton).onClick += go => TryLottery(10);
         }
 
         public void OnSelectChanged(int obj)
@@ -65,11 +70,13 @@ namespace Dalnoro.Module
         public void OnEnable()
         {
             TreviFountainManager.OnGetAwardGridCompelete += OnGetRollingAward;
+            TreviFountainManager.OnTableRefresh += OnRefreshUI;
         }
 
         public void OnDisable()
         {
             TreviFountainManager.OnGetAwardGridCompelete -= OnGetRollingAward;
+            TreviFountainManager.OnTableRefresh -= OnRefreshUI;
         }
 
         public void ShowGetItems(bool isPlay)

@@ -1,4 +1,6 @@
 // Stand-in for the client's fountain manager: the turntables the server reported and the grids each spin gave.
+// A table's answer ("CostId", "Cost1", "Cost10", "TreviLevel10": the stand-in's own keys) is kept as the type's turntable
+// and told (OnTableRefresh, the stand-in's own event) with the request's param as its refresh type.
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Activity;
@@ -14,6 +16,7 @@ namespace Dalnoro.App.TreviFountain
         public static Dictionary<TreviFountainType, List<uint>> rollingAwardGrid = new Dictionary<TreviFountainType, List<uint>>();
 
         public static Action<TreviFountainType, uint, List<TreviGroupDefinition>> OnGetAwardGridCompelete;
+        public static Action<TreviFountainType, byte> OnTableRefresh;
 
         public static TreviTableInfo TryGetTurntableInfoList(TreviFountainType type)
         {
@@ -25,7 +28,13 @@ namespace Dalnoro.App.TreviFountain
         // The command names are the stand-in's own; the host answers them.
         public static void TableInfoReq(TreviFountainType type, uint param, bool force)
         {
-            SocketConnection.SendAsync("trevi.table", new SpTable("Type", (byte)type, "Param", param));
+            SocketConnection.SendAsync("trevi.table", new SpTable("Type", (byte)type, "Param", param), result =>
+            {
+                tableInfos[type] = new TreviTableInfo { definition = new TreviTableInfo.TreviTableDefinition { type = type,
+                    costId = result.Data["CostId"].AsUint(), cost1 = result.Data["Cost1"].AsInt(),
+                    cost10 = result.Data["Cost10"].AsInt(), treviLevel10 = result.Data["TreviLevel10"].AsInt() } };
+                OnTableRefresh?.Invoke(type, (byte)param);
+            });
         }
 
         public static void TakeTurningReq(TreviFountainType type, uint times)

@@ -1,5 +1,6 @@
 // Stand-in for the client's HeroGetPanel: a UI panel; its parts are filled on Awake, Init keeps the hero got, and its patched methods have plain bodies.
 // Left empty: OnSkipGachaClik (src's patch replaces it whole).
+// _skipGachaButton is the stand-in's own name (src names none).
 using System.Collections.Generic;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;

@@ -1,6 +1,7 @@
 // Stand-in for the client's HeroRankGroup: holds the fields the hot-fix reads.
 // Left empty: HeroRankUp (replaced by a patch that does not call it), InitUI (drawing).
 // The rank-up's costs go as { Uid } for a hero and { ItemId, Count } for an item (the stand-in's own keys: src names none).
+// _rankUpButton is the stand-in's own name (src names none).
 using System.Collections;
 using System.Collections.Generic;
 using Dalnoro.App.Property;

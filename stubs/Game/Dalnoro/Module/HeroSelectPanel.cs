@@ -1,5 +1,6 @@
 // Stand-in for the client's HeroSelectPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
 // Left empty: OnEnable, OnDisable (the client's listeners of its own view; src's patch adds its own and reads nothing they set).
+// _selectButton is the stand-in's own name (src names none).
 using System.Collections.Generic;
 using Dalnoro.App.UI;
 using UnityEngine;

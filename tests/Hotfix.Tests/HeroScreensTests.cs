@@ -57,20 +57,31 @@ namespace Hotfix.Tests
             UIEventListener.Get(go).onClick(go);
         }
 
+        static void Answer(string command, SpObject data)
+        {
+            SocketConnection.Answer(SocketConnection.Pending.Single(r => r.Command == command), new SpRpcResult(data));
+        }
+
+        static SpList<SpObject> List(params SpObject[] items)
+        {
+            return new SpList<SpObject>(items);
+        }
+
         [Fact]
         public void AHeroCellClickedOpensTheHeroScreenOnThatHeroThroughOpenMainPanel()
         {
             // The server answers the skins, then the heroes: one of unit 990601 at level 10.
-            SocketConnection.Answer(SocketConnection.Pending.Single(r => r.Command == "c4186"), new SpRpcResult(new SpObject()));
-            SocketConnection.Answer(SocketConnection.Pending.Single(r => r.Command == HeroManager.ListCommand), new SpRpcResult(
-                new SpTable("HeroList", new SpList<SpObject>(new SpObject[] { new SpTable("Uid", HeroUid, "UnitId", Hero, "Level", 10u) }))));
+            Answer("c4186", new SpObject());
+            Answer(HeroManager.ListCommand, new SpTable("HeroList",
+                List(new SpTable("Uid", HeroUid, "UnitId", Hero, "Level", 10u))));
 
             UIManager.ShowModule("HeroListPanel");
             HeroListItem cell = UIManager.GetModule("HeroListPanel").GetComponentsInChildren<HeroListItem>()
                 .Single(c => c.Info.unitId == Hero);
             Click(cell.gameObject);
 
-            HeroInfo shown = (HeroInfo)ClassPrivateTool.GetPrivateField(UIManager.GetModule("HeroMainPanel").GetComponent<HeroMainPanel>(), "_heroInfo");
+            HeroMainPanel main = UIManager.GetModule("HeroMainPanel").GetComponent<HeroMainPanel>();
+            HeroInfo shown = (HeroInfo)ClassPrivateTool.GetPrivateField(main, "_heroInfo");
             Assert.Same(cell.Info, shown);
             // src's OpenMainPanel records the time the hero was looked at.
             Assert.True(HeroEquipNotifyHandler.heroRedPointTime.ContainsKey(HeroUid));
@@ -81,14 +92,13 @@ namespace Hotfix.Tests
         {
             // The fountain opens on the small turntable, which it asks for; the answer: a draw costs 5 coins.
             UIManager.ShowModule("TreviFountainsPanel");
-            SocketConnection.Answer(SocketConnection.Pending.Single(r => r.Command == "trevi.table"), new SpRpcResult(
-                new SpTable("CostId", Coin, "Cost1", 5, "Cost10", 50, "TreviLevel10", 1)));
+            Answer("trevi.table", new SpTable("CostId", Coin, "Cost1", 5, "Cost10", 50, "TreviLevel10", 1));
             GameObject once = UIManager.GetModule("TreviFountainsPanel").transform.Find("_onceButton").gameObject;
 
             Click(once);
             Assert.DoesNotContain(SocketConnection.Pending, r => r.Command == "c4007");
 
-            SocketConnection.Push(ItemManager.AddItemCommand, new SpList<SpObject>(new SpObject[] { new SpTable("Id", Coin, "Count", 5L) }));
+            SocketConnection.Push(ItemManager.AddItemCommand, List(new SpTable("Id", Coin, "Count", 5L)));
             Click(once);
             SocketConnection.Request draw = SocketConnection.Pending.Single(r => r.Command == "c4007");
             Assert.Equal((byte)(int)TreviFountainType.SMALL, draw.Table["Type"].AsByte());

@@ -1,12 +1,11 @@
 // Stand-in for the client's TreviFountainType: the kind of a fountain turntable (small or big), made from its code.
-// SMALL 0 and BIG 1 are the stand-in's own numbers (src reads a type only from the table's "type" column and the server's
-// "Type"): the first stand-in's, in the order of src's fountain tabs (tab 0 small, tab 1 big).
+// SMALL 1 and BIG 2: src maps fountain tab 0 (small) to type 1 and tab 1 (big) to type 2 (HotTreviFountainsPanel.OnRefreshUI).
 namespace Dalnoro.Enums
 {
     public readonly struct TreviFountainType
     {
-        public static readonly TreviFountainType SMALL = new TreviFountainType(0);
-        public static readonly TreviFountainType BIG = new TreviFountainType(1);
+        public static readonly TreviFountainType SMALL = new TreviFountainType(1);
+        public static readonly TreviFountainType BIG = new TreviFountainType(2);
 
         public readonly byte value;
 

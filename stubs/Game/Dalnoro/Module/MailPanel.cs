@@ -1,5 +1,7 @@
 // Stand-in for the client's MailPanel: the mail panel; its parts are filled on Awake and its patched methods have plain bodies.
-// The get-all button takes the shown type's attachments (OnGetAllButtonClick); attachments taken reach MailManager_OnMailAttachmentGet.
+// The get-all button takes the shown type's attachments (OnGetAllButtonClick); attachments taken reach
+// MailManager_OnMailAttachmentGet; the delete-all button removes the shown type's read mails (its answer reaches
+// MailManager_OnRemoveAllReadAndGetedMail). Mails MailManager adds or removes reach AddMailInfo and OnMailRemoved.
 // Left empty: OnMailItemClick (drawing: the mail clicked shown in the info part); OnNewNofity, Init, InitNotify, UpdateMailCount, GetCurrentType, OnTabSelect,
 // SelectFristItem, UpdateLeftView, MailManager_OnMailAttachmentGet, OnGetAllButtonClick, StopLoadingNext (src's patch replaces them
 // whole); UpdatePerTime (the client's per-frame paging check while the list is dragged; nothing here calls it each frame).
@@ -43,6 +45,9 @@ namespace Dalnoro.Module
             MailManager.OnMailListFromServer -= OnMailListFromServer;
             MailManager.OnNewMail -= OnNewNofity;
             MailManager.OnMailAttachmentGet -= MailManager_OnMailAttachmentGet;
+            MailManager.OnMailAdded -= AddMailInfo;
+            MailManager.OnMailRemoved -= OnMailRemoved;
+            MailManager.OnRemoveAllReadAndGetedMail -= MailManager_OnRemoveAllReadAndGetedMail;
         }
 
         // A tab selected shows its mail list; the server's mail lists, new mail and attachments taken reach the panel.
@@ -52,6 +57,9 @@ namespace Dalnoro.Module
             MailManager.OnMailListFromServer += OnMailListFromServer;
             MailManager.OnNewMail += OnNewNofity;
             MailManager.OnMailAttachmentGet += MailManager_OnMailAttachmentGet;
+            MailManager.OnMailAdded += AddMailInfo;
+            MailManager.OnMailRemoved += OnMailRemoved;
+            MailManager.OnRemoveAllReadAndGetedMail += MailManager_OnRemoveAllReadAndGetedMail;
         }
 
         public void OnNewNofity(byte arg1, int arg2, bool arg3)
@@ -62,11 +70,13 @@ namespace Dalnoro.Module
         {
         }
 
-        // The prefab's parts; its tab bar has four tabs (System, Guild, Private, GM), none picked yet; the get-all button.
+        // The prefab's parts; its tab bar has four tabs (System, Guild, Private, GM), none picked yet; the get-all and
+        // delete-all buttons.
         public void Awake()
         {
             ViewParts.Fill(this);
             UIEventListener.Get(_getAllButton).onClick += OnGetAllButtonClick;
+            UIEventListener.Get(_deleteAllButton).onClick += go => MailManager.RemoveAllReadAndGetedMail(GetCurrentType());
             for (int i = 0; i < 4; i++)
             {
                 _tabBar.transform.Find("item" + i);

@@ -1,6 +1,7 @@
 // Stand-in for the client's mail manager: the mails the server sent, per-type counts, and list requests.
-// The command names are the stand-in's own (src names none): "mail.list" (answered with a MailList), "mail.attachment", and
-// the server's push of new mail, "mail.new" ({Type, Count, Attachment}).
+// The command names are the stand-in's own (src names none): "mail.list" (answered with a MailList), "mail.attachment",
+// "mail.send" (UserId, Title, Content), "mail.removeRead" (Type) and the server's push of new mail, "mail.new" ({Type,
+// Count, Attachment}). A mail new to the list, fetched from the top (not a first request), is added.
 using System;
 using System.Collections.Generic;
 using Dalnoro.App.Net;
@@ -27,6 +28,10 @@ namespace Dalnoro.App.Mail
         public static Action<byte, int, bool> OnNewMail;
         // A mail's attachments taken (the mail, or null when all of a type's were taken).
         public static Action<MailInfo> OnMailAttachmentGet;
+        public static Action<MailInfo> OnMailAdded;
+        public static Action<MailInfo> OnMailRemoved;
+        // A type's read mails, with their attachments taken, removed.
+        public static Action<byte> OnRemoveAllReadAndGetedMail;
         public const string NewMailCommand = "mail.new";
 
         private static readonly List<MailInfo> _list = new List<MailInfo>();
@@ -103,9 +108,13 @@ namespace Dalnoro.App.Mail
                 foreach (SpObject obj in mails)
                 {
                     MailInfo info = MailInfo.ToFromProto(obj);
-                    _list.RemoveAll(m => m.id == info.id);
+                    bool isNew = _list.RemoveAll(m => m.id == info.id) == 0;
                     _list.Add(info);
                     page.Add(info);
+                    if (isNew && lastId == 0 && !first)
+                    {
+                        OnMailAdded?.Invoke(info);
+                    }
                 }
                 canLoadNextPage = mails.Length >= count;
                 if (lastId == 0)
@@ -118,6 +127,25 @@ namespace Dalnoro.App.Mail
                     isRequestedFirstUser |= type == MailType.Private;
                 }
                 OnMailListFromServer?.Invoke(page, first, type);
+            });
+        }
+
+        public static void SendMail(string userId, string title, string content)
+        {
+            SocketConnection.SendAsync("mail.send", new SpTable("UserId", userId, "Title", title, "Content", content));
+        }
+
+        // The type's read mails with no attachment left to take leave the list, each heard removed, then the type's removal.
+        public static void RemoveAllReadAndGetedMail(byte type)
+        {
+            SocketConnection.SendAsync("mail.removeRead", new SpTable("Type", type), result =>
+            {
+                foreach (MailInfo mail in _list.FindAll(m => m.type == type && m.IsRead && (m.isGot || !m.hasAttachment())))
+                {
+                    _list.Remove(mail);
+                    OnMailRemoved?.Invoke(mail);
+                }
+                OnRemoveAllReadAndGetedMail?.Invoke(type);
             });
         }
 

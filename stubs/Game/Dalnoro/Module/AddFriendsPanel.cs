@@ -1,7 +1,10 @@
-// Stand-in for the client's AddFriendsPanel: a UI panel; its parts are filled on Awake. The refresh click asks the server for
-// another list of players to add; src names no command for it, so the request is sent as "AddFriendsRefresh", a name of the
-// stand-in's own.
+// Stand-in for the client's AddFriendsPanel: a UI panel. Its refresh button (RefreshBtn, src's path) asks the server for
+// another list of players to add; src names no command for it, so the request is sent as "AddFriendsRefresh", a name of
+// the stand-in's own. Its accept-all button (AcceptAllBtn, the stand-in's own name) accepts every player who asked to be
+// friends.
 // Left empty: OnEnable, OnDisable (the client's own event hooks: src's patch reads nothing they set).
+using System.Collections.Generic;
+using Dalnoro.App.Friends;
 using Dalnoro.App.Net;
 using Dalnoro.App.UI;
 using Qingame.Sproto;
@@ -12,6 +15,13 @@ namespace Dalnoro.Module
     public class AddFriendsPanel : BasePanel
     {
         public const string RefreshCommand = "AddFriendsRefresh";
+
+        private void Awake()
+        {
+            UIEventListener.Get(transform.Find("RefreshBtn").gameObject).onClick += OnRefreshClick;
+            UIEventListener.Get(transform.Find("AcceptAllBtn").gameObject).onClick +=
+                go => FriendsManager.ReqOneKeyAcceptFriends(new List<uint>(FriendsManager.applyList), true);
+        }
 
         public void OnDisable()
         {

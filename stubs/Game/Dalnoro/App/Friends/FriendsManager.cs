@@ -1,7 +1,9 @@
-// Stand-in for the client's FriendsManager: the friend list it is given.
+// Stand-in for the client's FriendsManager: the friend list it is given, and the players who asked to be friends, pushed
+// by the server as "friends.apply" (UserId: the stand-in's own names) until they are accepted or refused.
 // Left empty: ReqGetFriendAdventureHeroList (src's patches replace them and do not call them).
 using System;
 using System.Collections.Generic;
+using Dalnoro.App.Net;
 
 namespace Dalnoro.App.Friends
 {
@@ -15,6 +17,13 @@ namespace Dalnoro.App.Friends
         public static int maxFriends;
         public static readonly List<uint> addRequests = new List<uint>();
         public static readonly List<uint> chatUsers = new List<uint>();
+        public static readonly List<uint> applyList = new List<uint>();
+        public const string ApplyCommand = "friends.apply";
+
+        static FriendsManager()
+        {
+            SocketConnection.AddCommandListener(ApplyCommand, result => applyList.Add(result.Data["UserId"].AsUint()));
+        }
 
         public static bool IsExist(uint userId)
         {
@@ -72,6 +81,7 @@ namespace Dalnoro.App.Friends
 
         public static void ReqOneKeyAcceptFriends(List<uint> idList, bool isAccept)
         {
+            applyList.RemoveAll(idList.Contains);
             if (isAccept && idList != null)
             {
                 OnAddFriendsEvent?.Invoke(idList);

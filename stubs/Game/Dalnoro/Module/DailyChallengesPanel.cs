@@ -1,6 +1,9 @@
 // Stand-in for the client's DailyChallengesPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies;
-// its add button (_addBtn) buys more challenge times (OnAddBtnClick).
-// Left empty: IsOpen, OnAddBtnClick, SetList, SetRedPoint, SetTimesInfo (src's patches replace them whole); SetDesInfo, OnHelpBtnClick (drawing); OnEnable, OnDisable (Unity messages).
+// its add button (_addBtn) buys more challenge times (OnAddBtnClick); its help button (_helpBtn, the stand-in's own name)
+// reaches OnHelpBtnClick.
+// Left empty: IsOpen, OnAddBtnClick, SetList, SetRedPoint, SetTimesInfo (src's patches replace them whole); SetDesInfo
+// (drawing); OnHelpBtnClick (src names only the gem lab's help text, which its patch shows); OnEnable, OnDisable (Unity
+// messages).
 using System.Collections.Generic;
 using Dalnoro.App.DailyChallenge;
 using Dalnoro.App.UI;
@@ -21,6 +24,7 @@ namespace Dalnoro.Module
         private GameObject _itemObject;
         private UILabel _timesLabel;
         private GameObject _addBtn;
+        private GameObject _helpBtn;
         private UILabel _desLabel;
         private Dictionary<int, DailyChallengeType> _tabDic;
         private TabBar _tabBar;
@@ -29,6 +33,7 @@ namespace Dalnoro.Module
         {
             ViewParts.Fill(this);
             UIEventListener.Get(_addBtn).onClick += OnAddBtnClick;
+            UIEventListener.Get(_helpBtn).onClick += OnHelpBtnClick;
         }
 
         public bool IsOpen(int id, bool isShowTip)

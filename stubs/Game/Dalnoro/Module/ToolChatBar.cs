@@ -1,5 +1,5 @@
 // Stand-in for the client's chat bar, a part of ToolBar (which sets it up in its Init): keeps the last chat it was told of and its
-// time; its parts are filled on Awake; nothing is drawn.
+// time; its parts are filled on Awake, and its chat button (Panel/ChatButton, src's path) opens the chat; nothing is drawn.
 // Left empty: Init, OnEnable, OnDisable (drawing the preview and the client's own chat listeners; src's patches read
 // only prefab parts after them); OnChatClick (src's patch replaces it whole).
 using System;
@@ -18,6 +18,7 @@ namespace Dalnoro.Module
         private void Awake()
         {
             ViewParts.Fill(this);
+            UIEventListener.Get(transform.Find("Panel/ChatButton").gameObject).onClick += OnChatClick;
         }
 
         // Puts text into the label, cut and ended with "..." where it is wider than the label.

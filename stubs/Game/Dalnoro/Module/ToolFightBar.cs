@@ -1,7 +1,9 @@
 // Stand-in for the client's ToolFightBar: the idle-fight bar, the fight side's part of ToolBar (src's "Centre/Fight"), which sets
-// it up each time it shows; its parts are filled on Awake and it shows the level being fought.
-// Left empty: OnBossClick (click handler), RefreshBox (the patch replaces it and does not call it).
+// it up each time it shows; its parts are filled on Awake and it shows the level being fought. Its boss button enters the
+// boss fight of the level being fought, or of the next one once that is passed.
+// Left empty: RefreshBox (the patch replaces it and does not call it).
 using Dalnoro.App.Duplicate;
+using Dalnoro.Defined;
 using UnityEngine;
 
 namespace Dalnoro.Module
@@ -16,6 +18,7 @@ namespace Dalnoro.Module
         public void Awake()
         {
             ViewParts.Fill(this);
+            UIEventListener.Get(_bossButton).onClick += OnBossClick;
         }
 
         public void Init()
@@ -24,7 +27,15 @@ namespace Dalnoro.Module
         }
 
         public void OnBossClick(GameObject go)
-        { }
+        {
+            AdventureHandler handler = DuplicateManager.adventureHandler;
+            LevelDefinition level = handler.GetCurrentFightingDefinition();
+            if (handler.GetLevelIsPass(level.sectionId, level.difficulty, level.id))
+            {
+                level = handler.GetNextLevel(level);
+            }
+            handler.EnterAdventure(level, false);
+        }
 
         public void OnDisable()
         {

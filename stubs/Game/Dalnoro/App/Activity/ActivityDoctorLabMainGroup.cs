@@ -1,6 +1,6 @@
 // Stand-in for the client's UI component ActivityDoctorLabMainGroup: kept to what the hot-fix uses. Its task button
-// (ButtonGrid/TaskBtn, src's path) opens the lab panel's task group (ActivityDoctorLabPanel.OpenTaskGroup); its reward button
-// (ButtonGrid/RewardBtn), which src's OnEnable wires itself, takes it back to the main group.
+// (ButtonGrid/TaskBtn, src's path) opens the lab panel's task group (ActivityDoctorLabPanel.OpenTaskGroup); its reward
+// button (ButtonGrid/RewardBtn), which src's OnEnable wires itself, takes it back to the main group.
 // Left empty: OnTime, OnEnable, OnDisable, OnActivityInit, RefreshPreview, RefreshState (drawing; the hot-fix's patches replace them);
 // ShowRedNotify (drawing: the red tip on a button); OnClickReward (no src job reads what it does: src calls it after a level-up
 // push and reads nothing back; the client's screen it opens is named nowhere in src).

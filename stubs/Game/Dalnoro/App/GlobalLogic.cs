@@ -13,6 +13,7 @@ using Dalnoro.App.Chat;
 using Dalnoro.App.DailyChallenge;
 using Dalnoro.App.Duplicate;
 using Dalnoro.App.Fight;
+using Dalnoro.App.Friends;
 using Dalnoro.App.Gacha;
 using Dalnoro.App.Guide;
 using Dalnoro.App.Guild;
@@ -51,7 +52,7 @@ namespace Dalnoro.App
             }
             foreach (Type manager in new Type[] { typeof(UserManager), typeof(TimeManager), typeof(ItemManager), typeof(EquipManager),
                 typeof(HeroManager), typeof(AwardManager), typeof(GuildManager), typeof(ArenaManager), typeof(DuplicateManager),
-                typeof(ChatManager), typeof(MailManager) })
+                typeof(ChatManager), typeof(MailManager), typeof(FriendsManager) })
             {
                 RuntimeHelpers.RunClassConstructor(manager.TypeHandle);
             }

@@ -1,5 +1,6 @@
 // Stand-in for the client's project settings definition: one instance read from the project XML, section by section. The
 // client reads it at its start from the config file Table, "project" (src's messages name it project.xml).
+// Its setting vcrUpLoadHost (where replays are downloaded from: VcrManager.vcrUpLoadHost) is named by the stand-in.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -56,6 +57,7 @@ namespace Dalnoro.Defined
         public int geneLimitRankMax;
         public uint eliteFreeTimes;
         public int bagMaxOpenCount;
+        public string vcrUpLoadHost = "";
 
         public List<List<int>> heroFilterRank = new List<List<int>>();
         public uint heroFallbackItemId;

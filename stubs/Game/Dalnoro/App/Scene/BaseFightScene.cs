@@ -1,9 +1,14 @@
-// Stand-in for the client's BaseFightScene: holds the fields the hot-fix reads.
+// Stand-in for the client's BaseFightScene: a fight scene's behaviour, which keeps the fight (SceneFightInfo) it is for.
 
 namespace Dalnoro.App.Scene
 {
-    public class BaseFightScene
+    public class BaseFightScene : UnityEngine.MonoBehaviour
     {
         private object _fightInfo;
+
+        private void Awake()
+        {
+            _fightInfo = SceneManager.currentInfo.extendData;
+        }
     }
 }

@@ -1,7 +1,8 @@
-// Stand-in for the client's SceneManager: the current scene's type and info, the switch to a fight and back to the main city,
-// and back to the login scene after a logout. The main city is loaded by its MainCityLoader, and is its scene, MainCityScene (made on entering it, dropped on leaving
-// it), which shows the main city's screens. Entering the game closes the login scene's screens; going back to the login closes
-// every screen shown in the game.
+// Stand-in for the client's SceneManager: the current scene's type and info, the switch to a fight or a replay and back
+// to the main city, and back to the login scene after a logout. The main city is loaded by its MainCityLoader, and is its
+// scene, MainCityScene, which shows the main city's screens; a fight's scene is FightScene, a replay's VcrFightScene (each
+// made on entering it, dropped on leaving it). Entering the game closes the login scene's screens; going back to the login
+// closes every screen shown in the game.
 using System;
 using Dalnoro.App.Fight;
 using Dalnoro.App.UI;
@@ -18,21 +19,32 @@ namespace Dalnoro.App.Scene
 
         // The login scene's screens.
         private static readonly string[] LoginScreens = new string[] { "EnterLoginPanel", "LoginBar", "ServerListPanel" };
-        // The main city's scene while it is the current one.
-        private static MainCityScene _mainCity;
+        // The current scene's behaviour (the main city's, a fight's or a replay's), dropped on leaving it.
+        private static MonoBehaviour _scene;
 
         // A fight: the hot-fix (once started) adds its scenes to preload and, when it takes the scene for a fight
         // scene, its parts of the fight scene; nothing is drawn.
         public static void GotoFight(SceneFightInfo info)
         {
-            DropMainCity();
-            currentType = SceneType.FIGHT;
+            GotoFight<FightScene>(SceneType.FIGHT, info);
+        }
+
+        // A replay (VcrManager.TpVcrScene), the same way: its scene plays the replay.
+        public static void GotoVcrFight(SceneFightInfo info)
+        {
+            GotoFight<VcrFightScene>(SceneType.VcrHudie, info);
+        }
+
+        private static void GotoFight<T>(int type, SceneFightInfo info) where T : MonoBehaviour
+        {
+            DropScene();
+            currentType = type;
             currentInfo = new SceneInfo { extendData = info };
             GlobalLogic.hotfix?.AddPreloadScene();
             if (GlobalLogic.hotfix != null && GlobalLogic.hotfix.IsFightScene(currentType))
             {
-                GameObject go = new GameObject("FightScene");
-                go.AddComponent<FightScene>();
+                GameObject go = new GameObject(typeof(T).Name);
+                _scene = go.AddComponent<T>();
                 GlobalLogic.hotfix.AddHotfixFightScene(go);
             }
             OnSceneStart?.Invoke(currentInfo);
@@ -45,7 +57,7 @@ namespace Dalnoro.App.Scene
             {
                 UIManager.HideModule(module.gameObject.name);
             }
-            DropMainCity();
+            DropScene();
             currentType = SceneType.Login;
             currentInfo = new SceneInfo();
         }
@@ -60,11 +72,11 @@ namespace Dalnoro.App.Scene
                     UIManager.HideModule(screen);
                 }
             }
-            DropMainCity();
+            DropScene();
             currentType = SceneType.MainCity;
             currentInfo = new SceneInfo { extendData = extendData };
             new MainCityLoader().Load(currentInfo);
-            _mainCity = new GameObject("MainCityScene").AddComponent<MainCityScene>();
+            _scene = new GameObject("MainCityScene").AddComponent<MainCityScene>();
             OnSceneStart?.Invoke(currentInfo);
             if (isFight)
             {
@@ -72,12 +84,12 @@ namespace Dalnoro.App.Scene
             }
         }
 
-        private static void DropMainCity()
+        private static void DropScene()
         {
-            if (_mainCity != null)
+            if (_scene != null)
             {
-                UnityEngine.Object.Destroy(_mainCity.gameObject);
-                _mainCity = null;
+                UnityEngine.Object.Destroy(_scene.gameObject);
+                _scene = null;
             }
         }
     }

@@ -1,5 +1,6 @@
-// Stand-in for the client's FightUnitInfo: holds the fields the hot-fix reads. The field names of its proto and
-// table forms are the stand-in's own (src reads none of them).
+// Stand-in for the client's FightUnitInfo: holds the fields the hot-fix reads. A unit's record of a fight's log (FightBaseDecode)
+// has b its cell, c its monster id, d its skin id, e 1 on the member's side, f its player's user id, g its player's record
+// (src reads its FightPower): these letters but g are the stand-in's own (src reads none of them).
 using System.Collections;
 using Dalnoro.App.Property;
 using Qingame.Sproto;
@@ -19,10 +20,11 @@ namespace Dalnoro.App.Fight
         private static FightUnitInfo Create(System.Func<string, object> read)
         {
             FightUnitInfo info = new FightUnitInfo();
-            info.cellIndex = System.Convert.ToByte(read("CellIndex") ?? 0);
-            info.monsterId = System.Convert.ToUInt32(read("MonsterId") ?? 0);
-            info.skinId = System.Convert.ToUInt32(read("SkinId") ?? 0);
-            info.isMember = System.Convert.ToBoolean(read("IsMember") ?? false);
+            info.cellIndex = System.Convert.ToByte(read("b") ?? 0);
+            info.monsterId = System.Convert.ToUInt32(read("c") ?? 0);
+            info.skinId = System.Convert.ToUInt32(read("d") ?? 0);
+            info.isMember = System.Convert.ToInt32(read("e") ?? 0) == 1;
+            info.heroInfo = new HeroInfo { userId = System.Convert.ToUInt32(read("f") ?? 0) };
             return info;
         }
         public byte cellIndex;

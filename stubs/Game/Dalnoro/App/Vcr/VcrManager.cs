@@ -26,7 +26,8 @@ namespace Dalnoro.App.Vcr
             get { return ProjectDefined.GetInstance().vcrUpLoadHost; }
         }
 
-        private static uint _vcrId;
+        // src sets it to a replay's id (uint) or to 0 (int) for a list: a long takes both.
+        private static long _vcrId;
         private static uint[] _vcrIdList;
         private static int _index;
         private static int _fightWayType;

@@ -1,5 +1,5 @@
-// Stand-in for the client's FightLogHandler: decodes a fight's log (its records, through FightBaseDecode) into a FightLogInfo
-// and keeps the logs it decoded.
+// Stand-in for the client's FightLogHandler: decodes a fight's log (its records, through FightBaseDecode) into a
+// FightLogInfo and keeps the logs it decoded.
 using System;
 using System.Collections;
 using System.Collections.Generic;

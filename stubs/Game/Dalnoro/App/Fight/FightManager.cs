@@ -1,8 +1,11 @@
 // Stand-in for the client's FightManager: keeps what it is given and hands it back; a looked-at fight takes the
-// handler of its fight way type through the fight's steps, with no battle drawn.
+// handler of its fight way type through the fight's steps, with no battle drawn, and its statistics count its log.
+// The server pushes the log of the fight to be looked at before its answer: the push's command (FightLog) and key (Logs: a
+// list of logs, one per fight, each a list of records) are the stand-in's own; they replace the logs kept.
 using System;
 using System.Collections.Generic;
 using System.Text;
+using Dalnoro.App.Net;
 using Dalnoro.App.Scene;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
@@ -19,6 +22,20 @@ namespace Dalnoro.App.Fight
         public static event Action<SpRpcResult> OnErrorFightSubSettlement;
         private static List<ShowHeroInfo> _list = new List<ShowHeroInfo>();
         private static SceneFightInfo _fightInfo;
+        public const string LogCommand = "FightLog";
+
+        static FightManager()
+        {
+            SocketConnection.AddCommandListener(LogCommand, OnFightLog);
+        }
+        private static void OnFightLog(SpRpcResult result)
+        {
+            fightLogHandler.Clear();
+            foreach (SpObject log in result.Data["Logs"].ToArray())
+            {
+                fightLogHandler.DecodeProto(log);
+            }
+        }
 
         // The client's start: the hot-fix names its fight way types and adds its fight handlers.
         public static void InitializeHandlers(IGameHotFixInterface hotfix)
@@ -123,6 +140,8 @@ namespace Dalnoro.App.Fight
             List<FightLogInfo> logs = fightLogHandler.logList;
             FightLogInfo log = logs.Count > 0 ? logs[logs.Count - 1] : new FightLogInfo();
             FightPerloadManager.AddLogInfo(log);
+            statisticsHandler.Clear();
+            statisticsHandler.fightLogInfo = log;
             handler?.FightStart(log);
             _sceneHandler.Play(log);
             if (handler == null)

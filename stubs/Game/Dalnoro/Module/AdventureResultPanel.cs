@@ -4,7 +4,7 @@
 // Left empty: ShowMvp_1, RefreshModel (the hero model, drawing), ShowLoss (the patch replaces it), OnDisable, ShowDuplicateInfo, OnFightDataClick (replaced by patches that read nothing they did).
 // Left empty: ArenaHide (src's patch replaces it whole).
 // Its close button (_closeButton: src names none, so the stand-in's own) closes it; closed in a fight, it takes the player back to
-// the main city.
+// the main city (a replay too).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -50,7 +50,7 @@ namespace Dalnoro.Module
 
         public override void OnClose(GameObject go = null)
         {
-            bool inFight = SceneManager.currentType == SceneType.FIGHT;
+            bool inFight = SceneType.IsFightScene(SceneManager.currentType);
             base.OnClose(go);
             if (inFight)
             {

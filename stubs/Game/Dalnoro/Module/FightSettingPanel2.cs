@@ -2,7 +2,11 @@
 // Init keeps the fight's parameters, lists the heroes that can fight (the fight's hero list, set and sorted), sets the
 // auto-fight button's state, keeps the enemy preview of the fight's way type when the fight shows its enemies, and hands
 // the parameters to its hero formation part (HeroSubPanel, made on Awake; the field's name is the stand-in's own).
-// Left empty: GetFightHeroList (src's patch replaces it), HeroSet (the client's sort keys are not shown in src), HeroSubPanel_OnDragModelOut, OnSaveButtonClick (drag and click handlers), OnDisable, OnEnable (Unity messages), SetAutoFightBtnState, UpdateFightPower (drawing); HeroSort (the client's sort keys are not shown in src: the list keeps the order it is given).
+// Its save button (_saveButton, named as src's champion pet fight setting names its own) saves the heroes set as the
+// fight's formation and, out of save mode, goes to the fight through the parameters' goCallBack.
+// Left empty: GetFightHeroList (src's patch replaces it), HeroSet (the client's sort keys are not shown in src),
+// HeroSubPanel_OnDragModelOut (drag handler), OnDisable, OnEnable (Unity messages), SetAutoFightBtnState, UpdateFightPower
+// (drawing); HeroSort (the client's sort keys are not shown in src: the list keeps the order it is given).
 using System.Collections.Generic;
 using Dalnoro.App.Fight;
 using Dalnoro.App.Property;
@@ -20,6 +24,7 @@ namespace Dalnoro.Module
         public void Awake()
         {
             ViewParts.Fill(this);
+            UIEventListener.Get(_saveButton).onClick += OnSaveButtonClick;
         }
         public void HeroSet(List<HeroInfo> list, FightParam p)
         { }
@@ -42,7 +47,13 @@ namespace Dalnoro.Module
         public void OnEnable()
         { }
         public void OnSaveButtonClick(GameObject go)
-        { }
+        {
+            FightManager.fightSetting.SaveToServer(_fightParam.fightWayType);
+            if (!_fightParam.isSaveMode && _fightParam.goCallBack != null)
+            {
+                _fightParam.goCallBack(_fightParam);
+            }
+        }
         public void SetAutoFightBtnState()
         { }
         public void UpdateFightPower(byte type)
@@ -57,6 +68,7 @@ namespace Dalnoro.Module
         private TabBar _campTabBar;
         private FightParam _fightParam;
         private HeroSubPanel _heroSubPanel;
+        private GameObject _saveButton;
         private List<ShowHeroInfo> _enemyList;
         private UILabel _fightPowerLabel;
         private ToggleButton _skipFightBtn;

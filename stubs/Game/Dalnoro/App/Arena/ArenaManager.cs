@@ -1,6 +1,5 @@
 // Stand-in for the client's ArenaManager: holds the arena handlers.
-// OnArenaFinish (an arena fight ended, won or not) is raised by nothing: the stand-in has no arena fight (no challenge
-// request, no settlement).
+// OnArenaFinish (an arena fight ended, won or not) is raised at the settlement of a challenge's answer (ArenaHandler).
 using System;
 
 namespace Dalnoro.App.Arena
@@ -10,5 +9,10 @@ namespace Dalnoro.App.Arena
         public static event Action<bool> OnArenaFinish;
         public static ArenaHandler arenaHandler = new ArenaHandler();
         public static ChampionHandler championHandler = new ChampionHandler();
+
+        public static void DispatchArenaFinish(bool isWin)
+        {
+            OnArenaFinish?.Invoke(isWin);
+        }
     }
 }

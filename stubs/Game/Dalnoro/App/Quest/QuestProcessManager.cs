@@ -1,6 +1,6 @@
 // Stand-in for the client's quest process manager: the live trackers of quests, the client's own for its types, else asked of
 // the hot-fix by its process type. The client's number of the hero camp type appears nowhere in src: HeroCampProcessType is
-// the stand-in's own.
+// the stand-in's own, and so is PvpTimesProcessType (the arena-fights quest's).
 using System.Collections.Generic;
 
 namespace Dalnoro.App.Quest
@@ -24,12 +24,17 @@ namespace Dalnoro.App.Quest
         }
 
         public const int HeroCampProcessType = 1001;
+        public const int PvpTimesProcessType = 1002;
 
         public static BaseQuestProcess GetProcessByInfo(int processType)
         {
             if (processType == HeroCampProcessType)
             {
                 return new HeroCampQuestProcess();
+            }
+            if (processType == PvpTimesProcessType)
+            {
+                return new PvpTimesQuestProcess();
             }
             return GlobalLogic.hotfix == null ? null : GlobalLogic.hotfix.GetQuestProcess(processType);
         }

@@ -3,12 +3,11 @@ using System.Linq;
 using System.Reflection;
 using Dalnoro;
 using Dalnoro.App;
-using Dalnoro.App.DailyChallenge;
+using Dalnoro.App.Duplicate;
 using Dalnoro.App.Fight;
 using Dalnoro.App.Net;
 using Dalnoro.App.Scene;
 using Dalnoro.App.UI;
-using Dalnoro.Defined;
 using LORLALIN;
 using Qingame.Sproto;
 using UnityEngine;
@@ -41,10 +40,13 @@ namespace Hotfix.Tests
                 new SpTable("a", 23, "b", 1, "c", 11, "e", 1, "f", 3001),
             };
             SpObject logs = new SpList<SpObject>(new SpList<SpObject>(records));
+            SocketConnection.Push(DuplicateManager.AdventureLevelCommand, new SpTable("SectionId", 10002, "Difficulty", 0,
+                "LevelId", 5));
+            UIManager.ShowModule("ToolBar", true);
+            GameObject boss = UIManager.GetModule("ToolBar").transform.Find("Centre/Fight/_bossButton").gameObject;
+            UIEventListener.Get(boss).onClick(boss);
             SocketConnection.Push(FightManager.LogCommand, new SpTable("Logs", logs));
-            DailyChallengesManager.fightLevelDefinition = new LevelDefinition { sectionId = 10002, id = 5 };
-            FightManager.LookFight(new SceneFightInfo { fightWayType = 63 });
-            var request = SocketConnection.Pending.Single(r => r.Command == "dailyChallenge.finish");
+            var request = SocketConnection.Pending.Single(r => r.Command == "adventure.fight");
             SocketConnection.Answer(request, new SpRpcResult(new SpTable("IsWin", true)));
             EngineLoop.Step(0.1f);
 
@@ -58,8 +60,10 @@ namespace Hotfix.Tests
         {
             UIManager.HideModule("DamageStatisticsPanel2");
             UIManager.HideModule("AdventureResultPanel");
-            DailyChallengesManager.fightLevelDefinition = null;
-            DailyChallengesManager.passLevels.Remove(5);
+            UIManager.HideModule("ToolBar");
+            EngineLoop.Step(0f);
+            DuplicateManager.adventureHandler.SetCurrentFightDefinition(null);
+            DuplicateManager.adventureHandler.levelStatus.Clear();
             FightManager.fightLogHandler.Clear();
             FightManager.statisticsHandler.Clear();
             SocketConnection.Pending.Clear();

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Dalnoro.App;
-using Dalnoro.App.DailyChallenge;
 using Dalnoro.App.Duplicate;
 using Dalnoro.App.Fight;
 using Dalnoro.App.Net;
@@ -20,7 +19,7 @@ namespace Hotfix.Tests
     public class FightTests
     {
         [Fact]
-        public void GemDuplicateFightSettlesThroughItsHandlerShowsItsResultAndJumpsBackToTheDailyChallenges()
+        public void TheFightBarsBossButtonFightsTheAdventureLevelShowsItsResultAndLeavesToTheMainCity()
         {
             SocketConnection.Pending.Clear();
             int sceneType = SceneManager.currentType;
@@ -31,44 +30,50 @@ namespace Hotfix.Tests
             Action<BattleResultInfo> onFinish = info => finished = info;
             // A function that opens on passing this level (its open condition 2: section, difficulty, level): the settlement
             // screen notes it on a win.
-            DefinedManager.xmls[FuncOpenTipsDefined.Table] = "<root><row id='77' openDict2='10002,0,4' isNotice='1'/></root>";
+            DefinedManager.xmls[FuncOpenTipsDefined.Table] =
+                "<root><row id='77' openDict2='10002,0,4' isNotice='1'/></root>";
             string openFuncKey = Dalnoro.App.User.UserManager.roleId + "App.OpenFunc";
+            AdventureHandler adventure = DuplicateManager.adventureHandler;
             wxb.HotfixLoader.Load(Assembly.Load("Hotfix"));
             try
             {
                 GlobalLogic.StartHotfix(loop);
-                Assert.IsType<GemDupFightHandler>(FightManager.hotfixHandlers[63]);
-                DailyChallengesManager.fightLevelDefinition = new LevelDefinition { sectionId = 10002, id = 4 };
-                DuplicateManager.dailyChallengeHandler.OnFinish += onFinish;
+                adventure.OnAdventureFinish += onFinish;
+                SocketConnection.Push(DuplicateManager.AdventureLevelCommand,
+                    new SpTable("SectionId", 10002, "Difficulty", 0, "LevelId", 4));
+                UIManager.ShowModule("ToolBar", true);
                 UIManager.OnModuleShow += onShow;
 
-                // Fight way type 63 is src's GemDupFightHandler: its settle request asks the daily challenge for the result.
-                FightManager.LookFight(new SceneFightInfo { fightWayType = 63 });
-                Assert.Equal(SceneType.FIGHT, SceneManager.currentType);
-                Assert.Empty(shown);
-                var request = SocketConnection.Pending.Single(r => r.Command == "dailyChallenge.finish");
+                // The fight bar's boss button asks the server for the fight of the level being fought.
+                GameObject boss = UIManager.GetModule("ToolBar").transform.Find("Centre/Fight/_bossButton").gameObject;
+                UIEventListener.Get(boss).onClick(boss);
+                var request = SocketConnection.Pending.Single(r => r.Command == "adventure.fight");
                 Assert.Equal(10002u, request.Table["SectionId"].AsUint());
                 Assert.Equal(4u, request.Table["LevelId"].AsUint());
 
                 SocketConnection.Answer(request, new SpRpcResult(new SpTable("IsWin", true)));
+                Assert.Equal(SceneType.FIGHT, SceneManager.currentType);
+                var fight = (SceneFightInfo)SceneManager.currentInfo.extendData;
+                Assert.Equal(FightWayType.AdventureFight, fight.fightWayType);
                 Assert.True(finished.isWin);
                 Assert.Equal(4u, finished.levelId);
-                Assert.True(DailyChallengesManager.GetIsPass(10002, 4));
+                Assert.True(adventure.GetLevelIsPass(10002, 0, 4));
                 Assert.Equal(new[] { "AdventureResultPanel" }, shown);
                 Assert.Equal(77, PlayerPrefs.GetInt(openFuncKey));
 
-                // The result's close button leaves the fight scene, which jumps back where the handler says.
+                // The result's close button leaves the fight scene for the main city.
                 GameObject close = UIManager.GetModule("AdventureResultPanel").transform.Find("_closeButton").gameObject;
                 UIEventListener.Get(close).onClick(close);
                 Assert.Equal(SceneType.MainCity, SceneManager.currentType);
-                Assert.Equal(new[] { "AdventureResultPanel", "DailyChallengePanel" }, shown);
             }
             finally
             {
                 UIManager.OnModuleShow -= onShow;
-                DuplicateManager.dailyChallengeHandler.OnFinish -= onFinish;
-                DailyChallengesManager.fightLevelDefinition = null;
-                DailyChallengesManager.passLevels.Remove(4);
+                adventure.OnAdventureFinish -= onFinish;
+                adventure.SetCurrentFightDefinition(null);
+                adventure.levelStatus.Clear();
+                SceneManager.GotoLogin();
+                EngineLoop.Step(0f);
                 SocketConnection.Pending.Clear();
                 SceneManager.currentType = sceneType;
                 loop.OnDestroy();

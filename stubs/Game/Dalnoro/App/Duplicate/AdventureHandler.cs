@@ -1,8 +1,14 @@
 // Stand-in for the client's AdventureHandler: the adventure levels passed, the level being fought and the auto-play.
 // Left empty: AdventureSweptServer (src's patch replaces it whole).
+// Entering a level asks the server for its fight: the command (adventure.fight) and its keys are the stand-in's own.
 using System;
 using System.Collections.Generic;
+using Dalnoro.App.Fight;
+using Dalnoro.App.Net;
+using Dalnoro.App.Scene;
+using Dalnoro.App.UI;
 using Dalnoro.Defined;
+using Qingame.Sproto;
 
 namespace Dalnoro.App.Duplicate
 {
@@ -35,9 +41,27 @@ namespace Dalnoro.App.Duplicate
             _currentFight = def;
         }
 
+        // The server pushes the fight's log and answers with IsWin; the answer takes the client to the fight (played to
+        // its end, nothing drawn), then to its result: a won level is passed, the listeners hear it, the result screen
+        // shows it.
         public void EnterAdventure(LevelDefinition def, bool isSkip)
         {
             _currentFight = def;
+            SpTable table = new SpTable("SectionId", def.sectionId, "Difficulty", def.difficulty, "LevelId", def.id,
+                "IsSkip", isSkip);
+            SocketConnection.SendAsync("adventure.fight", table, result =>
+            {
+                BattleResultInfo info = new BattleResultInfo { sceneType = FightWayType.AdventureFight,
+                    sectionId = def.sectionId, difficulty = def.difficulty, levelId = def.id,
+                    isWin = result.Data["IsWin"]?.AsBoolean() ?? false };
+                FightManager.LookFight(new SceneFightInfo { fightWayType = FightWayType.AdventureFight });
+                if (info.isWin)
+                {
+                    levelStatus[(def.sectionId, def.difficulty, def.id)] = 1;
+                }
+                OnAdventureFinish?.Invoke(info);
+                UIManager.ShowModule("AdventureResultPanel", info);
+            });
         }
 
         public void RequestPrepareToEnter()

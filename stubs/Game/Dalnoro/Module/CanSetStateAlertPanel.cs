@@ -1,5 +1,5 @@
 // Stand-in for the client's CanSetStateAlertPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
-// Its confirm and cancel buttons (_confirmBtn, _cancelBtn, as the default alerts') are wired on Awake.
+// Its confirm and cancel buttons are BaseAlertPanel's; its cancel goes through OnCancelClick.
 // Left empty: GetDeathHeroList, RefreshItems, OnHeroSelect (no src job reaches them).
 using System.Collections.Generic;
 using Dalnoro.App.Property;
@@ -17,32 +17,16 @@ namespace Dalnoro.Module
         private bool _state;
         private CommonIcon _icon;
         private HeroPathSkillTimesInfo _heroInfo;
-        private GameObject _confirmBtn;
-        private GameObject _cancelBtn;
 
-        private void Awake()
+        protected override void OnCancelButton(GameObject go)
         {
-            ViewParts.Fill(this);
-            UIEventListener.Get(_confirmBtn).onClick += OnConfirmClick;
-            UIEventListener.Get(_cancelBtn).onClick += OnCancelClick;
+            OnCancelClick(go);
         }
 
-        // Opened by UIManager.ShowAlert with its AlertInfo, which the alert keeps (in BaseAlertPanel's field).
-        public override void Init(object obj = null, bool isResume = false)
-        {
-            base.Init(obj, isResume);
-            _alertInfo = obj as AlertInfo;
-        }
-
-        // The alert's cancel: its OnCancel is told (with the alert's extra data) and the alert closes.
+        // The alert's cancel, which src patches: BaseAlertPanel's.
         public void OnCancelClick(GameObject go)
         {
-            AlertInfo info = _alertInfo;
-            if (info != null && info.OnCancel != null)
-            {
-                info.OnCancel(info.extraData);
-            }
-            OnClose(go);
+            Answer(go, false);
         }
 
         private List<HeroSelectItemInfo> GetDeathHeroList()

@@ -20,7 +20,8 @@ namespace Dalnoro.Module
             UIEventListener.Get(_cancelBtn).onClick += OnCancelButton;
         }
 
-        // Opened with its AlertInfo (by UIManager.ShowAlert), or with it first among other arguments (as src's guide skip opens it).
+        // Opened with its AlertInfo (by UIManager.ShowAlert), or with it first among other arguments (as src's guide skip
+        // opens it).
         public override void Init(object obj = null, bool isResume = false)
         {
             base.Init(obj, isResume);

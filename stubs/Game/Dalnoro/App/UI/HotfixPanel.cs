@@ -1,4 +1,5 @@
 // Stand-in for the client's HotfixPanel component: the BasePanel at a module's root that hosts its hot-fix panel class.
+// A panel's mask (_mask: src names none, so the stand-in's own) closes it when the panel's maskClickClose says so.
 using Dalnoro.Hotfix;
 using Dalnoro.Module;
 using UnityEngine;
@@ -15,6 +16,11 @@ namespace Dalnoro.App.UI
         {
             panel = item;
             HotfixItem.Attach(this, item);
+            if (item is IGameHotFixPanelInterface)
+            {
+                GameObject mask = transform.Find("_mask").gameObject;
+                UIEventListener.Get(mask).onClick = go => { if (item.maskClickClose) OnClose(go); };
+            }
         }
 
         public override void Init(object obj = null, bool isResume = false)

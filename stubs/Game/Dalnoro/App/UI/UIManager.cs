@@ -1,10 +1,12 @@
 // Stand-in for the client's UIManager: opens modules (hot-fix panels on placeholder prefabs), widgets, alerts and float tips, and keeps them.
+// A module's close tells the popup queues (PopupManager, QueueManager), whose shown module's close shows their next.
 // Left empty: SetSubSortingOrder (sorting of drawn panels: drawing); UpdateAbovePosition, SetAnchor,
 // AddAnchorCompatibilityAspectRatio, InitEvery (the root's anchors and widget positions: layout on screen; src's
 // patches read nothing they set); OnReloadAssets (reloading the UI's assets: preloading).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using Dalnoro.App.Popup;
 using Dalnoro.Hotfix;
 using Dalnoro.Module;
 using UnityEngine;
@@ -261,6 +263,8 @@ namespace Dalnoro.App.UI
                 OnModuleHide(moduleName, animation);
             }
             DispatchEvent(moduleName, "OnClose", null);
+            PopupManager.OnModuleHide(moduleName);
+            QueueManager.OnModuleHide(moduleName);
         }
 
         public static UIModuleProxy GetModule(string moduleName)

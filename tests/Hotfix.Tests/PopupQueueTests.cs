@@ -27,6 +27,8 @@ namespace Hotfix.Tests
             // The top arena's matches started today: its first week, an open one.
             ProjectDefined.GetInstance().Initialize(string.Format("<topArena matchStartTime=\"{0:yyyy,M,d},0,0,0\"/>",
                 TimeManager.GetServerLocalDateTime()));
+            // What earlier tests' starts queued, never shown (src queues the top arena's tip at a start in an open week).
+            PopupManager.modelList.Clear();
             LogOut();
             SignIn();
             SocketConnection.Push(AwardManager.ExchangeNotifyCommand, new SpTable("Id", 818, "Count", 1,
@@ -49,8 +51,8 @@ namespace Hotfix.Tests
             }
             finally
             {
-                LogOut();
                 PopupManager.modelList.Clear();
+                LogOut();
                 PlayerPrefs.DeleteKey(UserManager.roleId + "App.PrivilegeDueTips");
                 PlayerPrefs.DeleteKey(UserManager.roleId + "App.TopArenaOpenTips");
                 ProjectDefined.GetInstance().Initialize("<topArena/>");

@@ -10,6 +10,9 @@ namespace Dalnoro.Enums
         public const int Item = 3;
         public const int Material = 4;
         public const int Part4 = 5;
+        // A fetter and a pet skin: the numbers src's HotfixPropertyType gives them.
+        public const int Fetter = 17;
+        public const int PetSkin = 19;
         public const int Magic = 100;
         public const int CURRENCY = 1000;
 

@@ -19,12 +19,12 @@ namespace Dalnoro.App.UI
 
         public static BasePropertyDefinition UpdateIcon(CommonIcon icon, long id, long type, long count = 0, bool isShowBetter = false, bool isTrigger = true, long depth = 0, GameObject gameObject = null, TipsTriggerType tipsType = TipsTriggerType.Click, byte iconTipsType = 0)
         {
-            // A fetter's and a pet skin's icon (property types 17 and 19, src's HotfixPropertyType.Fetter and PetSkin).
-            if (type == 17)
+            // A fetter's and a pet skin's icon.
+            if (type == PropertyType.Fetter)
             {
                 return RefreshFetterIcon(icon, (uint)id, gameObject, tipsType, iconTipsType);
             }
-            if (type == 19)
+            if (type == PropertyType.PetSkin)
             {
                 return RefreshPetSkinIcon(icon, (uint)id, gameObject, tipsType, iconTipsType);
             }

@@ -3,12 +3,14 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Dalnoro.App;
+using Dalnoro.App.DailyChallenge;
 using Dalnoro.App.Duplicate;
 using Dalnoro.App.Fight;
 using Dalnoro.App.Net;
 using Dalnoro.App.Scene;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
+using Dalnoro.Enums;
 using LORLALIN;
 using Qingame.Sproto;
 using UnityEngine;
@@ -81,6 +83,82 @@ namespace Hotfix.Tests
                 DefinedManager.xmls.Remove(FuncOpenTipsDefined.Table);
                 FuncOpenTipsDefined.GetInstance().funcMap.Remove(77);
                 PlayerPrefs.DeleteKey(openFuncKey);
+                FightManager.hotfixHandlers.Clear();
+                GlobalLogic.hotfix = null;
+            }
+        }
+    
+
+        [Fact]
+        public void ADailyChallengeLevelsChallengeFightsItThroughTheFightSettingAndJumpsBackToTheDailyChallenges()
+        {
+            SocketConnection.Pending.Clear();
+            int sceneType = SceneManager.currentType;
+            HotFixLoop loop = new HotFixLoop();
+            var shown = new List<string>();
+            Action<string, int> onShow = (name, count) => shown.Add(name);
+            BattleResultInfo finished = null;
+            Action<BattleResultInfo> onFinish = info => finished = info;
+            // The diamond copy, with a time a day, and its level 4 (in the copy table the copy list names for its section).
+            uint section = (uint)DailyChallengeType.DIAMOND_COPY;
+            DefinedManager.xmls[DailyChallengeDefined.Table] = $"<root><row sectionId='{section}' dailyTimes='1'/></root>";
+            DefinedManager.xmls[DuplicateListDefined.Table] =
+                $"<root><row sectionId='{section}' duplicateName='dailyLevels'/></root>";
+            DefinedManager.xmls["dailyLevels"] = $"<root><row sectionId='{section}' difficulty='1' id='4'/></root>";
+            wxb.HotfixLoader.Load(Assembly.Load("Hotfix"));
+            try
+            {
+                GlobalLogic.StartHotfix(loop);
+                DuplicateManager.dailyChallengeHandler.OnFinish += onFinish;
+
+                // The level row's challenge opens the fight setting, whose go fights the level (src's GemDupFightHandler).
+                UIManager.ShowModule("DailyChallengesPanel", DailyChallengeType.DIAMOND_COPY);
+                Transform row = UIManager.GetModule("DailyChallengesPanel").transform.Find("_grid").GetChild(0);
+                GameObject challenge = row.Find("ChallengeButton").gameObject;
+                UIEventListener.Get(challenge).onClick(challenge);
+                GameObject go = UIManager.GetModule("FightSettingPanel2").transform.Find("_saveButton").gameObject;
+                UIManager.OnModuleShow += onShow;
+                UIEventListener.Get(go).onClick(go);
+                Assert.Equal(SceneType.FIGHT, SceneManager.currentType);
+                Assert.Equal(63, ((SceneFightInfo)SceneManager.currentInfo.extendData).fightWayType);
+                var request = SocketConnection.Pending.Single(r => r.Command == "dailyChallenge.finish");
+                Assert.Equal(section, request.Table["SectionId"].AsUint());
+                Assert.Equal(4u, request.Table["LevelId"].AsUint());
+
+                SocketConnection.Answer(request, new SpRpcResult(new SpTable("IsWin", true)));
+                Assert.True(finished.isWin);
+                Assert.Equal(4u, finished.levelId);
+                Assert.True(DailyChallengesManager.GetIsPass((int)section, 4));
+                Assert.Equal(new[] { "AdventureResultPanel" }, shown);
+
+                // The result's close button leaves the fight scene, which jumps back to the daily challenges.
+                GameObject close = UIManager.GetModule("AdventureResultPanel").transform.Find("_closeButton").gameObject;
+                UIEventListener.Get(close).onClick(close);
+                Assert.Equal(SceneType.MainCity, SceneManager.currentType);
+                Assert.Equal(new[] { "AdventureResultPanel", "DailyChallengePanel" }, shown);
+            }
+            finally
+            {
+                UIManager.OnModuleShow -= onShow;
+                DuplicateManager.dailyChallengeHandler.OnFinish -= onFinish;
+                foreach (string module in new[] { "DailyChallengePanel", "AdventureResultPanel", "FightSettingPanel2",
+                    "DailyChallengesPanel" })
+                {
+                    UIManager.HideModule(module);
+                }
+                DailyChallengesManager.fightLevelDefinition = null;
+                DailyChallengesManager.passLevels.Remove(4);
+                SceneManager.GotoLogin();
+                EngineLoop.Step(0f);
+                SocketConnection.Pending.Clear();
+                SceneManager.currentType = sceneType;
+                loop.OnDestroy();
+                wxb.HotfixLoader.Release();
+                DefinedManager.xmls.Remove(DailyChallengeDefined.Table);
+                DefinedManager.xmls.Remove(DuplicateListDefined.Table);
+                DefinedManager.xmls.Remove("dailyLevels");
+                DailyChallengeDefined.GetInstance().dict.Remove(section);
+                DuplicateListDefined.GetInstance().sectionNames.Remove(section);
                 FightManager.hotfixHandlers.Clear();
                 GlobalLogic.hotfix = null;
             }

@@ -102,7 +102,7 @@ namespace Hotfix.Tests
             // The diamond copy, with a time a day, and its level 4 (in the copy table the copy list names for its section).
             uint section = (uint)DailyChallengeType.DIAMOND_COPY;
             DefinedManager.xmls[DailyChallengeDefined.Table] = $"<root><row sectionId='{section}' dailyTimes='1'/></root>";
-            DefinedManager.xmls[DuplicateListDefined.Table] =
+            DefinedManager.xmls["duplicateList"] =
                 $"<root><row sectionId='{section}' duplicateName='dailyLevels'/></root>";
             DefinedManager.xmls["dailyLevels"] = $"<root><row sectionId='{section}' difficulty='1' id='4'/></root>";
             wxb.HotfixLoader.Load(Assembly.Load("Hotfix"));
@@ -155,7 +155,7 @@ namespace Hotfix.Tests
                 loop.OnDestroy();
                 wxb.HotfixLoader.Release();
                 DefinedManager.xmls.Remove(DailyChallengeDefined.Table);
-                DefinedManager.xmls.Remove(DuplicateListDefined.Table);
+                DefinedManager.xmls.Remove("duplicateList");
                 DefinedManager.xmls.Remove("dailyLevels");
                 DailyChallengeDefined.GetInstance().dict.Remove(section);
                 DuplicateListDefined.GetInstance().sectionNames.Remove(section);

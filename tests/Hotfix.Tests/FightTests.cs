@@ -102,7 +102,7 @@ namespace Hotfix.Tests
             // The diamond copy, with a time a day, and its level 4 (in the copy table the copy list names for its section).
             uint section = (uint)DailyChallengeType.DIAMOND_COPY;
             DefinedManager.xmls[DailyChallengeDefined.Table] = $"<root><row sectionId='{section}' dailyTimes='1'/></root>";
-            DefinedManager.xmls["duplicateList"] =
+            DefinedManager.xmls[DuplicateListDefined.Table] =
                 $"<root><row sectionId='{section}' duplicateName='dailyLevels'/></root>";
             DefinedManager.xmls["dailyLevels"] = $"<root><row sectionId='{section}' difficulty='1' id='4'/></root>";
             wxb.HotfixLoader.Load(Assembly.Load("Hotfix"));
@@ -135,13 +135,13 @@ namespace Hotfix.Tests
                 GameObject close = UIManager.GetModule("AdventureResultPanel").transform.Find("_closeButton").gameObject;
                 UIEventListener.Get(close).onClick(close);
                 Assert.Equal(SceneType.MainCity, SceneManager.currentType);
-                Assert.Equal(new[] { "AdventureResultPanel", "DailyChallengePanel" }, shown);
+                Assert.Equal(new[] { "AdventureResultPanel", "DailyChallengesPanel" }, shown);
             }
             finally
             {
                 UIManager.OnModuleShow -= onShow;
                 DuplicateManager.dailyChallengeHandler.OnFinish -= onFinish;
-                foreach (string module in new[] { "DailyChallengePanel", "AdventureResultPanel", "FightSettingPanel2",
+                foreach (string module in new[] { "AdventureResultPanel", "FightSettingPanel2",
                     "DailyChallengesPanel" })
                 {
                     UIManager.HideModule(module);
@@ -155,7 +155,7 @@ namespace Hotfix.Tests
                 loop.OnDestroy();
                 wxb.HotfixLoader.Release();
                 DefinedManager.xmls.Remove(DailyChallengeDefined.Table);
-                DefinedManager.xmls.Remove("duplicateList");
+                DefinedManager.xmls.Remove(DuplicateListDefined.Table);
                 DefinedManager.xmls.Remove("dailyLevels");
                 DailyChallengeDefined.GetInstance().dict.Remove(section);
                 DuplicateListDefined.GetInstance().sectionNames.Remove(section);

@@ -143,6 +143,9 @@ namespace Dalnoro.App
             DefinitionColumns.ReadTable(CustomizeShowDefined.Table, CustomizeShowDefined.GetInstance().list);
             DefinitionColumns.ReadMap(DailyChallengeDefined.Table, DailyChallengeDefined.GetInstance().dict, def => def.sectionId);
             DefinitionColumns.ReadMap(DailyChallengeDefined.LevelTable, DailyChallengesManager.levelDefs, def => (def.sectionId, def.levelId));
+            DuplicateListDefined duplicates = DuplicateListDefined.GetInstance();
+            DefinitionColumns.ReadTable<DuplicateListDefinition>(DuplicateListDefined.Table, duplicates.sectionNames.Clear,
+                def => duplicates.sectionNames[def.sectionId] = def.duplicateName);
             DialogPlaybackDefined.GetInstance().Load();
             DefinitionColumns.ReadTable(EquipDefined.Table, EquipDefined.GetInstance().list);
             DefinitionColumns.ReadTable(GemstoneDefined.GroupTable, GemstoneDefined.GetInstance().groupList);

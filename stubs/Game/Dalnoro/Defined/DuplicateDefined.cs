@@ -61,20 +61,7 @@ namespace Dalnoro.Defined
             return null;
         }
 
-        public List<LevelDefinition> GetLevelDefinitionList(uint sectionId)
-        {
-            List<LevelDefinition> result = new List<LevelDefinition>();
-            if (levels.TryGetValue(sectionId, out var list))
-            {
-                foreach (var item in list)
-                {
-                    result.Add(item.Value);
-                }
-            }
-            return result;
-        }
-
-        public List<LevelDefinition> GetLevelDefinitionList(uint sectionId, byte difficulty)
+        public List<LevelDefinition> GetLevelDefinitionList(uint sectionId, byte difficulty = 1)
         {
             List<LevelDefinition> result = new List<LevelDefinition>();
             if (levels.TryGetValue(sectionId, out var list))

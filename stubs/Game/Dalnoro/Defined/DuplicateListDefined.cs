@@ -1,10 +1,13 @@
 // Stand-in for the client's DuplicateListDefined: the copy list and its monsters.
+// Its config file name (Table "duplicateList": each row a section and the copy table holding its levels) is the
+// stand-in's own; the client reads it at its start (GlobalLogic.ReadTables).
 using System.Collections.Generic;
 
 namespace Dalnoro.Defined
 {
     public class DuplicateListDefined
     {
+        public const string Table = "duplicateList";
         public static string duplicateName = "DuplicateList";
 
         private static DuplicateListDefined _instance;

@@ -1,4 +1,4 @@
-// Stand-in for the client's DuplicateListDefinition: a copy and the monster counts it allows.
+// Stand-in for the client's DuplicateListDefinition: a copy and the monster counts it allows (sectionId: stand-in's own).
 using System.Collections.Generic;
 
 namespace Dalnoro.Defined
@@ -12,6 +12,7 @@ namespace Dalnoro.Defined
             public int max;
         }
 
+        public uint sectionId;
         public string duplicateName;
         public string monsterName;
         public List<MonsterLimit> list = new List<MonsterLimit>();

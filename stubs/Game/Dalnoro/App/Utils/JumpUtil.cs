@@ -7,7 +7,7 @@ namespace Dalnoro.App.Utils
     {
         public static void JumpToDailyChallengePanel()
         {
-            UIManager.ShowModule("DailyChallengePanel");
+            UIManager.ShowModule("DailyChallengesPanel");
         }
     }
 }

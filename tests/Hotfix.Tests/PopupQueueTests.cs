@@ -35,6 +35,8 @@ namespace Hotfix.Tests
                 "Time", TimeManager.serverLocalTimestamp - TimeManager.serverTimeZone + 2 * 86400));
             Click("LoginBar", "_enterButton");
             Answer(LoginScene.GameLoginCommand, new SpTable());
+            // The role's tips earlier tests showed today (each shows once a day).
+            ForgetShownTips();
             EngineLoop.Step(0f);
             try
             {
@@ -53,13 +55,18 @@ namespace Hotfix.Tests
             {
                 PopupManager.modelList.Clear();
                 LogOut();
-                PlayerPrefs.DeleteKey(UserManager.roleId + "App.PrivilegeDueTips");
-                PlayerPrefs.DeleteKey(UserManager.roleId + "App.TopArenaOpenTips");
+                ForgetShownTips();
                 ProjectDefined.GetInstance().Initialize("<topArena/>");
                 DefinedManager.xmls.Remove(FuncOpenTipsDefined.Table);
                 FuncOpenTipsDefined.GetInstance().funcMap.Remove(1000);
                 UserManager.level = level;
             }
+        }
+
+        static void ForgetShownTips()
+        {
+            PlayerPrefs.DeleteKey(UserManager.roleId + "App.PrivilegeDueTips");
+            PlayerPrefs.DeleteKey(UserManager.roleId + "App.TopArenaOpenTips");
         }
     }
 }

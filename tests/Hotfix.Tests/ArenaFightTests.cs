@@ -17,15 +17,10 @@ using Xunit;
 namespace Hotfix.Tests
 {
     // An arena fight fought from the matching screen ends in the arena's settlement, which src's arena-fights quest counts.
-    public class ArenaFightTests : IDisposable
+    public class ArenaFightTests : ServerTestBase, IDisposable
     {
         const uint Quest = 990301;
         readonly HotFixLoop loop = new HotFixLoop();
-
-        static void Answer(string command, SpObject data)
-        {
-            SocketConnection.Answer(SocketConnection.Pending.Single(r => r.Command == command), new SpRpcResult(data));
-        }
 
         static void Click(GameObject button)
         {

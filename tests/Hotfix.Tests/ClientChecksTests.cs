@@ -19,13 +19,8 @@ using Xunit;
 
 namespace Hotfix.Tests
 {
-    public class ClientChecksTests
+    public class ClientChecksTests : ServerTestBase
     {
-        static void Answer(string command, SpObject data)
-        {
-            SocketConnection.Answer(SocketConnection.Pending.Single(r => r.Command == command), new SpRpcResult(data));
-        }
-
         [Fact]
         public void HeroesRankedUpAtOnceMoveTheCampQuestOfTheirCamp()
         {

@@ -16,15 +16,10 @@ namespace Hotfix.Tests
 {
     // A draw clicked on src's points draw panel is answered through src's HotGachaManager: the pool takes the answer's state
     // and the results are listed. An answer to a request src sends with no callback reaches the listener src put on its command.
-    public class GachaTests
+    public class GachaTests : ServerTestBase
     {
         const byte Points = 4;
         const uint PointItem = 990301;
-
-        static SpList<SpObject> List(params SpObject[] items)
-        {
-            return new SpList<SpObject>(items);
-        }
 
         [Fact]
         public void APointsDrawClickedIsAnsweredAndCountedOnItsPool()

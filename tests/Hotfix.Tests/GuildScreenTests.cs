@@ -13,7 +13,7 @@ using Xunit;
 namespace Hotfix.Tests
 {
     // The guild screen (GuildMainPanel): without a guild its join and create groups, with one its member group.
-    public class GuildScreenTests : IDisposable
+    public class GuildScreenTests : ServerTestBase, IDisposable
     {
         readonly HotFixLoop loop = new HotFixLoop();
 
@@ -43,16 +43,6 @@ namespace Hotfix.Tests
         static Transform Part(string path)
         {
             return UIManager.GetModule("GuildMainPanel").transform.Find(path);
-        }
-
-        static void Answer(string command, SpObject data)
-        {
-            SocketConnection.Answer(SocketConnection.Pending.Single(r => r.Command == command), new SpRpcResult(data));
-        }
-
-        static SpList<SpObject> List(params SpObject[] items)
-        {
-            return new SpList<SpObject>(items);
         }
 
         // A player with a guild (made on the guild screen's create group) opens the guild screen; the member group's

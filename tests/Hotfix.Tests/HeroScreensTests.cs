@@ -18,7 +18,7 @@ using Xunit;
 namespace Hotfix.Tests
 {
     // The hero list's cells and the fountain's lottery buttons, clicked as a user does, reach src's patches.
-    public class HeroScreensTests : IDisposable
+    public class HeroScreensTests : ServerTestBase, IDisposable
     {
         const uint Hero = 990601, HeroUid = 31, Coin = 990602;
         readonly HotFixLoop loop = new HotFixLoop();
@@ -55,16 +55,6 @@ namespace Hotfix.Tests
         static void Click(GameObject go)
         {
             UIEventListener.Get(go).onClick(go);
-        }
-
-        static void Answer(string command, SpObject data)
-        {
-            SocketConnection.Answer(SocketConnection.Pending.Single(r => r.Command == command), new SpRpcResult(data));
-        }
-
-        static SpList<SpObject> List(params SpObject[] items)
-        {
-            return new SpList<SpObject>(items);
         }
 
         [Fact]

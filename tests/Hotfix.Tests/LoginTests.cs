@@ -21,7 +21,7 @@ namespace Hotfix.Tests
 {
     // The client started, then logged out through the settings panel; the login that follows goes through src's login patches as
     // the client's login scene joins them. The test answers as the login server and the game server.
-    public abstract class LoginTestBase : IDisposable
+    public abstract class LoginTestBase : ServerTestBase, IDisposable
     {
         protected const uint Account = 990701, First = 990711, Second = 990712;
         protected readonly HotFixLoop loop = new HotFixLoop();
@@ -58,11 +58,6 @@ namespace Hotfix.Tests
         {
             GameObject button = UIManager.GetModule(module).transform.Find(path).gameObject;
             UIEventListener.Get(button).onClick(button);
-        }
-
-        protected static void Answer(string command, SpObject data)
-        {
-            SocketConnection.Answer(SocketConnection.Pending.Single(r => r.Command == command), new SpRpcResult(data));
         }
 
         protected static void LogOut()

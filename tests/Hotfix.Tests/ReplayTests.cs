@@ -21,7 +21,8 @@ namespace Hotfix.Tests
         // A fight of player 501 (the member's side, power 3200) against player 502, won by 501: the decoder's records, the
         // players' units (1: f the user, h the hero), src's players' info (33) and the result (3: b the winner).
         const string Replay = "{\"sceneId\": 4, \"records\": [{\"a\": 1, \"e\": 1, \"f\": 501, \"h\": 11},"
-            + " {\"a\": 1, \"f\": 502, \"h\": 12}, {\"a\": 33, \"b\": 501, \"g\": \"{FightPower:3200}\"}, {\"a\": 3, \"b\": 501}]}";
+            + " {\"a\": 1, \"f\": 502, \"h\": 12}, {\"a\": 33, \"b\": 501, \"g\": \"{FightPower:3200}\"},"
+            + " {\"a\": 3, \"b\": 501}]}";
         // src's replay cache and download queue (internal to the hot-fix).
         static readonly Type Vcr = Type.GetType("Dalnoro.App.HotfixVcrManager, Hotfix");
         readonly HotFixLoop loop = new HotFixLoop();

@@ -1,5 +1,6 @@
 // Stand-in for the client's TreviFountainType: the kind of a fountain turntable (small or big), made from its code.
-// SMALL 1 and BIG 2: src maps fountain tab 0 (small) to type 1 and tab 1 (big) to type 2 (HotTreviFountainsPanel.OnRefreshUI).
+// SMALL 1 and BIG 2: src maps fountain tab 0 (small) to type 1 and tab 1 (big) to type 2
+// (HotTreviFountainsPanel.OnRefreshUI).
 namespace Dalnoro.Enums
 {
     public readonly struct TreviFountainType

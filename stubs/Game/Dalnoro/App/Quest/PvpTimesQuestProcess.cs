@@ -1,4 +1,5 @@
-// Stand-in for the client's arena-fights quest tracker: each finished arena fight counts one.
+// Stand-in for the client's arena-fights quest tracker: it listens for each finished arena fight.
+// Left empty: ArenaManager_OnArenaFinish (src's patch replaces it whole).
 using Dalnoro.App.Arena;
 
 namespace Dalnoro.App.Quest
@@ -19,7 +20,6 @@ namespace Dalnoro.App.Quest
 
         private void ArenaManager_OnArenaFinish(bool isWin)
         {
-            SetProcessComplete(Info.CurrentStep + 1);
         }
     }
 }

@@ -10,12 +10,12 @@ using Xunit;
 
 namespace Hotfix.Tests
 {
-    // A user's action that src patches, offered by the screen that holds it.
-    public class LeftJoinsTests : IDisposable
+    // The signature on the player info screen, which src's patch checks before it is sent.
+    public class PlayerInfoSignatureTests : IDisposable
     {
         readonly HotFixLoop loop = new HotFixLoop();
 
-        public LeftJoinsTests()
+        public PlayerInfoSignatureTests()
         {
             wxb.HotfixLoader.Load(Assembly.Load("Hotfix"));
             GlobalLogic.StartHotfix(loop);

@@ -1,59 +1,66 @@
-using System;
 using System.Linq;
-using System.Reflection;
-using Dalnoro.App;
 using Dalnoro.App.Friends;
+using Dalnoro.App.Login;
 using Dalnoro.App.Net;
 using Dalnoro.App.UI;
-using Dalnoro.App.User;
-using LORLALIN;
+using Qingame.Sproto;
 using UnityEngine;
 using Xunit;
 
 namespace Hotfix.Tests
 {
-    // The mail send screen's send button, as src's HotMailSendPanel checks the mail.
-    public class MailSendTests : IDisposable
+    // The mail send screen's send button, as src's HotMailSendPanel checks the mail; the friends screen's tabs.
+    public class MailSendTests : LoginTestBase
     {
-        readonly HotFixLoop loop = new HotFixLoop();
-
-        public MailSendTests()
-        {
-            wxb.HotfixLoader.Load(Assembly.Load("Hotfix"));
-            GlobalLogic.StartHotfix(loop);
-            SocketConnection.Pending.Clear();
-        }
-
-        public void Dispose()
-        {
-            UIManager.HideModule("MailSendPanel");
-            FriendsManager.myFriendsList.Clear();
-            SocketConnection.Pending.Clear();
-            loop.OnDestroy();
-            wxb.HotfixLoader.Release();
-            GlobalLogic.hotfix = null;
-        }
-
-        // A mail to a friend with no title is not sent and shows src's tip; once titled it is sent (src's IsCanSendMail).
+        // A mail to a friend the game login's friend list brought, with no title, is not sent and shows src's tip; once
+        // titled it is sent (src's IsCanSendMail).
         [Fact]
         public void TheSendButtonSendsTheMailOnlyOnceItHasATitleAndText()
         {
-            FriendsManager.myFriendsList.Add(new MyFriendInfo { userId = 12345, userInfo = new UserInfo { id = "12345" } });
-            UIManager.ShowModule("MailSendPanel");
-            Transform panel = UIManager.GetModule("MailSendPanel").transform;
-            panel.Find("_uIInputId").GetComponent<UIInput>().value = "12345";
-            panel.Find("_uIInputContent").GetComponent<UIInput>().value = "Hi";
-            GameObject send = panel.Find("_sendButton").gameObject;
+            LogOut();
+            SignIn();
+            Click("LoginBar", "_enterButton");
+            Answer(LoginScene.GameLoginCommand, new SpTable());
+            Answer(FriendsManager.ListCommand, new SpTable("FriendList", List(new SpTable("UserId", 12345, "Name", "Ann"))));
+            try
+            {
+                UIManager.ShowModule("MailSendPanel");
+                Transform panel = UIManager.GetModule("MailSendPanel").transform;
+                panel.Find("_uIInputId").GetComponent<UIInput>().value = "12345";
+                panel.Find("_uIInputContent").GetComponent<UIInput>().value = "Hi";
+                GameObject send = panel.Find("_sendButton").gameObject;
 
-            UIEventListener.Get(send).onClick(send);
-            Assert.DoesNotContain(SocketConnection.Pending, r => r.Command == "mail.send");
-            Assert.Equal("输入标题不合法", UIManager.ShownFloatTips.Last());
+                UIEventListener.Get(send).onClick(send);
+                Assert.DoesNotContain(SocketConnection.Pending, r => r.Command == "mail.send");
+                Assert.Equal("输入标题不合法", UIManager.ShownFloatTips.Last());
 
-            panel.Find("_uIInputTitle").GetComponent<UIInput>().value = "Hello";
-            UIEventListener.Get(send).onClick(send);
-            SocketConnection.Request mail = SocketConnection.Pending.Single(r => r.Command == "mail.send");
-            Assert.Equal("Hello", mail.Table["Title"].AsString());
-            Assert.Equal("12345", mail.Table["UserId"].AsString());
+                panel.Find("_uIInputTitle").GetComponent<UIInput>().value = "Hello";
+                UIEventListener.Get(send).onClick(send);
+                SocketConnection.Request mail = SocketConnection.Pending.Single(r => r.Command == "mail.send");
+                Assert.Equal("Hello", mail.Table["Title"].AsString());
+                Assert.Equal("12345", mail.Table["UserId"].AsString());
+            }
+            finally
+            {
+                FriendsManager.myFriendsList.Clear();
+                LogOut();
+            }
+        }
+
+        // The friends screen opens on its friends tab; that tab clicked again stays shown.
+        [Fact]
+        public void TheFriendsScreensShownTabClickedAgainStaysShown()
+        {
+            UIManager.ShowModule("FriendsPanel");
+            try
+            {
+                Click("FriendsPanel", "_tabBar/item0");
+                Assert.True(UIManager.GetModule("FriendsPanel").transform.Find("MyFriendsPanel").gameObject.activeSelf);
+            }
+            finally
+            {
+                UIManager.HideModule("FriendsPanel");
+            }
         }
     }
 }

@@ -73,7 +73,8 @@ namespace Dalnoro.App
         }
 
         // A later login (after the hot-fix's ReLogining): its per-login set-up runs again, and the client asks the server again
-        // for the activity list, the notify init, the draw pools' state, the quests and the heroes.
+        // for the activity list, the notify init, the draw pools' state, the quests and the heroes, and for the last chats and
+        // the friend list.
         public static void OnGameLogin()
         {
             if (hotfix == null)
@@ -86,6 +87,8 @@ namespace Dalnoro.App
             GachaManager.Initialize();
             QuestManager.RequestQuestList();
             HeroManager.ReqInitialize();
+            ChatManager.RequestLastChatInfos();
+            FriendsManager.RequestFriendsList();
             hotfix.EnterMainSceneInvoke(false);
         }
 

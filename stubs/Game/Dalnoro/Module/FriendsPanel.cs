@@ -1,6 +1,7 @@
 // Stand-in for the client's FriendsPanel: a UI panel; its parts are filled on Awake and its patched methods have plain bodies.
 // Its tab bar's tabs (item0, item1) show its child panels MyFriendsPanel (the friends) and AddFriendsPanel (the players to
-// add and the friend requests), opened each time their tab is chosen: the tabs' names and order are the stand-in's own.
+// add and the friend requests), opened each time their tab is chosen (the shown tab clicked again stays): the tabs' names and
+// order are the stand-in's own.
 // Left empty: Init (src's patch replaces it whole).
 using System;
 using System.Collections.Generic;
@@ -31,6 +32,7 @@ namespace Dalnoro.Module
                 }
                 _childPanelList[type.Name] = child;
             }
+            _tabBar.allowCancel = false;
             _tabBar.Initialize("item", -1);
         }
 

@@ -1,11 +1,10 @@
 // Stand-in for the client's ChatManager: the chat lists by channel, kept as messages are added.
 // A message is sent as "chat.send" (Type, Message, TargetId, Param), and the server pushes the messages others sent as "chat.new"
 // (a chat row): the stand-in's own names, src names none.
-// Each game login asks the server for the channels' last chats (RequestLastChatInfos).
+// Each game login (GlobalLogic.OnGameLogin) asks the server for the channels' last chats (RequestLastChatInfos).
 // Left empty: RequestLastChatInfos (src's patches replace them and do not call them); HandleSpecialTypeInfo (src's patch calls it last and reads nothing it does; the client's other special chat types are not known here).
 using System;
 using System.Collections.Generic;
-using Dalnoro.App.Login;
 using Dalnoro.App.Net;
 using Dalnoro.App.User;
 using Dalnoro.Enums;
@@ -33,7 +32,6 @@ namespace Dalnoro.App.Chat
         static ChatManager()
         {
             SocketConnection.AddCommandListener(NewChatCommand, OnNewChatFromServer);
-            LoginManager.OnComplete += () => RequestLastChatInfos();
         }
 
         // Another player's message (or the server's): a marquee is handled as its special type, the rest join their channel.
@@ -94,7 +92,7 @@ namespace Dalnoro.App.Chat
         {
         }
 
-        private static void RequestLastChatInfos(params ChatType[] types)
+        public static void RequestLastChatInfos(params ChatType[] types)
         {
         }
 

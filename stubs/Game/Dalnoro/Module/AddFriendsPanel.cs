@@ -1,5 +1,5 @@
 // Stand-in for the client's AddFriendsPanel: a UI panel. Its refresh button (RefreshBtn, src's path) asks the server for
-// another list of players to add; src names no command for it, so the request is sent as "AddFriendsRefresh", a name of
+// another list of players to add; src names no command for it, so the request is sent as "friends.refresh", a name of
 // the stand-in's own. Its accept-all button (AcceptAllBtn, the stand-in's own name) accepts every player who asked to be
 // friends.
 // Left empty: OnEnable, OnDisable (the client's own event hooks: src's patch reads nothing they set).
@@ -14,7 +14,7 @@ namespace Dalnoro.Module
 {
     public class AddFriendsPanel : BasePanel
     {
-        public const string RefreshCommand = "AddFriendsRefresh";
+        public const string RefreshCommand = "friends.refresh";
 
         private void Awake()
         {

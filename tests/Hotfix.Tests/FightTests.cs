@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Dalnoro;
 using Dalnoro.App;
 using Dalnoro.App.DailyChallenge;
 using Dalnoro.App.Duplicate;
@@ -21,7 +22,7 @@ namespace Hotfix.Tests
     public class FightTests
     {
         [Fact]
-        public void TheFightBarsBossButtonFightsTheAdventureLevelShowsItsResultAndLeavesToTheMainCity()
+        public void TheFightBarsBossButtonFightsTheAdventureLevelShowsItsResultLeavesToTheMainCityThenFightsTheNextLevel()
         {
             SocketConnection.Pending.Clear();
             int sceneType = SceneManager.currentType;
@@ -35,6 +36,11 @@ namespace Hotfix.Tests
             DefinedManager.xmls[FuncOpenTipsDefined.Table] =
                 "<root><row id='77' openDict2='10002,0,4' isNotice='1'/></root>";
             string openFuncKey = Dalnoro.App.User.UserManager.roleId + "App.OpenFunc";
+            // The section's levels 4 and 5 (in the copy table the copy list names for the section).
+            DefinedManager.xmls[DuplicateListDefined.Table] =
+                "<root><row sectionId='10002' duplicateName='adventureLevels'/></root>";
+            DefinedManager.xmls["adventureLevels"] =
+                "<root><row sectionId='10002' difficulty='0' id='4'/><row sectionId='10002' difficulty='0' id='5'/></root>";
             AdventureHandler adventure = DuplicateManager.adventureHandler;
             wxb.HotfixLoader.Load(Assembly.Load("Hotfix"));
             try
@@ -53,6 +59,16 @@ namespace Hotfix.Tests
                 Assert.Equal(10002u, request.Table["SectionId"].AsUint());
                 Assert.Equal(4u, request.Table["LevelId"].AsUint());
 
+                // The server's log of the fight: two rounds, a hit in the first and an added buff in the second.
+                SpObject[] records =
+                {
+                    new SpTable("a", FightBaseDecode.RoundCode),
+                    new SpTable("a", 7, "b", 11, "c", -300, "d", 1),
+                    new SpTable("a", FightBaseDecode.RoundCode),
+                    new SpTable("a", 23, "b", 1, "c", 11, "e", 1, "f", 3001),
+                };
+                SocketConnection.Push(FightManager.LogCommand,
+                    new SpTable("Logs", new SpList<SpObject>(new SpList<SpObject>(records))));
                 SocketConnection.Answer(request, new SpRpcResult(new SpTable("IsWin", true)));
                 Assert.Equal(SceneType.FIGHT, SceneManager.currentType);
                 var fight = (SceneFightInfo)SceneManager.currentInfo.extendData;
@@ -63,10 +79,22 @@ namespace Hotfix.Tests
                 Assert.Equal(new[] { "AdventureResultPanel" }, shown);
                 Assert.Equal(77, PlayerPrefs.GetInt(openFuncKey));
 
+                // The result's statistics button shows the log's rounds.
+                GameObject statistics = UIManager.GetModule("AdventureResultPanel").transform.Find("_dateBtnWin").gameObject;
+                UIEventListener.Get(statistics).onClick(statistics);
+                Transform panel = UIManager.GetModule("DamageStatisticsPanel2").transform;
+                Assert.Equal("回合数:2", panel.Find("RoundLabel").GetComponent<UILabel>().text);
+
                 // The result's close button leaves the fight scene for the main city.
                 GameObject close = UIManager.GetModule("AdventureResultPanel").transform.Find("_closeButton").gameObject;
                 UIEventListener.Get(close).onClick(close);
                 Assert.Equal(SceneType.MainCity, SceneManager.currentType);
+
+                // The level passed, the boss button asks for the fight of the next level listed.
+                SocketConnection.Pending.Clear();
+                UIEventListener.Get(boss).onClick(boss);
+                request = SocketConnection.Pending.Single(r => r.Command == "adventure.fight");
+                Assert.Equal(5u, request.Table["LevelId"].AsUint());
             }
             finally
             {
@@ -74,6 +102,9 @@ namespace Hotfix.Tests
                 adventure.OnAdventureFinish -= onFinish;
                 adventure.SetCurrentFightDefinition(null);
                 adventure.levelStatus.Clear();
+                adventure.levelList.Clear();
+                FightManager.fightLogHandler.Clear();
+                FightManager.statisticsHandler.Clear();
                 SceneManager.GotoLogin();
                 EngineLoop.Step(0f);
                 SocketConnection.Pending.Clear();
@@ -81,13 +112,15 @@ namespace Hotfix.Tests
                 loop.OnDestroy();
                 wxb.HotfixLoader.Release();
                 DefinedManager.xmls.Remove(FuncOpenTipsDefined.Table);
+                DefinedManager.xmls.Remove(DuplicateListDefined.Table);
+                DefinedManager.xmls.Remove("adventureLevels");
+                DuplicateListDefined.GetInstance().sectionNames.Remove(10002);
                 FuncOpenTipsDefined.GetInstance().funcMap.Remove(77);
                 PlayerPrefs.DeleteKey(openFuncKey);
                 FightManager.hotfixHandlers.Clear();
                 GlobalLogic.hotfix = null;
             }
         }
-    
 
         [Fact]
         public void ADailyChallengeLevelsChallengeFightsItThroughTheFightSettingAndJumpsBackToTheDailyChallenges()

@@ -5,6 +5,8 @@ using Dalnoro.App;
 using Dalnoro.App.Guild;
 using Dalnoro.App.Net;
 using Dalnoro.App.UI;
+using Dalnoro.App.User;
+using Dalnoro.Enums;
 using LORLALIN;
 using Qingame.Sproto;
 using UnityEngine;
@@ -16,6 +18,8 @@ namespace Hotfix.Tests
     public class GuildScreenTests : ServerTestBase, IDisposable
     {
         readonly HotFixLoop loop = new HotFixLoop();
+        readonly uint roleId = UserManager.roleId, level = UserManager.level;
+        readonly string nickname = UserManager.nickname;
 
         public GuildScreenTests()
         {
@@ -26,7 +30,12 @@ namespace Hotfix.Tests
 
         public void Dispose()
         {
+            UIManager.HideModule("DefaultConfirmMessagePanel");
+            UIManager.HideModule("GuildHallPanel");
             UIManager.HideModule("GuildMainPanel");
+            UserManager.roleId = roleId;
+            UserManager.nickname = nickname;
+            UserManager.level = level;
             GuildManager.currentGuildInfo = null;
             GuildManager.applyHandler.RemoveApplyUser(7);
             SocketConnection.Pending.Clear();
@@ -45,15 +54,26 @@ namespace Hotfix.Tests
             return UIManager.GetModule("GuildMainPanel").transform.Find(path);
         }
 
-        // A player with a guild (made on the guild screen's create group) opens the guild screen; the member group's
-        // applicants tab asks for the applicants, and the answer fills the list through src's HandleApplyListData.
-        [Fact]
-        public void TheMemberGroupsApplicantsTabAsksForTheApplicantsAndTheAnswerFillsTheList()
+        static void CreateGuild()
         {
             UIManager.ShowModule("GuildMainPanel");
             Click(Part("_createGroup/_createBtn"));
             Answer(GuildManager.CreateCommand, new SpTable("Id", 5u));
             UIManager.HideModule("GuildMainPanel");
+        }
+
+        // A player with a guild (made on the guild screen's create group, which makes the player its leader) opens the
+        // guild screen; the member group's applicants tab asks for the applicants, and the answer fills the list through
+        // src's HandleApplyListData.
+        [Fact]
+        public void TheMemberGroupsApplicantsTabAsksForTheApplicantsAndTheAnswerFillsTheList()
+        {
+            UserManager.roleId = 8;
+            UserManager.nickname = "Bo";
+            UserManager.level = 30;
+            CreateGuild();
+            GuildMember me = GuildManager.currentGuildInfo.me;
+            Assert.Equal((GuildRole.Leader, 8u, "Bo", 30u), (me.Role, me.userId, me.nickname, me.level));
             UIManager.ShowModule("GuildMainPanel");
 
             Click(Part("_memberGroup/_tabContainer").GetChild(1));
@@ -63,6 +83,20 @@ namespace Hotfix.Tests
             GuildUserInfo applicant = GuildManager.applyHandler.GetApplyUser(7);
             Assert.Equal("Ann", applicant.nickname);
             Assert.Equal(12u, applicant.level);
+        }
+
+        // The guild hall's management button opens the guild screen's set group, whose motto button shows src's motto
+        // alert (HotGuildSetGroup.OnDesClick).
+        [Fact]
+        public void TheGuildHallsManagementButtonOpensTheSetGroupWhoseMottoButtonShowsTheMottoAlert()
+        {
+            CreateGuild();
+            UIManager.ShowModule("GuildHallPanel");
+            Click(UIManager.GetModule("GuildHallPanel").transform.Find("Container/_manageButton"));
+            Click(Part("_setGroup/_desBtn"));
+
+            Assert.Equal("DefaultConfirmMessagePanel", UIManager.ShownAlerts.Last().Key);
+            Assert.Equal("公会宣言", UIManager.ShownAlerts.Last().Value.title);
         }
 
         // A player without a guild sees the join group, which asks for the guilds; their answer, sorted by src's

@@ -1,5 +1,6 @@
 // Stand-in for the client's GuildInfoGroup: a UI part; its parts are filled on Awake; drawing does nothing.
-// Its member button opens the guild's member screen, GuildMainPanel (whose applicants tab bears the same red dot, 180).
+// Its member button opens the guild's member screen, GuildMainPanel (whose applicants tab bears the same red dot, 180), and
+// its management button (_manageButton, the stand-in's own name: src names none) opens it with true, its management view.
 using Dalnoro.App.Notify;
 using Dalnoro.App.UI;
 using UnityEngine;
@@ -9,11 +10,13 @@ namespace Dalnoro.Module
     public class GuildInfoGroup : MonoBehaviour
     {
         private GameObject _memberButton;
+        private GameObject _manageButton;
 
         public void Awake()
         {
             ViewParts.Fill(this);
             UIEventListener.Get(_memberButton).onClick += go => UIManager.ShowModule("GuildMainPanel");
+            UIEventListener.Get(_manageButton).onClick += go => UIManager.ShowModule("GuildMainPanel", true);
         }
 
         // Shows the red dot of the notify type on the object, as the client's notify widget does.

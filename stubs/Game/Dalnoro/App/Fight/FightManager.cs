@@ -1,6 +1,6 @@
 // Stand-in for the client's FightManager: keeps what it is given and hands it back; a looked-at fight takes the
 // handler of its fight way type through the fight's steps, with no battle drawn, and its statistics count its log.
-// The server pushes the log of the fight to be looked at before its answer: the push's command (FightLog) and key (Logs: a
+// The server pushes the log of the fight to be looked at before its answer: the push's command (fight.log) and key (Logs: a
 // list of logs, one per fight, each a list of records) are the stand-in's own; they replace the logs kept.
 using System;
 using System.Collections.Generic;
@@ -22,7 +22,7 @@ namespace Dalnoro.App.Fight
         public static event Action<SpRpcResult> OnErrorFightSubSettlement;
         private static List<ShowHeroInfo> _list = new List<ShowHeroInfo>();
         private static SceneFightInfo _fightInfo;
-        public const string LogCommand = "FightLog";
+        public const string LogCommand = "fight.log";
 
         static FightManager()
         {

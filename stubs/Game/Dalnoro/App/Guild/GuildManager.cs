@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using Dalnoro.App.Net;
 using Dalnoro.App.Property;
+using Dalnoro.App.User;
 using Dalnoro.Enums;
 using Qingame.Sproto;
 
@@ -168,10 +169,11 @@ namespace Dalnoro.App.Guild
             memberList.Clear();
         }
 
-        // The player's own member entry, made when the player first sets up a guild.
+        // The player's own member entry, made when the player first sets up a guild: the role's id, name and level.
         private static GuildUserInfo createGuildInfoFromMySelf()
         {
-            return new GuildUserInfo();
+            return new GuildUserInfo { userId = UserManager.roleId, nickname = UserManager.nickname,
+                level = UserManager.level };
         }
 
         // The new guild, with its creator as its leader.

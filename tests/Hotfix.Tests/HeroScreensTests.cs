@@ -93,6 +93,17 @@ namespace Hotfix.Tests
             SocketConnection.Request draw = SocketConnection.Pending.Single(r => r.Command == "c4007");
             Assert.Equal((byte)(int)TreviFountainType.SMALL, draw.Table["Type"].AsByte());
             Assert.Equal(1u, draw.Table["Times"].AsUint());
+
+            // Jumped to the big tab and back (src's Init takes the tab), the big turntable's answer shows the refresh
+            // button's effect; the fountain's close (src's OnDisable) ends it while the button still stands.
+            UIManager.ShowModule("TreviFountainsPanel", "1");
+            UIManager.ShowModule("TreviFountainsPanel", "0");
+            Answer("trevi.table", new SpTable("CostId", Coin, "Cost1", 5, "Cost10", 50, "TreviLevel10", 1));
+            GameObject effect = once.transform.parent.Find("_refreshGroupBtn/Sprite/FlowEffect").gameObject;
+            Assert.True(effect.activeSelf);
+            UIManager.HideModule("TreviFountainsPanel");
+            EngineLoop.Step(0f);
+            Assert.False(effect.activeSelf);
         }
     }
 }

@@ -380,11 +380,7 @@ namespace UnityEngine
             {
                 return;
             }
-            Transform[] children = m_Transform.m_Children.ToArray();
-            foreach (Transform child in children)
-            {
-                child.gameObject.DestroyNow();
-            }
+            // The object's own components first (their OnDisable runs while its children still stand), then its children.
             Component[] list = m_Components.ToArray();
             for (int i = list.Length - 1; i >= 0; i--)
             {
@@ -392,6 +388,11 @@ namespace UnityEngine
                 {
                     list[i].DestroyNow();
                 }
+            }
+            Transform[] children = m_Transform.m_Children.ToArray();
+            foreach (Transform child in children)
+            {
+                child.gameObject.DestroyNow();
             }
             m_Transform.Detach();
             m_Transform.m_Destroyed = true;

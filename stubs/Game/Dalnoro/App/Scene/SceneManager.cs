@@ -2,9 +2,10 @@
 // to the main city, and back to the login scene after a logout. The main city is loaded by its MainCityLoader, and is its
 // scene, MainCityScene, which shows the main city's screens; a fight's scene is FightScene, a replay's VcrFightScene (each
 // made on entering it, dropped on leaving it). Entering the game closes the login scene's screens; going back to the login
-// closes every screen shown in the game.
+// drops the queued popups and closes every screen shown in the game.
 using System;
 using Dalnoro.App.Fight;
+using Dalnoro.App.Popup;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using UnityEngine;
@@ -50,9 +51,13 @@ namespace Dalnoro.App.Scene
             OnSceneStart?.Invoke(currentInfo);
         }
 
-        // Back to the login scene after a logout (its LoginScene lives for the client's run).
+        // Back to the login scene after a logout (its LoginScene lives for the client's run): the queued popups and
+        // messages are dropped, so that closing the shown one shows none.
         public static void GotoLogin()
         {
+            PopupManager.modelList.Clear();
+            PopupManager.isPopup = false;
+            QueueManager.lines.Clear();
             foreach (UIModuleProxy module in UIManager.GetModuleList())
             {
                 UIManager.HideModule(module.gameObject.name);

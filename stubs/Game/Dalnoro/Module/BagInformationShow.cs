@@ -1,6 +1,6 @@
 // Stand-in for the client's UI component BagInformationShow: kept to what the hot-fix uses; Init keeps the item or equipment shown.
 // The use click opens the batch use panel for more than one item, else uses the one item (ItemManager.UseItemToServer); the
-// equipment's sell click asks the server to sell it: src names no command for it, so the request is sent as "EquipSell"
+// equipment's sell click asks the server to sell it: src names no command for it, so the request is sent as "equip.sell"
 // (EquipId, Count), a name of the stand-in's own.
 // Left empty: RefreshItem, RefreshEquip (drawing of the labels and buttons, which src's patches rewrite); OnEnable, OnDisable
 // (the client's own event hooks: src reads nothing they set).
@@ -67,7 +67,7 @@ namespace Dalnoro.Module
         public event Action<object> OnGetBack;
         public event Action<object> OnProbabilityBack;
 
-        public const string SellCommand = "EquipSell";
+        public const string SellCommand = "equip.sell";
 
         private void OnSellClick(object p1)
         {

@@ -14,7 +14,7 @@ namespace Dalnoro.App.Award
     public class AwardManager
     {
         // The exchange request's command name on the connection.
-        public const string ExchangeCommand = "AwardExchange";
+        public const string ExchangeCommand = "award.exchange";
         public const string ExchangeNotifyCommand = "award.exchangeNotify";
 
         public static uint readyPayId;

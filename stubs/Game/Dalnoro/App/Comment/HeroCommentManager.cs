@@ -10,7 +10,7 @@ namespace Dalnoro.App.Comment
 {
     public class HeroCommentManager
     {
-        public const string CommentCommand = "HeroComment";
+        public const string CommentCommand = "hero.comment";
 
         public static void ReqMySelfLike()
         { }

@@ -15,7 +15,7 @@ namespace Dalnoro.App.Gacha
     public class GachaManager
     {
         // The pools' state request's command name on the connection.
-        public const string InfoCommand = "GachaInfo";
+        public const string InfoCommand = "gacha.info";
 
         // The client's login: one pool per gacha table row, the draw results' list made, and the server asked for the pools' state.
         public static void Initialize()
@@ -122,7 +122,7 @@ namespace Dalnoro.App.Gacha
         }
 
         // The lottery request's command name on the connection.
-        public const string LotteryCommand = "GachaLottery";
+        public const string LotteryCommand = "gacha.lottery";
 
         public static void RequestHeroToServer(byte type, int times)
         {

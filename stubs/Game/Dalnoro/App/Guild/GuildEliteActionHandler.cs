@@ -27,7 +27,7 @@ namespace Dalnoro.App.Guild
         public FightParam fightParam;
         // When the rank list last came from the server.
         private DateTime _cacheTime;
-        public const string RankCommand = "GuildEliteRank";
+        public const string RankCommand = "guild.eliteRank";
 
         // Today's run, from the player's guild answer.
         public void RequestEliteAction(SpRpcResult result)

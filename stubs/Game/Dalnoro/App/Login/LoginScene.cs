@@ -31,8 +31,8 @@ namespace Dalnoro.App.Login
     public class LoginScene : MonoBehaviour
     {
         // The login server's and the game login request's command names on the connection.
-        public const string LoginServerCommand = "LoginServer";
-        public const string GameLoginCommand = "GameLogin";
+        public const string LoginServerCommand = "login.server";
+        public const string GameLoginCommand = "login.game";
 
         private UILabel _versionLabel;
         private List<string> _channelLoginList;

@@ -74,7 +74,7 @@ namespace Dalnoro.App.Notify
         }
 
         // The notify init request's command name on the connection.
-        public const string InitCommand = "NotifyInit";
+        public const string InitCommand = "notify.init";
 
         // A login's notify init: asked of the server; its answer completes it.
         public static void RequestInit()

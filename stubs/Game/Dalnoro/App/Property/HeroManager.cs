@@ -32,12 +32,12 @@ namespace Dalnoro.App.Property
                 OnHeroRemoveEvent(list);
             }
         }
-        public const string ListCommand = "HeroList";
-        public const string UpRankCommand = "HeroUpRank";
-        public const string ReturnCommand = "HeroReturn";
-        public const string FallbackCommand = "HeroFallback";
-        public const string RenewalCommand = "HeroRenewal";
-        public const string ShowTexCommand = "HeroShowTex";
+        public const string ListCommand = "hero.list";
+        public const string UpRankCommand = "hero.upRank";
+        public const string ReturnCommand = "hero.return";
+        public const string FallbackCommand = "hero.fallback";
+        public const string RenewalCommand = "hero.renewal";
+        public const string ShowTexCommand = "hero.showTex";
         public const string AddHeroCommand = "hero.add";
 
         static HeroManager()

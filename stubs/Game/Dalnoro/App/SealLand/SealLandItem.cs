@@ -42,8 +42,8 @@ namespace Dalnoro.App.SealLand
 
         public SealLandItemInfo Info;
 
-        public const string FightCommand = "SealLandFight";
-        public const string SweepCommand = "SealLandSweep";
+        public const string FightCommand = "sealLand.fight";
+        public const string SweepCommand = "sealLand.sweep";
 
         private void EnterFight(FightParam param)
         {

@@ -12,7 +12,7 @@ namespace Dalnoro.App.Shop
     public class ShopManager
     {
         // The buy request's command name on the connection.
-        public const string BuyCommand = "ShopBuy";
+        public const string BuyCommand = "shop.buy";
 
         public static List<ShopInfo> list = new List<ShopInfo>();
 

@@ -32,9 +32,9 @@ namespace Hotfix.Tests
             BattleResultInfo finished = null;
             Action<BattleResultInfo> onFinish = info => finished = info;
             // A function that opens on passing this level (its open condition 2: section, difficulty, level): the settlement
-            // screen notes it on a win.
+            // screen notes it on a win; the adventure (1054) is open.
             DefinedManager.xmls[FuncOpenTipsDefined.Table] =
-                "<root><row id='77' openDict2='10002,0,4' isNotice='1'/></root>";
+                "<root><row id='77' openDict2='10002,0,4' isNotice='1'/><row id='1054'/></root>";
             string openFuncKey = Dalnoro.App.User.UserManager.roleId + "App.OpenFunc";
             // The section's levels 4 and 5 (in the copy table the copy list names for the section).
             DefinedManager.xmls[DuplicateListDefined.Table] =
@@ -49,8 +49,13 @@ namespace Hotfix.Tests
                 adventure.OnAdventureFinish += onFinish;
                 SocketConnection.Push(DuplicateManager.AdventureLevelCommand,
                     new SpTable("SectionId", 10002, "Difficulty", 0, "LevelId", 4));
-                UIManager.ShowModule("ToolBar", true);
+                UIManager.ShowModule("ToolBar");
                 UIManager.OnModuleShow += onShow;
+
+                // The bottom-right bar's adventure button turns the main city to its adventure view, with the fight bar.
+                GameObject toAdventure =
+                    UIManager.GetModule("ToolBar").transform.Find("BOTTOM_RIGHT/_adventureButton").gameObject;
+                UIEventListener.Get(toAdventure).onClick(toAdventure);
 
                 // The fight bar's boss button asks the server for the fight of the level being fought.
                 GameObject boss = UIManager.GetModule("ToolBar").transform.Find("Centre/Fight/_bossButton").gameObject;
@@ -90,7 +95,10 @@ namespace Hotfix.Tests
                 UIEventListener.Get(close).onClick(close);
                 Assert.Equal(SceneType.MainCity, SceneManager.currentType);
 
-                // The level passed, the boss button asks for the fight of the next level listed.
+                // The level passed, the boss button, shown again by the main city's start in its adventure view, asks for
+                // the fight of the next level listed.
+                EngineLoop.Step(0f);
+                Assert.True(boss.activeInHierarchy);
                 SocketConnection.Pending.Clear();
                 UIEventListener.Get(boss).onClick(boss);
                 request = SocketConnection.Pending.Single(r => r.Command == "adventure.fight");
@@ -103,6 +111,7 @@ namespace Hotfix.Tests
                 adventure.SetCurrentFightDefinition(null);
                 adventure.levelStatus.Clear();
                 adventure.levelList.Clear();
+                Dalnoro.App.MainCity.MainCityManager.isAdventure = false;
                 FightManager.fightLogHandler.Clear();
                 FightManager.statisticsHandler.Clear();
                 SceneManager.GotoLogin();
@@ -116,6 +125,7 @@ namespace Hotfix.Tests
                 DefinedManager.xmls.Remove("adventureLevels");
                 DuplicateListDefined.GetInstance().sectionNames.Remove(10002);
                 FuncOpenTipsDefined.GetInstance().funcMap.Remove(77);
+                FuncOpenTipsDefined.GetInstance().funcMap.Remove(1054);
                 PlayerPrefs.DeleteKey(openFuncKey);
                 FightManager.hotfixHandlers.Clear();
                 GlobalLogic.hotfix = null;

@@ -47,7 +47,8 @@ namespace Hotfix.Tests
             }
         }
 
-        // The friends screen opens on its friends tab; that tab clicked again stays shown.
+        // The friends screen opens on its friends tab; that tab clicked again stays shown. On the add-friends tab (the
+        // friends tab hidden), a player accepted joins the friend list.
         [Fact]
         public void TheFriendsScreensShownTabClickedAgainStaysShown()
         {
@@ -56,9 +57,18 @@ namespace Hotfix.Tests
             {
                 Click("FriendsPanel", "_tabBar/item0");
                 Assert.True(UIManager.GetModule("FriendsPanel").transform.Find("MyFriendsPanel").gameObject.activeSelf);
+
+                Click("FriendsPanel", "_tabBar/item1");
+                SocketConnection.Push(FriendsManager.ApplyCommand, new SpTable("UserId", 888));
+                EngineLoop.Step(1f); // src refuses an accept within 0.6 s of the last (at first, of the clock's start)
+                Click("FriendsPanel", "AddFriendsPanel/AcceptAllBtn");
+                Answer(FriendsManager.AcceptCommand,
+                    new SpTable("FriendList", List(new SpTable("UserId", 888, "Name", "Dee", "Level", 5))));
+                Assert.Contains(FriendsManager.myFriendsList, f => f.userId == 888 && f.name == "Dee");
             }
             finally
             {
+                FriendsManager.myFriendsList.Clear();
                 UIManager.HideModule("FriendsPanel");
             }
         }

@@ -125,7 +125,8 @@ namespace Dalnoro.App.Friends
             {
                 if (isAccept)
                 {
-                    OnAddFriendsEvent?.Invoke(AddFriends(result.Data));
+                    List<uint> ids = AddFriends(result.Data);
+                    OnAddFriendsEvent?.Invoke(ids);
                 }
             });
         }

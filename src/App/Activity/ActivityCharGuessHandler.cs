@@ -291,7 +291,7 @@ namespace Dalnoro.App.Activity
 
         /// <summary>
         /// At the zero-hour reset today's answer becomes yesterday's, -1 marks no answer yet, and
-        /// pay and picks start over. Liveness is left unchanged here.
+        /// pay, liveness and picks start over.
         /// </summary>
         void OnTimeReset(TimeResetType resetType)
         {
@@ -302,6 +302,7 @@ namespace Dalnoro.App.Activity
                     item.lastSubId = item.todaySubId;
                     item.todaySubId = -1;
                     item.pay = 0;
+                    item.Liveness = 0;
                     item.selfChooseId.Clear();
                     item.realChooseId.Clear();
                 }

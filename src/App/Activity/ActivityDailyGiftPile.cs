@@ -153,6 +153,7 @@ namespace Dalnoro.App.Activity {
         /// <summary>免费</summary>
         public void InitJson(string json) {
             lastFreeTime = DateTime.MinValue;
+            _getedFreeAwards.Clear();
             dataGroup = 0;
             startTime = DateTime.MinValue;
             if (!string.IsNullOrEmpty(json)) {
@@ -167,8 +168,7 @@ namespace Dalnoro.App.Activity {
                     var tempFn = decode["fn"] as ArrayList;
                     if (tempFn != null) {
                         for (int i = 0; i < tempFn.Count; i++) {
-                            // Free-claim ids are appended without clearing, so a repeated decode
-                            // can add duplicates.
+                            // Free-claim ids are appended to the list cleared above.
                             _getedFreeAwards.Add(Convert.ToUInt32(tempFn[i]));
                         }
                     }

@@ -53,9 +53,11 @@ namespace Dalnoro.App.Activity {
                 dic[activityInfo.id] = dayShopData;
             }
             //如果时间即将到了，且玩家没有购买且玩家没有设置不提示，则打开弹窗
-            if(ShowRenewalTips() > 0 && HotfixPlayerPrefsUtil.GetActivityDayShopTips() && !GuideManager.isGuiding && GuideManager.currentFuncGuide == null
+            uint tipsId = ShowRenewalTips();
+            if(tipsId > 0 && HotfixPlayerPrefsUtil.GetActivityDayShopTips() && !GuideManager.isGuiding && GuideManager.currentFuncGuide == null
                 && !PopupManager.isPopup)
             {
+                ActivityInfo tipsInfo = GetDataById(tipsId).Info;
                 // The listener is added before queuing so that opening the alert is what records
                 // the "already reminded" preference.
                 UIManager.AddEventListener("DefaultConfirmAlertPanel", "OnOpen", OpenTips);
@@ -64,14 +66,14 @@ namespace Dalnoro.App.Activity {
                 AlertInfo alertInfo = new AlertInfo();
                 alertInfo.title = LangDefined.GetText("提 示");
                 alertInfo.confirmLabel = LangDefined.GetText("前往续费");
-                alertInfo.message = LangDefined.GetText(activityInfo.definition.name + "礼包即将过期");
+                alertInfo.message = LangDefined.GetText(tipsInfo.definition.name + "礼包即将过期");
                 alertInfo.OnConfirm = (dataNul) => {
                     //传递活动数据过去，让活动面板直接打开活动页面
-                    UIManager.ShowModule("ActivityPanel", activityInfo);
+                    UIManager.ShowModule("ActivityPanel", tipsInfo);
                 };
                 // extraData lets OpenTips tell this alert apart from other alerts that use the
                 // same panel.
-                alertInfo.extraData = activityInfo;
+                alertInfo.extraData = tipsInfo;
                 queueMessage.data = alertInfo;
                 queueMessage.isCloseOver = false;
                 PopupManager.AddModelList(queueMessage, 500);

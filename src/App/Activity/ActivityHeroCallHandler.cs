@@ -117,9 +117,8 @@ namespace Dalnoro.App.Activity
 
             if (obj.Data["GotJson"] != null)
             {
-                // GotJson goes through the same parser as Json, so keys it lacks reset the
-                // matching fields to 0 or MinValue.
-                InitJson(info, obj.Data["GotJson"].AsString());
+                // GotJson is handled by InitGotJson, so the state read from Json is kept.
+                InitGotJson(info, obj.Data["GotJson"].AsString());
             }
         }
 

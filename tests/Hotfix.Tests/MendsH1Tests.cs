@@ -18,6 +18,9 @@ namespace Hotfix.Tests
         public MendsH1Tests()
         {
             DefinedManager.xmls[ActivityDefined.Table] = "<root><row id='990971' type='ghostGacha'/></root>";
+            // The link game's board: 8 by 6, its first and last columns and its first row left empty.
+            DefinedManager.xmls[ProjectDefined.Table] = "<project><linkGame time='60' cellX='8' cellY='6' unitScore='1' refreshCost='1'"
+                + " timeScore='1' passX='0,7' passY='0' card='1,2' grade='0' gradeDes='a' des='d'/></project>";
             SocketConnection.Pending.Clear();
             wxb.HotfixLoader.Load(System.Reflection.Assembly.Load("Hotfix"));
             GlobalLogic.StartHotfix(loop);
@@ -29,6 +32,7 @@ namespace Hotfix.Tests
             wxb.HotfixLoader.Release();
             GlobalLogic.hotfix = null;
             DefinedManager.xmls.Remove(ActivityDefined.Table);
+            DefinedManager.xmls.Remove(ProjectDefined.Table);
             ActivityDefined.GetInstance().activityMap.Remove(HeroCall);
             ActivityManager.list.RemoveAll(p => p.id == HeroCall);
             HotfixActivityManager.activityHeroCallHandler.Reset();
@@ -43,6 +47,25 @@ namespace Hotfix.Tests
             HeroCallData data = HotfixActivityManager.activityHeroCallHandler.GetDataById(HeroCall);
             Assert.Equal(5, data.allTimes);
             Assert.Equal(2, data.usetimes);
+        }
+
+        [Fact]
+        public void ALinkGameBoardWithMorePassColumnsThanRowsIsFilledWhole()
+        {
+            ActivityLinkGameHandler game = new ActivityLinkGameHandler();
+            game.Init();
+            game.Start();
+            game.End();
+
+            int cards = 0;
+            for (int x = 0; x < game.cellX; x++)
+            {
+                for (int y = 0; y < game.cellY; y++)
+                {
+                    cards += game.GetCard(x, y) != 0 ? 1 : 0;
+                }
+            }
+            Assert.Equal(30, cards);
         }
     }
 }

@@ -129,9 +129,9 @@ namespace  Dalnoro.App.Activity
         private void CreateMap()
         {
             // Cells whose column is listed in _passX or whose row is listed in _passY stay empty,
-            // so the playable count is inclusion-exclusion: 8x6 with one pass column and one pass
-            // row gives 48 - 6 - 8 + 1 = 41. The pair fill below assumes this count is even.
-            _remainCount = cellX * cellY - cellX * _passX.Length - cellY * _passY.Length + _passX.Length * _passY.Length;
+            // so the playable count is inclusion-exclusion: 8x6 with one pass column and two pass
+            // rows gives 48 - 6 - 16 + 2 = 28. The pair fill below assumes this count is even.
+            _remainCount = cellX * cellY - cellY * _passX.Length - cellX * _passY.Length + _passX.Length * _passY.Length;
             uint[] tempRoad = new uint[_remainCount];
             // Cards are written in pairs, so every card id on a new board occurs an even number of
             // times and each tile has at least one partner.

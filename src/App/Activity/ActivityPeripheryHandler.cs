@@ -115,8 +115,8 @@ namespace Dalnoro.App.Activity
         }
 
         /// <summary>
-        /// Any non-null got-json means the award was already claimed, so a missing entry is created
-        /// with hasGet set to true.
+        /// Any non-null got-json means the award was already claimed, so the entry, created if
+        /// missing, gets hasGet set to true.
         /// </summary>
         public override bool InitGotJson(ActivityInfo info, string gotJson)
         {
@@ -140,8 +140,9 @@ namespace Dalnoro.App.Activity
                     // ActivityInfo object.
                     ActivityInfos.Add(info.id, data);
                     data.activityInfo = info;
-                    data.hasGet = true;
                 }
+
+                data.hasGet = true;
             }
 
             return true;
@@ -407,9 +408,9 @@ namespace Dalnoro.App.Activity
                     }
                 }
 
-                // Fires when the stored best rank is above this hero's rank, including a best
+                // Fires when the stored best rank meets the award rank, including a best
                 // raised by an earlier rank-up.
-                if (iterInfo.maxRank > info.rank)
+                if (iterInfo.maxRank >= activityDef.rank)
                 {
                     DipacthGetConditionComplete();
                 }

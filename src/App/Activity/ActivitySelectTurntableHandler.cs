@@ -205,11 +205,11 @@ namespace Dalnoro.App.Activity
             Debug.Log("-1--JoinResultList:"+(joinResultList==null));
             LogUtil.TransformNetMesage(sp.Data, "轮盘活动");
             // param 1 is the choose request. The server echo carries no list, so the ids cached by
-            // ReqSelectAward are used. The list object is shared, not copied.
+            // ReqSelectAward are used. The activity data gets its own copy of the list.
             if (param != null && param == 1)
             {
-                GetData(info).chooseSubId = chooseSubIdTemp;
-                if(null!=OnChooseItem)OnChooseItem.Invoke(info.id, this.chooseSubIdTemp);
+                GetData(info).chooseSubId = new List<uint>(chooseSubIdTemp);
+                if(null!=OnChooseItem)OnChooseItem.Invoke(info.id, GetData(info).chooseSubId);
             }
 
             if (param != null && param == 2)

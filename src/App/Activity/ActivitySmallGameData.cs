@@ -139,6 +139,7 @@ namespace Dalnoro.App.Activity
             else
             {
                 _count = laseCount + 1;
+                laseCount = _count;
             }
             _lastAwardTime = TimeManager.GetServerLocalDateTime();
             isStartGame = false;

@@ -12,12 +12,12 @@ namespace Hotfix.Tests
     // Activities and arenas of the started client, as the server's answers and pushes leave them.
     public class MendsH1Tests : ServerTestBase, IDisposable
     {
-        const uint HeroCall = 990971;
+        const uint HeroCall = 990971, Treasury = 990972;
         readonly HotFixLoop loop = new HotFixLoop();
 
         public MendsH1Tests()
         {
-            DefinedManager.xmls[ActivityDefined.Table] = "<root><row id='990971' type='ghostGacha'/></root>";
+            DefinedManager.xmls[ActivityDefined.Table] = "<root><row id='990971' type='ghostGacha'/><row id='990972' type='treasury'/></root>";
             // The link game's board: 8 by 6, its first and last columns and its first row left empty.
             DefinedManager.xmls[ProjectDefined.Table] = "<project><linkGame time='60' cellX='8' cellY='6' unitScore='1' refreshCost='1'"
                 + " timeScore='1' passX='0,7' passY='0' card='1,2' grade='0' gradeDes='a' des='d'/></project>";
@@ -34,8 +34,10 @@ namespace Hotfix.Tests
             DefinedManager.xmls.Remove(ActivityDefined.Table);
             DefinedManager.xmls.Remove(ProjectDefined.Table);
             ActivityDefined.GetInstance().activityMap.Remove(HeroCall);
-            ActivityManager.list.RemoveAll(p => p.id == HeroCall);
+            ActivityDefined.GetInstance().activityMap.Remove(Treasury);
+            ActivityManager.list.RemoveAll(p => p.id == HeroCall || p.id == Treasury);
             HotfixActivityManager.activityHeroCallHandler.Reset();
+            HotfixActivityManager.activityTreasuryHandler.Reset();
             SocketConnection.Pending.Clear();
         }
 
@@ -66,6 +68,16 @@ namespace Hotfix.Tests
                 }
             }
             Assert.Equal(30, cards);
+        }
+
+        [Fact]
+        public void ATreasuryWithNoClaimsYetLetsTheActivityListReadOn()
+        {
+            Answer(ActivityManager.ListCommand, new SpTable("List", List(
+                new SpTable("Id", Treasury, "Step", 10, "GotJson", "[]"),
+                new SpTable("Id", HeroCall, "Json", "{\"m\":5}"))));
+
+            Assert.Equal(5, HotfixActivityManager.activityHeroCallHandler.GetDataById(HeroCall).allTimes);
         }
     }
 }

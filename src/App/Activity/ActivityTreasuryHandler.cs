@@ -34,8 +34,9 @@ namespace Dalnoro.App.Activity
 			{
 				var treasureInfo = GetInfo(info);
 				var map = JsonUtil.jsonDecode(gotJson) as Hashtable;
-				// A string that is not a JSON object decodes to null here, and enumerating null
-				// throws.
+				// A string that is not a JSON object decodes to null here and leaves the counts
+				// untouched.
+				if (null != map)
 				foreach (DictionaryEntry en in map)
 				{
 					byte type = Convert.ToByte(en.Key);
@@ -115,8 +116,10 @@ namespace Dalnoro.App.Activity
 				{
 					var child = info.definition.childList[i];
 					var def = child as ActivityTreasuryDefinition;
-					// A child that is not an ActivityTreasuryDefinition makes def null and throws
-					// here.
+					// A child that is not an ActivityTreasuryDefinition makes def null and is
+					// skipped.
+					if (null == def)
+						continue;
 					if (def.type == ActivityTreasuryDefinition.Box)
 					{
 						if (lastGroup != def.group)

@@ -97,6 +97,7 @@ namespace Dalnoro.App.Activity {
             activityMonsterHandler.isHotfix = true;
             activityScratchCardHandler.isHotfix = true;
             activityFreeGachaHandler.isHotfix = true;
+            activityMonopolyHandler.isHotfix = true;
             activityDayShopHandler.isHotfix = true;
             activityTimeLimitBossHandler.isHotfix = true;
             activityDragonBoatHandler.isHotfix = true;

@@ -336,9 +336,9 @@ namespace Dalnoro.App.Activity
                 {
                     cell.AddStayTime(detalTime);
                     bool miss = false;
-                    if (cell.animal == rule.specialId && cell.stayTime >= timeStage.specialStay)
+                    if (cell.animal == rule.specialId)
                     {
-                        miss = true;
+                        miss = cell.stayTime >= timeStage.specialStay;
                     }
                     else if (cell.stayTime >= timeStage.stay)
                     {
@@ -414,8 +414,8 @@ namespace Dalnoro.App.Activity
                     appearNum--;
                 }
 
-                // Draws 0..max-1 and takes the first running total that is greater than or equal
-                // to the draw.
+                // Draws 0..max-1 and takes the first running total that is greater than
+                // the draw.
                 int max = _animalsWeights[_animalsWeights.Count - 1];
                 for (int i = 0; i < appearNum; i++)
                 {
@@ -430,7 +430,7 @@ namespace Dalnoro.App.Activity
                         int randomWeight = UnityEngine.Random.Range(0, max);
                         for (int j = 0; j < _animalsWeights.Count; j++)
                         {
-                            if (_animalsWeights[j] >= randomWeight)
+                            if (_animalsWeights[j] > randomWeight)
                             {
                                 selectAnimal = _animalsIds[j];
                                 break;

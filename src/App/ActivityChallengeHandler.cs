@@ -257,7 +257,7 @@ namespace Dalnoro.App
 				{
 					ArrayList arrayList = hashtable["fl"] as ArrayList;
 					List<uint> list = new List<uint>();
-					for (int i = 0; i < arrayList.Count; i++)
+					for (int i = 0; arrayList != null && i < arrayList.Count; i++)
 					{
 						uint item = Convert.ToUInt32(arrayList[i]);
 						list.Add(item);

@@ -311,7 +311,7 @@ namespace Dalnoro.App
                     {
                         ArrayList fl = ret["fl"] as ArrayList;
                         List<uint> subList = new List<uint>();
-                        for (int i = 0; i < fl.Count; i++)
+                        for (int i = 0; fl != null && i < fl.Count; i++)
                         {
                             uint subId = Convert.ToUInt32(fl[i]);
                             subList.Add(subId);
@@ -347,7 +347,10 @@ namespace Dalnoro.App
         public List<PilePrizeInfo> GetNeedProcessList(uint id)
         {
             List<PilePrizeInfo> tmpInfoList = new List<PilePrizeInfo>();
-            pilePrizeDict.TryGetValue(id, out tmpInfoList);
+            if (!pilePrizeDict.TryGetValue(id, out tmpInfoList) || tmpInfoList == null)
+            {
+                return new List<PilePrizeInfo>();
+            }
             return tmpInfoList.FindAll(FilterNeedProcessList);
         }
 

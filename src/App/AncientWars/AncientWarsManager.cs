@@ -724,7 +724,7 @@ namespace Dalnoro.App.AncientWars
                 {
                     SceneFightInfo info1 = new SceneFightInfo();
                     info1.fightWayType = 58;
-                    LevelDefinition levelDefinition = DuplicateDefined.GetInstance().GetLevelDefinition((uint)info.def.param1, (uint)info.def.param2);
+                    LevelDefinition levelDefinition = info.def != null ? DuplicateDefined.GetInstance().GetLevelDefinition((uint)info.def.param1, (uint)info.def.param2) : null;
                     if (levelDefinition != null)
                     {
                         info1.sceneDef = SceneDefined.GetInstance().GetSceneFightDefinition(levelDefinition.bgPreview);

@@ -129,6 +129,10 @@ namespace Dalnoro.App.Arena
         /// </summary>
         public void Initianize()
         {
+            // This removal leaves the reset hook to Init alone, so it is registered only once the
+            // arena is actually open.
+            TimeManager.RemoveTimeResetListener(OnTime);
+
             if (IsOpen(false))
             {
                 Init();
@@ -146,10 +150,6 @@ namespace Dalnoro.App.Arena
             SocketConnection.AddCommandListener("c2232", DefendOrderChangePush);
             SocketConnection.AddCommandListener("c2233", ScoreChangePush);
             SocketConnection.AddCommandListener("c2234", SignPush);
-
-            // This removal leaves the reset hook to Init alone, so it is registered only once the
-            // arena is actually open.
-            TimeManager.RemoveTimeResetListener(OnTime);
         }
 
         /// <summary>
@@ -181,7 +181,7 @@ namespace Dalnoro.App.Arena
         {
             if (TimeResetType.Zero == type)
             {
-                Data.FightTimes = HotProjectDefined.teamArenaActionTimes;
+                Data.FightTimes = 0;
             }
         }
 
@@ -423,6 +423,7 @@ namespace Dalnoro.App.Arena
             // This relies on defenceInfo being set. It is only set when a robot definition exists
             // for the id.
             ArenaDefenceInfo formationInfo = playerInfo.defenceInfo;
+            if (formationInfo == null) { return null; }
             formationInfo.fightPower = (uint)playerInfo.fightPower;
             formationInfo.fightWayType = 60;
             return formationInfo;

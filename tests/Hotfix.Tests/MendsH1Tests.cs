@@ -1,10 +1,13 @@
 using System;
+using System.Linq;
 using Dalnoro.App;
 using Dalnoro.App.Activity;
+using Dalnoro.App.Arena;
 using Dalnoro.App.Net;
 using Dalnoro.Defined;
 using LORLALIN;
 using Qingame.Sproto;
+using UnityEngine;
 using Xunit;
 
 namespace Hotfix.Tests
@@ -38,6 +41,7 @@ namespace Hotfix.Tests
             ActivityManager.list.RemoveAll(p => p.id == HeroCall || p.id == Treasury);
             HotfixActivityManager.activityHeroCallHandler.Reset();
             HotfixActivityManager.activityTreasuryHandler.Reset();
+            HotfixArenaManager.topArenaHandler.Reset();
             SocketConnection.Pending.Clear();
         }
 
@@ -78,6 +82,21 @@ namespace Hotfix.Tests
                 new SpTable("Id", HeroCall, "Json", "{\"m\":5}"))));
 
             Assert.Equal(5, HotfixActivityManager.activityHeroCallHandler.GetDataById(HeroCall).allTimes);
+        }
+
+        [Fact]
+        public void AnEmptyDefenceAnswerLetsTheNextTopArenaDefenceRequestGo()
+        {
+            ArenaDefenceInfo info;
+            HotfixArenaManager.topArenaHandler.TryGetOpponentDefenseInfo(7u, out info);
+            EngineLoop.Step(0f);
+            Answer("c3107", List());
+            Assert.False(SocketConnection.IsIgnoredError(1702));
+
+            HotfixArenaManager.topArenaHandler.TryGetOpponentDefenseInfo(8u, out info);
+            EngineLoop.Step(0f);
+
+            Assert.Equal(8u, SocketConnection.Pending.Single(r => r.Command == "c3107").Table["UserId"].AsUint());
         }
     }
 }

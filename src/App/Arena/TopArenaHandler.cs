@@ -199,7 +199,7 @@ namespace Dalnoro.App.Arena
 
         public void OnFuncOpen(uint oldLevel, uint newLevel)
         {
-            if (IsOpen())
+            if (LevelOpenVerify.IsOpen((uint)FuncFixedId.TopArena, false))
             {
                 Initianize();
             }
@@ -221,8 +221,7 @@ namespace Dalnoro.App.Arena
         {
             // Only one defence request is in flight at a time. isReq stays set until
             // OnDefenceInfoBack or OnDefenceInfoBackError pops the head of the queue. If neither
-            // arrives, the queue stalls. Note that OnDefenceInfoBack returns early on an empty
-            // list without clearing isReq.
+            // arrives, the queue stalls. OnDefenceInfoBack also pops the head on an empty list.
             if (formationReqQueue.Count > 0 && !isReq)
             {
                 isReq = true;
@@ -760,9 +759,9 @@ namespace Dalnoro.App.Arena
                             limitDay = item.Value[0];
                         }
                     }
-                    // limitDay is added as seconds, not days, and the result is compared with the
+                    // limitDay is added as days, and the result is compared with the
                     // start of this week's cycle.
-                    var limitData = TimeManager.openServerDateTime.AddSeconds(limitDay);
+                    var limitData = TimeManager.openServerDateTime.AddDays(limitDay);
 
                     if (limitDay > 0 && limitData > openServerTime)
                     {
@@ -1512,20 +1511,20 @@ namespace Dalnoro.App.Arena
         /// </summary>
         private void OnDefenceInfoBack(uint userid, List<ArenaDefenceInfo> list)
         {
-            if (list == null || list.Count == 0)
-            {
-                return;
-            }
-
             if (formationReqQueue.Count > 0)
             {
                 formationReqQueue.RemoveAt(0);
             }
             isReq = false;
+            SocketConnection.RemoveIgnoreError(1702);
+            if (list == null || list.Count == 0)
+            {
+                return;
+            }
+
             for (int i = 0; i < list.Count; i++)
             {
                 var info = list[i];
-                SocketConnection.RemoveIgnoreError(1702);
                 ArenaDefenceInfoTemp infoTemp;
                 if (TryToGetDefendTemp(info.userId, info.fightWayType, out infoTemp))
                 {

@@ -764,7 +764,7 @@ namespace Dalnoro.App.FairArena
                     // non-zero item and set to max level; an existing slot is removed when p3 is
                     // 0.
                     FairEquipGemestoneInfo gemStoneInfo = list.Find((p) => { return ((FairEquipGemestoneInfo)p).index == p2; }) as FairEquipGemestoneInfo;
-                    if (gemStoneInfo == null)
+                    if (gemStoneInfo == null && p3 != 0)
                     {
                         gemStoneInfo = new FairEquipGemestoneInfo();
                         list.Add(gemStoneInfo);
@@ -778,6 +778,11 @@ namespace Dalnoro.App.FairArena
                     else if(p3 == 0)
                     {
                         list.Remove(gemStoneInfo);
+                    }
+                    else
+                    {
+                        gemStoneInfo.id = p3;
+                        gemStoneInfo.level = gemStoneInfo.maxLevel;
                     }
 
                     // The hero-level "Gem" list of parts is kept in step so both the equipment and

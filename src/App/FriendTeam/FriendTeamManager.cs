@@ -739,6 +739,9 @@ namespace Dalnoro.App.FriendTeam {
 
 		public static void ReqInvateFriend(UInt32 userId) {
 			Action<SpRpcResult> cb = (sp) => {
+				SocketConnection.RemoveIgnoreError(errorCode_ListFull);
+				SocketConnection.RemoveIgnoreError(errorCode_HadTeam);
+				SocketConnection.RemoveIgnoreError(errorCode_Invited);
 				UIManager.ShowFloatTips(LangDefined.GetText("邀请已发出，请等待对方同意"));
 				MyFriendInfo info = FriendsManager.GetMyFriendInfo(userId);
 				if (info != null) {
@@ -779,8 +782,8 @@ namespace Dalnoro.App.FriendTeam {
 				}
 			};
 			// These codes are registered as ignored only for the duration of this request, so the
-			// generic error display is suppressed and errCb shows its own tip. The error callback
-			// unregisters them again.
+			// generic error display is suppressed and errCb shows its own tip. Both callbacks
+			// unregister them again.
 			SocketConnection.AddIgnoreError(errorCode_ListFull);
 			SocketConnection.AddIgnoreError(errorCode_HadTeam);
 			SocketConnection.AddIgnoreError(errorCode_Invited);
@@ -791,6 +794,8 @@ namespace Dalnoro.App.FriendTeam {
 		#region c4251响应邀请操作
 		public static void ReqAcceptInvite(Int32 teamId, bool isAccept) {
 			Action<SpRpcResult> cb = (sp) => {
+				SocketConnection.RemoveIgnoreError(errorCode_Full);
+				SocketConnection.RemoveIgnoreError(errorCode_Dissolve);
 				// The invitation is dropped on both success and failure. Accepting also reloads
 				// the team data.
 				RemoveInvite(teamId);

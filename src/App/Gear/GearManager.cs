@@ -906,8 +906,7 @@ namespace Dalnoro.App.Gear
 				}
 				DispatchApplyHandle(info.userId);
 			};
-			// An agree that fails is retried as a reject. An expired request (437803) is also
-			// rejected, so an expired agree can send two rejects.
+			// An agree that fails, expired (437803) or not, is retried once as a reject.
 			Action<SpRpcResult> errorCallback = delegate (SpRpcResult result)
 			{
 				SocketConnection.RemoveIgnoreError(437803);
@@ -918,7 +917,6 @@ namespace Dalnoro.App.Gear
 				if (result.Error == 437803)
 				{
 					UIManager.ShowFloatTips(LangDefined.GetText("申请已无效"));
-					ReqApplyHandle(info, false);
 				}
 			};
 			// 437803 is registered as ignored before the send, so its generic error display is

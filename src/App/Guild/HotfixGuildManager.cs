@@ -352,13 +352,14 @@ namespace Dalnoro.App.Guild
 
             uint leftVal = 0;
             uint rightVal = 0;
-            if (left.passHotData != null && left.passHotData["Liveness"] != null)
+            string str;
+            if (left.passHotData != null && left.passHotData.TryGetValue("Liveness", out str) && str != null)
             {
-                leftVal = uint.Parse(left.passHotData["Liveness"]);
+                leftVal = uint.Parse(str);
             }
-            if (right.passHotData != null && right.passHotData["Liveness"] != null)
+            if (right.passHotData != null && right.passHotData.TryGetValue("Liveness", out str) && str != null)
             {
-                rightVal = uint.Parse(right.passHotData["Liveness"]);
+                rightVal = uint.Parse(str);
             }
             if (leftVal > rightVal)
                 return -1;

@@ -806,7 +806,7 @@ namespace Dalnoro.App
 
                 curOtherData.isCover = false;
                 curOtherData.fightTime = 0;
-                helpHeroData.usedFirend.Clear();
+                helpHeroData?.usedFirend.Clear();
                 NextDay?.Invoke();
             }
         }
@@ -1165,6 +1165,10 @@ namespace Dalnoro.App
             // this fight's drops.
             PropertyManager.OpenGet();
             var fightSettingInfo = HotFightSettingHandler.HeroLegendSetting.info;
+            if (fightSettingInfo == null)
+            {
+                return;
+            }
             SpObject data = new SpTable(
                         "DupId", dupId
                         );
@@ -1403,7 +1407,7 @@ namespace Dalnoro.App
                 pastOtherData.isCover = true;
                 pastOtherData.selfHeroHpInfo.Clear();
 
-                var allData = GetCurData();
+                var allData = GetSelectData();
                 foreach (var item in allData.LevelDatas)
                 {
                     item.fightHeros.Clear();
@@ -1486,6 +1490,10 @@ namespace Dalnoro.App
             var nodeDef = _data.diffcultDef.GetNode(dupId);
             PropertyManager.OpenGet();
             var fightSettingInfo = HotFightSettingHandler.HeroLegendSetting.info;
+            if (fightSettingInfo == null)
+            {
+                return;
+            }
             SpObject data = new SpTable(
                                 "DupId", dupId
                                 , "Id", _data.TimeId

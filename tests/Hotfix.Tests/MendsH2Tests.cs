@@ -1,0 +1,45 @@
+using System;
+using System.Reflection;
+using Dalnoro.App;
+using Dalnoro.App.Net;
+using Dalnoro.App.Login;
+using Dalnoro.App.TimeDate;
+using Dalnoro.Defined;
+using LORLALIN;
+using Qingame.Sproto;
+using Xunit;
+
+namespace Hotfix.Tests
+{
+    // After a logout and a login again, with the hero legend not yet open to the player, the daily reset reaches src.
+    public class MendsH2ReloginTests : LoginTestBase
+    {
+        // Read at the client's start (in the base's constructor, after this): the hero legend (1022) opens at level 999.
+        readonly bool heroLegendLocked = Config("<root><row id='1022' openDict1='999'/></root>");
+
+        static bool Config(string funcOpenTips)
+        {
+            DefinedManager.xmls[FuncOpenTipsDefined.Table] = funcOpenTips;
+            return true;
+        }
+
+        [Fact]
+        public void AfterALoginAgainTheDailyResetReachesTheHeroLegendWhileItIsLocked()
+        {
+            try
+            {
+                LogOut();
+                SignIn();
+                Click("LoginBar", "_enterButton");
+                Answer(LoginScene.GameLoginCommand, new SpTable());
+
+                Assert.Null(Record.Exception(() => SocketConnection.Push(TimeManager.ZoneResetCommand, new SpTable())));
+            }
+            finally
+            {
+                DefinedManager.xmls.Remove(FuncOpenTipsDefined.Table);
+                FuncOpenTipsDefined.GetInstance().funcMap.Remove(1022);
+            }
+        }
+    }
+}

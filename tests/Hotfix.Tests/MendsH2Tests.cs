@@ -11,6 +11,36 @@ using Xunit;
 
 namespace Hotfix.Tests
 {
+    // The started client hears the server's answers and pushes through src's managers.
+    public class MendsH2Tests : ServerTestBase, IDisposable
+    {
+        readonly HotFixLoop loop = new HotFixLoop();
+
+        public MendsH2Tests()
+        {
+            SocketConnection.Pending.Clear();
+            wxb.HotfixLoader.Load(Assembly.Load("Hotfix"));
+            GlobalLogic.StartHotfix(loop);
+        }
+
+        public void Dispose()
+        {
+            loop.OnDestroy();
+            wxb.HotfixLoader.Release();
+            GlobalLogic.hotfix = null;
+            SocketConnection.Pending.Clear();
+        }
+
+        // src asked for the hero trial's state at the start; after its answer, the daily reset asks for it again.
+        [Fact]
+        public void TheHeroTrialIsAskedForAgainAtTheDailyResetAfterItsFirstAnswer()
+        {
+            Answer("c4301", new SpTable());
+            SocketConnection.Push(TimeManager.ZoneResetCommand, new SpTable());
+            Assert.Single(SocketConnection.Pending, r => r.Command == "c4301");
+        }
+    }
+
     // After a logout and a login again, with the hero legend not yet open to the player, the daily reset reaches src.
     public class MendsH2ReloginTests : LoginTestBase
     {

@@ -580,6 +580,7 @@ namespace Dalnoro.App.HeroPathPVE
             // the fields are applied, so any field missing from the reply keeps its cleared
             // default.
             Clear();
+            TimeManager.AddTimeResetListener(OnTimeReset);
             InitMap();
             isInit = true;
             SpObject data = result.Data;

@@ -93,7 +93,7 @@ namespace Dalnoro.App
             }
 
             // 未查到, 且需要请求, 排队请求
-            if ((reqVcrQueue.Contains(vcrId) == false && _vcrId != vcrId) && needReq)
+            if ((reqVcrQueue.Contains(vcrId) == false && (isDownLoading == false || _vcrId != vcrId)) && needReq)
             {
                 reqVcrQueue.Add(vcrId);
             }
@@ -129,7 +129,7 @@ namespace Dalnoro.App
             }
 
             // 未查到, 且需要请求, 排队请求
-            if ((reqVcrQueue.Contains(vcrId) == false && _vcrId != vcrId) && needReq)
+            if ((reqVcrQueue.Contains(vcrId) == false && (isDownLoading == false || _vcrId != vcrId)) && needReq)
             {
                 reqVcrQueue.Add(vcrId);
             }
@@ -375,13 +375,18 @@ namespace Dalnoro.App
                 uint sceneId = 0;
                 try
                 {
-                    // If parsing throws, sceneId stays 0 and DownLoadComplete still runs; it then
-                    // reads logList[0], which may be empty.
+                    // If parsing throws, the download is reported as failed and DownLoadComplete
+                    // does not run.
                     sceneId = VcrManager.SetData(uwr.downloadHandler.data);
                 }
                 catch (Exception e)
                 {
                     Debug.LogError("Vcr Analysis Error " + _vcrId);
+                    UIManager.loadingHandler.HideLoader();
+                    DispatchOnLoadRecordErro(_vcrId);
+                    isDownLoading = false;
+                    CheckDownLoadNext();
+                    yield break;
                 }
 
                 DownLoadComplete(sceneId);

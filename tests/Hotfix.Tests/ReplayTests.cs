@@ -95,6 +95,35 @@ namespace Hotfix.Tests
             }
         }
 
+        // A replay whose download was cut short does not decode: it reaches OnLoadRecordErro, and the next is downloaded.
+        [Fact]
+        public void AReplayCutShortReachesOnLoadRecordErroAndTheNextIsStillDownloaded()
+        {
+            uint failed = 0;
+            FieldInfo onError = Vcr.GetField("OnLoadRecordErro");
+            onError.SetValue(null, (Action<uint>)(id => failed = id));
+            try
+            {
+                File.WriteAllText(Path.Combine(folder, "cut.json"), Replay.Substring(0, 40));
+                Assert.Null(Download(75, "cut.json"));
+                Assert.Equal(75u, failed);
+                Assert.NotNull(Download(71, "r1.json"));
+            }
+            finally
+            {
+                onError.SetValue(null, null);
+            }
+        }
+
+        // After the cache's reset (as at a re-login) the replay downloaded last is downloaded again when asked for.
+        [Fact]
+        public void TheReplayDownloadedLastIsDownloadedAgainAfterAReset()
+        {
+            Assert.NotNull(Download(71, "r1.json"));
+            Call("Reset");
+            Assert.NotNull(Download(71, "r1.json"));
+        }
+
         // src plays a downloaded list of replays: the replay's fight scene plays the first on its start and settles it
         // (src's VcrFightScene.SettlementHandler shows the result as the log says); the result's replay button plays the
         // next, which the client asks for (c3210) and downloads itself.

@@ -372,7 +372,10 @@ namespace Dalnoro.App
                 foreach (uint uid in Data.Cards)
                 {
                     NewMysteryCardInfo info = GetCardByUid(uid);
-                    fightEndData.startCard.Add(info.id);
+                    if (info != null)
+                    {
+                        fightEndData.startCard.Add(info.id);
+                    }
                 }
             }
 

@@ -13,8 +13,8 @@ namespace Dalnoro.App.Notify
     class ActivityHeroPairNotifyHandler : ActivityNotifyHandle
     {
         /// <summary>
-        /// Captured once in Init; if no pairing activity exists then, it stays 0 and id-matched
-        /// events only match id 0.
+        /// Captured in Init and refreshed when the activity list or activity state changes; while no
+        /// pairing activity exists it stays 0 and id-matched events only match id 0.
         /// </summary>
         private uint activityId;
 
@@ -86,6 +86,11 @@ namespace Dalnoro.App.Notify
 
         private void OnActivityStateChange()
         {
+            var info = GetActivityInfo();
+            if (info != null)
+            {
+                activityId = info.id;
+            }
             Dispatch();
         }
 
@@ -99,12 +104,17 @@ namespace Dalnoro.App.Notify
 
         private void OnGetActivityListInfo()
         {
+            var info = GetActivityInfo();
+            if (info != null)
+            {
+                activityId = info.id;
+            }
             Dispatch();
         }
 
         private void Dispatch()
         {
-            // Always dispatches the id captured at Init.
+            // Always dispatches the currently stored activity id.
             this.DispatchNotifyWithId(activityId);
         }
 

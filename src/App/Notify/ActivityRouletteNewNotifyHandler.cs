@@ -113,10 +113,9 @@ namespace Dalnoro.App.Notify
                     // The first related roulette wins; later ones are not checked.
                     for (int i = 0; i < info.definition.relationIds.Length; i++)
                     {
-                        // A related id with no loaded info would throw here, because r is not
-                        // checked for null.
+                        // A related id with no loaded info is skipped.
                         ActivityInfo r = ActivityManager.GetActivityInfo(info.definition.relationIds[i]);
-                        if (r.definition.type == "roulette")
+                        if (r != null && r.definition.type == "roulette")
                         {
                             ri = r;
                             break;

@@ -58,9 +58,10 @@ namespace Dalnoro.App.Notify
                 return 0;
             if ((HotfixActivityOpenState)ActivityManager.GetActivityOpenState(ai) == HotfixActivityOpenState.open)
             {
-                // info is not checked for null; before the public info arrives, stepDict access
-                // would throw.
+                // info is null until the public info arrives; nothing can be counted before then.
                 ActivitySeverPilePrizeInfo info = HotfixActivityManager.activitySeverPilePrizeHandler.GetInfo(ai.id);
+                if (info == null)
+                    return 0;
                 for (int i = 0; i < ai.definition.childList.Count; i++)
                 {
                     ActivitySeverPilePrizeDefinition definition = ai.definition.childList[i] as ActivitySeverPilePrizeDefinition;

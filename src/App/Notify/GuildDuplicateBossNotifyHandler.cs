@@ -76,7 +76,7 @@ namespace Dalnoro.App.Notify
                 {
                     return 1;
                 }
-                else if (HotfixGuildManager.duplicateBossHandler.currentInfo.levelId == GuildDuplicateDefined.GetInstance().maxLevelId && HotfixGuildManager.duplicateBossHandler.IsEndCurrent())
+                else if (HotfixGuildManager.duplicateBossHandler.currentInfo.levelId == GuildDuplicateDefined.GetInstance().maxLevelId && !HotfixGuildManager.duplicateBossHandler.IsEndCurrent())
                 {
                     return 1;
                 }

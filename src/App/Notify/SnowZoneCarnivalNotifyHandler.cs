@@ -128,10 +128,12 @@ namespace Dalnoro.App.Notify
 
         public override int GetCount()
         {
-            // SetInfoList appends without clearing, and _flag is not reset first. A rebuild on a
-            // non-empty stale cache keeps the old entries and the old flag.
+            // SetInfoList appends without clearing, so the cache and _flag are reset before a
+            // rebuild.
             if (IsSetInfoList())
             {
+                _infoList.Clear();
+                _flag = false;
                 SetInfoList();
             }
 

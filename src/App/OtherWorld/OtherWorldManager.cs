@@ -450,7 +450,7 @@ namespace Dalnoro.App.OtherWorld
                         bool isHaveGetBox = false;
                         // Boxes are only stored when the map definition resolved, because each
                         // entry needs both def and mapDef set. The shouldLockCount line below
-                        // still reads mapdef without a null check.
+                        // counts 0 when mapdef is missing.
                         if (mapdef != null)
                         {
                             for (int i = 0; i < boxList.Count; i++)
@@ -466,7 +466,7 @@ namespace Dalnoro.App.OtherWorld
                             }
                         }
                         //地图数据中未开启的格子数量
-                        int shouldLockCount = mapdef.data.posList.Count - mapdef.data.bossList.Count - mapdef.data.startList.Count - mapdef.data.pagodaList.Count;
+                        int shouldLockCount = mapdef == null ? 0 : mapdef.data.posList.Count - mapdef.data.bossList.Count - mapdef.data.startList.Count - mapdef.data.pagodaList.Count;
                         // If no box has been won yet and fewer boxes arrived than expected, the
                         // map data is treated as incomplete. If any box has been won, the list
                         // counts as complete whatever its size.

@@ -663,7 +663,7 @@ namespace Dalnoro.App
             _petId = 0;
             if (_definition != null)
             {
-                _petId = _definition.nextId;
+                petId = _definition.nextId;
             }
             _advance = 1;
             _petAdvanceDef = null;
@@ -700,10 +700,10 @@ namespace Dalnoro.App
             {
                 info.level = 1;
             }
-            // This reads the lowercase key "advance", while CreateFromProto reads "Advanced".
-            if (spObj["advance"] != null)
+            // This reads the key "Advanced", the same as CreateFromProto.
+            if (spObj["Advanced"] != null)
             {
-                info.advance = spObj["advance"].AsUint();
+                info.advance = spObj["Advanced"].AsUint();
             }
             else
             {

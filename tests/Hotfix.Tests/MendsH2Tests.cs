@@ -14,6 +14,7 @@ namespace Hotfix.Tests
     // The started client hears the server's answers and pushes through src's managers.
     public class MendsH2Tests : ServerTestBase, IDisposable
     {
+        const uint Pet = 990901;
         readonly HotFixLoop loop = new HotFixLoop();
 
         public MendsH2Tests()
@@ -25,6 +26,7 @@ namespace Hotfix.Tests
 
         public void Dispose()
         {
+            PetNewManager.Reset();
             loop.OnDestroy();
             wxb.HotfixLoader.Release();
             GlobalLogic.hotfix = null;
@@ -38,6 +40,15 @@ namespace Hotfix.Tests
             Answer("c4301", new SpTable());
             SocketConnection.Push(TimeManager.ZoneResetCommand, new SpTable());
             Assert.Single(SocketConnection.Pending, r => r.Command == "c4301");
+        }
+
+        // A pet gained, then the server's push of the same pet advanced to stage 3 (its Advanced field, as when it was gained).
+        [Fact]
+        public void APushOfAnOwnedPetAtAHigherStageGivesThePetThatStage()
+        {
+            SocketConnection.Push("c2215", List(new SpTable("Uid", Pet, "Id", 1, "Level", 1, "Advanced", 1)));
+            SocketConnection.Push("c2215", List(new SpTable("Uid", Pet, "Id", 1, "Level", 1, "Advanced", 3)));
+            Assert.Equal(3u, PetNewManager.GetPetInfoByUid(Pet).advance);
         }
     }
 

@@ -953,7 +953,7 @@ namespace Dalnoro.App
                             for (int i = 0; i < oldMain.dependents.Count; i++)
                             {
                                 PetNewDependentsInfo oldDependent = oldMain.dependents[i];
-                                if (oldDependent.uid == selectInfo.uid)
+                                if (oldDependent != currDependents && oldDependent.uid == selectInfo.uid)
                                 {
                                     // The old main's slot that held the selected helper receives
                                     // the displaced helper, so the two owners trade helpers; with

@@ -50,6 +50,19 @@ namespace Hotfix.Tests
             SocketConnection.Push("c2215", List(new SpTable("Uid", Pet, "Id", 1, "Level", 1, "Advanced", 3)));
             Assert.Equal(3u, PetNewManager.GetPetInfoByUid(Pet).advance);
         }
+
+        // A helper pet moved from its main pet's second slot to the first: the answer leaves it in the first, the second empty.
+        [Fact]
+        public void AHelperMovedToAnEarlierSlotOfItsMainPetIsInThatSlotOnly()
+        {
+            SocketConnection.Push("c2215", List(
+                new SpTable("Uid", Pet, "Id", 1, "FamilyList", List(new SpTable("Pos", 1), new SpTable("Pos", 2, "Uid", Pet + 1))),
+                new SpTable("Uid", Pet + 1, "Id", 1, "PetId", Pet)));
+            PetNewInfo main = PetNewManager.GetPetInfoByUid(Pet);
+            PetNewManager.ReqWearDependents(main, 1, PetNewManager.GetPetInfoByUid(Pet + 1));
+            Answer("c4294", new SpTable());
+            Assert.Equal(new uint[] { Pet + 1, 0 }, new[] { main.GetDependentsInfo(1).uid, main.GetDependentsInfo(2).uid });
+        }
     }
 
     // After a logout and a login again, with the hero legend not yet open to the player, the daily reset reaches src.

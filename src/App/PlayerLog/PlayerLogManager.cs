@@ -418,7 +418,7 @@ namespace Dalnoro.App.PlayerLog
                     // its index back without colliding.
                     for (int i = 0; i < data.showSetting.Count; i++)
                     {
-                        if (data.showSetting[i].seletedIndex > beforeSelectIndex)
+                        if (data.showSetting[i].seletedIndex >= beforeSelectIndex)
                         {
                             data.showSetting[i].seletedIndex++;
                         }

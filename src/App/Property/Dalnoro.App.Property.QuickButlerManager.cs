@@ -420,8 +420,8 @@ namespace Dalnoro.App.Property
                         }
                     }
                     // This is reached with info null only when GachaManager has no entry for pool
-                    // 2. The description then reads info.definition.
-                    if (isDes)
+                    // 2. The cost description is then left empty.
+                    if (isDes && info != null)
                     {
                         str3 = string.Format(LangDefined.GetText("{0}不足"), ItemDefined.GetInstance().GetItemName(info.definition.costItem));
                         str2 = string.Format(LangDefined.GetText("消耗: {0}"), str3);

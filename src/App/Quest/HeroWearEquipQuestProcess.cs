@@ -41,9 +41,9 @@ namespace Dalnoro.App.Quest
                             if (string.IsNullOrEmpty(Info.processParam.para2) == false)
                             {
                                 string[] qualityList = Info.processParam.para2.ToStringArray(',');
-                                // A quality list with fewer than two entries matches nothing, so
+                                // An empty quality list matches nothing, so
                                 // the step stays 0.
-                                if (qualityList != null && qualityList.Length >= 2)
+                                if (qualityList != null && qualityList.Length >= 1)
                                 {
                                     for (int k = 0; k < qualityList.Length; k++)
                                     {

@@ -1354,7 +1354,7 @@ namespace Dalnoro.App.SnowZone
                     SocketConnection.SendAsyncDiscRetry(Dalnoro.Net.NetProtocolNames_ID.c4284,
                 new SpTable(jRes.Type, type), OnBack);
 
-                if (deletlevelId != 0)
+                else if (deletlevelId != 0)
                 {
                     SocketConnection.SendAsyncDiscRetry(Dalnoro.Net.NetProtocolNames_ID.c4284,
                      new SpTable(jRes.Type, type, jRes.Id, id, jRes.LevelId, deletlevelId), OnBack);

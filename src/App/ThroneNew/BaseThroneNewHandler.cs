@@ -512,7 +512,7 @@ namespace Dalnoro.App.ThroneNew
         {
             // Parsed opponents are appended to matchTemp, so the caller clears it when a fresh
             // list is wanted.
-            SpObject[] rankLists = result.Data["UserList"].ToSpObjectArray();
+            SpObject[] rankLists = result.Data["UserList"]?.ToSpObjectArray();
 
             // 填充其他人列表
             if (rankLists != null)

@@ -226,8 +226,9 @@ namespace Dalnoro.App.ThroneNew
                 // Listeners are told about the entry after the UI has switched, whether the fight
                 // was won or lost.
                 handler.DispatchEnterFight((int)Pos, isWin);
-                // On success only 2270 is taken off the ignore list again.
+                // On success both codes are taken off the ignore list again.
                 SocketConnection.RemoveIgnoreError(2270);
+                SocketConnection.RemoveIgnoreError(1848);
             };
             Action<SpRpcResult> action2 = delegate (SpRpcResult result)
             {
@@ -347,6 +348,7 @@ namespace Dalnoro.App.ThroneNew
                 }
                 handler.DispatchEnterFight((int)Pos, isWin);
                 SocketConnection.RemoveIgnoreError(2270);
+                SocketConnection.RemoveIgnoreError(1848);
             };
             Action<SpRpcResult> action2 = delegate (SpRpcResult result)
             {
@@ -449,6 +451,7 @@ namespace Dalnoro.App.ThroneNew
                 }
                 handler.DispatchEnterFight((int)Pos, isWin);
                 SocketConnection.RemoveIgnoreError(2270);
+                SocketConnection.RemoveIgnoreError(1848);
             };
             Action<SpRpcResult> action2 = delegate (SpRpcResult result)
             {
@@ -665,6 +668,7 @@ namespace Dalnoro.App.ThroneNew
                 }
                 handler.DispatchEnterFight((int)Pos, isWin);
                 SocketConnection.RemoveIgnoreError(2270);
+                SocketConnection.RemoveIgnoreError(1848);
             };
             Action<SpRpcResult> action2 = delegate (SpRpcResult result)
             {

@@ -207,8 +207,7 @@ namespace Dalnoro.App.ThroneNew
             int pos = index / 3 + 1;
             int rank = index % 3 + 1;
 
-            // ReqRankLogData never sets rank, so this match only succeeds where rank keeps its
-            // default value.
+            // ReqRankLogData fills pos and rank from each record's Pos and Rank fields.
             SelfRankLogData data = selfRankData.Find(p => p.pos == pos && p.rank == rank);
             if (data == null)
             {
@@ -384,8 +383,8 @@ namespace Dalnoro.App.ThroneNew
 
         public override void ReqEnterFight(uint roleId, bool isSkipFight = false)
         {
-            // Fights are only sent during the open phase. isReqFighting is only cleared on
-            // success, so after a failure it stays set.
+            // Fights are only sent during the open phase. isReqFighting is cleared when the
+            // request completes, on success or failure.
             if (GetState() != (int)ThreeThroneOpenState.IN_OPEN)
             {
                 return;
@@ -438,10 +437,12 @@ namespace Dalnoro.App.ThroneNew
                 // the failure path; otherwise the socket layer would keep suppressing them for
                 // unrelated requests.
                 SocketConnection.RemoveIgnoreError((int)FightErroCode.Result);
+                SocketConnection.RemoveIgnoreError(1848);
 
             };
             Action<SpRpcResult> fail = (result) =>
             {
+                isReqFighting = false;
                 FightManager.RemoveLookFight();
                 PropertyManager.Clear();
                 SocketConnection.RemoveIgnoreError((int)FightErroCode.Result);
@@ -609,8 +610,8 @@ namespace Dalnoro.App.ThroneNew
                                 data.times = obj["Times"].AsInt();
                                 if (obj["Pos"] != null)
                                     data.pos = obj["Pos"].AsInt();
-                                if (obj["Times"] != null)
-                                    data.times = obj["Times"].AsInt();
+                                if (obj["Rank"] != null)
+                                    data.rank = obj["Rank"].AsInt();
                                 selfRankData.Add(data);
                             }
                         }

@@ -439,10 +439,12 @@ namespace Dalnoro.App.ThroneNew
             isReqFighting = false;
 
             SocketConnection.RemoveIgnoreError(2270);
+            SocketConnection.RemoveIgnoreError(1848);
          };
 
          Action<SpRpcResult> erroCallback = result =>
          {
+            isReqFighting = false;
             FightManager.RemoveLookFight();
             PropertyManager.Clear();
             SocketConnection.RemoveIgnoreError(2270);
@@ -457,7 +459,7 @@ namespace Dalnoro.App.ThroneNew
             }
          };
          // Errors 1848 and 2270 are muted only for this request. Both the success and error
-         // callbacks remove them again, but the success path removes only 2270.
+         // callbacks remove them again.
          SocketConnection.AddIgnoreError(1848);
          SocketConnection.AddIgnoreError(2270);
          SocketConnection.SendAsyncDiscRetry("c4415", new SpTable(

@@ -305,9 +305,11 @@ namespace Dalnoro.App.ThroneNew
                 DispatchEnterFight((int)roleId, isWin);
                 isReqFighting = false;
                 SocketConnection.RemoveIgnoreError(2270);
+                SocketConnection.RemoveIgnoreError(1848);
             };
             Action<SpRpcResult> callbackErro = delegate (SpRpcResult result)
             {
+                isReqFighting = false;
                 FightManager.RemoveLookFight();
                 PropertyManager.Clear();
                 SocketConnection.RemoveIgnoreError(2270);
@@ -324,8 +326,7 @@ namespace Dalnoro.App.ThroneNew
 
             };
             // Both codes are registered as ignored before sending, so they reach callbackErro
-            // instead of the general error handling. The error path removes both. The success path
-            // removes only 2270.
+            // instead of the general error handling. Both paths remove both.
             SocketConnection.AddIgnoreError(1848);
             SocketConnection.AddIgnoreError(2270);
 

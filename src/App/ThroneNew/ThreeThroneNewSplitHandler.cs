@@ -317,6 +317,7 @@ namespace Dalnoro.App.ThroneNew
                 DispatchEnterFight((int)roleId, isHurtBaoji);
                 isReqFighting = false;
                 SocketConnection.RemoveIgnoreError(2270);
+                SocketConnection.RemoveIgnoreError(1848);
             };
             Action<SpRpcResult> errCall = delegate (SpRpcResult result)
             {
@@ -335,7 +336,7 @@ namespace Dalnoro.App.ThroneNew
                 }
             };
             // Errors 1848 and 2270 are suppressed so the error callback can handle them itself.
-            // The success path removes only 2270, while the error path removes both.
+            // Both the success and the error path remove both.
             SocketConnection.AddIgnoreError(1848);
             SocketConnection.AddIgnoreError(2270);
             SocketConnection.SendAsyncDiscRetry("c4331", new SpTable

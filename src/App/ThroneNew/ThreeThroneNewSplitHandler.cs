@@ -323,6 +323,7 @@ namespace Dalnoro.App.ThroneNew
             {
                 FightManager.RemoveLookFight();
                 PropertyManager.Clear();
+                isReqFighting = false;
                 SocketConnection.RemoveIgnoreError(2270);
                 SocketConnection.RemoveIgnoreError(1848);
                 if (result.Error == 2270)

@@ -31,12 +31,12 @@ namespace Dalnoro.App.Util
                 return -1;
             }
 
-            object XIsSelect;
-            object YIsSelect;
-            // Reached only when both dictionaries are non-null or both are null. Both null throws
-            // here.
-            X.emptyHotObject.TryGetValue("isSelect", out XIsSelect);
-            Y.emptyHotObject.TryGetValue("isSelect", out YIsSelect);
+            object XIsSelect = null;
+            object YIsSelect = null;
+            // Reached only when both dictionaries are non-null or both are null. Both null leaves
+            // the values null.
+            X.emptyHotObject?.TryGetValue("isSelect", out XIsSelect);
+            Y.emptyHotObject?.TryGetValue("isSelect", out YIsSelect);
             // A missing key yields null, and Convert.ToInt32(null) gives 0, so an absent flag
             // counts as unselected.
             var x1 = Convert.ToInt32(XIsSelect);
@@ -60,10 +60,10 @@ namespace Dalnoro.App.Util
                 return -1;
             }
 
-            object X1;
-            object Y1;
-            X.emptyHotObject.TryGetValue("line", out X1);
-            Y.emptyHotObject.TryGetValue("line", out Y1);
+            object X1 = null;
+            object Y1 = null;
+            X.emptyHotObject?.TryGetValue("line", out X1);
+            Y.emptyHotObject?.TryGetValue("line", out Y1);
             x1 = Convert.ToInt32(X1);
             y1 = Convert.ToInt32(Y1);
             //名将单独排列
@@ -115,6 +115,10 @@ namespace Dalnoro.App.Util
         public static int SortCustomInfo(HotfixCurrencyLoopBaseInfo X, HotfixCurrencyLoopBaseInfo Y)
         {
             //空数据都排到后面
+            if (X == null && Y == null)
+            {
+                return 0;
+            }
             if (X != null && Y == null)
             {
                 return -1;

@@ -58,7 +58,7 @@ namespace Dalnoro.Defined
 
             result.stRewardList = new ActivityItemList(type, value, num);
 
-            result.reward = bS2Info.TryGetValue(node, "mileage", out value) ? value.ToUInt32() : 0;
+            result.reward = bS2Info.TryGetValue(node, "reward", out value) ? value.ToUInt32() : 0;
             result.mileage = bS2Info.TryGetValue(node, "mileage", out value) ? value.ToUInt32() : 0;
             // A missing key leaves its field at 0.
             result.rate = bS2Info.TryGetValue(node, "rate", out value) ? value.ToUInt32() : 0;

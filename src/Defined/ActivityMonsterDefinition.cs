@@ -90,9 +90,8 @@ namespace Dalnoro.Defined
             r.rewardGroup = bs2.TryGetValue(node, "rewardGroup", out strObj) ? strObj.ToUInt32() : (uint)0;
             r.killGroup = bs2.TryGetValue(node, "killGroup", out strObj) ? strObj.ToUInt32() : (uint)0;
             r.killNum = bs2.TryGetValue(node, "killNum", out strObj) ? strObj.ToInt32() : 0;
-            // strObj still holds the killNum text here, so killNumRange is parsed from the same
-            // cell as killNum. If killNum is absent, strObj is whatever TryGetValue left behind.
-            r.killNumRange = strObj.ToIntArray(',');
+            // killNumRange is read from its own cell and stays null when that cell is absent.
+            r.killNumRange = bs2.TryGetValue(node, "killNumRange", out strObj) ? strObj.ToIntArray(',') : null;
             // The config column is named "monsterHel", not "hp".
             r.hp = bs2.TryGetValue(node, "monsterHel", out strObj) ? strObj.ToInt32() : 0;
             r.attack = bs2.TryGetValue(node, "attack", out strObj) ? strObj.ToInt32() : 0;

@@ -477,7 +477,7 @@ namespace Dalnoro.Defined.Hotfix
                 def.start = string.IsNullOrEmpty(list) ? null : list.ToUintArray();
                 info.TryGetValue(node, "num", out list);
                 def.num = string.IsNullOrEmpty(list) ? 0 : list.ToUInt32();
-                info.TryGetValue(node, "img", out list);
+                info.TryGetValue(node, "mailId", out list);
                 def.mailId = string.IsNullOrEmpty(list) ? 0 : list.ToUInt32();
                 info.TryGetValue(node, "costType", out var costType);
                 info.TryGetValue(node, "costId", out var costId);

@@ -27,6 +27,7 @@ namespace Dalnoro.Defined
                 definition.previewStartTime = new DateTime(time[0], time[1], time[2]);
             }
 
+            bS2Info.TryGetValue(node, "id", out aux);
             definition.id = aux.ToUInt32();
 
             bS2Info.TryGetValue(node, "signUpStartTime", out aux);

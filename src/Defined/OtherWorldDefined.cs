@@ -329,7 +329,7 @@ namespace Dalnoro.Defined
                     OtherWorldMapDataDefinition dataDef = data;
                     for (int i = 0; i < dataDef.posList.Count; i++)
                     {
-                        int x = dataDef.posList[i].boxPos[1];
+                        int x = dataDef.posList[i].boxPos[0];
                         if (_xCount < x)
                         {
                             _xCount = x;

@@ -64,15 +64,16 @@ namespace Dalnoro.Defined
         /// </summary>
         public PlantLevelDefinition GetLevelDefByExp(long exp)
         {
+            PlantLevelDefinition found = null;
             for(int i = _levelList.Count - 1; i >= 0; i--)
             {
                 PlantLevelDefinition def = _levelList[i];
                 if(def.exp >= exp)
                 {
-                    return def;
+                    found = def;
                 }
             }
-            return _levelList[0];
+            return found ?? _levelList[0];
         }
     }
 

@@ -62,12 +62,11 @@ namespace Dalnoro.Defined
                     }
 
                     lastPro = def.pro;
+                    research = null;
                 }
 
-                // A research id is looked up only when it changes from the previous row. If pro
-                // changes but the id stays the same, the old research is kept, and new levels go
-                // under the previous pro's entry.
-                if (researchId != def.researchId)
+                // A research is looked up only when its id or its pro changes from the previous row.
+                if (research == null || researchId != def.researchId)
                 {
                     researchId = def.researchId;
                     research = proList.Find(p => p.researchId == researchId);

@@ -18,7 +18,7 @@ namespace Dalnoro.Enums
         public const int RedeemCode = 77;
         public const int RankSystem = 78;
         public const int TopArena = 79;
-        public const int TopArenaSkip = 79;
+        public const int TopArenaSkip = 81;
         public const int ChatServer = 91;
         public const int TaixuMirage = 80;
         public const int TaixuMirageSkip = 82;
@@ -70,6 +70,6 @@ namespace Dalnoro.Enums
         /// </summary>
         public const int ImmortalArrayFight = 203;
         public const int OtherWorld = 204;
-        public const int OtherWorldSkip = 204;
+        public const int OtherWorldSkip = 205;
     }
 }

@@ -124,9 +124,8 @@ namespace Dalnoro.Hotfix
                     if (flag)
                     {
                         this.adventureList.Add(sectionDefinition);
-                        // A value of 1 doubles as "not yet set", so the first section read wins;
-                        // if that first section id is itself 1 it stays 1.
-                        if (DuplicateSubDefined.duplicate_main_minSection == 1u)
+                        // The first section read sets the minimum; later sections leave it as is.
+                        if (this.adventureList.Count == 1)
                         {
                             DuplicateSubDefined.duplicate_main_minSection = sectionDefinition.id;
                         }

@@ -135,7 +135,7 @@ namespace Dalnoro.Hotfix {
             {
                 HeroPathDreamManager.SkillList = null;
             }
-            if (result.Data["CurrSkillList"] != null)
+            if (result.Data["CurrSkillList"] == null)
             {
                 HeroPathDreamManager.CurrSkillList = null;
             }

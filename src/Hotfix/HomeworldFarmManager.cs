@@ -489,7 +489,7 @@ namespace Dalnoro.Hotfix
 				PropertyManager.ShowItemList();
 				var info = GetInfo(userId);
 				GetInfo(UserManager.roleId).FeedLog.Add(userId);
-				var seed = info.framsItems.Find(p => p.index == id);
+				var seed = info != null ? info.framsItems.Find(p => p.index == id) : null;
 				if(seed != null)
 				{
 					seed.FeedUid = UserManager.roleId;
@@ -504,7 +504,7 @@ namespace Dalnoro.Hotfix
 				{
 					PropertyManager.ShowItemList();
 					var info = GetInfo(userId);
-					var seed = info.framsItems.Find(p => p.index == id);
+					var seed = info != null ? info.framsItems.Find(p => p.index == id) : null;
 					if(seed != null)
 					{
 						// Marks the seed as fed by someone other than the local player, since the
@@ -742,9 +742,9 @@ namespace Dalnoro.Hotfix
 			Action<SpRpcResult> callBack = delegate (SpRpcResult result)
 			{
 				var info = GetInfo(roleId);
-				// Assumes the shop owner's info is still cached; buying after leaving that garden
+				// The shop owner's info may no longer be cached; buying after leaving that garden
 				// finds no entry.
-				var buy = info.shopInfo.Find(p=>p.pos== pos);
+				var buy = info != null ? info.shopInfo.Find(p=>p.pos== pos) : null;
 				if (buy != null)
 					buy.hasGet = true;
 

@@ -1,4 +1,9 @@
+using System.Collections.Generic;
+using Dalnoro.App.Net;
+using Dalnoro.App.User;
 using Dalnoro.Defined;
+using Dalnoro.Hotfix;
+using Qingame.Sproto;
 using Xunit;
 
 namespace Hotfix.Tests
@@ -22,6 +27,37 @@ namespace Hotfix.Tests
                 DefinedManager.xmls["researchExtend"] = "<root/>";
                 ResearchExtendDefined.GetInstance();
                 DefinedManager.xmls.Remove("researchExtend");
+            }
+        }
+
+        // A spirit fed in a friend's garden whose answer comes after the player went on to another garden still counts as fed.
+        [Fact]
+        public void FeedAnsweredAfterVisitingAnotherGardenIsStillReported()
+        {
+            const uint Friend = 990501, Other = 990502;
+            var fed = new List<uint>();
+            System.Action<uint, uint> seen = (user, id) => fed.Add(user);
+            SocketConnection.Pending.Clear();
+            HomeworldFarmManager.OnReqFeedBack += seen;
+            try
+            {
+                HomeworldFarmManager.ReqInitInfo();
+                Answer("c4368", new SpTable("Level", 1));
+                HomeworldFarmManager.ReqOtherInfo(Friend);
+                Answer("c4367", new SpTable("GardenLevel", 1));
+                HomeworldFarmManager.ReqFeedSeed(Friend, 3);
+                HomeworldFarmManager.ReqOtherInfo(Other);
+                Answer("c4367", new SpTable("GardenLevel", 1));
+                Answer("c4365", new SpTable());
+
+                Assert.Equal(new[] { Friend }, fed);
+                Assert.Contains(Friend, HomeworldFarmManager.GetInfo(UserManager.roleId).FeedLog);
+            }
+            finally
+            {
+                HomeworldFarmManager.OnReqFeedBack -= seen;
+                HomeworldFarmManager.Clear();
+                SocketConnection.Pending.Clear();
             }
         }
     }

@@ -101,11 +101,12 @@ namespace Dalnoro.Hotfix
                     UserManager.createdTime.Month, UserManager.createdTime.Day, 0, 0, 0);
             if (info != null)
             {
-                // Moves forward only one 30-day step per call. For example, a start 65 days ago
-                // becomes 35 days ago, so the end shown is still 5 days past.
-                if ((TimeManager.GetServerLocalDateTime() - timeById).TotalDays >= 30.0)
+                // Moves forward by every full 30-day step that has passed. For example, a start
+                // 65 days ago becomes 5 days ago, so the end shown is 25 days ahead.
+                var elapsedDays = (TimeManager.GetServerLocalDateTime() - timeById).TotalDays;
+                if (elapsedDays >= 30.0)
                 {
-                    timeById = timeById.AddDays(30.0);
+                    timeById = timeById.AddDays(Math.Floor(elapsedDays / 30.0) * 30.0);
                     _creatTimeDic[info.id] = timeById;
                     if (_dic == null)
                         _dic = new List<CarnivalInfo>();

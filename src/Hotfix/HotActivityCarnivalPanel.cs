@@ -245,13 +245,15 @@ namespace Dalnoro.Hotfix
             ActivityCarnivalDefinition targetB = b as ActivityCarnivalDefinition;
             App.Activity.PilePrizeInfo infoA = GetInfo(targetA);
             App.Activity.PilePrizeInfo infoB = GetInfo(targetB);
-            if (infoA == null || targetB == null)
+            if (infoA == null && infoB == null)
                 return 0;
 
-            if (IsGetAward(infoA))
+            bool getA = IsGetAward(infoA);
+            bool getB = IsGetAward(infoB);
+            if (getA && !getB)
                 return 1;
 
-            if (IsGetAward(infoB))
+            if (getB && !getA)
                 return -1;
             return 0;
         }

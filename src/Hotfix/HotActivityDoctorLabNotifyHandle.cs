@@ -160,7 +160,7 @@ namespace Dalnoro.Hotfix
                 return 0;
 
             uint[] ids = parent.definition.relationIds;
-            for (int i = 0; i < ids.Length; i++)
+            for (int i = 0; ids != null && i < ids.Length; i++)
             {
                 ActivityInfo info = ActivityManager.GetActivityInfo(ids[i]);
                 var childRedList = ActivityManager.activityPilePrizeHandler.GetListById(info);

@@ -268,7 +268,7 @@ namespace Dalnoro.Hotfix
                 ActivityNoviceDefinition _actvityDef = ClassPrivateTool.GetPrivateField(source, "_actvityDef") as ActivityNoviceDefinition;
                 if (_actvityDef != null)
                 {
-                    _timeLimitLabel.text = LangDefined.GetText(string.Format("累计登录第{0}天", _actvityDef.day));
+                    _timeLimitLabel.text = string.Format(LangDefined.GetText("累计登录第{0}天"), _actvityDef.day);
                 }
             }
             else

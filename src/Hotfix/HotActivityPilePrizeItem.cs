@@ -162,7 +162,7 @@ namespace Dalnoro.Hotfix
 
             var _goButton = item.transform.Find("GoButton");
             // The go button is used without a null check, unlike GetAwardBtn.
-            UIEventListener.Get(_goButton).onClick += OnClickGoto;
+            UIEventListener.Get(_goButton.gameObject).onClick += OnClickGoto;
         }
         
         [wxb.ReplaceFunction()]
@@ -174,7 +174,7 @@ namespace Dalnoro.Hotfix
                 UIEventListener.Get(_getAwardButton.gameObject).onClick -= OnClickAward;
 
             var _goButton = item.transform.Find("GoButton");
-            UIEventListener.Get(_goButton).onClick -= OnClickGoto;
+            UIEventListener.Get(_goButton.gameObject).onClick -= OnClickGoto;
         }
 
         [wxb.ReplaceFunction()]

@@ -116,9 +116,9 @@ namespace Dalnoro.Hotfix {
                         // Rows from linked activities still carry this panel's activityInfo.
                         itemInfo.activityInfo = panel.activityInfo;
                         itemInfo.activityDef = def;
-                        // Takes the first entry in the merged list with this subId. When subIds
-                        // repeat across merged activities, that need not be infoList[i].
-                        itemInfo.pInfo = infoList.Find((PilePrizeInfo p) => { return p.subId == itemInfo.activityDef.subId; });
+                        // Uses this entry's own progress, so repeated subIds across merged
+                        // activities stay apart.
+                        itemInfo.pInfo = infoList[i];
                         if(itemInfo.pInfo != null)
                         {
                             _listInfo.Add(itemInfo);
@@ -262,7 +262,7 @@ namespace Dalnoro.Hotfix {
                         // empty and the label is left alone.
                         int miniTime = int.MaxValue;
                         List<PilePrizeInfo> _pInfoList = ActivityManager.activityPilePrizeHandler.GetListById(repoActivity);
-                        for(int i = 0;i<_pInfoList.Count;i++)
+                        for(int i = 0;_pInfoList != null && i<_pInfoList.Count;i++)
                         {
                             if(_pInfoList[i].getTimes < miniTime)
                             {

@@ -15,7 +15,7 @@ namespace Dalnoro.Hotfix
         private static wxb.Hotfix __Hotfix_OnButtonsClick;
 
         [ReplaceFunction]
-        static void OnButtonsClick(PlayerSettingPanel panel, GameObject go)
+        static void OnButtonsClick(ActivityRedeemCodePanel panel, GameObject go)
         {
             // Clicks are ignored entirely until the redeem-code feature passes LevelOpenVerify.
             if(LevelOpenVerify.IsOpen(FuncFixedId.ActivityRedeemCodePanel))

@@ -14,7 +14,8 @@ namespace Dalnoro.Hotfix
         static void ParseExtend(ActivityRouletteDefinition source, BS2Info bS2Info, int[] node)
         {
             bS2Info.TryGetValue(node, "costNum", out string value);
-            source.passHotData["costNum"] = value;
+            if (value != null)
+                source.passHotData["costNum"] = value;
 
             //次数 无限
             if (source.interval == 0)

@@ -314,9 +314,8 @@ namespace Dalnoro.Hotfix
                 else if (_duplicateResultInfo.sceneType == (byte)FightWayType.DeadlyTrain && LevelOpenVerify.IsOpen(FuncFixedId.DeadlyTrain, false))
                 {
                     Transform grid = source.transform.Find("Panel/Grid");
-                    // This branch checks the VirtualDreamland level definition, not a DeadlyTrain
-                    // one.
-                    if (grid != null && VirtualDreamlandManager.info.levelDefinition != null)
+                    // This branch needs no level definition; the grid is shown whenever it exists.
+                    if (grid != null)
                     {
                         grid.gameObject.SetActive(true);
                         UIEventListener.Get(grid.transform.Find("BackButton").gameObject).onClick -= HotfixOnBackClick;
@@ -677,7 +676,7 @@ namespace Dalnoro.Hotfix
                 {
                     // The gear replay needs the id boxed as UInt32. Any other value type hides the
                     // replay button.
-                    if (_duplicateResultInfo.emptyHotObject != null && _duplicateResultInfo.emptyHotObject.TryGetValue("GearVctId", out var v) && v is UInt32)
+                    if (_duplicateResultInfo != null && _duplicateResultInfo.emptyHotObject != null && _duplicateResultInfo.emptyHotObject.TryGetValue("GearVctId", out var v) && v is UInt32)
                     {
                         GameObject _dateBtnWin = ClassPrivateTool.GetPrivateField(source, "_dateBtnWin") as GameObject;
                         GameObject _dateBtnLose = ClassPrivateTool.GetPrivateField(source, "_dateBtnLose") as GameObject;
@@ -833,7 +832,7 @@ namespace Dalnoro.Hotfix
         /// </summary>
         public static bool IsShowPlayBtn(BattleResultInfo info)
         {
-            if (SceneManager.currentType == (int)SceneType.VirtualDreamland || SceneManager.currentType == (int)SceneType.MainCity)
+            if (info != null && (SceneManager.currentType == (int)SceneType.VirtualDreamland || SceneManager.currentType == (int)SceneType.MainCity))
             {
                 if (info.sceneType == (byte)FightWayType.ArenaPeak || info.sceneType == (byte)FightWayType.UAChallenge
                     || info.sceneType == (byte)FightWayType.Arena || info.sceneType == (byte)FightWayType.Worship
@@ -1276,7 +1275,7 @@ namespace Dalnoro.Hotfix
 
             // A gear replay id also hides the statistics buttons, matching Init, which shows the
             // replay button in their place.
-            if (_duplicateResultInfo.emptyHotObject != null && _duplicateResultInfo.emptyHotObject.TryGetValue("GearVctId", out object id) && id is UInt32)
+            if (_duplicateResultInfo != null && _duplicateResultInfo.emptyHotObject != null && _duplicateResultInfo.emptyHotObject.TryGetValue("GearVctId", out object id) && id is UInt32)
             {
                 GameObject _dateBtnWin22 = ClassPrivateTool.GetPrivateField(source, "_dateBtnWin") as GameObject;
                 GameObject _dateBtnLose22 = ClassPrivateTool.GetPrivateField(source, "_dateBtnLose") as GameObject;

@@ -1,9 +1,15 @@
 using System.Collections.Generic;
+using System.Reflection;
+using Dalnoro.App;
 using Dalnoro.App.Net;
+using Dalnoro.App.Scene;
+using Dalnoro.App.UI;
 using Dalnoro.App.User;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
+using LORLALIN;
 using Qingame.Sproto;
+using UnityEngine;
 using Xunit;
 
 namespace Hotfix.Tests
@@ -58,6 +64,34 @@ namespace Hotfix.Tests
                 HomeworldFarmManager.OnReqFeedBack -= seen;
                 HomeworldFarmManager.Clear();
                 SocketConnection.Pending.Clear();
+            }
+        }
+
+        // The settlement screen opened in the main city with no result (outside a replay) still sets up and shows the win.
+        [Fact]
+        public void SettlementScreenWithoutAResultShowsTheWin()
+        {
+            int sceneType = SceneManager.currentType;
+            wxb.HotfixLoader.Load(Assembly.Load("Hotfix"));
+            HotFixLoop loop = new HotFixLoop();
+            try
+            {
+                GlobalLogic.StartHotfix(loop);
+                SceneManager.currentType = SceneType.MainCity;
+                UIManager.ShowModule("AdventureResultPanel");
+                EngineLoop.Step(0.1f);
+
+                Transform screen = UIManager.GetModule("AdventureResultPanel").transform;
+                Assert.True(screen.Find("WinGroup").gameObject.activeSelf);
+                Assert.False(screen.Find("Panel/VcrButton").gameObject.activeSelf);
+                UIManager.HideModule("AdventureResultPanel");
+            }
+            finally
+            {
+                SceneManager.currentType = sceneType;
+                loop.OnDestroy();
+                wxb.HotfixLoader.Release();
+                GlobalLogic.hotfix = null;
             }
         }
     }

@@ -88,6 +88,8 @@ namespace Dalnoro.Hotfix
                 source.CallPrivateMethod("ClearHeroList");
                 _fightLabel.text = "";
                 _aura.Init(null);
+                petinfo = null;
+                source.SetPrivateField("_petInfo", petinfo);
             }
 
             _iconItem.Icon = _petLoad;

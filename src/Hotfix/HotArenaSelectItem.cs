@@ -466,7 +466,7 @@ namespace Dalnoro.Hotfix
             var endTime = Dalnoro.App.Arena.HotfixArenaManager.newTeamArenaHandler.endTime;
             if (!Dalnoro.App.Arena.HotfixArenaManager.newTeamArenaHandler.IsOpen2())
             {
-                var t = endTime - curTime;
+                var t = nextStart - curTime;
                 item.OnUpdateTime3("下轮开始时间:", (long)t.TotalSeconds);
             }
             else

@@ -101,7 +101,8 @@ namespace Dalnoro.Hotfix
         protected static void OnEnable(Dalnoro.Module.ArenaSelectPanel source)
         {
             __Hotfix_OnEnable.Invoke(source );
-            var rankButton = source.transform.Find("RankSystemButton").gameObject;
+            var rankButtonTrans = source.transform.Find("RankSystemButton");
+            var rankButton = rankButtonTrans != null ? rankButtonTrans.gameObject : null;
             if (rankButton != null)
             {
                 // Subscribing on enable and unsubscribing on disable keeps a single handler across
@@ -113,7 +114,8 @@ namespace Dalnoro.Hotfix
         [ReplaceFunction]
         protected static void OnDisable(Dalnoro.Module.ArenaSelectPanel source)
         {
-            var rankButton = source.transform.Find("RankSystemButton").gameObject;
+            var rankButtonTrans = source.transform.Find("RankSystemButton");
+            var rankButton = rankButtonTrans != null ? rankButtonTrans.gameObject : null;
             if (rankButton != null)
             {
                 // The handler is removed before the original OnDisable runs.

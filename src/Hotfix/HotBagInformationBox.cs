@@ -23,7 +23,7 @@ namespace Dalnoro.Hotfix
                 UITexture item_icon = go.transform.Find("IconTexture").GetComponent<UITexture>();
                 Collider col = item_icon.GetComponent<Collider>();
                 // The collider is enabled only for single-check mode; the click handlers below
-                // depend on this value.
+                // switch it on where they bind.
                 col.enabled = box._model.signleCheck;
                 UICheckbox checkBox = go.transform.Find("IconTexture/CheckBox").GetComponent<UICheckbox>();
                 checkBox.gameObject.SetActive(!box._model.hideCheckBox);
@@ -85,16 +85,20 @@ namespace Dalnoro.Hotfix
 
                 UITexture highLightTexture = item_icon.transform.Find("CELL_High").GetComponent<UITexture>();
                 box._iconUtil.ShowHighLight(frame, box._iconUtil.use_list, infoData.itemInfo.itemInfo.info, ref highLightTexture);
-                // Resonance mode overrides the normal icon click whatever the collider state.
+                // Resonance mode overrides the normal icon click and switches the collider on for it.
                 if (box.gongmingBool == true)
                 {
+                    col.enabled = true;
                     UIEventListener.Get(item_icon.gameObject).onClick = box.ClickGongMing;
                     return;
                 }
-                // IconClick is bound only when the collider is off, i.e. outside single-check
-                // mode.
+                // IconClick is bound only outside single-check mode, where the collider is
+                // switched on so the icon can receive the click.
                 if (col.enabled == false)
+                {
+                    col.enabled = true;
                     UIEventListener.Get(item_icon.gameObject).onClick = box.IconClick;
+                }
             }
             return onInitializeItem;
         }

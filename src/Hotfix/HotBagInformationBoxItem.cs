@@ -40,9 +40,9 @@ namespace Dalnoro.Hotfix
                     UIUtil.UpdateIconShow(_icon, source.Info.id, source.Info.type, source.Info.count, isTrigger: false);
                     _desLabel.text = source.Info.des;
                     _icon.isTrigger = true;
-                    // The handler is added with +=, so each refresh of a reused item adds another
-                    // handler to the same icon.
-                    UIEventListener.Get(_icon.gameObject).onClick += (GameObject go) =>
+                    // The handler is assigned, so each refresh of a reused item replaces the
+                    // previous handler on the same icon.
+                    UIEventListener.Get(_icon.gameObject).onClick = (GameObject go) =>
                     {
                         if (source.Info.type == 5)
                         {

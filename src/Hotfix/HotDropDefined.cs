@@ -17,6 +17,7 @@ namespace Dalnoro.Hotfix
 		/// </summary>
 		static Dictionary<uint, List<Dalnoro.Defined.DropDefinition>> dic = new Dictionary<uint, List<Dalnoro.Defined.DropDefinition>>();
 
+		[wxb.ReplaceFunction]
 		public static System.Collections.Generic.List<Dalnoro.Defined.DropDefinition> GetDropDefinitionList(Dalnoro.Defined.DropDefined source, uint id)
 		{
 			List<Dalnoro.Defined.DropDefinition> definitionList;
@@ -50,6 +51,7 @@ namespace Dalnoro.Hotfix
 			return definitionList;
 		}
 		
+		[wxb.ReplaceFunction]
 		public static void Initialize(Dalnoro.Defined.DropDefined source, byte[] bytes)
 		{
 			// Clears the cache before the original reloads so that lookups cannot return entries

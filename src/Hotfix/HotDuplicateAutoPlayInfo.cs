@@ -59,6 +59,7 @@ namespace Dalnoro.Hotfix
 		/// Resets BuyTimes together with the original state so that a cleared info does not keep
 		/// the old count.
 		/// </summary>
+		[wxb.ReplaceFunction]
 		public static void Clear(DuplicateAutoPlayInfo info)
 		{
 			__Hotfix_Clear.Invoke(info);

@@ -275,16 +275,16 @@ namespace Dalnoro.Hotfix {
 
                 // Local hero equipment is switched to the next id only after the reply arrives,
                 // which is also after the power tip check.
-                HeroManager.ChangeHeroEquip(heroInfo, id, nextId);
+                if (heroInfo != null)
+                    HeroManager.ChangeHeroEquip(heroInfo, id, nextId);
 
                 ClassPrivateTool.CallStaticMethod(typeof(EquipManager), "DispatchEquipUp", id, nextId);
             };
             PropertyManager.OpenGet();
-            // heroInfo is dereferenced here for Uid even though it may be null earlier in this
-            // method.
+            // Uid is taken from heroInfo only when a hero is given; otherwise the default is sent.
             SocketConnection.SendAsyncDiscRetry(
                 "c3504",
-                new SpTable("Uid", heroInfo.uid, "Id", id, "ItemList", new SpList<SpObject>(costSPList)),
+                new SpTable("Uid", heroInfo != null ? heroInfo.uid : 0, "Id", id, "ItemList", new SpList<SpObject>(costSPList)),
                 action);
         }
 

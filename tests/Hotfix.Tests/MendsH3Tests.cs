@@ -2,11 +2,13 @@ using System.Collections.Generic;
 using System.Reflection;
 using Dalnoro.App;
 using Dalnoro.App.Net;
+using Dalnoro.App.Property;
 using Dalnoro.App.Scene;
 using Dalnoro.App.UI;
 using Dalnoro.App.User;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
+using Dalnoro.Module;
 using LORLALIN;
 using Qingame.Sproto;
 using UnityEngine;
@@ -92,6 +94,30 @@ namespace Hotfix.Tests
                 loop.OnDestroy();
                 wxb.HotfixLoader.Release();
                 GlobalLogic.hotfix = null;
+            }
+        }
+
+        // An equipment piece in the bag (no hero) is ranked up: the request goes out, and its answer reports the rank-up.
+        [Fact]
+        public void RankUpOfEquipmentWithoutAHeroIsSentAndReported()
+        {
+            var upped = new List<uint>();
+            System.Action<uint, uint> seen = (id, next) => upped.Add(next);
+            SocketConnection.Pending.Clear();
+            wxb.HotfixLoader.Load(Assembly.Load("Hotfix"));
+            EquipManager.OnEquipUp += seen;
+            try
+            {
+                EquipManager.ReqEquipUp(null, 990601, new List<EquipRankUpInfo>(), 990602);
+                Answer("c3504", new SpTable());
+
+                Assert.Equal(new[] { 990602u }, upped);
+            }
+            finally
+            {
+                EquipManager.OnEquipUp -= seen;
+                wxb.HotfixLoader.Release();
+                SocketConnection.Pending.Clear();
             }
         }
     }

@@ -75,8 +75,8 @@ namespace Dalnoro.Hotfix
             FightAddBuffUid result = __Hotfix_CreateFromTable.Invoke(null, table) as FightAddBuffUid;
             if (table["d"] != null)
             {
-                // Both the table path and the proto path store the coefficient as a whole number.
-                result.buffCoef = Convert.ToInt64(table["d"]);
+                // The table path keeps any fractional part of the coefficient.
+                result.buffCoef = (float)Convert.ToDouble(table["d"]);
             }
             if (table["k"] != null)
             {

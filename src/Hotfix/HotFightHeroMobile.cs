@@ -67,7 +67,7 @@ namespace Dalnoro.Hotfix
                 uint faeriesId = FaeriesManager.GetOtherHeroFaeriesId(mobile.heroInfo);
                 var tran = unit.transform.Find("Faeries");
                 // The holder is created only when the id is not 1. For id 1 with no existing
-                // holder, tran stays null and the null-definition branch below dereferences it.
+                // holder, tran stays null and nothing is placed.
                 if (tran == null && faeriesId != 1)
                 {
                     tran = new GameObject().transform;
@@ -75,6 +75,10 @@ namespace Dalnoro.Hotfix
                     tran.transform.localEulerAngles = Vector3.zero;
                     tran.name = "Faeries";
                     tran.localPosition = new Vector3(-1.03f, 2.38f, 0);
+                }
+                if (tran == null)
+                {
+                    return;
                 }
 
                 FaeriesDefinition faeriesDef = null;

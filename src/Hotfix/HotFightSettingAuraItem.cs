@@ -12,11 +12,11 @@ namespace Dalnoro.Hotfix
         static wxb.Hotfix __Hotfix_RefreshUI;
 
         /// <summary>
-        /// The parameter type differs from the replaced class; the body only uses gameObject and
+        /// The parameter type matches the replaced class; the body only uses gameObject and
         /// passes source to the original.
         /// </summary>
         [ReplaceFunction]
-        static void RefreshUI(Dalnoro.Module.ActivityNoviceShopItem source, List<Dalnoro.Defined.AuraDefinition> defList)
+        static void RefreshUI(Dalnoro.Module.FightSettingAuraItem source, List<Dalnoro.Defined.AuraDefinition> defList)
         {
             __Hotfix_RefreshUI.Invoke(source, defList);
             // Runs after the original refresh so that any tip registration it made on this object
@@ -33,15 +33,16 @@ namespace Dalnoro.Hotfix
             int currentStage = -1;
             var dicCamp = new Dictionary<byte, int>();
             int maxCamp = 0;
+            int unitCount = 0;
             List<AuraDefinition> result = new List<AuraDefinition>();
             
-            // Null slots are not counted by camp, yet unitList.Count below still includes them
-            // when checked against allNum.
+            // Null slots are not counted by camp, nor in unitCount checked below against allNum.
             for (int i = 0; i < unitList.Count; i++)
             {
                 Dalnoro.App.Property.HeroInfo unit = unitList[i];
                 if (unit != null)
                 {
+                    unitCount++;
                     if (dicCamp.ContainsKey(unit.definition.camp))
                         dicCamp[unit.definition.camp]++;
                     else
@@ -60,7 +61,7 @@ namespace Dalnoro.Hotfix
             {
                 AuraDefinition aDef = definitions[i];
                 bool effect = false;
-                if (aDef.needCamp.Length <= maxCamp && aDef.allNum <= unitList.Count)
+                if (aDef.needCamp.Length <= maxCamp && aDef.allNum <= unitCount)
                 {
                     effect = true;
                     for (int j = 0; j < aDef.needCamp.Length; j++)

@@ -93,6 +93,7 @@ namespace Dalnoro.Module
             int temp = -1;
             Dictionary<byte, int> campDic = new Dictionary<byte, int>();
             int campNum = 0;
+            int heroNum = 0;
             int beforeGroup = -1;
             List<AuraDefinition> tempDef = new List<AuraDefinition>();
 
@@ -100,6 +101,7 @@ namespace Dalnoro.Module
             {
                 HeroInfo hero = tempHeroList[i];
                 if (hero == null) continue;
+                heroNum++;
                 if (campDic.ContainsKey(hero.definition.camp))
                 {
                     campDic[hero.definition.camp] += 1;
@@ -119,7 +121,7 @@ namespace Dalnoro.Module
                 // active, the later entries of that same group are skipped, so at most one aura
                 // per group is taken, namely the first match. An aura needs at least as many
                 // distinct camps as needCamp entries and enough heroes in total.
-                if (def.group != beforeGroup && def.needCamp.Length <= campNum && def.allNum <= tempHeroList.Count)//符合数量
+                if (def.group != beforeGroup && def.needCamp.Length <= campNum && def.allNum <= heroNum)//符合数量
                 {
                     isActive = true;
                     for (int j = 0; j < def.needCamp.Length; j++)

@@ -12,7 +12,7 @@ namespace Dalnoro.Module
 {
     public class FightSettingAuraItem : MonoBehaviour
     {
-        public static void RefreshUI(Dalnoro.Module.ActivityNoviceShopItem source, List<Dalnoro.Defined.AuraDefinition> defList)
+        public void RefreshUI(List<Dalnoro.Defined.AuraDefinition> defList)
         {
         }
 

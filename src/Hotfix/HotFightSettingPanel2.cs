@@ -202,19 +202,19 @@ namespace Dalnoro.Hotfix
                     var temp = heroList[i];
                     if (HotHeroInfo.IsActivityFix(temp))
                     {
-                        // Puts each fixed activity hero in its set slot. Note that param is
-                        // dereferenced below even when obj is not a FightParam.
+                        // Puts each fixed activity hero in its set slot.
                         FightManager.fightSetting.InsertUnit(104, HotHeroInfo.GetActivityFixPos(temp), temp, false, false);
                     }
                     
                 }
             }
 
-            HotfixUIUtil.SetFightSettingTitleAndHonor(source.transform.Find("ExtendGrid"),
-                source.transform.Find("ExtendGrid/TitleShowExtend"),
-                source.transform.Find("ExtendGrid/HonorShowExtend"), 
-                param.fightWayType,
-                4);
+            if (param != null)
+                HotfixUIUtil.SetFightSettingTitleAndHonor(source.transform.Find("ExtendGrid"),
+                    source.transform.Find("ExtendGrid/TitleShowExtend"),
+                    source.transform.Find("ExtendGrid/HonorShowExtend"), 
+                    param.fightWayType,
+                    4);
 
             _extend.Init(param);
         }

@@ -36,7 +36,7 @@ namespace Dalnoro.Module
         {
             // Both list tabs are shown only for fight way type 202; every other type hides the tab
             // bar.
-            if (fightParam.fightWayType == 202)
+            if (fightParam != null && fightParam.fightWayType == 202)
             {
                 _listTabBar.gameObject.SetActive(true);
                 _listTabBar.items[0].target.gameObject.SetActive(true);

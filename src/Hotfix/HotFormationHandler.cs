@@ -172,6 +172,10 @@ namespace Dalnoro.Hotfix
                 for (int i = 0; i < info.team.Count; i++)
                 {
                     FightSettingInfo setting = FightManager.formationHandler.GetFormation((int)info.team[i]);
+                    if (setting == null)
+                    {
+                        continue;
+                    }
                     FightPositionInfo tempList = setting.petList.Find(p => { return p.uid == info.uid; });
                     if (tempList != null)
                     {

@@ -77,6 +77,7 @@ namespace Dalnoro.Hotfix
             // handlers on the same icon.
             for (int i = 0; i < temp.Count; i++)
             {
+                if (temp[i] == null) continue;
                 UIEventListener.Get(temp[i].gameObject).onClick -= OnClickIcon;
             }
             var _iconSize = (int)ClassPrivateTool.GetPrivateField(group, "_iconSize", null);
@@ -120,6 +121,7 @@ namespace Dalnoro.Hotfix
                 // offset by two.
                 for (int i = 0; i < 2; i++)
                 {
+                    if (temp[i] == null) continue;
                     if (i < _front.Count && _front[i].unitId > 0)
                     {
                         temp[i].gameObject.SetActive(true);
@@ -147,6 +149,7 @@ namespace Dalnoro.Hotfix
                 }
                 for (int i = 2; i < temp.Count; i++)
                 {
+                    if (temp[i] == null) continue;
                     if (i - 2 < _back.Count && _back[i-2].unitId > 0)
                     {
                         var _item = temp[i];

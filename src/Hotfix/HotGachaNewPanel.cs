@@ -178,10 +178,9 @@ namespace Dalnoro.Hotfix
 
         static void OnGachaShopClick(GameObject go)
         {
-            // The choice here checks only that the activity exists, not that it is shown, unlike
-            // RefreshGeneShop.
+            // The choice here matches RefreshGeneShop: gachaShop is used only when it is shown.
             ActivityInfo info = ActivityManager.GetActivityInfoByteTypeAndSubType("shop", "gachaShop", true);
-            if (info != null)
+            if (IsActivityShown(info))
             {
                 UIManager.ShowModule(HotfixUIModuleName.ActivitySmallWindowShopPanel, info);
                 return;
@@ -291,7 +290,7 @@ namespace Dalnoro.Hotfix
             {
                 return;
             }
-            if (UserManager.vipLevel >= vipLimit && curTab.info.type == 2)
+            if (UserManager.vipLevel >= vipLimit && curTab.info != null && curTab.info.type == 2)
             {
                 integrationBtn.SetActive(true);
                 TweenRotation tween = rotateSprite.GetComponent<TweenRotation>();

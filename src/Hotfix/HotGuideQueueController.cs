@@ -50,7 +50,8 @@ namespace Dalnoro.Hotfix
                     yield return new WaitForSecondsRealtime(guideInfo.waitTime);
                 else if (guideInfo.waitTime == 0) yield return null;
 
-                if (guideInfo != null)
+                if (guideInfo != null && source.guideInfo == guideInfo &&
+                    (bool)ClassPrivateTool.GetPrivateField(source, "_isGuiding"))
                 {
                     var guideLock = (bool)ClassPrivateTool.GetPrivateField(source, "_guideLock");
                     if (!guideLock)

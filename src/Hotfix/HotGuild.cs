@@ -213,9 +213,8 @@ namespace Dalnoro.Hotfix {
         [ReplaceFunction]
         static void OnRefreshClick(GuildJoinGroup source, GameObject go) {
            var _cutFullBtn = source.transform.Find("CutFullBtn");
-            // Refresh always passes true for the full-guild flag, independent of the toggle's
-            // current state.
-            HotfixGuildManager.RequestSearchGuild( 0, null, true);
+            // Refresh passes the toggle's current state as the full-guild flag, as Init does.
+            HotfixGuildManager.RequestSearchGuild( 0, null, _cutFullBtn.GetComponent<ToggleButton>().selected);
         }
 
         [ReplaceFunction]

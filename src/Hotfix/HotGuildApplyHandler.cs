@@ -142,7 +142,7 @@ namespace Dalnoro.Hotfix
             {
                 ai.message = string.Format(LangDefined.GetText("公会《{0}》拒绝了你的申请"), targetName);
                 UIManager.ShowAlert("DefaultAlertPanel", ai);
-                handler.CallPrivateMethod("DispatchOtherGuildAcceptOrDecline", true, targetId);
+                handler.CallPrivateMethod("DispatchOtherGuildAcceptOrDecline", false, targetId);
             }
         }
     }

@@ -112,5 +112,24 @@ namespace Hotfix.Tests
             Assert.Equal("9", rows.GetChild(0).Find("scoreSpirte/scoreLabel").GetComponent<UILabel>().text);
             Assert.Equal("3", rows.GetChild(1).Find("scoreSpirte/scoreLabel").GetComponent<UILabel>().text);
         }
+
+        // The server tells that a guild declined the player's application: src tells the listeners it was declined.
+        [Fact]
+        public void AGuildsDeclineOfTheApplicationIsPassedOnAsADecline()
+        {
+            bool? accepted = null;
+            Action<bool, uint> onAnswer = (isAccept, guildId) => accepted = isAccept;
+            GuildManager.applyHandler.OnOtherGuildAcceptOrDecline += onAnswer;
+            try
+            {
+                SocketConnection.Push(GuildApplyHandler.ApplyNotifyCommand, new SpTable("Type", 1, "Id", 3u, "Name", "Calm"));
+                Assert.False(accepted);
+            }
+            finally
+            {
+                GuildManager.applyHandler.OnOtherGuildAcceptOrDecline -= onAnswer;
+                UIManager.HideModule("DefaultAlertPanel");
+            }
+        }
     }
 }

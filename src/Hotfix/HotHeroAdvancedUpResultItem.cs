@@ -29,8 +29,8 @@ namespace Dalnoro.Hotfix
         [ReplaceFunction]
         public static void Init(HeroAdvancedUpResultItem source, SkillDefinition skillDef, int size)
         {
-            // The icon callback is static, so the last initialised item is remembered as the one
-            // that receives the texture.
+            // The last initialised item is remembered for the shared static icon callback;
+            // icons loaded in RefreshUI are written through a per-item callback instead.
             item = source;
 
             __Hotfix_Init.Invoke(source, skillDef, size);
@@ -53,10 +53,16 @@ namespace Dalnoro.Hotfix
                 levelLabel.text = _skillDef.level.ToString();
             }
 
-            // Any earlier request for this callback is cancelled so a slower, older load cannot
-            // overwrite the new icon.
+            // Each item loads through its own callback, which writes only while the item is still
+            // enabled and still shows this skill, so a slower, older load cannot overwrite the new icon.
             AssetManager.iconLoader.CancelLoad(OnLoadIconComplete);
-            AssetManager.iconLoader.Load("Icon/Skill", _skillDef.iconId, OnLoadIconComplete);
+            AssetManager.iconLoader.Load("Icon/Skill", _skillDef.iconId, (Texture2D obj) =>
+            {
+                if (source != null && source.isActiveAndEnabled && ClassPrivateTool.GetPrivateField(source, "_skillDef") == (object)_skillDef)
+                {
+                    icon.mainTexture = obj;
+                }
+            });
 
             // Unregistering first keeps a single click tooltip on the icon across refreshes.
             TipsManager.UnRegister(icon.gameObject);

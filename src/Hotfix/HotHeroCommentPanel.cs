@@ -20,7 +20,7 @@ namespace Dalnoro.Hotfix
 		static wxb.Hotfix __Hotfix_Init;
 
 		[ReplaceFunction]
-		public static void Init(HeroCommentInputPanel source, object obj, bool isResume)
+		public static void Init(HeroCommentPanel source, object obj, bool isResume)
 		{
 			__Hotfix_Init.Invoke(source, obj, isResume);
 			GameObject _addButton = source.GetPrivateField("_addButton") as GameObject;

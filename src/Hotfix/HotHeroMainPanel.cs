@@ -852,6 +852,7 @@ namespace Dalnoro.Hotfix
 
             _tabBar.items[3].target.SetActive(false);
             _tabBar.items[4].target.SetActive(false);
+            _tabBar.items[Dalnoro.Enum.HotfixHeroMainFlag.Clothes].target.SetActive(false);
             if (isOtherHero)
             {
                 if (Dalnoro.App.NewSkinManager.GetSkinInfo(_heroInfo) != null)
@@ -870,7 +871,6 @@ namespace Dalnoro.Hotfix
                 }
             }
 
-            _tabBar.items[Dalnoro.Enum.HotfixHeroMainFlag.Clothes].target.SetActive(false);
             ClassPrivateTool.CallPrivateMethod(panel, "RefreshRenewalTab");
             if (HotChannelManager.IsHideSkin)
             {

@@ -39,7 +39,7 @@ namespace Dalnoro.Hotfix
             var _icon = source.GetPrivateField("_icon") as CommonIcon;
             // ShowName is set by HotHeroSelectPanel.Init and is true only for the JXList_Change
             // selection type.
-            if (HotHeroSelectPanel.ShowName)
+            if (HotHeroSelectPanel.ShowName && source.Info.heroInfo != null)
             {
                 _icon.nameLabel = source.Info.heroInfo.name;
             }

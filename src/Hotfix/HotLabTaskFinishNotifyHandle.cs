@@ -35,11 +35,13 @@ namespace Dalnoro.Hotfix
             }
         }
 
+        [ReplaceFunction("__Hotfix_Destroy")]
         public static void Destroy(LabTaskFinishNotifyHandle source)
         {
             __Hotfix_Destroy.Invoke(source);
             // Removing the pending timeout keeps DelayRrefesh from running for a destroyed handle.
             Tick.RemoveTimeoutInvoke(DelayRrefesh);
+            _isDelay = false;
         }
 
         public static void DelayRrefesh()

@@ -19,6 +19,11 @@ namespace Dalnoro.App.Notify
             return _isShow ? 1 : 0;
         }
 
+        public override void Destroy()
+        {
+            base.Destroy();
+        }
+
         public void Refresh(uint uid, LabItemInfo obj)
         {
         }

@@ -238,6 +238,7 @@ namespace Dalnoro.Hotfix
                                 ChannelManager.OnCheckServerResult -= new Action<string>(OnCheckServerResult);
                                 ChannelManager.OnCheckServerResult += new Action<string>(OnCheckServerResult);
                                 _sourceChangeServer = source;
+                                HotLoginScene.serverInfo = serverInfo;
                                 ChannelManager.CheckServer(serverInfo.id);
                             }
                             else
@@ -267,9 +268,8 @@ namespace Dalnoro.Hotfix
                 ChannelManager.OnCheckServerResult -= new Action<string>(OnCheckServerResult);
 
                 int status;
-                // Entry needs the token to parse as the id of serverInfo; this method never sets
-                // serverInfo, so if nothing else fills it, every result falls back to the normal
-                // login bar.
+                // Entry needs the token to parse as the id of serverInfo, which ShowLoginBar set;
+                // any other result falls back to the normal login bar.
                 if (int.TryParse(token, out status) && serverInfo != null && serverInfo.id == status)
                 {
                     _sourceChangeServer.CallPrivateMethod("OnLoginBarComplete", serverInfo);

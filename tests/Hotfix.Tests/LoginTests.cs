@@ -11,6 +11,7 @@ using Dalnoro.App.UI;
 using Dalnoro.App.User;
 using Dalnoro.App.Version;
 using Dalnoro.Channel;
+using Dalnoro.Enums;
 using Dalnoro.Module;
 using LORLALIN;
 using Qingame.Sproto;
@@ -95,6 +96,36 @@ namespace Hotfix.Tests
             Assert.Equal(Second, SocketConnection.Pending.Single(r => r.Command == LoginScene.GameLoginCommand).Table["serverId"].AsUint());
             Answer(LoginScene.GameLoginCommand, new SpTable());
             Assert.Equal(Second, UserManager.serverId);
+        }
+
+        [Fact]
+        public void AConfirmedServerIsEnteredAtTheNextSignInAlsoWhereTheChannelChecksItFirst()
+        {
+            PropertyInfo realNameType = typeof(VersionManager).GetProperty("realNameType");
+            byte oldRealNameType = VersionManager.realNameType;
+            string oldPlatform = OperatePlatform.current;
+            try
+            {
+                // A platform whose channel checks the server before entry (src's NeedCheckServerInSdk).
+                realNameType.SetValue(null, (byte)1);
+                OperatePlatform.current = "qin_qd";
+                LogOut();
+                SignIn();
+                Click("LoginBar", "_serverButton");
+                GameObject second = UIManager.GetModule("ServerListPanel").transform.Find("_serverGrid")
+                    .GetComponentsInChildren<ServerInfoItem>().Single(i => i.serverInfo.id == Second).gameObject;
+                UIEventListener.Get(second).onClick(second);
+                Click(UIManager.ShownAlerts.Last().Key, "_confirmBtn");
+
+                // The channel's check answers with the server's id; src's ShowLoginBar then sends the game login to it.
+                SignIn();
+                Assert.Equal(Second, SocketConnection.Pending.Single(r => r.Command == LoginScene.GameLoginCommand).Table["serverId"].AsUint());
+            }
+            finally
+            {
+                OperatePlatform.current = oldPlatform;
+                realNameType.SetValue(null, oldRealNameType);
+            }
         }
 
         [Fact]

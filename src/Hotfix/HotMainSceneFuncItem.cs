@@ -412,10 +412,8 @@ namespace Dalnoro.Hotfix
                 if (func != null && HotTrialPanelDefinedUtil.IsShow(_def))
                 {
                     var b1 = handler.VerifyServerStartTime(false);
-                    // b2 is true whenever the state is not NONE, or whenever it is not INIT; as
-                    // written it is false only if the state equals both, so in practice it does
-                    // not restrict the open check.
-                    var b2 = handler.GetState() != ThroneNewState.NONE || !(handler.GetState() == ThroneNewState.INIT);
+                    // b2 is true only when the state is neither NONE nor INIT.
+                    var b2 = handler.GetState() != ThroneNewState.NONE && !(handler.GetState() == ThroneNewState.INIT);
                     // func is never null here because the enclosing check already required it, so
                     // only the second clause decides b3; it tests the tips definition's id, which
                     // is 202 in the six-server case.

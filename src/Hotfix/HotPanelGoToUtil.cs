@@ -43,14 +43,14 @@ namespace Dalnoro.Hotfix
                 {
                     for (int i = 0; i < strs.Length; ++i)
                     {
-                        // An id that is not numeric makes Convert throw. The first id without info
-                        // or definition stops the scan, and the later ids are never tried.
+                        // An id that is not numeric makes Convert throw. An id without info
+                        // or definition is skipped, and the later ids are still tried.
                         uint id = Convert.ToUInt32(strs[i]);
                         ActivityInfo info = ActivityManager.GetActivityInfo(id);
 
                         if(info == null || info.definition == null)
                         {
-                            break;
+                            continue;
                         }
 
                         if (ActivityManager.GetActivityOpenState(info) == ActivityOpenState.Open)

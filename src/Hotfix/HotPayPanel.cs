@@ -193,7 +193,7 @@ namespace Dalnoro.Hotfix
             Transform t = panel.transform.Find("vipInfo");
             // The VIP header belongs to tab 0 only.
             if (t != null)
-                t.gameObject.SetActive(index == 0);
+                t.gameObject.SetActive(index == 0 && !VersionManager.isCloseVip);
 
             t = panel.transform.Find("DayPayTitle");
             if (t != null)

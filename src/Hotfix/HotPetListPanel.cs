@@ -32,8 +32,8 @@ namespace Dalnoro.Hotfix
             GameObject prefab = panel.transform.GetComponent<PrefabMount>().GetGameObject("PetNewItem").gameObject;
             var container = prefab.AddComponent<HotfixCurrencyLoopBaseItem>();
             container.hotfixName = "PetNewItem";
-            // One column of 120 by 120 cells. _sv is never assigned in the code shown, so it must
-            // be set before Awake runs.
+            // One column of 120 by 120 cells. _sv is attached to the ScrollView object here.
+            _sv = panel.transform.Find("ScrollView").gameObject.AddComponent<HotfixCurrencyLoopScrollView>();
             _sv.ConfigScrollView(prefab, ArrangeDirection.VERTICAL, 120f, 120f, 0.0f, constraintCount: 1, initialCenter: false);
         }
         [ReplaceFunction]

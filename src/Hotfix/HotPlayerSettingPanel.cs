@@ -68,11 +68,11 @@ namespace Dalnoro.Hotfix
             __Hotfix_Init.Invoke(panel);
 
             var _qualityBar = ClassPrivateTool.GetPrivateField(panel, "_qualityBar") as TabBar;
-            // The saved frame-rate code maps to a tab: code 2 selects tab 2, and any other code,
+            // The saved frame-rate code maps to a tab: code 2 selects tab 1, and any other code,
             // including 1, selects tab 0.
             if (HotfixQualityManager.frameRate == 2)
             {
-                _qualityBar.ChangeIndex(2);
+                _qualityBar.ChangeIndex(1);
             }
             else
             {

@@ -15,7 +15,7 @@ namespace Dalnoro.Hotfix
 
         public HeroFallBackCost(uint[] itemIds, uint[] itemCounts, uint[] ranks)
         {
-            if (itemIds.Length != itemCounts.Length || itemCounts.Length != ranks.Length)
+            if (itemIds == null || itemCounts == null || ranks == null || itemIds.Length != itemCounts.Length || itemCounts.Length != ranks.Length)
             {
                 Debug.LogError("英雄回退消耗数据没有一一对应");
             }

@@ -303,7 +303,7 @@ namespace Dalnoro.Hotfix
                         // null if the attribute is missing.
                         heroFallBackCost = new HeroFallBackCost(itemId, itemCount, rankArray);
 
-                        def.heroFallbackItemId = itemId[0];
+                        def.heroFallbackItemId = (itemId != null && itemId.Length > 0) ? itemId[0] : 0;
                         def.SetPrivateField("_heroFallbackDes", xr.GetAttribute("des"));
                         rankFallback = xr.GetAttribute("rankFallback").ToByte();
                     }

@@ -16,6 +16,32 @@ namespace Hotfix.Tests
 {
     public class MendsH4Tests
     {
+        // A hero fall-back node without its item ids: src's reading of the unit section goes on to its next nodes.
+        [Fact]
+        public void AHeroFallBackNodeWithoutItemIdsLeavesTheRestOfTheUnitSectionRead()
+        {
+            DefinedManager.xmls[ProjectDefined.Table] =
+                "<project><unit><heroFallBack rankFallback='3'/><heroSuit rankStyle='2'/></unit></project>";
+            wxb.HotfixLoader.Load(Assembly.Load("Hotfix"));
+            HotFixLoop loop = new HotFixLoop();
+            try
+            {
+                GlobalLogic.StartHotfix(loop);
+                Assert.Equal(3, HotProjectDefined.rankFallback);
+                Assert.Equal(2, ProjectDefined.GetInstance().heroSuitRankStyle);
+            }
+            finally
+            {
+                loop.OnDestroy();
+                wxb.HotfixLoader.Release();
+                GlobalLogic.hotfix = null;
+                DefinedManager.xmls.Remove(ProjectDefined.Table);
+                HotProjectDefined.rankFallback = 0;
+                HotProjectDefined.heroFallBackCost = null;
+                ProjectDefined.GetInstance().heroSuitRankStyle = 0;
+            }
+        }
+
         // The pet list opens on src's list view.
         [Fact]
         public void ThePetListOpensOnSrcsListView()

@@ -197,6 +197,7 @@ namespace Dalnoro.Hotfix
             _imgTitleTemp = imgTitle;
             List<ItemGetInfo> _itemGetList = ClassPrivateTool.GetStaticNoPublicField(typeof(PropertyManager), "_itemGetList")
                     as List<ItemGetInfo>;
+            int pending = needAutoExchange.Count;
             // Walks backwards so RemoveAt(i) does not shift the entries still to be checked.
             for (int i = _itemGetList.Count - 1; i >= 0; --i)
             {
@@ -220,7 +221,8 @@ namespace Dalnoro.Hotfix
 
             if (needAutoExchange.Count > 0)
             {
-                StartAutoExchange(true);
+                if (pending > 0) _show = true;
+                else StartAutoExchange(true);
             }
             else
             {
@@ -306,14 +308,14 @@ namespace Dalnoro.Hotfix
                 }
                 else
                 {
+                    ItemManager.OnUseItemEvent -= OnUseItemFinishContinueExchange;
+                    ItemManager.OnUseItemErrorEvent -= OnUseItemFinishContinueExchange;
                     if(_show)
                     {
                         // Calls ShowItemList again, which now shows the remaining rewards through
                         // the replaced method because the opened items no longer qualify.
                         ShowItemList(_titleTemp, _imgTitleTemp);
                     }
-                    ItemManager.OnUseItemEvent -= OnUseItemFinishContinueExchange;
-                    ItemManager.OnUseItemErrorEvent -= OnUseItemFinishContinueExchange;
                 }          
             }
         }

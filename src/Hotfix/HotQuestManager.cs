@@ -89,8 +89,9 @@ namespace Dalnoro.Hotfix
 
             ClassPrivateTool.GetDelegate(typeof(Action<Dalnoro.Enums.TimeResetType>), "OnResetTime", typeof(QuestManager));
 
-            // The reset listener is added on every initialise, including the reinitialise
-            // triggered from ReqQuest.
+            // Removing before adding keeps one reset listener when the reinitialise triggered
+            // from ReqQuest runs again.
+            TimeManager.RemoveTimeResetListener(OnResetTime);
             TimeManager.AddTimeResetListener(OnResetTime);
 
             ClassPrivateTool.CallStaticMethod(typeof(QuestManager), "DispatchInitialize");

@@ -62,4 +62,29 @@ namespace Hotfix.Tests
                 GlobalLogic.hotfix = null;
             }
         }
+    }
+
+    public class MendsH4LoginTests : LoginTestBase
+    {
+        // The quests read at a start, a logout (src's login start drops the daily reset's listeners) and a login again: the
+        // quests read anew hear the next daily reset, and src asks for them again five seconds later.
+        [Fact]
+        public void AfterAReloginTheDailyResetStillReloadsTheQuests()
+        {
+            SpTable none = new SpTable("QuestStatusList", List(), "ProcessStatusList", List());
+            GlobalLogic.StartHotfix(loop);
+            Answer(QuestManager.ListCommand, none);
+            SocketConnection.Pending.Clear();
+            LogOut();
+            SignIn();
+            Click("LoginBar", "_enterButton");
+            Answer(LoginScene.GameLoginCommand, new SpTable());
+            Answer(QuestManager.ListCommand, none);
+
+            SocketConnection.Push(TimeManager.ZoneResetCommand, new SpTable());
+            EngineLoop.Step(6f);
+            EngineLoop.Step(0.1f);
+            Assert.Contains(SocketConnection.Pending, r => r.Command == QuestManager.ListCommand);
+        }
+    }
 }

@@ -15,7 +15,7 @@ namespace Dalnoro.Hotfix
     class HotRecyclingCenterRenewalPanel
     {
       [ReplaceFunction]
-      private static void Renewal(RecyclingCenterFallbackPanel source)
+      private static void Renewal(RecyclingCenterRenewalPanel source)
       {
           HeroInfo _heroInfo = source.GetPrivateField("_heroInfo") as HeroInfo;
           // The reset request is sent only after the player confirms.

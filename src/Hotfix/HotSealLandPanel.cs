@@ -62,7 +62,7 @@ namespace Dalnoro.Hotfix
             {
                 if (level != null)
                     level.GetComponent<UILabel>().text = LangDefined.GetText("封印之帖|普通");
-                UILabel campStatus = source.transform.Find("CampTitle/TitleLabel").GetComponent<UILabel>();
+                UILabel campStatus = level != null ? level.GetComponent<UILabel>() : null;
 
                 // For normal camps max stops at the sealLandMax stage, inclusive; if that stage is
                 // absent FindIndex gives -1 and max becomes 0, falling back to the full count.

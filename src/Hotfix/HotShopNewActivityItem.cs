@@ -59,7 +59,7 @@ namespace Dalnoro.Hotfix {
             if (item.Info.getList != null) {
                 if (item.Info.awardId != 0) {
                     var data = AwardDefined.GetInstance().GetAwardDefinition(item.Info.awardId);
-                    if (data.reward.Count > 0) {
+                    if (data != null && data.reward.Count > 0) {
                         AwardInfoDefinition itemInfo = data.reward[0];
                         // A non-zero showIconId means the original refresh shows a fixed icon, so
                         // it is left alone and no click tips are added.

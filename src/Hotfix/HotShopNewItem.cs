@@ -32,9 +32,8 @@ namespace Dalnoro.Hotfix {
         static void OnBuyClick(ShopNewItem source, GameObject go) {
 
             var awardDef = source.Info.awardDef;
-            // Only the first cost entry is checked; an empty cost list throws here instead of
-            // returning.
-            var cost = awardDef.cost[0];
+            // Only the first cost entry is checked; an empty cost list skips the check.
+            var cost = awardDef.cost.Count > 0 ? awardDef.cost[0] : null;
             if (cost != null) {
                 if (cost.type == (byte)PropertyType.Item) {
                     var count = ItemManager.GetItemCount(cost.id);
@@ -140,8 +139,11 @@ namespace Dalnoro.Hotfix {
                     var targetInfo = itemInfo.awardDef.cost;
                     for (int j = 0; j < targetInfo.Count; j++) {
                         var consunInfo = targetInfo[j];
-                        // Costs are summed by id only, regardless of their type, and every id is
-                        // then checked against the item count.
+                        // Only item costs are summed by id, and every id is then checked against
+                        // the item count.
+                        if (consunInfo.type != (byte)PropertyType.Item) {
+                            continue;
+                        }
                         if (batchCosDict.ContainsKey(consunInfo.id)) {
                             batchCosDict[consunInfo.id] += consunInfo.count;
                         }

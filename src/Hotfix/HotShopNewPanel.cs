@@ -209,10 +209,8 @@ namespace Dalnoro.Hotfix {
 					{
 						dict = new List<ActivityInfo>();
 						_activityShopDict[info.definition.shopType] = dict;
-
-						dict.Add(info);
-						dict.Add(info);
 					}
+					dict.Add(info);
 				}
 			}
 			_typeGrid.Reposition();

@@ -44,7 +44,7 @@ namespace Dalnoro.Hotfix
 				return false;
 			}
 			double total = (TimeManager.GetServerLocalDateTime() - checkTime).TotalSeconds;
-			if(total < -15 && total > 15)
+			if(total < -15 || total > 15)
 			{
 				return false;
 			}

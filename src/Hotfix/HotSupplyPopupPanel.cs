@@ -174,12 +174,12 @@ namespace Dalnoro.Hotfix
                 }
                 else
                 {
-                    // Unlike Init, this adds one tab for each open sub id, all at the end of the
+                    // Like Init, this adds one tab for the first open sub id, at the end of the
                     // list.
                     var openIds = data.GetOpenSubIds();
-                    for (int i = 0; i < openIds.Count; i++)
+                    if (openIds.Count > 0)
                     {
-                        AddNewItem(data.GetDataItem(openIds[i]), _dataList.Count);
+                        AddNewItem(data.GetDataItem(openIds[0]), _dataList.Count);
                     }
                 }
             }
@@ -250,9 +250,12 @@ namespace Dalnoro.Hotfix
         {
             var _tabBar = panel.transform.Find("TabBar").GetComponent<TabBar>();
 
-            // insertIndex has to be below the TabBar item count; there is no bounds check.
-            _tabBar.GetTabItem(insertIndex).target.SetActive(true);
-            _tabBar.GetTabTarget(insertIndex).transform.Find("Label").GetComponent<UILabel>().text = item.def.name;
+            // The tab is only set when insertIndex is below the TabBar item count.
+            if (insertIndex < _tabBar.items.Count)
+            {
+                _tabBar.GetTabItem(insertIndex).target.SetActive(true);
+                _tabBar.GetTabTarget(insertIndex).transform.Find("Label").GetComponent<UILabel>().text = item.def.name;
+            }
 
             List<ActivitySupplyDataItem> _dataList = panel.GetPrivateField("_dataList") as List<ActivitySupplyDataItem>;
             List<Module.SupplyPopupGroup> _groupList = panel.GetPrivateField("_groupList") as List<Module.SupplyPopupGroup>;

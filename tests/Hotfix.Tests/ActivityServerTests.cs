@@ -17,16 +17,17 @@ namespace Hotfix.Tests
     // The activities as the server sends them to the started client: the list it asks for at its start and the pushes after.
     public class ActivityServerTests : IDisposable
     {
-        const uint Monster = 990951, Supply = 990952, SupplyAward = 990953;
+        const uint Monster = 990951, Supply = 990952, SupplyAward = 990953, Supply2 = 990954;
         const string MonsterTable = "activity_Monster";
         readonly HotFixLoop loop = new HotFixLoop();
 
         public ActivityServerTests()
         {
             // The activities, the monster activity's child table (src's own, activity_Monster) and the supply pack's, its award.
-            DefinedManager.xmls[ActivityDefined.Table] = "<root><row id='990951' type='monster'/><row id='990952' type='supply' des='supply'/></root>";
+            DefinedManager.xmls[ActivityDefined.Table] = "<root><row id='990951' type='monster'/><row id='990952' type='supply' des='supply'/><row id='990954' type='supply' des='supply2'/></root>";
             DefinedManager.xmls[MonsterTable] = "<root><row id='990951' subId='1' monsterType='1' monsterHel='500'/></root>";
-            DefinedManager.xmls[ActivityDefined.SupplyTable] = "<root><row id='990952' subId='1' awardId='990953' name='pack'/></root>";
+            DefinedManager.xmls[ActivityDefined.SupplyTable] = "<root><row id='990952' subId='1' awardId='990953' name='pack'/>" +
+                "<row id='990954' subId='1' awardId='990953' name='pack2'/><row id='990954' subId='2' awardId='990953' name='pack3'/></root>";
             DefinedManager.xmls[AwardDefined.Table] = "<root><row id='990953' costTypes='10' costIds='0' costNums='6'/></root>";
             DefinedManager.xmls[PayDefined.Table] = "<root><row id='990953' awardId='990953' price='6'/></root>";
             SocketConnection.Pending.Clear();
@@ -47,9 +48,10 @@ namespace Hotfix.Tests
             DefinedManager.xmls.Remove(PayDefined.Table);
             ActivityDefined.GetInstance().activityMap.Remove(Monster);
             ActivityDefined.GetInstance().activityMap.Remove(Supply);
+            ActivityDefined.GetInstance().activityMap.Remove(Supply2);
             AwardDefined.GetInstance().awardMap.Remove(SupplyAward);
             PayDefined.GetInstance().payList.RemoveAll(p => p.id == SupplyAward);
-            ActivityManager.list.RemoveAll(p => p.id == Monster || p.id == Supply);
+            ActivityManager.list.RemoveAll(p => p.id == Monster || p.id == Supply || p.id == Supply2);
             HotfixActivityManager.activityMonsterHandler.Reset();
             ActivityManager.activitySupplyHandler.Reset();
             SocketConnection.Pending.Clear();
@@ -90,6 +92,21 @@ namespace Hotfix.Tests
             SocketConnection.Request join = SocketConnection.Pending.Single(r => r.Command == "c3584");
             Assert.Equal(Supply, join.Table["Id"].AsUint());
             Assert.Equal(1u, join.Table["SubId"].AsUint());
+        }
+
+        [Fact]
+        public void ASupplyPushedWhileThePopUpIsOpenJoinsItWithOneTab()
+        {
+            long end = TimeManager.serverLocalTimestamp - TimeManager.serverTimeZone + 3600;
+            AnswerList(new SpTable("Id", Supply, "EndTime", end, "Json", "{\"1\":1}"));
+            UIManager.ShowModule("SupplyPopupPanel");
+
+            // A second supply opens with both its packs: the pop-up shows it once, by its first pack.
+            SocketConnection.Push(ActivityManager.PushCommand, new SpTable("Id", Supply2, "EndTime", end, "Json", "{\"1\":1,\"2\":1}"));
+
+            var shown = (System.Collections.Generic.List<ActivitySupplyDataItem>)ClassPrivateTool.GetPrivateField(
+                UIManager.GetModule("SupplyPopupPanel").GetComponent<SupplyPopupPanel>(), "_dataList");
+            Assert.Equal(new[] { "pack", "pack2" }, shown.Select(d => d.def.name));
         }
     }
 }

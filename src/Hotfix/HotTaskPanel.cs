@@ -73,8 +73,9 @@ namespace Dalnoro.Hotfix
         {
             __Hotfix_Init.Invoke(source, obj, isResume);
             TabBar tabBar = source.GetPrivateField("_tab") as TabBar;
-            // The same handler is added here and again in OnEnable, so while enabled it can be
-            // subscribed more than once; OnDisable removes one subscription.
+            // The same handler is added here and again in OnEnable; each first removes any
+            // existing subscription, so it stays subscribed once and OnDisable removes it.
+            tabBar.OnSelectChanging -= OnSelectChanging;
             tabBar.OnSelectChanging += OnSelectChanging;
             // The lock overlay shows only when the player has no friend team; the
             // null-conditionals skip it if the tab has no item or target.
@@ -86,6 +87,7 @@ namespace Dalnoro.Hotfix
         {
             __Hotfix_OnEnable.Invoke(source);
             TabBar tabBar = source.GetPrivateField("_tab") as TabBar;
+            tabBar.OnSelectChanging -= OnSelectChanging;
             tabBar.OnSelectChanging += OnSelectChanging;
         }
 

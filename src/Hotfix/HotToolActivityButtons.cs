@@ -1198,8 +1198,8 @@ namespace Dalnoro.Hotfix
         [ReplaceFunction]
         static void RefreshActivity(Dalnoro.Module.ToolActivityButtons btn, Dalnoro.Module.ToolActivityButtonsInfo info)
         {
-            // The carnival branch is an "if", not an "else if". A button keyed "ActivityCarnival"
-            // therefore also falls into the final else and goes through the base RefreshActivity.
+            // All branches form one if/else-if chain, so a button keyed "ActivityCarnival" does
+            // not fall into the final else and never goes through the base RefreshActivity.
             if (info.button.data == "ActivityCarnival")
             {
                 ActivityInfo activityInfo = ActivityManager.GetActivityInfoByteTypeAndSubType(info.button.type,
@@ -1211,7 +1211,7 @@ namespace Dalnoro.Hotfix
                 info.Init(activityInfo);
                 info.button.gameObject.SetActive(true);
             }
-            if (info.button.data == "ActivityCarnivalSingle")
+            else if (info.button.data == "ActivityCarnivalSingle")
             {
                 ActivityInfo activityInfo = ActivityManager.GetActivityInfoByteTypeAndSubType(info.button.type,
                   "Single", true);

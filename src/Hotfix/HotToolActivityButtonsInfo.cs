@@ -33,7 +33,7 @@ namespace Dalnoro.Hotfix
         [ReplaceFunction]
         public static void Init(Module.ToolActivityButtonsInfo source, ActivityInfo info)
         {
-            // A null info gets through this check, but the lines below dereference info.
+            // A null info gets through this check and is still passed to the original Init.
             if (info != null && HotActivityManager.HotfixNotNarrowActivityOpenRange(info.definition) != OpenRangeType.Main)
             {
                 return;
@@ -41,6 +41,10 @@ namespace Dalnoro.Hotfix
 
             // Runs the original Init before the hotfix extras.
             __Hotfix_Init.Invoke(source, info);
+            if (info == null)
+            {
+                return;
+            }
 
             // The button is hidden in fight only when the isBattleShow entry exists and is false.
             if (info.definition.passHotData.TryGetValue("isBattleShow", out string value) && !value.ToBool() && HotToolActivityBar.IsFight)

@@ -339,6 +339,7 @@ namespace Dalnoro.Hotfix
             }
         }
         
+        [ReplaceFunction]
         public static void RefreshEffecty(ToolFightBar panel, float previewTime)
         {
             // The max duration is refreshed from VIP status before the original uses it.

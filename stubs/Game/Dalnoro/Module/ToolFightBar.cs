@@ -1,7 +1,7 @@
 // Stand-in for the client's ToolFightBar: the idle-fight bar, the fight side's part of ToolBar (src's "Centre/Fight"), which sets
 // it up each time it shows; its parts are filled on Awake and it shows the level being fought. Its boss button enters the
 // boss fight of the level being fought, or of the next one once that is passed.
-// Left empty: RefreshBox (the patch replaces it and does not call it).
+// Left empty: RefreshBox (the patch replaces it and does not call it); RefreshEffecty (the effect's drawing).
 using Dalnoro.App.Duplicate;
 using Dalnoro.Defined;
 using UnityEngine;
@@ -48,6 +48,9 @@ namespace Dalnoro.Module
         }
 
         public void RefreshBox()
+        { }
+
+        public void RefreshEffecty(float previewTime)
         { }
 
         // The title names the section of the level being fought.

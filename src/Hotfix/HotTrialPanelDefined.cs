@@ -37,12 +37,12 @@ namespace Dalnoro.Hotfix
                 }
                 //插入排序法
                 int index = 0;
-                // Scans from the end for the last smaller sort, so equal sorts keep their load
-                // order; if none is smaller, the entry goes to the front.
+                // Scans from the end for the last smaller or equal sort, so equal sorts keep their load
+                // order; if none is smaller or equal, the entry goes to the front.
                 for (int j = source.list.Count - 1; j >= 0; j--)
                 {
 
-                    if (source.list[j].GetSort() < tp.GetSort())
+                    if (source.list[j].GetSort() <= tp.GetSort())
                     {
                         index = j + 1;
                         break;

@@ -54,9 +54,9 @@ namespace Dalnoro.Hotfix
 
             if (!GuideManager.isHideLevelUp && _oldLvShowTemp < levelTemp)
             {
-                // The range is inclusive at both ends, so going from level 5 to 7 checks levels 5,
-                // 6 and 7 for a function-open tip.
-                for (uint index = _oldLvShowTemp; index <= levelTemp; ++index)
+                // The range starts after the old level and includes the new one, so going from
+                // level 5 to 7 checks levels 6 and 7 for a function-open tip.
+                for (uint index = _oldLvShowTemp + 1; index <= levelTemp; ++index)
                 {
                     FuncOpenTipsDefinition funcOpenDef = GetOpenFuncShowInLevelUp(index);
                     if (null != funcOpenDef)

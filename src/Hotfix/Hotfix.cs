@@ -107,7 +107,7 @@ namespace Dalnoro.Hotfix
 					}
 					// This can only switch the anchor on. Passing false leaves its current enabled
 					// state as it is.
-					if (enabled)
+					if (enabled && component != null)
 					{
 						component.enabled = enabled;
 					}
@@ -270,7 +270,7 @@ namespace Dalnoro.Hotfix
 			global::ClassPrivateTool.SetPrivateField(source, "_modelId", num, null);
 			global::ClassPrivateTool.SetPrivateField(source, "_unitDef", unitDefinition, null);
 			global::ClassPrivateTool.SetPrivateField(source, "_ranDef", rankUpDef, null);
-			global::ClassPrivateTool.SetPrivateField(source, "_modelY", rankUpDef.uiSize, null);
+			global::ClassPrivateTool.SetPrivateField(source, "_uiScale", rankUpDef.uiSize, null);
 			global::ClassPrivateTool.SetPrivateField(source, "_localScale", scale, null);
 			global::ClassPrivateTool.CallPrivateMethod(source, "RefreshModel", new object[]
 			{

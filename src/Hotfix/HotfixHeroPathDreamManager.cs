@@ -300,9 +300,9 @@ namespace Dalnoro.Hotfix
                         if (defint != null && minValue > priority)
                         {
                             value = i;
-                            // The comparison uses the raised priority, but the base priority is
+                            // The comparison uses the raised priority, and the raised priority is
                             // what gets stored.
-                            minValue = defint.priority;
+                            minValue = priority;
                         }
                     }
                     Debug.Log("select:" + value);

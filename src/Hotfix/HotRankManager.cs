@@ -158,7 +158,7 @@ namespace Dalnoro.Hotfix
                 data.param1 = result.Data["Param1"].AsInt();
             }
 
-            SpObject[] objs = result.Data["RankList"].ToSpObjectArray();
+            SpObject[] objs = result.Data["RankList"] != null ? result.Data["RankList"].ToSpObjectArray() : null;
             if (objs != null)
             {
                 for (int i = 0; i < objs.Length; ++i)

@@ -45,11 +45,10 @@ namespace Dalnoro.Hotfix
             {
                 if (unit.exParm == parm1 && serverId == unit.serverId)
                 {
-                    // Age here is in seconds but GetList measures minutes against the same
-                    // FixLimitTime.
-                    double subTime = (TimeManager.GetServerLocalDateTime() - unit.info.CacheTime).TotalSeconds;
+                    // Age here is in minutes, as in GetList, against the same FixLimitTime.
+                    double subTime = (TimeManager.GetServerLocalDateTime() - unit.info.CacheTime).TotalMinutes;
                     TimeManager.GetServerLocalDateTime();
-                    if (subTime <= HotRankManager.FixLimitTime)
+                    if (subTime < HotRankManager.FixLimitTime)
                     {
                         return true;
                     }
@@ -72,7 +71,6 @@ namespace Dalnoro.Hotfix
                 if (unit.exParm == parm1 && unit.serverId == servierId)
                 {
                     double subTime = (TimeManager.GetServerLocalDateTime() - unit.info.CacheTime).TotalMinutes;
-                    // Strictly less than, while HasRankListData accepts equal ages.
                     if (subTime < HotRankManager.FixLimitTime)
                     {
                         return unit;
@@ -153,8 +151,8 @@ namespace Dalnoro.Hotfix
                     tmpList.str1 = result.Data["Str1"].AsString();
                 }
 
-                // Assumes RankList is present; only a null array after conversion is skipped.
-                Qingame.Sproto.SpObject[] array = result.Data["RankList"].ToSpObjectArray();
+                // A missing RankList or a null array after conversion is skipped.
+                Qingame.Sproto.SpObject[] array = result.Data["RankList"] != null ? result.Data["RankList"].ToSpObjectArray() : null;
                 if (array != null)
                 {
                     for (int forCount = 0; forCount < array.Length; forCount++)
@@ -236,7 +234,7 @@ namespace Dalnoro.Hotfix
                     infoList.param1 = result.Data["Param1"].AsInt();
                 }
 
-                Qingame.Sproto.SpObject[] array = result.Data["RankList"].ToSpObjectArray();
+                Qingame.Sproto.SpObject[] array = result.Data["RankList"] != null ? result.Data["RankList"].ToSpObjectArray() : null;
                 if (array != null)
                 {
                     for (int forCount = 0; forCount < array.Length; forCount++)

@@ -27,7 +27,8 @@ namespace Dalnoro.Hotfix
             // private field below.
             icon1 = GameObjectPoolManager.iconCache.AddOrGetComponent(source.gameObject, icon1);
             icon1.SetSize(85, 85);
-            icon1.transform.AddComponent<UIDragScrollView>();
+            if (icon1.GetComponent<UIDragScrollView>() == null)
+                icon1.transform.AddComponent<UIDragScrollView>();
             // Day 0 items show their count; day-based items show count 0.
             if (source.Info.def.day == 0)
             {

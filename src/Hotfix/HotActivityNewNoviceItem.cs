@@ -78,8 +78,9 @@ namespace Dalnoro.Hotfix
                         iconList.Add(pi);
                     }
                     icon = iconList[forCount];
-                    // Runs on every refresh, including for reused icons.
-                    icon.AddComponent<TwoDragScrollView>();
+                    // Runs on every refresh, so a reused icon gets the component only once.
+                    if (icon.GetComponent<TwoDragScrollView>() == null)
+                        icon.AddComponent<TwoDragScrollView>();
                     icon.isTrigger = true;
                     icon.SetSize(100, 100);
                     // A claimed day shows its rewards greyed and selected.

@@ -79,7 +79,8 @@ namespace Dalnoro.Hotfix
                     // settings.
                     ci.isTrigger = true;
                     ci.SetSize(100, 100, false);
-                    ci.AddComponent<TwoDragScrollView>();
+                    if (ci.GetComponent<TwoDragScrollView>() == null)
+                        ci.AddComponent<TwoDragScrollView>();
                     // Two columns 112 apart: index 3 sits at (112, -112), index 4 at (0, -224).
                     ci.transform.localPosition = new Vector3(112 * (i % 2), -112 * (i / 2));
                     UIUtil.UpdateIconShow(ci, def.id, def.type, def.count, false, ci.gameObject, TipsTriggerType.Long, 2);

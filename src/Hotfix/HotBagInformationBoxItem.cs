@@ -30,7 +30,8 @@ namespace Dalnoro.Hotfix
             // later refreshes reuse it.
             _icon = GameObjectPoolManager.iconCache.AddOrGetComponent(source.transform.Find("Icon").gameObject, _icon);
             // Lets a drag on the icon scroll the list instead of being swallowed by the icon.
-            _icon.AddComponent<UIDragScrollView>();//解决拖动问题
+            if (_icon.GetComponent<UIDragScrollView>() == null)
+                _icon.AddComponent<UIDragScrollView>();//解决拖动问题
             ClassPrivateTool.SetPrivateField(source, "_icon", _icon);
             if (!Dalnoro.Module.ItemTipsNewSkin.IsOpen)
             {

@@ -115,8 +115,9 @@ namespace Dalnoro.Hotfix
                         icon = GameObjectPoolManager.iconCache.AddComponent(_grid.gameObject);
                         _iconList.Add(icon);
                     }
-                    // This runs on every refresh, including for reused icons.
-                    icon.AddComponent<TwoDragScrollView>();
+                    // This runs on every refresh, so a reused icon gets the component only once.
+                    if (icon.GetComponent<TwoDragScrollView>() == null)
+                        icon.AddComponent<TwoDragScrollView>();
                     icon.SetSize(60, 60);
 
                     UIUtil.UpdateIconShow(icon, def.id, def.type, def.count, false, icon.gameObject, TipsTriggerType.MANUAL,2);

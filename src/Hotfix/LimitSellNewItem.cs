@@ -157,9 +157,10 @@ namespace Dalnoro.Hotfix
                     }
 
                     icon = _iconList[index];
-                    // This runs on every refresh, so a reused icon receives this component again
-                    // each time.
-                    icon.AddComponent<Mount.TwoDragScrollView>();
+                    // This runs on every refresh, so the component is added only when a reused
+                    // icon does not have it yet.
+                    if (icon.GetComponent<Mount.TwoDragScrollView>() == null)
+                        icon.AddComponent<Mount.TwoDragScrollView>();
                     icon.isTrigger = true;
                     icon.SetSize(100, 100);
                     UIUtil.UpdateIconShow(icon, def.id, def.type, def.count, false, icon.gameObject, Enums.TipsTriggerType.TYPE8);

@@ -217,8 +217,9 @@ namespace Dalnoro.Module
                         _commodityList.Add(tmpIcon);
                     }
                     var icon = _commodityList[index];
-                    // Runs on every refresh, including for reused icons.
-                    icon.AddComponent<TwoDragScrollView>();
+                    // Runs on every refresh, so a reused icon gets the component only once.
+                    if (icon.GetComponent<TwoDragScrollView>() == null)
+                        icon.AddComponent<TwoDragScrollView>();
                     icon.isTrigger = true;
                     icon.SetSize(90, 90);
                     icon.gameObject.SetActive(true);

@@ -94,7 +94,8 @@ namespace Dalnoro.Module
                 }
                 // Each icon forwards drags to the scroll view, so the reward strip can still
                 // scroll when a drag starts on an icon.
-                icon.AddComponent<UIDragScrollView>();
+                if (icon.GetComponent<UIDragScrollView>() == null)
+                    icon.AddComponent<UIDragScrollView>();
                 icon.SetSize(80, 80);
                 UIUtil.UpdateIconShow(icon, li[i].id, li[i].type, li[i].count, false, icon.gameObject, TipsTriggerType.NormalPress, 2);
                 icon.isTrigger = true;

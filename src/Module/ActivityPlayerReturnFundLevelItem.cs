@@ -169,8 +169,9 @@ namespace Dalnoro.Module
                     _iconList.Add(e);
                 }
                 icon = _iconList[j];
-                // Called on every refresh of a reused icon, not only when it is created.
-                icon.AddComponent<TwoDragScrollView>();
+                // Called on every refresh of a reused icon, so it is added only when missing.
+                if (icon.GetComponent<TwoDragScrollView>() == null)
+                    icon.AddComponent<TwoDragScrollView>();
                 icon.isTrigger = true;
                 icon.isSelect = isGet;
                 icon.SetGray(isGet);

@@ -285,9 +285,10 @@ namespace Dalnoro.Module
                     }
                     icon = _iconList[idx];
                     
-                    // Called on every refresh for reused icons, so whether a duplicate component
-                    // results depends on how AddComponent treats an existing one.
-                    icon.AddComponent<TwoDragScrollView>();
+                    // Called on every refresh for reused icons, so the component is added only
+                    // when the icon does not have it yet.
+                    if (icon.GetComponent<TwoDragScrollView>() == null)
+                        icon.AddComponent<TwoDragScrollView>();
 
                     icon.isTrigger = true;
                     icon.isSelect = isGet;

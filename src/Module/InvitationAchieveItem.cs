@@ -79,9 +79,10 @@ namespace Dalnoro.Module
                     }
                     if (vIcon != null)
                     {
-                        // Runs on every refresh, reused icons included, so each pass adds the
-                        // component again to the same icon.
-                        vIcon.AddComponent<UIDragScrollView>();
+                        // Runs on every refresh, reused icons included, so the component is added
+                        // only when the icon does not have it yet.
+                        if (vIcon.GetComponent<UIDragScrollView>() == null)
+                            vIcon.AddComponent<UIDragScrollView>();
                         var vInfo = vDef.awards[i];
                         UIUtil.UpdateIconShow(vIcon, vInfo.id, vInfo.type, vInfo.count, false, this._icons[i].gameObject, TipsTriggerType.Click);
                         vIcon.SetSize(90, 90);

@@ -127,9 +127,10 @@ namespace Dalnoro.Module {
                     item = GameObjectPoolManager.iconCache.AddComponent(_reviveGrid.gameObject);
                     _iconList.Add(item);
                 }
-                // This runs on reused icons too, so the drag component may be added more than
-                // once.
-                item.AddComponent<UIDragScrollView>();
+                // This runs on reused icons too, so the drag component is added only when
+                // missing.
+                if(item.GetComponent<UIDragScrollView>() == null)
+                    item.AddComponent<UIDragScrollView>();
                 item.isTrigger = true;
                 // Removing before adding keeps a reused icon from firing OnItemClick twice.
                 UIEventListener.Get(item.gameObject).onClick -= this.OnItemClick;

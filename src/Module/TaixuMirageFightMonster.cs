@@ -115,7 +115,8 @@ namespace Dalnoro.Module
                     _iconList.Add(com);
                 }
                 com.SetSize(85, 85);
-                com.AddComponent<UIDragScrollView>();
+                if (com.GetComponent<UIDragScrollView>() == null)
+                    com.AddComponent<UIDragScrollView>();
                 UIUtil.UpdateIconShow(com, def.itemId, def.type, def.number, false, com.gameObject, TipsTriggerType.NONE);
             }
             for (int i = dropIdList.Count; i < _iconList.Count; i++)

@@ -250,11 +250,11 @@ namespace Hotfix.Util
                     }
                 }
                 List<HeroInfo> heros2 = heroList;
-                // The pool is rebuilt without the IsUsed check, so a used hero with the same rank
-                // can be chosen. If no hero qualified, rank stays infinite and the pool is empty.
+                // The pool is rebuilt from unused heroes with the chosen rank. If no hero
+                // qualified, rank stays infinite and the pool is empty.
                 for (int i = 0; i < heros2.Count; i++)
                 {
-                    if (heros2[i].rank == rank)
+                    if (!LabManager.IsUsed(heros2[i].uid) && heros2[i].rank == rank)
                     {
                         heroPools.Add(heros2[i]);
                     }

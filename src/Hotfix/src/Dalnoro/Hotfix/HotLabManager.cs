@@ -83,7 +83,7 @@ namespace Hotfix.src.Dalnoro.Hotfix
             {
                 if (aTaskStatus == 0 || bTaskStatus == 0)
                 {
-                    return aTaskStatus != 0 ? 1 : -1;
+                    return aTaskStatus != 0 ? -1 : 1;
                 }
 
                 return aTaskStatus > bTaskStatus ? -1 : 1;

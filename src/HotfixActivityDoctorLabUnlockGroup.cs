@@ -216,9 +216,9 @@ public class HotfixActivityDoctorLabUnlockGroup
                 // at maxLevel; e.g. level 8, addLevel 5, max 10 shows levels 9 and 10.
                 uint unlockLevel = data.level + data.def.addLevel;
                 unlockLevel = unlockLevel < data.def.maxLevel ? unlockLevel : data.def.maxLevel;
-                // Uses doctorInfo from the normal branch, so it is null here when the normal
+                // Uses doctorInfo from the normal branch, or this popup's activity when the normal
                 // package has no award.
-                var sequence = ActivityRewardShowUtil.GetSequence(doctorInfo).ToString();
+                var sequence = ActivityRewardShowUtil.GetSequence(doctorInfo ?? ActivityManager.GetActivityInfo(data.activityId)).ToString();
                 for (int i = 0; i < childList.Count; ++i)
                 {
                     ActivityDoctorLabDefinition def = childList[i] as ActivityDoctorLabDefinition;

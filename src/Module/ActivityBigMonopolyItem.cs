@@ -76,9 +76,8 @@ namespace Dalnoro.Module
             {
                 if (info.def.type == 6 )
                 {
-                    // Type 6 always shows the level 1 entry; unlike the branch above, the key is
-                    // not checked first.
-                    ActivityItemList list = info.def.dic[1];
+                    // Type 6 always shows the level 1 entry when the table holds one.
+                    ActivityItemList list = info.def.dic != null && info.def.dic.ContainsKey(1) ? info.def.dic[1] : null;
                     if (list != null && list.list != null && list.list.Count > 0 && info.def.dic.Count >= 3)
                     {
                         if (_icon == null)

@@ -283,9 +283,8 @@ namespace Dalnoro.Module
             }
                         
             remainDesLabel.text = LangDefined.GetText("剩余参与时间:");
-            double seconds = (HotActivityCardDayHandler.LastJoinTime(_activityInfo) - TimeManager.GetServerLocalDateTime()).TotalSeconds;
-            // Casting to uint wraps a negative difference, after the last join time, to a very
-            // large value instead of 0.
+            double seconds = Math.Max(0.0, (HotActivityCardDayHandler.LastJoinTime(_activityInfo) - TimeManager.GetServerLocalDateTime()).TotalSeconds);
+            // A negative difference, after the last join time, is shown as 0.
             _remainingDayLabel.text = TimeUtil.Format((uint)seconds, false,false);
         }
 

@@ -84,6 +84,10 @@ namespace Dalnoro.Module
                     _select = item;
                 }
             }
+            for (int i = _list.Count; i < _tabLlist.Count; i++)
+            {
+                _tabLlist[i].gameObject.SetActive(false);
+            }
             _grid.Reposition();
             _sv.ResetPosition();
         }

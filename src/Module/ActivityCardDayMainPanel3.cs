@@ -91,6 +91,11 @@ namespace Dalnoro.Module
                 }
             }
 
+            for (int i = _list.Count; i < _tabLlist.Count; i++)
+            {
+                _tabLlist[i].gameObject.SetActive(false);
+            }
+
             _grid.Reposition();
             _sv.ResetPosition();
         }
@@ -102,7 +107,7 @@ namespace Dalnoro.Module
         /// <returns></returns>
         private ActivityCardDayMainTab GetItem(int index)
         {
-            // Tabs are reused by index; surplus tabs from a longer earlier list are not hidden.
+            // Tabs are reused by index; surplus tabs from a longer earlier list are hidden in RefreshList.
             if (index < _tabLlist.Count)
             {
                 var item = _tabLlist[index];

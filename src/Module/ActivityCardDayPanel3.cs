@@ -44,7 +44,7 @@ namespace Dalnoro.Module
 
         /// <summary>
         /// EndLabel and DayLabel are optional in the prefab and stay null when absent. OnTime
-        /// checks _endLabel for null, but Init writes _dayLabel without a check.
+        /// checks _endLabel for null, and Init checks _dayLabel for null.
         /// </summary>
         public override void Awake()
         {
@@ -97,6 +97,10 @@ namespace Dalnoro.Module
 
             // More than 1500 days is shown as a lifetime card. For example, 1800 shows "【终身】" and
             // 30 shows "持续30天".
+            if (_dayLabel == null)
+            {
+                return;
+            }
             var total = GetTotalDay();
             if (total > 1500)
             {

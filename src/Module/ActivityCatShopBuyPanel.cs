@@ -218,6 +218,10 @@ namespace Dalnoro.Module
         /// </summary>
         private void OnOkClick(GameObject go)
         {
+            // Award requests from an earlier tap are still waiting for their responses.
+            if (_subIdList1.Count > 0)
+                return;
+
             // Checked again at click time because the activity may have ended while the panel was
             // open.
             if (ActivityManager.GetActivityOpenState(_info) != ActivityOpenState.Open)

@@ -71,7 +71,7 @@ namespace Dalnoro.Module
 
             // Hero ids take priority over chars at the same index; an index outside both arrays
             // shows the unknown mark.
-            if (idx >= 0 && def.heroIds != null && idx < def.heroIds.Length)
+            if (idx >= 0 && def != null && def.heroIds != null && idx < def.heroIds.Length)
             {
                 // The label is blanked so that text from an earlier reuse of this tile never shows
                 // beside a hero icon.
@@ -85,7 +85,7 @@ namespace Dalnoro.Module
                 }
                 _unknow.gameObject.SetActive(false);
             }
-            else if (idx >= 0 && def.chars != null && idx < def.chars.Length)
+            else if (idx >= 0 && def != null && def.chars != null && idx < def.chars.Length)
             {
                 _desLabel.text = LangDefined.GetText(def.chars[idx]);
                 _unknow.gameObject.SetActive(false);

@@ -102,7 +102,7 @@ namespace Dalnoro.Module
             // The reveal is a server local-time hour; from that hour to midnight picking is closed
             // and results show.
             bool isAwardShow = now.Hour >= _subDef.showAwardTime;
-            if (data.todaySubId > 0 && isAwardShow)
+            if (data.todaySubId >= 0 && isAwardShow)
             {
                 today.Init(_subDef, data.todaySubId);
             }

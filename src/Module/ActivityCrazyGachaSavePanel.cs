@@ -55,8 +55,9 @@ namespace Dalnoro.Module
                         else
                             icon = _iconList[index];
 
-                        // Reused icons are not reactivated here, so one hidden by an earlier,
-                        // shorter result may stay hidden.
+                        // Reused icons are reactivated here, since one may have been hidden by an
+                        // earlier, shorter result.
+                        icon.gameObject.SetActive(true);
                         icon.Init(info.info.heroInfo);
                         icon.nameLabel = info.info.heroInfo.name;
                         index++;

@@ -256,19 +256,19 @@ namespace Dalnoro.Module
                             int itemid = ids[i].ToInt32();
                             ItemDefinition _itemDef = ItemDefined.GetInstance().GetItemDefinition((uint)itemid);
                             if (_itemDef != null && _itemDef.hideGet){
-                                // Skipping here leaves the cell enabled with whatever it showed
-                                // before and does not advance maxIdx.
+                                // Hidden rewards switch the cell off and do not advance maxIdx.
+                                item.gameObject.SetActive(false);
                                 continue;
                             }
                         }
                        
                         item.Init(types[i], ids[i], nums[i], this.Info.definion, i);
-                        maxIdx++;
+                        maxIdx = i + 1;
                     }
 
-                    // Hides cells left over from a bag with more rewards; starting at maxIdx + 1
-                    // leaves the cell at index maxIdx untouched.
-                    for (int i  = maxIdx + 1; i < rewardIconList.Count; i++)
+                    // Hides cells left over from a bag with more rewards, starting right after
+                    // the last shown cell.
+                    for (int i  = maxIdx; i < rewardIconList.Count; i++)
                     {
                         rewardIconList[i].gameObject.SetActive(false);
                     }
@@ -333,6 +333,7 @@ namespace Dalnoro.Module
                 // The first limit value is the total shown after the slash, for example 2/5 with
                 // two purchases left out of five.
                 int total = def.GetLimit()[0];
+                _limitLabel.gameObject.SetActive(true);
                 if (leftTimes > 0)
                 {
                     // Green count while purchases remain, orange once they run out.
@@ -345,7 +346,7 @@ namespace Dalnoro.Module
             }
             else
             {
-                // Bags without a limit hide the counter; the label is never switched back on here.
+                // Bags without a limit hide the counter.
                 _limitLabel.gameObject.SetActive(false);
             }
             // 通过设置灰色覆盖原本绿色的颜色

@@ -53,9 +53,11 @@ namespace Dalnoro.Module
                 _rewardIcon.gameObject.SetActive(false);
                 return;
             }
+            _rewardIcon.gameObject.SetActive(true);
             // Tip registration is cleared before UpdateIconShow registers again, so repeated
             // refreshes do not stack tips.
             TipsManager.UnRegister(_rewardIcon.gameObject);
+            UIEventListener.Get(clickArea).onLongPress = null;
             var awardList = ActivitySelectGiftManager.GetCustomAwardList(shopDef, customIndex);
             if (awardList.Count > index)
             {
@@ -92,8 +94,8 @@ namespace Dalnoro.Module
         }
 
         /// <summary>
-        /// Creates the icon lazily once; the click handler added here pairs with the one added in
-        /// OnEnable, and OnDisable removes one of them.
+        /// Creates the icon lazily once; the click handler is kept to a single registration here
+        /// and in OnEnable, and OnDisable removes it.
         /// </summary>
         public void Init()
         {
@@ -101,6 +103,7 @@ namespace Dalnoro.Module
             {
                 _rewardIcon = AssetManager.AddUIComponent<CommonIcon>(transform.Find("icon").gameObject);
                 _rewardIcon.SetSize(100, 100, false);
+                UIEventListener.Get(clickArea).onClick -= OnClickSelect;
                 UIEventListener.Get(clickArea).onClick += OnClickSelect;
             }
         }
@@ -129,6 +132,7 @@ namespace Dalnoro.Module
         {
             ActivitySelectGiftManager.OnSelectCustomItemTemp += OnCustomSelectItem;
             UIEventListener.Get(_emptyIcon).onClick += OnClickSelect;
+            UIEventListener.Get(clickArea).onClick -= OnClickSelect;
             UIEventListener.Get(clickArea).onClick += OnClickSelect;
         }
         /// <summary>

@@ -126,6 +126,7 @@ namespace Dalnoro.Module
             {
                 _def = def;
                 isCustom = true;
+                _itemId = 0;
                 _selectSp.SetActive(true);
                 _customNums = nums.ToUintArray();
                 _customIds = ids.ToUintArray();

@@ -383,6 +383,8 @@ namespace Dalnoro.Module
             // through to spending items.
             if (awardId > 0 && PayDefined.GetInstance().GetPayDefinitionByAwardId(awardId) != null)
             {
+                if (_isWaitPay && _lastClickTime != DateTime.MinValue)
+                    return;
                 _lastClickTime = DateTime.Now;
                 // The pending flag gates the join, error and award callbacks so they only act on a
                 // purchase started from this item.
@@ -476,6 +478,7 @@ namespace Dalnoro.Module
             // payment for this award.
             if (_isWaitPay && Info.activityInfo != null && Info.activityInfo.id == activityId)
             {
+                _lastClickTime = DateTime.MinValue;
                 uint awardId = Info.definion.awardId;
                 if (awardId > 0)
                 {

@@ -192,6 +192,10 @@ namespace Dalnoro.Module
                             _priceLabel.text = awardInfoDefinition.count.ShowCostNum();
                         }
                     }
+                    else
+                    {
+                        _priceLabel.text = awardInfoDefinition.count.ShowCostNum();
+                    }
                 }
                 else
                 {
@@ -292,6 +296,11 @@ namespace Dalnoro.Module
             // entry as the one waiting.
             if (awardId > 0 && PayDefined.GetInstance().GetPayDefinitionByAwardId(awardId) != null)
             {
+                // A join still unanswered: _lastClickTime is cleared once it is answered.
+                if (_isWaitPay && _lastClickTime != DateTime.MinValue)
+                {
+                    return;
+                }
                 _lastClickTime = DateTime.Now;
                 _isWaitPay = true;
                 var selectString = ActivitySelectGiftManager.GetCustomItemSelectString(Info.activityDef.id, Info.activityDef.subId);
@@ -484,6 +493,7 @@ namespace Dalnoro.Module
                 if (Info.activityDef.id == id && Info.activityDef.subId == subid)
                 {
                     var awardId = Info.activityDef.awardId;
+                    _lastClickTime = DateTime.MinValue;
                     if (awardId > 0)
                     {
                         ActivitySelectGiftManager.ConfirmPay(Info.activityDef.id, Info.activityDef.subId);

@@ -320,6 +320,8 @@ namespace Dalnoro.Module
 			// first and payment starts only after the join event.
 			if (awardId > 0 && PayDefined.GetInstance().GetPayDefinitionByAwardId(awardId) != null)
 			{
+				if (_isWaitPay && _lastClickTime != DateTime.MinValue)
+					return;
 				_lastClickTime = DateTime.Now;
 				_isWaitPay = true;
                 ActivityManager.ReqJoinActivity(def.id, def.subId, null, 1);
@@ -408,6 +410,7 @@ namespace Dalnoro.Module
 		{
             if (_isWaitPay && Info.activityInfo != null && Info.activityInfo.id == activityId)
             {
+                _lastClickTime = DateTime.MinValue;
                 var awardId = Info.definion.awardId;
 				if (awardId > 0)
 				{

@@ -438,6 +438,8 @@ namespace Dalnoro.Module
             // OnJoinActivity after the server confirms the join.
             if (awardId > 0 && PayDefined.GetInstance().GetPayDefinitionByAwardId(awardId) != null)
             {
+                if (_isWaitPay && _lastClickTime != DateTime.MinValue)
+                    return;
                 _lastClickTime = DateTime.Now;
                 _isWaitPay = true;
                 ActivityManager.ReqJoinActivity(Info.activityDef.id, Info.activityDef.subId, null, 1);
@@ -504,6 +506,7 @@ namespace Dalnoro.Module
             // payment.
             if (_isWaitPay && Info.activityDef.id == id && Info.activityDef.subId == subId)
             {
+                _lastClickTime = DateTime.MinValue;
                 uint awardId = Info.activityDef.awardId;
                 if (awardId > 0)
                 {

@@ -408,6 +408,8 @@ namespace Dalnoro.Module
             // a payment.
             if (awardId > 0 && PayDefined.GetInstance().GetPayDefinitionByAwardId(awardId) != null)
             {
+                if (_isWaitPay && _lastClickTime != DateTime.MinValue)
+                    return;
                 //请求商品
                 _lastClickTime = DateTime.Now;
                 _isWaitPay = true;
@@ -479,6 +481,7 @@ namespace Dalnoro.Module
             {
                 if (Info.activityDef.id == id && Info.activityDef.subId == subId)
                 {
+                    _lastClickTime = DateTime.MinValue;
                     var awardId = Info.activityDef.awardId;
                     if (awardId > 0)
                     {

@@ -323,6 +323,8 @@ namespace Dalnoro.Module
             // join is confirmed in OnJoinActivity.
             if (_awardId > 0 && PayDefined.GetInstance().GetPayDefinitionByAwardId(_awardId) != null)
             {
+                if (_isWaitPay && _lastClickTime != DateTime.MinValue)
+                    return;
                 _lastClickTime = DateTime.Now;
                 _isWaitPay = true;
                 ActivityManager.ReqJoinActivity(_def.id, _def.subId, null, 1, false, null);

@@ -197,6 +197,7 @@ namespace Dalnoro.Module
 			// shop id and subId, and only while this row started the purchase.
 			if (_isWaitPay && _info.shopDef != null && _info.shopDef.id == id && _info.shopDef.subId == subId)
 			{
+				_lastClickTime = DateTime.MinValue;
 				uint awardId = _info.shopDef.awardId;
 
 				if (awardId > 0)
@@ -269,6 +270,8 @@ namespace Dalnoro.Module
 
 			if (flag)
 			{
+				if (_isWaitPay && _lastClickTime != DateTime.MinValue)
+					return;
 				_lastClickTime = DateTime.Now;
 				_isWaitPay = true;
 				// The pack is not paid for here. OnJoinActivity sends the payment once the join

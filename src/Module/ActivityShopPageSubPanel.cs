@@ -306,6 +306,7 @@ namespace Dalnoro.Module
             {
                 if (_def.id == id && _def.subId == subId)
                 {
+                    _lastClickTime = DateTime.MinValue;
                     uint awardId = _def.awardId;
                     //购买礼包类型
                     if (awardId > 0)
@@ -355,6 +356,8 @@ namespace Dalnoro.Module
             //购买礼包类型
             if (awardId > 0 && PayDefined.GetInstance().GetPayDefinitionByAwardId(awardId) != null)
             {
+                if (_isWaitPay && _lastClickTime != DateTime.MinValue)
+                    return;
                 _lastClickTime = DateTime.Now;
                 _isWaitPay = true;
                 // Payment itself starts in OnJoinActivity once the join succeeds.

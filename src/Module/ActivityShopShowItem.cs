@@ -315,6 +315,8 @@ namespace Dalnoro.Module
 			// activity comes first, and the payment is sent in OnJoinActivity.
 			if (awardId > 0 && PayDefined.GetInstance().GetPayDefinitionByAwardId(awardId) != null)//channel sdk 充值
 			{
+				if (_isWaitPay && _lastClickTime != DateTime.MinValue)
+					return;
 				// _isWaitPay tells the join, error and award handlers that this cell started the
 				// purchase.
 				this._lastClickTime = System.DateTime.Now;
@@ -413,6 +415,7 @@ namespace Dalnoro.Module
 			// Payment is sent only for the join this cell asked for, matched on both id and subId.
 			if (_isWaitPay && Info.activityDef.id == id && Info.activityDef.subId == subId)
 			{
+				_lastClickTime = DateTime.MinValue;
 				//发起支付
 				uint awardId = this.Info.activityDef.awardId;
 				if (awardId > 0)

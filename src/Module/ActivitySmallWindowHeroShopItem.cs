@@ -313,6 +313,8 @@ namespace Dalnoro.Module
 			// the join is confirmed for this offer.
 			if (awardId > 0 && PayDefined.GetInstance().GetPayDefinitionByAwardId(awardId) != null )//是付费
 			{
+				if (_isWaitPay && _lastClickTime != DateTime.MinValue)
+					return;
 				_lastClickTime = DateTime.Now;
 				_isWaitPay = true;
 				var customStr = ActivitySelectGiftManager.GetCustomItemSelectString(Info.activityDef.id,Info.activityDef.subId);
@@ -405,6 +407,7 @@ namespace Dalnoro.Module
 				var awardId = Info.activityDef.awardId;
 				if (awardId > 0)
 				{
+					_lastClickTime = DateTime.MinValue;
 					ActivitySelectGiftManager.ConfirmPay(Info.activityDef.id, Info.activityDef.subId, true);
 					ChannelManager.PaySend(awardId);
 				}

@@ -333,6 +333,8 @@ namespace Dalnoro.Module
             // sent first, and OnJoinActivity starts the payment only while _isWaitPay is set.
             if (Info.activityDef.awardId > 0U && PayDefined.GetInstance().GetPayDefinitionByAwardId(Info.activityDef.awardId) != null)
             {
+                if (_isWaitPay && _lastClickTime != DateTime.MinValue)
+                    return;
                 _lastClickTime = DateTime.Now;
                 _isWaitPay = true;
                 ActivityManager.ReqJoinActivity(Info.activityDef.id, Info.activityDef.subId, null, 1);
@@ -522,6 +524,7 @@ namespace Dalnoro.Module
             // subId.
             if (_isWaitPay && Info.activityDef.id == id && Info.activityDef.subId == subId)
             {
+                _lastClickTime = DateTime.MinValue;
                 var awardId = Info.activityDef.awardId;
                 if (awardId > 0)
                 {

@@ -345,6 +345,8 @@ namespace Dalnoro.Module {
             // joins the activity, and OnJoinActivity sends the payment once the server confirms.
             uint id = Info.activityDef.awardId;
             if (id>0&&PayDefined.GetInstance().GetPayDefinitionByAwardId(id)!=null) {
+                if (_isWaitPay && _lastClickTime != DateTime.MinValue)
+                    return;
                 _lastClickTime = DateTime.Now;
                 _isWaitPay = true;
                 App.Activity.ActivityManager.ReqJoinActivity(Info.activityDef.id, Info.activityDef.subId,
@@ -509,6 +511,7 @@ namespace Dalnoro.Module {
         /// </summary>
         private void OnJoinActivity(uint id, uint subId, string type, int? param) {
             if (_isWaitPay && Info.activityDef.id == id && Info.activityDef.subId == subId) {
+                _lastClickTime = DateTime.MinValue;
                 uint awardId = Info.activityDef.awardId;
                 if (awardId > 0) {
                     ChannelManager.PaySend(awardId);

@@ -273,6 +273,8 @@ namespace Dalnoro.Module
             // from OnJoinActivity once the join is confirmed.
             if (awardId > 0 && PayDefined.GetInstance().GetPayDefinitionByAwardId(awardId) != null)
             {
+                if (_isWaitPay && _lastClickTime != DateTime.MinValue)
+                    return;
                 _lastClickTime = DateTime.Now;
                 _isWaitPay = true;
                 var select = ActivitySelectGiftManager.GetCustomItemSelectString(Info.activityDef.id, Info.activityDef.subId);
@@ -437,6 +439,7 @@ namespace Dalnoro.Module
                 var awardId = Info.activityDef.awardId;
                 if (Info.activityDef.id == id && Info.activityDef.subId == subid && awardId > 0)
                 {
+                    _lastClickTime = DateTime.MinValue;
                     ActivitySelectGiftManager.ConfirmPay(Info.activityDef.id, Info.activityDef.subId, true);
                     ChannelManager.PaySend(awardId);
                 } 

@@ -42,6 +42,7 @@ namespace Dalnoro.Module
             _customDef = customDef;
             _customIndex = customIndex;
             _idx = idx;
+            UIEventListener.Get(clickArea).onLongPress = null;
             // The icon is built once; UIDragScrollView lets drags on the icon scroll the
             // surrounding list.
             if (_icon == null)

@@ -154,7 +154,7 @@ namespace Dalnoro.Module
                 {
                     if (i == _curIndex)
                     {
-                        if (_rewardItems.Count > _curIndex)
+                        if (_rewardItems.Count > isShow)
                         {
                             _selectFlag.transform.position = _rewardItems[isShow].gameObject.transform.position;
                         }

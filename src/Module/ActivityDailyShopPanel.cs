@@ -444,10 +444,10 @@ namespace Dalnoro.Module
             {
                 RefreshDayAward();
                 RefreshAllButton();
-                // payDef is looked up before the id check, so a missing bundle definition causes a
-                // null access here even for other sub-activities of this activity.
-                PayDefinition payDef = PayDefined.GetInstance().GetPayDefinitionByAwardId(_allBuyAwardDef.awardId);
-                if (id == _allBuyAwardDef.id && _allBuyAwardDef.subId == subId && payDef != null)
+                // payDef is looked up before the id check, and stays null when there is no bundle
+                // definition.
+                PayDefinition payDef = _allBuyAwardDef == null ? null : PayDefined.GetInstance().GetPayDefinitionByAwardId(_allBuyAwardDef.awardId);
+                if (_allBuyAwardDef != null && id == _allBuyAwardDef.id && _allBuyAwardDef.subId == subId && payDef != null)
                 {
                     // On these two platforms the price cue has to be confirmed before payment.
                     // OnCost receives awardId as the alert's argument.
@@ -514,8 +514,8 @@ namespace Dalnoro.Module
             }
             _CanBuyAllSprite.SetActive(canBuyAll);
             _CantBuyAllSprite.SetActive(!canBuyAll);
-            AwardDefinition awardDef = AwardDefined.GetInstance().GetAwardDefinition(_allBuyAwardDef.awardId);
-            PayDefinition payDef = PayDefined.GetInstance().GetPayDefinitionByAwardId(_allBuyAwardDef.awardId);
+            AwardDefinition awardDef = _allBuyAwardDef == null ? null : AwardDefined.GetInstance().GetAwardDefinition(_allBuyAwardDef.awardId);
+            PayDefinition payDef = _allBuyAwardDef == null ? null : PayDefined.GetInstance().GetPayDefinitionByAwardId(_allBuyAwardDef.awardId);
             // Prices are shown only when a pay definition exists and the award has costs. awardDef
             // is read without a null check.
             if (payDef != null && awardDef.cost.Count > 0)

@@ -272,11 +272,12 @@ namespace Dalnoro.Module
                 }
 
 
-                // Past or at the last configured day, the final entry becomes current. This reads
-                // the last item, so childList must not be empty.
-                if (info.day>=list[list.Count-1].definion.pileDay)
+                // Past or at the last configured day of the player's group, that group's final
+                // entry becomes current.
+                ActivityDayPilePayItemInfo groupLast = list.FindLast((p) => p.definion.group == info.group);
+                if (groupLast != null && info.day>=groupLast.definion.pileDay)
                 {
-                    curInfo = list[list.Count - 1];
+                    curInfo = groupLast;
                 }
 
                 // Keeps only the group of curInfo; curInfo must be set by now or this throws.

@@ -186,6 +186,7 @@ namespace Dalnoro.Module
         void OnClickGoBtn(GameObject go)
         {
 
+            _isWaitPay = true;
             // A configured jump target wins over the generic payment screen.
             if (Info.definion.tran!=0)
             {

@@ -183,7 +183,7 @@ namespace Dalnoro.Module
             {
                 UIManager.ShowFloatTips(LangDefined.GetText("已购买该基金"), 1f);
             }
-            else if(ActivityManager.GetActivityOpenState(this._activityInfo.id) != ActivityOpenState.NotAutoOpen)
+            else if(ActivityManager.GetActivityOpenState(this._activityInfo.id) != ActivityOpenState.OPEN)
             {
                 UIManager.ShowFloatTips(LangDefined.GetText("活动未开启"), 1f);
             }else{

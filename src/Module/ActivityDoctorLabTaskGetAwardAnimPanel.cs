@@ -60,6 +60,7 @@ namespace Dalnoro.Module
 			{
 				anims[i].gameObject.SetActive(false);
 			}
+			queue.Clear();
 		}
 
 		public override void OnEnable()

@@ -52,6 +52,8 @@ namespace Dalnoro.Module
         private uint _curLevel = 0;
         //是否购买无双录
         private bool _isBuySupper = false;
+        //本次打开后是否发起过购买
+        private bool _isBuyPending = false;
 
         public override void Awake()
         {
@@ -299,6 +301,8 @@ namespace Dalnoro.Module
 
             void OnClickBuyConfirm(object o)
             {
+                if (curSymDef == null)
+                    return;
                 // Joins through the first child activity. This assumes childList holds at least
                 // one entry.
                 var childActId = ActivityManager.GetActivityInfo(_data.activityId).definition.childList[0].subId;
@@ -307,6 +311,7 @@ namespace Dalnoro.Module
                 // Set right after the request is sent, before any result arrives, so a result can
                 // be matched to this click.
                 _isBuySupper = false;
+                _isBuyPending = true;
             }
         }
 
@@ -338,11 +343,14 @@ namespace Dalnoro.Module
 
             void OnClickBuyConfirm(object o)
             {
+                if (curSymDef == null)
+                    return;
                 var childActId = ActivityManager.GetActivityInfo(_data.activityId).definition.childList[0].subId;
                 // Action parameter 7 asks for the super unlock, where the normal track uses
                 // DocotorBuyNormalParam.
                 ActivityManager.ReqJoinActivity(_data.activityId, childActId, 7, curSymDef.group);
                 _isBuySupper = true;
+                _isBuyPending = true;
             }
         }
 
@@ -384,12 +392,14 @@ namespace Dalnoro.Module
             {
                 // The success panel opens only when the pushed state matches the track that was
                 // bought. Any other push just refreshes the buttons.
-                if (_data.meal >= ActivityDoctorLabData.MEAL_NORMAL && !_isBuySupper)
+                if (_isBuyPending && _data.meal >= ActivityDoctorLabData.MEAL_NORMAL && !_isBuySupper)
                 {
+                    _isBuyPending = false;
                     UIManager.ShowModule("ActivityDoctorLabUnlockSuccessPanel", new object[] {_curLevel, _data});
                 }
-                else if(HotActivityDoctorLabHandler.IsActivationGroup1(_data.activityId) && _isBuySupper)
+                else if(_isBuyPending && HotActivityDoctorLabHandler.IsActivationGroup1(_data.activityId) && _isBuySupper)
                 {
+                    _isBuyPending = false;
                     UIManager.ShowModule("ActivityDoctorLabUnlockSuccessPanel", new object[] {_curLevel, _data, true});
                 }
                 

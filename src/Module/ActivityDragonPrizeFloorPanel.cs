@@ -37,11 +37,12 @@ namespace Dalnoro.Module
             if (info != null)
             {
                 // The floor list is rebuilt only when the activity changes; reopening with the
-                // same activity keeps it. Because the list is not cleared before switching, a
-                // different activity appends its floors to the ones already there.
+                // same activity keeps it. Switching to a different activity clears the list
+                // before its floors are added.
                 if (info != activityInfo)
                 {
                     activityInfo = info;
+                    list.Clear();
                     for (int i = 0; i < info.definition.childList.Count; i++)
                     {
                         var def = info.definition.childList[i] as ActivityDragonPrizeDefinition;

@@ -160,6 +160,7 @@ namespace Dalnoro.Module
             // slot instead.
             if (Info != null &&  selectIndex >= 0 && selectIndex < Info.def.awards.Count)
             {
+                iconEmpty.SetActive(false);
                 if (icon == null)
                 {
                     icon = GameObjectPoolManager.iconCache.AddOrGetComponent(iconRoot, icon);

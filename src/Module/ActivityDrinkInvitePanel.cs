@@ -484,6 +484,12 @@ namespace Dalnoro.Module {
                     ItemGetInfo info = awardList[i];
                     UIUtil.UpdateIconShow(item, info.id, info.type, info.count, false, item.gameObject, TipsTriggerType.custom, 2);
                 }
+                List<CommonIcon> endSourceList = _endRewardIconList.GetList();
+                for (int i = awardList.Count; i < endSourceList.Count; i++) {
+                    if (endSourceList[i] != null) {
+                        endSourceList[i].gameObject.SetActive(false);
+                    }
+                }
                 if (awardList.Count * _endRewardGrid.cellWidth >= _endRewardSv.GetComponent<UIPanel>().GetViewSize().x) {
                     _endRewardGrid.pivot = UIWidget.Pivot.TopLeft;
                     _endRewardSv.contentPivot = UIWidget.Pivot.TopLeft;

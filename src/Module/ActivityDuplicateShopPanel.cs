@@ -91,9 +91,8 @@ namespace Dalnoro.Module
             // the list is initialised empty.
             if (info != null && info.relationInfo != null && ActivityManager.GetActivityOpenState(info.relationInfo) == ActivityOpenState.Period)
             {
-                // The count comes from relationInfo but the items come from info, so both child
-                // lists must be the same length.
-                for (int i = 0; i < info.relationInfo.definition.childList.Count; i++)
+                // The count and the items both come from this activity's own child list.
+                for (int i = 0; i < info.definition.childList.Count; i++)
                 {
                     var child = info.definition.childList[i] as ActivityShopDefinition;
                     // These conditions must stay in line with OnBarItemCallBack, which buys only

@@ -373,7 +373,7 @@ namespace Dalnoro.Module
                 _addSignList[i].SetActive(true);
                 _addSignList[i].transform.position = (_itemList[i].transform.position + _itemList[i + 1].transform.position) / 2;
             }
-            for (int i = count - 1; i < _addSignList.Count; i++)
+            for (int i = Math.Max(0, count - 1); i < _addSignList.Count; i++)
                 _addSignList[i].SetActive(false);
         }
         /// <summary>
@@ -535,8 +535,8 @@ namespace Dalnoro.Module
             // Also produces the command sent with the award request. When it fails this returns
             // with no tip, so any message has to come from HeroCost itself.
             if (!ActivityManager.activityShopHandler.HeroCost(shopInfo.activityDef, out resetCommand)) return;
-            var list = shopInfo.activityDef.costList.list;
-            for (int i = 0; i < list.Count; i++)
+            var list = shopInfo.activityDef.costList != null ? shopInfo.activityDef.costList.list : null;
+            for (int i = 0; list != null && i < list.Count; i++)
             {
                 var tmp = list[i];
                 if (tmp.type == AwardType.ITEM)

@@ -112,7 +112,7 @@
  
  				// A toolbar is shown only when the activity lists title items; otherwise it is
  				// hidden, not left over from a previous activity.
- 				bool flag2 = base.activityInfo != null && base.activityInfo.definition.titleItemId != null && base.activityInfo.definition.titleItemId.Length > 0;
+ 				bool flag2 = base.activityInfo != null && base.activityInfo.definition != null && base.activityInfo.definition.titleItemId != null && base.activityInfo.definition.titleItemId.Length > 0;
  
  				if (flag2) { 
  

@@ -100,6 +100,7 @@ namespace Dalnoro.Module
             UIEventListener.Get(_btnDetail).onClick -= OnClickDetail;
             UIEventListener.Get(_btnGoto).onClick -= OnClickGoTo;
             ActivityManager.OnJoinActivityEvent -= OnJoinActivityEvent;
+            ActivityManager.OnJionActivityErrorEvent -= OnJoinActivityError;
             // Stops the per-second tick too, so the countdown labels only update while the panel
             // is shown.
             Tick.RemoveSecondsInvoke( OnSecendUpdate );
@@ -108,11 +109,13 @@ namespace Dalnoro.Module
 
         public override void OnEnable()
         {
+            isReq = false;
             UIEventListener.Get(_btnGacha1).onClick += OnClickGacha1;
             UIEventListener.Get(_btnGacha10).onClick += OnClickGacha10;
             UIEventListener.Get(_btnDetail).onClick += OnClickDetail;
             UIEventListener.Get(_btnGoto).onClick += OnClickGoTo;
             ActivityManager.OnJoinActivityEvent += OnJoinActivityEvent;
+            ActivityManager.OnJionActivityErrorEvent += OnJoinActivityError;
             Tick.AddSecondsInvoke( OnSecendUpdate );
         }
 
@@ -157,7 +160,7 @@ namespace Dalnoro.Module
         /// 
         public void OnClickGacha1(GameObject button)
         {
-            if (!IsCanGacha(1))
+            if (isReq || !IsCanGacha(1))
             {
                 return;
             }
@@ -192,7 +195,7 @@ namespace Dalnoro.Module
         ///10次
         public void OnClickGacha10(GameObject button)
         {
-            if (!IsCanGacha(10))
+            if (isReq || !IsCanGacha(10))
             {
                 return;
             }
@@ -217,6 +220,11 @@ namespace Dalnoro.Module
             {
                 UIManager.ShowModule(UIModuleName.GachaExchangePanel, _data.def);
             }
+        }
+
+        void OnJoinActivityError(uint activityId)
+        {
+            isReq = false;
         }
 
         /// <summary>

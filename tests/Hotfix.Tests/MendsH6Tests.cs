@@ -14,7 +14,7 @@ namespace Hotfix.Tests
     // Activity screens of the started client, clicked as a player does and answered as the server does.
     public class MendsH6Tests : ServerTestBase
     {
-        const uint DailyShop = 990962;
+        const uint Gacha = 990961, DailyShop = 990962;
 
         static void WithStartedClient(string activities, string table, string rows, System.Action body)
         {
@@ -35,8 +35,10 @@ namespace Hotfix.Tests
                 GlobalLogic.hotfix = null;
                 DefinedManager.xmls.Remove(ActivityDefined.Table);
                 DefinedManager.xmls.Remove(table);
-                ActivityManager.list.RemoveAll(p => p.id == DailyShop);
+                ActivityManager.list.RemoveAll(p => p.id == Gacha || p.id == DailyShop);
+                ActivityDefined.GetInstance().activityMap.Remove(Gacha);
                 ActivityDefined.GetInstance().activityMap.Remove(DailyShop);
+                ActivityManager.activityGachaHandler.Reset();
                 SocketConnection.Pending.Clear();
             }
         }
@@ -45,6 +47,32 @@ namespace Hotfix.Tests
         {
             GameObject button = UIManager.GetModule(panel).transform.Find(path).gameObject;
             UIEventListener.Get(button).onClick(button);
+        }
+
+        [Fact]
+        public void AGachaPullTappedTwiceBeforeTheAnswerIsSentOnceAndAFailedOneCanBeTriedAgain()
+        {
+            // A free single pull (it costs 0 of its item).
+            WithStartedClient("<row id='990961' type='gacha'/>", ActivityDefined.GachaTable, "<row id='990961' subId='1' costItem='990963'/>", () =>
+            {
+                SocketConnection.Push(ActivityManager.PushCommand, new SpTable("Id", Gacha, "Json", "{}"));
+                UIManager.ShowModule("ActivityGachaNewPanel", ActivityManager.GetActivityInfo(Gacha));
+                try
+                {
+                    Click("ActivityGachaNewPanel", "BtnGachaOnce");
+                    Click("ActivityGachaNewPanel", "BtnGachaOnce");
+                    SocketConnection.Request pull = SocketConnection.Pending.Single(r => r.Command == "c3584");
+
+                    // The server refuses it; the player taps again.
+                    SocketConnection.Answer(pull, new SpRpcResult(new SpTable("Id", Gacha), 1));
+                    Click("ActivityGachaNewPanel", "BtnGachaOnce");
+                    Assert.Single(SocketConnection.Pending, r => r.Command == "c3584");
+                }
+                finally
+                {
+                    UIManager.HideModule("ActivityGachaNewPanel");
+                }
+            });
         }
 
         [Fact]

@@ -160,12 +160,14 @@ namespace Dalnoro.Module
 
         public override void OnDestory()
         {
+            Tick.RemoveSecondsInvoke(RefreshTime);
         }
 
         public override void OnDisable()
         {
             UIEventListener.Get(_helpButton).onClick -= OnHelpClick;
             _bar.OnSelectChanged -= OnSelectChanged;
+            Tick.RemoveSecondsInvoke(RefreshTime);
             // Resetting to -1 makes the later SelectIndex = 0 in Init a real change, so the group
             // refreshes when the panel reopens.
             _bar.SelectIndex = -1;
@@ -175,6 +177,12 @@ namespace Dalnoro.Module
         {
             UIEventListener.Get(_helpButton).onClick += OnHelpClick;
             _bar.OnSelectChanged += OnSelectChanged;
+            if (_info != null && _info.endTime != System.DateTime.MinValue)
+            {
+                RefreshTime();
+                Tick.RemoveSecondsInvoke(RefreshTime);
+                Tick.AddSecondsInvoke(RefreshTime);
+            }
         }
 
         private void OnSelectChanged(int index)

@@ -115,7 +115,7 @@ namespace Dalnoro.Module
             _panelCard.addOrder = 2;
             _tween = _panelCard.transform.Find("Card").GetComponent<TweenPosition>();
             _tween.enabled = false;
-            _tweenPos = _tween.transform.position;
+            _tweenPos = _tween.transform.localPosition;
             _tweenScale = _panelCard.transform.Find("Card").GetComponent<TweenScale>();
             _tweenScale.enabled = false;
             _mask = _panel.transform.Find("Mask").gameObject;
@@ -576,7 +576,10 @@ namespace Dalnoro.Module
                         {
                             _hAwardList[i].RefreshUI();
                         }
-                        _award.RefreshUI();
+                        if (_award != null)
+                        {
+                            _award.RefreshUI();
+                        }
                     }
                 }
             }
@@ -800,7 +803,10 @@ namespace Dalnoro.Module
             {
                 _hAwardList[i].RefreshUI();
             }
-            _award.RefreshUI();
+            if (_award != null)
+            {
+                _award.RefreshUI();
+            }
         }
 
         void OnFindClick(GameObject go)

@@ -240,7 +240,10 @@ namespace Dalnoro.Module
 
         public void OnGetActivityListInfo()
         {
-            Refesh();
+            if (_data != null)
+            {
+                Refesh();
+            }
         }
         public void OnJoinActivityEvent(uint activityId, uint step, string type, int? param)
         {

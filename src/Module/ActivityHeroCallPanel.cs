@@ -254,8 +254,11 @@ namespace Dalnoro.Module
                 _oneIcon1.numLabel = des.count.ToString();
             }
 
-            App.UI.UIUtil.UpdateIcon(toggleIcon1, des.id, des.type, 0, true, false, 0, null, Enums.TipsTriggerType.Tap);
-            toggleIcon1.isShowBorder = false;
+            if (toggleIcon1 != null)
+            {
+                App.UI.UIUtil.UpdateIcon(toggleIcon1, des.id, des.type, 0, true, false, 0, null, Enums.TipsTriggerType.Tap);
+                toggleIcon1.isShowBorder = false;
+            }
 
             des = _data.GetFirstDef.exCost1;
             if (_oneIcon2.gameObject.activeSelf)
@@ -265,8 +268,11 @@ namespace Dalnoro.Module
                 _oneIcon2.numLabel = des.count.ToString();
             }
 
-            App.UI.UIUtil.UpdateIcon(toggleIcon0, des.id, des.type, 0, true, false, 0, null, Enums.TipsTriggerType.Tap);
-            toggleIcon0.isShowBorder = false;
+            if (toggleIcon0 != null)
+            {
+                App.UI.UIUtil.UpdateIcon(toggleIcon0, des.id, des.type, 0, true, false, 0, null, Enums.TipsTriggerType.Tap);
+                toggleIcon0.isShowBorder = false;
+            }
 
             des = _data.GetFirstDef.cost10;
             if (_tenIcon1.gameObject.activeSelf)
@@ -345,6 +351,10 @@ namespace Dalnoro.Module
         /// </summary>
         private void RefreshBtn()
         {
+            if (_data == null || _data.GetFirstDef == null)
+            {
+                return;
+            }
             _isFree = _data.isFree;
             if (_data.isFree)
             {
@@ -459,8 +469,11 @@ namespace Dalnoro.Module
                 }
             }
             App.Activity.ActivityManager.OnGetActivityListInfo -= OnGetActivityListInfo;
-            UIEventListener.Get(toggle0).onClick -= OnClickToggle;
-            UIEventListener.Get(toggle1).onClick -= OnClickToggle;
+            if (toggle0 != null)
+            {
+                UIEventListener.Get(toggle0).onClick -= OnClickToggle;
+                UIEventListener.Get(toggle1).onClick -= OnClickToggle;
+            }
             _iconList.OnDisable();
         }
 
@@ -490,8 +503,11 @@ namespace Dalnoro.Module
             App.Activity.ActivityManager.OnJoinActivityEvent += OnJoinActivityEvent;
             App.Activity.ActivityManager.OnServicePushActivityChange += OnServicePushActivityChange;
             App.Activity.ActivityManager.OnGetActivityListInfo += OnGetActivityListInfo;
-            UIEventListener.Get(toggle0).onClick += OnClickToggle;
-            UIEventListener.Get(toggle1).onClick += OnClickToggle;
+            if (toggle0 != null)
+            {
+                UIEventListener.Get(toggle0).onClick += OnClickToggle;
+                UIEventListener.Get(toggle1).onClick += OnClickToggle;
+            }
         }
 
         /// <summary>
@@ -734,13 +750,19 @@ namespace Dalnoro.Module
             if (index == 0)
             {
                 select = index;
-                toggle0.selected = true;
-                toggle1.selected = false;
+                if (toggle0 != null && toggle1 != null)
+                {
+                    toggle0.selected = true;
+                    toggle1.selected = false;
+                }
             }
             else if (index == 1)
             {
-                toggle0.selected = false;
-                toggle1.selected = true;
+                if (toggle0 != null && toggle1 != null)
+                {
+                    toggle0.selected = false;
+                    toggle1.selected = true;
+                }
                 select = index;
             }
             RefreshBtn();

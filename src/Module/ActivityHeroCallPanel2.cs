@@ -279,9 +279,9 @@ namespace Dalnoro.Module
             ResInit();
             _pilePrizeInfo = null;
             uint[] relationIds = info.definition.relationIds;
-            // The last related activity of type "pilePrize" wins. relationIds is not checked for
-            // null here.
-            foreach (uint activityId in relationIds)
+            // The last related activity of type "pilePrize" wins. A null relationIds is treated
+            // as empty.
+            foreach (uint activityId in relationIds ?? new uint[0])
             {
                 ActivityInfo activityInfo = ActivityManager.GetActivityInfo(activityId);
                 if (activityInfo != null && activityInfo.definition.type == "pilePrize")

@@ -79,7 +79,7 @@ namespace Dalnoro.Module
         {
             if (_expandBtn != null)
             {
-                UIEventListener.Get(_expandBtn).onClick -= OnExpandClick;
+                UIEventListener.Get(_expandBtn.gameObject).onClick -= OnExpandClick;
             }
             ActivityManager.OnGetActivityAwardEvent -= OnGetActivityAwardEvent;
         }

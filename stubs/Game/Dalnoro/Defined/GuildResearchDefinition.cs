@@ -1,4 +1,4 @@
-// Stand-in for the client's GuildResearchDefinition: one guild research, with its level definitions in order.
+// Stand-in for the client's GuildResearchDefinition: one guild research; its reader adds the level definitions in order.
 using System.Collections.Generic;
 using Qingame.Utils;
 
@@ -21,7 +21,6 @@ namespace Dalnoro.Defined
                 def.pro = first.pro;
                 def.researchId = first.researchId;
                 def.maxLevel = first.level;
-                def.subList.Add(first);
             }
             return def;
         }

@@ -1,13 +1,14 @@
 // Stand-in for the client's enum ActivityShowState: whether an activity shows, and where. The hot-fix names
 // some states under several spellings; they stand here as aliases of the state they mean.
+// Show is 2, the value src's HotGachaNewPanel reads as shown.
 namespace Dalnoro.Enums
 {
     public enum ActivityShowState
     {
         Panel,
         NotInRange,
-        PassRange,
         Show,
+        PassRange,
         Hide,
         Process,
         ShowIconSmall,

@@ -83,13 +83,7 @@ namespace Hotfix.Tests
         [Fact]
         public void AServerChosenInTheLoginScenesListAndConfirmedIsEnteredAtTheNextSignIn()
         {
-            LogOut();
-            SignIn();
-            Click("LoginBar", "_serverButton");
-            GameObject second = UIManager.GetModule("ServerListPanel").transform.Find("_serverGrid")
-                .GetComponentsInChildren<ServerInfoItem>().Single(i => i.serverInfo.id == Second).gameObject;
-            UIEventListener.Get(second).onClick(second);
-            Click(UIManager.ShownAlerts.Last().Key, "_confirmBtn");
+            ChooseTheSecondServerAndConfirm();
 
             // src's confirm logged out keeping the server; after the next sign-in src's ShowLoginBar sends the game login to it.
             SignIn();
@@ -109,13 +103,7 @@ namespace Hotfix.Tests
                 // A platform whose channel checks the server before entry (src's NeedCheckServerInSdk).
                 realNameType.SetValue(null, (byte)1);
                 OperatePlatform.current = "qin_qd";
-                LogOut();
-                SignIn();
-                Click("LoginBar", "_serverButton");
-                GameObject second = UIManager.GetModule("ServerListPanel").transform.Find("_serverGrid")
-                    .GetComponentsInChildren<ServerInfoItem>().Single(i => i.serverInfo.id == Second).gameObject;
-                UIEventListener.Get(second).onClick(second);
-                Click(UIManager.ShownAlerts.Last().Key, "_confirmBtn");
+                ChooseTheSecondServerAndConfirm();
 
                 // The channel's check answers with the server's id; src's ShowLoginBar then sends the game login to it.
                 SignIn();
@@ -126,6 +114,18 @@ namespace Hotfix.Tests
                 OperatePlatform.current = oldPlatform;
                 realNameType.SetValue(null, oldRealNameType);
             }
+        }
+
+        // From a new sign-in, the second server is chosen in the login scene's list and the switch confirmed.
+        void ChooseTheSecondServerAndConfirm()
+        {
+            LogOut();
+            SignIn();
+            Click("LoginBar", "_serverButton");
+            GameObject second = UIManager.GetModule("ServerListPanel").transform.Find("_serverGrid")
+                .GetComponentsInChildren<ServerInfoItem>().Single(i => i.serverInfo.id == Second).gameObject;
+            UIEventListener.Get(second).onClick(second);
+            Click(UIManager.ShownAlerts.Last().Key, "_confirmBtn");
         }
 
         [Fact]

@@ -759,9 +759,9 @@ namespace Dalnoro.App.Arena
                             limitDay = item.Value[0];
                         }
                     }
-                    // limitDay is added as days, and the result is compared with the
-                    // start of this week's cycle.
-                    var limitData = TimeManager.openServerDateTime.AddDays(limitDay);
+                    // limitDay is added as seconds, as the open check reads the open-server condition,
+                    // and the result is compared with the start of this week's cycle.
+                    var limitData = TimeManager.openServerDateTime.AddSeconds(limitDay);
 
                     if (limitDay > 0 && limitData > openServerTime)
                     {

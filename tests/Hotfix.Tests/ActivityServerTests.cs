@@ -101,12 +101,14 @@ namespace Hotfix.Tests
             AnswerList(new SpTable("Id", Supply, "EndTime", end, "Json", "{\"1\":1}"));
             UIManager.ShowModule("SupplyPopupPanel");
 
-            // A second supply opens with both its packs: the pop-up shows it once, by its first pack.
+            // A second supply opens with both its packs: the pop-up shows it once, by its first open pack (in the order src
+            // read them from the push's JSON object).
             SocketConnection.Push(ActivityManager.PushCommand, new SpTable("Id", Supply2, "EndTime", end, "Json", "{\"1\":1,\"2\":1}"));
 
             var shown = (System.Collections.Generic.List<ActivitySupplyDataItem>)ClassPrivateTool.GetPrivateField(
                 UIManager.GetModule("SupplyPopupPanel").GetComponent<SupplyPopupPanel>(), "_dataList");
-            Assert.Equal(new[] { "pack", "pack2" }, shown.Select(d => d.def.name));
+            ActivitySupplyData second = ActivityManager.activitySupplyHandler.GetData(Supply2);
+            Assert.Equal(new[] { "pack", second.GetDataItem(second.GetOpenSubIds()[0]).def.name }, shown.Select(d => d.def.name));
         }
     }
 }

@@ -543,6 +543,11 @@ namespace Dalnoro.Module
 
         private void OnGetActivityWinAwardShow(uint obj)
         {
+            if (_activityInfo == null || _info == null || obj != _activityInfo.id)
+            {
+                return;
+            }
+
             DateTime curDateTime = TimeManager.GetServerLocalDateTime();
             if (IsShowAward(curDateTime))
             {

@@ -620,6 +620,7 @@ namespace Dalnoro.Module
             HotfixActivityManager.activityLoveGiftHandler.ActivityLoveGiftGetAward -= ActivityLoveGiftGetAward;
             HotfixActivityManager.activityLoveGiftHandler.ActivityLoveGiftBuyCost -= ActivityLoveGiftBuyCost;
             HotfixActivityManager.activityLoveGiftHandler.ActivityLoveGiftBuyLove -= ActivityLoveGiftBuyLove;
+            ActivityManager.OnJionActivityErrorEvent -= OnJoinActivityError;
         }
 
         public override void OnEnable()
@@ -638,6 +639,15 @@ namespace Dalnoro.Module
             HotfixActivityManager.activityLoveGiftHandler.ActivityLoveGiftGetAward += ActivityLoveGiftGetAward;
             HotfixActivityManager.activityLoveGiftHandler.ActivityLoveGiftBuyCost += ActivityLoveGiftBuyCost;
             HotfixActivityManager.activityLoveGiftHandler.ActivityLoveGiftBuyLove += ActivityLoveGiftBuyLove;
+            ActivityManager.OnJionActivityErrorEvent += OnJoinActivityError;
+        }
+
+        private void OnJoinActivityError(uint id)
+        {
+            if (activityInfo != null && activityInfo.id == id)
+            {
+                _isLock = false;
+            }
         }
 
         private void OnStateClick(GameObject go)
@@ -887,6 +897,7 @@ namespace Dalnoro.Module
                                 // The current step is stored before the request so that the later
                                 // GetAward event can show only the new rewards.
                                 _effectStep = _giftInfo.step;
+                                _isLock = true;
                                 ActivityManager.ReqJoinActivity(activityInfo.id, 0, (int)ActivityLoveGiftHandler.GetAward, (int)ActivityLoveGiftHandler.Ten, false);
                             }
                             else
@@ -922,6 +933,7 @@ namespace Dalnoro.Module
                         if (ItemManager.GetItemCount(_def.costId) >= ActivityLoveGiftHandler.One * _def.costNum)
                         {
                             _effectStep = _giftInfo.step;
+                            _isLock = true;
                             ActivityManager.ReqJoinActivity(activityInfo.id, 0, (int)ActivityLoveGiftHandler.GetAward, (int)ActivityLoveGiftHandler.One, false);
                         }
                         else

@@ -223,6 +223,12 @@ namespace Dalnoro.Module
             if (_viewShowCoroutine != null)
             {
                 panel.StopCoroutine(_viewShowCoroutine);
+                _viewShowCoroutine = null;
+                if (isPlayAnime)
+                {
+                    PropertyManager.ShowItemList("", PropertyListType.ITEM);
+                    ResetAllEffect();
+                }
             }
             // Each subscription here mirrors one in OnEnable. Keep the pairs matched, or handlers
             // pile up across enable cycles.

@@ -230,14 +230,19 @@ namespace Dalnoro.Module
 
         /// <summary>
         /// The handlers added in OnEnable are removed here so that they do not pile up across show
-        /// and hide cycles. A running spin is stopped, which leaves isPlayAnime set until the next
-        /// Init calls ResetAllEffect.
+        /// and hide cycles. A running spin is stopped, and its held-back rewards are shown at once.
         /// </summary>
         public override void OnDisable()
         {
             if (_viewShowCoroutine != null)
             {
                 Tick.StopCoroutineInvoke(_viewShowCoroutine);
+                _viewShowCoroutine = null;
+                if (isPlayAnime)
+                {
+                    PropertyManager.ShowItemList("");
+                    ResetAllEffect();
+                }
             }
 
             Tick.RemoveSecondsInvoke(RefreshTime);

@@ -63,6 +63,7 @@ namespace Dalnoro.Module
             Tick.AddSecondsInvoke(SecondsInvoke);
             RefreshList();
             RefreshModel();
+            RefreshTitle();
         }
 
         void SecondsInvoke()

@@ -65,6 +65,7 @@ namespace Dalnoro.Module
             Tick.AddSecondsInvoke(SecondsInvoke);
             RefreshList();
             RefreshModel();
+            RefreshTitle();
         }
 
         /// <summary>

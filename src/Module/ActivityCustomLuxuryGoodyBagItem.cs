@@ -453,10 +453,9 @@ namespace Dalnoro.Module
         /// </summary>
         private void ActivityManager_OnGetActivityAwardEvent(uint id, uint subId, string type)
         {
-            // Compared against the first child's subId, so with several bags every item refreshes
-            // for the first bag's award only.
+            // Compared against this item's own subId, so a claim refreshes the bag that was claimed.
             if (Info.activityInfo != null && Info.activityInfo.id == id &&
-                    Info.activityInfo.definition.childList[0].subId == subId)
+                    Info.definion.subId == subId)
             {
                 RefreshLimit();
             }

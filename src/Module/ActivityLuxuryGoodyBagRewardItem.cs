@@ -260,6 +260,7 @@ namespace Dalnoro.Module
 			int times = ActivityManager.GetAwardLeftTimes(Info.activityInfo, definion, out isLimit);
 			if (isLimit)
 			{
+				_limitLabel.gameObject.SetActive(true);
 				// Only the first limit value is displayed as the total.
 				int limit = definion.GetLimit()[0];
 				if (times > 0)
@@ -274,8 +275,8 @@ namespace Dalnoro.Module
 			}
 			else
 			{
-				// The label is hidden when there is no limit and is never shown again here, even
-				// if the reused row later shows a limited pack.
+				// The label is hidden when there is no limit and is shown again when the reused
+				// row later shows a limited pack.
 				_limitLabel.gameObject.SetActive(false);
 			}
 			// The button greys out only when a limit exists and none remain.
@@ -384,9 +385,8 @@ namespace Dalnoro.Module
 
         private void ActivityManager_OnGetActivityAwardEvent(uint id, uint subId, string type)
         {
-            // Matches only the activity's first child subId, so a claim on any row refreshes the
-            // rows of its first child's subId, not necessarily its own.
-            if(Info.activityInfo != null && Info.activityInfo.id == id && Info.activityInfo.definition.childList[0].subId == subId)
+            // Matches this row's own subId, so a claim refreshes the row that was claimed.
+            if(Info.activityInfo != null && Info.activityInfo.id == id && Info.definion.subId == subId)
             {
                 RefreshLimit();
             }

@@ -58,6 +58,32 @@ namespace Hotfix.Tests
         }
 
         [Fact]
+        public void AClaimedLuxuryGoodyBagRowShowsItsOwnClaimsLeft()
+        {
+            // Two free packs, each claimed once at most.
+            WithStartedClient("<row id='990981' type='shop' panelName='ActivityLuxuryGoodyBagPanel'/>", () =>
+            {
+                UIManager.ShowModule("ActivityLuxuryGoodyBagPanel", ActivityManager.GetActivityInfo(Activity));
+                try
+                {
+                    Transform grid = UIManager.GetModule("ActivityLuxuryGoodyBagPanel").transform.Find("ScrollView/Grid");
+                    Transform second = grid.GetChild(1);
+                    GameObject buy = second.Find("BuyButton").gameObject;
+                    UIEventListener.Get(buy).onClick(buy);
+                    SocketConnection.Request claim = SocketConnection.Pending.Single(r => r.Command == "c3202");
+                    Assert.Equal(2u, claim.Table["SubId"].AsUint());
+                    SocketConnection.Answer(claim, new SpRpcResult(new SpTable("Id", Activity)));
+
+                    Assert.Equal("[ffaf00]0[-]/1", second.Find("Limit/LimitLabel").GetComponent<UILabel>().text);
+                }
+                finally
+                {
+                    UIManager.HideModule("ActivityLuxuryGoodyBagPanel");
+                }
+            }, ActivityDefined.ShopTable, "<row id='990981' subId='1' limit='1'/><row id='990981' subId='2' limit='1'/>");
+        }
+
+        [Fact]
         public void ALoveGiftDrawIsHeldBackUntilThePrizesOfTheLastShowAndARefusedOneCanBeTriedAgain()
         {
             // A pool of three prizes, each draw costing one of the player's five cost items; the draw animation is on.

@@ -131,6 +131,7 @@ namespace Dalnoro.Module
             {
                 UILabel buttonLabel = awardGO.Find("Label").GetComponent<UILabel>();
                 awardGO.gameObject.SetActive(true);
+                gotoTrans.gameObject.SetActive(false);
                 if (Info.pInfo.CanGetAward == true)
                 {
                     awardGO.gameObject.GetComponent<UISprite>().SetGray(false);

@@ -112,6 +112,7 @@ namespace Dalnoro.Module
             {
                 UILabel btnLabel = getAward.Find("DesLabel").GetComponent<UILabel>();
                 getAward.gameObject.SetActive(true);
+                goBtn.gameObject.SetActive(false);
                 if (Info.pInfo.CanGetAward)
                 {
                     //可以领取
@@ -129,9 +130,7 @@ namespace Dalnoro.Module
                     else
                     {
                         // Not claimable and not yet claimed: the claim button is replaced by the
-                        // go-to button if a target exists. goBtn is only switched in this branch
-                        // and the mail branch, so it keeps its earlier state after the entry
-                        // becomes claimable.
+                        // go-to button if a target exists.
                         bool toFlag = Info.activityDef.tran != 0;
                         goBtn.gameObject.SetActive(toFlag);
                         getAward.gameObject.SetActive(false);

@@ -250,6 +250,8 @@
  
 								this.feaatherId = def.id;
  
+								this.RefreshFeatherCount(0U, 0L);
+ 
 							} 
 
 							HotfixCurrencyLoopBaseInfo item = new HotfixCurrencyLoopBaseInfo();

@@ -80,6 +80,7 @@ namespace Dalnoro.Module
         {
             List<PilePrizeInfo> _list = Dalnoro.App.Activity.ActivityManager.activityPilePrizeHandler.GetListById(activityInfo);
             int _itemCount = 0;
+            this._info = null;
             if (_list != null && activityInfo.definition.childList.Count > 0)
             {
                 // Markers are spaced evenly across the bar width. Example: width 600 with 4 tiers
@@ -141,6 +142,10 @@ namespace Dalnoro.Module
         /// </summary>
         private void RefreshStep()
         {
+            if (_info == null)
+            {
+                return;
+            }
             long _step = 0;
             long _stepMax = 0;
             Dalnoro.App.Activity.ActivityManager.activityPilePrizeHandler.GetActivityStep(_info.pInfo, ref _step, ref _stepMax);

@@ -84,8 +84,8 @@ namespace Dalnoro.Module
                     uint relationId = relationInfo.definition.relationIds[i];
                     ActivityInfo info = ActivityManager.GetActivityInfo(relationId);
                     // Skips this activity's own id to avoid listing its tasks twice; only related
-                    // activities of type "pilePrize" are merged, and a null lookup here throws.
-                    if (relationId != activityInfo.id && info.definition.type == "pilePrize")
+                    // activities of type "pilePrize" are merged, and a null lookup is skipped.
+                    if (relationId != activityInfo.id && info != null && info.definition.type == "pilePrize")
                     {
                         List<PilePrizeInfo> relationList = ActivityManager.activityPilePrizeHandler.GetListById(info);
                         questInfoList.AddRange(relationList);

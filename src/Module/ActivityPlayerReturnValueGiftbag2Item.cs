@@ -186,6 +186,8 @@ namespace Dalnoro.Module
                 {
                     _payBtnItemShow.SetActive(true);
                     _payBtnMoneyShow.SetActive(false);
+                    _freeLabel.gameObject.SetActive(false);
+                    _priceLabel2.gameObject.SetActive(true);
                     _coinIcon.gameObject.SetActive(true);
                     _coinIcon.Init(ai.id);
                     // The price turns red when the player holds fewer items than the cost;

@@ -203,6 +203,8 @@ namespace Dalnoro.Module
                 {
                     _payBtnItemShow.SetActive(true);
                     _payBtnMoneyShow.SetActive(false);
+                    _freeLabel.gameObject.SetActive(false);
+                    _priceLabel2.gameObject.SetActive(true);
                     //货币
                     _coinIcon.gameObject.SetActive(true);
 
@@ -297,7 +299,7 @@ namespace Dalnoro.Module
                 //控制图标显示
                 int index = 0;
                 // Icons are reused from _iconList by index and are only created when more are
-                // needed. Pooled icons past index are not hidden here.
+                // needed. Pooled icons past index are hidden below.
                 for (int i = 0; i < rewards.Count; i++)
                 {
                     var info = rewards[i];
@@ -326,6 +328,11 @@ namespace Dalnoro.Module
                         icon.SetGetNum(info.count);
                         index = index + 1;
                     }
+                }
+
+                for (int i = index; i < _iconList.Count; i++)
+                {
+                    _iconList[i].gameObject.SetActive(false);
                 }
 
                 ResetScollViewPosSetting(index);

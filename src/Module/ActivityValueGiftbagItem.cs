@@ -186,6 +186,8 @@ namespace Dalnoro.Module {
                 if (awardInfoDef.type != (byte) AwardType.REAL) {
                     _payBtnItemShow.SetActive(true);
                     _payBtnMoneyShow.SetActive(false);
+                    _freeLabel.gameObject.SetActive(false);
+                    _priceLabel2.gameObject.SetActive(true);
                     _coinIcon.gameObject.SetActive(true);
                     _coinIcon.SetSize(40, 40);
                     UIUtil.UpdateIconShow(_coinIcon, awardInfoDef.id, awardInfoDef.type, 0, false,null, TipsTriggerType.CLICK, 2);

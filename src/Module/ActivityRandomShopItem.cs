@@ -213,6 +213,8 @@ namespace Dalnoro.Module
                 if (_cost.type != AwardTypeMoney)
                 {
                     _payBtnItemShow.SetActive(true);
+                    _freeLabel.SetActive(false);
+                    _priceLabel2.gameObject.SetActive(true);
                     _payBtnMoneyShow.SetActive(false);
                     _coinIcon.gameObject.SetActive(true);
                     _coinIcon.SetSize(40, 40, false);

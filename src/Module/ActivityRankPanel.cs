@@ -268,9 +268,8 @@ namespace Dalnoro.Module
 
                     for (int i = 0; i < _rankList.Count; i++)
                     {
-                        // Reads info.list without a null check; this part assumes the list is
-                        // present whenever the ranking exists.
-                        RankInfo rankInfo = info.list.Find(p => p.rank == i + 1);
+                        // A missing info.list leaves every top slot empty.
+                        RankInfo rankInfo = info.list?.Find(p => p.rank == i + 1);
                         if (rankInfo != null)
                         {
                             _rankList[i].Init(rankInfo);
@@ -282,7 +281,7 @@ namespace Dalnoro.Module
                     }
 
                     List<HotfixCurrencyLoopBaseInfo> list = new List<HotfixCurrencyLoopBaseInfo>();
-                    for (int i = 0; i < info.list.Count; i++)
+                    for (int i = 0; info.list != null && i < info.list.Count; i++)
                     {
                         RankInfo rankInfo = info.list[i];
                         // Ranks 1 to 3 sit in the top slots, so only later ranks go to the

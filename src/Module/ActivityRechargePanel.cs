@@ -214,6 +214,10 @@ namespace Dalnoro.Module
                     OnGetRankInfo(rankActivity.id, 1);
                     lastInfo.CacheTime = DateTime.MinValue;
                 }
+                else
+                {
+                    OnGetRankInfo(rankActivity.id, 1);
+                }
             }
             else
             {

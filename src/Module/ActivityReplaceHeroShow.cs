@@ -52,6 +52,8 @@ namespace Dalnoro.Module
 				if (unitDef != null)
 				{
 					_nameLabel.text = unitDef.name;
+					_campSprite.gameObject.SetActive(true);
+					_star.gameObject.SetActive(true);
 					// Camp and rank set in the definition override the unit's own values.
 					if(def.camp != 0)
                     {

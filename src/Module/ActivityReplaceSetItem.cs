@@ -178,6 +178,7 @@ namespace Dalnoro.Module
                 }
                 if(rankDef != null)
                 {
+                    _heroIcon.gameObject.SetActive(true);
                     _heroIcon.Init("Icon/Unit", rankDef.iconId);
                 }
                 

@@ -168,14 +168,14 @@ namespace Dalnoro.Module
         }
 
         /// <summary>
-        /// Locked when another offer in the group was already taken. Since def returns
-        /// _exclusionDef once it is set, this is true only if the getter is overridden.
+        /// Locked when another offer in the group was already taken. A row whose offers include
+        /// the recorded exclusion choice stays open.
         /// </summary>
         public bool isLock
         {
             get
             {
-                if (_exclusionDef != null && _exclusionDef != def)
+                if (_exclusionDef != null && !defList.Contains(_exclusionDef))
                     return true;
                 return false;
             }

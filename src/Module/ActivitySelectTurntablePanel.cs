@@ -717,9 +717,8 @@ namespace Dalnoro.Module
                 return;
             }
 
-            // Only the free-spin path checks the item cost, so a paid single spin relies on the
-            // server to reject a request the player cannot afford.
-            if (HotfixActivityManager.activitySelectTurntableHandler.IsFirstFree(activityInfo))
+            // Only the paid path checks the item cost, so a free first spin needs no items.
+            if (!HotfixActivityManager.activitySelectTurntableHandler.IsFirstFree(activityInfo))
             {
                 for (var i = 0; i < _subDef.costItems.Length; i++)
                 {

@@ -46,6 +46,7 @@ namespace Hotfix.Tests
                 ActivityManager.list.RemoveAll(p => p.id == Activity);
                 ActivityDefined.GetInstance().activityMap.Remove(Activity);
                 HotfixActivityManager.activityLoveGiftHandler.Reset();
+                HotfixActivityManager.activitySelectTurntableHandler.Reset();
                 ItemManager.Relogining();
                 SocketConnection.Pending.Clear();
             }
@@ -114,6 +115,28 @@ namespace Hotfix.Tests
                 "<row id='990981' subId='1' group='1' costId='990988' costNum='1' total='3'/>"
                 + "<row id='990981' subId='2' group='1' costId='990988' costNum='1' total='3'/>"
                 + "<row id='990981' subId='3' group='1' costId='990988' costNum='1' total='3'/>");
+        }
+
+        [Fact]
+        public void TheDailyFreeSpinOfASelectTurntableIsDrawnWithoutItsCostItem()
+        {
+            // One prize chosen for the wheel; no spin yet today, and none of the cost item held.
+            WithStartedClient("<row id='990981' type='selectTurntable' relationIds='990989'/>", () =>
+            {
+                SocketConnection.Push(ActivityManager.PushCommand, new SpTable("Id", Activity, "Json", "{\"l\":[1]}"));
+                UIManager.ShowModule("ActivitySelectTurntablePanel", ActivityManager.GetActivityInfo(Activity));
+                try
+                {
+                    Click("ActivitySelectTurntablePanel", "RightDrawGroup/JoinButton");
+
+                    SocketConnection.Request draw = SocketConnection.Pending.Single(r => r.Command == "c3584");
+                    Assert.Equal(Activity, draw.Table["Id"].AsUint());
+                }
+                finally
+                {
+                    UIManager.HideModule("ActivitySelectTurntablePanel");
+                }
+            }, "activity_selectTurntable", "<row id='990981' subId='1' group='1' groupNum='1' atMost='50' costId='990988'/>");
         }
     }
 }

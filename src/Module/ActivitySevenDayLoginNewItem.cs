@@ -114,7 +114,10 @@ namespace Dalnoro.Module
                 _icon.SetActive(true);
 
                 var award = Info.activityDef.getList.list[0];
-                _heroNameLabel.gameObject.SetActive(false);
+                if (_heroNameLabel != null)
+                {
+                    _heroNameLabel.gameObject.SetActive(false);
+                }
                 _icon.SetActive(true);
                 if (_commonIcon == null)
                 {
@@ -130,8 +133,14 @@ namespace Dalnoro.Module
                 }
                 _gift.SetActive(false);
                 UIUtil.UpdateIconShow(_commonIcon, award.id, award.type, award.count, false, _icon, Dalnoro.Enums.TipsTriggerType.OnlyPreview, 2);
-                _itemNumLabel.text = string.Format(LangDefined.GetText("x{0}"), award.count);
-                _itemNameLabel.text = UIUtil.GetPropertyName(award.id, award.type);
+                if (_itemNumLabel != null)
+                {
+                    _itemNumLabel.text = string.Format(LangDefined.GetText("x{0}"), award.count);
+                }
+                if (_itemNameLabel != null)
+                {
+                    _itemNameLabel.text = UIUtil.GetPropertyName(award.id, award.type);
+                }
             }
         }
 
@@ -194,6 +203,7 @@ namespace Dalnoro.Module
                             });
                             return;
                         }
+                        return;
                     }
                 }
                 else

@@ -248,13 +248,13 @@ namespace Dalnoro.Module
 
         public override void OnEnable()
         {
-            UIEventListener.Get(_buyButton).onClick += OnBuyClick;
+            UIEventListener.Get(_buyButton.gameObject).onClick += OnBuyClick;
             Tick.AddFrameInvoke(OnUpdate);
         }
 
         public override void OnDisable()
         {
-            UIEventListener.Get(_buyButton).onClick -= OnBuyClick;
+            UIEventListener.Get(_buyButton.gameObject).onClick -= OnBuyClick;
             Tick.RemoveFrameInvoke(OnUpdate);
             // Icons are handed back to the cache when the panel is hidden.
             _commodityList.OnDisable();

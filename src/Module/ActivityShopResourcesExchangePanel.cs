@@ -97,9 +97,9 @@ namespace Dalnoro.Module
 
         private void RefreshUI()
         {
-            int max = 0;
+            int max = int.MaxValue;
             bool isLimit = false;
-            // With no limit, max stays 0, so the counter maximum below is also 0.
+            // With no limit, max stays int.MaxValue, so only affordability caps the counter below.
             if (!object.Equals(_info.limit, null) && _info.limit.HasValue)
             {
                 max = _info.limit.Value;

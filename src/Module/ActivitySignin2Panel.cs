@@ -49,6 +49,7 @@ namespace Dalnoro.Module {
                 var def = _info.definition.childList[i] as ActivityLoginDayDefinition;
 
                 var item = GetItem(i);
+                item.gameObject.SetActive(true);
                 item.Init(_info, def);
             }
 

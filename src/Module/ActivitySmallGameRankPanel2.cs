@@ -76,7 +76,7 @@ namespace Dalnoro.Module
                 List<Dalnoro.App.UI.HotfixCurrencyLoopBaseInfo> rankInfos = new List<Dalnoro.App.UI.HotfixCurrencyLoopBaseInfo>();
                 // Each rank entry is wrapped under the "rankInfo" key, which
                 // ActivitySmallGameRankItem2.Init reads back.
-                for (int i = 0; i < _rankInfoList.list.Count; i++)
+                for (int i = 0; _rankInfoList.list != null && i < _rankInfoList.list.Count; i++)
                 {
                     var info = new Dalnoro.App.UI.HotfixCurrencyLoopBaseInfo();
                     info.hotfixExtendedDict = new System.Collections.Generic.Dictionary<string, object>();
@@ -85,8 +85,7 @@ namespace Dalnoro.Module
                     rankInfos.Add(info);
                 }
                 _rankScrollView.Init(rankInfos, -1);
-                // The empty tip shows when the list is null or has no entries. A null list would
-                // already have thrown in the loop above.
+                // The empty tip shows when the list is null or has no entries.
                 _noneTipObj.SetActive(_rankInfoList.list == null || !(_rankInfoList.list.Count > 0));
                 //自己的排行信息
                 RankInfo _selfRank = new RankInfo();

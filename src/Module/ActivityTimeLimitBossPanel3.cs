@@ -114,7 +114,7 @@ namespace Dalnoro.Module
 				for (int i = 0; i < info.definition.relationIds.Length; i++)
 				{
 					ActivityInfo temp = ActivityManager.GetActivityInfo(info.definition.relationIds[i]);
-					if (temp.definition.type == "carnival")
+					if (temp != null && temp.definition.type == "carnival")
 					{
 						_carnivalInfo = temp;
 						break;

@@ -273,7 +273,7 @@ namespace Dalnoro.App.Activity
                 for (int i = 0; i < activityInfo.definition.relationIds.Length; i++)
                 {
                     ActivityInfo tempActInfo = ActivityManager.GetActivityInfo(activityInfo.definition.relationIds[i]);
-                    if (tempActInfo.definition.type == "pilePrize")
+                    if (tempActInfo != null && tempActInfo.definition.type == "pilePrize")
                     {
                         List<PilePrizeInfo> pileList = GetPileList(tempActInfo);
                         for (int j = 0, jmax = pileList.Count; j < jmax; j++)
@@ -519,7 +519,7 @@ namespace Dalnoro.App.Activity
                 for (int i = 0; i < info.definition.relationIds.Length; i++)
                 {
                     ActivityInfo tempActInfo = ActivityManager.GetActivityInfo(info.definition.relationIds[i]);
-                    if (tempActInfo.definition.type == "pilePrize")
+                    if (tempActInfo != null && tempActInfo.definition.type == "pilePrize")
                     {
                         battleResultInfoTemp.isHandleGold = false;
                         List<PilePrizeInfo> pileList = GetPileList(tempActInfo);

@@ -304,7 +304,7 @@ namespace Dalnoro.Module
         {
             // Also refreshes the claimed tick on visible icons, since _isGeted may have changed
             // with the push.
-            if (_def.id == id || (_info != null && _info.Id == id))
+            if ((_def != null && _def.id == id) || (_info != null && _info.Id == id))
             {
                 RefreshStep();
                 System.Collections.Generic.List<CommonIcon> list = _iconList.GetList();

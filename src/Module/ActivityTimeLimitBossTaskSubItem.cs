@@ -288,7 +288,7 @@ namespace Dalnoro.Module
 		{
 			// Reacts to a push for either the parent definition or the row's own activity; icons
 			// are only re-marked, not rebuilt.
-			if (_def.id == id || (_info != null && _info.Id == id))
+			if ((_def != null && _def.id == id) || (_info != null && _info.Id == id))
 			{
 				RefreshStep();
 

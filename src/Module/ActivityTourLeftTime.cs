@@ -52,7 +52,7 @@ namespace Dalnoro.Module
                 _leftLabel.text = LangDefined.GetText("可领取");
                 HotfixActivityManager.activityTourHandler.DispatchTimeLeft(_activityInfo.id);
             }
-            else if (_leftTime != DateTime.MinValue)
+            else if (_leftTime != DateTime.MinValue && _leftTime >= now)
             {
                 _leftLabel.gameObject.SetActive(true);
                 SecondsInvoke();

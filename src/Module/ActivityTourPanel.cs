@@ -176,9 +176,9 @@ namespace Dalnoro.Module
             }
             else
             {
-                // DateTime.MinValue from GetTourTime means no stage is running, so the else branch
-                // lists every stage without a countdown.
-                if (_leftTime != DateTime.MinValue)
+                // DateTime.MinValue from GetTourTime means no stage is running, and a passed time
+                // here (subId 0) has nothing to count down, so the else branch lists every stage.
+                if (_leftTime != DateTime.MinValue && _leftTime >= nowTime)
                 {
                     _group.SetActive(true);
                     _award.SetActive(false);

@@ -152,6 +152,7 @@ namespace Dalnoro.Module
                         else
                         {
                             icon = _iconList[awardIndex];
+                            icon.gameObject.SetActive(true);
                         }
                         icon.SetSize(130, 130);
 

@@ -132,7 +132,7 @@ namespace Dalnoro.Module
 
         /// <summary>
         /// Reuses existing item widgets and creates only the missing ones; surplus widgets from a
-        /// longer earlier list are left untouched.
+        /// longer earlier list are hidden.
         /// </summary>
         void RefreshList(List<ActivityTurntableSelecttItemItem> items, UIGrid grid, List<ActivitySelectTurntableDefintion> defs, ActivitySelectTurntableItemOpenParm parm, UIWidget bg)
         {
@@ -149,7 +149,12 @@ namespace Dalnoro.Module
                     items.Add(item);
                 }
 
+                item.gameObject.SetActive(true);
                 item.Init(defs[i], parm);
+            }
+            for (int i = defs.Count; i < items.Count; i++)
+            {
+                items[i].gameObject.SetActive(false);
             }
 
             // One row adds no extra height; each further row adds a cell height to the base 187.

@@ -184,6 +184,8 @@ namespace Dalnoro.Module
                 // shows an item icon with a count.
                 if (costDef.type != 10)
                 {
+                    _freeLabel.gameObject.SetActive(false);
+                    _priceLabel2.gameObject.SetActive(true);
                     _payBtnItemShow.SetActive(true);
                     _payBtnMoneyShow.SetActive(false);
                     _coinIcon.gameObject.SetActive(true);
@@ -399,6 +401,10 @@ namespace Dalnoro.Module
         /// </summary>
         private void OnCountChange(uint arg1, long arg2)
         {
+            if (Info == null)
+            {
+                return;
+            }
             RefreshPrice();
         }
 

@@ -97,7 +97,7 @@ namespace Dalnoro.Module
 				for (int i = 0; i < activityInfo.definition.childList.Count; i++)
 				{
 					ActivityShopDefinition activityShopDefinition = activityInfo.definition.childList[i] as ActivityShopDefinition;
-					bool flag2 = ActivityUnlockSellPanel.GetDefGroup(activityShopDefinition) == curGroup - 1;
+					bool flag2 = activityShopDefinition != null && ActivityUnlockSellPanel.GetDefGroup(activityShopDefinition) == curGroup - 1;
 					if (flag2)
 					{
 						int num;
@@ -133,7 +133,7 @@ namespace Dalnoro.Module
 		{
 			// Init stops early only when the first child is a shop offer without a valid group.
 			// Every other case goes on to build the panel.
-			bool flag = info.definition.childList != null && info.definition.childList[0] is ActivityShopDefinition;
+			bool flag = info.definition.childList != null && info.definition.childList.Count > 0 && info.definition.childList[0] is ActivityShopDefinition;
 			if (flag)
 			{
 				ActivityShopDefinition def = info.definition.childList[0] as ActivityShopDefinition;

@@ -104,8 +104,8 @@ namespace Dalnoro.Module
                 }
             }
             InitTab();
-            // Selecting the first tab is what loads items, time and banner; with no tabs, nothing
-            // is refreshed.
+            // Selecting the first tab is what loads items, time and banner; with no tabs, they are
+            // cleared.
             ResetTabSelet();
         }
         /// <summary>
@@ -290,9 +290,21 @@ namespace Dalnoro.Module
         /// </summary>
         private void ResetTabSelet()
         {
-           if(_tabItemList.Count > 0)
+           if(_activityInfoList.Count > 0)
             {
                 OnClickTab(_tabItemList[0].gameObject);
+            }
+            else
+            {
+                _curActivityInfo = null;
+                Tick.RemoveSecondsInvoke(SecondsInvoke);
+                RefreshActivityTime();
+                _sv.Init(new List<HotfixCurrencyLoopBaseInfo>(), -1);
+                if (_personTexture != null)
+                {
+                    AssetManager.PreviewCancelLoad(OnPersonTextureComplete);
+                    _personTexture.mainTexture = null;
+                }
             }
         }
         /// <summary>

@@ -354,8 +354,8 @@ namespace Dalnoro.Module
                 for (int i = 0; i < awardList.Count; i++)
                 {
                     ActivityWhacAMoleIcon icon = null;
-                    // Icons are pooled. Extra icons from a longer earlier list are not hidden
-                    // here.
+                    // Icons are pooled. Extra icons from a longer earlier list are hidden after
+                    // the loop.
                     if (i < _rewardIconList.Count)
                     {
                         icon = _rewardIconList[i];
@@ -376,6 +376,10 @@ namespace Dalnoro.Module
                     }
                     ItemGetInfo item = awardList[i];
                     icon.Init(item, _gameHandler.isHitSpecial && specialList.Find(x => x.type==item.type && x.id == item.id)!=null);
+                }
+                for (int i = awardList.Count; i < _rewardIconList.Count; i++)
+                {
+                    _rewardIconList[i].gameObject.SetActive(false);
                 }
                 // Left-aligns only when the icons fill the view width. For example, 6 icons × 100
                 // px in a 500 px view gives TopLeft so the list can scroll; fewer icons are

@@ -263,6 +263,7 @@ namespace Dalnoro.Module
             else
             {
                 _addressItem = _itemList[vacateIndex];
+                _addressItem.gameObject.SetActive(true);
             }
             _addressItem.Init(info);
             _grid.Reposition();

@@ -249,15 +249,15 @@ namespace Dalnoro.Module
 
         /// <summary>
         /// isFreeFinish is the isCanShowToggle value. Item mode only applies once free uses are
-        /// spent. Otherwise the button is shown only while GetLimiBuyTimes(true) is positive, and
-        /// free uses are not counted here, unlike in ClickFastClickBtn.
+        /// spent. Otherwise the button is shown only while the paid and free uses left, summed,
+        /// are positive, as in ClickFastClickBtn.
         /// </summary>
         void RefreshButton(bool isFreeFinish)
         {
             if (!_useItem || !isFreeFinish)
             {
                 _cdBtnLabel.text = LangDefined.GetText("快速挑战");
-                if (HotAdventureHandler.GetLimiBuyTimes(true) <= 0)
+                if (HotAdventureHandler.GetLimiBuyTimes(true) + HotAdventureHandler.GetLimitFreeTimes(true) <= 0)
                 {
                     _fastFightBtn.SetActive(false);
                     return;

@@ -190,7 +190,9 @@ namespace Dalnoro.Module {
             for (int i = 0; i < _bossList.Count; i++) {
                 _bossList[i].RefreshState(_campInfo.nowIndex);
             }
-            _boss.RefreshState(_campInfo.nowIndex);
+            if (AncientWarsManager.GetBossInfo(_campInfo, (uint)(_bossList.Count + 1)) != null) {
+                _boss.RefreshState(_campInfo.nowIndex);
+            }
             _mine.RefreshState();
             _totems.RefreshState();
         }

@@ -77,9 +77,9 @@ namespace Dalnoro.Module
 
         private void QuestManager_OnQuestAwardChanged(QuestInfo obj)
         {
-            // _questInfo is null between Init and RefreshUI, and an event arriving in that window
-            // throws here.
-            if (_questInfo.Id == obj.Id)
+            // _questInfo is null between Init and RefreshUI, so an event arriving in that window
+            // is ignored.
+            if (_questInfo != null && _questInfo.Id == obj.Id)
             {
                 RefreshUI();
             }
@@ -164,7 +164,7 @@ namespace Dalnoro.Module
         {
             AchieveDefinition cfg = _questInfo.Definition;
             // Icons are pooled and reused by position. If a quest has fewer rewards than before,
-            // the extra old icons are left as they were.
+            // the extra old icons are hidden.
             for (int i = 0; i < cfg.awards.Count; i++)
             {
                 var _cfg = cfg.awards[i];
@@ -181,8 +181,13 @@ namespace Dalnoro.Module
                 }
                 // Every icon is forced to 60×60 on each refresh, because reused icons may carry
                 // another size.
+                item.gameObject.SetActive(true);
                 item.SetSize(60, 60);
                 UIUtil.UpdateIconShow(item, _cfg.id, _cfg.type, _cfg.count, false, item.gameObject, TipsTriggerType.Cliick, (byte)UIItemType.Layer2);
+            }
+            for (int i = cfg.awards.Count; i < _iconList.Count; i++)
+            {
+                _iconList[i].gameObject.SetActive(false);
             }
             _grid.Reposition();
         }

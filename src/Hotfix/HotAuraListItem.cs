@@ -61,6 +61,16 @@ namespace Dalnoro.Hotfix
                     AssetManager.effectLoader.CancelLoad(OnEffectComplate);
                     AssetManager.effectLoader.LoadInstance("Effect", _info.def.effectId, OnEffectComplate);
                 }
+                else if (_info.def.effectId == 0)
+                {
+                    // An aura without effect drops the effect of the aura this row showed before.
+                    AssetManager.effectLoader.CancelLoad(OnEffectComplate);
+                    if (_effect != null)
+                    {
+                        UnityEngine.Object.Destroy(_effect);
+                        ClassPrivateTool.SetPrivateField(source, "_effect", null);
+                    }
+                }
 
                 int i = 0;
                 for (; i < _list.Count; i++)

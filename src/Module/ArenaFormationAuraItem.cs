@@ -204,10 +204,20 @@ namespace Dalnoro.Module
                         AssetManager.effectLoader.LoadInstance("Effect", displayDef.effectId, OnEffectComplate);
                     }
                 }
+                else
+                {
+                    AssetManager.effectLoader.CancelLoad(OnEffectComplate);
+                    if (_effect != null)
+                    {
+                        UnityEngine.Object.Destroy(_effect);
+                        _effect = null;
+                    }
+                }
                 _noBg.SetActive(false);
             }
             else//为空-none
             {
+                AssetManager.effectLoader.CancelLoad(OnEffectComplate);
                 if (_effect != null)
                 {
                     UnityEngine.Object.Destroy(_effect);

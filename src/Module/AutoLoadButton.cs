@@ -51,6 +51,10 @@ namespace Dalnoro.Module
             // Refreshes before subscribing, so the button is correct even if no progress event
             // ever arrives.
             Init();
+            if (!gameObject.activeSelf)
+            {
+                return;
+            }
             ResvManager.OnAutoProgress += OnAutoProgress;
             ResvManager.OnAutoComplete += OnAutoComplete;
             UIEventListener.Get(gameObject).onClick += OnItemClick;

@@ -52,8 +52,9 @@ namespace Dalnoro.Module {
 				}
                 icon.SetSize( width , width );
                 UIUtil.UpdateIconShow( icon , itemIds[i] , types[i] , itemCounts[i] , false , icon.gameObject , Enums.TipsTriggerType.onClick , 2 );
-                // The handler is added on every Init, so repeated Inits without a disable in
-                // between stack duplicate handlers and fire the callback several times per click.
+                // Any earlier copy of the handler is removed before adding it, so repeated Inits
+                // keep a single handler per icon.
+                UIEventListener.Get(icon.gameObject).onClick -= OnClick;
                 UIEventListener.Get(icon.gameObject).onClick += OnClick;
 			}
 			// Surplus icons from an earlier, longer list are hidden rather than destroyed, so the
@@ -89,6 +90,7 @@ namespace Dalnoro.Module {
                 icon.SetSize( width , width );
                 AwardInfoDefinition info = list[i];
                 UIUtil.UpdateIconShow( icon , info.id , info.type , info.count , false , icon.gameObject , Enums.TipsTriggerType.onClick , 2 );
+                UIEventListener.Get(icon.gameObject).onClick -= OnClick;
                 UIEventListener.Get(icon.gameObject).onClick += OnClick;
 			}
 			for(int i = list.Count ; i < _iconList.Count ; ++i) {

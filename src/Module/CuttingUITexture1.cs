@@ -93,8 +93,8 @@ namespace Dalnoro.Module
                 }
             }
 
-            // Skips SetVector when either stored corner matches the newly computed one.
-            if(_bottomVector.Equals(topVector) || _topVector.Equals(bottomVector))
+            // Skips SetVector when both stored corners match the newly computed ones.
+            if(_bottomVector.Equals(topVector) && _topVector.Equals(bottomVector))
             {
                 return;
             }

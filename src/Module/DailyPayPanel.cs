@@ -106,12 +106,12 @@ namespace Dalnoro.Module
         }
 
         /// <summary>
-        /// Only award results for this activity's id cause a refresh. This assumes Init has found
-        /// the activity, because acInfo is read without a null check.
+        /// Only award results for this activity's id cause a refresh. Nothing happens when Init
+        /// has not found the activity.
         /// </summary>
         private void ActivityManager_OnGetActivityAwardEvent(uint id, uint uid, string type)
         {
-            if (id == this.acInfo.id)
+            if (this.acInfo != null && id == this.acInfo.id)
             {
                 this.RefreshUI();
             }
@@ -128,7 +128,7 @@ namespace Dalnoro.Module
 
         private void ActivityManager_OnServicePushActivityChange(uint id, bool subid)
         {
-            if (id == this.acInfo.id)
+            if (this.acInfo != null && id == this.acInfo.id)
             {
                 this.RefreshUI();
             }

@@ -1,4 +1,5 @@
 using Dalnoro.App;
+using Dalnoro.App.Activity;
 using Dalnoro.App.Duplicate;
 using Dalnoro.App.Net;
 using Dalnoro.App.UI;
@@ -14,6 +15,32 @@ namespace Hotfix.Tests
     // Screens of the started client, opened and clicked as a player does, while the server answers and pushes.
     public class MendsH8Tests : ServerTestBase
     {
+        const uint Gacha = 990981;
+
+        static void WithStartedClient(string activities, System.Action body)
+        {
+            DefinedManager.xmls[ActivityDefined.Table] = "<root>" + activities + "</root>";
+            wxb.HotfixLoader.Load(System.Reflection.Assembly.Load("Hotfix"));
+            HotFixLoop loop = new HotFixLoop();
+            try
+            {
+                SocketConnection.Pending.Clear();
+                GlobalLogic.StartHotfix(loop);
+                body();
+            }
+            finally
+            {
+                loop.OnDestroy();
+                wxb.HotfixLoader.Release();
+                GlobalLogic.hotfix = null;
+                DefinedManager.xmls.Remove(ActivityDefined.Table);
+                ActivityManager.list.RemoveAll(p => p.id == Gacha);
+                ActivityDefined.GetInstance().activityMap.Remove(Gacha);
+                ActivityManager.activityGachaHandler.Reset();
+                SocketConnection.Pending.Clear();
+            }
+        }
+
         [Fact]
         public void TheFastFightScreenWithFreeSweepsLeftAndNoneBoughtShowsItsFastFightButton()
         {
@@ -61,6 +88,26 @@ namespace Hotfix.Tests
                 adventure.levelList.Clear();
                 SocketConnection.Pending.Clear();
             }
+        }
+
+        [Fact]
+        public void TheDailyPayScreenOpenWithoutItsActivityLetsAnotherActivitysPushThrough()
+        {
+            // No daily top-up activity is running; a gacha is.
+            WithStartedClient("<row id='990981' type='gacha'/>", () =>
+            {
+                UIManager.ShowModule("DailyPayPanel");
+                try
+                {
+                    SocketConnection.Push(ActivityManager.PushCommand, new SpTable("Id", Gacha, "Json", "{}"));
+
+                    Assert.NotNull(ActivityManager.GetActivityInfo(Gacha));
+                }
+                finally
+                {
+                    UIManager.HideModule("DailyPayPanel");
+                }
+            });
         }
     }
 }

@@ -32,10 +32,10 @@ namespace Dalnoro.Module
         public override void Init(ActivityInfo info)
         {
             _shopGroup.Init(info);
-            // The wheel is filled only when the first related activity has the LuckDraw type; that
-            // lookup is dereferenced without a null check.
+            // The wheel is filled only when the first related activity has the LuckDraw type; an
+            // unknown related activity leaves the wheel empty.
             if(info.definition.relationIds != null && info.definition.relationIds.Length!=0
-                && ActivityManager.GetActivityInfo(info.definition.relationIds[0]).definition.type == HotfixActivityType.LuckDraw)
+                && ActivityManager.GetActivityInfo(info.definition.relationIds[0])?.definition.type == HotfixActivityType.LuckDraw)
                 _luckDrawGroup.Init(info.definition.relationIds[0]);
 
             ResInit();

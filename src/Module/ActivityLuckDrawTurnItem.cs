@@ -74,8 +74,9 @@ namespace Dalnoro.Module
 
         public override void OnDisable()
         {
-            // _Icon exists only after Init, so disabling before Init throws here.
-            TipsManager.UnRegister(_Icon.gameObject);
+            // _Icon exists only after Init, so before Init there is nothing to unregister.
+            if (_Icon != null)
+                TipsManager.UnRegister(_Icon.gameObject);
         }
 
         public override void OnEnable()

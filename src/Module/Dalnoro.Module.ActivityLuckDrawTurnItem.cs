@@ -83,10 +83,11 @@ namespace Dalnoro.Module
         }
 
         /// <summary>
-        /// Calling this before any Init leaves _Icon null.
+        /// Before any Init, _Icon is null and there is nothing to unregister.
         /// </summary>
         public override void OnDisable() {
-            TipsManager.UnRegister(this._Icon.gameObject);
+            if (this._Icon != null)
+                TipsManager.UnRegister(this._Icon.gameObject);
         }
 
         public override void OnEnable() { }

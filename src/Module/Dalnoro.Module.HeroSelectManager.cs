@@ -271,8 +271,8 @@ namespace Dalnoro.Module
                         {
                             HeroSelectInfo info = new HeroSelectInfo();
                             info.data = dict;
-                            // On failure, heroes taken from other groups by isSatify are not put
-                            // back here; only this group's lists are restored.
+                            // On failure, isSatify returns the heroes it took to their groups;
+                            // this group's lists are also restored here.
                             if (info.isSatify(campList4, campList3))
                             {
                                 _list.Add(info);
@@ -344,7 +344,7 @@ namespace Dalnoro.Module
         /// <summary>
         /// Fills every cost slot from the spare pools, removing the picked heroes from the pool
         /// lists and recording them in selectlist. Fails on the first slot it cannot fill exactly.
-        /// Heroes taken before that point stay out of the pools, so callers must restore them.
+        /// Heroes taken before that point are returned to their pools.
         /// </summary>
         public bool isSatify(List<HeroRankInfo> campList4, List<HeroRankInfo> campList3)
         {
@@ -422,6 +422,7 @@ namespace Dalnoro.Module
                     // A requirement of 0 leaves no entry in dict, so it also fails here.
                     if (!dict.ContainsKey(i) || dict[i].Count != info.heroNum)
                     {
+                        PutBack(dict, i, campList4, campList3);
                         return false;
                     }
                 }
@@ -439,6 +440,29 @@ namespace Dalnoro.Module
             }
 
             return false;
+        }
+
+        private void PutBack(Dictionary<uint, List<HeroInfo>> dict, uint last, List<HeroRankInfo> campList4, List<HeroRankInfo> campList3)
+        {
+            for (uint i = last; i >= 2; i--)
+            {
+                if (!dict.ContainsKey(i))
+                {
+                    continue;
+                }
+                List<HeroInfo> taken = dict[i];
+                for (int k = taken.Count - 1; k >= 0; k--)
+                {
+                    HeroInfo hero = taken[k];
+                    List<HeroRankInfo> list = hero.rank == 4 ? campList4 : campList3;
+                    HeroRankInfo rankInfo = list.Find(p => p.id == hero.unitId);
+                    if (rankInfo != null)
+                    {
+                        rankInfo.list.Add(hero);
+                        rankInfo.selectlist.Remove(hero);
+                    }
+                }
+            }
         }
 
         public Dictionary<uint,HeroSigleData> data;

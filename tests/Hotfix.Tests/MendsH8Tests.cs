@@ -2,6 +2,7 @@ using Dalnoro.App;
 using Dalnoro.App.Activity;
 using Dalnoro.App.Duplicate;
 using Dalnoro.App.Net;
+using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
 using Dalnoro.Hotfix;
@@ -108,6 +109,59 @@ namespace Hotfix.Tests
                     UIManager.HideModule("DailyPayPanel");
                 }
             });
+        }
+
+        [Fact]
+        public void TheOneKeyRankUpStillOffersAHeroWhoseCopiesAnotherHerosFailedTryHadTaken()
+        {
+            // Camp 2: unit 181 (three rank-4 copies), whose rank 5 costs a rank-4 and a rank-3 hero of the camp, of which
+            // the player has none of rank 3; unit 182 (two rank-4 copies), whose rank 5 costs one rank-4 hero of the camp.
+            DefinedManager.xmls[UnitDefined.Table] =
+                "<root><row id='181' camp='2' rank='4'/><row id='182' camp='2' rank='4'/></root>";
+            DefinedManager.xmls[HeroUpgradeDefined.RankUpTable] = "<root>"
+                + "<row uintId='181' rank='5' heroIds='0,0' heroCamps='2,2' costs='1,1' heroRanks='4,3'/>"
+                + "<row uintId='182' rank='5' heroIds='0' heroCamps='2' costs='1' heroRanks='4'/></root>";
+            wxb.HotfixLoader.Load(System.Reflection.Assembly.Load("Hotfix"));
+            HotFixLoop loop = new HotFixLoop();
+            SocketConnection.Pending.Clear();
+            GlobalLogic.StartHotfix(loop);
+            try
+            {
+                SocketConnection.Push(HeroManager.AddHeroCommand, new SpTable("HeroList", new SpList<SpObject>(new SpObject[]
+                {
+                    new SpTable("Uid", 81u, "UnitId", 181u, "Rank", (byte)4, "Level", 30u),
+                    new SpTable("Uid", 82u, "UnitId", 181u, "Rank", (byte)4, "Level", 20u),
+                    new SpTable("Uid", 83u, "UnitId", 181u, "Rank", (byte)4, "Level", 10u),
+                    new SpTable("Uid", 84u, "UnitId", 182u, "Rank", (byte)4, "Level", 20u),
+                    new SpTable("Uid", 85u, "UnitId", 182u, "Rank", (byte)4, "Level", 10u),
+                })));
+
+                // The hero list's one-key rank button offers unit 182's rank-up; its confirm asks the server for it.
+                UIManager.ShowModule("HeroListPanel");
+                GameObject rank = UIManager.GetModule("HeroListPanel").transform.Find("OnePutRankBtn").gameObject;
+                UIEventListener.Get(rank).onClick(rank);
+                Assert.NotNull(UIManager.GetModule("HeroQuickyRankPanel"));
+                GameObject sure = UIManager.GetModule("HeroQuickyRankPanel").transform.Find("SureBtn").gameObject;
+                UIEventListener.Get(sure).onClick(sure);
+
+                Assert.Single(SocketConnection.Pending, r => r.Command == "c4184");
+            }
+            finally
+            {
+                UIManager.HideModule("HeroQuickyRankPanel");
+                UIManager.HideModule("HeroListPanel");
+                loop.OnDestroy();
+                wxb.HotfixLoader.Release();
+                GlobalLogic.hotfix = null;
+                DefinedManager.xmls.Remove(UnitDefined.Table);
+                DefinedManager.xmls.Remove(HeroUpgradeDefined.RankUpTable);
+                UnitDefined.GetInstance().list.RemoveAll(d => d.id == 181 || d.id == 182);
+                HeroUpgradeDefined.GetInstance().rankUpDict.Remove(181);
+                HeroUpgradeDefined.GetInstance().rankUpDict.Remove(182);
+                HeroManager.GetList().Clear();
+                HeroManager.ClearHeroGet();
+                SocketConnection.Pending.Clear();
+            }
         }
     }
 }

@@ -407,6 +407,7 @@ namespace Dalnoro.Module
             _shakePos.enabled = false;
             hotfixPanel.StopAllCoroutines();
             Tick.RemoveFixedSecondsInvoke(OnTick);
+            RemoveTweenCallback(ref moveFinishedBack);
             UIEventListener.Get(_mask).onClick -= OnClick;
             UIEventListener.Get(_skipButton).onClick -= OnSkipBtnClick;
             centerModelLoader.Clear();
@@ -983,8 +984,9 @@ namespace Dalnoro.Module
         /// </summary>
         protected void RefreshHeadIcon(uint[] unitId, byte direction, int[] heros, uint[] reversal, uint frameType, bool isTweenStart)
         {
-            // Hero entries map as follows: 0 becomes the player's current show drawing, -1 becomes
-            // 0, and other values pass through. For example, {0, 12} becomes {showDrawId, 12}.
+            // Hero entries map as follows: 0 becomes the player's current show drawing (through the
+            // replacement map), -1 becomes 0, and other values pass through. For example, {0, 12}
+            // becomes {showDrawId, 12}.
             uint[] heroResId = null;
             if (heros != null)
             {
@@ -993,7 +995,7 @@ namespace Dalnoro.Module
                 {
                     if (heros[i] == 0)
                     {
-                        heroResId[i] = UserManager.showDrawId;
+                        heroResId[i] = GetHrtoTex(UserManager.showDrawId);
                     }
                     else if (heros[i] == -1)
                     {

@@ -93,8 +93,8 @@ namespace Dalnoro.Module
             _levelLabel.text = "Lv." + _info.level;
             _maxFlag.SetActive(_info.isMax);
             bool isOther = HotHeroMainPanel.IsOtherHero(_heroInfo);
-            // This arena-mode button state is overwritten by the branch below in every case, so
-            // only the isOther check decides the final buttons.
+            // This arena-mode button state is kept for the player's own hero; for another
+            // player's hero the isOther check below hides both buttons.
             if (_heroInfo.passHotData.ContainsKey("FairArena"))
             {
                 _upButton.SetActive(false);
@@ -105,7 +105,7 @@ namespace Dalnoro.Module
                 _upButton.SetActive(false);
                 _putButton.SetActive(false);
             }
-            else
+            else if (!_heroInfo.passHotData.ContainsKey("FairArena"))
             {
                 // The upgrade button appears only for the player's own hero, when the stone is not
                 // max and the hero level reaches gemOpenLevel.

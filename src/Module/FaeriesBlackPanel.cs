@@ -487,6 +487,7 @@ namespace Dalnoro.Module
             {
                 if (_attrList.Count > index)
                 {
+                    _attrList[index].gameObject.SetActive(true);
                     _attrList[index].text = pair.Key.typeName;
                     _valueList[index].text =
                         AttributeDefined.GetInstance().GetShowValue(pair.Key, pair.Value);
@@ -504,8 +505,8 @@ namespace Dalnoro.Module
                 }
             }
 
-            // Unused slots are hidden. They are never turned back on here, so a slot hidden once
-            // stays hidden.
+            // Unused slots are hidden. Used slots are turned back on above, so a slot hidden once
+            // shows again when needed.
             for (int i = index; i < _attrList.Count; i++)
             {
                 _attrList[i].gameObject.SetActive(false);

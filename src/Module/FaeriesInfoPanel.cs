@@ -147,6 +147,7 @@ namespace Dalnoro.Module
 			_icon.numLabel = string.Empty;
 
 			_getButton.SetActive(false);
+			_lockButton.gameObject.SetActive(true);
 			_lockButton.selected = _faeriesInfo.isLock;
 			// Dismantle is only shown when the spirit is not equipped (heroUid 0).
 			_decomposButton.gameObject.SetActive(_faeriesInfo.heroUid == 0);

@@ -189,6 +189,10 @@ namespace Dalnoro.Module
             {
                 // With no level gain, every child of the grid is hidden, including pooled cost
                 // widgets. GetCostItem turns them back on when reused.
+                for (int i = 0; i < _costList.Count; i++)
+                {
+                    _costList[i].Clear();
+                }
                 NGUITools.SetActiveChildren(_grid.gameObject, false);
             }
         }
@@ -644,7 +648,7 @@ namespace Dalnoro.Module
 
         private void OnBreach(FaeriesInfo obj)
         {
-            RefreshUI();
+            Init(_faeriesInfo);
         }
 
         private void OnChange()

@@ -489,12 +489,13 @@ namespace Dalnoro.Module
                 {
                     _attrList[index].gameObject.SetActive(true);
                     _attrList[index].text = pair.Key.typeName;
-                    _valueList[index].text =
-                        AttributeDefined.GetInstance().GetShowValue(pair.Key, pair.Value);
+                    _valueList[index].text = AttributeDefined.GetInstance().GetShowValue(pair.Key,
+                        string.IsNullOrEmpty(pair.Key.baseType) ? pair.Value : pair.Value - 1);
                     if (!_isDecompos && nextDic.TryGetValue(pair.Key, out var value))
                     {
                         _nextList[index].gameObject.SetActive(true);
-                        _nextList[index].text = AttributeDefined.GetInstance().GetShowValue(pair.Key, value);
+                        _nextList[index].text = AttributeDefined.GetInstance().GetShowValue(pair.Key,
+                            string.IsNullOrEmpty(pair.Key.baseType) ? value : value - 1);
                     }
                     else
                     {

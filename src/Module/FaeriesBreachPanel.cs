@@ -208,13 +208,13 @@ namespace Dalnoro.Module
                 {
                     _attrList[attrIndex].gameObject.SetActive(true);
                     _attrList[attrIndex].text = pair.Key.typeName;
-                    _nextList[attrIndex].text =
-                        AttributeDefined.GetInstance().GetShowValue(pair.Key, pair.Value);
+                    _nextList[attrIndex].text = AttributeDefined.GetInstance().GetShowValue(pair.Key,
+                        string.IsNullOrEmpty(pair.Key.baseType) ? pair.Value : pair.Value - 1);
                     double value;
                     if (attrDictNow.TryGetValue(pair.Key, out value))
                     {
-                        _valueList[attrIndex].text =
-                            AttributeDefined.GetInstance().GetShowValue(pair.Key, value);
+                        _valueList[attrIndex].text = AttributeDefined.GetInstance().GetShowValue(pair.Key,
+                            string.IsNullOrEmpty(pair.Key.baseType) ? value : value - 1);
                     }
                     else
                     {

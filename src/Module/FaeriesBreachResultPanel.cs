@@ -175,11 +175,13 @@ namespace Dalnoro.Module
                 {
                     _attrList[idx].gameObject.SetActive(true);
                     _attrList[idx].text = item.Key.typeName;
-                    _nextList[idx].text = AttributeDefined.GetInstance().GetShowValue(item.Key, item.Value);
+                    _nextList[idx].text = AttributeDefined.GetInstance().GetShowValue(item.Key,
+                        string.IsNullOrEmpty(item.Key.baseType) ? item.Value : item.Value - 1);
                     double value;
                     if (dict.TryGetValue(item.Key, out value))
                     {
-                        _valueList[idx].text = AttributeDefined.GetInstance().GetShowValue(item.Key, value);
+                        _valueList[idx].text = AttributeDefined.GetInstance().GetShowValue(item.Key,
+                            string.IsNullOrEmpty(item.Key.baseType) ? value : value - 1);
                     }
                     else
                     {

@@ -264,7 +264,8 @@ namespace Dalnoro.Module
 				{
 					_attrLabels[index].gameObject.SetActive(true);
 					_attrLabels[index].text = v.Key.typeName;
-					_valueLabels[index].text = AttributeDefined.GetInstance().GetShowValue(v.Key, v.Value);
+					_valueLabels[index].text = AttributeDefined.GetInstance().GetShowValue(v.Key,
+						string.IsNullOrEmpty(v.Key.baseType) ? v.Value : v.Value - 1);
 					index++;
 				}
 			}

@@ -405,22 +405,25 @@ namespace Dalnoro.Module
                 {
                     _attrList[curIndex].gameObject.SetActive(true);
                     _attrList[curIndex].text = pair.Key.typeName;
-                    string showStr = AttributeDefined.GetInstance().GetShowValue(pair.Key, pair.Value);
-                    string valueTo = AttributeDefinedUtil.ValueTOString(pair.Key, pair.Value);
+                    // A typed stat is kept as the factor 1 + value; the value is shown.
+                    double value = string.IsNullOrEmpty(pair.Key.baseType) ? pair.Value : pair.Value - 1;
+                    string showStr = AttributeDefined.GetInstance().GetShowValue(pair.Key, value);
+                    string valueTo = AttributeDefinedUtil.ValueTOString(pair.Key, value);
                     if (pair.Key.isPercentage)
                     {
                         // Percentage stats are stored times 100 and passed divided by 100 for the
                         // animated number, e.g. 250 becomes 2.5.
-                        _valueList[curIndex].SetLabel(showStr, pair.Value / 100, isUp, valueTo);
+                        _valueList[curIndex].SetLabel(showStr, value / 100, isUp, valueTo);
                     }
                     else
                     {
-                        _valueList[curIndex].SetLabel(showStr, pair.Value, isUp, valueTo);
+                        _valueList[curIndex].SetLabel(showStr, value, isUp, valueTo);
                     }
                     if (canNext && dictNext.TryGetValue(pair.Key, out double nx))
                     {
                         _nextList[curIndex].gameObject.SetActive(true);
-                        _nextList[curIndex].text = AttributeDefined.GetInstance().GetShowValue(pair.Key, nx);
+                        _nextList[curIndex].text = AttributeDefined.GetInstance().GetShowValue(pair.Key,
+                            string.IsNullOrEmpty(pair.Key.baseType) ? nx : nx - 1);
                     }
                     else
                     {

@@ -138,10 +138,12 @@ namespace Dalnoro.Module
                 {
                     _attrList[index].gameObject.SetActive(true);
                     _attrList[index].text = item.Key.typeName;
-                    _valueList[index].text = AttributeDefined.GetInstance().GetShowValue(item.Key, item.Value);
+                    _valueList[index].text = AttributeDefined.GetInstance().GetShowValue(item.Key,
+                        string.IsNullOrEmpty(item.Key.baseType) ? item.Value : item.Value - 1);
                     if (nextDic.TryGetValue(item.Key, out double nextValue))
                     {
-                        _nextList[index].text = AttributeDefined.GetInstance().GetShowValue(item.Key, nextValue);
+                        _nextList[index].text = AttributeDefined.GetInstance().GetShowValue(item.Key,
+                            string.IsNullOrEmpty(item.Key.baseType) ? nextValue : nextValue - 1);
                     }
                     else
                     {

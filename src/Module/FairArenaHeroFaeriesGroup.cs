@@ -342,7 +342,8 @@ namespace Dalnoro.Module
                 {
                     _attrLabels[attrIndex].gameObject.SetActive(true);
                     _attrLabels[attrIndex].text = pair.Key.typeName;
-                    _valueLabels[attrIndex].text = AttributeDefined.GetInstance().GetShowValue(pair.Key, pair.Value);
+                    _valueLabels[attrIndex].text = AttributeDefined.GetInstance().GetShowValue(pair.Key,
+                        string.IsNullOrEmpty(pair.Key.baseType) ? pair.Value : pair.Value - 1);
                     attrIndex++;
                 }
             }

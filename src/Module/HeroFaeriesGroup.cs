@@ -327,7 +327,8 @@ namespace Dalnoro.Module
                 {
                     _attrLabels[nIndex].gameObject.SetActive(true);
                     _attrLabels[nIndex].text = pair.Key.typeName;
-                    _valueLabels[nIndex].text = AttributeDefined.GetInstance().GetShowValue(pair.Key, pair.Value);
+                    _valueLabels[nIndex].text = AttributeDefined.GetInstance().GetShowValue(pair.Key,
+                        string.IsNullOrEmpty(pair.Key.baseType) ? pair.Value : pair.Value - 1);
                     nIndex++;
                 }
             }

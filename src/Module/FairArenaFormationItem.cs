@@ -129,9 +129,9 @@ namespace Dalnoro.Module
             }
             else
             {
-                // A null info clears the heroes and power, and _petInfo keeps its last value, so
-                // the pet section below may still show a previous pet.
+                // A null info clears the heroes, power and pet.
                 ClearHeroList();
+                _petInfo = null;
                 _fightLabel.text = "";
                 _auraItem.Init(null);
             }

@@ -638,8 +638,7 @@ namespace Dalnoro.Module
                 if (currentIndex < FairArenaManager.tempFormationList.Count
                     && targetIndex < FairArenaManager.tempFormationList.Count)
                 {
-                    // Pet entries written here keep the default cell index, unlike
-                    // LoadHeroListFromUI, which sets cell 21.
+                    // Pet entries written here use cell 21, as in LoadHeroListFromUI.
                     List<FightPositionInfo> list = FairArenaManager.tempFormationList[targetIndex].petList;
                     list.Clear();
                     if (sourceInfo != null)
@@ -647,6 +646,7 @@ namespace Dalnoro.Module
                         FightPositionInfo info = new FightPositionInfo();
                         info.uid = sourceInfo.uid;
                         info.unitId = sourceInfo.petId;
+                        info.cellIndex = 21;
                         list.Add(info);
                     }
 
@@ -657,6 +657,7 @@ namespace Dalnoro.Module
                         FightPositionInfo info = new FightPositionInfo();
                         info.uid = targetInfo.uid;
                         info.unitId = targetInfo.petId;
+                        info.cellIndex = 21;
                         list.Add(info);
                     }
                 }

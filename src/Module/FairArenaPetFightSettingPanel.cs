@@ -145,6 +145,7 @@ namespace Dalnoro.Module
 						var info1 = new FightPositionInfo();
 						info1.uid = sourceModel.petInfo.uid;
 						info1.unitId = sourceModel.petInfo.petId;
+						info1.cellIndex = 21;
 						tempTargetList.Add(info1);
 					}
 					var tempSourceList = FairArenaManager.tempFormationList[sourceIndex].petList;
@@ -152,6 +153,7 @@ namespace Dalnoro.Module
 					var info = new FightPositionInfo();
 					info.uid = targetInfo.uid;
 					info.unitId = targetInfo.petId;
+					info.cellIndex = 21;
 					tempSourceList.Add(info);
 				}
 			}

@@ -74,7 +74,10 @@ namespace Dalnoro.Module
             // after this method.
             var unitParam = FairArenaManager.NewUnitParam(_heroInfo);
             HeroUtil.GetHeroProDes(_attAddList, _attributeLabelList, unitParam, HeroUtil.MainHeroShow);
-            _advancedComponent.ShowAdvancedByMaxLevel(_heroInfo.unitId, _heroInfo.advancedShow, _heroInfo.rankDef.levelMax, _heroInfo.rank);
+            if (_heroInfo.rankDef != null)
+            {
+                _advancedComponent.ShowAdvancedByMaxLevel(_heroInfo.unitId, _heroInfo.advancedShow, _heroInfo.rankDef.levelMax, _heroInfo.rank);
+            }
             //战力计算
             int fightPower = UnitCalculateUtil.GetFightPower(unitParam);
             _fightLabel.text = fightPower.ToString();
@@ -82,8 +85,11 @@ namespace Dalnoro.Module
             // compute from a pooled object.
             PoolCache.PutObject(unitParam);
             HeroRankUpDefinition hero_rank_up = _heroInfo.rankDef;
-            string txt_level = string.Format("{0}/{1}", _heroInfo.level, TextColorUtil.GetYellow(hero_rank_up.levelMax.ToString()));
-            _levelLabel.text = txt_level;
+            if (hero_rank_up != null)
+            {
+                string txt_level = string.Format("{0}/{1}", _heroInfo.level, TextColorUtil.GetYellow(hero_rank_up.levelMax.ToString()));
+                _levelLabel.text = txt_level;
+            }
         }
         private void RefreshSkill()
         {

@@ -152,7 +152,7 @@ namespace Dalnoro.Module
 				t = tg.panel as PetNewPositionItem;
 			}
 
-			if (t != null && s != null)
+			if (t != null && s != null && t.HasUnit())
 			{
 				DispatchDragReplacing(s, t);
 

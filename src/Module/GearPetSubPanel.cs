@@ -151,7 +151,7 @@ namespace Dalnoro.Module
                 itemTarget = oi.panel as PetNewPositionItem;
             }
 
-            if (itemTarget != null && itemSource != null)
+            if (itemTarget != null && itemSource != null && itemTarget.HasUnit())
             {
                 // Listeners swap the GearManager data before the views are swapped, so both stay
                 // in the same order.

@@ -149,9 +149,9 @@ namespace Dalnoro.Module
                 dragPet = hotfixItem2.panel as PetNewPositionItem;
             }
 
-            // Only a drop between two slots swaps; dropping onto anything without a HotfixItem
+            // Only a pet dropped between two slots swaps; dropping onto anything without a HotfixItem
             // leaves both unchanged.
-            if (dragPet != null && pet != null)
+            if (dragPet != null && pet != null && dragPet.HasUnit())
             {
                 // Listeners are told before the swap, so they still see each pet in its old slot.
                 DispatchDragReplacing(pet, dragPet);

@@ -147,7 +147,7 @@ namespace Dalnoro.Module{
             }
             // Listeners are notified before the swap, while each item still holds its original
             // pet, so the handler can write both pets into the stored lineup.
-            if(targetItem != null && sourceItem != null) {
+            if(targetItem != null && sourceItem != null && targetItem.HasUnit()) {
                 DispatchDragReplacing(sourceItem, targetItem);
                 PetNewInfo tempInfo = targetItem.petInfo;
                 targetItem.Init(sourceItem.petInfo);

@@ -325,7 +325,10 @@ namespace Dalnoro.Module
         }
         void OnActivityStateChange()
         {
-            RefreshUI();
+            if (_activityInfo != null && _firstDef != null)
+            {
+                RefreshUI();
+            }
         }
         void OnStateChange(uint id, string str)
         {//活动状态改变
@@ -336,7 +339,7 @@ namespace Dalnoro.Module
         }
         void OnGetActivityAwardEvent(uint id, uint subid, string str)
         {
-            if (id == _activityInfo.id)
+            if (_activityInfo != null && id == _activityInfo.id)
             {
                 RefreshUI();
             }

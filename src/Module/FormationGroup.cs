@@ -93,12 +93,12 @@ namespace Dalnoro.Module
 
         public override void OnEnable()
         {
-            UIEventListener.Get(_petIcon).onClick += OnClickPetIcon;
+            UIEventListener.Get(_petIcon.gameObject).onClick += OnClickPetIcon;
         }
 
         public override void OnDisable()
         {
-            UIEventListener.Get(_petIcon).onClick -= OnClickPetIcon;
+            UIEventListener.Get(_petIcon.gameObject).onClick -= OnClickPetIcon;
         }
 
         public void OnClickPetIcon(GameObject petIcon)

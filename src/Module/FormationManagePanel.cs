@@ -320,6 +320,11 @@ namespace Dalnoro.Module
                 }
             }
 
+            if (curIndex == int.MaxValue)
+            {
+                return;
+            }
+
             // Clicking the entry already at the top falls into the else branch. It finds no entry
             // in the range and adds 0.
             if(dataIndex > curIndex)

@@ -34,7 +34,7 @@ namespace Dalnoro.Module
                 {
                     // Upward layout measures the new item, but still with the back item's info, so
                     // both rows use the same data for the step.
-                    height = newItem.GetLength(backItem.Info) + gapDis;
+                    height = (newItem.GetLength(backItem.Info) + gapDis) * -1;
                 }
                 newItem.transform.localPosition = new Vector3(0, backItem.transform.localPosition.y - height, 0);
             }

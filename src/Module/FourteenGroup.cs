@@ -199,9 +199,8 @@ namespace Dalnoro.Module
                         if (!_daylist.Contains(info.Definition.day))
                         {
                             _daylist.Add(info.Definition.day);
-                            // Keyed by the raw day value, while SetTaskTypeItem looks names up by
-                            // position + 1; the two only agree when days are numbered from 1 with
-                            // no gaps.
+                            // Keyed by the raw day value, which SetTaskTypeItem also uses to look
+                            // names up.
                             _dayName[(int)info.Definition.day] = info.Definition.dayName;
                         }
                     }
@@ -239,7 +238,7 @@ namespace Dalnoro.Module
                             item = _daylistItem[index].transform.AddComponent<NoviceItem>();
                         }
                         item.gameObject.SetActive(true);
-                        HotNoviceItem.RefreshUINew(item, (int)_daylist[i + offset], _info, _dayName[i + offset + 1]);
+                        HotNoviceItem.RefreshUINew(item, (int)_daylist[i + offset], _info, _dayName[(int)_daylist[i + offset]]);
                         // A tab is locked once its absolute day position reaches _info.step. For
                         // example, with step 3 in the basic week, tabs 0-2 are open and 3-6 are
                         // locked.

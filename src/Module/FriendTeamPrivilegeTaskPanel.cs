@@ -142,9 +142,10 @@ namespace Dalnoro.Module
         }
         void AwardBack(List<QuestInfo> obj, HotfixCurrencyLoopScrollView sv)
         {
-            for (int i = 0; i < sv.datasList.Count; i++)
+            List<HotfixCurrencyLoopBaseInfo> snapshot = new List<HotfixCurrencyLoopBaseInfo>(sv.datasList);
+            for (int i = 0; i < snapshot.Count; i++)
             {
-                HotfixCurrencyLoopBaseInfo info = sv.datasList[i];
+                HotfixCurrencyLoopBaseInfo info = snapshot[i];
                 object quest;
                 // An entry without the key yields null, which only matches if the claimed list
                 // itself holds null.

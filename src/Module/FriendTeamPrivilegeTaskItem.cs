@@ -182,7 +182,10 @@ namespace Dalnoro.Module
                 if (i < awardDef.awards.Count)
                 {
                     // The drag component lets a drag that starts on an icon scroll the list.
-                    _icons[i].AddComponent<UIDragScrollView>();
+                    if (_icons[i].gameObject.GetComponent<UIDragScrollView>() == null)
+                    {
+                        _icons[i].AddComponent<UIDragScrollView>();
+                    }
                     _icons[i].gameObject.SetActive(true);
                     AwardInfoDefinition award = awardDef.awards[i];
                     long num = award.count;

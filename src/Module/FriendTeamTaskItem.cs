@@ -196,7 +196,10 @@ namespace Dalnoro.Module {
                 {
 
 
-                    _icons[i].AddComponent<UIDragScrollView>();
+                    if (_icons[i].gameObject.GetComponent<UIDragScrollView>() == null)
+                    {
+                        _icons[i].AddComponent<UIDragScrollView>();
+                    }
                     _icons[i].gameObject.SetActive(true);
                     AwardInfoDefinition award = achieveDefinition.awards[i];
                     long num = award.count;

@@ -159,7 +159,10 @@ namespace Dalnoro.Module
             {
                 if (i < def.awards.Count)
                 {
-                    _icons[i].AddComponent<UIDragScrollView>();
+                    if (_icons[i].gameObject.GetComponent<UIDragScrollView>() == null)
+                    {
+                        _icons[i].AddComponent<UIDragScrollView>();
+                    }
                     _icons[i].gameObject.SetActive(true);
 
                     AwardInfoDefinition ad = def.awards[i];

@@ -19,6 +19,7 @@ namespace Dalnoro.Module
         private PrefabMount _prefabMount;
 
         private GearLevelDefinition _levelDef;
+        private List<int> _tabPrizeIdx = new List<int>();
         #region 基本方法
 
         public override void Awake()
@@ -45,8 +46,9 @@ namespace Dalnoro.Module
                 return;
             }
 
-            // Tabs are filled in order only for prize ids with a non-empty list, so a tab index
-            // can drift from the prizeId index once an empty list is skipped.
+            // Tabs are filled in order only for prize ids with a non-empty list, so each tab
+            // records the prizeId index it shows.
+            _tabPrizeIdx.Clear();
             int count = 0;
             for (int i = 0; i < _levelDef.prizeId.Length; i++)
             {
@@ -66,6 +68,7 @@ namespace Dalnoro.Module
                             labels[j].text = name;
                         }
                     }
+                    _tabPrizeIdx.Add(i);
                     count++;
                 }
             }
@@ -104,12 +107,12 @@ namespace Dalnoro.Module
 
         private void OnSelectChanged(int obj)
         {
-            // Guards against tab indices past the prize id array, since the tab bar may hold more
+            // Guards against tab indices past the filled tabs, since the tab bar may hold more
             // tabs than prize ids.
-            if (obj >= _levelDef.prizeId.Length)
+            if (obj >= _tabPrizeIdx.Count)
                 return;
 
-            var list = GearPrizeDefined.GetInstance().GetListById(_levelDef.prizeId[obj]);
+            var list = GearPrizeDefined.GetInstance().GetListById(_levelDef.prizeId[_tabPrizeIdx[obj]]);
             if (list == null)
             {
                 // A missing list empties the scroll view rather than leaving the previous tab's

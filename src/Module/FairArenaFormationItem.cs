@@ -56,9 +56,8 @@ namespace Dalnoro.Module
 
             _petIconParent = transform.Find("PetIcon").gameObject;
             var petHotfixItem = _petIconParent.GetComponent<HotfixItem>();
-            // Any HotfixItem on PetIcon left from the scene is replaced unless _arenaPetIconItem
-            // is already set. Awake normally runs once, so this usually adds a new one.
-            if (_arenaPetIconItem == null || petHotfixItem == null)
+            // A HotfixItem already on PetIcon is reused, so lookups find the one that is used.
+            if (petHotfixItem == null)
             {
                 petHotfixItem = _petIconParent.AddComponent<HotfixItem>();
                 petHotfixItem.InitWithHotfixName(typeof(ArenaPetIconItem).Name);

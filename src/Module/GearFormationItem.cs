@@ -106,7 +106,7 @@ namespace Dalnoro.Module
 
             _petIconParent = transform.Find("PetIcon").gameObject;
             HotfixItem petIconItem = _petIconParent.GetComponent<HotfixItem>();
-            if (_arenaPetIconItem == null || petIconItem == null)
+            if (petIconItem == null)
             {
                 petIconItem = _petIconParent.AddComponent<HotfixItem>();
                 petIconItem.InitWithHotfixName(typeof(ArenaPetIconItem).Name);

@@ -82,9 +82,8 @@ namespace Dalnoro.Module
 
             _petIconParent = this.transform.Find("PetIcon").gameObject;
             HotfixItem item = _petIconParent.GetComponent<HotfixItem>();
-            // _arenaPetIconItem is always null on the first Awake, so a new HotfixItem is added
-            // even when one already exists on the object.
-            if (_arenaPetIconItem == null || item == null)
+            // A HotfixItem already on the object is reused, so lookups find the one that is used.
+            if (item == null)
             {
                 item = _petIconParent.AddComponent<HotfixItem>();
                 item.InitWithHotfixName(typeof(ArenaPetIconItem).Name);

@@ -273,7 +273,7 @@ namespace Dalnoro.Module
             {
                 GetFormationHeroIcon(cellIndex).Init(null);
                 GearManager.tempHeroList[cellIndex] = null;
-                _fightLabel.text = ArenaManager.championHandler.GetRealTimeFightPower().ToString();
+                _fightLabel.text = GearManager.GetRealTimeFightPower().ToString();
                 int itemIndex = GetIndex(cellIndex);
                 if (itemIndex < _items.Count && itemIndex != -1)
                 {

@@ -154,6 +154,7 @@ namespace Dalnoro.Module
 
             if (_fightUnit.skillId != 0)
             {
+                _info.SetActive(true);
                 _noLabel.gameObject.SetActive(false);
                 GearSkillDefinition skillDef = GearDefined.GetInstance().GetSkillDef(_fightUnit.skillId);
                 if (skillDef != null)
@@ -177,6 +178,7 @@ namespace Dalnoro.Module
 
         private void RefreshUnit(GearUnitDefinition def)
         {
+            _info.SetActive(true);
             _noLabel.gameObject.SetActive(false);
             if (def != null)
             {
@@ -256,8 +258,8 @@ namespace Dalnoro.Module
                 {
                     if (_fightUnit.skinId != 0)
                     {
-                        // With a skin set, the skin table is still looked up by pet id.
-                        PetSkinDefinition petSkin = PetSkinDefined.GetInstance().GetSkinDefinition(_fightUnit.petId);
+                        // With a skin set, the skin table is looked up by skin id.
+                        PetSkinDefinition petSkin = PetSkinDefined.GetInstance().GetSkinDefinition(_fightUnit.skinId);
                         if (petSkin != null)
                         {
                             _petIcon.Init("Icon/Unit", petSkin.iconId);

@@ -1230,7 +1230,7 @@ namespace Dalnoro.Module
                                         }
                                     }
                                 }
-                                else
+                                else if (item != null)
                                 {
                                     item.AddEffect(DeathEnemyEffect, false);
                                 }

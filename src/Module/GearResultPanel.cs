@@ -179,7 +179,7 @@ namespace Dalnoro.Module
         {
             UIEventListener.Get(_outButton).onClick -= OnOutClick;
             UIEventListener.Get(_saveButton).onClick -= OnSaveClick;
-            UIEventListener.Get(_automaticButton).onClick -= OnAutomaticClick;
+            UIEventListener.Get(_automaticButton.gameObject).onClick -= OnAutomaticClick;
             UIEventListener.Get(_sharedButton).onClick -= OnSharedClick;
             GearManager.OnSaveShared -= OnSaveShared;
             GearManager.OnDeleteShared -= OnDeleteShared;
@@ -189,7 +189,7 @@ namespace Dalnoro.Module
         {
             UIEventListener.Get(_outButton).onClick += OnOutClick;
             UIEventListener.Get(_saveButton).onClick += OnSaveClick;
-            UIEventListener.Get(_automaticButton).onClick += OnAutomaticClick;
+            UIEventListener.Get(_automaticButton.gameObject).onClick += OnAutomaticClick;
             UIEventListener.Get(_sharedButton).onClick += OnSharedClick;
             GearManager.OnSaveShared += OnSaveShared;
         }

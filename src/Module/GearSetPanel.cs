@@ -92,16 +92,21 @@ namespace Dalnoro.Module
                     if (teamInfo.userId != 0)
                     {
                         PlayerHeadIcon headIcon = null;
-                        if (i < _headList.Count)
+                        if (i < _headList.Count && _headList[i] != null)
                         {
                             headIcon = _headList[i];
                             headIcon.gameObject.SetActive(true);
                         }
                         else
                         {
-                            // New icons are created here but never added to _headList, so the
-                            // reuse and hide branches only act on entries already in that list.
+                            // New icons are stored in _headList at the tab's index, so later
+                            // refreshes reuse or hide them.
                             headIcon = AssetManager.AddUIComponent<PlayerHeadIcon>(_tabBar.items[i].target);
+                            while (_headList.Count <= i)
+                            {
+                                _headList.Add(null);
+                            }
+                            _headList[i] = headIcon;
                         }
                         if (teamInfo.userId == UserManager.roleId)
                         {
@@ -120,7 +125,7 @@ namespace Dalnoro.Module
                     }
                     else
                     {
-                        if(i < _headList.Count)
+                        if(i < _headList.Count && _headList[i] != null)
                         {
                             _headList[i].Clear();
                             _headList[i].gameObject.SetActive(false);

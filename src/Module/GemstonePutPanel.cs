@@ -133,7 +133,7 @@ namespace Dalnoro.Module
                 int index = 0;
                 var backIcon = GetIcon(index);
                 backIcon.Init(BagType.Item, itemDef);
-                TipsManager.RegisterClick("ItemTipsSkin", _icon.gameObject, BagType.Item, itemDef);
+                TipsManager.RegisterClick("ItemTipsSkin", backIcon.gameObject, BagType.Item, itemDef);
                 // The returned gem is always shown at level 1, whatever its current level.
                 backIcon.numLabel = "Lv.1";
                 // Experience icon appears only when at least one whole item results.
@@ -142,7 +142,7 @@ namespace Dalnoro.Module
                     index++;
                     var backIcon1 = GetIcon(index);
                     backIcon1.Init(BagType.Item, gemExpDef);
-                    TipsManager.RegisterClick("ItemTipsSkin", _icon.gameObject, BagType.Item, gemExpDef);
+                    TipsManager.RegisterClick("ItemTipsSkin", backIcon1.gameObject, BagType.Item, gemExpDef);
                     backIcon1.numLabel = TextUtil.ShowGetNum(gemExpNum);
                 }
                 // index now counts the icons in use; pooled icons beyond it are hidden.

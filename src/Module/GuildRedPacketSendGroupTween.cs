@@ -125,7 +125,7 @@ namespace Dalnoro.Module
                 {
                     localPos.x = localPos.x - moveSpeed;
                 }
-                if (Math.Abs(move - localPos.x) < moveSpeed)
+                if (Math.Abs(move - localPos.x) <= moveSpeed)
                 {
                     localPos.x = move;
                     _group.localPosition = localPos;

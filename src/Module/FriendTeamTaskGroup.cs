@@ -129,8 +129,9 @@ namespace Dalnoro.Module
         /// </summary>
         private void QuestManager_OnQuestAwardBack (List<App.Quest.QuestInfo> obj)
         {
-            for (var i = 0; i < _taskSvList.datasList.Count; i++) {
-                var baseInfo = _taskSvList.datasList [i];
+            var rows = new List<UI.HotfixCurrencyLoopBaseInfo> (_taskSvList.datasList);
+            for (var i = 0; i < rows.Count; i++) {
+                var baseInfo = rows [i];
                 object o;
                 var questInfo = baseInfo.hotfixExtendedDict.TryGetValue ("QuestInfo", out o) ? o as App.Quest.QuestInfo : null;
                 // Matches by reference, so a row only changes if the manager hands back the same
@@ -147,8 +148,8 @@ namespace Dalnoro.Module
                             }
                         }
                         if (subQuestInfo != null) {    //存在子任务
-                            // The rows after this one shift down while i still advances, so the
-                            // row right after the removed one is not checked in this pass.
+                            // The loop walks a copy of the rows, so removing from datasList does
+                            // not shift or skip rows in this pass.
                             _taskSvList.datasList.Remove (baseInfo);
                             UI.HotfixCurrencyLoopBaseInfo info = new UI.HotfixCurrencyLoopBaseInfo ();
                             info.hotfixExtendedDict = new Dictionary<string, object> ();

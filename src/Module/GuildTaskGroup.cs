@@ -106,9 +106,10 @@ namespace Dalnoro.Module
         /// </summary>
         private void QuestManager_OnQuestAwardBack(List<QuestInfo> obj)
         {
-            for (int i = 0; i < _taskSvList.datasList.Count; i++)
+            var rows = new List<HotfixCurrencyLoopBaseInfo>(_taskSvList.datasList);
+            for (int i = 0; i < rows.Count; i++)
             {
-                var info = _taskSvList.datasList[i];
+                var info = rows[i];
                 object result;
                 QuestInfo questInfo = info.hotfixExtendedDict.TryGetValue("QuestInfo", out result) ? result as QuestInfo : null;
                 if (obj.IndexOf(questInfo) != -1)
@@ -127,9 +128,8 @@ namespace Dalnoro.Module
                         }
                         if (nextInfo!=null)
                         {
-                            // Removing from datasList while the loop runs by index shifts later
-                            // rows down by one, so the row after a replaced one is skipped in this
-                            // pass.
+                            // The loop walks a copy of the rows, so removing from datasList does
+                            // not shift or skip rows in this pass.
                             _taskSvList.datasList.Remove(info);
                            var newInfo = new HotfixCurrencyLoopBaseInfo();
                             newInfo.hotfixExtendedDict = new Dictionary<string, object>();

@@ -73,10 +73,11 @@ namespace Dalnoro.Module
         }
 
         /// <summary>
-        /// Every OnLog event redraws this list whatever guild or position it carries.
+        /// Every OnLog event redraws this list, once its log is present, whatever guild or position it carries.
         /// </summary>
         private void OnLog(uint guildId, int pos)
         {
+            if (_info == null || _info.logList == null) { return; }
             _helper.ResetScroll();
             _helper.Refresh(_info.logList.Count);
         }

@@ -93,6 +93,7 @@ public class GuildWarNewFightLine : IGameHotFixItemInterface
             int pos = line * 10 + i;
             if (GuildWarNewManager.myForts.ContainsKey(pos))
             {
+                _myItems[i].gameObject.SetActive(true);
                 _myItems[i].Init(GuildWarNewManager.myForts[pos]);
                 if (status == GuildWarNewManager.GuildWarNewStatus.Fight && GuildWarNewManager.currentMatchType > 0)
                 {
@@ -107,7 +108,7 @@ public class GuildWarNewFightLine : IGameHotFixItemInterface
             }
             else
             {
-                // A slot with no fort of its own is hidden, but it is not turned back on here if
+                // A slot with no fort of its own is hidden, and it is turned back on above if
                 // that fort appears later.
                 _myItems[i].gameObject.SetActive(false);                
             }

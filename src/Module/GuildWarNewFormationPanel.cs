@@ -188,7 +188,7 @@ namespace Dalnoro.Module
             // that defender's side and for this fort or all forts (pos 0).
             if(_selectUserInfo!=null && isMy == _selectUserInfo.isOurGuild)
             {
-                if (pos == 0 || pos == _info.pos)
+                if ((pos == 0 || pos == _info.pos) && _selectUserInfo.mirrorInfo != null)
                 {
                     _item.CallpublicMethod("Init", _selectUserInfo.mirrorInfo.mirrorInfo);
                 }

@@ -50,9 +50,12 @@ namespace Dalnoro.Module
                 for (int i = 0; i < info.list.Count; i++)
                 {
                     // Each saved slot is resolved to the player's hero by uid and tagged with its
-                    // cell so the group can place it; a uid with no hero info here would throw on
-                    // the next line.
+                    // cell so the group can place it; a uid with no hero info here is skipped.
                     HeroInfo heroInfo = HeroManager.GetInfoByUid(info.list[i].uid);
+                    if (heroInfo == null)
+                    {
+                        continue;
+                    }
                     heroInfo.cellIndex = info.list[i].cellIndex;
                     units.Add(heroInfo);
                 }

@@ -52,8 +52,8 @@ namespace Dalnoro.Module
         /// </summary>
         private List<UIWidget> _clickList = new List<UIWidget>();
         /// <summary>
-        /// Keyed by the index of a split piece in the strategy text, so key i means the i-th "[u"
-        /// split piece. It is not keyed by link order.
+        /// Keyed by link order in the built strategy text, starting at 1, so key i means the i-th
+        /// "[u]" written to the label.
         /// </summary>
         private Dictionary<int, HelpExplainClickInfo> _clickInfoDict = new Dictionary<int, HelpExplainClickInfo>();
 
@@ -154,7 +154,7 @@ namespace Dalnoro.Module
                                 str = str.Substring(indexOfOfLeft + 1, str.Length - indexOfOfLeft - 1);
                                 int indexOfLeft = str.IndexOf("[/u]");
                                 string name = "[u]" + str.Substring(0, indexOfLeft);
-                                _clickInfoDict[i] = new HelpExplainClickInfo()
+                                _clickInfoDict[_clickInfoDict.Count + 1] = new HelpExplainClickInfo()
                                 {
                                     name = name,
                                     id = id,
@@ -179,9 +179,8 @@ namespace Dalnoro.Module
                 // processedText.
                 float lineInterval = _desLabel.fontSize + _desLabel.spacingY;
                 string[] midLineTextArr = _desLabel.processedText.Split(new[] { '\n' });
-                // idx starts at 1 because the split piece at index 0 comes before the first "[u"
-                // and can never be a link. Each "[u]" found in the wrapped text then matches split
-                // piece idx in order.
+                // idx starts at 1 because link keys start at 1. Each "[u]" found in the wrapped
+                // text then matches link idx in order.
                 int idx = 1;
                 int n = 0;
                 // Loads this label's font settings into NGUIText so that GetGlyphWidth below

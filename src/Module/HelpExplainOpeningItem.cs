@@ -271,15 +271,15 @@ namespace Dalnoro.Module
             }
             else if (_def.id == 154)    //全服英雄王座
             {
-                // State 3 is the only state that shows a countdown. The throne branches below
-                // never return true, so they fall through to the final false, and Init hides these
-                // rows.
+                // State 3 is the only state that shows a countdown. In any other state the throne
+                // branches below fall through to the final false, and Init hides these rows.
                 if (ThroneNewManager.AllServerManager.VerifyServerStartTime(false) && ThroneNewManager.AllServerManager.GetState() == 3)
                 {
                     var serverTime = TimeManager.GetServerLocalDateTime();
                     var endTime = ThroneNewManager.AllServerManager._fightEndTime;
                     var timeSpan = endTime - serverTime;
                     UpdateTime("结束", (long)timeSpan.TotalSeconds);
+                    return true;
                 }
             }
             else if (_def.id == 155)    //分服英雄王座
@@ -290,6 +290,7 @@ namespace Dalnoro.Module
                     var endTime = ThroneNewManager.SplitServerManager._fightEndTime;
                     var timeSpan = endTime - serverTime;
                     UpdateTime("结束", (long)timeSpan.TotalSeconds);
+                    return true;
                 }
             }
             else if (_def.id == 201)    //六界王座
@@ -300,6 +301,7 @@ namespace Dalnoro.Module
                     var endTime = ThroneNewManager.SixThroneManager._fightEndTime;
                     var timeSpan = endTime - serverTime;
                     UpdateTime("结束", (long)timeSpan.TotalSeconds);
+                    return true;
                 }
             }
             else if (_def.id == 202)    //六界王座跨服服
@@ -310,6 +312,7 @@ namespace Dalnoro.Module
                     var endTime = ThroneNewManager.SixAreaThroneManager._fightEndTime;
                     var timeSpan = endTime - serverTime;
                     UpdateTime("结束", (long)timeSpan.TotalSeconds);
+                    return true;
                 }
             }
 

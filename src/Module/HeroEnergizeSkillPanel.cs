@@ -73,12 +73,14 @@ namespace Dalnoro.Module
                 // Skills come from the definition for rank + 1, the rank being reached. Example: a
                 // rank 3 hero reads the rank 4 definition.
                 _nextRankDef = HeroUpgradeDefined.GetInstance().GetRankUpDef(_heroInfo.unitId, (byte)(_heroInfo.rank+1));
+                // Clears any choice left from the last opening before new defaults are
+                // applied.
+                _selectItem = null;
+                _nameLabel.text = string.Empty;
+                _introLabel.text = string.Empty;
                 if(_nextRankDef != null)
                 {
                     var energizeSkills = _nextRankDef.energizeSkills;
-                    // Clears any choice left from the last opening before new defaults are
-                    // applied.
-                    _selectItem = null;
                     if(energizeSkills != null)
                     {
                         // Skills beyond the number of prefab slots are skipped.
@@ -188,10 +190,10 @@ namespace Dalnoro.Module
 
         private void OnOkClick(GameObject go)
         {
-            if (_alertInfo != null && _alertInfo.OnConfirm != null)
+            if (_alertInfo != null && _alertInfo.OnConfirm != null && _selectItem != null)
             {
-                // _selectItem is null when the next rank has no skills, so this line needs at
-                // least one active skill.
+                // _selectItem is null when the next rank has no skills, so the callback runs
+                // only when a slot is chosen.
                 _alertInfo.OnConfirm(_selectItem.index);
             }
             UIManager.HideModule(HotfixUIModuleName.HeroEnergizeSkillPanel, true);

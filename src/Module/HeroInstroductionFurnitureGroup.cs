@@ -33,9 +33,9 @@ namespace Dalnoro.Module
                 List<HomeworldFurnitureDefintion> suitParts = new List<HomeworldFurnitureDefintion>();
                 // Fills suitParts with every part of the suit whose id is recommendFurniture.
                 HomeworldDefined.GetInstance().GetSuitItemDefs(masterId, suitParts);
-                for (var i = 0; i < suitParts.Count; i++)
+                for (var i = 0; i < commonIcons.Length - 1; i++)
                 {
-                    if (commonIcons.Length > i)
+                    if (suitParts.Count > i)
                     {
                         var furniture = suitParts[i];
                         HomeworldFurnitureInfo info = new HomeworldFurnitureInfo();
@@ -58,7 +58,7 @@ namespace Dalnoro.Module
                         }
                         commonIcons[i].nameLabel = suitParts[i].name;
                     }
-                    else
+                    else if (commonIcons[i] != null)
                     {
                         TipsManager.UnRegister(commonIcons[i].gameObject);
                         commonIcons[i].Clear();

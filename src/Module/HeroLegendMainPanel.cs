@@ -336,7 +336,7 @@ namespace Dalnoro.Module
         }
 
         /// <summary>
-        /// If any entry is selected, index 0 is the one sent, not the entry found by the loop.
+        /// Sends the first selected entry found by the loop.
         /// </summary>
         private void OnHeroSelect(object arg1, List<HeroSelectItemData> selectList)
         {
@@ -344,7 +344,7 @@ namespace Dalnoro.Module
             {
                 if(((HeroSelectItemInfo)selectList[i]).isSelect)
                 {
-                    HeroLegendManager.ReqChooseAddHero(selectList[0].heroInfo.uid);
+                    HeroLegendManager.ReqChooseAddHero(selectList[i].heroInfo.uid);
                     return;
                 }
             }

@@ -354,7 +354,7 @@ namespace Dalnoro.Module
                     showCenter = true;
                     showLevel.Remove(node);
                     showLevel.Insert(1, node);
-                    showNodesTemp[curDeep] = dupId;
+                    showNodesTemp[curDeep] = node.dupId;
                 }
                 else
                 {
@@ -363,7 +363,7 @@ namespace Dalnoro.Module
                     showCenter = true;
                     showLevel.Remove(node);
                     showLevel.Insert(1, node);
-                    showNodesTemp[curDeep] = dupId;
+                    showNodesTemp[curDeep] = node.dupId;
                 }
             }
             else
@@ -372,7 +372,7 @@ namespace Dalnoro.Module
                 showCenter = true;
                 showLevel.Remove(node);
                 showLevel.Insert(1, node);
-                showNodesTemp[curDeep] = dupId;
+                showNodesTemp[curDeep] = node.dupId;
             }
 
             return showCenter;
@@ -451,6 +451,10 @@ namespace Dalnoro.Module
 
                     poss.Add(node.transform);
                 }
+                else if (i < allNode.Count)
+                {
+                    allNode[i].gameObject.SetActive(false);
+                }
             }
 
             // Higher nodes, with a greater world y, come first and get lower panel orders. Nodes
@@ -463,7 +467,7 @@ namespace Dalnoro.Module
                 HotfixUIUtil.GetHotfixItemComponent<HeroLegendLevelNode>(poss[i]).SetPanelOrder(i + 1);
             }
 
-            for (var i = poss.Count; i < allNode.Count; i++)
+            for (var i = levelList.nodes.Count; i < allNode.Count; i++)
             {
                 allNode[i].gameObject.SetActive(false);
             }

@@ -194,7 +194,7 @@ namespace Dalnoro.Module
                 {
                     break;
                 }
-                _items[loopIndex].gameObject.SetActive(true);
+                _items[loopIndex].gameObject.SetActive(first + index <= _data.levelDef.diffcults.Count);
 
                 HeroLegendDiffcultDefintion _diffcult;
                 if (_data.levelDef.diffcultDic.TryGetValue((uint)(first + index), out _diffcult))
@@ -288,7 +288,7 @@ namespace Dalnoro.Module
                     // ones report locked.
                     if (target.Difficult == _data.curDiffcut)
                     {
-                        UIManager.HideModule(typeof(HeroLegendWorldMenuItem).Name, true);
+                        UIManager.HideModule(typeof(HeroLegendWorldMapPanel).Name, true);
                     }
                     else if (target.Difficult < _data.curDiffcut)
                     {

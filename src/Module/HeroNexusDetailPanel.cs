@@ -85,13 +85,18 @@ namespace Dalnoro.Module
             }
             // The first element must be the HeroFetterDefiniton. The second and third elements are
             // read only when the array has exactly three entries. Otherwise isOtherShow and
-            // otherInfoParm keep the values they had before.
+            // otherInfoParm are reset to false and 0.
             var objs = obj as object[];
             _def = objs[0] as HeroFetterDefiniton;
             if (objs.Length == 3)
             {
                 isOtherShow = Convert.ToBoolean(objs[1]);
                 otherInfoParm = Convert.ToInt32(objs[2]);
+            }
+            else
+            {
+                isOtherShow = false;
+                otherInfoParm = 0;
             }
             // Clearing the cached selection means a reopened panel rebuilds its hero list and slot
             // choices the next time the add button is pressed.

@@ -37,12 +37,16 @@ namespace Dalnoro.Module
         }
         void ShowBuffs(List<uint> randomBuff)
         {
-            // Items are reused by index; extra items from an earlier, longer list are not hidden
-            // here.
+            // Items are reused by index; extra items from an earlier, longer list are hidden
+            // below.
             for (int i = 0; i < randomBuff.Count; i++)
             {
                 HeroPathPVEBuffSelectItem item = GetBuffSelectItem(i);
                 item.Init(randomBuff[i]);
+            }
+            for (int i = randomBuff.Count; i < _itemList.Count; i++)
+            {
+                _itemList[i].gameObject.SetActive(false);
             }
             // Reposition lays out the grid before the scroll view is reset to its start.
             _grid.Reposition();

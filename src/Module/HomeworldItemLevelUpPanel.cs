@@ -385,17 +385,13 @@ namespace Dalnoro.Module {
             {
                 for (int i = 0; i < exp.levelUpCostId.Length; ++i)
                 {
-                    if ( ItemManager.GetItemCount(exp.levelUpCostId[i]) >= exp.levelUpCostNum[i])
-                    {
-                        Dalnoro.App.Property.PropertyManager.OpenGet();
-                        HomeworldManager.ReqLeveLUpFurnitrue(this._furnitureInfo.uid, 1);
-                    }
-                    else
+                    if ( ItemManager.GetItemCount(exp.levelUpCostId[i]) < exp.levelUpCostNum[i])
                     {
                         UIManager.ShowFloatTips("道具不足");
                         return;
                     }
                 }
+                Dalnoro.App.Property.PropertyManager.OpenGet();
             }
 
             

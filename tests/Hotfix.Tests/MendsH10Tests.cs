@@ -6,6 +6,7 @@ using Dalnoro.App.Net;
 using Dalnoro.App.Property;
 using Dalnoro.App.UI;
 using Dalnoro.Defined;
+using Dalnoro.Hotfix;
 using LORLALIN;
 using Qingame.Sproto;
 using UnityEngine;
@@ -13,15 +14,20 @@ using Xunit;
 
 namespace Hotfix.Tests
 {
-    // Hero screens of the started client, clicked as a player does and answered as the server does.
+    // Hero and home screens of the started client, clicked as a player does and answered as the server does.
     public class MendsH10Tests : ServerTestBase, IDisposable
     {
-        const uint Hero = 991001, HeroUid = 41;
+        const uint Hero = 991001, HeroUid = 41, Furniture = 991002, FurnitureUid = 42, Stone = 991003, Wood = 991004;
         readonly HotFixLoop loop = new HotFixLoop();
 
         public MendsH10Tests()
         {
             DefinedManager.xmls[UnitDefined.Table] = "<root><row id='991001'/></root>";
+            DefinedManager.xmls[ItemDefined.Table] = "<root><row id='991003'/><row id='991004'/></root>";
+            // A quality 2 piece of furniture; going from level 1 to 2 costs 3 stones and 2 wood.
+            DefinedManager.xmls[HomeworldDefined.FurnitureTable] = "<root><row id='991002' quality='2' name='Lamp'/></root>";
+            DefinedManager.xmls[HomeworldDefined.ExpTable] = "<root>"
+                + "<row quality='2' levelUpCostId='991003,991004' levelUpCostNum='3,2'/><row quality='2'/></root>";
             wxb.HotfixLoader.Load(Assembly.Load("Hotfix"));
             SocketConnection.Pending.Clear();
             GlobalLogic.StartHotfix(loop);
@@ -30,13 +36,22 @@ namespace Hotfix.Tests
         public void Dispose()
         {
             UIManager.HideModule("HeroEnergizeSkillPanel");
+            UIManager.HideModule("HomeworldItemLevelUpPanel");
             loop.OnDestroy();
             wxb.HotfixLoader.Release();
             GlobalLogic.hotfix = null;
             DefinedManager.xmls.Remove(UnitDefined.Table);
+            DefinedManager.xmls.Remove(ItemDefined.Table);
+            DefinedManager.xmls.Remove(HomeworldDefined.FurnitureTable);
+            DefinedManager.xmls.Remove(HomeworldDefined.ExpTable);
             UnitDefined.GetInstance().list.RemoveAll(d => d.id == Hero);
+            ItemDefined.GetInstance().itemMap.Remove(Stone);
+            ItemDefined.GetInstance().itemMap.Remove(Wood);
+            HomeworldDefined.GetInstance().furnitureList.Clear();
+            HomeworldDefined.GetInstance().expDict.Clear();
             HeroManager.heroStateList.RemoveAll(p => p.unitId == Hero);
             HeroManager.GetList().Clear();
+            ItemManager.Relogining();
             SocketConnection.Pending.Clear();
         }
 
@@ -44,6 +59,21 @@ namespace Hotfix.Tests
         {
             GameObject button = UIManager.GetModule(panel).transform.Find(path).gameObject;
             UIEventListener.Get(button).onClick(button);
+        }
+
+        [Fact]
+        public void AFurnitureLevelUpWithEveryCostHeldIsSentOnce()
+        {
+            SocketConnection.Push(ItemManager.AddItemCommand,
+                List(new SpTable("Id", Stone, "Count", 3L), new SpTable("Id", Wood, "Count", 2L)));
+            HomeworldFurnitureInfo lamp = new HomeworldFurnitureInfo { id = Furniture, uid = FurnitureUid, level = 1 };
+            UIManager.ShowModule("HomeworldItemLevelUpPanel", new object[] { lamp, 1 });
+
+            Click("HomeworldItemLevelUpPanel", "LevelUpGroup/_levelUpBtn");
+
+            SocketConnection.Request levelUp = SocketConnection.Pending.Single(r => r.Command == "c4268");
+            Assert.Equal(FurnitureUid, levelUp.Table["Uid"].AsUint());
+            Assert.Equal(1, levelUp.Table["Level"].AsInt());
         }
 
         [Fact]

@@ -164,6 +164,9 @@ namespace Dalnoro.App
             DefinitionColumns.ReadMap(NewGuideGroupsDefined.Table, NewGuideGroupsDefined.GetInstance().groups, def => def.id);
             DefinitionColumns.ReadGroups(GuideControllerDefined.Table, GuideControllerDefined.GetInstance().dict, def => def.groupId);
             DefinitionColumns.ReadTable(HomeworldDefined.LevelTable, HomeworldDefined.GetInstance().levelList);
+            DefinitionColumns.ReadTable(HomeworldDefined.FurnitureTable, HomeworldDefined.GetInstance().furnitureList);
+            DefinitionColumns.ReadGroups(HomeworldDefined.ExpTable, HomeworldDefined.GetInstance().expDict,
+                def => (uint)def.quality);
             DefinitionColumns.ReadTable(PayDefined.Table, PayDefined.GetInstance().payList);
             DefinitionColumns.ReadTable(UnitDefined.Table, UnitDefined.GetInstance().list);
             DefinitionColumns.ReadGroups(HeroUpgradeDefined.RankUpTable, HeroUpgradeDefined.GetInstance().rankUpDict, def => def.uintId);

@@ -1,5 +1,6 @@
-// Stand-in for the client's HomeworldDefined: the home furniture, suits and levels. The level table's config file name appears
-// nowhere in src: LevelTable is the stand-in's own.
+// Stand-in for the client's HomeworldDefined: the home furniture, suits and levels. The config file names of the level,
+// furniture and furniture experience tables appear nowhere in src: LevelTable, FurnitureTable and ExpTable are the
+// stand-in's own.
 using System.Collections.Generic;
 
 namespace Dalnoro.Defined
@@ -7,6 +8,8 @@ namespace Dalnoro.Defined
     public class HomeworldDefined
     {
         public const string LevelTable = "homeLevel";
+        public const string FurnitureTable = "homeFurniture";
+        public const string ExpTable = "homeFurnitureExp";
 
         private static HomeworldDefined _instance;
 
@@ -20,7 +23,7 @@ namespace Dalnoro.Defined
         public Dictionary<uint, HomeworldFurnitureSuitGroupDefintion> suitGroupDict = new Dictionary<uint, HomeworldFurnitureSuitGroupDefintion>();
         // Home levels in order.
         public List<HomeworldLevelDefintion> levelList = new List<HomeworldLevelDefintion>();
-        // Furniture experience rows by quality, index = level - 1.
+        // Furniture experience rows by quality, index = level - 1 (the table's rows of a quality in level order).
         public Dictionary<uint, List<HomeworldFurnitrueExpDefintion>> expDict = new Dictionary<uint, List<HomeworldFurnitrueExpDefintion>>();
 
         public HomeworldFurnitureDefintion GetFurnitureDef(uint id)

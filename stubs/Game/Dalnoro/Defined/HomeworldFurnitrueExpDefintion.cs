@@ -5,6 +5,7 @@ namespace Dalnoro.Defined
 {
     public class HomeworldFurnitrueExpDefintion
     {
+        public byte quality;
         public byte fragmentId;
         public byte fragmentNum;
         public uint[] levelUpCostId = new uint[0];

@@ -122,6 +122,7 @@ namespace Dalnoro.Module
                 // list order, so slot i shows the i-th chosen piece or stays empty.
                 MergeCostInfo check = costInfo.Find(p => p.indexShow == i);
                 HomeworldMergeCostIcon element = GetMergeCostShowItem(i);
+                element.gameObject.SetActive(true);
                 if (check == null)
                 {
                     element.Init(i, null, OnClickItem);
@@ -131,8 +132,8 @@ namespace Dalnoro.Module
                     element.Init(i, check.furnitureInfo, OnClickItem);
                 }
             }
-            // Slot objects from index 2 upward are hidden whatever the required count is.
-            for (int i = 2; i < costElementItem.Count; ++i)
+            // Slot objects beyond the required count are hidden.
+            for (int i = (int)costShow; i < costElementItem.Count; ++i)
             {
                 costElementItem[i].gameObject.SetActive(false);
             }

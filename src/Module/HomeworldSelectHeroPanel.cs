@@ -105,13 +105,13 @@ namespace Dalnoro.Module
             {
                 if (temp2 && temp1)
                 {
-                    // Only one hero can match the current room, so returning early here keeps the
-                    // order consistent.
-                    if (selfInfo._HeroRoomDic[left.uid].idx == CurRoomIndex)
+                    // A hero in the current room comes first only against a hero outside it, so the
+                    // order stays consistent.
+                    if (selfInfo._HeroRoomDic[left.uid].idx == CurRoomIndex && selfInfo._HeroRoomDic[right.uid].idx != CurRoomIndex)
                     {
                         return -1;
                     }
-                    if (selfInfo._HeroRoomDic[right.uid].idx == CurRoomIndex)
+                    if (selfInfo._HeroRoomDic[right.uid].idx == CurRoomIndex && selfInfo._HeroRoomDic[left.uid].idx != CurRoomIndex)
                     {
                         return 1;
                     }

@@ -137,11 +137,11 @@ namespace Dalnoro.Module
         /// </summary>
         public int FurnitureInfoSort(HomeworldFurnitureInfo left, HomeworldFurnitureInfo right)
         {
-            if (left.id == curChooseFurniture)
+            if (left.id == curChooseFurniture && right.id != curChooseFurniture)
             {
                 return -1;
             }
-            if (right.id == curChooseFurniture)
+            if (right.id == curChooseFurniture && left.id != curChooseFurniture)
             {
                 return 1;
             }

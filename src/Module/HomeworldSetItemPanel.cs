@@ -137,14 +137,14 @@ namespace Dalnoro.Module
         /// <summary>
         /// Order: pieces in the current room first, then pieces placed in other rooms, then
         /// unplaced pieces (roomIdx -1). Ties are broken by higher quality, lower room index,
-        /// higher level, then id. If both pieces are in the current room, the result is -1 in both
-        /// directions. Their relative order is therefore not stable.
+        /// higher level, then id. If both pieces are in the current room, the tie-breakers decide
+        /// their order.
         /// </summary>
         public int FurnitureInfoSort(HomeworldFurnitureInfo left, HomeworldFurnitureInfo right)
         {
-            if (left.roomIdx == curRoomIndex)
+            if (left.roomIdx == curRoomIndex && right.roomIdx != curRoomIndex)
                 return -1;
-            if (right.roomIdx == curRoomIndex)
+            if (right.roomIdx == curRoomIndex && left.roomIdx != curRoomIndex)
                 return 1;
             if (left.roomIdx != -1 && right.roomIdx == -1)
                 return -1;

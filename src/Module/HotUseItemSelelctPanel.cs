@@ -78,7 +78,7 @@ namespace Dalnoro.Module
                     ClassPrivateTool.SetPrivateField(source, "_max", _max);
                 }
 
-                if (!ok || _max == 0)
+                if (!ok || _max == 0 || _itemDef.effectDef.effectArray1 == null || _itemDef.effectDef.effectArray2 == null || _itemDef.effectDef.effectArray3 == null)
                 {
                     UIManager.ShowFloatTips(LangDefined.GetText("宝箱中可选项为空"));
                     UIManager.HideModule("UseItemSelelctPanel", true);

@@ -178,7 +178,7 @@ namespace Dalnoro.Module
                             //没有活动默认到特殊钻石
                             index = 0;
                             // With no activity running, fall back to tab 0 and sub type 1. This
-                            // local subType is never copied to _subType.
+                            // local subType is copied to _subType before the tab is selected.
                             subType = 1;
                         }
                     }
@@ -191,6 +191,7 @@ namespace Dalnoro.Module
                 }
                 // Setting SelectIndex raises OnSelectChanged, which builds the sub list. This
                 // works only because OnEnable has already hooked the handler.
+                _subType = subType;
                 _typeBar.SelectIndex = index;
                 return;
             }

@@ -79,7 +79,7 @@ namespace Dalnoro.Module
         {
             UIEventListener.Get(supportBtn).onClick += OnClickSupportBtn;
             ImmortalArrayManager.OnReqSupport += OnSupportSuccess;
-            ImmortalArrayManager.OnReqSupportInfo -= OnReqSelfSupportInfo;
+            ImmortalArrayManager.OnReqSupportInfo += OnReqSelfSupportInfo;
         }
 
         public override void Start()

@@ -80,7 +80,7 @@ namespace Dalnoro.Module
         /// </summary>
         private void RefreshFailAwardList(ImmortalArrayAwardDefintion faildAward)
         {
-            for (int index = 0; index < faildAward.rewardTypes.Length; index++)
+            for (int index = 0; faildAward != null && index < faildAward.rewardTypes.Length; index++)
             {
                 CommonIcon icon = null;
                 if (failedAwardList.Count > index)
@@ -97,7 +97,7 @@ namespace Dalnoro.Module
             // Icons beyond the current reward count are hidden, not freed, so a shorter reward
             // list on reopen leaves no stale icons.
             var list = failedAwardList.GetList();
-            for (int i = faildAward.rewardTypes.Length; i < list.Count; i++)
+            for (int i = faildAward == null ? 0 : faildAward.rewardTypes.Length; i < list.Count; i++)
             {
                 list[i].gameObject.SetActive(false);
             }
@@ -108,7 +108,7 @@ namespace Dalnoro.Module
         /// </summary>
         private void RefreshWinAwardList(ImmortalArrayAwardDefintion winAward)
         {
-            for (int index = 0; index < winAward.rewardTypes.Length; index++)
+            for (int index = 0; winAward != null && index < winAward.rewardTypes.Length; index++)
             {
                 CommonIcon icon = null;
                 if (winAwardList.Count > index)
@@ -124,7 +124,7 @@ namespace Dalnoro.Module
             }
 
             var list = winAwardList.GetList();
-            for (int i = winAward.rewardTypes.Length; i < list.Count; i++)
+            for (int i = winAward == null ? 0 : winAward.rewardTypes.Length; i < list.Count; i++)
             {
                 list[i].gameObject.SetActive(false);
             }

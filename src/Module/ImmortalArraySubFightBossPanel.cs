@@ -143,9 +143,9 @@ namespace Dalnoro.Module
                 LevelDefinition levelDef = DuplicateDefined.GetInstance().GetLevelDefinition(HotProjectDefined.immortalArray_bossLevel[0], (uint)ImmortalArrayManager.data.bossId);
                 MonsterDefinition monsterDef = GetBoss(levelDef);
                 _enemyModel.sortingOrderOffset = 2;
-                // GetBoss can return null, and monsterDef is read here without a check, so a level
-                // with no monster in its spawners breaks this call.
-                _enemyModel.InitNew(monsterDef.unitId, monsterDef.rank, 70f, null, null, _state);
+                // GetBoss can return null, so the model is built only when a monster was found.
+                if (monsterDef != null)
+                    _enemyModel.InitNew(monsterDef.unitId, monsterDef.rank, 70f, null, null, _state);
                 _enemyModel.isSetGray = false;
 
                 RefreshBossInfo(monsterDef);
@@ -155,7 +155,8 @@ namespace Dalnoro.Module
                 LevelDefinition levelDef = DuplicateDefined.GetInstance().GetLevelDefinition(HotProjectDefined.immortalArray_bossLevel[1], (uint)ImmortalArrayManager.data.bossId2);
                 MonsterDefinition monsterDef = GetBoss(levelDef);
                 _enemyModel.sortingOrderOffset = 2;
-                _enemyModel.InitNew(monsterDef.unitId, monsterDef.rank, 70f, null, null, _state);
+                if (monsterDef != null)
+                    _enemyModel.InitNew(monsterDef.unitId, monsterDef.rank, 70f, null, null, _state);
                 _enemyModel.isSetGray = false;
 
                 RefreshBossInfo(monsterDef);

@@ -88,7 +88,7 @@ namespace Dalnoro.Module
             // 检测数据是否过期
             if (ImmortalArrayManager.data.supportInfo != null)
             {
-                if (ImmortalArrayManager.data.supportInfo.cacheTime > TimeManager.GetServerLocalDateTime().AddSeconds(10))
+                if (ImmortalArrayManager.data.supportInfo.cacheTime.AddSeconds(10) < TimeManager.GetServerLocalDateTime())
                 {
                     ImmortalArrayManager.ReqAllSupportInfo();
                 }

@@ -103,8 +103,7 @@ namespace Dalnoro.Module {
             RefreshDes();
 
 
-            // Grade 0 hides the bar, but both branches below turn it back on, so it stays visible
-            // whatever the grade.
+            // Grade 0 hides the bar; the branches below turn it on only for other grades.
             if (Info.Definition.grade == 0)
             {
                 _proTxt.gameObject.SetActive(false);
@@ -114,7 +113,7 @@ namespace Dalnoro.Module {
 
             // For this process type progress is all or nothing: a complete step shows max/max,
             // otherwise 0/max, e.g. 0/5 or 5/5.
-            if (Enums.QuestProcessType.isLessProcess(Info.Definition.processType))
+            else if (Enums.QuestProcessType.isLessProcess(Info.Definition.processType))
             {
                 _proTxt.gameObject.SetActive(true);
                 _proSlider.gameObject.SetActive(true);

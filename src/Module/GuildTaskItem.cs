@@ -77,14 +77,13 @@ namespace Dalnoro.Module
             }
             this.gameObject.name = Info.Id.ToString();
             RefreshDes();
-            // Grade 0 hides the bar, but both branches below switch it back on, so this hide never
-            // survives a refresh.
+            // Grade 0 hides the bar; the branches below switch it on only for other grades.
             if (Info.Definition.grade == 0)
             {
                 _proTxt.gameObject.SetActive(false);
                 _proSlider.gameObject.SetActive(false);
             }
-            if (QuestProcessType.isLessProcess(Info.Definition.processType))
+            else if (QuestProcessType.isLessProcess(Info.Definition.processType))
             {
                 _proTxt.gameObject.SetActive(true);
                 _proSlider.gameObject.SetActive(true);

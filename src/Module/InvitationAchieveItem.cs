@@ -188,7 +188,7 @@ namespace Dalnoro.Module
 
             // For this process type progress is all or nothing: a complete step shows
             // stepMax/stepMax, otherwise 0/stepMax, e.g. 5/5 or 0/5.
-            if (QuestProcessType.isLessProcess(this._questInfo.Definition.processType))
+            else if (QuestProcessType.isLessProcess(this._questInfo.Definition.processType))
             {
                 this._proLabel.gameObject.SetActive(true);
                 this._bar.gameObject.SetActive(true);

@@ -30,9 +30,12 @@ namespace Dalnoro.Module
             titleLabel = transform.Find("TitleLabel").GetComponent<UILabel>();
             var moun = transform.GetComponent<PrefabMount>();
             _itemPerfab = moun.GetGameObject("ItemListItem");
-            // Added unconditionally, unlike the other panels, so this Awake assumes the prefab has
-            // no loop item yet.
-            _itemPerfab.AddComponent<HotfixCurrencyLoopBaseItem>().hotfixName = typeof(ItemListItem).Name;
+            // Added only when the prefab has no loop item yet, so a repeated Awake reuses the
+            // existing one.
+            var loopItem = _itemPerfab.GetComponent<HotfixCurrencyLoopBaseItem>();
+            if (loopItem == null)
+                loopItem = _itemPerfab.AddComponent<HotfixCurrencyLoopBaseItem>();
+            loopItem.hotfixName = typeof(ItemListItem).Name;
             _grid = transform.Find("ScrollView/Grid").GetComponent<UIGrid>();
             _sv = transform.Find("ScrollView").GetComponent<UIScrollView>();
 

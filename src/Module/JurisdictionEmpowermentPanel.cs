@@ -47,7 +47,7 @@ namespace Dalnoro.Module
         }
 
         /// <summary>
-        /// Handlers are added on every enable and not removed in OnDisable.
+        /// Handlers are added on every enable and removed in OnDisable.
         /// </summary>
         public override void OnEnable()
         {
@@ -100,7 +100,11 @@ namespace Dalnoro.Module
 
         public override void OnDisable()
         {
-
+            UIEventListener.Get(clickArea1).onClick -= OnClickArea1;
+            UIEventListener.Get(clickArea2).onClick -= OnClickArea2;
+            UIEventListener.Get(clickArea3).onClick -= OnClickArea3;
+            UIEventListener.Get(AgreeBtn).onClick -= OnClickAgree;
+            UIEventListener.Get(DisagreenBtn).onClick -= OnClickDisagree;
         }
     }
 }

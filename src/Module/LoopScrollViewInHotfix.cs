@@ -932,7 +932,7 @@ namespace Dalnoro.Module
                     outDataIndex = index;
                 }
                 // Clamps the selection to the new list's length; an empty list gives -1.
-                if (outDataIndex >= list.Count)
+                if (list != null && outDataIndex >= list.Count)
                 {
                     outDataIndex = list.Count - 1;
                 }

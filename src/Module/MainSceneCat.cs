@@ -364,6 +364,7 @@ namespace Dalnoro.Module
                         }
                         _itemGetList = null;
                     }
+                    _isAward = false;
                     Qingame.Utils.Tick.RemoveFrameLateInvoke(FrameLateInvoke);
                     _effect.SetActive(false);
                     AddBarFrameLateInvoke();

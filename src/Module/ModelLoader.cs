@@ -66,6 +66,8 @@ namespace Dalnoro.Module
 
         private void OnModelComplete(GameObject gameObject)
         {
+            if (_model != null && _model != gameObject)
+                UnityEngine.Object.DestroyImmediate(_model);
             _model = gameObject;
             TransformUtil.SetParentAndLayer(parent, _model);
             _model.SetActive(true);
@@ -83,6 +85,7 @@ namespace Dalnoro.Module
             // Inactive children are included, so renderers that switch on later still get the
             // panel order on the next ResetSort.
             _unitPs = _model.GetComponentsInChildren<Renderer>(true);
+            ResetModelSort();
         }
 
         private void InitModel()
@@ -132,6 +135,7 @@ namespace Dalnoro.Module
             // A load still in flight is cancelled, so a late callback cannot parent a model after
             // Clear.
             AssetManager.prefabLoader.CancelLoad(OnModelComplete);
+            UIPanel.OnUIPanelOrderChange -= OnUIPanelOrderChange;
             _unitPs = null;
             if (_model != null)
                 UnityEngine.Object.DestroyImmediate(_model);

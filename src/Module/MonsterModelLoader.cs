@@ -72,6 +72,8 @@ namespace Dalnoro.Module
 
         private void OnModelComplete(GameObject gameObject)
         {
+            if (_model != null && _model != gameObject)
+                GameObject.DestroyImmediate(_model);
             _model = gameObject;
             TransformUtil.SetParentAndLayer(parent, _model);
             // A reused model may arrive inactive, so it is activated before setup.

@@ -148,10 +148,10 @@ namespace Dalnoro.Module
             for (int i = 0; i < toggles.Count; i++)
             {
                 var toggle = toggles[i];
-                UIEventListener.Get(toggle).onClick += OnClickToggle;
+                UIEventListener.Get(toggle.gameObject).onClick += OnClickToggle;
                 // The toggle index is stored on the listener so OnClickToggle can map the clicked
                 // object back to its entry.
-                UIEventListener.Get(toggle).parameter = i;
+                UIEventListener.Get(toggle.gameObject).parameter = i;
             }
         }
 

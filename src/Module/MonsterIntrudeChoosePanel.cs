@@ -137,17 +137,20 @@ namespace Dalnoro.Module
             float score = 0;
             var e1 = MonsterIntrudeChooseGroup.GetCurrentSelectDef(1);
             var monsterIntrudeDef = MonsterIntrudeManager.GetCurrentDef(App.TimeDate.TimeManager.GetServerLocalDateTime());
-            // Unlike Init, this does not check e1 or the event definition for null.
-            var def = MonsterIntrudeDefined.GetInstance().GetChaosBossDefine(e1.id, monsterIntrudeDef.worldBossGroup);
-            foreach(var entryGroup in def.entryGroup)
+            // Like Init, nothing is summed without a difficulty choice and an event definition.
+            if (e1 != null && monsterIntrudeDef != null)
             {
-                var e = MonsterIntrudeChooseGroup.GetCurrentSelectDef(entryGroup);
-                
-                if (e != null)
+                var def = MonsterIntrudeDefined.GetInstance().GetChaosBossDefine(e1.id, monsterIntrudeDef.worldBossGroup);
+                foreach(var entryGroup in def.entryGroup)
                 {
-                    score += e.scoreAddition;
+                    var e = MonsterIntrudeChooseGroup.GetCurrentSelectDef(entryGroup);
+                    
+                    if (e != null)
+                    {
+                        score += e.scoreAddition;
+                    }
+                    
                 }
-                
             }
             // Fractions are shown as whole percentages, for example 0.35 becomes "35%".
             _scoreLabel.text = string.Format("{0}%", (score * 100).ToString("0."));

@@ -66,9 +66,9 @@ namespace Dalnoro.Module
                     }
                 }
 
-                // Any entry that has a monster record shows the model and hides the button. For
-                // the local player this runs again after the branch above.
-                if (info != null)
+                // Any entry that has a monster record shows the model and hides the button. The
+                // local player is handled only by the branch above.
+                else if (info != null)
                 {
                     ShowModel(info);
                     findBtn.SetActive(false);

@@ -50,6 +50,7 @@ namespace Dalnoro.Module
 				if (icons.Count > i)
 				{
 					var uiicon = icons[i];
+					uiicon.gameObject.SetActive(true);
 					UIUtil.UpdateIconShow(uiicon, info.id, info.type, info.count, false,
 						uiicon.gameObject );
 				}
@@ -63,9 +64,9 @@ namespace Dalnoro.Module
 			}
 			
 			var list = icons.GetList();
-			// Icons from index 10 onward are hidden, so at most ten show however many awards the
-			// row lists.
-			for (int i = 10; i < list.Count; i++) //策划要求做多只显示10个物品
+			// Icons from the award count (or index 10, whichever is lower) onward are hidden, so at
+			// most ten show however many awards the row lists.
+			for (int i = Mathf.Min(def.awards.list.Count, 10); i < list.Count; i++) //策划要求做多只显示10个物品
 			{
 				list[i].gameObject.SetActive(false);
 			}

@@ -33,6 +33,7 @@ namespace Dalnoro.Module{
                 if (icons.Count > i)
                 {
                     var icon = icons[i];
+                    icon.gameObject.SetActive(true);
                     UIUtil.UpdateIconShow(icon, awardInfo.id, awardInfo.type, awardInfo.count, false, icon.gameObject, TipsTriggerType.PressDown);
                 }
                 else
@@ -44,9 +45,9 @@ namespace Dalnoro.Module{
             }
 
             var list = icons.GetList();
-            // Only icons from index 10 on are hidden, so at most 10 awards show even though later
-            // ones are filled.
-            for (int i = 10; i < list.Count; i++)
+            // Icons from the award count (or index 10, whichever is lower) on are hidden, so at most
+            // 10 awards show even though later ones are filled.
+            for (int i = UnityEngine.Mathf.Min(def.awards.list.Count, 10); i < list.Count; i++)
             {
                 list[i].gameObject.SetActive(false);
             }

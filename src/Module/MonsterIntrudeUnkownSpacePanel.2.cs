@@ -116,9 +116,9 @@ namespace Dalnoro.Module
 				_headIcon = AssetManager.AddUIComponent<PlayerHeadIcon>(transform.Find("Center/_beforeModelPanel/PlayerGroup/PlayerHeadIcon").gameObject);
 			}
 			
-			// Server data is requested again only after more than 300 seconds since the stored
-			// time; otherwise the cached data is drawn. The field starts at 0.
-			if (Time.time - time > 300f)
+			// Server data is requested on the first open, and again only after more than 300
+			// seconds since the stored time; otherwise the cached data is drawn. The field starts at 0.
+			if (time <= 0f || Time.time - time > 300f)
 			{
 				time = Time.time;
 				MonsterIntrudeManager.ReqSelfInfo(false);

@@ -77,7 +77,7 @@ namespace Dalnoro.Module
 		private GameObject _rankBtn;
 		private UILabel _monsterTimeLabel;
 		private UILabel _monsterFightLimitLabel;
-		public float time;
+		public float time = float.NegativeInfinity;
 		
 		public override void Awake()
 		{
@@ -115,7 +115,8 @@ namespace Dalnoro.Module
 			}
 			
 			// Server data is requested again only when more than 300 seconds have passed since the
-			// stored time; otherwise the cached data is drawn at once. The field starts at 0.
+			// stored time; otherwise the cached data is drawn at once. The field starts at negative
+			// infinity, so the first open always requests.
 			if (Time.time - time > 300f)
 			{
 				time = Time.time;
@@ -644,9 +645,9 @@ namespace Dalnoro.Module
 
 		void OnDragEnd(GameObject go)
 		{
-			// Stores the owner at release so a later rebuild reopens on them, then restarts the
+			// Stores the snap target owner so a later rebuild reopens on them, then restarts the
 			// per-frame snap.
-			_showRoleIdTemp = showGroup.GetCurUid();
+			_showRoleIdTemp = _curShowIndex >= 0 && _curShowIndex < infos.Count ? infos[_curShowIndex] : showGroup.GetCurUid();
 			Tick.RemoveFrameInvoke(UpdateDrag);
 			Tick.AddFrameInvoke(UpdateDrag);
 			_dragDelta = 0;

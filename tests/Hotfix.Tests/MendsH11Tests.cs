@@ -1,7 +1,9 @@
 using System;
+using System.Linq;
 using Dalnoro.App;
 using Dalnoro.App.Net;
 using Dalnoro.App.UI;
+using Dalnoro.Defined;
 using LORLALIN;
 using UnityEngine;
 using Xunit;
@@ -15,6 +17,9 @@ namespace Hotfix.Tests
 
         public MendsH11Tests()
         {
+            // The monster intrusion (function 161) is open to the player.
+            DefinedManager.xmls[FuncOpenTipsDefined.Table] = "<root><row id='161'/></root>";
+            SocketConnection.Pending.Clear();
             wxb.HotfixLoader.Load(System.Reflection.Assembly.Load("Hotfix"));
             GlobalLogic.StartHotfix(loop);
             SocketConnection.Pending.Clear();
@@ -22,7 +27,8 @@ namespace Hotfix.Tests
 
         public void Dispose()
         {
-            foreach (string panel in new[] { "JurisdictionEmpowermentPanel", "DefaultConfirmAlertPanel" })
+            foreach (string panel in new[] { "JurisdictionEmpowermentPanel", "DefaultConfirmAlertPanel",
+                "MonsterIntrudeUnkownSpacePanel" })
             {
                 UIManager.HideModule(panel);
             }
@@ -30,6 +36,8 @@ namespace Hotfix.Tests
             loop.OnDestroy();
             wxb.HotfixLoader.Release();
             GlobalLogic.hotfix = null;
+            DefinedManager.xmls.Remove(FuncOpenTipsDefined.Table);
+            FuncOpenTipsDefined.GetInstance().funcMap.Remove(161);
             SocketConnection.Pending.Clear();
         }
 
@@ -52,5 +60,13 @@ namespace Hotfix.Tests
             Assert.Single(UIManager.ShownAlerts);
         }
 
+        [Fact]
+        public void TheUnknownSpaceOpenedSoonAfterTheStartAsksForTheMonsters()
+        {
+            UIManager.ShowModule("MonsterIntrudeUnkownSpacePanel");
+
+            Assert.Contains(SocketConnection.Pending, r => r.Command == "c4395");
+            Assert.Contains(SocketConnection.Pending, r => r.Command == "c4391");
+        }
     }
 }

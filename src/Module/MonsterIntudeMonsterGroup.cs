@@ -218,7 +218,7 @@ namespace Dalnoro.Module
                     // The nearer an entry is to the drag position, the higher its depth, so the
                     // centre entry draws on top. Steps of 2 leave room for each slot's sub-panels.
                     UIUtil.UpdatePanelOrder(door.transform.parent.GetComponent<UIPanel>(),
-                        (Mathf.FloorToInt(dragValue) + 5 - door.DataIndex) * 2);
+                        (5 - Mathf.Abs(curShowIndex - door.DataIndex)) * 2);
                 }
                 else
                 {
@@ -306,13 +306,13 @@ namespace Dalnoro.Module
 
         /// <summary>
         /// Wraps any index into [0,count). Example: index -1 with count 3 gives 2. A negative exact
-        /// multiple such as -3 gives 3, which equals count. count must not be 0.
+        /// multiple such as -3 gives 0. count must not be 0.
         /// </summary>
         public int GetLoopIndex(int index, int count)
         {
             if (index < 0)
             {
-                return index % count + count;
+                return (index % count + count) % count;
             }
             return index % count;
         }

@@ -96,6 +96,7 @@ namespace Dalnoro.Module
             parent.SetActive(true);
             // Includes inactive children so renderers switched on later are sorted as well.
             _unitPs = _model.GetComponentsInChildren<Renderer>(true);
+            ResetModelSort();
             if (OnComplete != null)
             {
                 OnComplete();
@@ -177,6 +178,7 @@ namespace Dalnoro.Module
             // Cancels a pending load first so a late callback cannot attach a model after
             // clearing.
             AssetManager.prefabLoader.CancelLoad(OnModelComplete);
+            UIPanel.OnUIPanelOrderChange -= OnUIPanelOrderChange;
             _unitPs = null;
             if (_model != null)
                 GameObject.DestroyImmediate(_model);

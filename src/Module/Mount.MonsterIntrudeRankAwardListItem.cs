@@ -65,10 +65,11 @@ namespace Dalnoro.Module
 			}
 			
 			var list = icons.GetList();
-			// Icons from index 10 onward are hidden, so at most ten show.
-			for (int i = 10; i < list.Count; i++) //策划要求做多只显示10个物品
+			// Icons from index 10 onward, and icons beyond this row's awards, are hidden, so at most ten show.
+			int shown = Mathf.Min(10, def.awards.list.Count);
+			for (int i = 0; i < list.Count; i++) //策划要求做多只显示10个物品
 			{
-				list[i].gameObject.SetActive(false);
+				list[i].gameObject.SetActive(i < shown);
 			}
 
 			// Reposition runs after the hide pass so hidden icons leave no gaps.

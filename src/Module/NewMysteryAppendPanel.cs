@@ -104,7 +104,7 @@ namespace Dalnoro.Module
         {
             // The panel stays hidden until one of the refresh paths turns it on, so nothing stale
             // shows while data is loading.
-            _boxButton.gameObject.SetActive(false);
+            if (_boxButton != null) _boxButton.gameObject.SetActive(false);
             _beforePanel.gameObject.SetActive(false);
             if (NewMysteryAppendManager.newMysteryAppendViewController.fightEndData!=null)
     {
@@ -165,6 +165,7 @@ namespace Dalnoro.Module
         }
         void RefreshBoxButton()
         {
+            if (_boxButton == null) return;
             if (NewMysteryAppendManager.isHistoryAward)
             {
                 _boxButton.gameObject.SetActive(true);
@@ -538,7 +539,7 @@ namespace Dalnoro.Module
             UIEventListener.Get(_stopBtn).onClick -= OnClickStop;
             UIEventListener.Get(_heroListBtn).onClick -= OnClickHeroListBtn;
             UIEventListener.Get(_fightBtn).onClick -= OnClickFight;
-            UIEventListener.Get(_boxButton).onClick -= OnBoxClick;
+            if (_boxButton != null) UIEventListener.Get(_boxButton).onClick -= OnBoxClick;
             NewMysteryAppendManager.OnInitInfoBack -= OnInitInfoBack;
             NewMysteryAppendManager.OnGetCard -= OnGetCard;
             NewMysteryAppendManager.OnRefreshCard -= OnRefreshCard;
@@ -560,7 +561,7 @@ namespace Dalnoro.Module
             UIEventListener.Get(_stopBtn).onClick += OnClickStop;
             UIEventListener.Get(_heroListBtn).onClick += OnClickHeroListBtn;
             UIEventListener.Get(_fightBtn).onClick += OnClickFight;
-            UIEventListener.Get(_boxButton).onClick += OnBoxClick;
+            if (_boxButton != null) UIEventListener.Get(_boxButton).onClick += OnBoxClick;
             NewMysteryAppendManager.OnInitInfoBack += OnInitInfoBack;
             NewMysteryAppendManager.OnGetCard += OnGetCard;
             NewMysteryAppendManager.OnRefreshCard += OnRefreshCard;

@@ -159,7 +159,7 @@ namespace Dalnoro.Module
 		{
 			// Only replies for this member and fight type 60 update the card, since every card
 			// listens to the same event.
-			if (obj != null && obj.userId == memberInfo.userId && obj.fightWayType == 60)
+			if (obj != null && memberInfo != null && obj.userId == memberInfo.userId && obj.fightWayType == 60)
 			{
 				RefreshForamtion(obj);
 			}
@@ -167,7 +167,7 @@ namespace Dalnoro.Module
 
 		private void FormationHandler_OnFormationSave(FightSettingInfo obj)
 		{
-			if (memberInfo.userId == UserManager.roleId && obj != null && obj.fightWayType == 60)
+			if (memberInfo != null && memberInfo.userId == UserManager.roleId && obj != null && obj.fightWayType == 60)
 			{
 				RefreshMyForamtion(obj);
 			}

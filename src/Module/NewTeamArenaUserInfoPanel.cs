@@ -228,6 +228,11 @@ namespace Dalnoro.Module
             }
 
             pet.Init(petInfo);
+
+            for (int i = 0; i < hideIconList.Count; i++)
+            {
+                hideIconList[i].SetActive(false);
+            }
         }
 
 
@@ -262,11 +267,14 @@ namespace Dalnoro.Module
         }
 
         /// <summary>
-        /// The result is taken without checking the user id, so any profile reply while the panel
-        /// is open replaces the card.
+        /// Replies for other players share this event and are ignored.
         /// </summary>
         private void OnUserInfoResult(UserInfo userInfo)
         {
+            if (userInfo != null && userInfo.userId != this._userId)
+            {
+                return;
+            }
             this._userInfo = userInfo;
             RefreshUserInfo();
         }

@@ -1,10 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Dalnoro.App;
 using Dalnoro.App.Net;
 using Dalnoro.App.UI;
+using Dalnoro.App.User;
 using Dalnoro.Defined;
 using LORLALIN;
+using Qingame.Sproto;
 using UnityEngine;
 using Xunit;
 
@@ -13,6 +16,7 @@ namespace Hotfix.Tests
     // Screens of the started client, opened, clicked and answered as a player and the server do.
     public class MendsH11Tests : ServerTestBase, IDisposable
     {
+        const uint Alice = 990111, Bob = 990112;
         readonly HotFixLoop loop = new HotFixLoop();
 
         public MendsH11Tests()
@@ -28,7 +32,7 @@ namespace Hotfix.Tests
         public void Dispose()
         {
             foreach (string panel in new[] { "JurisdictionEmpowermentPanel", "DefaultConfirmAlertPanel",
-                "MonsterIntrudeUnkownSpacePanel" })
+                "MonsterIntrudeUnkownSpacePanel", "NewTeamArenaUserInfoPanel" })
             {
                 UIManager.HideModule(panel);
             }
@@ -38,6 +42,10 @@ namespace Hotfix.Tests
             GlobalLogic.hotfix = null;
             DefinedManager.xmls.Remove(FuncOpenTipsDefined.Table);
             FuncOpenTipsDefined.GetInstance().funcMap.Remove(161);
+            var cache = (Dictionary<uint, UserInfo>)typeof(UserManager).GetField("_userCache",
+                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+            cache.Remove(Alice);
+            cache.Remove(Bob);
             SocketConnection.Pending.Clear();
         }
 
@@ -58,6 +66,22 @@ namespace Hotfix.Tests
             Click("JurisdictionEmpowermentPanel", "btnDisagree");
 
             Assert.Single(UIManager.ShownAlerts);
+        }
+
+        [Fact]
+        public void AnArenaPlayerCardKeepsItsPlayerWhenAnotherPlayersProfileComesBackLater()
+        {
+            UIManager.ShowModule("NewTeamArenaUserInfoPanel", new object[] { Alice, false, 60, "team" });
+            UserManager.RequestUserInfo(Bob);
+
+            SocketConnection.Request[] asked = SocketConnection.Pending.Where(r => r.Command == "c3133").ToArray();
+            SocketConnection.Answer(asked.Single(r => r.Table["UserId"].AsUint() == Alice),
+                new SpRpcResult(new SpTable("UserId", Alice, "Name", "Alice")));
+            SocketConnection.Answer(asked.Single(r => r.Table["UserId"].AsUint() == Bob),
+                new SpRpcResult(new SpTable("UserId", Bob, "Name", "Bob")));
+
+            Transform top = UIManager.GetModule("NewTeamArenaUserInfoPanel").transform.Find("Top");
+            Assert.Equal("Alice", top.Find("NameLabel").GetComponent<UILabel>().text);
         }
 
         [Fact]

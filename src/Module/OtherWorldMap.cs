@@ -325,7 +325,7 @@ namespace Dalnoro.Module
                 {
                     return false;
                 }
-                return Time.time < _tweenEndTime;
+                return true;
             }
         }
 

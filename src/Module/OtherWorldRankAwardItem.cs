@@ -66,6 +66,7 @@ namespace Dalnoro.Module
                 if (icons.Count > i)
                 {
                     CommonIcon icon = icons[i];
+                    icon.gameObject.SetActive(true);
                     UIUtil.UpdateIconShow(icon, aDef.id, aDef.type, aDef.count, false, icon.gameObject);
                 }
                 else

@@ -241,8 +241,12 @@ namespace Dalnoro.Module
 
             unitAttribute = new DoubleTable();
             NewPetCalculateUtil.AddPetAttr(petInfo, unitAttribute, false, false);
-            // The cache is not cleared again, so the "after" power may include totals kept from
+            // The cache is cleared again so the "after" power does not include totals kept from
             // the "before" run.
+            if (incTotalMap != null)
+            {
+                incTotalMap.Clear();
+            }
             ClassPrivateTool.CallStaticMethod(typeof(UnitAttributeUtil), "CalculateIncTotalAttribute", unitAttribute);
 
             _fightNextLabel.text = UnitCalculateUtil.GetFightPower(unitAttribute, 1).ToString();

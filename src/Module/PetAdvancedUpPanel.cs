@@ -249,6 +249,8 @@ namespace Dalnoro.Module
             NewPetCalculateUtil.GetPetProDes(null, _nextAttrList, info, 1f, false, false);
 			attrTable = new Qingame.Collections.DoubleTable();
 			NewPetCalculateUtil.AddPetAttr(info, attrTable, false, false);
+			if (incTotalMap != null)
+				incTotalMap.Clear();
 			ClassPrivateTool.CallStaticMethod(typeof(UnitAttributeUtil), "CalculateIncTotalAttribute", new object[] { attrTable });
 			_fightNextLabel.text = UnitCalculateUtil.GetFightPower(attrTable, 1, 1f, 1f).ToString();
 		}

@@ -246,6 +246,7 @@ namespace Dalnoro.Module
             if (info == _petSkinInfo)
             {
                 RefreshList(_petSkinInfo);
+                RefreshUI();
             }
         }
 

@@ -60,7 +60,7 @@ namespace Dalnoro.Module {
         _index = _attrDefList.Count - 1;
         _rightButton.SetActive(false);
         _leftButton.SetActive(_attrDefList.Count > 1);
-        _attrDef = _attrDefList[_index];
+        _attrDef = _attrDefList.Count > 0 ? _attrDefList[_index] : null;
         _nameLabel.text = _def.name;
         _desLabel.text = _def.skinDes;
         _qualityLabel.text = HotNewPetQualityEnum.GetDesPetQuality(_def.quality);

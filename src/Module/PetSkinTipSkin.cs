@@ -43,11 +43,11 @@ namespace Dalnoro.Module {
 				_def = obj as PetSkinDefinition;
 				_attrDefList = PetSkinDefined.GetInstance ().GetAttrList (_def.id);
 				// Opens on the last, highest-listed level, so only the left button can start
-				// active. An empty attribute list would make this -1 and fail on the next index.
+				// active. An empty attribute list makes this -1, and no attribute is shown.
 				_index = _attrDefList.Count - 1;
 				_rightButton.SetActive (false);
 				_leftButton.SetActive (_attrDefList.Count > 1);
-				_attrDef = _attrDefList [_index];
+				_attrDef = _attrDefList.Count > 0 ? _attrDefList [_index] : null;
 				_nameLabel.text = _def.name;
 				_desLabel.text = _def.skinDes;
 				_qualityLabel.text = (HotNewPetQualityEnum.GetDesPetQuality (_def.quality));

@@ -457,7 +457,7 @@ namespace Dalnoro.Module
 
         /// <summary>
         /// The pet goes into the first group of matching quality with a free slot. That group may
-        /// differ from _currentIndex, yet the show item updated is the current one.
+        /// differ from _currentIndex. The show item updated is the one for the group that got the pet.
         /// </summary>
         private void AddPet(CostPetNewItem newItem)
         {
@@ -565,7 +565,7 @@ namespace Dalnoro.Module
 
         private void AddShowInfo(uint id)
         {
-            var item = _costLeftItemList[_currentIndex].panel as CostPetNewShowItem;
+            var item = _costLeftItemList[isContanue(id)].panel as CostPetNewShowItem;
             item.AddInfo(id);
         }
         /// <summary>

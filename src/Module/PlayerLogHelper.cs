@@ -37,8 +37,8 @@ namespace Dalnoro.Module
 			return LangDefined.GetText("无");
 		}
 		/// <summary>
-		/// Entries with seletedIndex -1 sort after all others. Never returns 0, so equal indices
-		/// compare as 1 in either order.
+		/// Entries with seletedIndex -1 sort after all others. Equal indices
+		/// compare as 0.
 		/// </summary>
 		public static int SortShowSetting(PlayerLogShowSetting x, PlayerLogShowSetting y)
 		{
@@ -55,6 +55,11 @@ namespace Dalnoro.Module
 			if (x.seletedIndex < y.seletedIndex)
 			{
 				return -1;
+			}
+
+			if (x.seletedIndex == y.seletedIndex)
+			{
+				return 0;
 			}
 
 			return 1;

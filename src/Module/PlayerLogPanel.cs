@@ -66,7 +66,7 @@ namespace Dalnoro.Module
             DateTime time = TimeManager.GetServerLocalDateTime();
             // Either draws the cached data now or requests it. After a request, the list is drawn
             // by OnInitBack when the reply for this roleId arrives.
-            if (data.notes == null || data.cachaTime.AddMinutes(1) > time)
+            if (data.notes == null || data.cachaTime.AddMinutes(1) < time)
             {
                 PlayerLogManager.ReqInit(_roleId);
             }

@@ -230,9 +230,18 @@ namespace Dalnoro.Module
             List<uint> realRankList = RankSystemHelper.RankSpecialProcessing(looplist);
             bool isRankNeedSpecialProcessing = RankSystemHelper.IsRankNeedSpecialProcessing(rankType);
             
-            // rank stays 0 whenever the player's entry is found in the list. Only the fallback row
-            // sets it, from the wrapper's rank.
+            // rank comes from the player's entry when found, using the processed rank for scroll
+            // list entries when needed. The fallback row sets it from the wrapper's rank.
             uint rank = 0;
+            if (curnum != null)
+            {
+                rank = curnum.rank;
+                int myIndex = looplist.IndexOf(curnum);
+                if (myIndex >= 0 && isRankNeedSpecialProcessing && myIndex < realRankList.Count)
+                {
+                    rank = realRankList[myIndex];
+                }
+            }
             if (curnum == null)
             {
                 curnum = new RankInfo();

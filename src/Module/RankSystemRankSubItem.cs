@@ -265,7 +265,7 @@ namespace Dalnoro.Module
 
             // Uses the rank stored in rankInfo, not the rank passed to Init, to decide whether the
             // like controls appear.
-            isTopInfo = rankInfo.rank <= 3;
+            isTopInfo = rankInfo.rank > 0 && rankInfo.rank <= 3;
 
             if (likeRoot != null)
             {

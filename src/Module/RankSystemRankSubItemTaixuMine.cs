@@ -233,7 +233,7 @@ namespace Dalnoro.Module
             playerName.text = rankInfo.name;
             // This reads the rank stored in rankInfo, not the rank field passed to Init, so the
             // two can disagree about whether the like controls show.
-            bool isInTopThree = rankInfo.rank <= 3;
+            bool isInTopThree = rankInfo.rank > 0 && rankInfo.rank <= 3;
             if (likeRoot != null)
             {
                 _anim.SetActive(false);

@@ -186,6 +186,12 @@ namespace Dalnoro.Module
         public override void OnEnable()
         {
             UIEventListener.Get(root).onClick += OnClick;
+
+            for (int i = 0; i < tabList.Count; i++)
+            {
+                tabList[i].OnItemClick -= OnSubTabClick;
+                tabList[i].OnItemClick += OnSubTabClick;
+            }
         }
 
 

@@ -330,23 +330,23 @@ namespace Dalnoro.Module
         }
 
         /// <summary>
-        /// Only acts when opened from a RankInfo; the object[] entry path leaves the button inert.
+        /// Acts for either entry path, using the user id stored by Init.
         /// </summary>
         private void OnClickAddFriend(GameObject go)
         {
-            if (rankInfo != null)
+            if (userid > 0)
             {
-                if (rankInfo.userId == UserManager.roleId)
+                if (userid == UserManager.roleId)
                 {
                     UIManager.ShowFloatTips(LangDefined.GetText("不能添加自己为好友"));
                 }
-                else if (FriendsManager.IsExist(rankInfo.userId))
+                else if (FriendsManager.IsExist(userid))
                 {
                     UIManager.ShowFloatTips(LangDefined.GetText("已是好友"));
                 }
                 else
                 {
-                    FriendsManager.ReqAddFriends(rankInfo.userId);
+                    FriendsManager.ReqAddFriends(userid);
                 }
             }
         }

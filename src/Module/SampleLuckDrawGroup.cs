@@ -464,8 +464,8 @@ namespace Dalnoro.Module
 
         public void OnClickDraw(GameObject btn)
         {
-            // Clicks within 2 seconds of _lastClickTime are rejected. _lastClickTime is never
-            // assigned in the code shown.
+            // Clicks within 2 seconds of _lastClickTime are rejected. _lastClickTime is set
+            // when a join request is sent.
             if ((DateTime.Now - _lastClickTime).TotalSeconds <= 2)
             {
                 UIManager.ShowFloatTips("点击太频繁");
@@ -497,6 +497,7 @@ namespace Dalnoro.Module
                                 // The result is shown later through OnJoinActivityCallBack, which
                                 // starts the spin once the server replies.
                                 PropertyManager.OpenGet();
+                                _lastClickTime = DateTime.Now;
                                 ActivityManager.ReqJoinActivity(_def.id);
                             }
                             else

@@ -43,9 +43,12 @@ namespace Dalnoro.Module {
 
         public override void Init(object obj = null, bool isResume = false) {
             parm = obj as SampleSelectItemOpenParm;
-            _selectNumLabel.gameObject.SetActive(false);
+            if (_selectNumLabel != null) {
+                _selectNumLabel.gameObject.SetActive(false);
+            }
             _titleLabel.text = parm.title;
             _desLabel.text = parm.des;
+            OnSelectChanged(0);
         }
 
         /// <summary>
@@ -95,6 +98,7 @@ namespace Dalnoro.Module {
                 // its highlight.
                 int index = parm.curSelect;
                 HotfixCurrencyLoopBaseItem itemItem = null;
+                parm.curSelect = (int)item.baseInfo.uid;
 
                 itemItem = _svList.GetItem(index);
                 if (itemItem != null) {
@@ -105,7 +109,6 @@ namespace Dalnoro.Module {
                 }
                 // parm.curSelect is set before the tapped row redraws, because RefreshSelect reads
                 // it.
-                parm.curSelect = (int)item.baseInfo.uid;
                 item.RefreshSelect();
             }
         }

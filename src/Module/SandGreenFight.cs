@@ -520,7 +520,7 @@ namespace Dalnoro.Module
 			case 1:
 				// Type 1 adds a hero unless the pool is full; types 2 and 3 open their panels, and
 				// any other value does nothing.
-				if (SnowZoneManager.heroList.Count >= SnowZoneManager.heroPool) {
+				if (SandGreenManager.heroList.Count >= SandGreenManager.heroPool) {
 					UIManager.ShowFloatTips (LangDefined.GetText ("英雄池已满,无法添加"), 1f);
 				} else {
 					UIManager.ShowModule ("SnowZoneAddHeroPanel", SnowZonePanel.ModeType_Sand);

@@ -136,8 +136,9 @@ namespace Dalnoro.Module
                     // Inside a slice, angles up to _minR snap to the current tab and angles from
                     // _maxR on snap to the next one; between the two, the selection is kept. The
                     // tab order runs against the rotation, hence _num minus the index.
-                    float key1 = _group.eulerAngles.y % _onceR;
-                    int key2 = (int)(_group.eulerAngles.y / _onceR);
+                    float angle = ((_group.eulerAngles.y - _angleOffset) % 360f + 360f) % 360f;
+                    float key1 = angle % _onceR;
+                    int key2 = (int)(angle / _onceR);
                     if (key1 <= _minR)
                     {
                         key2 = (_num - key2) % _num;

@@ -115,15 +115,15 @@ namespace Dalnoro.Module
         }
 
         /// <summary>
-        /// Counts entries with selectIndex &gt; 0, while a cell shows selected at &gt;= 0, so an
-        /// entry at index 0 looks selected but is not counted.
+        /// Counts entries with selectIndex &gt;= 0, the same rule a cell uses to show itself
+        /// selected.
         /// </summary>
         void RefreshState()
         {
             int selectCount = 0;
             foreach (var item in openParm.selectSource)
             {
-                if (item.selectIndex > 0)
+                if (item.selectIndex >= 0)
                 {
                     selectCount++;
                 }

@@ -48,7 +48,7 @@ namespace Dalnoro.Module
                 tempList = SandGreenManager.randomList;
             }
 
-            // Items beyond the current choice count stay visible; only indices below the count are
+            // Items beyond the current choice count are hidden; only indices below the count are
             // updated.
             for (int i = 0; i < tempList.Count; i++)
             {
@@ -80,6 +80,11 @@ namespace Dalnoro.Module
                     var textDef = SandGreenManager.GetTextDef(tempList[i]);
                     itemPanel.Init(tempList[i], textDef);
                 }
+            }
+
+            for (int i = tempList.Count; i < _itemList.Count; i++)
+            {
+                _itemList[i].gameObject.SetActive(false);
             }
         }
         

@@ -222,8 +222,9 @@ namespace Dalnoro.Module
                 _AwardList[i].gameObject.SetActive(true);
                 var icon = _iconList[i];
                 icon.gameObject.SetActive(true);
-                // This adds another TwoDragScrollView on every refresh of a reused icon.
-                icon.AddComponent<TwoDragScrollView>();
+                // A reused icon keeps the TwoDragScrollView it was given on an earlier refresh.
+                if (icon.gameObject.GetComponent<TwoDragScrollView>() == null)
+                    icon.AddComponent<TwoDragScrollView>();
                 icon.isTrigger = true;
                 icon.SetSize(100, 100);
                 UIUtil.UpdateIconShow(icon, itemIds[i], (byte)itemTypes[i], itemCounts[i], false, icon.gameObject);

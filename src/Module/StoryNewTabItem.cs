@@ -75,12 +75,12 @@ namespace Dalnoro.Module
             }
             foreach (DialogPlaybackDefinition def in list)
             {
-                bool isPassLevel = false;
+                bool isPassLevel = true;
                 bool isView = false;
                 if (def != null)
                 {
-                    // Unlike the story row, a story without a PASSLEVEL unlock counts as not
-                    // passed here, so it never opens the chapter.
+                    // As in the story row, a story without a PASSLEVEL unlock counts as
+                    // passed here.
                     if (def.unlockType == Enums.StoryUnlockType.PASSLEVEL)
                     {
                         uint dunId = def.unlockParams[0];
@@ -88,9 +88,9 @@ namespace Dalnoro.Module
                         uint levelId = def.unlockParams[2];
                         DuplicateDefined.GetInstance().GetLevelDefinition(dunId, levelId);
                         bool isPass = DuplicateManager.adventureHandler.GetLevelIsPass(dunId, level, levelId);
-                        if (isPass)
+                        if (!isPass)
                         {
-                            isPassLevel = true;
+                            isPassLevel = false;
                         }
                     }
 

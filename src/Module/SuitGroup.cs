@@ -175,7 +175,16 @@ namespace Dalnoro.Module
                             // slot if its set is in the same set group and of equal or higher
                             // quality. It counts at its own quality, and its name replaces the
                             // member name.
-                            var index2 = checkInfos.FindIndex(p => p.Def.type == suitItems[i].type);
+                            var index2 = checkInfos.FindIndex(p =>
+                            {
+                                if (p.Def.type != suitItems[i].type)
+                                    return false;
+                                var sd = HomeworldDefined.GetInstance().GetSuitDef(p.Def.suit);
+                                return sd != null
+                                    && sd.suitGroup != 0
+                                    && sd.suitGroup == suitDef.suitGroup
+                                    && sd.quality >= suitDef.quality;
+                            });
                             if (index2 != -1)
                             {
                                 var def2 = checkInfos[index2].Def;

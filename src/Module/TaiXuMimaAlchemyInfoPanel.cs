@@ -126,6 +126,7 @@ namespace Dalnoro.Module
                     // factor, rounded down. For example, 10 units at a factor of 0.8 cost 8 per
                     // batch, so 50 owned gives 6 batches.
                     long oncecost = (long)Mathf.Floor(def.costNums[i] * buildlv.param3.ToFloat());
+                    if (oncecost <= 0) continue;
                     int costCount = (int)(ItemManager.GetItemCount(costId) / oncecost);
 
                     if (maxCount > costCount)

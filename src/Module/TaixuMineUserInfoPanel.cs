@@ -249,6 +249,10 @@ namespace Dalnoro.Module
                 }
             }
             pet.Init(pi);
+            for (int i = 0; i < hideIconList.Count; i++)
+            {
+                hideIconList[i].SetActive(false);
+            }
         }
 
         /// <summary>

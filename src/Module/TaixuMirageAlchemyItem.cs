@@ -146,11 +146,16 @@ namespace Dalnoro.Module
                
                 _getBtn.SetActive(t < 0);
 
-                RefreshTime();
-                // Removing the invoke before adding it keeps a single ticking callback when Init
-                // runs again on the same row.
-                Tick.RemoveSecondsInvoke(RefreshTime);
-                Tick.AddSecondsInvoke(RefreshTime);
+                if (t >= 0)
+                {
+                    RefreshTime();
+                    // Removing the invoke before adding it keeps a single ticking callback when Init
+                    // runs again on the same row.
+                    Tick.RemoveSecondsInvoke(RefreshTime);
+                    Tick.AddSecondsInvoke(RefreshTime);
+                }
+                else
+                    _timeLabel.gameObject.SetActive(false);
             }
 
 

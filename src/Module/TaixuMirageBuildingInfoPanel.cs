@@ -484,9 +484,10 @@ namespace Dalnoro.Module
                     Debug.LogError("没找到属性配置:"+attrType[i]);
                 }
                 label.text = AttributeDefined.GetInstance().GetName(attrDef.type) + "+" + AttributeDefined.GetInstance().GetShowValue(attrDef, attrValue[i]);
+                label.gameObject.SetActive(true);
             }
-            // Labels past the attribute count are hidden; nothing re-activates a hidden label, so
-            // the Awake labels are assumed to start active.
+            // Labels past the attribute count are hidden; labels in use are activated above, so
+            // a label hidden by an earlier refresh shows again when reused.
             for (; i < _attrLabels.Count; i++)
             {
                 _attrLabels[i].gameObject.SetActive(false);

@@ -38,12 +38,12 @@ namespace Dalnoro.Module
         {
             _fightInfo = fightInfo;
             RefreshItemList();
+            _showList.Clear();
             // Only the first id in idList is used; _showList gets every definition that matches
             // it.
             if (_fightInfo.idList.Count > 0)
             {
                 uint eventId = (uint)_fightInfo.idList[0];
-                _showList.Clear();
                 List<TaixuMirageEventDefinition> otherList = new List<TaixuMirageEventDefinition>();
                 List<TaixuMirageEventDefinition> allList = TaixuMirageFightDefined.GetInstance().eventList;
                 
@@ -73,8 +73,11 @@ namespace Dalnoro.Module
                 TaixuMirageFightEventItem itemChoose = _itemList[0];
                 itemChoose.SetSelect(true);
                 // This needs a matching definition from the block above; with an empty idList or
-                // no match, _showList[0] throws.
-                itemChoose.Show(_showList[0], false);
+                // no match, no event is shown.
+                if (_showList.Count > 0)
+                {
+                    itemChoose.Show(_showList[0], false);
+                }
                 _fightInfo.state = -1;
 
                 for (int i = 1; i < _itemList.Count; i++)

@@ -86,6 +86,11 @@ namespace Dalnoro.Module
 
         public override void OnEnable()
         {
+            if (headIcon != null)
+            {
+                UIEventListener.Get(headIcon).onClick -= OnClickHeadIcon;
+                UIEventListener.Get(headIcon).onClick += OnClickHeadIcon;
+            }
         }
 
         public override void Start()

@@ -73,6 +73,11 @@ namespace Dalnoro.Module {
 
         public override void OnEnable()
         {
+            if (headIcon != null && userId > 0)
+            {
+                UIEventListener.Get(headIcon).onClick -= OnClickHeadIcon;
+                UIEventListener.Get(headIcon).onClick += OnClickHeadIcon;
+            }
         }
 
         public override void Start()

@@ -132,6 +132,11 @@ namespace Dalnoro.Module {
         }
 
         private void OnLogBack(TaixuMiragePropLogInfo obj) {
+            // A late reply for a week other than the chosen one is left to the cache.
+            GetDay(out DateTime now, out DateTime weekStart);
+            if (obj.startTime != weekStart.AddDays(-7 * curChoose).ToTimestamp() - TimeManager.serverTimeZone) {
+                return;
+            }
             RefreshInfo(obj);
         }
 

@@ -19,7 +19,7 @@ namespace Dalnoro.Defined
         public uint needLevel;
         public byte rank;
         public List<HeroRankSkillDefinition> skillList = new List<HeroRankSkillDefinition>();
-        public byte uintId;
+        public uint uintId;
         public object uiSize;
         public object yOffset;
         public object bigSkillId;

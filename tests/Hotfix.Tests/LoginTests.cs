@@ -55,12 +55,6 @@ namespace Hotfix.Tests
             HotFixLoop.isStart1 = oldStart1;
         }
 
-        protected static void Click(string module, string path)
-        {
-            GameObject button = UIManager.GetModule(module).transform.Find(path).gameObject;
-            UIEventListener.Get(button).onClick(button);
-        }
-
         protected static void LogOut()
         {
             UIManager.ShowModule("PlayerSettingPanel");

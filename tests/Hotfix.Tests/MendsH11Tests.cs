@@ -49,12 +49,6 @@ namespace Hotfix.Tests
             SocketConnection.Pending.Clear();
         }
 
-        static void Click(string panel, string path)
-        {
-            GameObject button = UIManager.GetModule(panel).transform.Find(path).gameObject;
-            UIEventListener.Get(button).onClick(button);
-        }
-
         [Fact]
         public void TheAgreementScreenHiddenAndShownAgainAsksOnceOnADecline()
         {

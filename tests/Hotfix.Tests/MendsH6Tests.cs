@@ -43,12 +43,6 @@ namespace Hotfix.Tests
             }
         }
 
-        static void Click(string panel, string path)
-        {
-            GameObject button = UIManager.GetModule(panel).transform.Find(path).gameObject;
-            UIEventListener.Get(button).onClick(button);
-        }
-
         [Fact]
         public void AGachaPullTappedTwiceBeforeTheAnswerIsSentOnceAndAFailedOneCanBeTriedAgain()
         {

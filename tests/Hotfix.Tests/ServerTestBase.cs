@@ -1,6 +1,8 @@
 using System.Linq;
 using Dalnoro.App.Net;
+using Dalnoro.App.UI;
 using Qingame.Sproto;
+using UnityEngine;
 
 namespace Hotfix.Tests
 {
@@ -15,6 +17,13 @@ namespace Hotfix.Tests
         protected static SpList<SpObject> List(params SpObject[] items)
         {
             return new SpList<SpObject>(items);
+        }
+
+        // A click on a screen's part, as its wired listener gets it.
+        protected static void Click(string module, string path)
+        {
+            GameObject button = UIManager.GetModule(module).transform.Find(path).gameObject;
+            UIEventListener.Get(button).onClick(button);
         }
     }
 }

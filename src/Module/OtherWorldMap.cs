@@ -312,7 +312,6 @@ namespace Dalnoro.Module
 
         private OtherWorldMapDefinition _mapDef;
 
-        private float _tweenEndTime;
         public bool isTween
         {
             get

@@ -735,6 +735,7 @@ namespace Dalnoro.Module
                         var info = new FightPositionInfo();
                         info.uid = sourceInfo.uid;
                         info.unitId = sourceInfo.petId;
+                        info.cellIndex = 21;
                         resource.Add(info);
                     }
 
@@ -745,6 +746,7 @@ namespace Dalnoro.Module
                         var info = new FightPositionInfo();
                         info.uid = petInfo.uid;
                         info.unitId = petInfo.petId;
+                        info.cellIndex = 21;
                         target2.Add(info);
                     }
                 }

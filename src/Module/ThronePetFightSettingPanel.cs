@@ -157,6 +157,7 @@ namespace Dalnoro.Module
                         var dataInfo = new FightPositionInfo();
                         dataInfo.uid = (uint)sourceItem.petInfo.uid;
                         dataInfo.unitId = (uint)sourceItem.petInfo.petId;
+                        dataInfo.cellIndex = 21;
                         targetPosList.Add(dataInfo);
                     }
                     
@@ -166,6 +167,7 @@ namespace Dalnoro.Module
                     var dataInfo2 = new FightPositionInfo();
                     dataInfo2.uid = (uint) targetInfo.uid;
                     dataInfo2.unitId = (uint) targetInfo.petId;
+                    dataInfo2.cellIndex = 21;
                     fromPosList.Add(dataInfo2);
                 }
             }

@@ -307,6 +307,7 @@ namespace Dalnoro.Module
                     FightPositionInfo fpi = new FightPositionInfo();
                     fpi.uid = info.uid;
                     fpi.unitId = info.petId;
+                    fpi.cellIndex = 21;
                     fpies.Add(fpi);
                 }
             }

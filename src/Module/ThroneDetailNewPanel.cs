@@ -127,6 +127,7 @@ namespace Dalnoro.Module
                 // would index past formats.
                 var startIdx = 0;
                 var hasInTemp = false;
+                var missInTemp = false;
                 for (int i = startIdx; i < 3; i++)
                 {
                     formats[i].ShowAsUnknow();
@@ -146,13 +147,17 @@ namespace Dalnoro.Module
                             formats[startIdx].Refresh(info);
                             hasInTemp = true;
                         }
+                        else if (startIdx != 2)
+                        {
+                            missInTemp = true;
+                        }
                         startIdx ++;
                     }
                 }
 
-                // The whole id list is requested only when none of the first two ids were cached.
-                // A partial cache hit sends no request.
-                if (!hasInTemp && array != null)
+                // The whole id list is requested when any of the first two ids is not cached.
+                // Only a full cache hit on those two sends no request.
+                if ((!hasInTemp || missInTemp) && array != null)
                 {
                     List<uint> list = new List<uint>();
                     list.AddRange(array);

@@ -60,6 +60,10 @@ namespace Dalnoro.Module
         {
             _thronePos = challengerData.ThroneType;
             _recordId = vcr;
+            _vcrTemp = null;
+            log = null;
+            _roleIdLeft = 0;
+            _roleIdRight = 0;
             // Groups are reset and marked without info, so profile requests go out again for this
             // record.
             _leftGroup.Init();
@@ -269,7 +273,11 @@ namespace Dalnoro.Module
 
         public void OnClickPlayerVcr(GameObject btn)
         {
-            // Expects _vcrTemp to be set; before the replay loads it is null.
+            // Before the replay loads _vcrTemp is null and nothing is played.
+            if (_vcrTemp == null)
+            {
+                return;
+            }
             HotfixVcrManager.PlayVcr(_vcrTemp.vcrId, ThroneNewManager.curHandler.GetVcrFightWay(), _vcrTemp);
         }
 

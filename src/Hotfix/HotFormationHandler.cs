@@ -771,7 +771,7 @@ namespace Dalnoro.Hotfix
         /// </summary>
         public static PetNewInfo GetMirrorPetNewInfo(FightMirrorInfo info)
         {
-            if (info.heroList[0].passHotData.ContainsKey("PetList"))
+            if (info.heroList.Count > 0 && info.heroList[0].passHotData.ContainsKey("PetList"))
             {
                 string json = info.heroList[0].passHotData["PetList"];
                 if (!string.IsNullOrEmpty(json))

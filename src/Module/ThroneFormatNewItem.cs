@@ -90,9 +90,9 @@ namespace Dalnoro.Module
 
             TopArenaUtil.SetHeroList(list, heros);
 
-            // Pet data is read only from the first hero's passHotData, so this step needs a
-            // non-empty heroList.
-            if (info.heroList[0].passHotData.ContainsKey("PetList"))
+            // Pet data is read only from the first hero's passHotData, so this step is skipped
+            // for an empty heroList.
+            if (info.heroList.Count > 0 && info.heroList[0].passHotData.ContainsKey("PetList"))
             {
                 string petList = info.heroList[0].passHotData["PetList"];
                 if (!string.IsNullOrEmpty(petList))

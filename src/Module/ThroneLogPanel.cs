@@ -183,7 +183,7 @@ namespace Dalnoro.Module {
             }
             else {
                 // Entries coming from the server are expected to end inside a window; this branch
-                // only clips them and retries. The entries built here carry no id.
+                // only clips them and retries. The entries built here keep the source id.
                 Debug.LogWarning("不应该走到这");
                 //当前时间在区间并不匹配
                 //公差一天，两个时刻没有重叠区域
@@ -193,6 +193,7 @@ namespace Dalnoro.Module {
                     preThronelogData.startTime = data.startTime;
                     preThronelogData.endTime = endDatetime.ToTimestamp() - TimeManager.serverTimeZone;
                     preThronelogData.like = data.like;
+                    preThronelogData.id = data.id;
                     CalShowInfoToAddDataList(dataList, preThronelogData);
                 }
                 else {
@@ -202,6 +203,7 @@ namespace Dalnoro.Module {
                    var endDateTime = endDatetime.AddDays(-1);
                     preThronelogData.endTime = endDateTime.ToTimestamp() - TimeManager.serverTimeZone;
                     preThronelogData.like = data.like;
+                    preThronelogData.id = data.id;
                     CalShowInfoToAddDataList(dataList, preThronelogData);
                 }
             }

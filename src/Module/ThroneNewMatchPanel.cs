@@ -273,7 +273,7 @@ namespace Dalnoro.Module {
             // Items are reused by index. Those beyond the match count are hidden in the loop that
             // follows.
             for (int i = 0; i<ThroneNewManager.curHandler.matchTemp.Count; i++) {
-                if (throneNewItems.Count>0) {
+                if (i < throneNewItems.Count) {
                     throneNewItems[i].gameObject.SetActive(true);
 
                     throneNewItems[i].Init(ThroneNewManager.curHandler.matchTemp[i],(int)_pos);

@@ -115,6 +115,7 @@ namespace Dalnoro.Module
 				{
 					Itemlist[i].gameObject.SetActive(false);
 				}
+				grid.Reposition();
 				emptyLabel.SetActive(false);
 			}
 			else

@@ -420,9 +420,8 @@ namespace Dalnoro.Module
                 _rankIcon.gameObject.SetActive(value: false);
             }
 
-            // This reads teamNum even when no definition was found just above, in which case it
-            // throws; RankManager_OnRankListBack catches that.
-            if (rankRatioDefByScoreAndRank.teamNum == 3)
+            // When no definition was found just above, the rival is treated as single-team.
+            if (rankRatioDefByScoreAndRank != null && rankRatioDefByScoreAndRank.teamNum == 3)
             {
                 if (HotfixArenaManager.topArenaHandler.HasFormatin(_userId, 39, out _info))
                 {

@@ -221,6 +221,7 @@ namespace Dalnoro.Module
             FightLogInfoTemp fightLogInfoTemp;
             if (HotfixVcrManager.TryToGetFightLogInfo((uint)_recordId, out fightLogInfoTemp))
             {
+                FightManager.statisticsHandler.Clear();
                 foreach (FightRoundInfo fightRoundInfo in fightLogInfoTemp.fightLogInfos.fightRoundList)
                 {
                     ResetFightRecordInfo(fightRoundInfo);

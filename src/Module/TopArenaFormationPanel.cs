@@ -281,8 +281,8 @@ namespace Dalnoro.Module
 
         private void ClearHero(HeroInfo heroInfo)
         {
-            // Looks the hero up by reference across the whole list, in either mode's range.
-            int index = HotfixArenaManager.topArenaHandler.tempHeroList.IndexOf(heroInfo);
+            // Looks the hero up within the current mode's range.
+            int index = HotfixArenaManager.topArenaHandler.GetHeroInfoIndex(heroInfo, _fightParam.isSaveMode);
             if (index != -1) {
                 GetFormationHeroIcon(index).Init((HeroInfo)null);
                 HotfixArenaManager.topArenaHandler.tempHeroList[index] = null;

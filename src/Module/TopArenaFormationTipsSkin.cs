@@ -240,7 +240,7 @@ namespace Dalnoro.Module
             {
                 TopArenaUtil.SetHeroList(null, list);
             }
-            _fightPowerLabel.text = power.ToString();
+            _fightPowerLabel.text = this.power.ToString();
         }
 
         public override void OnEnable()

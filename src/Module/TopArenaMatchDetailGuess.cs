@@ -41,7 +41,7 @@ namespace Dalnoro.Module
             right = hfItem.panel as TopArenaMatchDetailGuessItem;
         }
         /// <summary>
-        /// Init does not refresh the ratio labels. They are filled only when a support event for
+        /// Init fills the ratio labels, and they refresh again when a support event for
         /// this group arrives.
         /// </summary>
         public void Init(TopArenaChampionGroupInfo info)
@@ -49,6 +49,7 @@ namespace Dalnoro.Module
             Info = info;
             left.Init(info.first);
             right.Init(info.second);
+            RefreshSupporInfo();
         }
 
         public override void OnDestory()

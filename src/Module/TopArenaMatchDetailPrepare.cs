@@ -204,11 +204,13 @@ namespace Dalnoro.Module {
         }
 
         /// <summary>
-        /// Any lineup save re-reads all three slots, so edits show at once without checking which
-        /// slot changed.
+        /// On the local player's own card, any lineup save re-reads all three slots, so edits show
+        /// at once without checking which slot changed; a rival's card keeps its mask.
         /// </summary>
         void FormationHandler_OnFormationSave(FightSettingInfo info) {
-            RefreshFomation();
+            if (Info != null && Info.UserId == UserManager.roleId) {
+                RefreshFomation();
+            }
         }
 
     }

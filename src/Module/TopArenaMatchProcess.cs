@@ -113,6 +113,7 @@ namespace Dalnoro.Module
             {
                 // ForceSelect skips the stage check, so tab 0 is shown even before the tournament
                 // reaches it.
+                setIndex = false;
                 tabBar.ForceSelect(0);
             }
             else

@@ -78,9 +78,8 @@ namespace Dalnoro.Module
 
         private void TimeSecondsInvoke()
         {
-            // The remaining time is measured from the local time of the 5 o'clock refresh, not
-            // from the current clock.
-            double seconds = (_info.endTime - TimeManager.GetFiveRefreshLocalDateTime()).TotalSeconds;
+            // The remaining time is measured from the server's current local time, as endTime is.
+            double seconds = (_info.endTime - TimeManager.GetServerLocalDateTime()).TotalSeconds;
             SetTimeLabel((long)seconds);
         }
 

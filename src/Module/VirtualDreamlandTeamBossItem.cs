@@ -102,9 +102,9 @@ namespace Dalnoro.Module
                     }
                     _bossNameLabel.text = levelDef.name;
                 }
-                // bossDef is dereferenced here with no null check, while OnFightClick checks it
-                // for null first.
-                RefreshAward(bossDef.getList.list);
+                // bossDef is null for a found boss whose level has no definition; the boss panel
+                // lists only select bosses that have one, so select mode reads it unchecked.
+                RefreshAward(bossDef != null ? bossDef.getList.list : null);
                 if (_info.isSelect)
                 {
                     _bar.value = 1;

@@ -454,6 +454,10 @@ namespace Dalnoro.Module
         /// </summary>
         public void RefreshList()
         {
+            if (_curActivityTask == null)
+            {
+                return;
+            }
             var itemInfoList = new List<ActivityDoctorLabTaskItemInfo>();
             var pList = Dalnoro.App.Activity.ActivityManager.activityPilePrizeHandler.GetListById(_curActivityTask);
             var curSequce = Dalnoro.App.Util.ActivityRewardShowUtil.GetSequence(_curActivityTask).ToString();
@@ -492,9 +496,9 @@ namespace Dalnoro.Module
         #region EventCB
         private void OnActivityAwardReceive(uint id, uint subId, string type)
         {
-            // Matches against both ids; this handler assumes Init has already set _curActivityTask
-            // and _doctorData.
-            if (id == _curActivityTask.id || id == _doctorData.activityId)
+            // Matches against both ids; nothing is done until Init has set _curActivityTask and
+            // _doctorData.
+            if (_curActivityTask != null && (id == _curActivityTask.id || id == _doctorData.activityId))
             {
                 var item = _taskSv.GetItem(subId);
                 if (item != null)

@@ -9,7 +9,7 @@ namespace Dalnoro.App.Activity
 {
     public class ActivityDoctorLabRewardShowSv : MonoBehaviour
     {
-        public List<List<ActivityDoctorLabRewardShowItem>> itemsList;
+        public List<List<ActivityDoctorLabRewardShowItem>> itemsList = new List<List<ActivityDoctorLabRewardShowItem>>();
 
         public void ConfigScrollView(GameObject itemPrefab, Dalnoro.App.UI.ArrangeDirection direction, int cellWidth, int cellHeight, float padding, int maxPerLine, bool loop)
         {

@@ -13,12 +13,12 @@ using Xunit;
 namespace Hotfix.Tests
 {
     // Activities and arenas of the started client, as the server's answers and pushes leave them.
-    public class MendsH1Tests : ServerTestBase, IDisposable
+    public class ActivityAndArenaStateTests : ServerTestBase, IDisposable
     {
         const uint HeroCall = 990971, Treasury = 990972;
         readonly HotFixLoop loop = new HotFixLoop();
 
-        public MendsH1Tests()
+        public ActivityAndArenaStateTests()
         {
             DefinedManager.xmls[ActivityDefined.Table] = "<root><row id='990971' type='ghostGacha'/><row id='990972' type='treasury'/></root>";
             // The link game's board: 8 by 6, its first and last columns and its first row left empty.

@@ -14,12 +14,12 @@ using Xunit;
 namespace Hotfix.Tests
 {
     // Screens of the started client, opened, clicked and answered as a player and the server do.
-    public class MendsH11Tests : ServerTestBase, IDisposable
+    public class AgreementArenaCardUnknownSpaceTests : ServerTestBase, IDisposable
     {
         const uint Alice = 990111, Bob = 990112;
         readonly HotFixLoop loop = new HotFixLoop();
 
-        public MendsH11Tests()
+        public AgreementArenaCardUnknownSpaceTests()
         {
             // The monster intrusion (function 161) is open to the player.
             DefinedManager.xmls[FuncOpenTipsDefined.Table] = "<root><row id='161'/></root>";

@@ -17,14 +17,14 @@ namespace Hotfix.Tests
 {
     // A time-limited boss (activity 990141) whose damage board is opened, and a throne holder's line-up (mirror 990142)
     // whose snapshot comes back without heroes.
-    public class MendsH14Tests : ServerTestBase, IDisposable
+    public class BossDamageBoardAndThroneTests : ServerTestBase, IDisposable
     {
         const uint Boss = 990141, Mirror = 990142;
         static readonly string[] Panels = { "TimeLimitBossDamageRankPanel", "ThroneDetailNewPanel" };
         readonly HotFixLoop loop = new HotFixLoop();
         readonly BaseThroneNewHandler throne = ThroneNewManager.curHandler;
 
-        public MendsH14Tests()
+        public BossDamageBoardAndThroneTests()
         {
             DefinedManager.xmls[ActivityDefined.Table] = "<root><row id='990141' type='timeLimitBoss'/></root>";
             SocketConnection.Pending.Clear();

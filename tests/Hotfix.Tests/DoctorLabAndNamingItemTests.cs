@@ -15,7 +15,7 @@ namespace Hotfix.Tests
 {
     // A doctor lab (activity 990161, one tier) with no task activity beside it, and a naming item (990162) that lasts a while longer,
     // on a server whose zone is three hours east of this machine's.
-    public class MendsH16Tests : ServerTestBase, IDisposable
+    public class DoctorLabAndNamingItemTests : ServerTestBase, IDisposable
     {
         const uint Lab = 990161, Naming = 990162;
         const string LabOpened = "ActivityLabDocLastOpentime";
@@ -23,7 +23,7 @@ namespace Hotfix.Tests
         readonly HotFixLoop loop = new HotFixLoop();
         readonly long zone = TimeManager.serverTimeZone;
 
-        public MendsH16Tests()
+        public DoctorLabAndNamingItemTests()
         {
             DefinedManager.xmls[ActivityDefined.Table] = "<root><row id='990161' type='doctor'/></root>";
             DefinedManager.xmls[ActivityExtendDefined.DoctorExtendTable] = "<root><row id='990161' group='1'/></root>";

@@ -14,7 +14,7 @@ using Xunit;
 namespace Hotfix.Tests
 {
     // Screens of the started client, opened and clicked as a player does, while the server answers and pushes.
-    public class MendsH8Tests : ServerTestBase
+    public class FastFightDailyPayRankUpTests : ServerTestBase
     {
         const uint Gacha = 990981;
 

@@ -15,12 +15,12 @@ using Xunit;
 namespace Hotfix.Tests
 {
     // Hero and home screens of the started client, clicked as a player does and answered as the server does.
-    public class MendsH10Tests : ServerTestBase, IDisposable
+    public class FurnitureAndEnergizeSkillTests : ServerTestBase, IDisposable
     {
         const uint Hero = 991001, HeroUid = 41, Furniture = 991002, FurnitureUid = 42, Stone = 991003, Wood = 991004;
         readonly HotFixLoop loop = new HotFixLoop();
 
-        public MendsH10Tests()
+        public FurnitureAndEnergizeSkillTests()
         {
             DefinedManager.xmls[UnitDefined.Table] = "<root><row id='991001'/></root>";
             DefinedManager.xmls[ItemDefined.Table] = "<root><row id='991003'/><row id='991004'/></root>";

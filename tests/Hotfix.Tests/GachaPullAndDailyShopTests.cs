@@ -12,7 +12,7 @@ using Xunit;
 namespace Hotfix.Tests
 {
     // Activity screens of the started client, clicked as a player does and answered as the server does.
-    public class MendsH6Tests : ServerTestBase
+    public class GachaPullAndDailyShopTests : ServerTestBase
     {
         const uint Gacha = 990961, DailyShop = 990962;
 

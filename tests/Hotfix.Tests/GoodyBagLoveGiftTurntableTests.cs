@@ -13,7 +13,7 @@ using Xunit;
 namespace Hotfix.Tests
 {
     // Activity screens of the started client, opened and clicked as a player does and answered as the server does.
-    public class MendsH7Tests : ServerTestBase
+    public class GoodyBagLoveGiftTurntableTests : ServerTestBase
     {
         const uint Activity = 990981;
 

@@ -19,7 +19,7 @@ namespace Hotfix.Tests
 {
     // A lucky wheel beside a little shop (activities 990121 and 990122, a free spin), another player's profile opened
     // from his id (user 990125), and the player's own record, whose period runs from 2000 to 2099.
-    public class MendsH12Tests : ServerTestBase, IDisposable
+    public class LuckDrawProfileRecordTests : ServerTestBase, IDisposable
     {
         const uint Shop = 990121, Wheel = 990122, Other = 990125;
         const string LuckDraw = "activity_luckDraw", LogTime = "playerExpericnce";
@@ -28,7 +28,7 @@ namespace Hotfix.Tests
         readonly int tips = UIManager.ShownFloatTips.Count;
         readonly bool getOpen = PropertyManager.isOpen;
 
-        public MendsH12Tests()
+        public LuckDrawProfileRecordTests()
         {
             DefinedManager.xmls[ActivityDefined.Table] = "<root><row id='990121' type='littleShop' relationIds='990122'/>"
                 + "<row id='990122' type='luckDraw'/></root>";

@@ -12,12 +12,12 @@ using Xunit;
 namespace Hotfix.Tests
 {
     // The started client hears the server's answers and pushes through src's managers.
-    public class MendsH2Tests : ServerTestBase, IDisposable
+    public class PetAndDailyResetTests : ServerTestBase, IDisposable
     {
         const uint Pet = 990901;
         readonly HotFixLoop loop = new HotFixLoop();
 
-        public MendsH2Tests()
+        public PetAndDailyResetTests()
         {
             SocketConnection.Pending.Clear();
             wxb.HotfixLoader.Load(Assembly.Load("Hotfix"));
@@ -66,7 +66,7 @@ namespace Hotfix.Tests
     }
 
     // After a logout and a login again, with the hero legend not yet open to the player, the daily reset reaches src.
-    public class MendsH2ReloginTests : LoginTestBase
+    public class HeroLegendReloginTests : LoginTestBase
     {
         // Read at the client's start (in the base's constructor, after this): the hero legend (1022) opens at level 999.
         readonly bool heroLegendLocked = Config("<root><row id='1022' openDict1='999'/></root>");

@@ -17,12 +17,12 @@ namespace Hotfix.Tests
 {
     // A rank list as the server answers it (an empty ranking holds no RankList), and the crazy gacha's saved results: three
     // heroes (units 990981 to 990983), each the drop of the same id.
-    public class MendsH5Tests : ServerTestBase, IDisposable
+    public class RankListAndCrazyGachaTests : ServerTestBase, IDisposable
     {
         static readonly string Save = HotfixUIModuleName.ActivityCrazyGachaSavePanel;
         readonly HotFixLoop loop = new HotFixLoop();
 
-        public MendsH5Tests()
+        public RankListAndCrazyGachaTests()
         {
             DefinedManager.xmls[UnitDefined.Table] = "<root><row id='990981'/><row id='990982'/><row id='990983'/></root>";
             DefinedManager.xmls[GachaDefined.DropTable] = "<root><row id='990981' type='7' itemId='990981' number='1'/>"

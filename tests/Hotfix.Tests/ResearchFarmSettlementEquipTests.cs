@@ -16,7 +16,7 @@ using Xunit;
 
 namespace Hotfix.Tests
 {
-    public class MendsH3Tests : ServerTestBase
+    public class ResearchFarmSettlementEquipTests : ServerTestBase
     {
         // The extended guild research table starts with research id 0, and the next pro reuses that id: each pro keeps its own.
         [Fact]

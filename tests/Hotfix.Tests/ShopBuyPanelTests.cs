@@ -14,14 +14,14 @@ namespace Hotfix.Tests
 {
     // The client's shop buy panel, opened on a shop entry (its definition read from the shop goods config), buys through src's buy
     // click and src's shop request.
-    public class ModuleNZTests : IDisposable
+    public class ShopBuyPanelTests : IDisposable
     {
         const uint ShopId = 990401;
         readonly HotFixLoop loop = new HotFixLoop();
         readonly ShopInfo info;
         readonly int alerts = UIManager.ShownAlerts.Count;
 
-        public ModuleNZTests()
+        public ShopBuyPanelTests()
         {
             wxb.HotfixLoader.Load(System.Reflection.Assembly.Load("Hotfix"));
             DefinedManager.xmls[ShopDefined.ItemTable] = "<root><row id='990401'/></root>";

@@ -12,13 +12,13 @@ using Xunit;
 namespace Hotfix.Tests
 {
     // The three thrones of all servers, and a holder (990134) of the first throne with his line-ups.
-    public class MendsH13Tests : ServerTestBase, IDisposable
+    public class ThroneHolderLineUpTests : ServerTestBase, IDisposable
     {
         const uint MirrorA = 990132, MirrorB = 990133, Holder = 990134;
         readonly HotFixLoop loop = new HotFixLoop();
         readonly BaseThroneNewHandler handler = ThroneNewManager.curHandler;
 
-        public MendsH13Tests()
+        public ThroneHolderLineUpTests()
         {
             SocketConnection.Pending.Clear();
             wxb.HotfixLoader.Load(System.Reflection.Assembly.Load("Hotfix"));

@@ -20,7 +20,7 @@ namespace Hotfix.Tests
 {
     // The top arena's champion stage: a rival's tooltip (user 990301), and a match of the player against him (fight
     // group 990302), seen before betting opens and while it is open.
-    public class MendsH15Tests : ServerTestBase, IDisposable
+    public class TopArenaChampionTests : ServerTestBase, IDisposable
     {
         const uint Rival = 990301;
         const int Group = 990302, SavedType = 990303;
@@ -30,7 +30,7 @@ namespace Hotfix.Tests
         readonly long utc = TimeManager.serverLocalTimestamp - TimeManager.serverTimeZone, login = TimeManager.loginTimestamp;
         readonly object lastDay = LastDay.GetValue(null);
 
-        public MendsH15Tests()
+        public TopArenaChampionTests()
         {
             // The stakes a bet may take.
             DefinedManager.xmls[ProjectDefined.Table] = "<project><topArena coinsBet='10,20,50'/></project>";

@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Hotfix.Tests
 {
-    public class MendsH4Tests
+    public class UnitConfigAndPetListTests
     {
         // A hero fall-back node without its item ids: src's reading of the unit section goes on to its next nodes.
         [Fact]
@@ -64,7 +64,7 @@ namespace Hotfix.Tests
         }
     }
 
-    public class MendsH4LoginTests : LoginTestBase
+    public class QuestReloginTests : LoginTestBase
     {
         // The quests read at a start, a logout (src's login start drops the daily reset's listeners) and a login again: the
         // quests read anew hear the next daily reset, and src asks for them again five seconds later.

@@ -49,8 +49,8 @@ namespace Hotfix.Tests
             DefinedManager.xmls[ProjectDefined.Table] =
                 "<project><duplicate duplicateFreeTimes='1' buyTimes='0'/></project>";
             DefinedManager.xmls[DuplicateListDefined.Table] =
-                "<root><row sectionId='10081' duplicateName='h8Levels'/></root>";
-            DefinedManager.xmls["h8Levels"] = "<root><row sectionId='10081' difficulty='0' id='7'/></root>";
+                "<root><row sectionId='10081' duplicateName='fastFightLevels'/></root>";
+            DefinedManager.xmls["fastFightLevels"] = "<root><row sectionId='10081' difficulty='0' id='7'/></root>";
             AdventureHandler adventure = DuplicateManager.adventureHandler;
             int freeTimes = ProjectDefined.GetInstance().duplicateFreeTimes, buyTimes = HotProjectDefined.duplicateBuyTime;
             int autoGetTime = HotProjectDefined.duplicateAutoGetTime;
@@ -78,7 +78,7 @@ namespace Hotfix.Tests
                 GlobalLogic.hotfix = null;
                 DefinedManager.xmls.Remove(ProjectDefined.Table);
                 DefinedManager.xmls.Remove(DuplicateListDefined.Table);
-                DefinedManager.xmls.Remove("h8Levels");
+                DefinedManager.xmls.Remove("fastFightLevels");
                 ProjectDefined.GetInstance().duplicateFreeTimes = freeTimes;
                 HotProjectDefined.duplicateBuyTime = buyTimes;
                 HotProjectDefined.duplicateAutoGetTime = autoGetTime;

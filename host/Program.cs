@@ -28,7 +28,7 @@ namespace Host
     {
         const int Frames = 10;
         const float FrameTime = 1f / 30f;
-        // The screen of step 4: shown at sign-in when the user agreement has changed, before the main scene.
+        // The screen opened when none is named: shown at sign-in when the user agreement has changed, before the main scene.
         const string DefaultScreen = "UserAgreementUpdatePanel";
 
         static int failures;

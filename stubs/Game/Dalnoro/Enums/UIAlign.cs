@@ -1,4 +1,4 @@
-// Stand-in for the client's UIAlign: alignment codes, passed where the icon helpers take a byte (value 0 as the first stand-in had it).
+// Stand-in for the client's UIAlign: alignment codes, passed where the icon helpers take a byte (Center's value, 0, is the stand-in's own).
 namespace Dalnoro.Enums
 {
     public static class UIAlign

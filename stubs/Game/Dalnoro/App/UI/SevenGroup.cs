@@ -37,7 +37,7 @@ namespace Dalnoro.App.UI
             RefreshInfo();
         }
 
-        // The client's own bodies the hot-fix falls back on (see the wxb note in the slice-3 report):
+        // The client's own bodies the hot-fix falls back on (src's patches call them as ReplaceOldFunction):
         // OnGetActivityAwardEvent's, and the no-argument one shared by Awake and RefreshTaskItemList.
         public void ReplaceOldFunction(uint id, uint subId, string arg3)
         {

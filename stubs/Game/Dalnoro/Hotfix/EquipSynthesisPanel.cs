@@ -51,9 +51,9 @@ namespace Dalnoro.Hotfix
             {
                 return;
             }
-            int num = _cntLabel != null ? _cntLabel.value.ToInt32() : 1;
+            int count = _cntLabel != null ? _cntLabel.value.ToInt32() : 1;
             uint id = _selectDef.id;
-            SocketConnection.SendAsync("equip.synthesis", new SpTable("Id", id, "Num", num), result => EquipManager.DispatchEquipSynthesis(id, num));
+            SocketConnection.SendAsync("equip.synthesis", new SpTable("Id", id, "Num", count), result => EquipManager.DispatchEquipSynthesis(id, count));
         }
 
         private void RefreshNum(int num)

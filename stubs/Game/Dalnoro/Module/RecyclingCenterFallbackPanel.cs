@@ -57,8 +57,8 @@ namespace Dalnoro.Module
         private void SetDefinitionInfo(object arg0)
         {
             HeroRankUpDefinition def = (HeroRankUpDefinition)arg0;
-            int num = GetMin(def);
-            for (int i = 0; i < num; i++)
+            int costCount = GetMin(def);
+            for (int i = 0; i < costCount; i++)
             {
                 HeroRenewalInfo info = renewalInfoList.Find(p => p.rank == def.heroRanks[i] && p.camp == def.heroCamps[i] && p.heroId == def.heroIds[i]);
                 if (info == null)

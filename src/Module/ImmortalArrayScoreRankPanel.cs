@@ -29,14 +29,14 @@ namespace Dalnoro.Module
             maskClickClose = false;
             rankItemPerfab = transform.GetComponent<PrefabMount>().GetGameObject("ImmortalArrayScoreRankItem");
             _rankSv = transform.Find("Scroll View").AddComponent<HotfixCurrencyLoopScrollView>();
-            var grid1 = transform.Find("Scroll View/Grid").GetComponent<UIGrid>();
-            _rankSv.ConfigScrollView(rankItemPerfab, ArrangeDirection.HORIZONTAL, grid1.cellWidth,
-                grid1.cellHeight, autoSiblingIndex: true);
+            var rankGrid = transform.Find("Scroll View/Grid").GetComponent<UIGrid>();
+            _rankSv.ConfigScrollView(rankItemPerfab, ArrangeDirection.HORIZONTAL, rankGrid.cellWidth,
+                rankGrid.cellHeight, autoSiblingIndex: true);
             
             _rankSv2 = transform.Find("Scroll View2").AddComponent<HotfixCurrencyLoopScrollView>();
-            var grid2 = transform.Find("Scroll View2/Grid").GetComponent<UIGrid>();
-            _rankSv2.ConfigScrollView(rankItemPerfab, ArrangeDirection.HORIZONTAL, grid2.cellWidth,
-                grid2.cellHeight, autoSiblingIndex: true);
+            var rankGrid2 = transform.Find("Scroll View2/Grid").GetComponent<UIGrid>();
+            _rankSv2.ConfigScrollView(rankItemPerfab, ArrangeDirection.HORIZONTAL, rankGrid2.cellWidth,
+                rankGrid2.cellHeight, autoSiblingIndex: true);
 
             rankLabel1 = transform.Find("rankLabel1").GetComponent<UILabel>();
             rankLabel2 = transform.Find("rankLabel2").GetComponent<UILabel>();

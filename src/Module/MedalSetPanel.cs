@@ -115,9 +115,9 @@ namespace Dalnoro.Module
             uint totalHeroTotal = 0;
             uint totalTask = 0;
             uint totalTaskTotal = 0;
-            List<HotfixCurrencyLoopBaseInfo> list0 = new List<HotfixCurrencyLoopBaseInfo>();
-            List<HotfixCurrencyLoopBaseInfo> list1 = new List<HotfixCurrencyLoopBaseInfo>();
-            List<HotfixCurrencyLoopBaseInfo> list2 = new List<HotfixCurrencyLoopBaseInfo>();
+            List<HotfixCurrencyLoopBaseInfo> wornInfos = new List<HotfixCurrencyLoopBaseInfo>();
+            List<HotfixCurrencyLoopBaseInfo> ownedInfos = new List<HotfixCurrencyLoopBaseInfo>();
+            List<HotfixCurrencyLoopBaseInfo> lockedInfos = new List<HotfixCurrencyLoopBaseInfo>();
             var Medallist = ItemDefined.GetInstance().GetItemListBySection(ItemSection.Medal);
             for(int i = 0;i < Medallist.Count; i++)
             {
@@ -140,7 +140,7 @@ namespace Dalnoro.Module
                 // item, so no medal is listed twice.
                 if (HotfixUserManager.IsMedal(def.id))
                 {
-                    list0.Add(info);
+                    wornInfos.Add(info);
                     if (isTask)
                     {
                         totalTask++;
@@ -154,7 +154,7 @@ namespace Dalnoro.Module
                 }
                 else if(ItemManager.GetItemCount(def.id) > 0)
                 {
-                    list1.Add(info);
+                    ownedInfos.Add(info);
                     if (isTask)
                     {
                         totalTask++;
@@ -168,7 +168,7 @@ namespace Dalnoro.Module
                 }
                 else if(!def.isShowHide)
                 {
-                    list2.Add(info);
+                    lockedInfos.Add(info);
                     if (isTask)
                     {
                         totalTaskTotal++;
@@ -180,9 +180,9 @@ namespace Dalnoro.Module
                 }
             }
             // The merged list keeps the worn, owned, locked order.
-            list0.AddRange(list1);
-            list0.AddRange(list2);
-            _selectSv.Init(list0);
+            wornInfos.AddRange(ownedInfos);
+            wornInfos.AddRange(lockedInfos);
+            _selectSv.Init(wornInfos);
             _heroLabel.text = string.Format(LangDefined.GetText("英雄勋章: {0}/{1}"), totalHero, totalHeroTotal);
             _taskLabel.text = string.Format(LangDefined.GetText("成就勋章: {0}/{1}"), totalTask, totalTaskTotal);
         }

@@ -69,7 +69,7 @@ namespace Dalnoro.Module
                 }
             }
             _svList2.Init(list);
-            List<HotfixCurrencyLoopBaseInfo> list2 = new List<HotfixCurrencyLoopBaseInfo>();
+            List<HotfixCurrencyLoopBaseInfo> heroInfos = new List<HotfixCurrencyLoopBaseInfo>();
             List<HeroInfo> heroList = HotfixHeroManager.GetCanFightHeroList();
             // The player's heroes are sorted before filtering, so the shown order follows the sort
             // and the level filter does not change it.
@@ -81,10 +81,10 @@ namespace Dalnoro.Module
                     HotfixCurrencyLoopBaseInfo info = new HotfixCurrencyLoopBaseInfo();
                     info.hotfixExtendedDict = new Dictionary<string, object>();
                     info.hotfixExtendedDict["heroInfo"] = item;
-                    list2.Add(info);
+                    heroInfos.Add(info);
                 }
             }
-            _svList.Init(list2);
+            _svList.Init(heroInfos);
 
             // Based on the unfiltered count, so the label stays hidden when heroes exist even if
             // none reach the level limit.

@@ -163,9 +163,9 @@ namespace Dalnoro.Module
             // If the key is missing, str stays null, so ToUInt32 must accept null here.
             _userInfo.passHotData.TryGetValue("TitleId", out str);
             UIUtil.AddTitle(title, str.ToUInt32(), false);
-            string str2;
-            _userInfo.passHotData.TryGetValue("HonorId", out str2);
-            HotfixUIUtil.AddHonor(_honorShow, str2.ToUInt32(), false);
+            string honorId;
+            _userInfo.passHotData.TryGetValue("HonorId", out honorId);
+            HotfixUIUtil.AddHonor(_honorShow, honorId.ToUInt32(), false);
         }
 
         public override void OnEnable()

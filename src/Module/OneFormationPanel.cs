@@ -70,9 +70,9 @@ namespace Dalnoro.Module
             string str;
             _info.passHotData.TryGetValue("TitleId", out str);
             UIUtil.AddTitle(_titleShowExtend, str.ToUInt32(), true);
-            string str2;
-            _info.passHotData.TryGetValue("HonorId", out str2);
-            HotfixUIUtil.AddHonor(_honorShowExtend, str2.ToUInt32(), false);
+            string honorId;
+            _info.passHotData.TryGetValue("HonorId", out honorId);
+            HotfixUIUtil.AddHonor(_honorShowExtend, honorId.ToUInt32(), false);
             // No request is made for the local player or for fight type 0. The lineup area is then
             // not filled.
             if (_info.userId != App.User.UserManager.roleId&&_fightType!=0)

@@ -90,15 +90,15 @@ namespace Dalnoro.Module
             }
 
             dependGroup = transform.Find("WindowGroup/PetDependGroup");
-            var tf1 = transform.Find("WindowGroup/PetDependGroup/DependPetItem");
+            var firstSlotTf = transform.Find("WindowGroup/PetDependGroup/DependPetItem");
             // Exactly two companion slots exist; further dependents are counted but not shown.
-            var tf2 = transform.Find("WindowGroup/PetDependGroup/DependPetItem (1)");
+            var secondSlotTf = transform.Find("WindowGroup/PetDependGroup/DependPetItem (1)");
 
-            var item1 = HotfixUIUtil.AddHotfixItemComponent<OtherPetDependItem>(tf1);
-            var item2 = HotfixUIUtil.AddHotfixItemComponent<OtherPetDependItem>(tf2);
+            var firstDependItem = HotfixUIUtil.AddHotfixItemComponent<OtherPetDependItem>(firstSlotTf);
+            var secondDependItem = HotfixUIUtil.AddHotfixItemComponent<OtherPetDependItem>(secondSlotTf);
 
-            _petDependItem.Add(item1);
-            _petDependItem.Add(item2);
+            _petDependItem.Add(firstDependItem);
+            _petDependItem.Add(secondDependItem);
 
             bg = transform.Find("WindowGroup/Bg000").GetComponent<UIWidget>();
 

@@ -793,8 +793,8 @@ namespace Dalnoro.Module
             // scroll past the content bounds.
             if (_sv != null && tr != null)
             {
-                Vector3 v3 = UIManager.WorldToRootPoint(new Vector3(tr.transform.position.x, tr.transform.position.y, 0));
-                _sv.MoveRelative(new Vector3(-v3.x, -v3.y, 0));
+                Vector3 rootPos = UIManager.WorldToRootPoint(new Vector3(tr.transform.position.x, tr.transform.position.y, 0));
+                _sv.MoveRelative(new Vector3(-rootPos.x, -rootPos.y, 0));
                 _sv.RestrictWithinBounds(true, true, true);
             }
         }

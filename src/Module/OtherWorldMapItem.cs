@@ -559,10 +559,10 @@ namespace Dalnoro.Module
                         Defined.LevelDefinition lDef = Defined.DuplicateDefined.GetInstance().GetLevelDefinition(oDef.boss, oDef.bossLevel);
                         if (lDef != null && lDef.bossId != 0)
                         {
-                            Defined.MonsterDefinition def2 = Defined.MonsterDefined.GetInstance().GetMonsterDefinition(lDef.bossId);
-                            if (def2 != null)
+                            Defined.MonsterDefinition bossDef = Defined.MonsterDefined.GetInstance().GetMonsterDefinition(lDef.bossId);
+                            if (bossDef != null)
                             {
-                                _model.InitNew(def2.unitId, def2.rank, 40, null, null, "idle");
+                                _model.InitNew(bossDef.unitId, bossDef.rank, 40, null, null, "idle");
                             }
                         }
                     }

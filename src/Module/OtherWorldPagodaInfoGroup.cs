@@ -112,12 +112,12 @@ namespace Dalnoro.Module
                 icon.isSelect = (_levelDef.id <= OtherWorldManager.pagodaId);
             }
 
-            List<CommonIcon> list2 = _iconList.GetList();
+            List<CommonIcon> icons = _iconList.GetList();
             // Icons beyond this floor's reward count stay from an earlier floor and must be hidden
             // before the grid is laid out again.
-            for (i = list.list.Count; i < list2.Count; i++)
+            for (i = list.list.Count; i < icons.Count; i++)
             {
-                CommonIcon c = list2[i];
+                CommonIcon c = icons[i];
                 if (c != null)
                 {
                     c.gameObject.SetActive(false);

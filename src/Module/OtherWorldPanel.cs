@@ -565,27 +565,27 @@ namespace Dalnoro.Module
             _numLabel.text = string.Format("+{0}%", (b * 100).ToString("0.#"));
             _pagodaLabel.text = string.Format(Dalnoro.Defined.LangDefined.GetText("第{0}层"), App.OtherWorld.OtherWorldManager.pagodaId);
 
-            int temp1 = 0;
-            int temp2 = 0;
+            int ordinaryWins = 0;
+            int eliteAndBoxWins = 0;
             foreach (var item in App.OtherWorld.OtherWorldManager.ordinaryDict)
             {
                 if (item.Value.isWin)
-                    temp1++;
+                    ordinaryWins++;
             }
             foreach (var item in App.OtherWorld.OtherWorldManager.eliteDict)
             {
                 if (item.Value.isWin)
-                    temp2++;
+                    eliteAndBoxWins++;
             }
             // Won boxes count toward the same total as won elites, and the denominator adds both
             // dictionaries.
             foreach (var item in App.OtherWorld.OtherWorldManager.boxDict)
             {
                 if (item.Value.isWin)
-                    temp2++;
+                    eliteAndBoxWins++;
             }
-            _ordinaryLabel.text = string.Format("{0}/{1}", temp1, App.OtherWorld.OtherWorldManager.ordinaryDict.Count);
-            _box_EliteLabel.text = string.Format("{0}/{1}", temp2, App.OtherWorld.OtherWorldManager.eliteDict.Count + App.OtherWorld.OtherWorldManager.boxDict.Count);
+            _ordinaryLabel.text = string.Format("{0}/{1}", ordinaryWins, App.OtherWorld.OtherWorldManager.ordinaryDict.Count);
+            _box_EliteLabel.text = string.Format("{0}/{1}", eliteAndBoxWins, App.OtherWorld.OtherWorldManager.eliteDict.Count + App.OtherWorld.OtherWorldManager.boxDict.Count);
         }
 
         /// <summary>
@@ -1292,17 +1292,17 @@ namespace Dalnoro.Module
         /// </summary>
         void OnMove(uint boxId, bool tween)
         {
-            Vector3 temp = Vector3.one;
-            bool temp1 = false;
+            Vector3 oldBadgePos = Vector3.one;
+            bool hadBadge = false;
             if (_map.myBadge != null)
             {
-                temp = _map.myBadge.localPosition;
-                temp1 = true;
+                oldBadgePos = _map.myBadge.localPosition;
+                hadBadge = true;
             }
             _map.RefreshUser(false, false);
-            if (temp1)
+            if (hadBadge)
             {
-                _map.SetDirection(temp);
+                _map.SetDirection(oldBadgePos);
             }
             _smallMap.RefreshUser(false, false);
             if (_path != null && tween)
@@ -1362,10 +1362,10 @@ namespace Dalnoro.Module
         {
             if (_mapSprite != null && _map.container != null && _mapR > 0)
             {
-                Vector3 p1 = this.transform.InverseTransformPoint(_map.container.transform.TransformPoint(Vector3.zero)) - _map.containerInitial;
-                p1.x = p1.x / _mapR / _map.scale.localScale.x;
-                p1.y = p1.y / _mapR / _map.scale.localScale.x;
-                _mapSprite.localPosition = _mapSInitial + p1;
+                Vector3 mapOffset = this.transform.InverseTransformPoint(_map.container.transform.TransformPoint(Vector3.zero)) - _map.containerInitial;
+                mapOffset.x = mapOffset.x / _mapR / _map.scale.localScale.x;
+                mapOffset.y = mapOffset.y / _mapR / _map.scale.localScale.x;
+                _mapSprite.localPosition = _mapSInitial + mapOffset;
             }
         }
 

@@ -106,12 +106,12 @@ namespace Dalnoro.Module
             {
                 h.InitWithHotfixName(typeof(PayCouponItem).Name);
             }
-            PayCouponItem item1 = h.panel as PayCouponItem;
-            _itemList.Add(item1);
+            PayCouponItem couponItem = h.panel as PayCouponItem;
+            _itemList.Add(couponItem);
             // Click is attached on creation because OnEnable has already run for rows made after
             // the panel opened.
-            UIEventListener.Get(item1.gameObject).onClick += OnItemClick;
-            return item1;
+            UIEventListener.Get(couponItem.gameObject).onClick += OnItemClick;
+            return couponItem;
         }
 
         public override void OnClose(GameObject button = null)

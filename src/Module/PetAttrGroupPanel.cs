@@ -69,15 +69,15 @@ namespace Dalnoro.Module
                     continue;
 
                 _attAddList[index].gameObject.SetActive(true);
-                var value2 = dependentsAttr.GetValue(key);
+                var dependentsValue = dependentsAttr.GetValue(key);
                 // The consumed bonus is zeroed so the second pass only sees stats the pet itself
                 // lacks. Otherwise the same bonus would be shown twice.
                 dependentsAttr.SetValue(key, 0);
-                if (value2 > 0)
+                if (dependentsValue > 0)
                 {
                     // For example, a base value of 120 with 30 from partners reads "120(+30)",
                     // each part formatted by GetShowValue.
-                    string v = string.Format("(+{0})", AttributeDefined.GetInstance().GetShowValue(def, value2));
+                    string v = string.Format("(+{0})", AttributeDefined.GetInstance().GetShowValue(def, dependentsValue));
                     if (!def.isPercentage)
                         _attAddList[index].SetStr(def.typeName, AttributeDefined.GetInstance().GetShowValue(def, value) + v);
                     else

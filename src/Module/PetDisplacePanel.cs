@@ -333,18 +333,18 @@ namespace Dalnoro.Module
 
                     // Each pet's result uses its own cultivate line at the other pet's quality.
                     // These are the two pets named in the confirm text.
-                    var def1 = PetUpgradeDefined.GetInstance().GetPetDefByCultivateUidAndQuality(_selectPet.definition.cultivateUids, _displacePet.quality);
-                    var def2 = PetUpgradeDefined.GetInstance().GetPetDefByCultivateUidAndQuality(_displacePet.definition.cultivateUids, _selectPet.quality);
+                    var selectNewDef = PetUpgradeDefined.GetInstance().GetPetDefByCultivateUidAndQuality(_selectPet.definition.cultivateUids, _displacePet.quality);
+                    var displaceNewDef = PetUpgradeDefined.GetInstance().GetPetDefByCultivateUidAndQuality(_displacePet.definition.cultivateUids, _selectPet.quality);
 
                     // If either result cannot be found, no alert appears and no exchange is
                     // requested.
-                    if (def1 != null && def2 != null)
+                    if (selectNewDef != null && displaceNewDef != null)
                     {
                         var str = string.Format(LangDefined.GetText("{0}与{1}进行置换后，将获得{2}与{3}，置换后结果无法撤销，是否确定？"),
                         GetColorByQuality(_selectPet.definition.name, (byte)_selectPet.quality),
                         GetColorByQuality(_displacePet.definition.name, (byte)_displacePet.quality),
-                        GetColorByQuality(def1.name, def1.quality),
-                        GetColorByQuality(def2.name, def2.quality));
+                        GetColorByQuality(selectNewDef.name, selectNewDef.quality),
+                        GetColorByQuality(displaceNewDef.name, displaceNewDef.quality));
                         //加个二次提醒弹窗
                         UIManager.ShowAlert("DefaultConfirmAlertPanel", str, (o) =>
                         {

@@ -111,8 +111,8 @@ namespace Dalnoro.Module
             {
                 hotfixItem = trans.GetChild(i).AddComponent<HotfixItem>();
                 hotfixItem.InitWithHotfixName(nameof(PetNewDependentsItem));
-                var item2 = hotfixItem.panel as PetNewDependentsItem;
-                _dependents.Add(item2);
+                var dependentsItem = hotfixItem.panel as PetNewDependentsItem;
+                _dependents.Add(dependentsItem);
             }
         }
         /// <summary>

@@ -624,8 +624,8 @@ namespace Dalnoro.Module
         {
             bool state = false;
             uint quality = 0;
-            int index1=0;
-            int index2 = 0;
+            int petIndex=0;
+            int slotIndex = 0;
             uint id = 0;
             for (int j = 0; j < _usePetDic[_currentIndex].uids.Length; j++)
             {
@@ -633,8 +633,8 @@ namespace Dalnoro.Module
                 {
                     state = true;
                     quality = _usePetDic[_currentIndex].quality;
-                    index1 = _currentIndex;
-                    index2 = j;
+                    petIndex = _currentIndex;
+                    slotIndex = j;
                     break;
                 }
             }
@@ -649,7 +649,7 @@ namespace Dalnoro.Module
                         {
                             info.isSelect = true;
                             _sv.UpdateSingleItem(_sv.datasList[i]);
-                            _usePetDic[index1].uids[index2] = info.petInfo.uid;
+                            _usePetDic[petIndex].uids[slotIndex] = info.petInfo.uid;
                             return info.petInfo.uid;
                         }
                     }

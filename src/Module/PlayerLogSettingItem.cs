@@ -53,8 +53,8 @@ namespace Dalnoro.Module
             {
                 uint type = def.type[i];
                 PlayerLogNote note = data.GetNote( type);
-                long str2 = note != null ? note.value : 0;
-                str = str.Replace("{" + i + "}", PlayerLogHelper.GetDes(str2, type));
+                long noteValue = note != null ? note.value : 0;
+                str = str.Replace("{" + i + "}", PlayerLogHelper.GetDes(noteValue, type));
             }
             //字符串
             _desLabel.text = str;

@@ -48,8 +48,8 @@ namespace Dalnoro.Module
             //排序是在dic里已经做了排序 获得顺序就行了
             foreach (var item in list)
             {
-                QuickButlerItem item2 = GetItem(count);
-                item2.Init(item.Value);
+                QuickButlerItem butlerItem = GetItem(count);
+                butlerItem.Init(item.Value);
                 count++;
             }
 

@@ -394,11 +394,11 @@ namespace Dalnoro.Module
                     break;
                 case RankTypeEnum.RankTypeProtectNewFirstRank:
                     TopArenaHandler handler = HotfixArenaManager.topArenaHandler;
-                    bool flag1 = handler.IsCompOnce();
-                    bool flag2 = handler.GetCurStep() == TopArenaHandler.LOCK;
+                    bool isCompOnce = handler.IsCompOnce();
+                    bool isLocked = handler.GetCurStep() == TopArenaHandler.LOCK;
                     // The top-arena board opens only after one full competition and while the step
                     // is not LOCK.
-                    state = !flag1 || flag2 ? 2 : 1;
+                    state = !isCompOnce || isLocked ? 2 : 1;
                     break;
                 default:
                     state = 1;

@@ -39,16 +39,16 @@ namespace Dalnoro.Module
 			GameObject rankNormalItem = mount.GetGameObject("RankTypeItem");
 			rankNormalItem.AddComponent<HotfixCurrencyLoopBaseItem>().hotfixName = typeof(RankSystemMainNormalItem).Name;
 			sv1 = transform.Find("Right/ScrollView1").AddComponent<HotfixCurrencyLoopScrollView>();
-			UIGrid grid1 = sv1.transform.Find("Grid").GetComponent<UIGrid>();
+			UIGrid rankGrid = sv1.transform.Find("Grid").GetComponent<UIGrid>();
 			sv1.GetComponent<UIPanel>().addOrder = 3;
-			sv1.ConfigScrollView(rankNormalItem, ArrangeDirection.Vertical, grid1.cellWidth, grid1.cellHeight, 0, grid1.maxPerLine == 0 ? 1 : grid1.maxPerLine);
+			sv1.ConfigScrollView(rankNormalItem, ArrangeDirection.Vertical, rankGrid.cellWidth, rankGrid.cellHeight, 0, rankGrid.maxPerLine == 0 ? 1 : rankGrid.maxPerLine);
 
 			GameObject campNormalItem = mount.GetGameObject("RankCampTypeItem");
 			campNormalItem.AddComponent<HotfixCurrencyLoopBaseItem>().hotfixName = typeof(RankSystemMainCampItem).Name;
 			sv2 = transform.Find("Right/ScrollView2").AddComponent<HotfixCurrencyLoopScrollView>();
-			UIGrid grid2 = sv2.transform.Find("Grid").GetComponent<UIGrid>();
+			UIGrid campGrid = sv2.transform.Find("Grid").GetComponent<UIGrid>();
 			sv2.GetComponent<UIPanel>().addOrder = 3;
-			sv2.ConfigScrollView(campNormalItem, ArrangeDirection.Vertical, grid2.cellWidth, grid2.cellHeight, 0, grid2.maxPerLine == 0 ? 1 : grid2.maxPerLine);
+			sv2.ConfigScrollView(campNormalItem, ArrangeDirection.Vertical, campGrid.cellWidth, campGrid.cellHeight, 0, campGrid.maxPerLine == 0 ? 1 : campGrid.maxPerLine);
 
 			_guildWarSubPanel = transform.Find("Right/GuildWarSubPanel").AddComponent<HotfixItem>().InitWithHotfixName(typeof(GuildWarRankSubPanel).Name).panel as GuildWarRankSubPanel;
 			GameObject itemObject = mount.GetGameObject("GuildWarNewRankItem");
@@ -104,8 +104,8 @@ namespace Dalnoro.Module
 				{
 					if (_noLabel == null)
 					{
-						GameObject obj1 = NGUITools.AddChild(this.gameObject, label.gameObject);
-						this._noLabel = obj1.GetComponent<UILabel>();
+						GameObject noLabelGo = NGUITools.AddChild(this.gameObject, label.gameObject);
+						this._noLabel = noLabelGo.GetComponent<UILabel>();
 						this._noLabel.text = LangDefined.GetText("暂无排行榜");
 						this._noLabel.width = 500;
 						this._noLabel.height = 30;

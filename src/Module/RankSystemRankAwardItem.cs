@@ -109,8 +109,8 @@ namespace Dalnoro.Module
 
 		private void RefreshRewardState(RankSystemRankAwardDefintion def)
 		{
-			bool flag = RankSystemManager.HasGotRankReward(def.id);
-			bool flag2 = RankSystemManager.CanGetReward(def.id);
+			bool hasGot = RankSystemManager.HasGotRankReward(def.id);
+			bool canGet = RankSystemManager.CanGetReward(def.id);
 			// Only the first reward entry is shown; def.rewards must hold at least one entry or
 			// this throws.
 			UIUtil.UpdateIcon(this.awardIcon, def.rewards[0].id, def.rewards[0].type, (long)((ulong)def.rewards[0].count), true, true, 0u, null, TipsTriggerType.Click, 2);
@@ -123,13 +123,13 @@ namespace Dalnoro.Module
 			this._redPoint.SetActive(false);
 			// States are checked in priority order: claimed hides the button, claimable shows it
 			// with a red dot, otherwise it shows grayed.
-			if (flag)
+			if (hasGot)
 			{
 				this.awardBtn.gameObject.SetActive(false);
 				this.getedAwardBtn.gameObject.SetActive(true);
 				return;
 			}
-			if (flag2)
+			if (canGet)
 			{
 				this.awardBtn.gameObject.SetActive(true);
 				this.getedAwardBtn.gameObject.SetActive(false);
@@ -143,12 +143,12 @@ namespace Dalnoro.Module
 
 		private void RefreshUserInfo(RankSystemRankAwardDefintion def)
 		{
-			bool flag = RankSystemManager.HasGotRankReward(def.id);
-			bool flag2 = RankSystemManager.CanGetReward(def.id);
+			bool hasGot = RankSystemManager.HasGotRankReward(def.id);
+			bool canGet = RankSystemManager.CanGetReward(def.id);
 			RSRankAwardInfo rankAwardInfo = RankSystemManager.GetRankAwardInfo(def.id);
 			// The rank was reached but the first player's info has not arrived yet, so the "False"
 			// placeholder is shown instead of "None".
-			if ((flag || flag2) && rankAwardInfo == null)
+			if ((hasGot || canGet) && rankAwardInfo == null)
 			{
 				this.infoTs.gameObject.SetActive(false);
 				this.falseGo.SetActive(true);
@@ -188,14 +188,14 @@ namespace Dalnoro.Module
 		{
 			if (this.def != null)
 			{
-				bool flag = RankSystemManager.HasGotRankReward(this.def.id);
-				bool flag2 = RankSystemManager.CanGetReward(this.def.id);
-				if (flag)
+				bool hasGot = RankSystemManager.HasGotRankReward(this.def.id);
+				bool canGet = RankSystemManager.CanGetReward(this.def.id);
+				if (hasGot)
 				{
 					UIManager.ShowFloatTips(LangDefined.GetText("奖励已领取!"), 1f);
 					return;
 				}
-				if (flag2)
+				if (canGet)
 				{
 					RankSystemManager.ReqGetRankAward(this.def.id);
 					return;

@@ -104,9 +104,9 @@ namespace Dalnoro.Module
 					// sort is recomputed on every refresh: 1 for claimable and not yet claimed, 0
 					// otherwise.
 					rankSystemRankAwardDefintion.sort = 0;
-					bool flag = RankSystemManager.HasGotRankReward(rankSystemRankAwardDefintion.id);
-					bool flag2 = RankSystemManager.CanGetReward(rankSystemRankAwardDefintion.id);
-					if (!flag && flag2)
+					bool hasGot = RankSystemManager.HasGotRankReward(rankSystemRankAwardDefintion.id);
+					bool canGet = RankSystemManager.CanGetReward(rankSystemRankAwardDefintion.id);
+					if (!hasGot && canGet)
 					{
 						rankSystemRankAwardDefintion.sort = 1;
 					}
@@ -114,15 +114,15 @@ namespace Dalnoro.Module
 				// List.Sort is not stable, so the comparer breaks ties by id to keep a fixed
 				// order.
 				this._desList.Sort(new Comparison<RankSystemRankAwardDefintion>(this.RankSystem));
-				List<HotfixCurrencyLoopBaseInfo> list = new List<HotfixCurrencyLoopBaseInfo>();
+				List<HotfixCurrencyLoopBaseInfo> loopInfos = new List<HotfixCurrencyLoopBaseInfo>();
 				for (int j = 0; j < this._desList.Count; j++)
 				{
 					HotfixCurrencyLoopBaseInfo hotfixCurrencyLoopBaseInfo = new HotfixCurrencyLoopBaseInfo();
 					hotfixCurrencyLoopBaseInfo.hotfixExtendedDict = new Dictionary<string, object>();
 					hotfixCurrencyLoopBaseInfo.hotfixExtendedDict["Def"] = this._desList[j];
-					list.Add(hotfixCurrencyLoopBaseInfo);
+					loopInfos.Add(hotfixCurrencyLoopBaseInfo);
 				}
-				this.sv.Init(list, -1, false);
+				this.sv.Init(loopInfos, -1, false);
 			}
 		}
 

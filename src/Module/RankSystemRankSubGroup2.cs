@@ -31,9 +31,9 @@ namespace Dalnoro.Module
 
             //ScrollView1
             sv1 = transform.Find("Scroll View").AddComponent<HotfixCurrencyLoopScrollView>();
-            UIGrid grid1 = sv1.transform.Find("Grid").GetComponent<UIGrid>();
+            UIGrid grid = sv1.transform.Find("Grid").GetComponent<UIGrid>();
             sv1.GetComponent<UIPanel>().addOrder = 2;
-            sv1.ConfigScrollView(prefab, ArrangeDirection.VERTICAL, grid1.cellWidth, grid1.cellHeight, 0, 1);
+            sv1.ConfigScrollView(prefab, ArrangeDirection.VERTICAL, grid.cellWidth, grid.cellHeight, 0, 1);
 
             titleRoot = transform.Find("Title").gameObject;
             scoreTitle = transform.Find("Title/ScoreLabel").GetComponent<UILabel>();

@@ -38,10 +38,10 @@ namespace Dalnoro.Module
 
             // main content  进度排行
             sv1 = target.Find("Scroll View").AddComponent<HotfixCurrencyLoopScrollView>();
-            var grid1 = sv1.transform.Find("Grid").GetComponent<UIGrid>();
+            var grid = sv1.transform.Find("Grid").GetComponent<UIGrid>();
             // Raises the scroll view's panel order so list rows draw above the board's base panel.
             sv1.GetComponent<UIPanel>().addOrder = 2;
-            sv1.ConfigScrollView(prefab, ArrangeDirection.Vertical, grid1.cellWidth, grid1.cellHeight);
+            sv1.ConfigScrollView(prefab, ArrangeDirection.Vertical, grid.cellWidth, grid.cellHeight);
 
             // top rank
             topRank = transform.Find("TopRank").gameObject;

@@ -50,9 +50,9 @@ namespace Dalnoro.Module
             this.gameObject = target.gameObject;
             // main content  进度排行
             sv1 = target.Find("Scroll View").AddComponent<HotfixCurrencyLoopScrollView>();
-            var grid1 = sv1.transform.Find("Grid").GetComponent<UIGrid>();
+            var grid = sv1.transform.Find("Grid").GetComponent<UIGrid>();
             sv1.GetComponent<UIPanel>().addOrder = 2;
-            sv1.ConfigScrollView(prefab, ArrangeDirection.Vertical, grid1.cellWidth, grid1.cellHeight);
+            sv1.ConfigScrollView(prefab, ArrangeDirection.Vertical, grid.cellWidth, grid.cellHeight);
 
             // top rank
             topRank = transform.Find("TopRank").gameObject;

@@ -45,12 +45,12 @@ namespace Dalnoro.Module
         {
             var mount = gameObject.GetComponent<PrefabMount>();
 
-            var go1 = mount.GetGameObject("RankItem");
-            go1.AddComponent<HotfixCurrencyLoopBaseItem>().hotfixName = typeof(RankSystemRankSubItem).Name;
-            var go2 = mount.GetGameObject("TeamRankItem");
-            go2.AddComponent<HotfixCurrencyLoopBaseItem>().hotfixName = typeof(RankSystemRankSubItem4).Name;
-            var go3 = mount.GetGameObject("RankItemTaixuMine");
-            go3.AddComponent<HotfixCurrencyLoopBaseItem>().hotfixName = typeof(RankSystemRankSubItemTaixuMine).Name;
+            var rankItemGo = mount.GetGameObject("RankItem");
+            rankItemGo.AddComponent<HotfixCurrencyLoopBaseItem>().hotfixName = typeof(RankSystemRankSubItem).Name;
+            var teamRankItemGo = mount.GetGameObject("TeamRankItem");
+            teamRankItemGo.AddComponent<HotfixCurrencyLoopBaseItem>().hotfixName = typeof(RankSystemRankSubItem4).Name;
+            var taixuMineItemGo = mount.GetGameObject("RankItemTaixuMine");
+            taixuMineItemGo.AddComponent<HotfixCurrencyLoopBaseItem>().hotfixName = typeof(RankSystemRankSubItemTaixuMine).Name;
 
             group1 = new RankSystemRankSubGroup1();
             group2 = new RankSystemRankSubGroup2();
@@ -58,11 +58,11 @@ namespace Dalnoro.Module
             group4 = new RankSystemRankSubGroup4();
             groupTaixu = new RankSystemRankSubGroupTaixuMine();
 
-            group1.prefab = go1;
-            group2.prefab = go1;
-            group3.prefab = go1;
-            group4.prefab = go2;
-            groupTaixu.prefab = go3;
+            group1.prefab = rankItemGo;
+            group2.prefab = rankItemGo;
+            group3.prefab = rankItemGo;
+            group4.prefab = teamRankItemGo;
+            groupTaixu.prefab = taixuMineItemGo;
 
             group1.Awake(transform.Find("Right/Group1"));
             group2.Awake(transform.Find("Right/Group2"));
@@ -161,9 +161,9 @@ namespace Dalnoro.Module
                 var typeInfo = App.AncientWars.AncientWarsRankManager.GetTypeInfo(rankType);
                 if (typeInfo != null)
                 {
-                    List<App.AncientWars.AncientWarsRankType> list = new List<App.AncientWars.AncientWarsRankType>();
-                    list.Add(typeInfo);
-                    App.AncientWars.AncientWarsRankManager.RequestRankList(list);
+                    List<App.AncientWars.AncientWarsRankType> requestTypes = new List<App.AncientWars.AncientWarsRankType>();
+                    requestTypes.Add(typeInfo);
+                    App.AncientWars.AncientWarsRankManager.RequestRankList(requestTypes);
                 }
             }
             else
@@ -348,30 +348,30 @@ namespace Dalnoro.Module
             {
                 for (; index < data.rankTypes.Length; index++)
                 {
-                    RankSystemRankTabItem obj1 = null;
+                    RankSystemRankTabItem tabItem = null;
                     if (index < tabList.Count)
                     {
-                        obj1 = tabList[index];
+                        tabItem = tabList[index];
                     }
                     else
                     {
-                        obj1 = NGUITools.AddChild(tabGrid.transform, tabItemPrefab).GetComponent<HotfixItem>().InitAwake().panel as RankSystemRankTabItem;
-                        tabList.Add(obj1);
+                        tabItem = NGUITools.AddChild(tabGrid.transform, tabItemPrefab).GetComponent<HotfixItem>().InitAwake().panel as RankSystemRankTabItem;
+                        tabList.Add(tabItem);
                     }
-                    obj1.gameObject.SetActive(true);
-                    obj1.OnItemClick -= OnSelectTab;
-                    obj1.OnChangeServerId -= OnChangeServerId;
-                    obj1.OnItemClick += OnSelectTab;
-                    obj1.OnChangeServerId += OnChangeServerId;
-                    obj1.index = index;
+                    tabItem.gameObject.SetActive(true);
+                    tabItem.OnItemClick -= OnSelectTab;
+                    tabItem.OnChangeServerId -= OnChangeServerId;
+                    tabItem.OnItemClick += OnSelectTab;
+                    tabItem.OnChangeServerId += OnChangeServerId;
+                    tabItem.index = index;
                     if (data.rankTypes[index] == rankType)
                     {
-                        curSelect = obj1;
-                        obj1.Init((RankType)data.rankTypes[index], data, true);
+                        curSelect = tabItem;
+                        tabItem.Init((RankType)data.rankTypes[index], data, true);
                     }
                     else
                     {
-                        obj1.Init((RankType)data.rankTypes[index], data);
+                        tabItem.Init((RankType)data.rankTypes[index], data);
                     }
                 }
             }

@@ -314,21 +314,21 @@ namespace Dalnoro.Module
             // Phase counts in tween durations since a per-level random offset, so tiles bob out of
             // step yet stay consistent when rebuilt. Example: offset 3 + time 10 with duration 4
             // gives 3.25. The odd half-cycle plays in reverse at factor 1 - 0.25 = 0.75.
-            var index = (itemInfo.randomPastTime + Time.time) / floatTween.duration;
-            var index1 = (int)Mathf.FloorToInt(index);
+            var phase = (itemInfo.randomPastTime + Time.time) / floatTween.duration;
+            var halfCycle = (int)Mathf.FloorToInt(phase);
             // Even half-cycles run from maxY to minY, odd ones run back, which gives a ping-pong
             // without a visible jump.
-            if (index1 % 2 == 0)
+            if (halfCycle % 2 == 0)
             {
                 floatTween.ResetToStart();
                 floatTween.PlayForward();
-                floatTween.tweenFactor = index - index1;
+                floatTween.tweenFactor = phase - halfCycle;
             }
             else
             {
                 floatTween.ResetToEnd();
                 floatTween.PlayReverse();
-                floatTween.tweenFactor = 1.0f - (index - index1);
+                floatTween.tweenFactor = 1.0f - (phase - halfCycle);
             }
         }
         #endregion
@@ -387,10 +387,10 @@ namespace Dalnoro.Module
         {
             // Index = boss*4 + night*2 + black. Example: boss, night, not black gives 4 + 2 + 0 =
             // 6, which is BossNightShow.
-            var index0 = (isBoss ? 1 : 0) * 2 * 2;
-            var index1 = (isBlack ? 1 : 0);
-            var index2 = (isDay ? 0 : 1) * 2;
-            return bgGroups[index0 + index1 + index2];
+            var bossOffset = (isBoss ? 1 : 0) * 2 * 2;
+            var blackOffset = (isBlack ? 1 : 0);
+            var dayOffset = (isDay ? 0 : 1) * 2;
+            return bgGroups[bossOffset + blackOffset + dayOffset];
         }
 
         /// <summary>
@@ -399,10 +399,10 @@ namespace Dalnoro.Module
         /// </summary>
         private void RefreshBg(bool isDay, bool isBoss, bool isBlack)
         {
-            var index0 = (isBoss ? 1 : 0) * 2 * 2;
-            var index1 = (isBlack ? 1 : 0);
-            var index2 = (isDay ? 0 : 1) * 2;
-            RefreshBg(index0 + index1 + index2);
+            var bossOffset = (isBoss ? 1 : 0) * 2 * 2;
+            var blackOffset = (isBlack ? 1 : 0);
+            var dayOffset = (isDay ? 0 : 1) * 2;
+            RefreshBg(bossOffset + blackOffset + dayOffset);
         }
 
         private void RefreshBg(int index)

@@ -137,22 +137,22 @@ namespace Dalnoro.Module
                     // _maxR on snap to the next one; between the two, the selection is kept. The
                     // tab order runs against the rotation, hence _num minus the index.
                     float angle = ((_group.eulerAngles.y - _angleOffset) % 360f + 360f) % 360f;
-                    float key1 = angle % _onceR;
-                    int key2 = (int)(angle / _onceR);
-                    if (key1 <= _minR)
+                    float sliceAngle = angle % _onceR;
+                    int tabIndex = (int)(angle / _onceR);
+                    if (sliceAngle <= _minR)
                     {
-                        key2 = (_num - key2) % _num;
+                        tabIndex = (_num - tabIndex) % _num;
                     }
-                    else if (key1 >= _maxR)
+                    else if (sliceAngle >= _maxR)
                     {
-                        key2++;
-                        key2 = (_num - key2) % _num;
+                        tabIndex++;
+                        tabIndex = (_num - tabIndex) % _num;
                     }
                     else
                     {
-                        key2 = _tabBar.SelectIndex;
+                        tabIndex = _tabBar.SelectIndex;
                     }
-                    _tabBar.SelectIndex = key2;
+                    _tabBar.SelectIndex = tabIndex;
                 }
             }
             OnRefreshUI?.Invoke();

@@ -24,8 +24,8 @@ namespace Dalnoro.Module
 
         public List<ActivityGhostGachaGroupDefintion> SelectIndex(int camp, uint group, uint activityId)
         {
-            var list0 = HotfixActivityDefined.GetActivityGhostGroupDefintion(activityId, group);
-            if (list0 == null || list0.Count <= 0)
+            var ghostDefs = HotfixActivityDefined.GetActivityGhostGroupDefintion(activityId, group);
+            if (ghostDefs == null || ghostDefs.Count <= 0)
             {
                 return null;
             }
@@ -35,9 +35,9 @@ namespace Dalnoro.Module
             if (!_dic.ContainsKey(camp))
             {
                 var list = new List<ActivityGhostGachaGroupDefintion>();
-                for (int i = 0; i < list0.Count; i++)
+                for (int i = 0; i < ghostDefs.Count; i++)
                 {
-                    var def = list0[i];
+                    var def = ghostDefs[i];
                     var unitDef = UnitDefined.GetInstance().GetUnitDefinition(def.unitId);
                     // Entries whose unit definition is missing are dropped from every faction.
                     if (unitDef != null)

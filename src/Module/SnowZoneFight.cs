@@ -46,8 +46,8 @@ namespace Dalnoro.Module
             {
                 var tran = pltTran.GetChild(i);
 
-                var list0 = new SnowZoneFightPlatformList();
-                list0.tf = tran;
+                var platformGroup = new SnowZoneFightPlatformList();
+                platformGroup.tf = tran;
 
                 var count = tran.childCount;
                 for (int j = 0; j < count; j++)
@@ -55,10 +55,10 @@ namespace Dalnoro.Module
                     var wgt = tran.Find("Line" + j).GetComponent<UIWidget>();
                     var plt = new SnowZoneFightPlatform();
                     plt.Init(wgt, j);
-                    list0.list.Add(plt);
+                    platformGroup.list.Add(plt);
                 }
 
-                _platforms.Add(list0);
+                _platforms.Add(platformGroup);
             }
 
             _foundation = new SnowZoneFightPlatform();
@@ -222,10 +222,10 @@ namespace Dalnoro.Module
         {
             _getList.Clear();
 
-            var list0 = SnowZoneDefined.GetInstance().GetLevelList(false);
-            for (int i = 0; i < list0.Count; i++)
+            var levelDefs = SnowZoneDefined.GetInstance().GetLevelList(false);
+            for (int i = 0; i < levelDefs.Count; i++)
             {
-                var def = list0[i];
+                var def = levelDefs[i];
                 if (def.levelId <= SnowZoneManager.levelId)
                 {
                     if (def.levelId > SnowZoneManager.getLevelId && SnowZoneManager.getLevelList.IndexOf(def.levelId) == -1)
@@ -298,9 +298,9 @@ namespace Dalnoro.Module
                     }
                 }
             }
-            else if (list0.Count > 0)
+            else if (levelDefs.Count > 0)
             {
-                var def = list0[0];
+                var def = levelDefs[0];
                 for (int j = 0; j < def.itemList.list.Count; j++)
                 {
                     var award = def.itemList.list[j];
@@ -369,10 +369,10 @@ namespace Dalnoro.Module
 
             for (int i = 0; i < _platforms.Count; i++)
             {
-                var list0 = _platforms[i];
-                for (int j = 0; j < list0.list.Count; j++)
+                var platformGroup = _platforms[i];
+                for (int j = 0; j < platformGroup.list.Count; j++)
                 {
-                    var plt = list0.list[j];
+                    var plt = platformGroup.list[j];
                     for (int o = 0; o < plt.triggerList.Count; o++)
                     {
                         // Handlers from every layout are removed, not just the active one, because
@@ -762,20 +762,20 @@ namespace Dalnoro.Module
                 _next = null;
                 for (int i = 0; i < _platformList.Count; i++)
                 {
-                    var v3 = _platformList[i];
-                    if (pos.x >= v3.left && pos.x <= v3.right)
+                    var candidate = _platformList[i];
+                    if (pos.x >= candidate.left && pos.x <= candidate.right)
                     {
-                        if (v3.pos.y < pos.y)
+                        if (candidate.pos.y < pos.y)
                         {
                             if (_next == null)
                             {
-                                _next = v3;
+                                _next = candidate;
                             }
                             else
                             {
-                                if (_next.pos.y < v3.pos.y)
+                                if (_next.pos.y < candidate.pos.y)
                                 {
-                                    _next = v3;
+                                    _next = candidate;
                                 }
                             }
                         }
@@ -799,23 +799,23 @@ namespace Dalnoro.Module
             {
                 if (_moveGesture.touchCount == pos.touchCount)
                 {
-                    var v2 = _move.localPosition + new Vector3(pos.deltaPosition.x, 0);
+                    var stickPos = _move.localPosition + new Vector3(pos.deltaPosition.x, 0);
 
-                    if (v2.x > _moveMax)
+                    if (stickPos.x > _moveMax)
                     {
-                        v2.x = _moveMax;
+                        stickPos.x = _moveMax;
                     }
-                    else if (v2.x < -_moveMax)
+                    else if (stickPos.x < -_moveMax)
                     {
-                        v2.x = -_moveMax;
+                        stickPos.x = -_moveMax;
                     }
 
-                    _move.localPosition = v2;
+                    _move.localPosition = stickPos;
 
                     if (!_model.isJump)
                     {
-                        int dir = v2.x < 0 ? -1 : 1;
-                        var v = Math.Abs(v2.x);
+                        int dir = stickPos.x < 0 ? -1 : 1;
+                        var v = Math.Abs(stickPos.x);
                         // Speed is piecewise linear in the stick offset. Below szLowStage nothing
                         // moves. Between the low and high stages, speed rises from szLowMinSteep
                         // to szLowMaxSteep and isLow is set. Above the high stage, it rises from
@@ -1157,14 +1157,14 @@ namespace Dalnoro.Module
         private void OnHandleItemFunc(FightSettingHeroListItem item)
         {
             var info = item.Info as HeroInfo;
-            var info2 = SnowZoneManager.GetHeroInfo(info.uid);
-            if (info2 != null)
+            var zoneHeroInfo = SnowZoneManager.GetHeroInfo(info.uid);
+            if (zoneHeroInfo != null)
             {
 
                 // Heroes in the zone's own list carry their saved state. Dead heroes show zero
                 // health, and all of them show half mana. Heroes not in that list show full
                 // health.
-                if (info2.isDie)
+                if (zoneHeroInfo.isDie)
                 {
                     item.isDied = true;
                     item.hpRatio = 0;
@@ -1172,7 +1172,7 @@ namespace Dalnoro.Module
                 else
                 {
                     item.isDied = false;
-                    item.hpRatio = info2.hpRatio;
+                    item.hpRatio = zoneHeroInfo.hpRatio;
                 }
                 item.mpRatio = 0.5f;
             }

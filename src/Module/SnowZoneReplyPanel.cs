@@ -149,10 +149,10 @@ namespace Dalnoro.Module {
                 return;
             }
 
-            SnowZoneReplyItem item1 = null;
+            SnowZoneReplyItem replyItem = null;
             if(_heroCount < _itemList.Count) {
-                item1 = _itemList[_heroCount];
-                item1.gameObject.SetActive(true);
+                replyItem = _itemList[_heroCount];
+                replyItem.gameObject.SetActive(true);
             } else {
                 var hotfix = NGUITools.AddChild(_grid.gameObject, SnowZoneReplyItem).GetComponent<HotfixItem>();
                 // A fresh item's hotfix panel is only created on first use; a prefab that already
@@ -160,10 +160,10 @@ namespace Dalnoro.Module {
                 if(hotfix.panel == null) {
                     hotfix.InitWithHotfixName(typeof(SnowZoneReplyItem).Name);
                 }
-                item1 = hotfix.panel as SnowZoneReplyItem;
-                _itemList.Add(item1);
+                replyItem = hotfix.panel as SnowZoneReplyItem;
+                _itemList.Add(replyItem);
             }
-            item1.Init(heroInfo);
+            replyItem.Init(heroInfo);
             _heroCount++;
         }
 

@@ -356,9 +356,9 @@ namespace Dalnoro.Module
 						item.gameObject.SetActive(true);
 					}else{
 						GameObject go = NGUITools.AddChild(_grid.gameObject, SnowZoneSkilCostItem);
-						HotfixItem item1 = go.GetComponent<HotfixItem>();
-						item1.InitWithHotfixName(typeof(SnowZoneSkilCostItem).Name);
-						item = item1.panel as SnowZoneSkilCostItem;
+						HotfixItem hotfixItem = go.GetComponent<HotfixItem>();
+						hotfixItem.InitWithHotfixName(typeof(SnowZoneSkilCostItem).Name);
+						item = hotfixItem.panel as SnowZoneSkilCostItem;
 						_costList.Add(item);
 					}
 					item.Init(def.costIds[i], def.costNums[i]);

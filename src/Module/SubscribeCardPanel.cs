@@ -90,8 +90,8 @@ namespace Dalnoro.Module
             else
             {
                 // For example lastTime two days and an hour ahead gives 176400 seconds to format.
-                TimeSpan t1 = info.lastTime - TimeManager.GetServerLocalDateTime();
-                _dayLabel.text = TimeUtil.GetShortDesOffsetString((int)t1.TotalSeconds);
+                TimeSpan timeLeft = info.lastTime - TimeManager.GetServerLocalDateTime();
+                _dayLabel.text = TimeUtil.GetShortDesOffsetString((int)timeLeft.TotalSeconds);
             }
         }
 

@@ -175,7 +175,7 @@ namespace Dalnoro.Module
                             // slot if its set is in the same set group and of equal or higher
                             // quality. It counts at its own quality, and its name replaces the
                             // member name.
-                            var index2 = checkInfos.FindIndex(p =>
+                            var sameTypeIndex = checkInfos.FindIndex(p =>
                             {
                                 if (p.Def.type != suitItems[i].type)
                                     return false;
@@ -185,22 +185,22 @@ namespace Dalnoro.Module
                                     && sd.suitGroup == suitDef.suitGroup
                                     && sd.quality >= suitDef.quality;
                             });
-                            if (index2 != -1)
+                            if (sameTypeIndex != -1)
                             {
-                                var def2 = checkInfos[index2].Def;
-                                var suitDef2 = HomeworldDefined.GetInstance().GetSuitDef(def2.suit);
-                                if (suitDef2 != null
-                                    && suitDef2.suitGroup != 0
-                                    && suitDef2.suitGroup == suitDef.suitGroup
-                                    && suitDef2.quality >= suitDef.quality
+                                var sameTypeDef = checkInfos[sameTypeIndex].Def;
+                                var sameTypeSuitDef = HomeworldDefined.GetInstance().GetSuitDef(sameTypeDef.suit);
+                                if (sameTypeSuitDef != null
+                                    && sameTypeSuitDef.suitGroup != 0
+                                    && sameTypeSuitDef.suitGroup == suitDef.suitGroup
+                                    && sameTypeSuitDef.quality >= suitDef.quality
                                     )
                                 {
-                                    index = index2;
-                                    checkInfos.RemoveAt(index2);
+                                    index = sameTypeIndex;
+                                    checkInfos.RemoveAt(sameTypeIndex);
 
-                                    AddQuilityCount(quilitygroupDic, suitDef2.quality, 1);
+                                    AddQuilityCount(quilitygroupDic, sameTypeSuitDef.quality, 1);
                                     count++;
-                                    suitNameLabels[i].text = def2.name;
+                                    suitNameLabels[i].text = sameTypeDef.name;
                                 }
                             }
                         }

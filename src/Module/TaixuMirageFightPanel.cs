@@ -276,7 +276,7 @@ public class TaixuMirageFightPanel : IGameHotFixPanelInterface
 	{
 		// Waits one frame so that the first batch built in RefreshPath renders first.
 		yield return null;
-		int count1 = 0;
+		int createdCount = 0;
 		for (int i=_poolIndex;i>=0;i--) {
 			// Guards against _pathList having become shorter since the coroutine was started.
 			if (_pathList.Count > i) {
@@ -292,7 +292,7 @@ public class TaixuMirageFightPanel : IGameHotFixPanelInterface
 					}
 					item = hi.panel as TaixuMirageFightItem;
 					UIEventListener.Get(item.gameObject).onClick += OnItemClick;
-					count1++;
+					createdCount++;
 				}
 				_itemList.Add(item);
 				if (_lastPoint == _pathList[i]) {
@@ -303,8 +303,8 @@ public class TaixuMirageFightPanel : IGameHotFixPanelInterface
 					item.Init(_pathList[i],false);
 				}
 				// Yields after every third newly created item. Reused pooled items never trigger a
-				// yield, because count1 stays unchanged for them.
-				if (count1 % 3 == 0) {
+				// yield, because createdCount stays unchanged for them.
+				if (createdCount % 3 == 0) {
 					yield return null;
 				}
 			}

@@ -100,11 +100,11 @@ namespace Dalnoro.Module
                 {
                     // Target level's daily yield minus the current one, with the same formula as
                     // above on the target level's parameters, rounded once.
-                    int num1 = Mathf.FloorToInt((float)(colIds[0] * EveryTimeMultyple.dayToSec) / everySeconds[0] - colResultTimes[0] * EveryTimeMultyple.dayToSec / ownResults[0] + 0.5f);
+                    int yieldGain = Mathf.FloorToInt((float)(colIds[0] * EveryTimeMultyple.dayToSec) / everySeconds[0] - colResultTimes[0] * EveryTimeMultyple.dayToSec / ownResults[0] + 0.5f);
                     // Gain in storage cap from the upgrade.
-                    int num2 = maxnums[0]-maxnum[0];
-                    outPutNameEx = string.Format(LangDefined.GetText("+{0}/天"), TextUtil.ShowGetNum(num1));
-                    outPutNameEx2 = string.Format(LangDefined.GetText("+{0}"), TextUtil.ShowGetNum(num2));
+                    int capGain = maxnums[0]-maxnum[0];
+                    outPutNameEx = string.Format(LangDefined.GetText("+{0}/天"), TextUtil.ShowGetNum(yieldGain));
+                    outPutNameEx2 = string.Format(LangDefined.GetText("+{0}"), TextUtil.ShowGetNum(capGain));
                 }
 
                 showResouceLabels[0].transform.gameObject.SetActive(true);

@@ -74,10 +74,10 @@ namespace Dalnoro.Module {
 
             _helpButton = transform.Find("Title/HelpButton").gameObject;
 
-            var item4 = transform.Find("Buildings/Mine").AddComponent<HotfixItem>();
-            item4.InitWithHotfixName(typeof(TaixuMirageBuildMineItem).Name);
+            var mineHotfixItem = transform.Find("Buildings/Mine").AddComponent<HotfixItem>();
+            mineHotfixItem.InitWithHotfixName(typeof(TaixuMirageBuildMineItem).Name);
 
-            mineItem = item4.panel as TaixuMirageBuildMineItem;
+            mineItem = mineHotfixItem.panel as TaixuMirageBuildMineItem;
 
             logButton = transform.Find("LogButton").gameObject;
         }

@@ -117,15 +117,15 @@ namespace Dalnoro.Module
 
             // Random.Range with ints excludes the max, so the jitter is -10..9 units on each axis
             // by default.
-            int x1 = UnityEngine.Random.Range(-startPosOffset, startPosOffset);
-            int y1 = UnityEngine.Random.Range(-startPosOffset, startPosOffset);
-            this.transform.localPosition += new Vector3(x1, y1);
+            int startX = UnityEngine.Random.Range(-startPosOffset, startPosOffset);
+            int startY = UnityEngine.Random.Range(-startPosOffset, startPosOffset);
+            this.transform.localPosition += new Vector3(startX, startY);
 
             mainPosTween.SetStartToCurrentValue();
 
-            int x2 = UnityEngine.Random.Range(-moveOffset, moveOffset);
-            int y2 = UnityEngine.Random.Range(-moveOffset, moveOffset);
-            offsetPosTween.to = new Vector3(x2, y2, 0);
+            int moveX = UnityEngine.Random.Range(-moveOffset, moveOffset);
+            int moveY = UnityEngine.Random.Range(-moveOffset, moveOffset);
+            offsetPosTween.to = new Vector3(moveX, moveY, 0);
 
             this.transform.position = endPosGo.transform.position;
             mainPosTween.SetEndToCurrentValue();

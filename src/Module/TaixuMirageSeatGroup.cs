@@ -52,10 +52,10 @@ namespace Dalnoro.Module
             {
                 // param3 holds the seat count; the gain is the target level minus the current one,
                 // e.g. 8 and 5 give "+3".
-                uint num1 = leveldef.param3.ToUInt32();
-                uint num2 = listdef.param3.ToUInt32();
+                uint curSeats = leveldef.param3.ToUInt32();
+                uint nextSeats = listdef.param3.ToUInt32();
                 seatNumberLabelEx.gameObject.SetActive(true);
-                seatNumberLabelEx.text = "+" + (num2-num1);
+                seatNumberLabelEx.text = "+" + (nextSeats-curSeats);
                 
                 // param2 holds the per-minute output; for 20 now and 26 after upgrade the label
                 // shows "+6".

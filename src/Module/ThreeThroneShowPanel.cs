@@ -140,19 +140,19 @@ namespace Dalnoro.Module
         /// </summary>
         private void RefreshTime() {
             ThroneNewHelper.SetBtnStateByCurManager(throneBtn, ThroneNewManager.curHandler);
-            var text = "";
-            var text2 = "";
-            ThroneNewManager.curHandler.GetMainPanelTimeShow(ref text, ref text2);
+            var endTimeText = "";
+            var endTimeText2 = "";
+            ThroneNewManager.curHandler.GetMainPanelTimeShow(ref endTimeText, ref endTimeText2);
             // Both branches set the same labels. Only when the state is no longer GaryActivating
             // does this panel hide itself and try to reopen the three-throne view for the new
             // state.
             if (ThroneNewManager.curHandler.GetState() == (uint)ThroneStateType.GaryActivating) {
-                _endTimeLabel.text = text;
-                _endTimeLabel2.text = text2;
+                _endTimeLabel.text = endTimeText;
+                _endTimeLabel2.text = endTimeText2;
             }
             else {
-                _endTimeLabel.text = text;
-                _endTimeLabel2.text = text2;
+                _endTimeLabel.text = endTimeText;
+                _endTimeLabel2.text = endTimeText2;
                 UIManager.HideModule(HotfixUIModuleName.ThreeThroneShowPanel, true);
                 ThroneNewHelper.TryOpenThreeThroneShow(false);
             }

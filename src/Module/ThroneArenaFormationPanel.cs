@@ -570,19 +570,19 @@ namespace Dalnoro.Module
 
         private int OnCustomSort(Transform x, Transform y)
         {
-            var item1 = x.GetComponent<HotfixItem>().panel as ThroneArenaFormationItem;
-            var item2 = y.GetComponent<HotfixItem>().panel as ThroneArenaFormationItem;
+            var itemX = x.GetComponent<HotfixItem>().panel as ThroneArenaFormationItem;
+            var itemY = y.GetComponent<HotfixItem>().panel as ThroneArenaFormationItem;
             
-            if (item1 != null && item2 != null)
+            if (itemX != null && itemY != null)
             {
-                var index1 = _items.IndexOf(item1);
-                var index2 = _items.IndexOf(item2);
-                if (index1 < index2)
+                var indexX = _items.IndexOf(itemX);
+                var indexY = _items.IndexOf(itemY);
+                if (indexX < indexY)
                 {
                     return -1;
                 }
 
-                if (index1 > index2)
+                if (indexX > indexY)
                 {
                     return 1;
                 }

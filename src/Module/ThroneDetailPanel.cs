@@ -147,11 +147,11 @@ namespace Dalnoro.Module
                 // hit leaves the missing slots unknown and sends no request.
                 if (!has)
                 {
-                    List<uint> list2 = new List<uint>();
-                    list2.AddRange(throneData.mirrorId);
+                    List<uint> mirrorIds = new List<uint>();
+                    mirrorIds.AddRange(throneData.mirrorId);
                     // The reply arrives in OnRequestFormationMirror, which fills the slots and
                     // adds the mirrors to MirroTemp.
-                    FightManager.formationHandler.RequestFormationMirror(list2);
+                    FightManager.formationHandler.RequestFormationMirror(mirrorIds);
                 }
             }
         }
@@ -178,9 +178,9 @@ namespace Dalnoro.Module
                 }
                 else
                 {
-                    List<uint> list2 = new List<uint>();
-                    list2.AddRange(throneData.mirrorId);
-                    FightManager.formationHandler.RequestFormationMirror(list2);
+                    List<uint> mirrorIds = new List<uint>();
+                    mirrorIds.AddRange(throneData.mirrorId);
+                    FightManager.formationHandler.RequestFormationMirror(mirrorIds);
                 }
             }
                 this.formats[1].Hide();
@@ -309,8 +309,8 @@ namespace Dalnoro.Module
             bool large = ThroneNewManager.SplitServerManager.IsRestTime();
             // State 3 is the fighting phase, as the "non-combat period" tip in OnClickFight shows.
             // Any other state grays the button.
-            bool flag = ThroneNewManager.curHandler.GetState() != 3;
-            bool flag2 = OldThroneAdropter.IsColding(ThroneNewManager.curHandler);
+            bool notFighting = ThroneNewManager.curHandler.GetState() != 3;
+            bool isColding = OldThroneAdropter.IsColding(ThroneNewManager.curHandler);
             if (large)
             {
                 this._restTimeLabel.gameObject.SetActive(true);
@@ -339,7 +339,7 @@ namespace Dalnoro.Module
                 {
                     // Gray only shows state. OnClickFight repeats every check and shows a tip when
                     // a challenge is not allowed.
-                    this._fightBtn.GetComponent<UIWidget>().SetGray(this.powerLimit | flag | flag2);
+                    this._fightBtn.GetComponent<UIWidget>().SetGray(this.powerLimit | notFighting | isColding);
                     this.protectTimeLabel.gameObject.SetActive(false);
                 }
             }

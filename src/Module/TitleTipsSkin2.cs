@@ -90,26 +90,26 @@ namespace Dalnoro.Module
                     }
                 }
             }
-            int count2 = 0;
+            int rowIndex = 0;
             foreach (var item in attrValue)
             {
                 // Stats beyond the number of label rows are dropped. Unknown types do not use up a
                 // row.
-                if (count2 >= _nameLabels.Count)
+                if (rowIndex >= _nameLabels.Count)
                 {
                     break;
                 }
-                UILabel nl = _nameLabels[count2];
+                UILabel nl = _nameLabels[rowIndex];
                 nl.gameObject.SetActive(true);
                 var attr = AttributeDefined.GetInstance().GetAttributeDefinition(item.Key);
                 if (attr != null)
                 {
                     nl.text = attr.typeName;
-                    if (count2 < _nameLabels.Count)
+                    if (rowIndex < _nameLabels.Count)
                     {
-                        _valueLabels[count2].text = AttributeDefined.GetInstance().GetShowValue(attr, attrValue[item.Key]);
+                        _valueLabels[rowIndex].text = AttributeDefined.GetInstance().GetShowValue(attr, attrValue[item.Key]);
                     }
-                    count2++;
+                    rowIndex++;
                 }
             }
             // The background grows by one cell per distinct stat on top of a fixed 145. For

@@ -188,8 +188,8 @@ namespace Dalnoro.Module
             // null here.
             userInfo.passHotData.TryGetValue("TitleId", out string value);
             UIUtil.AddTitle(title, value.ToUInt32(), showTips: false, 2, 1);
-            userInfo.passHotData.TryGetValue("HonorId", out string value2);
-            HotfixUIUtil.AddHonor(_honorShow, value2.ToUInt32(), false, 2, 1);
+            userInfo.passHotData.TryGetValue("HonorId", out string honorId);
+            HotfixUIUtil.AddHonor(_honorShow, honorId.ToUInt32(), false, 2, 1);
         }
 
         private void OnUserInfoBack(UserInfo userInfo)
@@ -252,9 +252,9 @@ namespace Dalnoro.Module
             if (!TimeManager.IsInTodayTimeLocal(PrefsManager.GetNoAlertTime(120)))
             {
                 // Cooldown settings are held in seconds and shown in minutes.
-                uint num = HotProjectDefined.topArena_challengeCd / 60;
-                uint num2 = HotProjectDefined.topArena_maxchallengeCd / 60;
-                string message = string.Format(LangDefined.GetText("挑战对手将积累{0}分冷却时间，冷却时间超过{1}分将进入强制冷却状态，当冷却时间完全归零才能再次挑战。是否挑战"), num, num2);
+                uint cdMinutes = HotProjectDefined.topArena_challengeCd / 60;
+                uint maxCdMinutes = HotProjectDefined.topArena_maxchallengeCd / 60;
+                string message = string.Format(LangDefined.GetText("挑战对手将积累{0}分冷却时间，冷却时间超过{1}分将进入强制冷却状态，当冷却时间完全归零才能再次挑战。是否挑战"), cdMinutes, maxCdMinutes);
                 AlertInfo alertInfo = new AlertInfo();
                 alertInfo.title = LangDefined.GetText("提示");
                 alertInfo.extraData = new object[2]

@@ -61,16 +61,16 @@ namespace Dalnoro.Module
             win = transform.Find("Win").gameObject;
             // Raises the win and lose marks above the card's own panel. Cards with no UIPanel on
             // them are left as they are.
-            UIPanel p0 = win.GetComponent<UIPanel>();
-            if (p0 != null)
+            UIPanel uiPanel = win.GetComponent<UIPanel>();
+            if (uiPanel != null)
             {
-                p0.addOrder = 2;
+                uiPanel.addOrder = 2;
             }
             lose = transform.Find("Lose").gameObject;
-            p0 = lose.GetComponent<UIPanel>();
-            if (p0 != null)
+            uiPanel = lose.GetComponent<UIPanel>();
+            if (uiPanel != null)
             {
-                p0.addOrder = 2;
+                uiPanel.addOrder = 2;
             }
             like = transform.Find("Like");
             title = transform.Find("TitleShowExtend");

@@ -266,21 +266,21 @@ namespace Dalnoro.Module
         private bool TabBarCheck(int index, bool showTips = false)
         {
             TopArenaDetailStep step = HotfixArenaManager.topArenaHandler.GetDetailStep();
-            bool flag = false;
+            bool isUnlocked = false;
             switch (step)
             {
                 case TopArenaDetailStep.SixteenPrepare:
                 case TopArenaDetailStep.SixteenGuess:
                     if (index <= 1)
                     {
-                        flag = true;
+                        isUnlocked = true;
                     }
                     break;
                 case TopArenaDetailStep.EightPrepare:
                 case TopArenaDetailStep.EightGuess:
                     if (index <= 2)
                     {
-                        flag = true;
+                        isUnlocked = true;
                     }
                     break;
                 case TopArenaDetailStep.SemifinalPrepare:
@@ -289,21 +289,21 @@ namespace Dalnoro.Module
                 case TopArenaDetailStep.FinalGuess:
                     if (index <= 3)
                     {
-                        flag = true;
+                        isUnlocked = true;
                     }
                     break;
                 case TopArenaDetailStep.Over:
-                    flag = true;
+                    isUnlocked = true;
                     break;
                 default:
-                    flag = false;
+                    isUnlocked = false;
                     break;
             }
-            if (showTips && !flag)
+            if (showTips && !isUnlocked)
             {
                 UIManager.ShowFloatTips(LangDefined.GetText("时间未到，赛事尚未开始"), 1);
             }
-            return flag;
+            return isUnlocked;
         }
 
         private void TabBar_OnSelectChanged(TabBar.Button btn, int index)
@@ -373,11 +373,11 @@ namespace Dalnoro.Module
                 return;
             }
 
-            List<TopArenaChampionInfo> list1 = HotfixArenaManager.topArenaHandler.GetChamInfoList(type, 0);
+            List<TopArenaChampionInfo> winners = HotfixArenaManager.topArenaHandler.GetChamInfoList(type, 0);
             // Only winners of the earlier round have a slot in the next round.
-            list1 = list1.FindAll(info => info.IsWin);
-            List<TopArenaChampionInfo> list2 = HotfixArenaManager.topArenaHandler.GetChamInfoList(type2, 0);
-            infoList = Sort(list1, list2);
+            winners = winners.FindAll(info => info.IsWin);
+            List<TopArenaChampionInfo> nextRoundInfos = HotfixArenaManager.topArenaHandler.GetChamInfoList(type2, 0);
+            infoList = Sort(winners, nextRoundInfos);
         }
 
         public List<TopArenaChampionInfo> Sort(List<TopArenaChampionInfo> list, List<TopArenaChampionInfo> list2)
@@ -389,16 +389,16 @@ namespace Dalnoro.Module
             }
             // The result follows the order of list, not list2. A winner with no matching entry in
             // list2 is dropped, so the result can be shorter than the number of winners.
-            List<TopArenaChampionInfo> list3 = new List<TopArenaChampionInfo>();
+            List<TopArenaChampionInfo> sortedInfos = new List<TopArenaChampionInfo>();
             for (int i = 0; i < list.Count; i++)
             {
                 TopArenaChampionInfo l3 = list2.Find(t => t.UserId == list[i].UserId);
                 if (l3 != null)
                 {
-                    list3.Add(l3);
+                    sortedInfos.Add(l3);
                 }
             }
-            return list3;
+            return sortedInfos;
         }
 
 
@@ -411,9 +411,9 @@ namespace Dalnoro.Module
 
             public void Awake(GameObject tabbar)
             {
-                int num = tabbar.transform.childCount;
+                int buttonCount = tabbar.transform.childCount;
                 buttons.Clear();
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < buttonCount; i++)
                 {
                     Button b = new Button(tabbar.transform.GetChild(i));
                     buttons.Add(b);

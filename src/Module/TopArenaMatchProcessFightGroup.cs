@@ -291,17 +291,17 @@ namespace Dalnoro.Module
                 int supportNum2 =
                     HotfixArenaManager.topArenaHandler.GetSupportNum(Info.FightGroup, Info.second.UserId);
                 // If neither side has supporters the total is zero and the division gives NaN. The
-                // flag below makes both labels show 0% in that case.
-                int num2 = supportNum + supportNum2;
-                float num3 = (float)supportNum / (float)num2;
-                bool flag = num2 == 0;
+                // noSupport below makes both labels show 0% in that case.
+                int supportTotal = supportNum + supportNum2;
+                float firstShare = (float)supportNum / (float)supportTotal;
+                bool noSupport = supportTotal == 0;
                 supportNumLabel1.gameObject.SetActive(value: true);
                 supportNumLabel2.gameObject.SetActive(value: true);
                 // The first share is the ratio and the second is its complement, so the two always
                 // add up to 100%. For example, 3 and 1 supporters give 0.75 and 0.25, shown as
                 // "75%" and "25%".
-                supportNumLabel1.text = $"{(!flag ? num3 : 0f):0%}";
-                supportNumLabel2.text = $"{(!flag ? 1f - num3 : 0f):0%}";
+                supportNumLabel1.text = $"{(!noSupport ? firstShare : 0f):0%}";
+                supportNumLabel2.text = $"{(!noSupport ? 1f - firstShare : 0f):0%}";
             }
         }
 

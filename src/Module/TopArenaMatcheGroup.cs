@@ -341,40 +341,40 @@ namespace Dalnoro.Module
                 infoList = HotfixArenaManager.topArenaHandler.GetChamInfoList(type, 0);
                 return;
             }
-            List<TopArenaChampionInfo> list = HotfixArenaManager.topArenaHandler.GetChamInfoList(type, 0);
-            list = list.FindAll((TopArenaChampionInfo info) =>
+            List<TopArenaChampionInfo> winners = HotfixArenaManager.topArenaHandler.GetChamInfoList(type, 0);
+            winners = winners.FindAll((TopArenaChampionInfo info) =>
             {
                 return info.IsWin;
             });
-            List<TopArenaChampionInfo> list2 = HotfixArenaManager.topArenaHandler.GetChamInfoList(type2, 0);
-            infoList=Sort(list, list2);
+            List<TopArenaChampionInfo> roundInfos = HotfixArenaManager.topArenaHandler.GetChamInfoList(type2, 0);
+            infoList=Sort(winners, roundInfos);
         }
 
         /// <summary>
-        /// Returns list2's entries in the order of list's UserIds. Example: winners [B, C] against
+        /// Returns roundInfos' entries in the order of winners' UserIds. Example: winners [B, C] against
         /// entries [C, B] give [B, C]. Ids with no match are dropped, so a shorter result fails
         /// Check later. Returns null when either input is null.
         /// </summary>
-        List<TopArenaChampionInfo> Sort(List<TopArenaChampionInfo> list, List<TopArenaChampionInfo> list2)
+        List<TopArenaChampionInfo> Sort(List<TopArenaChampionInfo> winners, List<TopArenaChampionInfo> roundInfos)
         {
-            if (list == null || list2 == null || list.Count != list.Count)
+            if (winners == null || roundInfos == null || winners.Count != winners.Count)
             {
-                UnityEngine.Debug.LogWarning(string.Format("{0},{1},{2},{3}", list == null, list2 == null, list == null ? 0 : list.Count, list2 == null ? 0 : list2.Count));
+                UnityEngine.Debug.LogWarning(string.Format("{0},{1},{2},{3}", winners == null, roundInfos == null, winners == null ? 0 : winners.Count, roundInfos == null ? 0 : roundInfos.Count));
                 return null;
             }
-            List<TopArenaChampionInfo> list3 = new List<TopArenaChampionInfo>();
-            for (int i = 0; i < list.Count; i++)
+            List<TopArenaChampionInfo> sortedInfos = new List<TopArenaChampionInfo>();
+            for (int i = 0; i < winners.Count; i++)
             {
-                TopArenaChampionInfo info = list2.Find((TopArenaChampionInfo t) =>
+                TopArenaChampionInfo info = roundInfos.Find((TopArenaChampionInfo t) =>
                 {
-                    return t.UserId == list[i].UserId;
+                    return t.UserId == winners[i].UserId;
                 });
                 if (info != null)
                 {
-                    list3.Add(info);
+                    sortedInfos.Add(info);
                 }
             }
-            return list3;
+            return sortedInfos;
         }
     }
 }

@@ -75,12 +75,12 @@ namespace Dalnoro.Module
             _bgLoader = transform.AddComponent<UIDynamicLoader>();
    
       // Groups/TopScoreGroup
-      var t1 = transform.Find("Groups/TopScoreGroup");
+      var topScoreTf = transform.Find("Groups/TopScoreGroup");
             // The score group is a hotfix panel hosted on a HotfixItem. Its fight list item prefab
             // must be assigned before the group's Init runs in Refresh.
-            var s1 = t1.AddComponent<HotfixItem>();
-      s1.InitWithHotfixName(typeof(TopScoreGroup).Name);
-      _topScoreGroup = s1.panel as TopScoreGroup;
+            var topScoreItem = topScoreTf.AddComponent<HotfixItem>();
+      topScoreItem.InitWithHotfixName(typeof(TopScoreGroup).Name);
+      _topScoreGroup = topScoreItem.panel as TopScoreGroup;
       var TopArenaFightListItemPrefab = prefabMount.GetGameObject("TopArenaFightListItem");
       _topScoreGroup.FightListItemPerfab = TopArenaFightListItemPrefab;
 
@@ -88,10 +88,10 @@ namespace Dalnoro.Module
 
 
       // Groups/ChampionshipGroup
-      var t2 = transform.Find("Groups/ChampionshipGroup");
-      var s2 = t2.AddComponent<HotfixItem>();
-      s2.InitWithHotfixName(typeof(TopArenaChampionshipGroup).Name);
-      _championshipGroup = s2.panel as TopArenaChampionshipGroup;
+      var championshipTf = transform.Find("Groups/ChampionshipGroup");
+      var championshipItem = championshipTf.AddComponent<HotfixItem>();
+      championshipItem.InitWithHotfixName(typeof(TopArenaChampionshipGroup).Name);
+      _championshipGroup = championshipItem.panel as TopArenaChampionshipGroup;
       var TopArenaCompetitionItemPrefab = prefabMount.GetGameObject(typeof(TopArenaCompetitionItem).Name);
       // The prefab is tagged with its hotfix name before the championship group creates any
       // copies, so every loop item built from it resolves to TopArenaCompetitionItem.
@@ -102,31 +102,31 @@ namespace Dalnoro.Module
       HotfixItem LikeItemHotfixItem = LikeItemObj.AddComponent<HotfixItem>();
       LikeItemHotfixItem.hotfixName = typeof(TopArenaLikeItem).Name;
             noMachesLabel = transform.Find("NoMachesLabel").gameObject;
-      var t3 = transform.Find("CommonInfos");
-      commonInfosRoot = t3.gameObject;
-            curStepLabel = t3.Find("CurStepLabel").GetComponent<UILabel>();
-            curStepLeftTimeLabel = t3.Find("CurStepLeftTimeLabel").GetComponent<UILabel>();
-            _titleLabel = t3.Find("Title/Title").GetComponent<UILabel>();
-            _titleLabel2 = t3.Find("Title/Title2").GetComponent<UILabel>();
-            _titleUsenameLabel  = t3.Find("Title/NameLabel").GetComponent<UILabel>();
-            _dateTime = t3.Find("Title/Time").GetComponent<UILabel>();
-            _rankLabel  = t3.Find("MyInfo/Rank").GetComponent<UILabel>();
-            _scoreLabel = t3.Find("MyInfo/Score").GetComponent<UILabel>();
-            _gradeIcon = t3.Find("MyInfo/Grade/Icon").AddComponent<IconLoad>();
-            _playerHeadIcon = AssetManager.AddUIComponent<PlayerHeadIcon>(t3.Find("MyInfo/PlayerHeadIcon"));
-            title = t3.Find("MyInfo/TitleShowExtend");
-            _honorShow = t3.Find("MyInfo/HonorShowExtend");
-            _costItemNumLabel = t3.Find("Resources/Num").GetComponent<UILabel>();
-            _costAddbtn = t3.Find("Resources/AddBtn").gameObject;
-            _rankBtn = t3.Find("ShowRankBtn").gameObject;
-            _matchesProcessBtn = t3.Find("MatchesProcessBtn").gameObject;
-            _curStepBtn = t3.Find("CurStepBtn").gameObject;
-            _rankRewardBtn = t3.Find("RankRewardBtn").gameObject;
-            _fightRecordBtn = t3.Find("FightRecordBtn").gameObject;
-            _setDefendBtn = t3.Find("DefendFormationBtn").gameObject;
-            _fightFreeTime = t3.Find("FreeTimes").gameObject;
-            _fightFreeTimeLabel = t3.Find("FreeTimes/TimesLabel").GetComponent<UILabel>();
-            _fightFreeTimeResetLabel = t3.Find("FreeTimes/TimesCD/Num").GetComponent<UILabel>();
+      var commonInfosTf = transform.Find("CommonInfos");
+      commonInfosRoot = commonInfosTf.gameObject;
+            curStepLabel = commonInfosTf.Find("CurStepLabel").GetComponent<UILabel>();
+            curStepLeftTimeLabel = commonInfosTf.Find("CurStepLeftTimeLabel").GetComponent<UILabel>();
+            _titleLabel = commonInfosTf.Find("Title/Title").GetComponent<UILabel>();
+            _titleLabel2 = commonInfosTf.Find("Title/Title2").GetComponent<UILabel>();
+            _titleUsenameLabel  = commonInfosTf.Find("Title/NameLabel").GetComponent<UILabel>();
+            _dateTime = commonInfosTf.Find("Title/Time").GetComponent<UILabel>();
+            _rankLabel  = commonInfosTf.Find("MyInfo/Rank").GetComponent<UILabel>();
+            _scoreLabel = commonInfosTf.Find("MyInfo/Score").GetComponent<UILabel>();
+            _gradeIcon = commonInfosTf.Find("MyInfo/Grade/Icon").AddComponent<IconLoad>();
+            _playerHeadIcon = AssetManager.AddUIComponent<PlayerHeadIcon>(commonInfosTf.Find("MyInfo/PlayerHeadIcon"));
+            title = commonInfosTf.Find("MyInfo/TitleShowExtend");
+            _honorShow = commonInfosTf.Find("MyInfo/HonorShowExtend");
+            _costItemNumLabel = commonInfosTf.Find("Resources/Num").GetComponent<UILabel>();
+            _costAddbtn = commonInfosTf.Find("Resources/AddBtn").gameObject;
+            _rankBtn = commonInfosTf.Find("ShowRankBtn").gameObject;
+            _matchesProcessBtn = commonInfosTf.Find("MatchesProcessBtn").gameObject;
+            _curStepBtn = commonInfosTf.Find("CurStepBtn").gameObject;
+            _rankRewardBtn = commonInfosTf.Find("RankRewardBtn").gameObject;
+            _fightRecordBtn = commonInfosTf.Find("FightRecordBtn").gameObject;
+            _setDefendBtn = commonInfosTf.Find("DefendFormationBtn").gameObject;
+            _fightFreeTime = commonInfosTf.Find("FreeTimes").gameObject;
+            _fightFreeTimeLabel = commonInfosTf.Find("FreeTimes/TimesLabel").GetComponent<UILabel>();
+            _fightFreeTimeResetLabel = commonInfosTf.Find("FreeTimes/TimesCD/Num").GetComponent<UILabel>();
             _topAllRankButton = transform.Find("Title/TopAllRankButton").gameObject;
     }
         /// <summary>

@@ -144,8 +144,8 @@ namespace Dalnoro.Module
         void RefreshMyInfo()
         {
             var sortMgr = HotfixArenaManager.topArenaHandler;
-            var info1 = new HotfixCurrencyLoopBaseInfo();
-            info1.hotfixExtendedDict = new Dictionary<string, object>();
+            var myRankInfo = new HotfixCurrencyLoopBaseInfo();
+            myRankInfo.hotfixExtendedDict = new Dictionary<string, object>();
             var userInfo = new RankInfo();
             userInfo.userId = UserManager.roleId;
             // The personal rank and score are cast to uint; a negative value would wrap to a very
@@ -159,9 +159,9 @@ namespace Dalnoro.Module
             userInfo.score = (uint)HotfixArenaManager.topArenaHandler.personalInfo.Score;
             userInfo.fightPower = FightManager.formationHandler.GetFightPower(43);
 
-            info1.hotfixExtendedDict["RankInfo"] = userInfo;
-            info1.hotfixExtendedDict["Rank"] = userInfo.rank;
-            myRank.Init(info1);
+            myRankInfo.hotfixExtendedDict["RankInfo"] = userInfo;
+            myRankInfo.hotfixExtendedDict["Rank"] = userInfo.rank;
+            myRank.Init(myRankInfo);
         }
 
         /// <summary>

@@ -208,21 +208,21 @@ namespace Dalnoro.Module
 
         void AddBar()
         {
-            List<ResourcesBarItemInfo> list = new List<ResourcesBarItemInfo>();
+            List<ResourcesBarItemInfo> barItems = new List<ResourcesBarItemInfo>();
             AwardDefinition awardDef = AwardDefined.GetInstance().GetAwardDefinition(ProjectDefined.GetInstance().dreamlandAwardId);
             if (awardDef != null)
             {
                 if (awardDef.reward.Count > 0)
                 {
-                    var item0 = new ResourcesBarItemInfo(awardDef.reward[0].id);
-                    item0.addButtonBack = OnAddButtonBack;
+                    var barItem = new ResourcesBarItemInfo(awardDef.reward[0].id);
+                    barItem.addButtonBack = OnAddButtonBack;
                     _exchangeInfo = AwardExchangeInfo.GetAwardExchangeInfo(awardDef);
-                    list.Add(item0);
+                    barItems.Add(barItem);
                 }
             }
             ResourcesToolBarInfo barInfo = new ResourcesToolBarInfo();
             barInfo.parent = _resourceContainer;
-            barInfo.infoList = list;
+            barInfo.infoList = barItems;
             UIManager.ShowWidget("ResourcesToolBar", this.gameObject.name + "ResourcesToolBar", barInfo);
         }
 

@@ -63,10 +63,10 @@ namespace Dalnoro.Module.GuildWarNew
                 List<HotfixCurrencyLoopBaseInfo> baseInfos = new List<HotfixCurrencyLoopBaseInfo>();
                 foreach (var guild in ranks)
                 {
-                    HotfixCurrencyLoopBaseInfo info2 = new HotfixCurrencyLoopBaseInfo();
-                    info2.hotfixExtendedDict = new Dictionary<string, object>();
-                    info2.hotfixExtendedDict["info"] = guild;
-                    baseInfos.Add(info2);
+                    HotfixCurrencyLoopBaseInfo loopInfo = new HotfixCurrencyLoopBaseInfo();
+                    loopInfo.hotfixExtendedDict = new Dictionary<string, object>();
+                    loopInfo.hotfixExtendedDict["info"] = guild;
+                    baseInfos.Add(loopInfo);
                 }
 
                 _loopSv.Init(baseInfos);

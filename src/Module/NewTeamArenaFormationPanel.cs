@@ -232,8 +232,7 @@ namespace Dalnoro.Module
         {
             int index = (int)obj;
             // The flag picks whether the handler reorders the defence or the attack order.
-            bool b = handler.MoveForwardPos(index, Type == SelfDefend);
-            if (b)
+            if (handler.MoveForwardPos(index, Type == SelfDefend))
             {
                 RefreshSV();
             }
@@ -242,8 +241,7 @@ namespace Dalnoro.Module
         void NewTeamArenaDownPos(object obj)
         {
             int index = (int)obj;
-            bool b = handler.MoveBackPos(index, Type == SelfDefend);
-            if (b)
+            if (handler.MoveBackPos(index, Type == SelfDefend))
             {
                 RefreshSV();
             }

@@ -315,7 +315,7 @@ namespace Dalnoro.Module
             // step yet stay consistent when rebuilt. Example: offset 3 + time 10 with duration 4
             // gives 3.25. The odd half-cycle plays in reverse at factor 1 - 0.25 = 0.75.
             var phase = (itemInfo.randomPastTime + Time.time) / floatTween.duration;
-            var halfCycle = (int)Mathf.FloorToInt(phase);
+            var halfCycle = Mathf.FloorToInt(phase);
             // Even half-cycles run from maxY to minY, odd ones run back, which gives a ping-pong
             // without a visible jump.
             if (halfCycle % 2 == 0)

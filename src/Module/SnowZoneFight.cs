@@ -413,8 +413,7 @@ namespace Dalnoro.Module
         private void OnRefreshClick(GameObject go)
         {
             // A restart is offered only when the hero list is non-empty.
-            var list = SnowZoneManager.heroList;
-            if (list.Count > 0)
+            if (SnowZoneManager.heroList.Count > 0)
             {
                 UIManager.ShowAlert("DefaultConfirmAlertPanel", LangDefined.GetText("是否重新开始挑战?"), o =>
                 {

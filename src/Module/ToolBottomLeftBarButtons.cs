@@ -206,7 +206,7 @@ namespace Dalnoro.Module
             info.type = type;
             info.offsetX = x;
             info.offsetY = y;
-            UIManager.ShowWidget(nameof(NotifyRoundTip), info.type + nameof(ToolBottomLeftBar), (object)info);
+            UIManager.ShowWidget(nameof(NotifyRoundTip), info.type + nameof(ToolBottomLeftBar), info);
         }
     }
 

@@ -40,7 +40,7 @@ namespace Dalnoro.Module
         /// </summary>
         public override List<HeroInfo> GetHeroList(FightSettingInfo info)
         {
-            List<HeroInfo> list = new List<HeroInfo>();
+            List<HeroInfo> heroes = new List<HeroInfo>();
             for (int i = 0; i < info.list.Count; i++)
             {
                 FightPositionInfo cur = info.list[i];
@@ -49,11 +49,11 @@ namespace Dalnoro.Module
                     HeroInfo hero = GetHeroByUid(cur.uid);
                     if (hero != null)
                     {
-                        list.Add(hero);
+                        heroes.Add(hero);
                     }
                 }
             }
-            return list;
+            return heroes;
         }
 
         public override PetNewInfo GetPetByUid(uint uid)

@@ -96,10 +96,10 @@ namespace Dalnoro.Module
             }
             // Icons beyond the current reward count are hidden, not freed, so a shorter reward
             // list on reopen leaves no stale icons.
-            var list = failedAwardList.GetList();
-            for (int i = faildAward == null ? 0 : faildAward.rewardTypes.Length; i < list.Count; i++)
+            var icons = failedAwardList.GetList();
+            for (int i = faildAward == null ? 0 : faildAward.rewardTypes.Length; i < icons.Count; i++)
             {
-                list[i].gameObject.SetActive(false);
+                icons[i].gameObject.SetActive(false);
             }
         }
 
@@ -123,10 +123,10 @@ namespace Dalnoro.Module
                 UIUtil.UpdateIconShow(icon,winAward.rewardId[index],winAward.rewardTypes[index],winAward.rewardCount[index],false,icon.gameObject);
             }
 
-            var list = winAwardList.GetList();
-            for (int i = winAward == null ? 0 : winAward.rewardTypes.Length; i < list.Count; i++)
+            var icons = winAwardList.GetList();
+            for (int i = winAward == null ? 0 : winAward.rewardTypes.Length; i < icons.Count; i++)
             {
-                list[i].gameObject.SetActive(false);
+                icons[i].gameObject.SetActive(false);
             }
         }
 

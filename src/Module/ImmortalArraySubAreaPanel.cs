@@ -84,10 +84,10 @@ namespace Dalnoro.Module
 
             // A null list means nothing is cached for this area; an empty list counts as cached
             // and is still shown.
-            List<ImmortalArrayFightLog> list = ImmortalArrayManager.GetFightLog(openParm.camp, openParm.type, openParm.areaId, player);
-            if (list != null)
+            List<ImmortalArrayFightLog> logs = ImmortalArrayManager.GetFightLog(openParm.camp, openParm.type, openParm.areaId, player);
+            if (logs != null)
             {
-                RefreshLogs(list);
+                RefreshLogs(logs);
                 // Cached logs are shown at once and re-requested only once they are older than 20
                 // seconds, for example cached at 12:00:00 and opened at 12:00:25.
                 if ((App.TimeDate.TimeManager.GetServerLocalDateTime() - subData.fightLogCacheTime).TotalSeconds > 20)

@@ -59,10 +59,10 @@ namespace Dalnoro.Module
         private void RefreshTaskList(bool isNew=true)
         {
             List<HotfixCurrencyLoopBaseInfo> infoList = new List<HotfixCurrencyLoopBaseInfo>();
-            List<InvitationApplyInfo> list = InvitationManager.applyList;
-            for (int i = 0; i < list.Count; i++)
+            List<InvitationApplyInfo> applies = InvitationManager.applyList;
+            for (int i = 0; i < applies.Count; i++)
             {
-                InvitationApplyInfo task = list[i];
+                InvitationApplyInfo task = applies[i];
                 HotfixCurrencyLoopBaseInfo info = new HotfixCurrencyLoopBaseInfo();
                 info.hotfixExtendedDict = new Dictionary<string, object>();
                 info.hotfixExtendedDict.Add("info", task);

@@ -90,7 +90,7 @@ namespace Dalnoro.Module
 
         void OnMasterListBack()
         {
-            List<HotfixCurrencyLoopBaseInfo> list = new List<HotfixCurrencyLoopBaseInfo>();
+            List<HotfixCurrencyLoopBaseInfo> infos = new List<HotfixCurrencyLoopBaseInfo>();
             List<InvitationApplyInfo> masList = InvitationManager.masterList;
             for (int i = 0; i < masList.Count; i++)
             {
@@ -98,11 +98,11 @@ namespace Dalnoro.Module
                 var info = new HotfixCurrencyLoopBaseInfo();
                 info.hotfixExtendedDict = new Dictionary<string, object>();
                 info.hotfixExtendedDict["info"] = def;
-                list.Add(info);
+                infos.Add(info);
             }
-            _sv.Init(list);
+            _sv.Init(infos);
             // The empty-state label shows only when the server returns no entries.
-            _noPlayersLabel.SetActive(list.Count <= 0);
+            _noPlayersLabel.SetActive(infos.Count <= 0);
         }
 
         void OnBuidClick(GameObject go)

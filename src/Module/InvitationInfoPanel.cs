@@ -191,7 +191,7 @@ namespace Dalnoro.Module
 
         void RefreshTaskList()
         {
-            List<HotfixCurrencyLoopBaseInfo> list = new List<HotfixCurrencyLoopBaseInfo>();
+            List<HotfixCurrencyLoopBaseInfo> infos = new List<HotfixCurrencyLoopBaseInfo>();
             // Progress adds up completed steps and total definitions over all achievements; for
             // example 2 tasks with 3 and 5 definitions and 1 and 2 completed show 3/8.
             int nowNum = 0;
@@ -205,9 +205,9 @@ namespace Dalnoro.Module
                 info.hotfixExtendedDict["user"] = _invitationInfo;
                 nowNum += _invitationInfo.list[i].GetCompleteNum();
                 allNum += _invitationInfo.list[i].defList.Count;
-                list.Add(info);
+                infos.Add(info);
             }
-            _taskSv.Init(list);
+            _taskSv.Init(infos);
             _taskLabel.text = string.Format(LangDefined.GetText("任务进度:{0}/{1}"), nowNum,allNum);
          }
 
@@ -309,8 +309,8 @@ namespace Dalnoro.Module
                 UIManager.ShowFloatTips(LangDefined.GetText("您每天只能删除一位受契者"), 1f);
                 return;
             }
-            string str = LangDefined.GetText("是否删除该受契者?");
-            UIManager.ShowAlert("DefaultConfirmAlertPanel", str, (a) =>
+            string message = LangDefined.GetText("是否删除该受契者?");
+            UIManager.ShowAlert("DefaultConfirmAlertPanel", message, (a) =>
             {
                 InvitationManager.ReqDeleteUser(_invitationInfo.userId);
             });

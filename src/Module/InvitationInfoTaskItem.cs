@@ -147,8 +147,8 @@ namespace Dalnoro.Module
             def.passHotData.TryGetValue("inviteNum", out param1);
             // Rewards come from the inviteType, inviteId and inviteNum entries; any missing key is
             // passed as null.
-            ActivityItemList list = new ActivityItemList(type1, param, param1);
-            for (int i = 0; i < list.list.Count; i++)
+            ActivityItemList rewards = new ActivityItemList(type1, param, param1);
+            for (int i = 0; i < rewards.list.Count; i++)
             {
                 CommonIcon ico = null;
                 // Icons are kept for reuse between refreshes; no more than IconMax are created,
@@ -165,7 +165,7 @@ namespace Dalnoro.Module
                 }
                 if (ico != null)
                 {
-                    AwardInfoDefinition icoDef = list.list[i];
+                    AwardInfoDefinition icoDef = rewards.list[i];
                     UIUtil.UpdateIconShow(ico, icoDef.id, icoDef.type, icoDef.count, false, _icons[i].gameObject);
                     ico.AddComponent<UIDragScrollView>();
                     ico.SetSize(90, 90, false);
@@ -173,7 +173,7 @@ namespace Dalnoro.Module
             }
             // Icons left over from a row with more rewards are hidden, not destroyed, so they can
             // be reused.
-            for (int i = list.list.Count; i < _icons.Count; i++)
+            for (int i = rewards.list.Count; i < _icons.Count; i++)
             {
                 _icons[i].gameObject.SetActive(false);
             }

@@ -40,9 +40,9 @@ namespace Dalnoro.Module
             // Expects an object array of [InvitationInfo, InvitationAchieveInfo]; any other input
             // leaves the list as it was.
             if (obj is object[]) {
-                var arr = obj as object[];
-                _invitationInfo = arr[0] as InvitationInfo;
-                _achieveInfo = arr[1] as InvitationAchieveInfo;
+                var args = obj as object[];
+                _invitationInfo = args[0] as InvitationInfo;
+                _achieveInfo = args[1] as InvitationAchieveInfo;
                 if (_achieveInfo!=null && _invitationInfo!=null) {
                     RefreshTaskList();
                 }
@@ -50,7 +50,7 @@ namespace Dalnoro.Module
         }
 
         private void RefreshTaskList() {
-            List<HotfixCurrencyLoopBaseInfo> list = new List<HotfixCurrencyLoopBaseInfo>();
+            List<HotfixCurrencyLoopBaseInfo> infos = new List<HotfixCurrencyLoopBaseInfo>();
 
             if (_achieveInfo != null) {
                 for (int i = 0; i < _achieveInfo.defList.Count; i++) {
@@ -61,10 +61,10 @@ namespace Dalnoro.Module
                     info.hotfixExtendedDict["info"] = _achieveInfo;
                     info.hotfixExtendedDict["def"] = _achieveInfo.defList[i];
                     info.hotfixExtendedDict["user"] = _invitationInfo;
-                    list.Add(info);
+                    infos.Add(info);
                 }
             }
-            _taskSv.Init(list);
+            _taskSv.Init(infos);
         }
 
         public override void OnClose(GameObject button = null)

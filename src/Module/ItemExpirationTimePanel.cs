@@ -36,7 +36,7 @@ namespace Dalnoro.Module
             // A null or non-list argument gives an empty list, which still resets the scroll view.
             var infos = obj as List<ItemInfo>;
 
-            var list = new List<HotfixCurrencyLoopBaseInfo>();
+            var loopInfos = new List<HotfixCurrencyLoopBaseInfo>();
             if (infos != null)
             {
                 for (int i = 0; i < infos.Count; i++)
@@ -44,10 +44,10 @@ namespace Dalnoro.Module
                     var info = new HotfixCurrencyLoopBaseInfo();
                     info.hotfixExtendedDict = new System.Collections.Generic.Dictionary<string, object>();
                     info.hotfixExtendedDict["info"] = infos[i];
-                    list.Add(info);
+                    loopInfos.Add(info);
                 }
             }
-            _sv.Init(list);
+            _sv.Init(loopInfos);
         }
 
         public override void OnClose(GameObject button = null)

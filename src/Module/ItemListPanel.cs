@@ -68,20 +68,20 @@ namespace Dalnoro.Module
                 return;
             }
             titleLabel.text = Info.title;
-            List<HotfixCurrencyLoopBaseInfo> list = null;
+            List<HotfixCurrencyLoopBaseInfo> infos = null;
             // An empty or null list passes null to the scroll view, the same as no data.
             if (Info.list != null && Info.list.Count > 0)
             {
-                list = new List<HotfixCurrencyLoopBaseInfo>();
+                infos = new List<HotfixCurrencyLoopBaseInfo>();
                 for (int i = 0; i < Info.list.Count; i++)
                 {
                     var info = new HotfixCurrencyLoopBaseInfo();
-                    list.Add(info);
+                    infos.Add(info);
                     info.hotfixExtendedDict = new System.Collections.Generic.Dictionary<string, object>();
                     info.hotfixExtendedDict["Info"] = Info.list[i];
                 }
             }
-            _loopSv.Init(list);
+            _loopSv.Init(infos);
         }
 
         public override void OnClose(GameObject button = null)

@@ -225,15 +225,15 @@ namespace Dalnoro.Module
                 // of that row, because the init group is filled backwards from its last item.
                 // Example: initFirstIndex 7, maxPerLine 3 gives row start 6 and firstIndex 8.
                 int firstIndex = Mathf.FloorToInt(initFirstIndex / maxPerLine) * maxPerLine + maxPerLine - 1;
-                List<T> list = GetGroupItemsFromLoopInit(firstIndex);
-                if (list.Count <= 0)
+                List<T> groupItems = GetGroupItemsFromLoopInit(firstIndex);
+                if (groupItems.Count <= 0)
                 {
                     return;
                 }
-                _firstGroupItems = list;
-                _lastGroupItems = list;
-                itemsList.Add(list);
-                InitItem(list, firstIndex);
+                _firstGroupItems = groupItems;
+                _lastGroupItems = groupItems;
+                itemsList.Add(groupItems);
+                InitItem(groupItems, firstIndex);
             }
         }
         protected void Validate()
@@ -422,23 +422,23 @@ namespace Dalnoro.Module
 
         private void InitItemListImmediately(int index)
         {
-            List<T> tmp = new List<T>();
+            List<T> oldItems = new List<T>();
             for (int i = 0; i < itemsList.Count; i++)
             {
-                tmp.AddRange(itemsList[i]);
+                oldItems.AddRange(itemsList[i]);
             }
-            int dataIndex, num;
-            // num is the number of rows to rebuild now: no more than the old items can fill, the
+            int dataIndex, rowCount;
+            // rowCount is the number of rows to rebuild now: no more than the old items can fill, the
             // rows in the view, the rows left in the data from startIndex, and immediatelyNum /
             // maxPerLine.
-            GetInitItemNum(tmp, out dataIndex, out num);
-            if (num > 0)
+            GetInitItemNum(oldItems, out dataIndex, out rowCount);
+            if (rowCount > 0)
             {
                 itemsList.Clear();
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < rowCount; i++)
                 {
                     List<T> groupItems = new List<T>();
-                    GetInitItemList(tmp, dataIndex, groupItems);
+                    GetInitItemList(oldItems, dataIndex, groupItems);
                     if (groupItems.Count <= 0)
                     {
                         break;
@@ -461,7 +461,7 @@ namespace Dalnoro.Module
                 }
                 // Old items not reused in the new rows go back to the pool or are destroyed if the
                 // pool is full.
-                PutItemToLoop(tmp);
+                PutItemToLoop(oldItems);
                 scrollView.ResetPosition();
                 return;
             }
@@ -668,9 +668,9 @@ namespace Dalnoro.Module
                     // Each new row is placed one row step from the first item of the neighbouring
                     // row; posY is negative for TOPTOBOTTOM, so the row goes the right way on
                     // screen.
-                    var temp = priorGroupItems[0];
+                    var priorFirst = priorGroupItems[0];
                     item.transform.localPosition = new Vector3(i * (cellWidth + gapDis),
-                        (temp.transform.localPosition.y) + posY, 0f);
+                        (priorFirst.transform.localPosition.y) + posY, 0f);
                 }
             }
             else
@@ -683,10 +683,10 @@ namespace Dalnoro.Module
                 for (int i = 0; i < newGroupItems.Count; i++)
                 {
                     var item = newGroupItems[i];
-                    var temp = priorGroupItems[0];
+                    var priorFirst = priorGroupItems[0];
                     // Horizontal rows place item i down the column and move the row along x by one
                     // cell step, with the sign flipped for LEFTTORIGHT.
-                    item.transform.localPosition = new Vector3((temp.transform.localPosition.x) - posX,
+                    item.transform.localPosition = new Vector3((priorFirst.transform.localPosition.x) - posX,
                         -i * (cellHeight + gapDis), 0f);
                 }
             }
@@ -705,9 +705,9 @@ namespace Dalnoro.Module
                 for (int i = 0; i < newGroupItems.Count; i++)
                 {
                     var item = newGroupItems[i];
-                    var temp = backGroupItems[0];
+                    var backFirst = backGroupItems[0];
                     item.transform.localPosition = new Vector3(i * (cellWidth + gapDis),
-                        (temp.transform.localPosition.y) - posY, 0f);
+                        (backFirst.transform.localPosition.y) - posY, 0f);
                 }
             }
             else
@@ -720,8 +720,8 @@ namespace Dalnoro.Module
                 for (int i = 0; i < newGroupItems.Count; i++)
                 {
                     var item = newGroupItems[i];
-                    var temp = backGroupItems[0];
-                    item.transform.localPosition = new Vector3((temp.transform.localPosition.x) + posX,
+                    var backFirst = backGroupItems[0];
+                    item.transform.localPosition = new Vector3((backFirst.transform.localPosition.x) + posX,
                         -i * (cellHeight + gapDis), 0f);
                 }
             }

@@ -281,18 +281,18 @@ namespace Dalnoro.Module
         {
             if (_isChange)
             {
-                string str = string.Empty;
+                string message = string.Empty;
 
                 if (_magicLibInfo.index == 1)
                 {
-                    str = LangDefined.GetText("是否将本次结果储存至主法宝位?");
+                    message = LangDefined.GetText("是否将本次结果储存至主法宝位?");
                 }
                 else
                 {
-                    str = string.Format(LangDefined.GetText("是否将本次结果储存至备用法宝位{0}?"), _magicLibInfo.index - 1);
+                    message = string.Format(LangDefined.GetText("是否将本次结果储存至备用法宝位{0}?"), _magicLibInfo.index - 1);
                 }
 
-                UIManager.ShowAlert("DefaultConfirmAlertPanel", str, (o) =>
+                UIManager.ShowAlert("DefaultConfirmAlertPanel", message, (o) =>
                 {
                     HotfixEquipManager.HotfixReqMagicChangeSave(_heroInfo, _magicLibInfo.index);
                 });
@@ -330,9 +330,9 @@ namespace Dalnoro.Module
                                     return;
                                 }
 
-                                string str = string.Format(LangDefined.GetText("是否花费{0}{1}解锁备用法宝位{2}?"), costNum, ItemDefined.GetInstance().GetItemName(costId), _magicLibInfo.index - 1);
+                                string message = string.Format(LangDefined.GetText("是否花费{0}{1}解锁备用法宝位{2}?"), costNum, ItemDefined.GetInstance().GetItemName(costId), _magicLibInfo.index - 1);
 
-                                UIManager.ShowAlert("DefaultConfirmAlertPanel", str, (o) =>
+                                UIManager.ShowAlert("DefaultConfirmAlertPanel", message, (o) =>
                                 {
                                     HotfixEquipManager.ReqUnlockMagicLib(_heroInfo.uid, _magicLibInfo.index);
                                 });

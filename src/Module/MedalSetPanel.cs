@@ -95,13 +95,13 @@ namespace Dalnoro.Module
         /// </summary>
         private void RefreshList()
         {
-            List<HotfixCurrencyLoopBaseInfo> list = new List<HotfixCurrencyLoopBaseInfo>();
+            List<HotfixCurrencyLoopBaseInfo> infos = new List<HotfixCurrencyLoopBaseInfo>();
             for(uint i = 0; i < HotProjectDefined.medalNum; i++)
             {
                 HotfixCurrencyLoopBaseInfo info = new HotfixCurrencyLoopBaseInfo();
-                list.Add(info);
+                infos.Add(info);
             }
-            _sv.Init(list);
+            _sv.Init(infos);
         }
 
         /// <summary>

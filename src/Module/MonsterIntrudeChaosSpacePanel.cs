@@ -113,8 +113,8 @@ namespace Dalnoro.Module
                 DateTime date1 = new DateTime(now.Year, now.Month, now.Day, startH, startM, startS);
                 if (now < date1)
                 {
-                    var temp = date1 - now;
-                    double sec = temp.TotalSeconds;
+                    var timeLeft = date1 - now;
+                    double sec = timeLeft.TotalSeconds;
                     // Clamped before the cast to uint, so a negative span cannot wrap to a huge
                     // value.
                     if (sec < 0)
@@ -131,8 +131,8 @@ namespace Dalnoro.Module
                 {
                     // The end has passed, so the next start is on the following day.
                     date1 = date1.AddDays(1);
-                    var temp = date1 - now;
-                    double sec = temp.TotalSeconds;
+                    var timeLeft = date1 - now;
+                    double sec = timeLeft.TotalSeconds;
                     if (sec < 0)
                     {
                         sec = 0;
@@ -143,8 +143,8 @@ namespace Dalnoro.Module
                 }
                 else
                 {
-                    var temp = date0 - now;
-                    double sec = temp.TotalSeconds;
+                    var timeLeft = date0 - now;
+                    double sec = timeLeft.TotalSeconds;
                     if (sec < 0)
                     {
                         sec = 0;

@@ -44,24 +44,24 @@ namespace Dalnoro.Module
         public void Init(uint gourp)
         {
             group = gourp;
-            var list = MonsterIntrudeDefined.GetInstance().GetGroup(group);
+            var groupDefs = MonsterIntrudeDefined.GetInstance().GetGroup(group);
             // Assumes the group has at least one entry; an empty list would throw here.
-            titleLabel.text = list[0].groupName;
+            titleLabel.text = groupDefs[0].groupName;
             for(int i=0;i<contentLabels.Count;i++)
             {
-                if (i < list.Count)
+                if (i < groupDefs.Count)
                 {
                     toggles[i].gameObject.SetActive(true);
-                    contenttitleLabels[i].text = list[i].name;
+                    contenttitleLabels[i].text = groupDefs[i].name;
                     // Non-negative bonuses get an explicit "+", for example 0.1 becomes "+10%";
                     // negative ones already carry "-", for example -0.05 becomes "-5%".
-                    if (list[i].scoreAddition >= 0)
+                    if (groupDefs[i].scoreAddition >= 0)
                     {
-                        contentLabels[i].text = string.Format("+{0}%", (list[i].scoreAddition * 100).ToString("0."));
+                        contentLabels[i].text = string.Format("+{0}%", (groupDefs[i].scoreAddition * 100).ToString("0."));
                     }
                     else
                     {
-                        contentLabels[i].text = string.Format("{0}%", (list[i].scoreAddition * 100).ToString("0."));
+                        contentLabels[i].text = string.Format("{0}%", (groupDefs[i].scoreAddition * 100).ToString("0."));
                     }
                 }
                 else

@@ -61,15 +61,15 @@ namespace Dalnoro.Module
                     // it to SetCard.
                     card.isSelect = false;
                     panel.OnlyRefreshItems();
-                    List<uint> list = new List<uint>();
+                    List<uint> selectedUids = new List<uint>();
                     foreach(NewMysterCardSelectInfo c in panel.selectCardInfo)
                     {
                         if(c.isSelect)
                         {
-                            list.Add(c.source.uid);
+                            selectedUids.Add(c.source.uid);
                         }
                     }
-                    NewMysteryAppendManager.SetCard(list);
+                    NewMysteryAppendManager.SetCard(selectedUids);
                 }
                 else
                 {
@@ -87,15 +87,15 @@ namespace Dalnoro.Module
                     {
                         card.isSelect = true;
                         panel.OnlyRefreshItems();
-                        List<uint> list = new List<uint>();
+                        List<uint> selectedUids = new List<uint>();
                         foreach (NewMysterCardSelectInfo c in panel.selectCardInfo)
                         {
                             if (c.isSelect)
                             {
-                                list.Add(c.source.uid);
+                                selectedUids.Add(c.source.uid);
                             }
                         }
-                        NewMysteryAppendManager.SetCard(list);
+                        NewMysteryAppendManager.SetCard(selectedUids);
                     }
                     else
                     {

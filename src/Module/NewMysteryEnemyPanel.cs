@@ -51,7 +51,7 @@ namespace Dalnoro.Module
         {
             uint id = NewMysteryAppendManager.Data.Id;
             NewMysteryAppendDefintion def = NewMysteryAppendDefined.GetInstance().GetDef(id);
-            List<HotfixCurrencyLoopBaseInfo> list = new List<HotfixCurrencyLoopBaseInfo>();
+            List<HotfixCurrencyLoopBaseInfo> infos = new List<HotfixCurrencyLoopBaseInfo>();
             int index = 0;
             foreach (uint levelId in def.levelId)
             {
@@ -61,10 +61,10 @@ namespace Dalnoro.Module
                 waveInfo.uid = levelId;
                 waveInfo.hotfixExtendedDict = new Dictionary<string, object>();
                 waveInfo.hotfixExtendedDict["index"] = index;
-                list.Add(waveInfo);
+                infos.Add(waveInfo);
             }
 
-            _waveSv.Init(list);
+            _waveSv.Init(infos);
         }
 
         public override void OnClose(GameObject button = null)

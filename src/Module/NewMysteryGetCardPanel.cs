@@ -78,22 +78,22 @@ namespace Dalnoro.Module
         /// </summary>
         private void RefreshList(bool isShowAnim = false)
         {
-            List<HotfixCurrencyLoopBaseInfo> list = new List<HotfixCurrencyLoopBaseInfo>();
+            List<HotfixCurrencyLoopBaseInfo> infos = new List<HotfixCurrencyLoopBaseInfo>();
             for (int i = 0; i < NewMysteryAppendManager.Data.cardShop.Count; i++)
             {
                 NewMysteryCardInfo card = NewMysteryAppendManager.Data.cardShop[i];
                 HotfixCurrencyLoopBaseInfo data= new HotfixCurrencyLoopBaseInfo();
                 data.hotfixExtendedDict = new Dictionary<string, object>();
                 data.hotfixExtendedDict["info"] = card;
-                list.Add(data);
+                infos.Add(data);
             }
             if (isShowAnim == false)
             {
-                _cardSv.Init(list,-1,false);
+                _cardSv.Init(infos,-1,false);
             }
             else
             {
-                _cardSv.Init(list,-1,true);
+                _cardSv.Init(infos,-1,true);
             }
   
         }

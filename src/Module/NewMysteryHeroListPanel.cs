@@ -54,7 +54,7 @@ namespace Dalnoro.Module
         }
         private void RefreshList()
         {
-            List<HotfixCurrencyLoopBaseInfo> list = new List<HotfixCurrencyLoopBaseInfo>();
+            List<HotfixCurrencyLoopBaseInfo> addedInfos = new List<HotfixCurrencyLoopBaseInfo>();
             // Added heroes are held in a dictionary; only those at or above the event level limit
             // are shown.
             foreach (var item in NewMysteryAppendManager.addHeroTemp)
@@ -65,10 +65,10 @@ namespace Dalnoro.Module
                     HotfixCurrencyLoopBaseInfo info = new HotfixCurrencyLoopBaseInfo();
                     info.hotfixExtendedDict = new Dictionary<string, object>();
                     info.hotfixExtendedDict["heroInfo"] = item.Value;
-                    list.Add(info);
+                    addedInfos.Add(info);
                 }
             }
-            _svList2.Init(list);
+            _svList2.Init(addedInfos);
             List<HotfixCurrencyLoopBaseInfo> heroInfos = new List<HotfixCurrencyLoopBaseInfo>();
             List<HeroInfo> heroList = HotfixHeroManager.GetCanFightHeroList();
             // The player's heroes are sorted before filtering, so the shown order follows the sort

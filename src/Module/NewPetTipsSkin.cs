@@ -188,8 +188,8 @@ namespace Dalnoro.Module
                     {
                         _attrLabel[index].text = def.typeName;
                         _attrValueLabel[index].gameObject.SetActive(true);
-                        var str = string.Format("0(+{0})", AttributeDefined.GetInstance().GetShowValue(def, value));
-                        _attrValueLabel[index].text = str;
+                        var valueText = string.Format("0(+{0})", AttributeDefined.GetInstance().GetShowValue(def, value));
+                        _attrValueLabel[index].text = valueText;
                         index++;
                     }
                 } 

@@ -81,17 +81,17 @@ namespace Dalnoro.Module
 				return;
 			}
 			var i = 0;
-			var list = new List<HotfixCurrencyLoopBaseInfo>();
+			var loopInfos = new List<HotfixCurrencyLoopBaseInfo>();
 			for (; i < infos.Count; i++)
 			{
 				HotfixCurrencyLoopBaseInfo item = new HotfixCurrencyLoopBaseInfo();
 				item.hotfixExtendedDict = new Dictionary<string, object>();
 				item.hotfixExtendedDict["Info"] = infos[i];
 
-				list.Add(item);
+				loopInfos.Add(item);
 			}
 
-			sv.Init(list);
+			sv.Init(loopInfos);
 
 		}
 

@@ -188,8 +188,8 @@ namespace Dalnoro.Module
 				leftTimes.SetActive(true);
 				// The player's own count comes from LeftFightTimes; others are MaxFightTimes minus
 				// fights used, shown as e.g. "2/3".
-				var num = memberInfo.userId == UserManager.roleId ? handler.LeftFightTimes : handler.MaxFightTimes - handler.GetFightTimes(memberInfo.userId);
-				leftTimesLabel.text = string.Format("{0}/{1}", num, handler.MaxFightTimes);
+				var leftCount = memberInfo.userId == UserManager.roleId ? handler.LeftFightTimes : handler.MaxFightTimes - handler.GetFightTimes(memberInfo.userId);
+				leftTimesLabel.text = string.Format("{0}/{1}", leftCount, handler.MaxFightTimes);
 			}
 			else
 			{

@@ -144,11 +144,11 @@ namespace Dalnoro.Module
         /// </summary>
         void RefreshFigthSV()
         {
-            IList<NewTeamArenaTeamInfo> list = handler.fightList;
+            IList<NewTeamArenaTeamInfo> teams = handler.fightList;
             int i = 0;
-            if (list != null)
+            if (teams != null)
             {
-                for (; i < list.Count; i++)
+                for (; i < teams.Count; i++)
                 {
                     NewTeamArenaFightItem item = null;
                     if (i < enermys.Count)
@@ -162,7 +162,7 @@ namespace Dalnoro.Module
                     }
 
                     item.gameObject.SetActive(true);
-                    item.Init(list[i]);
+                    item.Init(teams[i]);
                 }
             }
 

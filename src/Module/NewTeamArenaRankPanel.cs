@@ -133,16 +133,16 @@ namespace Dalnoro.Module
             }
 
             var count = 0;
-            var list = new List<HotfixCurrencyLoopBaseInfo>();
+            var loopInfos = new List<HotfixCurrencyLoopBaseInfo>();
             for (; count < infos.Count; count++)
             {
                 var c = new HotfixCurrencyLoopBaseInfo();
                 c.hotfixExtendedDict = new Dictionary<string, object>();
                 c.hotfixExtendedDict["Info"] = infos[count];
-                list.Add(c);
+                loopInfos.Add(c);
             }
 
-            sv.Init(list);
+            sv.Init(loopInfos);
         }
     }
 }

@@ -120,23 +120,23 @@ namespace Dalnoro.Module
         {
             var infos = HotfixArenaManager.newTeamArenaHandler.GetRecordInfos();
 
-            // A null record source leaves list null, and RefreshList then clears the view with an
+            // A null record source leaves myRecords null, and RefreshList then clears the view with an
             // empty list.
-            List<NewTeamArenaRecordInfo> list = null;
+            List<NewTeamArenaRecordInfo> myRecords = null;
             if (infos != null)
             {
-                list = infos.FindAll(i =>
+                myRecords = infos.FindAll(i =>
                 {
                     return curUserId == i.userid;
                 });
             }
 
-            RefreshList(list, recordSV);
+            RefreshList(myRecords, recordSV);
         }
 
         private void RefreshList<T>(IList<T> infos, HotfixCurrencyLoopScrollView sv, int index = -1)
         {
-            var list = new List<HotfixCurrencyLoopBaseInfo>();
+            var loopInfos = new List<HotfixCurrencyLoopBaseInfo>();
             if (infos != null)
             {
                 for (int i = 0; i < infos.Count; i++)
@@ -144,11 +144,11 @@ namespace Dalnoro.Module
                     var c = new HotfixCurrencyLoopBaseInfo();
                     c.hotfixExtendedDict = new System.Collections.Generic.Dictionary<string, object>();
                     c.hotfixExtendedDict["Info"] = infos[i];
-                    list.Add(c);
+                    loopInfos.Add(c);
                 }
             }
 
-            sv.Init(list);
+            sv.Init(loopInfos);
         }
 
         private void SetTabBar()

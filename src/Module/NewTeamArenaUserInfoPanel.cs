@@ -90,16 +90,16 @@ namespace Dalnoro.Module
             _userId = 0;
             showFormation = true;
             teamName = string.Empty;
-            Array array = obj as Array;
+            Array args = obj as Array;
             // Only an array of exactly four values is read: user id, show-lineup flag, fight way
             // type and team name. Any other shape leaves the defaults, and user id 0 then blanks
             // the lineup.
-            if (array != null && array.Length == 4)
+            if (args != null && args.Length == 4)
             {
-                _userId = Convert.ToUInt32(array.GetValue(0));
-                showFormation = Convert.ToBoolean(array.GetValue(1));
-                fightWayType = Convert.ToInt32(array.GetValue(2));
-                teamName = Convert.ToString(array.GetValue(3));
+                _userId = Convert.ToUInt32(args.GetValue(0));
+                showFormation = Convert.ToBoolean(args.GetValue(1));
+                fightWayType = Convert.ToInt32(args.GetValue(2));
+                teamName = Convert.ToString(args.GetValue(3));
             }
             if (_userId != 0)
             {
@@ -159,10 +159,10 @@ namespace Dalnoro.Module
             // name passed in by the caller is used.
             friendTeamNameLabel.text = member == null ? teamName : FriendTeamManager.GetName();
             _nameLabel.text = _userInfo.nickName;
-            string str;
-            // If the key is missing, str stays null, so ToUInt32 must accept null here.
-            _userInfo.passHotData.TryGetValue("TitleId", out str);
-            UIUtil.AddTitle(title, str.ToUInt32(), false);
+            string titleId;
+            // If the key is missing, titleId stays null, so ToUInt32 must accept null here.
+            _userInfo.passHotData.TryGetValue("TitleId", out titleId);
+            UIUtil.AddTitle(title, titleId.ToUInt32(), false);
             string honorId;
             _userInfo.passHotData.TryGetValue("HonorId", out honorId);
             HotfixUIUtil.AddHonor(_honorShow, honorId.ToUInt32(), false);

@@ -53,9 +53,9 @@ namespace Dalnoro.Module
             // previous value when the argument has another shape.
             if (obj is Object[])
             {
-                Object[] array = obj as Object[];
-                _info = array[0] as UserInfo;
-                _fightType = (int)array[1];
+                Object[] args = obj as Object[];
+                _info = args[0] as UserInfo;
+                _fightType = (int)args[1];
             }
             if (_info == null) 
             {
@@ -67,9 +67,9 @@ namespace Dalnoro.Module
             _head.SetSize(90, 90);
             _nameLabel.text = _info.nickName;
             _levelLabel.text = _info.level.ToString();
-            string str;
-            _info.passHotData.TryGetValue("TitleId", out str);
-            UIUtil.AddTitle(_titleShowExtend, str.ToUInt32(), true);
+            string titleId;
+            _info.passHotData.TryGetValue("TitleId", out titleId);
+            UIUtil.AddTitle(_titleShowExtend, titleId.ToUInt32(), true);
             string honorId;
             _info.passHotData.TryGetValue("HonorId", out honorId);
             HotfixUIUtil.AddHonor(_honorShowExtend, honorId.ToUInt32(), false);

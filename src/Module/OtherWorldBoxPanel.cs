@@ -89,12 +89,12 @@ namespace Dalnoro.Module
                                       2);
             }
 
-            var list = _iconList.GetList();
+            var icons = _iconList.GetList();
             // Icons beyond the current reward count are hidden, not returned, so a smaller reward
             // list shows no leftover icons.
-            for (int i = itemList.list.Count; i < list.Count; i++)
+            for (int i = itemList.list.Count; i < icons.Count; i++)
             {
-                var item = list[i];
+                var item = icons[i];
                 if (item != null)
                 {
                     item.gameObject.SetActive(false);

@@ -140,15 +140,15 @@ namespace Dalnoro.Module
             {
                 // Forbidden words are masked and the result trimmed, so input of only spaces or
                 // filtered content becomes empty.
-                string str = ForbiddenDefined.GetInstance().GetSafeText(_input.value).Trim();
-                str = StringUtil.FilterChatString(str);
-                if (string.IsNullOrEmpty(str))
+                string message = ForbiddenDefined.GetInstance().GetSafeText(_input.value).Trim();
+                message = StringUtil.FilterChatString(message);
+                if (string.IsNullOrEmpty(message))
                 {
                     UIManager.ShowFloatTips(LangDefined.GetText("无法发送空消息"), 1);
                     return;
                 }
 
-                ChatManager.SendChatMessage(str, ChatType.CROSS_WORLD, 0, null, 0, true);
+                ChatManager.SendChatMessage(message, ChatType.CROSS_WORLD, 0, null, 0, true);
 
                 // Input is cleared only after a send, so rejected text stays for editing.
                 _input.value = string.Empty;

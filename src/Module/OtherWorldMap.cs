@@ -79,11 +79,11 @@ namespace Dalnoro.Module
         /// </summary>
         public OtherWorldMapItem GetItem(int x, int y)
         {
-            Dictionary<int, OtherWorldMapItem> dict;
-            if (_itemDict.TryGetValue(x, out dict))
+            Dictionary<int, OtherWorldMapItem> column;
+            if (_itemDict.TryGetValue(x, out column))
             {
                 OtherWorldMapItem item;
-                dict.TryGetValue(y, out item);
+                column.TryGetValue(y, out item);
                 return item;
             }
             return null;
@@ -428,7 +428,7 @@ namespace Dalnoro.Module
             _itemDict.Clear();
             #endregion
 
-            Dictionary<int, OtherWorldMapItem> dict = null;
+            Dictionary<int, OtherWorldMapItem> column = null;
             int currx = 0;
             int eliteCount = 0;
             int boxCount = 0;
@@ -477,18 +477,18 @@ namespace Dalnoro.Module
 
                 // Positions that share an x in sequence reuse the cached column dictionary. A
                 // lookup happens only when the column changes.
-                if (currx != map.x || dict == null)
+                if (currx != map.x || column == null)
                 {
                     currx = map.x;
-                    if (_itemDict.TryGetValue(currx, out dict) == false)
+                    if (_itemDict.TryGetValue(currx, out column) == false)
                     {
-                        dict = new Dictionary<int, OtherWorldMapItem>();
-                        _itemDict[currx] = dict;
+                        column = new Dictionary<int, OtherWorldMapItem>();
+                        _itemDict[currx] = column;
                     }
                 }
                 // A duplicate (x, y) in posList overwrites the earlier item in the index. Both
                 // items still stay visible.
-                dict[map.y] = map;
+                column[map.y] = map;
 
 
                 #region 把所有特殊点存储起来，方便刷新
@@ -596,26 +596,26 @@ namespace Dalnoro.Module
                 #region box分组
                 // Players are grouped by the box they stand on. The last list is cached while
                 // consecutive entries share a box. myBox records which group holds the local role.
-                Dictionary<uint, List<OtherWorldUserInfo>> dict = new Dictionary<uint, List<OtherWorldUserInfo>>();
+                Dictionary<uint, List<OtherWorldUserInfo>> usersByBox = new Dictionary<uint, List<OtherWorldUserInfo>>();
                 uint myBox = 0;
                 uint currbox = 0;
-                List<OtherWorldUserInfo> list = null;
+                List<OtherWorldUserInfo> boxUsers = null;
                 foreach (var item in OtherWorldManager.roomInfo.dict)
                 {
-                    if (currbox != item.Value.boxId || list == null)
+                    if (currbox != item.Value.boxId || boxUsers == null)
                     {
                         currbox = item.Value.boxId;
-                        if (dict.TryGetValue(currbox, out list) == false)
+                        if (usersByBox.TryGetValue(currbox, out boxUsers) == false)
                         {
-                            list = new List<OtherWorldUserInfo>();
-                            dict[currbox] = list;
+                            boxUsers = new List<OtherWorldUserInfo>();
+                            usersByBox[currbox] = boxUsers;
                         }
                     }
                     if (item.Key == UserManager.roleId)
                     {
                         myBox = currbox;
                     }
-                    list.Add(item.Value);
+                    boxUsers.Add(item.Value);
                 }
                 #endregion
 
@@ -623,7 +623,7 @@ namespace Dalnoro.Module
                 List<OtherWorldShow> showList = new List<OtherWorldShow>();
                 OtherWorldShow show = null;
                 OtherWorldShow mymap = null;
-                foreach (var item in dict)
+                foreach (var item in usersByBox)
                 {
                     // The special points (start, pagoda and boss) map every one of their boxes to
                     // a single transform. Several boxes can therefore fold into one
@@ -937,7 +937,7 @@ namespace Dalnoro.Module
         /// </summary>
         public void RefreshFight()
         {
-            List<OtherWorldMapItem> list = new List<OtherWorldMapItem>();
+            List<OtherWorldMapItem> fightItems = new List<OtherWorldMapItem>();
             foreach (var subitem in _itemDict)
             {
                 // A node already at status 2 (won) keeps that status and is not queried again. All
@@ -956,11 +956,11 @@ namespace Dalnoro.Module
                     }
                     if (tex == 1)
                     {
-                        list.Add(map);
+                        fightItems.Add(map);
                     }
                 }
             }
-            RefreshFight(list);
+            RefreshFight(fightItems);
         }
 
         private void RefreshFight(List<OtherWorldMapItem> list)
@@ -1120,12 +1120,12 @@ namespace Dalnoro.Module
         #region 事件
         private void OnItemClick(GameObject go)
         {
-            object obj = UIEventListener.Get(go).parameter;
-            if (obj is OtherWorldMapItem)
+            object clickParam = UIEventListener.Get(go).parameter;
+            if (clickParam is OtherWorldMapItem)
             {
                 if (OnClickBack != null)
                 {
-                    OnClickBack((OtherWorldMapItem)obj);
+                    OnClickBack((OtherWorldMapItem)clickParam);
                 }
             }
         }

@@ -86,11 +86,11 @@ namespace Dalnoro.Module
             }
 
             //奖励
-            ActivityItemList list = _pDef.award;
+            ActivityItemList rewards = _pDef.award;
             int i = 0;
-            for (i = 0; i < list.list.Count; i++)
+            for (i = 0; i < rewards.list.Count; i++)
             {
-                AwardInfoDefinition def = list.list[i];
+                AwardInfoDefinition def = rewards.list[i];
 
                 CommonIcon icon;
                 // Grows the pool one icon at a time when this floor has more rewards than any
@@ -115,7 +115,7 @@ namespace Dalnoro.Module
             List<CommonIcon> icons = _iconList.GetList();
             // Icons beyond this floor's reward count stay from an earlier floor and must be hidden
             // before the grid is laid out again.
-            for (i = list.list.Count; i < icons.Count; i++)
+            for (i = rewards.list.Count; i < icons.Count; i++)
             {
                 CommonIcon c = icons[i];
                 if (c != null)

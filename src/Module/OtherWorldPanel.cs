@@ -555,12 +555,12 @@ namespace Dalnoro.Module
             _timesLabel.text = App.OtherWorld.OtherWorldManager.actionLeftTimes.ToString();
             _speedLabel.text = App.OtherWorld.OtherWorldManager.coinYield.ToString();
 
-            uint temp = App.OtherWorld.OtherWorldManager.actionTimes;
-            if (temp > Dalnoro.Hotfix.HotProjectDefined.otherWorldActionTimes)
+            uint cappedTimes = App.OtherWorld.OtherWorldManager.actionTimes;
+            if (cappedTimes > Dalnoro.Hotfix.HotProjectDefined.otherWorldActionTimes)
             {
-                temp = Dalnoro.Hotfix.HotProjectDefined.otherWorldActionTimes;
+                cappedTimes = Dalnoro.Hotfix.HotProjectDefined.otherWorldActionTimes;
             }
-            float b = temp * Dalnoro.Hotfix.HotProjectDefined.otherWorldactionPointsPercentage;
+            float b = cappedTimes * Dalnoro.Hotfix.HotProjectDefined.otherWorldactionPointsPercentage;
             _allLabel.text = (App.OtherWorld.OtherWorldManager.coinYield * (1 + b)).ToString("0");
             _numLabel.text = string.Format("+{0}%", (b * 100).ToString("0.#"));
             _pagodaLabel.text = string.Format(Dalnoro.Defined.LangDefined.GetText("第{0}层"), App.OtherWorld.OtherWorldManager.pagodaId);
@@ -750,10 +750,10 @@ namespace Dalnoro.Module
                     // drops the whole move with no message.
                     for (int i = 1; i < path.Count; i++)
                     {
-                        OtherWorldMapItem temp = _map.GetItem(path[i].X, path[i].Y);
-                        if (temp == null)
+                        OtherWorldMapItem mapItem = _map.GetItem(path[i].X, path[i].Y);
+                        if (mapItem == null)
                             return;
-                        defList.Add(temp.def);
+                        defList.Add(mapItem.def);
                     }
 
                     // Fights are not sent as part of a move. Bosses, towers and unwon cells lose
@@ -1067,12 +1067,12 @@ namespace Dalnoro.Module
             if (App.OtherWorld.OtherWorldManager.pagodaUserId == App.User.UserManager.roleId && App.OtherWorld.OtherWorldManager.pagodaMopup == false)
             {
                 App.OtherWorld.OtherWorldManager.pagodaMopup = true;//处理矿矿物品协议先于小精灵回来的问题
-                string str = string.Format(Dalnoro.Defined.LangDefined.GetText("通天塔,为您自动扫荡至{0}层"), App.OtherWorld.OtherWorldManager.pagodaMopupLevel);
-                List<Dalnoro.Defined.OtherWorldPrizeSubDefinition> list = Dalnoro.Defined.OtherWorldDefined.GetInstance().GetPrizeListByTypeAndParam1((byte)Dalnoro.Hotfix.OtherWorldPrizeType.PagodaMopup, App.OtherWorld.OtherWorldManager.pagodaMopupLevel);
+                string message = string.Format(Dalnoro.Defined.LangDefined.GetText("通天塔,为您自动扫荡至{0}层"), App.OtherWorld.OtherWorldManager.pagodaMopupLevel);
+                List<Dalnoro.Defined.OtherWorldPrizeSubDefinition> prizeDefs = Dalnoro.Defined.OtherWorldDefined.GetInstance().GetPrizeListByTypeAndParam1((byte)Dalnoro.Hotfix.OtherWorldPrizeType.PagodaMopup, App.OtherWorld.OtherWorldManager.pagodaMopupLevel);
                 List<Dalnoro.App.Property.ItemGetInfo> awardList = new List<Dalnoro.App.Property.ItemGetInfo>();
-                for (int i = 0; i < list.Count; i++)
+                for (int i = 0; i < prizeDefs.Count; i++)
                 {
-                    var def = list[i].award;
+                    var def = prizeDefs[i].award;
                     for (int j = 0; j < def.list.Count; j++)
                     {
                         Dalnoro.Defined.AwardInfoDefinition aDef = def.list[j];
@@ -1088,7 +1088,7 @@ namespace Dalnoro.Module
                     }
                 }
 
-                Dalnoro.App.UI.UIManager.ShowAlert("DefaultAlertPanel", str, (arg) =>
+                Dalnoro.App.UI.UIManager.ShowAlert("DefaultAlertPanel", message, (arg) =>
                 {
                     if (awardList != null && awardList.Count > 0)
                     {
@@ -1347,8 +1347,8 @@ namespace Dalnoro.Module
                     _isLateInvoke = true;
                     Vector3 dis = _map.centre.localPosition - _map.group.localPosition;
 
-                    Vector2 temp = _map.GetBoxPosByUIPos(dis);
-                    _look.localPosition = _smallMap.GetUIPosByBoxPos(temp);
+                    Vector2 boxPos = _map.GetBoxPosByUIPos(dis);
+                    _look.localPosition = _smallMap.GetUIPosByBoxPos(boxPos);
                     RefreshMapS();
                 }
             }

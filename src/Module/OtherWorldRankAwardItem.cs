@@ -76,14 +76,14 @@ namespace Dalnoro.Module
                     UIUtil.UpdateIconShow(icon, aDef.id, aDef.type, aDef.count, false, icon.gameObject);
                 }
             }
-            List<CommonIcon> list = icons.GetList();
+            List<CommonIcon> allIcons = icons.GetList();
             // Starts at the award count. For example, 2 awards on a row that once showed 4 hides
             // icons 2 and 3.
-            for (int i = _def.award.list.Count; i < list.Count; i++)
+            for (int i = _def.award.list.Count; i < allIcons.Count; i++)
             {
-                if (list[i] != null)
+                if (allIcons[i] != null)
                 {
-                    list[i].gameObject.SetActive(false);
+                    allIcons[i].gameObject.SetActive(false);
                 }
             }
             _grid.Reposition();

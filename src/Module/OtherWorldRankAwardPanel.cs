@@ -49,16 +49,16 @@ namespace Dalnoro.Module
         public override void Init(object obj = null, bool isResume = false)
         {
             List<OtherWorldPrizeSubDefinition> pDefList = OtherWorldDefined.GetInstance().GetPrizeByTypeAndDifficulty(6, OtherWorldManager.difficultyId);
-            List<HotfixCurrencyLoopBaseInfo> list = new List<HotfixCurrencyLoopBaseInfo>();
+            List<HotfixCurrencyLoopBaseInfo> infos = new List<HotfixCurrencyLoopBaseInfo>();
             for (int i = 0; i < pDefList.Count; i++)
             {
                 HotfixCurrencyLoopBaseInfo info = new HotfixCurrencyLoopBaseInfo();
                 info.hotfixExtendedDict = new Dictionary<string, object>();
                 // The key "def" must match the key that OtherWorldRankAwardItem.Init looks up.
                 info.hotfixExtendedDict["def"] = pDefList[i];
-                list.Add(info);
+                infos.Add(info);
             }
-            _sv.Init(list);
+            _sv.Init(infos);
         }
 
         public override void OnClose(GameObject button = null)

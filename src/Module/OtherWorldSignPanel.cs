@@ -106,10 +106,10 @@ namespace Dalnoro.Module
                 UIUtil.UpdateIconShow(icon, aDef.id, aDef.type, aDef.count, false, icon.gameObject);
                 icon.isSelect = OtherWorldManager.isSign;
             }
-            List<CommonIcon> list = _iconList.GetList();
-            for (int i = _def.signAward.list.Count; i < list.Count; i++)
+            List<CommonIcon> icons = _iconList.GetList();
+            for (int i = _def.signAward.list.Count; i < icons.Count; i++)
             {
-                CommonIcon item = list[i];
+                CommonIcon item = icons[i];
                 if (item != null)
                 {
                     item.gameObject.SetActive(false);

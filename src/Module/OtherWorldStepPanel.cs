@@ -235,9 +235,9 @@ namespace Dalnoro.Module
             if (OtherWorldManager.IsPagodaMopuped())
             {
                 _pagoda.SetActive(true);
-                List<OtherWorldPrizeSubDefinition> list = OtherWorldDefined.GetInstance().GetPrizeListByTypeAndParam1(4, OtherWorldManager.pagodaMopupLevel);
+                List<OtherWorldPrizeSubDefinition> prizeDefs = OtherWorldDefined.GetInstance().GetPrizeListByTypeAndParam1(4, OtherWorldManager.pagodaMopupLevel);
                 _pagodaLabel.text = string.Format(LangDefined.GetText("通天塔扫荡({0})"), OtherWorldManager.pagodaMopupLevel);
-                RefresBox(list);
+                RefresBox(prizeDefs);
             }
             else
             {
@@ -277,10 +277,10 @@ namespace Dalnoro.Module
                 icon.SetSize(90, 90);
                 UIUtil.UpdateIconShow(icon, aDef.id, aDef.type, aDef.count * num, false, icon.gameObject);
             }
-            List<CommonIcon> list = _iconList.GetList();
-            for (int i = lists.list.Count; i < list.Count; i++)
+            List<CommonIcon> icons = _iconList.GetList();
+            for (int i = lists.list.Count; i < icons.Count; i++)
             {
-                CommonIcon item = list[i];
+                CommonIcon item = icons[i];
                 if (item != null)
                 {
                     item.gameObject.SetActive(false);
@@ -295,14 +295,14 @@ namespace Dalnoro.Module
         /// </summary>
         private void RefresBox(List<OtherWorldPrizeSubDefinition> defList)
         {
-            List<ItemGetInfo> list = new List<ItemGetInfo>();
+            List<ItemGetInfo> awards = new List<ItemGetInfo>();
             for (int i = 0; i < defList.Count; i++)
             {
                 ActivityItemList lists = defList[i].award;
                 for (int j = 0; j < lists.list.Count; j++)
                 {
                     AwardInfoDefinition aDef = lists.list[j];
-                    ItemGetInfo info = list.Find(p =>
+                    ItemGetInfo info = awards.Find(p =>
                    {
                        return p.type == aDef.type && p.id == aDef.id;
                    });
@@ -311,14 +311,14 @@ namespace Dalnoro.Module
                         info = new ItemGetInfo();
                         info.type = aDef.type;
                         info.id = aDef.id;
-                        list.Add(info);
+                        awards.Add(info);
                     }
                     info.count += aDef.count;
                 }
             }
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < awards.Count; i++)
             {
-                ItemGetInfo info = list[i];
+                ItemGetInfo info = awards[i];
                 CommonIcon icon;
                 if (i >= _pagodaIconList.Count)
                 {
@@ -331,7 +331,7 @@ namespace Dalnoro.Module
                 UIUtil.UpdateIconShow(icon, info.id, info.type, info.count, false, icon.gameObject);
             }
             List<CommonIcon> iconList = _pagodaIconList.GetList();
-            for (int i = list.Count; i < iconList.Count; i++)
+            for (int i = awards.Count; i < iconList.Count; i++)
             {
                 CommonIcon item = iconList[i];
                 if (item != null)

@@ -72,10 +72,10 @@ namespace Dalnoro.Module
             // NextLabel children, or Find returns null and GetComponent throws.
             for (int i = 0; i < attr.childCount; i++)
             {
-                var str = "AttributeLabel" + i;
-                _attrNameList.Add(attr.Find(str).GetComponent<UILabel>());
-                _attrList.Add(attr.Find(str + "/Label").GetComponent<UILabel>());
-                _nextAttrList.Add(attr.Find(str + "/NextLabel").GetComponent<UILabel>());
+                var labelPath = "AttributeLabel" + i;
+                _attrNameList.Add(attr.Find(labelPath).GetComponent<UILabel>());
+                _attrList.Add(attr.Find(labelPath + "/Label").GetComponent<UILabel>());
+                _nextAttrList.Add(attr.Find(labelPath + "/NextLabel").GetComponent<UILabel>());
             }
 
             var skill = topPanel.transform.Find("Skill");

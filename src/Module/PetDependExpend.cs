@@ -23,8 +23,8 @@ namespace Dalnoro.Module
             if (child == null)
             {
                 // The slot prefab is created only once and then reused on later calls.
-                var temp = AssetManager.GetMixesPrefab("PetDependShow");
-                child = NGUITools.AddChild(transform, (temp as GameObject)).transform;
+                var prefab = AssetManager.GetMixesPrefab("PetDependShow");
+                child = NGUITools.AddChild(transform, (prefab as GameObject)).transform;
             }
 
             var grid = child.GetComponent<UIGrid>();
@@ -40,14 +40,14 @@ namespace Dalnoro.Module
                     var img = item.GetComponent<UISprite>();
                     if (img != null && petNewInfo.dependents[i].info != null)
                     {
-                        var temp = petNewInfo.dependents[i].info.quality;
+                        var quality = petNewInfo.dependents[i].info.quality;
                         // Qualities below 2 use the quality-2 sprite. Example: quality 0 or 1
                         // shows "pet_2".
-                        if (temp < 2)
+                        if (quality < 2)
                         {
-                            temp = 2;
+                            quality = 2;
                         }
-                        img.spriteName = string.Format("pet_{0}", temp);
+                        img.spriteName = string.Format("pet_{0}", quality);
                     }
                     else
                     {

@@ -67,10 +67,10 @@ namespace Dalnoro.Module
         void NewPetReqListEvent(object obj)
         {
             _itemList.Clear();
-            var dict = NewPetSpouseDefined.GetInstance().dict;
-            // Pet indexes are taken as 1..dict.Count, so this assumes the keys run without gaps
+            var spouseDefs = NewPetSpouseDefined.GetInstance().dict;
+            // Pet indexes are taken as 1..spouseDefs.Count, so this assumes the keys run without gaps
             // from 1. Duplicate item ids are kept only once.
-            for (int petIndex = 1; petIndex <= dict.Count; petIndex++)
+            for (int petIndex = 1; petIndex <= spouseDefs.Count; petIndex++)
             {
                 var deflevel = NewPetSpouseDefined.GetInstance().GetLevelDef((uint)petIndex, 1);
                 if (deflevel != null && deflevel.costItems != null)
@@ -100,10 +100,10 @@ namespace Dalnoro.Module
 
         public override int GetCount()
         {
-            var list = PetNewManager.petList;
-            for (int i = 0; i < list.Count; i++)
+            var pets = PetNewManager.petList;
+            for (int i = 0; i < pets.Count; i++)
             {
-                if (PetNewManager.IsRedPoint(list[i]))
+                if (PetNewManager.IsRedPoint(pets[i]))
                 {
                     // Stops at the first pet with a red point. The dot shows presence, not a
                     // total.

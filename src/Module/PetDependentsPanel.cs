@@ -265,10 +265,10 @@ namespace Dalnoro.Module
             AlertInfo info = new AlertInfo();
             info.OnConfirm = OnSelectConfirm;
             List<PetNewInfo> petList = new List<PetNewInfo>();
-            List<PetNewInfo> temp = PetNewManager.petList;
-            for (int i = 0; i < temp.Count; i++)
+            List<PetNewInfo> allPets = PetNewManager.petList;
+            for (int i = 0; i < allPets.Count; i++)
             {
-                PetNewInfo petNewInfo = temp[i];
+                PetNewInfo petNewInfo = allPets[i];
                 if (petNewInfo.uid == _petNewInfo.uid ||     //去除当前的
                     petNewInfo.mainPetId == _petNewInfo.uid)    //去除伴侣
                     continue;

@@ -151,11 +151,11 @@ namespace Dalnoro.Module
             var item = go.GetComponent<HotfixItem>();
             if (item != null && item.panel is PetDependentsSkillItem)
             {
-                var temp = item.panel as PetDependentsSkillItem;
+                var skillItem = item.panel as PetDependentsSkillItem;
                 // Clicking the already-selected item changes nothing.
-                if (temp.skillPos != _selecPos)
+                if (skillItem.skillPos != _selecPos)
                 {
-                    _selecPos = temp.skillPos;
+                    _selecPos = skillItem.skillPos;
                     for (int i = 0; i < _skillList.Count; i++)
                     {
                         _skillList[i].SetSelect(_selecPos);

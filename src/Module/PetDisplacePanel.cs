@@ -166,7 +166,7 @@ namespace Dalnoro.Module
             {
                 _selectList = new List<PetNewInfo>();
                 var petList = PetNewManager.petList;
-                var list = PetUpgradeDefined.GetInstance().GetPetExchange(_selectPet.quality);
+                var exchangeQualities = PetUpgradeDefined.GetInstance().GetPetExchange(_selectPet.quality);
 
 
                 for (int i = 0; i < petList.Count; i++)
@@ -186,7 +186,7 @@ namespace Dalnoro.Module
                     }
                     // Only qualities that the exchange table allows for the selected pet's quality
                     // are offered.
-                    if (list.Contains(info.quality))
+                    if (exchangeQualities.Contains(info.quality))
                     {
                         _selectList.Add(info);
                     }
@@ -234,7 +234,7 @@ namespace Dalnoro.Module
             Dalnoro.Hotfix.HotCommonIcon.Init(_displaceIcon, _displacePet, false);
             _displaceLevelLabel.text = _displacePet.level.ToString();
             HotNewPetQualityEnum.SetQualitySprite(_displaceRarity, _displacePet.definition.quality, true);
-            var flag = true;
+            var canAfford = true;
             var exchangeDef = PetUpgradeDefined.GetInstance().GetPetExchangeDef(_selectPet.quality, _displacePet.quality);
             // The costs are shown only when both arrays exist and have equal length. Otherwise the
             // button is greyed and no costs are listed.
@@ -263,11 +263,11 @@ namespace Dalnoro.Module
                     costItem.Init(exchangeDef.costItems[i], exchangeDef.costNum[i]);
                     // Stays false after the first shortfall; the remaining rows are still filled
                     // in.
-                    if (flag)
+                    if (canAfford)
                     {
                         if (ItemManager.GetItemCount(exchangeDef.costItems[i]) < exchangeDef.costNum[i])
                         {
-                            flag = false;
+                            canAfford = false;
                         }
                     }
                 }
@@ -279,7 +279,7 @@ namespace Dalnoro.Module
                 _needSV.ResetPosition();
                 // A grey button here is only a visual hint. OnDisplaceClick checks the costs again
                 // itself.
-                _displaceButton.SetGray(!flag);
+                _displaceButton.SetGray(!canAfford);
             }
             else
             {
@@ -315,20 +315,20 @@ namespace Dalnoro.Module
                             }
                         }
                     }
-                    var list = new List<uint>();
+                    var teamUids = new List<uint>();
                     // Pets that are in the team are taken out of it before the swap, in one
                     // request covering both pets.
                     if (_selectPet.isTeam)
                     {
-                        list.Add(_selectPet.uid);
+                        teamUids.Add(_selectPet.uid);
                     }
                     if (_displacePet.isTeam)
                     {
-                        list.Add(_displacePet.uid);
+                        teamUids.Add(_displacePet.uid);
                     }
-                    if (list.Count > 0)
+                    if (teamUids.Count > 0)
                     {
-                        PetNewManager.ReqPetDownLine(list);
+                        PetNewManager.ReqPetDownLine(teamUids);
                     }
 
                     // Each pet's result uses its own cultivate line at the other pet's quality.
@@ -340,13 +340,13 @@ namespace Dalnoro.Module
                     // requested.
                     if (selectNewDef != null && displaceNewDef != null)
                     {
-                        var str = string.Format(LangDefined.GetText("{0}与{1}进行置换后，将获得{2}与{3}，置换后结果无法撤销，是否确定？"),
+                        var message = string.Format(LangDefined.GetText("{0}与{1}进行置换后，将获得{2}与{3}，置换后结果无法撤销，是否确定？"),
                         GetColorByQuality(_selectPet.definition.name, (byte)_selectPet.quality),
                         GetColorByQuality(_displacePet.definition.name, (byte)_displacePet.quality),
                         GetColorByQuality(selectNewDef.name, selectNewDef.quality),
                         GetColorByQuality(displaceNewDef.name, displaceNewDef.quality));
                         //加个二次提醒弹窗
-                        UIManager.ShowAlert("DefaultConfirmAlertPanel", str, (o) =>
+                        UIManager.ShowAlert("DefaultConfirmAlertPanel", message, (o) =>
                         {
                             PetNewManager.ReqPetExchange(_selectPet, _displacePet);
                         });

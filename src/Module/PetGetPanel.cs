@@ -65,10 +65,10 @@ namespace Dalnoro.Module
             for (int i = 0; i < _attrGrid.transform.childCount; i++)
             {
                 // Attribute children must be named AttrLabel0..N-1, each with a Label child.
-                var go = _attrGrid.transform.Find("AttrLabel" + i).GetComponent<UILabel>();
-                _attAddList.Add(go.transform.AddComponent<NumberAddLabel>());
-                _attNameLabelList.Add(go.transform.Find("Label").GetComponent<UILabel>());
-                _attributeLabelList.Add(go);
+                var attrLabel = _attrGrid.transform.Find("AttrLabel" + i).GetComponent<UILabel>();
+                _attAddList.Add(attrLabel.transform.AddComponent<NumberAddLabel>());
+                _attNameLabelList.Add(attrLabel.transform.Find("Label").GetComponent<UILabel>());
+                _attributeLabelList.Add(attrLabel);
             }
             _bgLoader = transform.Find("BgModel").AddComponent<UIDynamicLoader>();
             _bgLoader.Init(_bgLoader.gameObject, transform.GetComponentInParent<UIPanel>(), "Dynamic/Bg", 1137u);

@@ -83,15 +83,15 @@ namespace Dalnoro.Module
 
         private void RefreshUI(int index)
         {
-            var dic = PetUpgradeDefined.GetInstance().GetCultivateList;
-            if (dic == null || dic.Count <= 0)
+            var cultivateGroups = PetUpgradeDefined.GetInstance().GetCultivateList;
+            if (cultivateGroups == null || cultivateGroups.Count <= 0)
             {
                 return;
             }
             int count = 0;
             NGUITools.SetActiveChildren(_grid.gameObject, false);
 
-            foreach (var item in dic)
+            foreach (var item in cultivateGroups)
             {
                 var petList = item.Value;
                 if (petList != null && petList.Count > 0)

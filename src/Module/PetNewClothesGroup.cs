@@ -121,8 +121,8 @@ namespace Dalnoro.Module
                 _noSprite.SetActive(true);
                 return;
             }
-            List<PetSkinDefinition> list = PetSkinDefined.GetInstance().GetDefListByCultivateUids(_currentPetInfo.definition.cultivateUids);
-            if (list.Count > 0)
+            List<PetSkinDefinition> cultivateSkinDefs = PetSkinDefined.GetInstance().GetDefListByCultivateUids(_currentPetInfo.definition.cultivateUids);
+            if (cultivateSkinDefs.Count > 0)
             {
                 _container.SetActive(true);
                 _noSprite.SetActive(false);
@@ -130,9 +130,9 @@ namespace Dalnoro.Module
                 List<PetSkinInfo> skinInfos = new List<PetSkinInfo>();
                 List<PetSkinDefinition> skinDefs = new List<PetSkinDefinition>();
                 int selectIndex = 0;
-                for (int i = 0; i < list.Count; i++)
+                for (int i = 0; i < cultivateSkinDefs.Count; i++)
                 {
-                    PetSkinDefinition def = list[i];
+                    PetSkinDefinition def = cultivateSkinDefs[i];
                     List<PetSkinInfo> infos = PetSkinManager.GetListById(def.id);
                     // Owned copies of the same skin are listed highest level first; a definition
                     // with no owned copy is listed as unowned.

@@ -106,9 +106,9 @@ namespace Dalnoro.Module
                     {
                         for (int i = 0; i < levelDef.costItems.Length; i++)
                         {
-                            uint item = levelDef.costItems[i];
-                            uint num = levelDef.costNum[i];
-                            if (ItemManager.GetItemCount(item) < num)
+                            uint costItemId = levelDef.costItems[i];
+                            uint needCount = levelDef.costNum[i];
+                            if (ItemManager.GetItemCount(costItemId) < needCount)
                             {
                                 return;
                             }

@@ -216,13 +216,13 @@ namespace Dalnoro.Module
                 uint maxLv = PetUpgradeDefined.GetInstance().GetPetExpMaxLevel((uint)NewPetSpouseDefined.MinQuality);
                 if (_currentPetInfo.level >= maxLv || _currentPetInfo.definition.quality > NewPetSpouseDefined.MinQuality)
                 {
-                    var dic = NewPetSpouseDefined.GetInstance().dict;
+                    var spouseDefs = NewPetSpouseDefined.GetInstance().dict;
                     int index = 0;
                     // One slot is shown per spouse definition, up to the number of slot objects;
                     // definitions beyond that are skipped and unused slot objects are hidden. For
                     // example, 3 definitions and 4 slots give positions 1 to 3 shown and the
                     // fourth hidden.
-                    foreach (var item in dic)
+                    foreach (var item in spouseDefs)
                     {
                         if (index < _dependents.Count)
                         {
@@ -275,17 +275,17 @@ namespace Dalnoro.Module
 
         private void InitPetList()
         {
-            var list = PetNewManager.petList;
+            var pets = PetNewManager.petList;
             List<HotfixCurrencyLoopBaseInfo> infos = new List<HotfixCurrencyLoopBaseInfo>();
-            if (list != null)
+            if (pets != null)
             {
                 // Sorts the manager's list in place. Each pet is then followed directly by its
                 // worn companions, so companions sit next to their owner in the scroll view.
-                list.Sort(PetNewInfo.OnSort);
+                pets.Sort(PetNewInfo.OnSort);
                 List<PetNewInfo> petInfos = new List<PetNewInfo>();
-                for (int i = 0; i < list.Count; i++)
+                for (int i = 0; i < pets.Count; i++)
                 {
-                    PetNewInfo info = list[i];
+                    PetNewInfo info = pets[i];
                     // Contains stops a companion that was already added after its owner from being
                     // listed a second time when the loop reaches it in the main list. If a
                     // companion sorts ahead of its owner, it can still appear twice.
@@ -632,8 +632,8 @@ namespace Dalnoro.Module
         {
             if(o != null && o is List<uint>)
             {
-                List<uint> temp = o as List<uint>;
-                if (temp != null && temp.Count > 0 && _sv != null && _sv.selectInfo != null)
+                List<uint> uids = o as List<uint>;
+                if (uids != null && uids.Count > 0 && _sv != null && _sv.selectInfo != null)
                 {
                     _sv.UpdateSingleItem(_sv.selectInfo);
                 }
@@ -681,9 +681,9 @@ namespace Dalnoro.Module
             {
                 return;
             }
-            Qingame.Collections.DoubleTable temp = NewPetCalculateUtil.GetPetAttr(info, true, true);
+            Qingame.Collections.DoubleTable petAttr = NewPetCalculateUtil.GetPetAttr(info, true, true);
             UIManager.ShowWidget("HeroAttrUpPanel", this.transform.name + "HeroAttrUpPanel",
-                new object[] { _panel.gameObject, temp, new PetInfo() }, "c", 0f, 0f);
+                new object[] { _panel.gameObject, petAttr, new PetInfo() }, "c", 0f, 0f);
         }
         private void OnAdvanceEvent(object obj)
         {

@@ -59,16 +59,16 @@ namespace Dalnoro.Module {
         return;
       }
       _noLabel.gameObject.SetActive(false);
-      List<HotfixCurrencyLoopBaseInfo> list = new List<HotfixCurrencyLoopBaseInfo>();
+      List<HotfixCurrencyLoopBaseInfo> infos = new List<HotfixCurrencyLoopBaseInfo>();
       for (int i = 0; i < _list.Count; i++) {
         HotfixCurrencyLoopBaseInfo info = new HotfixCurrencyLoopBaseInfo();
         // Each row carries its pet under the key "pet", which PetNewSelectItem.Init reads back.
         info.hotfixExtendedDict = new Dictionary<string, object> {
           { "pet", _list[i] },
         };
-        list.Add(info);
+        infos.Add(info);
       }
-      _svList.Init(list);
+      _svList.Init(infos);
     }
     public override void OnClose(global::UnityEngine.GameObject button = null) {}
     public override void OnDestory() {}

@@ -65,22 +65,22 @@ namespace Dalnoro.Module
             _info = obj as PetNewSkinSelectInfo;
 
             // A null list is shown as empty and turns on the "no costume" label.
-            List<PetSkinInfo> list = _info.selectList;
-            if (list == null)
+            List<PetSkinInfo> skins = _info.selectList;
+            if (skins == null)
             {
-                list = new List<PetSkinInfo>();
+                skins = new List<PetSkinInfo>();
             }
             // Sorting puts unworn costumes (petUid 0) before worn ones. The comparer returns 0
             // within each group, and List.Sort is not stable, so order inside a group may change.
-            list.Sort(ListSort);
-            _noLabel.gameObject.SetActive(list.Count <= 0);
+            skins.Sort(ListSort);
+            _noLabel.gameObject.SetActive(skins.Count <= 0);
 
             _infoList.Clear();
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < skins.Count; i++)
             {
                 var info = new HotfixCurrencyLoopBaseInfo();
                 info.hotfixExtendedDict = new Dictionary<string, object>();
-                info.hotfixExtendedDict["info"] = list[i];
+                info.hotfixExtendedDict["info"] = skins[i];
                 info.type = HotfixCurrencyLoopBaseItem.ItemDefined.NORMAL_LINE;
                 _infoList.Add(info);
             }

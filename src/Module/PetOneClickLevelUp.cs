@@ -56,14 +56,14 @@ namespace Dalnoro.Module
             if (data != null && data is App.PetNewInfo)
             {
                 info = data as App.PetNewInfo;
-                var temp = PetUtil.CanOneClickLevelUp(info);
-                if (temp.canLevelUp)
+                var result = PetUtil.CanOneClickLevelUp(info);
+                if (result.canLevelUp)
                 {
-                    canLevelUp = temp.canLevelUp;
-                    target = temp.target;
-                    Resources = temp.awardInfos;
-                    type = temp.type;
-                    levelup = temp.levelUp;
+                    canLevelUp = result.canLevelUp;
+                    target = result.target;
+                    Resources = result.awardInfos;
+                    type = result.type;
+                    levelup = result.levelUp;
                 }
             }
             else

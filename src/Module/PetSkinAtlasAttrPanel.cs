@@ -51,22 +51,22 @@ namespace Dalnoro.Module
         {
             // An empty list shows NoLabel and hides the summary block; cached rows past the list
             // length are hidden below.
-            List<PetClothesAtlasAttrDefinition> list = PetSkinManager.ActivationAtlasAttr();
-            _noLabel.gameObject.SetActive(list.Count <= 0);
-            _all.SetActive(list.Count > 0);
+            List<PetClothesAtlasAttrDefinition> atlasAttrs = PetSkinManager.ActivationAtlasAttr();
+            _noLabel.gameObject.SetActive(atlasAttrs.Count <= 0);
+            _all.SetActive(atlasAttrs.Count > 0);
             // Plain bonuses are totalled in attrDict, while bonuses tied to an exType/exParams
             // pair go to their own entry in exList so they print separately.
             Dictionary<string, double> attrDict = new Dictionary<string, double>();
             List<PetSkinAtlasAttrExInfo> exList = new List<PetSkinAtlasAttrExInfo>();
-            for (int i = 0; i < list.Count; ++i)
+            for (int i = 0; i < atlasAttrs.Count; ++i)
             {
                 PetSkinAtlasAttrItem item = GetItem(i);
                 item.gameObject.SetActive(true);
-                item.Init(list[i]);
-                SetAttr(list[i], attrDict, exList);
+                item.Init(atlasAttrs[i]);
+                SetAttr(atlasAttrs[i], attrDict, exList);
             }
 
-            for (int i = list.Count; i < _itemList.Count; ++i)
+            for (int i = atlasAttrs.Count; i < _itemList.Count; ++i)
             {
                 _itemList[i].gameObject.SetActive(false);
             }

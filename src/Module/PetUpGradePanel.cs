@@ -154,7 +154,7 @@ namespace Dalnoro.Module
             {
                 return;
             }
-            int num = 0;
+            int shownCount = 0;
 
             // Show items are reused in order. Once the pool runs out, a new one is cloned from the
             // prefab and kept in the pool for later refreshes.
@@ -163,7 +163,7 @@ namespace Dalnoro.Module
                 var def = _petInfo.definition.costPetDic[i];
                 HotfixItem item = null;
 
-                if (num >= _costLeftItemList.Count)
+                if (shownCount >= _costLeftItemList.Count)
                 {
                     var go = NGUITools.AddChild(_costPetShowGrid.gameObject, _leftItem);
                     item = go.GetComponent<HotfixItem>();
@@ -189,7 +189,7 @@ namespace Dalnoro.Module
                 vo.quality = def.petQuality;
                 vo.uids = new uint[def.CostNum];
                 _usePetDic[i] = vo;
-                num++;
+                shownCount++;
             }
             _costPetShowGrid.repositionNow = true;
         }
@@ -251,11 +251,11 @@ namespace Dalnoro.Module
                 return;
             }
 
-            int num = 0;
+            int shownCount = 0;
             for (int i = 0; i < _petInfo.definition.costAwards.Count; i++)
             {
                 HotfixItem item = null;
-                if (num >= _costItemList.Count)
+                if (shownCount >= _costItemList.Count)
                 {
                     var go = NGUITools.AddChild(_costItemGrid.gameObject, _costItem);
                     item = go.GetComponent<HotfixItem>();
@@ -276,7 +276,7 @@ namespace Dalnoro.Module
                 newItem.Init(_petInfo.definition.costAwards[i]);
 
                 _costItemGrid.repositionNow = true;
-                num++;
+                shownCount++;
             }
         }
 

@@ -41,12 +41,12 @@ namespace Dalnoro.Module
             // in the loop below.
             var arg = obj as object[];
             var type = arg[0];
-            var list = arg[1] as Dictionary<int, QuickButlerDes>;
+            var desDict = arg[1] as Dictionary<int, QuickButlerDes>;
             _getList = arg[2] as List<ItemGetInfo>;
             int count = 0;
 
             //排序是在dic里已经做了排序 获得顺序就行了
-            foreach (var item in list)
+            foreach (var item in desDict)
             {
                 QuickButlerItem butlerItem = GetItem(count);
                 butlerItem.Init(item.Value);

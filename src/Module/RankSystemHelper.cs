@@ -196,10 +196,10 @@ namespace Dalnoro.Module
                     {
                         var define = defines[i];
                         byte groupType = 0;
-                        string temp;
-                        if (define.passHotData.TryGetValue("groupType", out temp))
+                        string groupTypeText;
+                        if (define.passHotData.TryGetValue("groupType", out groupTypeText))
                         {
-                            groupType = temp.ToByte();
+                            groupType = groupTypeText.ToByte();
                         }
                         string param;
                         if (groupType == RankEnum.CONTINUES_TOP_ARENA && define.passHotData.TryGetValue("param", out param))
@@ -220,11 +220,11 @@ namespace Dalnoro.Module
                 {
                     for (int i = 0; i < define.rewardList.Length; i++)
                     {
-                        var temp = define.rewardList[i];
-                        if (temp.type == (byte)WalletType.CustomizeShow &&
-                            ItemDefined.GetInstance().GetItemSection(temp.id) == Dalnoro.Enum.HotfixItemSection.Title)
+                        var reward = define.rewardList[i];
+                        if (reward.type == (byte)WalletType.CustomizeShow &&
+                            ItemDefined.GetInstance().GetItemSection(reward.id) == Dalnoro.Enum.HotfixItemSection.Title)
                         {
-                            return temp.id;
+                            return reward.id;
                         }
                     }
                 }
@@ -324,7 +324,7 @@ namespace Dalnoro.Module
 
         public static bool IsRankNeedSpecialProcessing(uint rankType)
         {
-            bool flag = false;
+            bool needsSpecial = false;
             switch (rankType)
             {
                 case RankTypeEnum.RankTypeWushuLeague:
@@ -336,13 +336,13 @@ namespace Dalnoro.Module
                 case RankTypeEnum.RankTypeGod:
                 case RankTypeEnum.RankTypeSichuan:
                 case RankTypeEnum.RankTypeMeditation:
-                    flag = true;
+                    needsSpecial = true;
                     break;
                 default:
-                    flag = false;
+                    needsSpecial = false;
                     break;
             }
-            return flag;
+            return needsSpecial;
         }
 
         /// <summary>

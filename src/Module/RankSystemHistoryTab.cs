@@ -47,10 +47,10 @@ namespace Dalnoro.Module
 			for (int i = 0; i < this.itemCount; i++)
 			{
 				// Button i stands for i + 1 months back, matching the parameter set in OnEnable.
-				HotfixRankList list = HotfixRankManager.GetList(RankType.AncientWarsHistory, RankSystemHistoryTab.GetPastEncodeTime(i + 1), 0u);
-				if (list != null)
+				HotfixRankList rankList = HotfixRankManager.GetList(RankType.AncientWarsHistory, RankSystemHistoryTab.GetPastEncodeTime(i + 1), 0u);
+				if (rankList != null)
 				{
-					if (list.info.list.Count > 0)
+					if (rankList.info.list.Count > 0)
 					{
 						this.hasDataCount++;
 						this.timeButtons[i].gameObject.SetActive(true);
@@ -227,14 +227,14 @@ namespace Dalnoro.Module
 
 		private void OnClickPastTime(GameObject go)
 		{
-			int num = (int)UIEventListener.Get(go).parameter;
-			this.SetIndex(num, true);
+			int pastIndex = (int)UIEventListener.Get(go).parameter;
+			this.SetIndex(pastIndex, true);
 			Action<int> chooseIndexEvent = this.ChooseIndexEvent;
 			if (chooseIndexEvent == null)
 			{
 				return;
 			}
-			chooseIndexEvent(num);
+			chooseIndexEvent(pastIndex);
 		}
 
 		private void OnClickMask(GameObject go)

@@ -226,9 +226,9 @@ namespace Dalnoro.Module
 					spriteScoreRoot.gameObject.SetActive(false);
 					scoreNameLabel.gameObject.SetActive(true);
 
-					string temp = RankSystemHelper.TypeToScoreName(rankType);
+					string scoreName = RankSystemHelper.TypeToScoreName(rankType);
 					// An empty score name gives an empty prefix rather than a lone "：".
-					scoreNameLabel.text = string.IsNullOrEmpty(temp) ? string.Empty : temp + "：";
+					scoreNameLabel.text = string.IsNullOrEmpty(scoreName) ? string.Empty : scoreName + "：";
 
 					if (rankType == (uint)GameRankType.MilitaryRankPlayer)
 					{

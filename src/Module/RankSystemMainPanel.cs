@@ -69,7 +69,7 @@ namespace Dalnoro.Module
 			List<RSRanksData> ranksDataList = RankSystemManager.ranksDataList;
 			if((ranksDataList != null) && (ranksDataList.Count > 0))
 			{
-				List<HotfixCurrencyLoopBaseInfo> list = new List<HotfixCurrencyLoopBaseInfo>();
+				List<HotfixCurrencyLoopBaseInfo> infos = new List<HotfixCurrencyLoopBaseInfo>();
 				for (int i = 0; i < ranksDataList.Count; i++)
 				{
 					// The ancient-wars category appears only while
@@ -82,7 +82,7 @@ namespace Dalnoro.Module
 							var info = new HotfixCurrencyLoopBaseInfo();
 							info.hotfixExtendedDict = new Dictionary<string, object>();
 							info.hotfixExtendedDict.Add("Info", ranksDataList[i]);
-							list.Add(info);
+							infos.Add(info);
 						}
 					}
 					else
@@ -90,11 +90,11 @@ namespace Dalnoro.Module
 						var info = new HotfixCurrencyLoopBaseInfo();
 						info.hotfixExtendedDict = new Dictionary<string, object>();
 						info.hotfixExtendedDict.Add("Info", ranksDataList[i]);
-						list.Add(info);
+						infos.Add(info);
 					}
 				}
 
-				tabSV.Init(list);
+				tabSV.Init(infos);
 
 				// The "no ranking" label is cloned from the first tab label to reuse its font. It
 				// is created once and starts hidden. If there are no tabs, it is never created and
@@ -164,7 +164,7 @@ namespace Dalnoro.Module
 				// missing.
 				if (data.type == 4 && data.rankTypes != null)
 				{
-					List<AncientWarsRankType> list = new List<AncientWarsRankType>();
+					List<AncientWarsRankType> requestTypes = new List<AncientWarsRankType>();
 					for (int j = 0; j < data.rankTypes.Length; j++)
 					{
 						uint rankType = data.rankTypes[j];
@@ -173,13 +173,13 @@ namespace Dalnoro.Module
 							AncientWarsRankType rtype = AncientWarsRankManager.GetTypeInfo(rankType);
 							if (rtype != null)
 							{
-								list.Add(rtype);
+								requestTypes.Add(rtype);
 							}
 						}
 					}
-					if (list.Count > 0)
+					if (requestTypes.Count > 0)
 					{
-						AncientWarsRankManager.RequestRankList(list, true, true, true);
+						AncientWarsRankManager.RequestRankList(requestTypes, true, true, true);
 					}
 				}
 			}
@@ -208,7 +208,7 @@ namespace Dalnoro.Module
 
 			if (data != null && data.rankTypes != null)
 			{
-				List<HotfixCurrencyLoopBaseInfo> list = new List<HotfixCurrencyLoopBaseInfo>();
+				List<HotfixCurrencyLoopBaseInfo> infos = new List<HotfixCurrencyLoopBaseInfo>();
 				for (int i = 0; i < data.rankTypes.Length; i++)
 				{
 					var info = new HotfixCurrencyLoopBaseInfo();
@@ -218,7 +218,7 @@ namespace Dalnoro.Module
 					info.hotfixExtendedDict.Add("RankType", data.rankTypes[i]);
 					info.hotfixExtendedDict.Add("Info", data);
 
-					list.Add(info);
+					infos.Add(info);
 				}
 
 				// Category types that are not 1 through 4 leave the right side unchanged.
@@ -227,14 +227,14 @@ namespace Dalnoro.Module
 					sv2.gameObject.SetActive(false);
 					sv1.gameObject.SetActive(true);
 					_guildWarSubPanel.gameObject.SetActive(false);
-					sv1.Init(list);
+					sv1.Init(infos);
 				}
 				else if (data.type == 2)    //阵营
 				{
 					sv1.gameObject.SetActive(false);
 					sv2.gameObject.SetActive(true);
 					_guildWarSubPanel.gameObject.SetActive(false);
-					sv2.Init(list);
+					sv2.Init(infos);
 				}
 				else if (data.type == 3)    //公会战
 				{
@@ -250,7 +250,7 @@ namespace Dalnoro.Module
 					sv2.gameObject.SetActive(false);
 					sv1.gameObject.SetActive(true);
 					_guildWarSubPanel.gameObject.SetActive(false);
-					sv1.Init(list);
+					sv1.Init(infos);
 				}
 			}
 		}

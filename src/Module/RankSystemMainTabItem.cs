@@ -125,7 +125,7 @@ namespace Dalnoro.Module
 
 		public override void RefreshUI()
 		{
-			int num = 0;
+			int notifyCount = 0;
 			if (this.data != null)
 			{
 				// Category type 4 keeps its dot hidden whenever AncientWarsManager.IsShowRankMain
@@ -141,11 +141,11 @@ namespace Dalnoro.Module
 					// empty rankTypes the count stays 0 and the dot is hidden.
 					if (NotifyManager.GetCount(10054, this.data.rankTypes[i]) > 0)
 					{
-						num++;
+						notifyCount++;
 					}
 				}
 			}
-			this.redRoot.SetActive(num > 0);
+			this.redRoot.SetActive(notifyCount > 0);
 		}
 
 		public override void Start()

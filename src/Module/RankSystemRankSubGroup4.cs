@@ -92,8 +92,8 @@ namespace Dalnoro.Module
 
             // Entries after the top slots go to the scroll view. With 10 entries and 3 slots, it
             // gets indices 3 to 9.
-            var list = rankInfo.list.GetRange(topCount, rankInfo.list.Count - topCount);
-            RefreshSV(rankType, list, sv1);
+            var restRanks = rankInfo.list.GetRange(topCount, rankInfo.list.Count - topCount);
+            RefreshSV(rankType, restRanks, sv1);
         }
 
         private List<RankSystemRankSubTopRankItem4> topList = new List<RankSystemRankSubTopRankItem4>();

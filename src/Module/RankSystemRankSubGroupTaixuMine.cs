@@ -143,12 +143,12 @@ namespace Dalnoro.Module
             var top = rankInfo.list.GetRange(0, topCount);
             RefreshTopList(top);
 
-            var list = rankInfo.list.GetRange(topCount, rankInfo.list.Count - topCount);
-            RefreshSV(rankType, list, sv1);
+            var restRanks = rankInfo.list.GetRange(topCount, rankInfo.list.Count - topCount);
+            RefreshSV(rankType, restRanks, sv1);
 
             // Runs after the list is split, because it needs the scroll-list slice. It returns
             // early when the row is hidden by Refresh.
-            RefreshMyInfo(rankInfo, list);
+            RefreshMyInfo(rankInfo, restRanks);
         }
 
         private List<RankSystemRankSubTopRankItemTaixuMine> topList = new List<RankSystemRankSubTopRankItemTaixuMine>();

@@ -253,9 +253,9 @@ namespace Dalnoro.Module
                 }
                 else
                 {
-                    string str;
-                    rankInfo.passHotData.TryGetValue("TitleId", out str);
-                    UIUtil.AddTitle(_titleShow, str.ToUInt32(), false, 2, 1);
+                    string titleId;
+                    rankInfo.passHotData.TryGetValue("TitleId", out titleId);
+                    UIUtil.AddTitle(_titleShow, titleId.ToUInt32(), false, 2, 1);
                 }
                 
             }

@@ -90,15 +90,15 @@ namespace Dalnoro.Module
             {
                 if (obj is HotfixCurrencyLoopBaseInfo)
                 {
-                    HotfixCurrencyLoopBaseInfo go = obj as HotfixCurrencyLoopBaseInfo;
+                    HotfixCurrencyLoopBaseInfo loopInfo = obj as HotfixCurrencyLoopBaseInfo;
                     // All three keys must be present, and Rank and ServerId must be boxed uint
                     // values, or the lookup or unboxing cast throws.
-                    rankInfo = go.hotfixExtendedDict["RankInfo"] as RankInfo;
-                    rank = (uint)go.hotfixExtendedDict["Rank"];
-                    serverid = (uint)go.hotfixExtendedDict["ServerId"];
+                    rankInfo = loopInfo.hotfixExtendedDict["RankInfo"] as RankInfo;
+                    rank = (uint)loopInfo.hotfixExtendedDict["Rank"];
+                    serverid = (uint)loopInfo.hotfixExtendedDict["ServerId"];
                     // Only the presence of the NotLike key matters; its value is never read. It
                     // blocks like clicks but does not hide the like controls.
-                    notClickLike = go.hotfixExtendedDict.ContainsKey("NotLike");
+                    notClickLike = loopInfo.hotfixExtendedDict.ContainsKey("NotLike");
                 }
             }
         }
@@ -213,10 +213,10 @@ namespace Dalnoro.Module
             else
             {
                 playerHeadIcon.Init(rankInfo.headImgId, rankInfo.headBorder, rankInfo.headPath);
-                string str;
-                // A missing key leaves str null; ToUInt32 is called on it either way.
-                rankInfo.passHotData.TryGetValue("HonorId", out str);
-                HotfixUIUtil.AddHonor(_honorShow, str.ToUInt32());
+                string honorId;
+                // A missing key leaves honorId null; ToUInt32 is called on it either way.
+                rankInfo.passHotData.TryGetValue("HonorId", out honorId);
+                HotfixUIUtil.AddHonor(_honorShow, honorId.ToUInt32());
                 if (rankInfo.type == (uint)HotfixRankInfoType.TopArenaHistoryRank)
                 {
                     byte top_arena_history_rank = HotfixRankUtil.GetTopArenaHistoryRank(rankInfo);

@@ -404,7 +404,7 @@ namespace Dalnoro.Module
             rankAwardBtn.SetActive(def != null);
             topArenaBtn.SetActive(rankType == (int)RankType.RankChampionship || rankType == (int)RankType.TopArenaCrossServerSurviceRank);
 
-            string str = null;
+            string exParm = null;
             App.Rank.RankInfoList<App.Rank.RankInfo> rankInfo = null;
             if (data.type == 4)
             {
@@ -413,8 +413,8 @@ namespace Dalnoro.Module
             else if (rankType == (uint)RankType.RankTaixuMineActivate)
             {
                 rankInfo = HotfixRankManager.GetList((RankType)rankType, RankSystemHistoryTab.GetPastEncodeTime(historyIndex)).info;
-                str = HotfixRankManager.GetList((RankType)rankType, RankSystemHistoryTab.GetPastEncodeTime(historyIndex)).str1;
-                groupTaixu.SetExParm(str);
+                exParm = HotfixRankManager.GetList((RankType)rankType, RankSystemHistoryTab.GetPastEncodeTime(historyIndex)).str1;
+                groupTaixu.SetExParm(exParm);
             }
             else if (rankType == (int)RankType.RankChampionship || rankType == (uint)RankType.TopArenaCrossServerSurviceRank)
             {

@@ -324,9 +324,9 @@ namespace Dalnoro.Module
         /// </summary>
         void SetScore()
         {
-            string str = RankSystemHelper.TypeToScoreName((uint)rankInfo.type);
+            string scoreName = RankSystemHelper.TypeToScoreName((uint)rankInfo.type);
             // An empty score name hides the whole score label.
-            scoreNum.gameObject.SetActive(!string.IsNullOrEmpty(str));
+            scoreNum.gameObject.SetActive(!string.IsNullOrEmpty(scoreName));
 
             if (RankSystemHelper.TypeToStyle((uint)rankInfo.type) == 2)
             {

@@ -39,10 +39,10 @@ namespace Dalnoro.Module
             if(obj != null && obj is RankSystemRankAwardDefintion)
             {
                 def = obj as RankSystemRankAwardDefintion;
-                List<RSTopInfo> list;
-                if(RankSystemManager.HasTopInfo(def.id,out list))
+                List<RSTopInfo> topInfos;
+                if(RankSystemManager.HasTopInfo(def.id,out topInfos))
                 {
-                    RefreshList(list);
+                    RefreshList(topInfos);
                 }
                 else
                 {

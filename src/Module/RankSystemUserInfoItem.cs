@@ -52,11 +52,11 @@ namespace Dalnoro.Module
             }
             else
             {
-                List<CommonIcon> list = _fightHeroItemList.GetList();
+                List<CommonIcon> icons = _fightHeroItemList.GetList();
                 for (int i = 0; i < _fightHeroContainer.transform.childCount; i++)
                 {
                     GameObject go = _fightHeroContainer.transform.Find("Hero" + i).gameObject;
-                    list[i] = GameObjectPoolManager.iconCache.AddComponent(go);
+                    icons[i] = GameObjectPoolManager.iconCache.AddComponent(go);
                 }
             }
         }

@@ -65,20 +65,20 @@ namespace Dalnoro.Module {
         /// with curSelect.
         /// </summary>
         private void OnSelectChanged(int obj) {
-            List<HotfixCurrencyLoopBaseInfo> list = new List<HotfixCurrencyLoopBaseInfo>();
+            List<HotfixCurrencyLoopBaseInfo> infos = new List<HotfixCurrencyLoopBaseInfo>();
             for (int i = 0; i < parm.selectList.Count; i++) {
-                HotfixCurrencyLoopBaseInfo temp = new HotfixCurrencyLoopBaseInfo();
-                temp.hotfixExtendedDict = new Dictionary<string, object>() {
+                HotfixCurrencyLoopBaseInfo info = new HotfixCurrencyLoopBaseInfo();
+                info.hotfixExtendedDict = new Dictionary<string, object>() {
                     { "info", parm.selectList[i] },
                     { "parm", parm }
                 };
-                temp.uid = (uint)i;
-                list.Add(temp);
+                info.uid = (uint)i;
+                infos.Add(info);
             }
 
             // The empty label shows only when selectList has no entries.
-            _noHeroLabel.gameObject.SetActive(list.Count <= 0);
-            _svList.Init(list);
+            _noHeroLabel.gameObject.SetActive(infos.Count <= 0);
+            _svList.Init(infos);
         }
 
         private void OnItemSelectEvent(GameObject go, bool arg2) {

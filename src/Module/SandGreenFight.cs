@@ -177,9 +177,9 @@ namespace Dalnoro.Module
 			// BaseAwardAdd skills scale type-5 awards whose id is in value1 by 1 + value2,
 			// truncated; e.g. 100 at ratio 0.2 gives 120. Entries that fail to parse are skipped.
 			if (_getList.Count > 0) {
-				var list = SandGreenManager.skillList;
-				for (int i = 0; i < list.Count; i++) {
-					var battleDef = list [i].battleDef;
+				var skills = SandGreenManager.skillList;
+				for (int i = 0; i < skills.Count; i++) {
+					var battleDef = skills [i].battleDef;
 					if (battleDef != null) {
 						if (battleDef.type == SnowZoneSkillType.BaseAwardAdd) {
 							uint id = 0;

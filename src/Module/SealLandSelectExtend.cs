@@ -98,11 +98,11 @@ namespace Dalnoro.Module
                     var panel = tab.target.GetComponent<UIPanel>();
                     if (panel == null)
                     {
-                        var dict = ClassPrivateTool.GetPrivateField(tab.target.GetComponent<GeneCreateGroupItem>(), "_dict") as Dictionary<UIWidget, int>;
+                        var widgetDepths = ClassPrivateTool.GetPrivateField(tab.target.GetComponent<GeneCreateGroupItem>(), "_dict") as Dictionary<UIWidget, int>;
                         //面板层级比较密集，所以每个单位差值先固定为100，500为基础偏移，避免和其他层级冲突
                         int add = 500 - ((int)(z / _depthZ)) * 100;
 
-                        foreach (var item in dict)
+                        foreach (var item in widgetDepths)
                         {
                             item.Key.depth = item.Value + add;
                         }

@@ -34,7 +34,7 @@ namespace Dalnoro.Module
             // even if group or activityId differ.
             if (!_dic.ContainsKey(camp))
             {
-                var list = new List<ActivityGhostGachaGroupDefintion>();
+                var campDefs = new List<ActivityGhostGachaGroupDefintion>();
                 for (int i = 0; i < ghostDefs.Count; i++)
                 {
                     var def = ghostDefs[i];
@@ -45,11 +45,11 @@ namespace Dalnoro.Module
                         // Faction 0 means no filter, matching the first tab.
                         if (camp == 0 || unitDef.camp == camp)
                         {
-                            list.Add(def);
+                            campDefs.Add(def);
                         }
                     }
                 }
-                _dic[camp] = list;
+                _dic[camp] = campDefs;
             }
 
             return _dic[camp];

@@ -60,17 +60,17 @@ namespace Dalnoro.Module
         private void GetHeroProDes(List<UILabel> nameList, List<UILabel> valueList,
             Qingame.Collections.DoubleTable fightAttribute)
         {
-            List<EternalNightmareBuffDefinition> list = EternalNightmareBuffDefined.GetInstance().list;
+            List<EternalNightmareBuffDefinition> buffDefs = EternalNightmareBuffDefined.GetInstance().list;
 
             // Rows map by index to buff definitions. Rows beyond the definition count are hidden,
             // and definitions beyond the row count are not shown.
             for (int i = 0; i < valueList.Count; i++)
             {
-                if (i < list.Count)
+                if (i < buffDefs.Count)
                 {
                     valueList[i].gameObject.SetActive(true);
                     nameList[i].gameObject.SetActive(true);
-                    EternalNightmareBuffDefinition def = list[i];
+                    EternalNightmareBuffDefinition def = buffDefs[i];
 
                     var attrVal = fightAttribute.GetValue(def.attribute);
 

@@ -502,12 +502,12 @@ namespace Dalnoro.Module
             }
 
             List<Qingame.Sproto.SpObject> materials = new List<Qingame.Sproto.SpObject>();
-            Qingame.Sproto.SpObject obj = new Qingame.Sproto.SpObject();
-            obj.Insert("ItemId", HotfixItemFixedId.SkinExp);
+            Qingame.Sproto.SpObject material = new Qingame.Sproto.SpObject();
+            material.Insert("ItemId", HotfixItemFixedId.SkinExp);
             // This sends the computed count for one level, not the counter's value.
-            obj.Insert("Count", _needCount);
+            material.Insert("Count", _needCount);
 
-            materials.Add(obj);
+            materials.Add(material);
             NewSkinManager.ReqNewLevelUp(_info.uid, materials);
         }
 
@@ -520,13 +520,13 @@ namespace Dalnoro.Module
             }
 
             List<Qingame.Sproto.SpObject> materials = new List<Qingame.Sproto.SpObject>();
-            Qingame.Sproto.SpObject obj = new Qingame.Sproto.SpObject();
-            obj.Insert("ItemId", HotfixItemFixedId.SkinExp);
+            Qingame.Sproto.SpObject material = new Qingame.Sproto.SpObject();
+            material.Insert("ItemId", HotfixItemFixedId.SkinExp);
             // This sends the counter's chosen amount, which ResetProp limits to the stock and the
             // cap.
-            obj.Insert("Count", _batchCounter.CurrentValue);
+            material.Insert("Count", _batchCounter.CurrentValue);
 
-            materials.Add(obj);
+            materials.Add(material);
             NewSkinManager.ReqNewLevelUp(_info.uid, materials);
         }
 

@@ -192,19 +192,19 @@ namespace Dalnoro.Module
         {
             for (int i = 0; i < _platformList.Count; i++)
             {
-                var temp = _platformList[i];
-                if (temp.index == _lastPos.z && temp.pos.y == _lastPos.y)
+                var platform = _platformList[i];
+                if (platform.index == _lastPos.z && platform.pos.y == _lastPos.y)
                 {
-                    if (_lastPos.x < temp.left)
+                    if (_lastPos.x < platform.left)
                     {
-                        _lastPos.x = temp.left;
+                        _lastPos.x = platform.left;
                     }
-                    else if (_lastPos.x > temp.right)
+                    else if (_lastPos.x > platform.right)
                     {
-                        _lastPos.x = temp.right;
+                        _lastPos.x = platform.right;
                     }
 
-                    return temp;
+                    return platform;
                 }
             }
 
@@ -998,7 +998,7 @@ namespace Dalnoro.Module
 
                         if (plt.index == 0)
                         {
-                            uint temp = 0;
+                            uint shownLevelId = 0;
                             {
                                 UIEventListener.Get(plt.triggerList[1].trigger.gameObject).onClick -= OnTriggerClick;
                                 UIEventListener.Get(plt.triggerList[1].trigger.gameObject).onClick += OnTriggerClick;
@@ -1008,7 +1008,7 @@ namespace Dalnoro.Module
                                 // ahead becomes triggerable and the reward trigger is hidden.
                                 if (SnowZoneManager.levelIds.Count == 0)
                                 {
-                                    temp = SnowZoneManager.levelId;
+                                    shownLevelId = SnowZoneManager.levelId;
                                     plt.triggerList[0].itemSelector.SelectItem(2);
                                     plt.triggerList[0].isCanTrigger = false;
                                     if (plt.triggerList.Count == 2)
@@ -1035,7 +1035,7 @@ namespace Dalnoro.Module
                                 }
                                 else
                                 {
-                                    temp = 5 + SnowZoneManager.levelId;
+                                    shownLevelId = 5 + SnowZoneManager.levelId;
                                     plt.triggerList[0].itemSelector.SelectItem(1);
                                     plt.triggerList[0].isCanTrigger = true;
                                     if (plt.triggerList.Count == 2)
@@ -1043,9 +1043,9 @@ namespace Dalnoro.Module
                                         plt.triggerList[1].trigger.gameObject.SetActive(false);
                                     }
                                     var levelDef = plt.triggerList[0].def;
-                                    if (levelDef == null || levelDef.id != temp)
+                                    if (levelDef == null || levelDef.id != shownLevelId)
                                     {
-                                        levelDef = DuplicateDefined.GetInstance().GetLevelDefinition(SnowDuplicateType, temp);
+                                        levelDef = DuplicateDefined.GetInstance().GetLevelDefinition(SnowDuplicateType, shownLevelId);
                                         plt.triggerList[0].def = levelDef;
                                         plt.triggerList[0].unitid = 0;
                                         if (levelDef.bossId != 0)
@@ -1061,9 +1061,9 @@ namespace Dalnoro.Module
 
                             }
 
-                            // temp holds the current level or the one five ahead. Reaching the
+                            // shownLevelId holds the current level or the one five ahead. Reaching the
                             // zone's maximum switches the next-trigger look to 4.
-                            if (temp >= SnowZoneDefined.GetInstance().snowMaxLevelId)
+                            if (shownLevelId >= SnowZoneDefined.GetInstance().snowMaxLevelId)
                             {
                                 _itemSelector.SelectItem(4);
                             }

@@ -36,11 +36,11 @@ namespace Dalnoro.Module
         {
             this.type = type;
 
-            TextDefinition text = textIn;
-            if(text != null)
+            TextDefinition textDef = textIn;
+            if(textDef != null)
             {
-                _nameLabel.text = text.title;
-                _desLabel.text = text.text;
+                _nameLabel.text = textDef.title;
+                _desLabel.text = textDef.text;
             }
         }
         

@@ -81,15 +81,15 @@ namespace Dalnoro.Module
 
             if (rankList != null && rankList.list.Count > 0)
             {
-                List<HotfixCurrencyLoopBaseInfo> list = new List<HotfixCurrencyLoopBaseInfo>();
+                List<HotfixCurrencyLoopBaseInfo> infos = new List<HotfixCurrencyLoopBaseInfo>();
                 for (int i = 0; i < rankList.list.Count; i++)
                 {
                     HotfixCurrencyLoopBaseInfo info = new HotfixCurrencyLoopBaseInfo();
                     info.hotfixExtendedDict = new Dictionary<string, object>();
                     info.hotfixExtendedDict["info"] = rankList.list[i];
-                    list.Add(info);
+                    infos.Add(info);
                 }
-                _rankSv.Init(list, -1, false);
+                _rankSv.Init(infos, -1, false);
                 _noRankLabel.SetActive(false);
 
                 //分数

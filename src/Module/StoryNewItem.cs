@@ -124,9 +124,9 @@ namespace Dalnoro.Module
                                 // breaks this at runtime.
                                 var dialogMap = (Dictionary<uint, List<DialogPlaybackDefinition>>)ClassPrivateTool.GetPrivateField(DialogPlaybackDefined.GetInstance(), "_dialogMap");
                                 bool isFind = false;
-                                foreach (var list in dialogMap.Values)
+                                foreach (var chapterDefs in dialogMap.Values)
                                 {
-                                    foreach (var def in list)
+                                    foreach (var def in chapterDefs)
                                     {
                                         if (pre[i] == def.id)
                                         {
@@ -214,10 +214,10 @@ namespace Dalnoro.Module
                 // together, so index i names the same reward in both.
                 if (i >= _iconList.Count)
                 {
-                    var obj = GameObject.Instantiate(AwardGameObejctPrefab, itemGrid.transform);
-                    var iconComponent = GameObjectPoolManager.iconCache.AddComponent(obj.gameObject);
+                    var awardGo = GameObject.Instantiate(AwardGameObejctPrefab, itemGrid.transform);
+                    var iconComponent = GameObjectPoolManager.iconCache.AddComponent(awardGo.gameObject);
                     _iconList.Add(iconComponent);
-                    _AwardList.Add(obj);
+                    _AwardList.Add(awardGo);
                 }
                 _AwardList[i].gameObject.SetActive(true);
                 var icon = _iconList[i];

@@ -68,12 +68,12 @@ namespace Dalnoro.Module
         public void CheckChapterIsLock()
         {
             isLock = true;
-            List<DialogPlaybackDefinition> list = DialogPlaybackDefined.GetInstance().GetDefinitionList(_chaperId);
-            if (list == null)
+            List<DialogPlaybackDefinition> dialogDefs = DialogPlaybackDefined.GetInstance().GetDefinitionList(_chaperId);
+            if (dialogDefs == null)
             {
                 return;
             }
-            foreach (DialogPlaybackDefinition def in list)
+            foreach (DialogPlaybackDefinition def in dialogDefs)
             {
                 bool isPassLevel = true;
                 bool isView = false;

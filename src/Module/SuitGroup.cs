@@ -226,7 +226,7 @@ namespace Dalnoro.Module
                     {
                         if (i < suitDef.effects.Count)
                         {
-                            int num = 0;
+                            int pieceCount = 0;
                             HomeworldFurnitureSuitEffectDefintion effectDef = suitDef.effects[i];
 
                             HomeworldFurnitureSuitEffectDefintion tempEffectDef = null;
@@ -238,7 +238,7 @@ namespace Dalnoro.Module
                             // set's quality. This assumes groupDef.defs is sorted by rising
                             // quality. Example: the bonus needs 4 pieces, 1 piece is counted at
                             // quality 3 and 3 at quality 2, and this set is quality 2. Quality 3
-                            // gives num 1, which falls short; quality 2 gives num 4, so the
+                            // gives pieceCount 1, which falls short; quality 2 gives pieceCount 4, so the
                             // quality 2 bonus is shown.
                             for (int j = groupDef.defs.Count - 1; j >= 0; j--)
                             {
@@ -252,10 +252,10 @@ namespace Dalnoro.Module
                                 int targetCount = 0;
                                 if (quilitygroupDic.TryGetValue(groupDef.defs[j].quality, out targetCount))
                                 {
-                                    num += targetCount;
+                                    pieceCount += targetCount;
                                 }
 
-                                if (tempEffectDef != null && tempEffectDef.suitNum <= num)
+                                if (tempEffectDef != null && tempEffectDef.suitNum <= pieceCount)
                                 {
                                     tempSuitDef = groupDef.defs[j];
                                     break;
@@ -275,11 +275,11 @@ namespace Dalnoro.Module
                                 // always this set's threshold.
                                 suitAttrNameLabel.text = $"{tempSuitDef.name}({suitDef.effects[i].suitNum})";
 
-                                suitAttrNameLabel.color = ((suitDef.effects[i].suitNum > num) ? inactiveColor : activeColor);
+                                suitAttrNameLabel.color = ((suitDef.effects[i].suitNum > pieceCount) ? inactiveColor : activeColor);
 
                                 _suitAttrLabels[i].text = HomeworldDefined.GetInstance().GetSuitEffectAttrShow(tempEffectDef);
 
-                                _suitAttrLabels[i].color = ((suitDef.effects[i].suitNum > num) ? inactiveColor : activeColor);
+                                _suitAttrLabels[i].color = ((suitDef.effects[i].suitNum > pieceCount) ? inactiveColor : activeColor);
                             }
                             else
                             {

@@ -204,14 +204,14 @@ namespace Dalnoro.Module
             for (int i = 0; i < def.awardIds.Length; i++)
             {
                 uint id = def.awardIds[i];
-                uint num = def.awardNums[i];
+                uint awardCount = def.awardNums[i];
 
 
 
                 if (i < _awardList.Count)
                 {
                     _awardList[i].gameObject.SetActive(true);
-                    _awardList[i].Show(id, num);
+                    _awardList[i].Show(id, awardCount);
                 }
                 else
                 {
@@ -222,7 +222,7 @@ namespace Dalnoro.Module
                     item.Init(go);
                     _awardList.Add(item);
 
-                    _awardList[i].Show(id, num);
+                    _awardList[i].Show(id, awardCount);
                 }
             }
 
@@ -260,15 +260,15 @@ namespace Dalnoro.Module
             {
                 var dof = dofList[i].GetDropDefinitionSpecificData();
                 uint id = dof.itemId;
-                int num = dof.number;
+                int awardCount = dof.number;
                 if (dofList[i].isEmpty)
                     continue;
-                if(num == 0)
+                if(awardCount == 0)
                     continue;
                 if (awardnum < _awardRareList.Count)
                 {
                     _awardRareList[awardnum].gameObject.SetActive(true);
-                    _awardRareList[awardnum].Show(id, (uint)num);
+                    _awardRareList[awardnum].Show(id, (uint)awardCount);
                 }
                 else
                 {
@@ -279,7 +279,7 @@ namespace Dalnoro.Module
                     item.Init(go);
                     _awardRareList.Add(item);
 
-                    _awardRareList[awardnum].Show(id, (uint)num);
+                    _awardRareList[awardnum].Show(id, (uint)awardCount);
                 }
                 awardnum++;
             }

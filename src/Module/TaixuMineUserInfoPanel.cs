@@ -79,12 +79,12 @@ namespace Dalnoro.Module
             fightWayType = (int)FightWayType.TaixuMirageMineRelieveAttack;
             _userId = 0;
             showFormation = true;
-            Array array = obj as Array;
-            if (array != null && array.Length == 3)
+            Array args = obj as Array;
+            if (args != null && args.Length == 3)
             {
-                _userId = Convert.ToUInt32(array.GetValue(0));
-                showFormation = Convert.ToBoolean(array.GetValue(1));
-                fightWayType = Convert.ToInt32(array.GetValue(2));
+                _userId = Convert.ToUInt32(args.GetValue(0));
+                showFormation = Convert.ToBoolean(args.GetValue(1));
+                fightWayType = Convert.ToInt32(args.GetValue(2));
             }
             // A user id of 0 shows neither profile nor lineup, only an empty formation with no
             // lock icons.

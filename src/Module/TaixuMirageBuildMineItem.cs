@@ -93,10 +93,10 @@ namespace Dalnoro.Module
 
         void RefreshOutput()
         {
-            bool flag = TaiXuMirageMineManager.CanGet();
+            bool canGet = TaiXuMirageMineManager.CanGet();
             otherState.selected = (TaiXuMirageMineManager.SlaveList.Count > 0);
             selfState.selected = TaiXuMirageMineManager.IsSlave();
-            if (flag)
+            if (canGet)
             {
                 _itemGetGrid.gameObject.SetActive(true);
                 var storageList = TaiXuMirageMineManager.StorageList;

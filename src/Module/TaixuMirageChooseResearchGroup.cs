@@ -121,15 +121,15 @@ namespace Dalnoro.Module
                 }
                 else
                 {
-                    var obj = GameObject.Instantiate(SeatPrefab, _seatGrid.transform);
+                    var seatGo = GameObject.Instantiate(SeatPrefab, _seatGrid.transform);
 
                     TaixuMirageResarchSeat item = new TaixuMirageResarchSeat();
-                    item.Init(obj.transform);
+                    item.Init(seatGo.transform);
                     _taixuMirageResarchItems.Add(item);
 
                     // New seats get their click handler here; OnEnable removes and then re-adds
                     // the handler so that a seat is never subscribed twice.
-                    UIEventListener.Get(obj).onClick += OnClickChooseSeat;
+                    UIEventListener.Get(seatGo).onClick += OnClickChooseSeat;
                 }
             }
             _seatGrid.Reposition();

@@ -38,15 +38,15 @@ namespace Dalnoro.Module
             if (fightInfo.idList.Count > 0)
             {
                 uint dropId = (uint)fightInfo.idList[0];
-                var list = DropDefined.GetInstance().GetDropDefinitionList(dropId);
-                if (list != null)
+                var drops = DropDefined.GetInstance().GetDropDefinitionList(dropId);
+                if (drops != null)
                 {
                     // Empty drop entries are filtered out before indexing, so icon index i always
                     // matches the filtered list.
-                    list = list.FindAll(p => !p.isEmpty);
-                    for (int i = 0; i < list.Count; i++)
+                    drops = drops.FindAll(p => !p.isEmpty);
+                    for (int i = 0; i < drops.Count; i++)
                     {
-                        var def = list[i].GetDropDefinitionSpecificData();
+                        var def = drops[i].GetDropDefinitionSpecificData();
                         CommonIcon com = null;
                         if (i < _iconList.Count)
                         {
@@ -64,7 +64,7 @@ namespace Dalnoro.Module
                     }
                     // Surplus icons from a longer earlier list are hidden rather than destroyed so
                     // they can be reused.
-                    for (int i = list.Count; i < _iconList.Count; i++)
+                    for (int i = drops.Count; i < _iconList.Count; i++)
                     {
                         _iconList[i].gameObject.SetActive(false);
                     }

@@ -93,10 +93,10 @@ namespace Dalnoro.Module
             {
                 for (int i = 0; i < _levelDef.drops.Length; i++)
                 {
-                    var list = DropDefined.GetInstance().GetDropDefinitionList(_levelDef.drops[i]);
-                    if (list != null)
+                    var drops = DropDefined.GetInstance().GetDropDefinitionList(_levelDef.drops[i]);
+                    if (drops != null)
                     {
-                        dropIdList.AddRange(list.FindAll(p => !p.isEmpty));
+                        dropIdList.AddRange(drops.FindAll(p => !p.isEmpty));
                     }
                 }
             }
@@ -180,15 +180,15 @@ namespace Dalnoro.Module
                 _hpLabel.text = "100%";
                 return;
             }
-            var list = _info.hpList;
+            var hpInfos = _info.hpList;
             long hp = 0;
             long hpMax = 0;
             // Health is summed over all entries and shown as a ratio; hp 300 of hpMax 1200 gives
             // 0.25 and the label "25%". Sums use long to avoid int overflow across many units.
-            for(int i = 0; i < list.Count; i++)
+            for(int i = 0; i < hpInfos.Count; i++)
             {
-                hp += list[i].hp;
-                hpMax += list[i].hpMax;
+                hp += hpInfos[i].hp;
+                hpMax += hpInfos[i].hpMax;
             }
             _bar.value = (float)hp / hpMax;
             _hpLabel.text = (_bar.value * 100).ToString("0.#") + "%";

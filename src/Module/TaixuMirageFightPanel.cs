@@ -204,17 +204,17 @@ public class TaixuMirageFightPanel : IGameHotFixPanelInterface
 	}
 	private void RefreshPath()
 	{
-		List<TaixuMirageFightInfo> list = TaixuMirageManager.fightList;
+		List<TaixuMirageFightInfo> fightInfos = TaixuMirageManager.fightList;
 		_pathList.Clear();
 		_lastPoint = new TaixuMirageFightPoint();
 		_lastPoint.sign = Vector2.zero;
 		_lastPoint.pos = Vector2.zero;
 		_lastPoint.lv = -1;
 		_pathList.Add(_lastPoint);
-		for (int i=0;i<list.Count;i++) {
-			int sign = list[i].point;
+		for (int i=0;i<fightInfos.Count;i++) {
+			int sign = fightInfos[i].point;
 			TaixuMirageFightPoint point = GetSign(_lastPoint,sign);
-			point.info = list[i];
+			point.info = fightInfos[i];
 			_pathList.Add(point);
 			_lastPoint.nextPoint = point;
 			_lastPoint = point;
@@ -597,8 +597,8 @@ public class TaixuMirageFightPanel : IGameHotFixPanelInterface
 			// the other candidate on the highest ring, which avoids walking into a dead end. maxLv
 			// starts at 0, so a candidate is only taken if its lv is above 0.
 			index = _random.Next(0,_nextItemList.Count);
-			List<TaixuMirageFightPoint> list = GetNextList(_nextItemList[index].point);
-			if (list.Count <= 0) {
+			List<TaixuMirageFightPoint> nextPoints = GetNextList(_nextItemList[index].point);
+			if (nextPoints.Count <= 0) {
 				int maxLv = 0;
 				for (int i=0;i<_nextItemList.Count;i++) {
 					if (i == index) {

@@ -90,10 +90,10 @@ namespace Dalnoro.Module
                 bool willUp;
                 // GetCanGet returns the amount stored now and sets whether it can be collected and
                 // whether the red point shows.
-                long num = TaixuMirageBuildItem.GetCanGet(info, out canget, out willUp);
+                long stored = TaixuMirageBuildItem.GetCanGet(info, out canget, out willUp);
                 getBtn.SetActive(canget);
                 _redPoint.SetActive(willUp);
-                string outPutName2 = string.Format(LangDefined.GetText("{0}上限:{1}/{2}"), awardName, TextUtil.ShowGetNum(num), TextUtil.ShowGetNum(tmaxnum));
+                string outPutName2 = string.Format(LangDefined.GetText("{0}上限:{1}/{2}"), awardName, TextUtil.ShowGetNum(stored), TextUtil.ShowGetNum(tmaxnum));
                 string outPutNameEx = null;
                 string outPutNameEx2 = null;
                 if (listdef != null && upgradelevel != 0)

@@ -191,10 +191,10 @@ namespace Dalnoro.Module {
                 // not called here. Outside that guide the guide is ended at once. Both paths grant
                 // the guide award.
                 if(GuideManager.isGuiding && GuideManager.currentFuncGuide != null && GuideManager.currentFuncGuide.id == 538) {
-                    string text = LangDefined.GetText("即将进入引导关卡,过程中不消耗行动点数");
+                    string message = LangDefined.GetText("即将进入引导关卡,过程中不消耗行动点数");
                     // The award is exchanged only in the confirm callback, so dismissing the alert
                     // grants nothing.
-                    UIManager.ShowAlert("DefaultAlertPanel", text, (obj) => {
+                    UIManager.ShowAlert("DefaultAlertPanel", message, (obj) => {
                         UIManager.ShowModule(HotfixUIModuleName.TaixuMirageFightPanel, 1);
                         AwardManager.Exchange(HotProjectDefined.taixuGuideAwardId, 1);
                     }, null);

@@ -366,13 +366,13 @@ namespace Dalnoro.Module
         {
             if (ThroneNewManager.curHandler==ThroneNewManager.AllServerManager)
             {
-                List<ThreeThroneRankAwardDefintion> list = ThreeThroneDefined.GetInstance().rankAwardList;
-                UIManager.ShowModule(HotfixUIModuleName.ThroneRankAwardPanel, list);
+                List<ThreeThroneRankAwardDefintion> awardDefs = ThreeThroneDefined.GetInstance().rankAwardList;
+                UIManager.ShowModule(HotfixUIModuleName.ThroneRankAwardPanel, awardDefs);
             }
             else if (ThroneNewManager.curHandler==ThroneNewManager.SplitServerManager)
             {
-                List<ThreeThroneRankAwardDefintion> list = ThreeThroneDefined.GetInstance().rankAwardAreaList;
-                UIManager.ShowModule(HotfixUIModuleName.ThroneRankAwardPanel, list);
+                List<ThreeThroneRankAwardDefintion> awardDefs = ThreeThroneDefined.GetInstance().rankAwardAreaList;
+                UIManager.ShowModule(HotfixUIModuleName.ThroneRankAwardPanel, awardDefs);
             }
         }
     }

@@ -385,13 +385,13 @@ namespace Dalnoro.Module
         {
             if (ThroneNewManager.curHandler== ThroneNewManager.AllServerManager)
             {
-                var list = ThreeThroneDefined.GetInstance().rankAwardList;
-                UIManager.ShowModule(HotfixUIModuleName.ThroneRankAwardPanel, list);
+                var awardDefs = ThreeThroneDefined.GetInstance().rankAwardList;
+                UIManager.ShowModule(HotfixUIModuleName.ThroneRankAwardPanel, awardDefs);
             }
             else if(ThroneNewManager.curHandler == ThroneNewManager.SplitServerManager)
             {
-                var list = ThreeThroneDefined.GetInstance().rankAwardAreaList;
-                UIManager.ShowModule(HotfixUIModuleName.ThroneRankAwardPanel, list);
+                var awardDefs = ThreeThroneDefined.GetInstance().rankAwardAreaList;
+                UIManager.ShowModule(HotfixUIModuleName.ThroneRankAwardPanel, awardDefs);
             }
         }
 

@@ -173,8 +173,8 @@ namespace Dalnoro.Module
         /// </summary>
         private void OnClickRankAwardBtn(GameObject btn) {
             if (ThroneNewManager.curHandler ==ThroneNewManager.AllServerManager) {
-                List<ThreeThroneRankAwardDefintion> list = ThreeThroneDefined.GetInstance().rankAwardList;
-                UIManager.ShowModule(HotfixUIModuleName.ThroneRankAwardPanel, list);
+                List<ThreeThroneRankAwardDefintion> awardDefs = ThreeThroneDefined.GetInstance().rankAwardList;
+                UIManager.ShowModule(HotfixUIModuleName.ThroneRankAwardPanel, awardDefs);
             }
             else if (ThroneNewManager.curHandler == ThroneNewManager.SplitServerManager) {
                 List<ThreeThroneRankAwardDefintion> rankAwardAreaList = ThreeThroneDefined.GetInstance().rankAwardAreaList;

@@ -196,16 +196,16 @@ namespace Dalnoro.Module
                 if (def.isVisible || LevelOpenVerify.IsOpen(def, false))
                 {
                     _skipFightBtn.gameObject.SetActive(true);
-                    var flag = PrefsManager.GetFightFuncSkip(_fightParam.SkipSaveType());
-                    _fightParam.isSkipFight = flag;
-                    _skipFightBtn.selected = flag;
+                    var isSkip = PrefsManager.GetFightFuncSkip(_fightParam.SkipSaveType());
+                    _fightParam.isSkipFight = isSkip;
+                    _skipFightBtn.selected = isSkip;
                 }
             } else
             {
                 _skipFightBtn.gameObject.SetActive(true);
-                var flag = PrefsManager.GetFightFuncSkip(_fightParam.SkipSaveType());
-                _fightParam.isSkipFight = flag;
-                _skipFightBtn.selected = flag;
+                var isSkip = PrefsManager.GetFightFuncSkip(_fightParam.SkipSaveType());
+                _fightParam.isSkipFight = isSkip;
+                _skipFightBtn.selected = isSkip;
             }
 
             // RefreshFormation has to run before LoadHeroListFromUI, because the rebuild reads the

@@ -133,10 +133,10 @@ namespace Dalnoro.Module
                     formats[i].ShowAsUnknow();
                 }
 
-                var array = openParm.mirror;
-                if (array != null && array.Length != 0)
+                var mirrorIds = openParm.mirror;
+                if (mirrorIds != null && mirrorIds.Length != 0)
                 {
-                    foreach (var mirrorid in array)
+                    foreach (var mirrorid in mirrorIds)
                     {
                         // A cached mirror fills its slot right away. The third slot stays unknown
                         // even when it is cached.
@@ -157,11 +157,11 @@ namespace Dalnoro.Module
 
                 // The whole id list is requested when any of the first two ids is not cached.
                 // Only a full cache hit on those two sends no request.
-                if ((!hasInTemp || missInTemp) && array != null)
+                if ((!hasInTemp || missInTemp) && mirrorIds != null)
                 {
-                    List<uint> list = new List<uint>();
-                    list.AddRange(array);
-                    FightManager.formationHandler.RequestFormationMirror(list);
+                    List<uint> requestIds = new List<uint>();
+                    requestIds.AddRange(mirrorIds);
+                    FightManager.formationHandler.RequestFormationMirror(requestIds);
                 }
             }
         }

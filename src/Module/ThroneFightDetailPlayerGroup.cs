@@ -53,8 +53,8 @@ namespace Dalnoro.Module
             _honorShow = transform.Find("honor");
 
             Transform heroContainer = this.transform.Find("FightHeroContainer");
-            int num = heroContainer.childCount;
-            for (int i = 0; i < num; i++)
+            int heroCount = heroContainer.childCount;
+            for (int i = 0; i < heroCount; i++)
             {
                 _heroIconList.Add(AssetManager.AddUIComponent<CommonIcon>(heroContainer.GetChild(i)));
             }
@@ -86,18 +86,18 @@ namespace Dalnoro.Module
             }
             else
             {
-                List<CommonIcon> list = _heroIconList.GetList();
+                List<CommonIcon> icons = _heroIconList.GetList();
 
                 Transform heroContainer = this.transform.Find("FightHeroContainer");
 
-                for (int i = 0; i < list.Count; i ++)
+                for (int i = 0; i < icons.Count; i ++)
                 {
-                    if (list[i] == null && heroContainer != null)
+                    if (icons[i] == null && heroContainer != null)
                     {
                         Transform trn = heroContainer.transform.Find("Hero" + i.ToString());
                         if (trn != null)
                         {
-                            list[i] = GameObjectPoolManager.iconCache.AddComponent(trn.gameObject);
+                            icons[i] = GameObjectPoolManager.iconCache.AddComponent(trn.gameObject);
                         }
                     }
                 }

@@ -82,10 +82,10 @@ namespace Dalnoro.Module
             // here.
             if (fightMirrorInfo.heroList[0].passHotData.ContainsKey("PetList"))
             {
-                string str = fightMirrorInfo.heroList[0].passHotData["PetList"];
-                if (!string.IsNullOrEmpty(str))
+                string petListText = fightMirrorInfo.heroList[0].passHotData["PetList"];
+                if (!string.IsNullOrEmpty(petListText))
                 {
-                    List<PetMirrorInfo> petMirrorInfo = HotFormationHandler.GetPetMirrorInfo(str);
+                    List<PetMirrorInfo> petMirrorInfo = HotFormationHandler.GetPetMirrorInfo(petListText);
                     if (petMirrorInfo != null && petMirrorInfo != null && petMirrorInfo.Count > 0)
                     {
                         // Only the first pet in the list is shown.
@@ -149,7 +149,7 @@ namespace Dalnoro.Module
                 lockSp[i].gameObject.SetActive(false);
             }
             petLockSp.gameObject.SetActive(false);
-            int num = 0;
+            int heroIndex = 0;
             for (int j = 0; j < heros.Count; j++)
             {
                 heros[j].Clear();
@@ -158,15 +158,15 @@ namespace Dalnoro.Module
             for (int k = 0; k < waveDef.spawnerList.Length; k++)
             {
                 UnitSpawnerDefinition unitSpawnerDefinition = waveDef.spawnerList[k];
-                if (unitSpawnerDefinition.monsterDef != null && num < heros.Count)
+                if (unitSpawnerDefinition.monsterDef != null && heroIndex < heros.Count)
                 {
-                    CommonIcon commonIcon = heros[num];
+                    CommonIcon commonIcon = heros[heroIndex];
                     commonIcon.gameObject.SetActive(true);
                     commonIcon.Init(0, unitSpawnerDefinition.monsterDef.unitId, unitSpawnerDefinition.monsterDef.rank, 0);
                     // A showLevel of 0 means no display override, so the real level is shown, e.g.
                     // level 40 with showLevel 0 shows "40".
                     commonIcon.numLabel = ((unitSpawnerDefinition.monsterDef.showLevel == 0) ? unitSpawnerDefinition.monsterDef.level : unitSpawnerDefinition.monsterDef.showLevel).ToString();
-                    num++;
+                    heroIndex++;
                 }
             }
         }

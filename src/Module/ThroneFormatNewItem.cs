@@ -82,13 +82,13 @@ namespace Dalnoro.Module
 
             FightMirrorInfo info = parm;
 
-            List<HeroInfo> list = new List<HeroInfo>();
+            List<HeroInfo> heroes = new List<HeroInfo>();
             for (int i = 0; i < info.heroList.Count; i++)
             {
-                list.Add(info.heroList[i].info);
+                heroes.Add(info.heroList[i].info);
             }
 
-            TopArenaUtil.SetHeroList(list, heros);
+            TopArenaUtil.SetHeroList(heroes, heros);
 
             // Pet data is read only from the first hero's passHotData, so this step is skipped
             // for an empty heroList.

@@ -103,14 +103,14 @@ namespace Dalnoro.Module
                 transform.Find("Anim").gameObject.SetActive(true);
             }
             uint awardId= ThroneNewManager.curHandler.Throne_likedAwardId[_type-1];
-            int num;
+            int limitCount;
             bool isLimit;
-            num = AwardManager.GetAwardIsLimit(awardId,out isLimit);
+            limitCount = AwardManager.GetAwardIsLimit(awardId,out isLimit);
             if (isLimit)
             {
                int times= AwardManager.GetTimes(awardId);
                 // Already liked: the used count has reached the limit count.
-                if (isLimit&&num<=times)
+                if (isLimit&&limitCount<=times)
                 {
                     _goodSelect.selected = true;
                     return;
@@ -264,13 +264,13 @@ namespace Dalnoro.Module
             if (_type>0&&_type<=3)
             {
                 uint awardId = ThroneNewManager.curHandler.Throne_likedAwardId[_type - 1];
-                int num;
+                int limitCount;
                 bool isLimit;
-                num = AwardManager.GetAwardIsLimit(awardId, out isLimit);
+                limitCount = AwardManager.GetAwardIsLimit(awardId, out isLimit);
                 if (isLimit)
                 {
                     int times = AwardManager.GetTimes(awardId);
-                    if (isLimit && num <= times)
+                    if (isLimit && limitCount <= times)
                     {
                         return;
                     }

@@ -106,20 +106,20 @@ namespace Dalnoro.Module
                 // matched by row uid equal to log id.
                 if (isRefrresh == true)
                 {
-                    List<HotfixCurrencyLoopBaseInfo> temp = new List<HotfixCurrencyLoopBaseInfo>();
+                    List<HotfixCurrencyLoopBaseInfo> infos = new List<HotfixCurrencyLoopBaseInfo>();
                     datas.Sort(LogSort);
                     for (int i = 0; i < datas.Count; ++i)
                     {
                         aa = aa + " " + datas[i].id.ToString();
-                        ThroneLogPanel.CalShowInfoToAddDataList(temp, datas[i]);
+                        ThroneLogPanel.CalShowInfoToAddDataList(infos, datas[i]);
                     }
-                    this._sv.Init(temp, 0);
+                    this._sv.Init(infos, 0);
 
-                    this.empty.SetActive(temp.Count == 0);
+                    this.empty.SetActive(infos.Count == 0);
                 }
                 else
                 {
-                    List<HotfixCurrencyLoopBaseInfo> temp = new List<HotfixCurrencyLoopBaseInfo>();
+                    List<HotfixCurrencyLoopBaseInfo> infos = new List<HotfixCurrencyLoopBaseInfo>();
                     List<HotfixCurrencyLoopBaseInfo> allTemp = this._sv.datasList;
                     datas.Sort(LogSort);
                     for (int i = 0; i < datas.Count; ++i)
@@ -128,18 +128,18 @@ namespace Dalnoro.Module
                         int exist = allTemp != null ? allTemp.FindIndex(p => p.uid == datas[i].id) : -1;
                         if (exist == -1)
                         {
-                            ThroneLogPanel.CalShowInfoToAddDataList(temp, datas[i]);
+                            ThroneLogPanel.CalShowInfoToAddDataList(infos, datas[i]);
                         }
                     }
                     // Once rows exist, new entries are appended to them instead of reinitialising
                     // the scroll view.
                     if(allTemp==null || allTemp.Count==0)
                     {
-                        _sv.Init(temp, 0);
+                        _sv.Init(infos, 0);
                     }
                     else
                     {
-                        this._sv.datasList.AddRange(temp);
+                        this._sv.datasList.AddRange(infos);
                     }
                     this.empty.SetActive(datas.Count == 0);
                 }

@@ -67,12 +67,12 @@ namespace Dalnoro.Module
         {
             List<HotfixCurrencyLoopBaseInfo> datas = new List<HotfixCurrencyLoopBaseInfo>();
             HotfixRankList rankList = HotfixRankManager.GetList((RankType)rankType, _pos);
-            RankInfoList<RankInfo> list = rankList != null ? rankList.info : null;
-            if (list != null && list.list != null)
+            RankInfoList<RankInfo> rankInfos = rankList != null ? rankList.info : null;
+            if (rankInfos != null && rankInfos.list != null)
             {
-                for (int i = 0; i < list.list.Count; i++)
+                for (int i = 0; i < rankInfos.list.Count; i++)
                 {
-                    RankInfo rank = list.list[i];
+                    RankInfo rank = rankInfos.list[i];
                     ApplyRobotConfig(rank, (uint)_pos);
                     HotfixCurrencyLoopBaseInfo info = new HotfixCurrencyLoopBaseInfo();
                     info.hotfixExtendedDict = new Dictionary<string, object>();

@@ -89,37 +89,37 @@ namespace Dalnoro.Module
 
         void RefreshList(uint rankType, int po)
         {
-            RankInfoList<RankInfo> list;
+            RankInfoList<RankInfo> rankInfos;
             // A negative po reads the general RankManager list instead of the per-throne hotfix
             // list.
             if (po >= 0)
-                list = HotfixRankManager.GetList((RankType)rankType, po).info;
+                rankInfos = HotfixRankManager.GetList((RankType)rankType, po).info;
             else
-                list = RankManager.GetRankList<RankInfo>((RankType)rankType);
+                rankInfos = RankManager.GetRankList<RankInfo>((RankType)rankType);
 
             var loop = _sv;
             List<HotfixCurrencyLoopBaseInfo> headQualityDatas = new List<HotfixCurrencyLoopBaseInfo>();
-            if (list != null && list.list != null)
+            if (rankInfos != null && rankInfos.list != null)
             {
-                for (int i = 0; i < list.list.Count; i++)
+                for (int i = 0; i < rankInfos.list.Count; i++)
                 {
                     var info = new HotfixCurrencyLoopBaseInfo();
                     info.hotfixExtendedDict = new Dictionary<string, object>();
-                    info.hotfixExtendedDict["info"] = list.list[i];
+                    info.hotfixExtendedDict["info"] = rankInfos.list[i];
                     info.hotfixExtendedDict["pos"] = _exParm;
                     // Computer players get their name, head, level and title from the throne robot
                     // config. This overwrites the shared RankInfo entries in the cache.
-                    if (ProjectSetting.IsRobot(list.list[i].userId))
+                    if (ProjectSetting.IsRobot(rankInfos.list[i].userId))
                     {
-                        ThroneRobotDefintion def = ThroneNewManager.curHandler.GetRobotInfo((uint)_exParm, list.list[i].userId);
+                        ThroneRobotDefintion def = ThroneNewManager.curHandler.GetRobotInfo((uint)_exParm, rankInfos.list[i].userId);
                         if (def != null)
                         {
-                            list.list[i].name = def.name;
-                            list.list[i].headImgId = def.headImg;
-                            list.list[i].headBorder = def.headBorder;
-                            list.list[i].level = def.level;
-                            list.list[i].titleId = ProjectDefined.GetInstance().titleId;
-                            list.list[i].honorId = 0;
+                            rankInfos.list[i].name = def.name;
+                            rankInfos.list[i].headImgId = def.headImg;
+                            rankInfos.list[i].headBorder = def.headBorder;
+                            rankInfos.list[i].level = def.level;
+                            rankInfos.list[i].titleId = ProjectDefined.GetInstance().titleId;
+                            rankInfos.list[i].honorId = 0;
                         }
                     }
                     headQualityDatas.Add(info);

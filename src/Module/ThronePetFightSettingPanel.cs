@@ -255,10 +255,10 @@ namespace Dalnoro.Module
         /// </summary>
         public static int GetPetIndex(PetNewInfo info, FormationsSettingOpenParm setting)
         {
-            var array = setting.dataSource;
-            for (int i = 0; i < array.Count; i++)
+            var slots = setting.dataSource;
+            for (int i = 0; i < slots.Count; i++)
             {
-                var posList = array[i].petList;
+                var posList = slots[i].petList;
                 if (posList.Count > 0 && posList[0].uid == info.uid)
                 {
                     return i;
@@ -274,10 +274,10 @@ namespace Dalnoro.Module
         /// </summary>
         private int GetFreePetIndex()
         {
-            var array = _setting.dataSource;
-            for (int i = 0; i < array.Count; i++)
+            var slots = _setting.dataSource;
+            for (int i = 0; i < slots.Count; i++)
             {
-                var posList = array[i].petList;
+                var posList = slots[i].petList;
                 if (posList.Count <= 0 || posList[0].uid == 0)
                 {
                     return i;

@@ -76,15 +76,15 @@ namespace Dalnoro.Module{
         /// </summary>
         private void RefreshList(List<ThreeThroneRankAwardDefintion> deflist)
         {
-            List<HotfixCurrencyLoopBaseInfo> list = new List<HotfixCurrencyLoopBaseInfo>();
+            List<HotfixCurrencyLoopBaseInfo> infos = new List<HotfixCurrencyLoopBaseInfo>();
             for (int i = 0; i < deflist.Count; i++)
             {
                 HotfixCurrencyLoopBaseInfo info = new HotfixCurrencyLoopBaseInfo();
                 info.hotfixExtendedDict = new Dictionary<string, object>();
                 info.hotfixExtendedDict["info"] = deflist[i];
-                list.Add(info);
+                infos.Add(info);
             }
-            _sv.Init(list);
+            _sv.Init(infos);
         }
 
         public override void OnDestory()

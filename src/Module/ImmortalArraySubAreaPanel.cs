@@ -112,8 +112,7 @@ namespace Dalnoro.Module
             ImmortalArrayAreaData areaData;
             ImmortalArrayAreaSubData subData;
             ImmortalArrayManager.GetAreaDataAndCampData(openParm.camp, openParm.type, openParm.areaId, out areaData, out subData);
-            List<ImmortalArrayFightLog> list = ImmortalArrayManager.GetFightLog(openParm.camp, openParm.type, openParm.areaId, player);
-            RefreshLogs(list);
+            RefreshLogs(ImmortalArrayManager.GetFightLog(openParm.camp, openParm.type, openParm.areaId, player));
         }
 
         /// <summary>

@@ -90,8 +90,7 @@ namespace Dalnoro.Module
                 // here.
                 if (transform.name != "PetDetailPanel" && _info.currentUnLockSkillInfo != null)
                 {
-                    List<PetNewSkillInfo> list = new List<PetNewSkillInfo>() { _info.currentUnLockSkillInfo };
-                    RefreshSkill(list, true, null);
+                    RefreshSkill(new List<PetNewSkillInfo>() { _info.currentUnLockSkillInfo }, true, null);
                 }
             }
         }

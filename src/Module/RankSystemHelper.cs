@@ -170,8 +170,7 @@ namespace Dalnoro.Module
             }
             // Types not listed above get "伤害" only if the ancient-wars manager knows them.
             // Otherwise the result is empty, and callers use empty to hide the score.
-            var temp = AncientWarsRankManager.GetTypeInfo(type);
-            if (temp != null)
+            if (AncientWarsRankManager.GetTypeInfo(type) != null)
             {
                 return LangDefined.GetText("伤害");
             }

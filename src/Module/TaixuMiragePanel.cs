@@ -169,8 +169,7 @@ namespace Dalnoro.Module {
         }
 
         void OnHelpClick(GameObject go) {
-            var text = TextDefined.GetInstance().GetDefinition("MirageHelp");
-            UIManager.ShowModule("DesPanel", text);
+            UIManager.ShowModule("DesPanel", TextDefined.GetInstance().GetDefinition("MirageHelp"));
         }
 
         public override void OnClose(GameObject button = null) {

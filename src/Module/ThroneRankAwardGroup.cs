@@ -47,8 +47,7 @@ namespace Dalnoro.Module{
             }
             else
             {
-                List<ThreeThroneRankAwardDefintion> list = ThroneNewManager.curSixThroneHandler.GetRankAward(pos);
-                RefreshList(list);
+                RefreshList(ThroneNewManager.curSixThroneHandler.GetRankAward(pos));
             }
             
         }
@@ -66,8 +65,7 @@ namespace Dalnoro.Module{
                 // Requires curSixThroneHandler to be a SixThroneNewAreaHandler; the cast throws
                 // otherwise.
                 var curAreaHandler = (SixThroneNewAreaHandler)ThroneNewManager.curSixThroneHandler;
-                var list = curAreaHandler.GetRankDayAward(pos);
-                RefreshList(list);
+                RefreshList(curAreaHandler.GetRankDayAward(pos));
             }
         }
 

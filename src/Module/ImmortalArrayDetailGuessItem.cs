@@ -126,10 +126,10 @@ namespace Dalnoro.Module
                 return;
             }
 
-            var message = string.Format(LangDefined.GetText("是否花费{0}勾玉支持{1}"), supportNum, ImmortalArrayManager.GetCampName(campShow));
+            var str = string.Format(LangDefined.GetText("是否花费{0}勾玉支持{1}"), supportNum, ImmortalArrayManager.GetCampName(campShow));
             // The request goes out only when the player confirms; campShow and supportNum are
             // captured at click time.
-            UIManager.ShowAlert("DefaultConfirmAlertPanel",message,o=> {
+            UIManager.ShowAlert("DefaultConfirmAlertPanel",str,o=> {
                 ImmortalArrayManager.ReqSupport(campShow, supportNum);
             }, null);
         }

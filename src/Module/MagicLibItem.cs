@@ -330,9 +330,9 @@ namespace Dalnoro.Module
                                     return;
                                 }
 
-                                string message = string.Format(LangDefined.GetText("是否花费{0}{1}解锁备用法宝位{2}?"), costNum, ItemDefined.GetInstance().GetItemName(costId), _magicLibInfo.index - 1);
+                                string str = string.Format(LangDefined.GetText("是否花费{0}{1}解锁备用法宝位{2}?"), costNum, ItemDefined.GetInstance().GetItemName(costId), _magicLibInfo.index - 1);
 
-                                UIManager.ShowAlert("DefaultConfirmAlertPanel", message, (o) =>
+                                UIManager.ShowAlert("DefaultConfirmAlertPanel", str, (o) =>
                                 {
                                     HotfixEquipManager.ReqUnlockMagicLib(_heroInfo.uid, _magicLibInfo.index);
                                 });

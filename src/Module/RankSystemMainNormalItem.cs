@@ -348,13 +348,13 @@ namespace Dalnoro.Module
 			_titleShow.gameObject.SetActive(show);
 		}
 
-		void SetNull(bool flag)
+		void SetNull(bool show)
 		{
-			nullLabel.gameObject.SetActive(flag);
+			nullLabel.gameObject.SetActive(show);
 		}
-		void SetNone(bool flag)
+		void SetNone(bool show)
 		{
-			none.gameObject.SetActive(flag);
+			none.gameObject.SetActive(show);
 		}
 
 		void OnClick(GameObject go)

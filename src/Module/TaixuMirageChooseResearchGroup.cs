@@ -105,15 +105,15 @@ namespace Dalnoro.Module
 
         /// <summary>
         /// Seat objects are reused and only hidden, never destroyed, so the list only grows; extra
-        /// seats beyond num stay inactive.
+        /// seats beyond seatCount stay inactive.
         /// </summary>
-        void ShowSeat(int num)
+        void ShowSeat(int seatCount)
         {
             foreach(var item in _taixuMirageResarchItems)
             {
                 item.transform.gameObject.SetActive(false);
             }
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < seatCount; i++)
             {
                 if (i < _taixuMirageResarchItems.Count)
                 {

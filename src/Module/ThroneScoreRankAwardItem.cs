@@ -44,12 +44,12 @@ namespace Dalnoro.Module{
                 }
             }
 
-            var list = icons.GetList();
+            var allIcons = icons.GetList();
             // Icons from the award count (or index 10, whichever is lower) on are hidden, so at most
             // 10 awards show even though later ones are filled.
-            for (int i = UnityEngine.Mathf.Min(def.awards.list.Count, 10); i < list.Count; i++)
+            for (int i = UnityEngine.Mathf.Min(def.awards.list.Count, 10); i < allIcons.Count; i++)
             {
-                list[i].gameObject.SetActive(false);
+                allIcons[i].gameObject.SetActive(false);
             }
             _grid.Reposition();
         }

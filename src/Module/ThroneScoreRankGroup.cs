@@ -82,11 +82,11 @@ namespace Dalnoro.Module
             {
                 return 0;
             }
-            foreach (Throne_ServerListInfo list in ThroneNewManager.curHandler.throne_ServerListInfos)
+            foreach (Throne_ServerListInfo serverList in ThroneNewManager.curHandler.throne_ServerListInfos)
             {
-                if (list.Area == (uint)areaId && list.infos.Count > 0)
+                if (serverList.Area == (uint)areaId && serverList.infos.Count > 0)
                 {
-                    return list.infos[0].server;
+                    return serverList.infos[0].server;
                 }
             }
             return 0;
@@ -96,12 +96,12 @@ namespace Dalnoro.Module
         {
             List<HotfixCurrencyLoopBaseInfo> datas = new List<HotfixCurrencyLoopBaseInfo>();
             HotfixRankList rankList = HotfixRankManager.GetList((RankType)rankType, _exParm, _serverId);
-            RankInfoList<RankInfo> list = rankList != null ? rankList.info : null;
-            if (list != null && list.list != null)
+            RankInfoList<RankInfo> rankInfos = rankList != null ? rankList.info : null;
+            if (rankInfos != null && rankInfos.list != null)
             {
-                for (int i = 0; i < list.list.Count; i++)
+                for (int i = 0; i < rankInfos.list.Count; i++)
                 {
-                    RankInfo rank = list.list[i];
+                    RankInfo rank = rankInfos.list[i];
                     ThroneNewSingleRankGroup.ApplyRobotConfig(rank, (uint)_pos);
                     HotfixCurrencyLoopBaseInfo info = new HotfixCurrencyLoopBaseInfo();
                     info.hotfixExtendedDict = new Dictionary<string, object>();

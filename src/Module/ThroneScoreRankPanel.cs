@@ -167,7 +167,7 @@ namespace Dalnoro.Module
                 _sv2.gameObject.SetActive(false);
                 selfItem.gameObject.SetActive(false);
             }
-            List<HotfixCurrencyLoopBaseInfo> list = new List<HotfixCurrencyLoopBaseInfo>();
+            List<HotfixCurrencyLoopBaseInfo> infos = new List<HotfixCurrencyLoopBaseInfo>();
             if (infoList != null && infoList.list != null)
             {
                 for (int i = 0; i < infoList.list.Count; i++)
@@ -176,14 +176,14 @@ namespace Dalnoro.Module
                     HotfixCurrencyLoopBaseInfo info = new HotfixCurrencyLoopBaseInfo();
                     info.hotfixExtendedDict = new Dictionary<string, object>();
                     info.hotfixExtendedDict["info"] = infoList.list[i];
-                    list.Add(info);
+                    infos.Add(info);
 
                 }
                 curSv.gameObject.SetActive(true);
-                curSv.Init(list);
+                curSv.Init(infos);
             }
             // The empty hint shows only when there are no rows.
-            empty.gameObject.SetActive(list.Count == 0);
+            empty.gameObject.SetActive(infos.Count == 0);
         }
 
         public override void OnClose(UnityEngine.GameObject button = null)

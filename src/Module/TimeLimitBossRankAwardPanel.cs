@@ -58,14 +58,14 @@ namespace Dalnoro.Module
             }
             else
             {
-                HotfixItem tmp = NGUITools.AddChild(grid.gameObject, itemPrefab).GetComponent<HotfixItem>();
-                TimeLimitBossRankAwardItem item = tmp.panel as TimeLimitBossRankAwardItem;
+                HotfixItem hotfixItem = NGUITools.AddChild(grid.gameObject, itemPrefab).GetComponent<HotfixItem>();
+                TimeLimitBossRankAwardItem item = hotfixItem.panel as TimeLimitBossRankAwardItem;
                 // A fresh instance may not yet carry the hotfix logic, so it is bound by type name
                 // before use.
                 if (item == null)
                 {
-                    tmp.InitWithHotfixName(typeof(TimeLimitBossRankAwardItem).Name);
-                    item = tmp.panel as TimeLimitBossRankAwardItem;
+                    hotfixItem.InitWithHotfixName(typeof(TimeLimitBossRankAwardItem).Name);
+                    item = hotfixItem.panel as TimeLimitBossRankAwardItem;
                 }
                 Itemlist.Add(item);
                 return item;
@@ -80,9 +80,9 @@ namespace Dalnoro.Module
 
             for (int idx = 0; idx < def.Count; idx++)
             {
-                TimeLimitBossRankAwardItem go = GetItem(idx);
-                go.gameObject.SetActive(true);
-                go.Init(def[idx]);
+                TimeLimitBossRankAwardItem item = GetItem(idx);
+                item.gameObject.SetActive(true);
+                item.Init(def[idx]);
             }
             // Rows beyond the current tier count stay pooled but hidden, so a shorter list after a
             // longer one shows no stale rows.

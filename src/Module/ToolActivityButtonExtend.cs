@@ -208,7 +208,7 @@ namespace Dalnoro.Module
         private void OnCycleClick(GameObject go)
         {
             var _info = ActivityManager.GetActivityInfo(go.name.ToUInt32());
-            var list = new List<ActivityInfo>();
+            var openRelated = new List<ActivityInfo>();
             if (_info != null && _info.definition != null && _info.definition.relationIds != null && _info.definition.relationIds.Length > 0)
             {
                 for (int i = 0; i < _info.definition.relationIds.Length; i++)
@@ -216,11 +216,11 @@ namespace Dalnoro.Module
                     var item = ActivityManager.GetActivityInfo(_info.definition.relationIds[i]);
                     if(ActivityManager.GetActivityOpenState(item) == ActivityOpenState.Open)
                     {
-                        list.Add(item);
+                        openRelated.Add(item);
                     }
                 }
             }
-            if (list.Count > 0)
+            if (openRelated.Count > 0)
                 UIManager.ShowModule(HotfixUIModuleName.ActivityCyclePanel, _info);
         }
 

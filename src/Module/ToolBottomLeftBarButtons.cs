@@ -136,11 +136,11 @@ namespace Dalnoro.Module
             Vector4 region = _panel.baseClipRegion;
             float region_y = _panel.baseClipRegion.y;
             _posY = transform.localPosition.y;
-            float temp = 0;
+            float elapsed = 0;
             float lastTimes = Time.time;
             // Runs for the tween duration in real time and does not wait for the tween's own
             // finish; OnFinish then snaps both to their final values.
-            while (temp < times)
+            while (elapsed < times)
             {
                 if (ToolBottonmInfo._isUp)
                 {
@@ -152,7 +152,7 @@ namespace Dalnoro.Module
                 }
                 _panel.baseClipRegion = region;
                 yield return 0;
-                temp = Time.time - lastTimes;
+                elapsed = Time.time - lastTimes;
             }
             OnFinish();
         }

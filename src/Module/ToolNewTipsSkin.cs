@@ -43,9 +43,9 @@ namespace Dalnoro.Module
             } 
             else if (obj is object[])
             {
-                var arr = obj as object[];
-                _tipsLabel.overflowWidth = (int)arr[1];
-                _tipsLabel.text = arr[0].ToString();
+                var args = obj as object[];
+                _tipsLabel.overflowWidth = (int)args[1];
+                _tipsLabel.text = args[0].ToString();
                 _tipsLabel.transform.localPosition = new Vector3(-_tipsLabel.width / 2f, _tipsLabel.transform.localPosition.y, 0);
             }
             

@@ -282,8 +282,8 @@ namespace Dalnoro.Module
                 return;
             }
 
-            int num = HotfixArenaManager.topArenaHandler.personalInfo.Score;
-            TopArenaDefined.GetInstance().GetRankRatioDefByScoreAndRank((uint)num, 0u);
+            int myScore = HotfixArenaManager.topArenaHandler.personalInfo.Score;
+            TopArenaDefined.GetInstance().GetRankRatioDefByScoreAndRank((uint)myScore, 0u);
             TopArenaScoreRatioDefinition rankRatioDefByScoreAndRank = TopArenaDefined.GetInstance().GetRankRatioDefByScoreAndRank(_score, 0u);
             // A three-team tier falls back to the single-team setup when the rival's three-team
             // defence has not been seen, so a fight can still start.
@@ -351,21 +351,21 @@ namespace Dalnoro.Module
                 return;
             }
 
-            uint num = 0u;
+            uint totalPower = 0u;
             foreach (ArenaDefenceInfo item in arg2)
             {
                 if (item.fightWayType == fightWayArr[0] || item.fightWayType == fightWayArr[1])
                 {
                     _info = item;
-                    num += item.fightPower;
+                    totalPower += item.fightPower;
                     _have3Group = true;
                 }
             }
 
             // A total of zero leaves the previous label in place rather than showing 0.
-            if (num != 0)
+            if (totalPower != 0)
             {
-                _fightPowerLabel.text = num.ToString();
+                _fightPowerLabel.text = totalPower.ToString();
             }
         }
 
@@ -426,19 +426,19 @@ namespace Dalnoro.Module
                 if (HotfixArenaManager.topArenaHandler.HasFormatin(_userId, 39, out _info))
                 {
                     _have3Group = true;
-                    uint num = 0u;
+                    uint totalPower = 0u;
                     // The second team's power is added only when the first is cached, so a partial
                     // cache shows just the first team's power.
                     if (HotfixArenaManager.topArenaHandler.HasFormatin(_userId, fightWayArr[0], out _info))
                     {
-                        num += _info.fightPower;
+                        totalPower += _info.fightPower;
                         if (HotfixArenaManager.topArenaHandler.HasFormatin(_userId, fightWayArr[1], out _info))
                         {
-                            num += _info.fightPower;
+                            totalPower += _info.fightPower;
                         }
                     }
 
-                    _fightPowerLabel.text = num.ToString();
+                    _fightPowerLabel.text = totalPower.ToString();
                 }
                 else
                 {

@@ -244,12 +244,12 @@ namespace Dalnoro.Module
         }
         private void Set(List<FightMirrorInfo> mirroList, int i, int k)
         {
-            List<HeroInfo> list = new List<HeroInfo>();
+            List<HeroInfo> heroes = new List<HeroInfo>();
             for (int j = 0; j < mirroList[k].heroList.Count; j++)
             {
-                list.Add(mirroList[k].heroList[j].info);
+                heroes.Add(mirroList[k].heroList[j].info);
             }
-            TopArenaUtil.SetHeroList(list, Heross[i]);
+            TopArenaUtil.SetHeroList(heroes, Heross[i]);
             // Pet data comes only from the first hero's "PetList" entry, and only the first pet
             // decoded from it is shown.
             if (mirroList[k].heroList.Count > 0 && mirroList[k].heroList[0].passHotData.ContainsKey("PetList"))

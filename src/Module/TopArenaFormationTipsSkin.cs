@@ -83,54 +83,54 @@ namespace Dalnoro.Module
         {
             try
             {
-                List<CommonIcon> list = _heroList1.GetList();
-                if (list != null)
+                List<CommonIcon> icons = _heroList1.GetList();
+                if (icons != null)
                 {
                     Transform containerTrans = transform.Find("Grid/FightHeroContainer1");
                     for (int i = 0; i < containerTrans.childCount; ++i)
                     {
-                        if (i < list.Count && list[i] == null)
+                        if (i < icons.Count && icons[i] == null)
                         {
                             Transform heroTrans = containerTrans.Find("Hero" + i);
                             if (heroTrans != null)
                             {
                                 CommonIcon icon = GameObjectPoolManager.iconCache.AddComponent(heroTrans.gameObject);
-                                list[i] = icon;
+                                icons[i] = icon;
                             }
                         }
                     }
                 }
-                list = _heroList2.GetList();
-                if (list != null)
+                icons = _heroList2.GetList();
+                if (icons != null)
                 {
                     Transform containerTrans = transform.Find("Grid/FightHeroContainer2");
                     for (int i = 0; i < containerTrans.childCount; ++i)
                     {
-                        if (i < list.Count && list[i] == null)
+                        if (i < icons.Count && icons[i] == null)
                         {
                             Transform heroTrans = containerTrans.Find("Hero" + i);
                             if (heroTrans != null)
                             {
                                 CommonIcon icon = GameObjectPoolManager.iconCache.AddComponent(heroTrans.gameObject);
-                                list[i] = icon;
+                                icons[i] = icon;
                             }
                         }
                     }
                 }
 
-                list = _heroList3.GetList();
-                if (list != null)
+                icons = _heroList3.GetList();
+                if (icons != null)
                 {
                     Transform containerTrans = transform.Find("Grid/FightHeroContainer3");
                     for (int i = 0; i < containerTrans.childCount; ++i)
                     {
-                        if (i < list.Count && list[i] == null)
+                        if (i < icons.Count && icons[i] == null)
                         {
                             Transform heroTrans = containerTrans.Find("Hero" + i);
                             if (heroTrans != null)
                             {
                                 CommonIcon icon = GameObjectPoolManager.iconCache.AddComponent(heroTrans.gameObject);
-                                list[i] = icon;
+                                icons[i] = icon;
                             }
                         }
                     }

@@ -94,10 +94,10 @@ namespace Dalnoro.Module
             }
             else
             {
-                UserInfo temp = UserManager.GetUserCacheInfo(info.UserId);
-                if (temp != null)
+                UserInfo cachedUser = UserManager.GetUserCacheInfo(info.UserId);
+                if (cachedUser != null)
                 {
-                    RefreshUserInfo(temp);
+                    RefreshUserInfo(cachedUser);
                 }
                 else
                 {

@@ -143,25 +143,25 @@ namespace Dalnoro.Module
         {
             try {
                 var p = transform.Find("Left/HeroList");
-                var list = this.leftHeroList.GetList();
-                for (int i = 0; i < list.Count; i++)
+                var icons = this.leftHeroList.GetList();
+                for (int i = 0; i < icons.Count; i++)
                 {
-                    if (list[i] == null)
+                    if (icons[i] == null)
                     {
                         var t= p.GetChild(i);
                         if (t != null)
-                            list[i] = GameObjectPoolManager.iconCache.AddComponent(t.gameObject);
+                            icons[i] = GameObjectPoolManager.iconCache.AddComponent(t.gameObject);
                     }
                 }
                 p = transform.Find("Right/HeroList");
-                list = this.rightHeroList.GetList();
-                for (int i = 0; i < list.Count; i++)
+                icons = this.rightHeroList.GetList();
+                for (int i = 0; i < icons.Count; i++)
                 {
-                    if (list[i] == null)
+                    if (icons[i] == null)
                     {
                         var t= p.GetChild(i);
                         if (t != null)
-                            list[i] = GameObjectPoolManager.iconCache.AddComponent(t.gameObject);
+                            icons[i] = GameObjectPoolManager.iconCache.AddComponent(t.gameObject);
                     }
                 }
             }catch(Exception exception) {
@@ -230,11 +230,11 @@ namespace Dalnoro.Module
                     string petobj = mirror.heroList[0].passHotData["PetList"];
                     if (!string.IsNullOrEmpty(petobj))
                     {
-                        List<PetMirrorInfo> list = HotFormationHandler.GetPetMirrorInfo(petobj);
-                        if (list != null && list != null && list.Count > 0)
+                        List<PetMirrorInfo> petMirrors = HotFormationHandler.GetPetMirrorInfo(petobj);
+                        if (petMirrors != null && petMirrors != null && petMirrors.Count > 0)
                         {
                             leftPet.gameObject.SetActive(true);
-                            var petinfo = list[0].GetPetNewInfo();
+                            var petinfo = petMirrors[0].GetPetNewInfo();
                             var pet = new App.Pet.PetInfo();
                             pet.uid = petinfo.uid;
                             pet.petId = petinfo.petId;
@@ -263,11 +263,11 @@ namespace Dalnoro.Module
                     string petobj = mirror.heroList[0].passHotData["PetList"];
                     if (!string.IsNullOrEmpty(petobj))
                     {
-                        List<PetMirrorInfo> list = HotFormationHandler.GetPetMirrorInfo(petobj);
-                        if (list != null && list != null && list.Count > 0)
+                        List<PetMirrorInfo> petMirrors = HotFormationHandler.GetPetMirrorInfo(petobj);
+                        if (petMirrors != null && petMirrors != null && petMirrors.Count > 0)
                         {
                             rightPet.gameObject.SetActive(true);
-                            var petinfo = list[0].GetPetNewInfo();
+                            var petinfo = petMirrors[0].GetPetNewInfo();
                             var pet = new App.Pet.PetInfo();
                             pet.uid = petinfo.uid;
                             pet.petId = petinfo.petId;

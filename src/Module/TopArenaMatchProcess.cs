@@ -191,8 +191,8 @@ namespace Dalnoro.Module
             }
             // The slot lists below expect this to return exactly one group per slot, for example 4
             // groups for the 4 sixteen-round slots of one half.
-            List<TopArenaChampionGroupInfo> list = TopArenaUtil.GetGroup(infolist);
-            Set(type, list, itemList, fail);
+            List<TopArenaChampionGroupInfo> groups = TopArenaUtil.GetGroup(infolist);
+            Set(type, groups, itemList, fail);
         }
 
         private void Set(int type, List<TopArenaChampionGroupInfo> list, List<TopArenaMatchProcessFightGroup> itemList, int fail = 0)

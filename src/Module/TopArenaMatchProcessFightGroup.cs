@@ -281,9 +281,9 @@ namespace Dalnoro.Module
                     // The marker goes on the first player only when the supported user id matches
                     // theirs; any other id marks the second player. With no support record both
                     // markers keep their earlier state, which SetDefault hides.
-                    bool num = support.UserId == Info.first.UserId;
-                    suppoted1.SetActive(num);
-                    suppoted2.SetActive(!num);
+                    bool supportsFirst = support.UserId == Info.first.UserId;
+                    suppoted1.SetActive(supportsFirst);
+                    suppoted2.SetActive(!supportsFirst);
                 }
 
                 int supportNum =

@@ -269,13 +269,13 @@ namespace Dalnoro.Module
         void SetFailIcon(int type, List<TopArenaMatcheProcessItem> itemList, int fail = 0)
         {
             bool isChampion = type == 1;
-            List<TopArenaChampionInfo> list = HotfixArenaManager.topArenaHandler.GetChamInfoList(type, fail);
-            if (Check(list, itemList))
+            List<TopArenaChampionInfo> chamInfos = HotfixArenaManager.topArenaHandler.GetChamInfoList(type, fail);
+            if (Check(chamInfos, itemList))
             {
-                for (int i = 0; i < list.Count; i++)
+                for (int i = 0; i < chamInfos.Count; i++)
                 {
                     itemList[i].likeItemPrefab = this.likeItemPrefab;
-                    itemList[i].Init(list[i], curTime, isChampion);
+                    itemList[i].Init(chamInfos[i], curTime, isChampion);
                 }
             }
             else
@@ -309,23 +309,23 @@ namespace Dalnoro.Module
         /// Line i lights only when info i exists, its Time has been reached and IsWin is set.
         /// Otherwise it is hidden, including when infoList is null.
         /// </summary>
-        void SetLine(int type, List<TopArenaChampionInfo> infoList, List<UnityEngine.GameObject> list)
+        void SetLine(int type, List<TopArenaChampionInfo> infoList, List<UnityEngine.GameObject> lines)
         {
             int count = infoList == null ? 0 : infoList.Count;
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < lines.Count; i++)
             {
-                bool flag = false;
+                bool isReached = false;
                 if (i < count && infoList[i].Time <= curTime)
                 {
-                    flag = true;
+                    isReached = true;
                 }
-                if (flag)
+                if (isReached)
                 {
-                    list[i].SetActive(infoList[i].IsWin);
+                    lines[i].SetActive(infoList[i].IsWin);
                 }
                 else
                 {
-                    list[i].SetActive(false);
+                    lines[i].SetActive(false);
                 }
             }
         }

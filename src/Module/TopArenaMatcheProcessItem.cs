@@ -38,8 +38,8 @@ namespace Dalnoro.Module
             // child exists. Later calls reuse it.
             if (likeItem == null && likeItemPrefab != null&&like!=null)
             {
-                var obj = NGUITools.AddChild(like, likeItemPrefab);
-                var item = obj.GetComponent<HotfixItem>();
+                var likeGo = NGUITools.AddChild(like, likeItemPrefab);
+                var item = likeGo.GetComponent<HotfixItem>();
                 item.InitAwake();
                 likeItem = item.panel as TopArenaLikeItem;
             }

@@ -325,8 +325,8 @@ namespace Dalnoro.Module
             }
 
             uint itemCost;
-            int val;
-            HotfixAwardManager.GetAwardCost(HotProjectDefined.topArena_challengeCostId, out val, out itemCost);
+            int costCount;
+            HotfixAwardManager.GetAwardCost(HotProjectDefined.topArena_challengeCostId, out costCount, out itemCost);
             UIUtil.UpdateIconShow(_costItemIcon, itemCost, ICON_TYPE.ITEM, 0, false, null, TipsTriggerType.CLICK, 2);
             _costItemIcon.isShowBorder = false;
         }
@@ -393,9 +393,9 @@ namespace Dalnoro.Module
         {
             //显示挑战券的格责 
             uint itemCost;
-            int val;
+            int costCount;
 
-            HotfixAwardManager.GetAwardCost(HotProjectDefined.topArena_challengeCostId, out val, out itemCost);
+            HotfixAwardManager.GetAwardCost(HotProjectDefined.topArena_challengeCostId, out costCount, out itemCost);
             _costItemNumLabel.text = ItemManager.GetItemCount(itemCost).ToString();
             // The free-times row is hidden only during ChampionsLeague itself. The label shows
             // free over max, for example 3/5.

@@ -100,53 +100,53 @@ namespace Dalnoro.Module
             {
                 this.dailyOrGradeRoot.gameObject.SetActive(true);
                 this.rankRoot.gameObject.SetActive(false);
-                var list = TopArenaDefined.GetInstance().GetDailyPrizeList();
+                var prizeDefs = TopArenaDefined.GetInstance().GetDailyPrizeList();
                 // Assumes the player's score definition exists; a null here would throw before any
                 // tab content is filled.
                 var selScore = HotfixArenaManager.topArenaHandler.GetSelfScoreDef();
                 var myRankId = selScore.rankId;
                 // If no row matches the player's grade, the first row is used as the default.
                 int selIndex = 0;
-                for (int i = 0; i < list.Count; i++)
+                for (int i = 0; i < prizeDefs.Count; i++)
                 {
-                    if (list[i].rankId == myRankId)
+                    if (prizeDefs[i].rankId == myRankId)
                     {
                         selIndex = i;
                         break;
                     }
                 }
-                RefreshList(list, this.dailyOrGradeSV, selIndex);
+                RefreshList(prizeDefs, this.dailyOrGradeSV, selIndex);
                 this.curGradeLabel.text = selScore.describe;
                 // An empty prize list throws here, because index 0 does not exist.
-                this.dailyOrGradeAward.Init(list[selIndex].rewardList);
+                this.dailyOrGradeAward.Init(prizeDefs[selIndex].rewardList);
             }
             else if (index == 1)
             {
                 this.dailyOrGradeRoot.gameObject.SetActive(true);
                 this.rankRoot.gameObject.SetActive(false);
-                var list = TopArenaDefined.GetInstance().GetRankPrizeList(1);
+                var prizeDefs = TopArenaDefined.GetInstance().GetRankPrizeList(1);
                 var selScore = HotfixArenaManager.topArenaHandler.GetSelfScoreDef();
                 var myRankId = selScore.rankId;
                 int selIndex = 0;
-                for (int i = 0; i < list.Count; i++)
+                for (int i = 0; i < prizeDefs.Count; i++)
                 {
                     // Grade prizes link to a grade through param rather than rankId.
-                    if (list[i].param == myRankId)
+                    if (prizeDefs[i].param == myRankId)
                     {
                         selIndex = i;
                         break;
                     }
                 }
-                RefreshList(list, this.dailyOrGradeSV, selIndex);
+                RefreshList(prizeDefs, this.dailyOrGradeSV, selIndex);
                 this.curGradeLabel.text = selScore.describe;
-                this.dailyOrGradeAward.Init(list[selIndex].rewardList);
+                this.dailyOrGradeAward.Init(prizeDefs[selIndex].rewardList);
             }
             else if (index == 2)
             {
                 this.rankRoot.gameObject.SetActive(true);
                 this.dailyOrGradeRoot.gameObject.SetActive(false);
                 var temlist = TopArenaDefined.GetInstance().GetRankPrizeList(2);
-                var list = new List< TopArenaRankPrizeDefinition >();
+                var prizeDefs = new List< TopArenaRankPrizeDefinition >();
                 // Keeps only the first row of each run of equal iconId, so consecutive rows
                 // sharing a rank icon show once. Example: icon ids 1,1,2,2,3 give three rows.
                 // Starting at 0 means a first row with iconId 0 is skipped.
@@ -155,11 +155,11 @@ namespace Dalnoro.Module
                 {
                     if (temlist[i].iconId != preIconId)
                     {
-                        list.Add(temlist[i]);
+                        prizeDefs.Add(temlist[i]);
                         preIconId = temlist[i].iconId;
                     }
                 }
-                RefreshList(list, this.sportRankSV);
+                RefreshList(prizeDefs, this.sportRankSV);
             }
         }
 

@@ -58,13 +58,13 @@ namespace Dalnoro.Module
                     title = string.Format(LangDefined.GetText("第{0}赛区区服"), group.subid);
                 }
                 tSource = new List<HotfixCurrencyLoopBaseInfo>();
-                var list = new List<uint>(group.servers);
+                var serverIds = new List<uint>(group.servers);
                 // The list is copied before sorting so the shared definition is left in its
                 // original order.
-                list.Sort();
-                for (int i = 0; i < list.Count; i++)
+                serverIds.Sort();
+                for (int i = 0; i < serverIds.Count; i++)
                 {
-                    var serverInfo = LoginManager.GetServerInfo(list[i], null);
+                    var serverInfo = LoginManager.GetServerInfo(serverIds[i], null);
                     // Servers that the login data cannot resolve are left out instead of shown
                     // blank.
                     if (serverInfo != null)

@@ -487,10 +487,10 @@ namespace Dalnoro.Module
             // leaves every slot empty.
             if (_info.emptyHotObject != null && _info.emptyHotObject.TryGetValue("Medal", out object value))
             {
-                var list = value as List<uint>;
-                if (list != null && list.Count > 0)
+                var medalIds = value as List<uint>;
+                if (medalIds != null && medalIds.Count > 0)
                 {
-                    medalList.AddRange(list);
+                    medalList.AddRange(medalIds);
                 }
             }
             List<HotfixCurrencyLoopBaseInfo> baseInfoList = new List<HotfixCurrencyLoopBaseInfo>();

@@ -220,10 +220,10 @@ namespace Dalnoro.Module
                     UIUtil.UpdateIconShow(ci, awardInfo.id, awardInfo.type, awardInfo.count, false, ci.gameObject);
                 }
             }
-            List<CommonIcon> list = _iconList.GetList();
-            for (int i = visibleNum; i < list.Count; i++)
+            List<CommonIcon> icons = _iconList.GetList();
+            for (int i = visibleNum; i < icons.Count; i++)
             {
-                var ci = list[i];
+                var ci = icons[i];
                 if (ci != null)
                 {
                     ci.gameObject.SetActive(false);

@@ -69,12 +69,12 @@ namespace Dalnoro.Module
             // unchanged, and a member not found gives info null.
             VirtualDreamlandTeamManager.CheckPosList();
             List<uint> posList = VirtualDreamlandTeamManager.posList;
-            List<FriendTeamMemberInfo> list = FriendTeamManager.GetMembers();
+            List<FriendTeamMemberInfo> members = FriendTeamManager.GetMembers();
             for (int i = 0; i < _itemList.Count; i++)
             {
                 if (i < posList.Count)
                 {
-                    var info = list.Find((p) => { return p.userId == posList[i]; });
+                    var info = members.Find((p) => { return p.userId == posList[i]; });
                     _itemList[i].Init(_isEnemy, info, _levelDef);
                 }
             }
@@ -182,14 +182,14 @@ namespace Dalnoro.Module
             {
                 VirtualDreamlandTeamManager.CheckPosList();
                 List<uint> posList = VirtualDreamlandTeamManager.posList;
-                List<FriendTeamMemberInfo> list = FriendTeamManager.GetMembers();
+                List<FriendTeamMemberInfo> members = FriendTeamManager.GetMembers();
                 for (int i = 0; i < _itemList.Count; i++)
                 {
                     if (i == target || i == pos)
                     {
                         if (i < posList.Count)
                         {
-                            var info = list.Find((p) => { return p.userId == posList[i]; });
+                            var info = members.Find((p) => { return p.userId == posList[i]; });
                             _itemList[i].Init(false, info, _levelDef);
                         }
                     }

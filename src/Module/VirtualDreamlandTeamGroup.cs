@@ -86,10 +86,10 @@ namespace Dalnoro.Module
             VirtualDreamlandTeamManager.GetFormation(true);
             VirtualDreamlandTeamManager.TryInit();
 
-            List<FriendTeamMemberInfo> list = FriendTeamManager.GetMembers();
-            if (list != null)
+            List<FriendTeamMemberInfo> members = FriendTeamManager.GetMembers();
+            if (members != null)
             {
-                for (int i = 0; i < list.Count; i++)
+                for (int i = 0; i < members.Count; i++)
                 {
                     VirtualDreamlandTeamItem item = null;
                     // Cards beyond the current member count are left as they were; they are
@@ -110,7 +110,7 @@ namespace Dalnoro.Module
                         item = hotItem.panel as VirtualDreamlandTeamItem;
                         _itemList.Add(item);
                     }
-                    item.Init(list[i]);
+                    item.Init(members[i]);
                 }
             }
 

@@ -50,8 +50,7 @@ namespace Dalnoro.Module
             if (obj != null)
             {
                 int area = Convert.ToInt32(obj);
-                Throne_ServerListInfo list = ThroneNewManager.curHandler.GetServerList((uint)area);               
-                RefreshContent(list);
+                RefreshContent(ThroneNewManager.curHandler.GetServerList((uint)area));
             }
             else {
                 RefreshContent(ThroneNewManager.curHandler.selfServerList);

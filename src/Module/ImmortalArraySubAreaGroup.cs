@@ -429,18 +429,18 @@ namespace Dalnoro.Module
         void OnClickFormationBtn(GameObject go)
         {
             SceneFightDefinition sceneDef = SceneDefined.GetInstance().GetRandomSceneFightDefinition();
-            FightParam fp2 = new FightParam();
-            fp2.fightWayType = 114;
-            fp2.isSaveMode = true;
-            fp2.isSkipFight = App.Prefs.PrefsManager.GetFightFuncSkip(114);
-            fp2.sceneDef = sceneDef;
-            fp2.goCallBack = (FightParam f) =>
+            FightParam fightParam = new FightParam();
+            fightParam.fightWayType = 114;
+            fightParam.isSaveMode = true;
+            fightParam.isSkipFight = App.Prefs.PrefsManager.GetFightFuncSkip(114);
+            fightParam.sceneDef = sceneDef;
+            fightParam.goCallBack = (FightParam f) =>
             {
               
                 RefreshSelfFortmaion();
                 RefreshFightScore();
             };
-            UIManager.ShowModule("FightSettingPanel2", fp2);
+            UIManager.ShowModule("FightSettingPanel2", fightParam);
         }
 
         void OnClickFightBtn(GameObject go)

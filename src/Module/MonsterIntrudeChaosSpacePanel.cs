@@ -109,11 +109,11 @@ namespace Dalnoro.Module
                 int startH = HotProjectDefined.MonsterIntrude_fightStartTime[0];
                 int startM = HotProjectDefined.MonsterIntrude_fightStartTime[1];
                 int startS = HotProjectDefined.MonsterIntrude_fightStartTime[2];
-                DateTime date0 = new DateTime(now.Year, now.Month, now.Day, endH, endM, endS);
-                DateTime date1 = new DateTime(now.Year, now.Month, now.Day, startH, startM, startS);
-                if (now < date1)
+                DateTime endTime = new DateTime(now.Year, now.Month, now.Day, endH, endM, endS);
+                DateTime startTime = new DateTime(now.Year, now.Month, now.Day, startH, startM, startS);
+                if (now < startTime)
                 {
-                    var timeLeft = date1 - now;
+                    var timeLeft = startTime - now;
                     double sec = timeLeft.TotalSeconds;
                     // Clamped before the cast to uint, so a negative span cannot wrap to a huge
                     // value.
@@ -127,11 +127,11 @@ namespace Dalnoro.Module
                     // re-checked every tick.
                     _fightBtn.GetComponent<UIWidget>().SetGray(!MonsterIntrudeManager.CanReqFightWorldBoss());
                 }
-                else if (now > date0)
+                else if (now > endTime)
                 {
                     // The end has passed, so the next start is on the following day.
-                    date1 = date1.AddDays(1);
-                    var timeLeft = date1 - now;
+                    startTime = startTime.AddDays(1);
+                    var timeLeft = startTime - now;
                     double sec = timeLeft.TotalSeconds;
                     if (sec < 0)
                     {
@@ -143,7 +143,7 @@ namespace Dalnoro.Module
                 }
                 else
                 {
-                    var timeLeft = date0 - now;
+                    var timeLeft = endTime - now;
                     double sec = timeLeft.TotalSeconds;
                     if (sec < 0)
                     {

@@ -135,12 +135,12 @@ namespace Dalnoro.Module
         public void RefreshScore()
         {
             float score = 0;
-            var e1 = MonsterIntrudeChooseGroup.GetCurrentSelectDef(1);
+            var difficultyDef = MonsterIntrudeChooseGroup.GetCurrentSelectDef(1);
             var monsterIntrudeDef = MonsterIntrudeManager.GetCurrentDef(App.TimeDate.TimeManager.GetServerLocalDateTime());
             // Like Init, nothing is summed without a difficulty choice and an event definition.
-            if (e1 != null && monsterIntrudeDef != null)
+            if (difficultyDef != null && monsterIntrudeDef != null)
             {
-                var def = MonsterIntrudeDefined.GetInstance().GetChaosBossDefine(e1.id, monsterIntrudeDef.worldBossGroup);
+                var def = MonsterIntrudeDefined.GetInstance().GetChaosBossDefine(difficultyDef.id, monsterIntrudeDef.worldBossGroup);
                 foreach(var entryGroup in def.entryGroup)
                 {
                     var e = MonsterIntrudeChooseGroup.GetCurrentSelectDef(entryGroup);

@@ -63,12 +63,12 @@ namespace Dalnoro.Module
 				}
 			}
 			
-			var list = icons.GetList();
+			var allIcons = icons.GetList();
 			// Icons from the award count (or index 10, whichever is lower) onward are hidden, so at
 			// most ten show however many awards the row lists.
-			for (int i = Mathf.Min(def.awards.list.Count, 10); i < list.Count; i++) //策划要求做多只显示10个物品
+			for (int i = Mathf.Min(def.awards.list.Count, 10); i < allIcons.Count; i++) //策划要求做多只显示10个物品
 			{
-				list[i].gameObject.SetActive(false);
+				allIcons[i].gameObject.SetActive(false);
 			}
 
 			// Reposition runs after the hide pass so hidden icons leave no gaps in the grid.
@@ -79,10 +79,9 @@ namespace Dalnoro.Module
 		{
 			HotfixCurrencyLoopBaseInfo info = obj as HotfixCurrencyLoopBaseInfo;
 			var key = info.uid;
-			var dict = info.hotfixExtendedDict;
 			// The row's data comes in the "info" entry of the extended dict; anything that is not
 			// an award definition leaves the row unchanged.
-			var def = dict["info"] as MonsterIntrudeAwardDefintion;
+			var def = info.hotfixExtendedDict["info"] as MonsterIntrudeAwardDefintion;
 			if (def != null)
 			{
 				RefreshAwardList(def);

@@ -234,9 +234,9 @@ namespace Dalnoro.Module
         {
             if (i < _rankList.Count)
             {
-                var i1 = _rankList[i];
-                i1.gameObject.SetActive(true);
-                return i1;
+                var rankItem = _rankList[i];
+                rankItem.gameObject.SetActive(true);
+                return rankItem;
             }
 
             var go = NGUITools.AddChild(_grid.gameObject, OtherWorldBossRankItem);

@@ -343,34 +343,34 @@ namespace Dalnoro.Module
         /// </summary>
         private void RefreshRed()
         {
-            bool red1 = false;
-            bool red2 = false;
+            bool canAct = false;
+            bool canFightBoss = false;
             if (Dalnoro.App.OtherWorld.OtherWorldManager.IsFightTime())
             {
                 if (App.OtherWorld.OtherWorldManager.actionLeftTimes > 0 && App.OtherWorld.OtherWorldManager.lockList.Count > 0)
                 {
-                    red1 = true;
+                    canAct = true;
                 }
                 if (App.OtherWorld.OtherWorldManager.bossLeftTimes > 0)
                 {
                     if (App.OtherWorld.OtherWorldManager.isCanMoveBoss || App.OtherWorld.OtherWorldManager.allBossHurt > 0)
                     {
-                        red2 = true;
+                        canFightBoss = true;
                     }
                 }
             }
 
-            if (red2 && red1)
+            if (canFightBoss && canAct)
             {
                 _redLabel.text = Dalnoro.Defined.LangDefined.GetText("提示:有可用的行动次数、boss挑战次数");
                 _redLabel.gameObject.SetActive(true);
             }
-            else if (red2)
+            else if (canFightBoss)
             {
                 _redLabel.text = Dalnoro.Defined.LangDefined.GetText("提示:有可用的boss挑战次数");
                 _redLabel.gameObject.SetActive(true);
             }
-            else if (red1)
+            else if (canAct)
             {
                 _redLabel.text = Dalnoro.Defined.LangDefined.GetText("提示:有可用的行动次数");
                 _redLabel.gameObject.SetActive(true);
@@ -486,9 +486,9 @@ namespace Dalnoro.Module
                 UIWidget _mapSWidget = _mapSprite.GetComponent<UIWidget>();
                 Vector2 mapSSize = _map.tf.GetComponent<UIPanel>().GetViewSize();
 
-                float r1 = (float)(_map.container.height - mapSSize.y) / (_mapSWidget.height - _mapSSize.y - 100);
-                float r2 = (float)(_map.container.width - mapSSize.x) / (_mapSWidget.width - _mapSSize.x - 100);
-                _mapR = Math.Max(r1, r2);
+                float heightRatio = (float)(_map.container.height - mapSSize.y) / (_mapSWidget.height - _mapSSize.y - 100);
+                float widthRatio = (float)(_map.container.width - mapSSize.x) / (_mapSWidget.width - _mapSSize.x - 100);
+                _mapR = Math.Max(heightRatio, widthRatio);
             }
             OnAdjustDragChange();
 

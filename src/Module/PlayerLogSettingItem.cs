@@ -48,16 +48,16 @@ namespace Dalnoro.Module
             gameObject.name = setting.defid.ToString();
             PlayerLogDefintion def = PlayerLogDefined.GetInstance().GetDef(setting.defid);
             _def = def;
-            string str = def.text;
+            string des = def.text;
             for (int i = 0; i < def.type.Length; i++)
             {
                 uint type = def.type[i];
                 PlayerLogNote note = data.GetNote( type);
                 long noteValue = note != null ? note.value : 0;
-                str = str.Replace("{" + i + "}", PlayerLogHelper.GetDes(noteValue, type));
+                des = des.Replace("{" + i + "}", PlayerLogHelper.GetDes(noteValue, type));
             }
             //字符串
-            _desLabel.text = str;
+            _desLabel.text = des;
 
 
             if (settingToggle.selected)

@@ -23,16 +23,16 @@ namespace Dalnoro.Module
         public void Init(PlayerLogDefintion def, PlayerLogData data)
         {
             gameObject.name = def.id.ToString();
-            string str = def.text;
+            string des = def.text;
             for (int i = 0; i < def.type.Length; i++)
             {
                 uint type = def.type[i];
                 PlayerLogNote note = data.GetNote(type);
                 long noteValue = note != null ? note.value : 0;
-                str = str.Replace("{" + i + "}", PlayerLogHelper.GetDes(noteValue, type));
+                des = des.Replace("{" + i + "}", PlayerLogHelper.GetDes(noteValue, type));
             }
             //字符串
-            text.text = str;
+            text.text = des;
 
         }
         public override void OnDestory()

@@ -83,9 +83,9 @@ namespace Dalnoro.Module
                 if (tab != null)
                 {
                     var pos = tab.target.transform.position;
-                    var pos2 = _itemList[i].position;
-                    pos.x = pos2.x;
-                    float z = _maxZ + pos2.z;
+                    var itemPos = _itemList[i].position;
+                    pos.x = itemPos.x;
+                    float z = _maxZ + itemPos.z;
                     float size = 1 - z * _size;
                     tab.target.transform.position = pos;
                     var p = tab.target.transform.localPosition;

@@ -255,13 +255,13 @@ namespace Dalnoro.Module
             ThroneNewHelper.SetBtnStateByCurManager(_switchThoneBtn, ThroneNewManager.curSixThroneHandler);
 
             // Both labels start empty and are filled by reference by the handler.
-            string l1 = ""; string l2 = "";
+            string endTimeText = ""; string endTimeText2 = "";
 
-            ThroneNewManager.curSixThroneHandler.GetMainPanelTimeShow(ref l1, ref l2);
+            ThroneNewManager.curSixThroneHandler.GetMainPanelTimeShow(ref endTimeText, ref endTimeText2);
 
 
-            _endTimeLabel.text = l1;
-            _endTimeLabel2.text = l2;
+            _endTimeLabel.text = endTimeText;
+            _endTimeLabel2.text = endTimeText2;
         }
 
 

@@ -284,14 +284,14 @@ namespace Dalnoro.Module
                         // values fail to parse are ignored.
                         if (def.type == SnowZoneSkillType.BaseAwardAdd)
                         {
-                            uint param1;
-                            float param2;
-                            if (uint.TryParse(def.value1, out param1) && float.TryParse(def.value2, out param2))
+                            uint id;
+                            float ratio;
+                            if (uint.TryParse(def.value1, out id) && float.TryParse(def.value2, out ratio))
                             {
-                                var item = _getList.Find(p => { return p.type == 5 && p.id == param1; });
+                                var item = _getList.Find(p => { return p.type == 5 && p.id == id; });
                                 if (item != null)
                                 {
-                                    item.count = (long)(item.count * (1 + param2));
+                                    item.count = (long)(item.count * (1 + ratio));
                                 }
                             }
                         }

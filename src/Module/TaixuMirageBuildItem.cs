@@ -118,14 +118,14 @@ namespace Dalnoro.Module
 
             TaixuMirageBuildLvDefinition lvDef = info.levelDef;
 
-            int time1 = ((int)ts.TotalSeconds);
+            int elapsed = ((int)ts.TotalSeconds);
             int param3 = StringExtend.ToInt32(lvDef.param3);
-            if (time1 > param3)
+            if (elapsed > param3)
             {
                 flag = true;
-                // A param3 of zero or below fails here; time1 > param3 guards only against
+                // A param3 of zero or below fails here; elapsed > param3 guards only against
                 // negatives being divided.
-                int n = time1 / param3;
+                int n = elapsed / param3;
                 int param2 = StringExtend.ToInt32(lvDef.param2);
                 long param4 = StringExtend.ToInt32(lvDef.param4);
                 // n * param2 is computed in int before widening to long.

@@ -137,12 +137,12 @@ namespace Dalnoro.Module
             // Called directly so the time label is filled at once instead of waiting up to a
             // second for the first tick.
             SecondsUpdate();
-            int len0 = Info.OutputList == null ? 0 : Info.OutputList.Count;
+            int outputCount = Info.OutputList == null ? 0 : Info.OutputList.Count;
             // Groups past the end of OutputList, or all of them when it is null, are hidden.
             for (var i = 0; i < list.Count; i++)
             {
                 ShowResouceGroup group = list[i];
-                if (i < len0)
+                if (i < outputCount)
                 {
                     group.transform.gameObject.SetActive(true);
                     group.SetIcon(Info.OutputList[i].id);

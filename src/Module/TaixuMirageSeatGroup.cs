@@ -59,11 +59,11 @@ namespace Dalnoro.Module
                 
                 // param2 holds the per-minute output; for 20 now and 26 after upgrade the label
                 // shows "+6".
-                uint ex1 = listdef.param2.ToUInt32();
-                uint ex2 = leveldef.param2.ToUInt32();
+                uint nextOutput = listdef.param2.ToUInt32();
+                uint curOutput = leveldef.param2.ToUInt32();
 
                
-                outPutNameEx = "+" + (ex1-ex2);
+                outPutNameEx = "+" + (nextOutput-curOutput);
             }
             else {
                 seatNumberLabelEx.gameObject.SetActive(false);

@@ -346,11 +346,11 @@ namespace Dalnoro.Module
             var dataSource = _setting.dataSource;
             for (var i = 0; i < _items.Count; i++)
             {
-                FightSettingInfo fightInfo2 = null;
+                FightSettingInfo settingInfo = null;
                 if (i < dataSource.Count)
                 {
-                    fightInfo2 = dataSource[i];
-                    _items[i].RefreshFight(fightInfo2);
+                    settingInfo = dataSource[i];
+                    _items[i].RefreshFight(settingInfo);
                 }
             }
         }
@@ -432,8 +432,8 @@ namespace Dalnoro.Module
                 // above.
                 if(type < dataSource.Count && type < _items.Count)
                 {
-                    var fightInfo2 = dataSource[type];
-                    _items[type].RefreshFight(fightInfo2);
+                    var settingInfo = dataSource[type];
+                    _items[type].RefreshFight(settingInfo);
                 }
             }
         }
@@ -739,15 +739,15 @@ namespace Dalnoro.Module
                         resource.Add(info);
                     }
 
-                    var target2 = _setting.dataSource[sourceIndex].petList;
-                    target2.Clear();
+                    var sourcePosList = _setting.dataSource[sourceIndex].petList;
+                    sourcePosList.Clear();
                     if (petInfo != null)
                     {
                         var info = new FightPositionInfo();
                         info.uid = petInfo.uid;
                         info.unitId = petInfo.petId;
                         info.cellIndex = 21;
-                        target2.Add(info);
+                        sourcePosList.Add(info);
                     }
                 }
 
@@ -770,10 +770,10 @@ namespace Dalnoro.Module
                 {
                     HotfixUIUtil.AddPetDependExpend(dependExpendTrans, petInfo, UIWidget.Pivot.Center);
                 }
-                var dependExpendTrans2 = target.transform.Find("PetDependShow");
-                if (dependExpendTrans2 != null)
+                var targetDependTrans = target.transform.Find("PetDependShow");
+                if (targetDependTrans != null)
                 {
-                    HotfixUIUtil.AddPetDependExpend(dependExpendTrans2, sourceInfo, UIWidget.Pivot.Center);
+                    HotfixUIUtil.AddPetDependExpend(targetDependTrans, sourceInfo, UIWidget.Pivot.Center);
                 }
             }
         }

@@ -79,15 +79,15 @@ namespace Dalnoro.Module
                 _vcrTemp = fightLogInfoTemp;
                 TopArenaUtil.SetHeroList3(fightLogInfoTemp.fightLogInfos.fightUnitList, _leftGroup._heroIconList, _rightGroup._heroIconList);
                 log = fightLogInfoTemp.fightLogInfos;
-                uint roleId = 0;
-                uint roleId2 = 0;
+                uint leftRoleId = 0;
+                uint rightRoleId = 0;
                 // isWin is from the left side's view, so the right side always shows the opposite
                 // result.
                 _leftGroup.SetWin(fightLogInfoTemp.fightLogInfos.isWin);
                 _rightGroup.SetWin(!fightLogInfoTemp.fightLogInfos.isWin);
                 // FindRoleId sets _roleIdLeft and _roleIdRight, which the checks below read, so it
                 // must run before them.
-                FindRoleId(fightLogInfoTemp, ref roleId, ref roleId2);
+                FindRoleId(fightLogInfoTemp, ref leftRoleId, ref rightRoleId);
 
                 if (ProjectSetting.IsRobot(_roleIdLeft))
                 {
@@ -130,26 +130,26 @@ namespace Dalnoro.Module
         /// the right id; later units are ignored. An id stays 0 if no such unit exists, which
         /// CheckHasInfo treats as nothing to request.
         /// </summary>
-        private void FindRoleId(FightLogInfoTemp logInfo,ref uint roleId1, ref uint roleId2)
+        private void FindRoleId(FightLogInfoTemp logInfo,ref uint leftRoleId, ref uint rightRoleId)
         {
             for (int i = 0; i < logInfo.fightLogInfos.fightUnitList.Count; i++)
             {
                 if (logInfo.fightLogInfos.fightUnitList[i].heroInfo != null)
                 {
-                    if (logInfo.fightLogInfos.fightUnitList[i].isMember && logInfo.fightLogInfos.fightUnitList[i].heroInfo.userId != roleId1 && roleId1 == 0)
+                    if (logInfo.fightLogInfos.fightUnitList[i].isMember && logInfo.fightLogInfos.fightUnitList[i].heroInfo.userId != leftRoleId && leftRoleId == 0)
                     {
-                        roleId1 = logInfo.fightLogInfos.fightUnitList[i].heroInfo.userId;
+                        leftRoleId = logInfo.fightLogInfos.fightUnitList[i].heroInfo.userId;
                     }
 
-                    if (!logInfo.fightLogInfos.fightUnitList[i].isMember && logInfo.fightLogInfos.fightUnitList[i].heroInfo.userId != roleId2 && roleId2 == 0)
+                    if (!logInfo.fightLogInfos.fightUnitList[i].isMember && logInfo.fightLogInfos.fightUnitList[i].heroInfo.userId != rightRoleId && rightRoleId == 0)
                     {
-                        roleId2 = logInfo.fightLogInfos.fightUnitList[i].heroInfo.userId;
+                        rightRoleId = logInfo.fightLogInfos.fightUnitList[i].heroInfo.userId;
                     }
                 }
             }
 
-            _roleIdLeft = roleId1;
-            _roleIdRight = roleId2;
+            _roleIdLeft = leftRoleId;
+            _roleIdRight = rightRoleId;
         }
 
         public override void Start()
@@ -190,11 +190,11 @@ namespace Dalnoro.Module
                 _vcrTemp = fightLogInfoTemp;
                 TopArenaUtil.SetHeroList3(fightLogInfoTemp.fightLogInfos.fightUnitList, _leftGroup._heroIconList, _rightGroup._heroIconList);
                 log = fightLogInfoTemp.fightLogInfos;
-                uint roleId = 0;
-                uint roleId2 = 0;
+                uint leftRoleId = 0;
+                uint rightRoleId = 0;
                 _leftGroup.SetWin(fightLogInfoTemp.fightLogInfos.isWin);
                 _rightGroup.SetWin(!fightLogInfoTemp.fightLogInfos.isWin);
-                FindRoleId(fightLogInfoTemp, ref roleId, ref roleId2);
+                FindRoleId(fightLogInfoTemp, ref leftRoleId, ref rightRoleId);
 
                 if (ProjectSetting.IsRobot(_roleIdLeft))
                 {

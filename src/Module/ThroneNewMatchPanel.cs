@@ -459,8 +459,8 @@ namespace Dalnoro.Module {
                 }
                 // Manual cooldown remaining. A negative value means the manual refresh is
                 // available, so the label shows the auto-refresh countdown instead.
-                long left2 = GetHandleRefreshCd();
-                if (left2 < 0) {
+                long manualCd = GetHandleRefreshCd();
+                if (manualCd < 0) {
                     _RefreshDesLabel.text = LangDefined.GetText("自动刷新:");
                     foreach (UIWidget sp in _refreshMatchBtn.GetComponentsInChildren<UIWidget>()) {
                         sp.SetGray(false);
@@ -474,8 +474,8 @@ namespace Dalnoro.Module {
                     foreach (UIWidget sp in _refreshMatchBtn.GetComponentsInChildren<UIWidget>()) {
                         sp.SetGray(true);
                     }
-                    // This branch is only taken when left2 >= 0, so the cast keeps its value.
-                    _RefreshLabel.text = TimeUtil.Format((uint)left2, false, false);
+                    // This branch is only taken when manualCd >= 0, so the cast keeps its value.
+                    _RefreshLabel.text = TimeUtil.Format((uint)manualCd, false, false);
                     _RefreshLabel.color = Color.red;
                 }
         }

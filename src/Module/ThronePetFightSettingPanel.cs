@@ -164,11 +164,11 @@ namespace Dalnoro.Module
                     //源的换成目标的（目标一定是有的）
                     List<FightPositionInfo> fromPosList = _setting.dataSource[fromIndex].petList;
                     fromPosList.Clear();
-                    var dataInfo2 = new FightPositionInfo();
-                    dataInfo2.uid = (uint) targetInfo.uid;
-                    dataInfo2.unitId = (uint) targetInfo.petId;
-                    dataInfo2.cellIndex = 21;
-                    fromPosList.Add(dataInfo2);
+                    var fromPosInfo = new FightPositionInfo();
+                    fromPosInfo.uid = (uint) targetInfo.uid;
+                    fromPosInfo.unitId = (uint) targetInfo.petId;
+                    fromPosInfo.cellIndex = 21;
+                    fromPosList.Add(fromPosInfo);
                 }
             }
             return 0;
@@ -307,13 +307,13 @@ namespace Dalnoro.Module
                 return -1;
             }
 
-            var isInTeam1 = GetPetIndex(itemX, _setting) != -1;
-            var isInTeam2 = GetPetIndex(itemY, _setting) != -1;
-            if (isInTeam1 && !isInTeam2) //只要在上阵的宠物都移动到最前面
+            var xInTeam = GetPetIndex(itemX, _setting) != -1;
+            var yInTeam = GetPetIndex(itemY, _setting) != -1;
+            if (xInTeam && !yInTeam) //只要在上阵的宠物都移动到最前面
             {
                 return -1;
             }
-            else if (!isInTeam1 && isInTeam2)
+            else if (!xInTeam && yInTeam)
             {
                 return 1;
             }

@@ -143,10 +143,10 @@ namespace Dalnoro.Module
                 pet = hotfixItem.panel as PetNewPositionItem;
             }
 
-            var hotfixItem2 = obj.GetComponent<HotfixItem>();
-            if (hotfixItem2 != null)
+            var dragHotfixItem = obj.GetComponent<HotfixItem>();
+            if (dragHotfixItem != null)
             {
-                dragPet = hotfixItem2.panel as PetNewPositionItem;
+                dragPet = dragHotfixItem.panel as PetNewPositionItem;
             }
 
             // Only a pet dropped between two slots swaps; dropping onto anything without a HotfixItem
@@ -226,16 +226,16 @@ namespace Dalnoro.Module
         /// </summary>
         public void LoadFightData()
         {
-            List<FightSettingInfo> dataSource1 = _setting.dataSource;
+            List<FightSettingInfo> dataSource = _setting.dataSource;
             int count = pits.Count;
 
             for (int i = 0; i < count; i++)
             {
                 PetNewPositionItem item = pits[i];
                 PetNewInfo info = null;
-                if (i < dataSource1.Count)
+                if (i < dataSource.Count)
                 {
-                    var fpies = dataSource1[i].petList;
+                    var fpies = dataSource[i].petList;
                     if (fpies.Count > 0)
                     {
                         uint uid = fpies[0].uid;
@@ -271,12 +271,12 @@ namespace Dalnoro.Module
             {
                 if (needInsertToData)
                 {
-                    List<FightSettingInfo> dataSource1 = _setting.dataSource;
+                    List<FightSettingInfo> dataSource = _setting.dataSource;
                     // An index past the end of dataSource changes only the view, not the saved
                     // setup.
-                    if (index < dataSource1.Count)
+                    if (index < dataSource.Count)
                     {
-                        var fpies = dataSource1[index].petList;
+                        var fpies = dataSource[index].petList;
                         if (fpies.Count > 0)
                         {
                             fpies.Clear();
@@ -299,10 +299,10 @@ namespace Dalnoro.Module
 
             if (needInsertToData)
             {
-                List<FightSettingInfo> dataSource1 = _setting.dataSource;
-                if (index < dataSource1.Count)
+                List<FightSettingInfo> dataSource = _setting.dataSource;
+                if (index < dataSource.Count)
                 {
-                    var fpies = dataSource1[index].petList;
+                    var fpies = dataSource[index].petList;
                     fpies.Clear();
                     FightPositionInfo fpi = new FightPositionInfo();
                     fpi.uid = info.uid;

@@ -67,32 +67,32 @@ namespace Dalnoro.Module
         public void RefreshContent(Throne_ServerListInfo list) {
 
             areaNameLabel.text = string.Format(LangDefined.GetText("第{0}大区"), list.Area);
-            string s1 = "";
-            string s2 = "";
+            string leftNames = "";
+            string rightNames = "";
             int curServer = 0;
             for (int i = 0; i < list.infos.Count; i++)
             {
                 if (curServer % 2 == 0)
                 {
-                    string ss = ThroneNewManager.GetServerName(list.infos[i].server);
-                    if (!string.IsNullOrEmpty(ss))
+                    string serverName = ThroneNewManager.GetServerName(list.infos[i].server);
+                    if (!string.IsNullOrEmpty(serverName))
                     {
-                        s1 += ss + "\n";
+                        leftNames += serverName + "\n";
                         curServer++;
                     }                    
                 }
                 else
                 {
-                    string ss = ThroneNewManager.GetServerName(list.infos[i].server);
-                    if (!string.IsNullOrEmpty(ss))
+                    string serverName = ThroneNewManager.GetServerName(list.infos[i].server);
+                    if (!string.IsNullOrEmpty(serverName))
                     {
-                        s2 += ss + "\n";
+                        rightNames += serverName + "\n";
                         curServer++;
                     }                    
                 }              
             }
-            serverListLabel.text = s1;
-            serverListLabel2.text = s2;
+            serverListLabel.text = leftNames;
+            serverListLabel2.text = rightNames;
             // The scroll view is reset after the text changes so that a new list starts at the
             // top.
             _sv.ResetPosition();

@@ -300,14 +300,14 @@ namespace Dalnoro.Module
             }
             else if (rankRatioDefByScoreAndRank.teamNum == 3 && _have3Group)
             {
-                FightParam fightParam2 = new FightParam();
-                fightParam2.fightWayType = 40;
-                fightParam2.goLabelDes = LangDefined.GetText("战斗");
-                fightParam2.showEnemy = false;
-                fightParam2.goCallBack = OnGoCallBack;
-                fightParam2.isSaveMode = false;
-                fightParam2.sceneDef = SceneDefined.GetInstance().GetRandomSceneFightDefinition();
-                UIManager.ShowModule(HotfixUIModuleName.TopArenaFormationPanel, fightParam2);
+                FightParam threeTeamParam = new FightParam();
+                threeTeamParam.fightWayType = 40;
+                threeTeamParam.goLabelDes = LangDefined.GetText("战斗");
+                threeTeamParam.showEnemy = false;
+                threeTeamParam.goCallBack = OnGoCallBack;
+                threeTeamParam.isSaveMode = false;
+                threeTeamParam.sceneDef = SceneDefined.GetInstance().GetRandomSceneFightDefinition();
+                UIManager.ShowModule(HotfixUIModuleName.TopArenaFormationPanel, threeTeamParam);
             }
         }
 

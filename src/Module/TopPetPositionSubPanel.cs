@@ -136,14 +136,14 @@ namespace Dalnoro.Module{
             PetNewPositionItem sourceItem = null;
             PetNewPositionItem targetItem = null;
             
-            HotfixItem hotFixItem1 = go.GetComponent<HotfixItem>();
-            if(hotFixItem1 != null) {
-                sourceItem = hotFixItem1.panel as PetNewPositionItem;
+            HotfixItem sourceHotfixItem = go.GetComponent<HotfixItem>();
+            if(sourceHotfixItem != null) {
+                sourceItem = sourceHotfixItem.panel as PetNewPositionItem;
             }
             
-            HotfixItem hotFixItem2 = obj.GetComponent<HotfixItem>();
-            if(hotFixItem2 != null) {
-                targetItem = hotFixItem2.panel as PetNewPositionItem;
+            HotfixItem targetHotfixItem = obj.GetComponent<HotfixItem>();
+            if(targetHotfixItem != null) {
+                targetItem = targetHotfixItem.panel as PetNewPositionItem;
             }
             // Listeners are notified before the swap, while each item still holds its original
             // pet, so the handler can write both pets into the stored lineup.

@@ -331,35 +331,35 @@ namespace Dalnoro.Module
             var setting = new ImmortalArrayFormationAttackSetting();
             // Type 115 is the attack line-up; save mode only stores the setting and starts no
             // fight.
-            App.Fight.FightParam param1 = new App.Fight.FightParam(115, null, null);
-            param1.isSkipFight = App.Prefs.PrefsManager.GetFightFuncSkip(114);
-            param1.isSaveMode = true;
+            App.Fight.FightParam fightParam = new App.Fight.FightParam(115, null, null);
+            fightParam.isSkipFight = App.Prefs.PrefsManager.GetFightFuncSkip(114);
+            fightParam.isSaveMode = true;
             // After the pet setting is saved, the preview and score are refreshed before returning
             // to the formation panel with the same setting.
-            param1.goCallBack = (obj1) =>
+            fightParam.goCallBack = (obj1) =>
             {
                 RefreshSelfFortmaion();
                 RefreshFightScore();
                 App.UI.UIManager.HideModule(Enums.HotfixUIModuleName.ThronePetFightSettingPanel, true);
                 App.UI.UIManager.ShowModule(Enums.HotfixUIModuleName.ThroneArenaFormationPanel, setting);
             };
-            setting.fightParam = param1;
+            setting.fightParam = fightParam;
             setting.dataSource = App.ImmortalArrayManager.dataTemp;
             setting.heroList = App.HotfixHeroManager.GetCanFightHeroList();
             setting.heroSort = App.Property.UnitSortUtil.HeroSort_Fight_Rank_Lv_Camp_Id_Uid;
             setting.petList = PetNewManager.GetFightList();
             setting.canSetHeroAndPet = false;
-            System.Action onClick1 = () =>
+            System.Action onSave = () =>
             {
                 App.UI.UIManager.HideModule(Enums.HotfixUIModuleName.ThroneArenaFormationPanel, true);
             };
-            System.Action onClick2 = () =>
+            System.Action onPetSave = () =>
             {
                 RefreshSelfFortmaion();
                 RefreshFightScore();
             };
-            setting.onClickPetSave = onClick2;
-            setting.onClickSave = onClick1;
+            setting.onClickPetSave = onPetSave;
+            setting.onClickSave = onSave;
             App.UI.UIManager.ShowModule(Enums.HotfixUIModuleName.ThroneArenaFormationPanel, setting);
         }
 
@@ -382,27 +382,27 @@ namespace Dalnoro.Module
             }
             System.Action callBack = () =>
             {
-                bool isSkipFight1 = App.Prefs.PrefsManager.GetFightFuncSkip(115);
+                bool skipFight = App.Prefs.PrefsManager.GetFightFuncSkip(115);
 
-                Defined.SceneFightDefinition randomSceneDef1 = Defined.SceneDefined.GetInstance().GetRandomSceneFightDefinition();
-                App.Fight.FightManager.tempFightParam = new App.Fight.FightParam(115, null, null) { isSkipFight = App.Prefs.PrefsManager.GetFightFuncSkip(114), isSaveMode = false, sceneDef = randomSceneDef1 };
+                Defined.SceneFightDefinition randomSceneDef = Defined.SceneDefined.GetInstance().GetRandomSceneFightDefinition();
+                App.Fight.FightManager.tempFightParam = new App.Fight.FightParam(115, null, null) { isSkipFight = App.Prefs.PrefsManager.GetFightFuncSkip(114), isSaveMode = false, sceneDef = randomSceneDef };
                 // Exactly three mirror ids are sent, ordered by the same index mapping as the
                 // displayed slots.
-                uint[] arr = new uint[3];
-                for (int i2 = 0; i2 < 3; i2++)
+                uint[] mirrorIds = new uint[3];
+                for (int slot = 0; slot < 3; slot++)
                 {
                     //根据index设置，避免改动SignUp返回的index带来的bug
-                    int realIndex = Util.ImmortalArrayUtil.GetMirrorIndex(115 + i2);
+                    int realIndex = Util.ImmortalArrayUtil.GetMirrorIndex(115 + slot);
                     uint mirrorId = App.ImmortalArrayManager.data.mirror[realIndex];
-                    arr[i2] = mirrorId;
+                    mirrorIds[slot] = mirrorId;
                 }
                 if (parm.isBoss)
                 {
-                    ImmortalArrayManager.ReqEnterFight(115, arr, parm.playerData, isSkipFight1);
+                    ImmortalArrayManager.ReqEnterFight(115, mirrorIds, parm.playerData, skipFight);
                 }
                 else
                 {
-                    ImmortalArrayManager.ReqEnterFight(115, arr, parm.playerData, isSkipFight1);
+                    ImmortalArrayManager.ReqEnterFight(115, mirrorIds, parm.playerData, skipFight);
                 }
             };
 

@@ -59,16 +59,16 @@ namespace Dalnoro.Module
         public override void Init(object obj = null, bool isResume = false)
         {
             var defs = ImmortalArrayDefined.GetInstance().rewardDefs;
-            var rankAward1 = new List<ImmortalArrayAwardDefintion>();
-            var rankAward2 = new List<ImmortalArrayAwardDefintion>();
+            var normalAwards = new List<ImmortalArrayAwardDefintion>();
+            var highAwards = new List<ImmortalArrayAwardDefintion>();
             ImmortalArrayAwardDefintion winAward = null;
             ImmortalArrayAwardDefintion failedAward = null;
 
             // SplitAward must run first: it fills the tier lists and the two single rewards the
             // refresh calls below read.
-            SplitAward(defs,rankAward1,rankAward2,ref winAward,ref failedAward);
-            RefreshNomalAwardList(rankAward1);
-            RefreshHighAwardList(rankAward2);
+            SplitAward(defs,normalAwards,highAwards,ref winAward,ref failedAward);
+            RefreshNomalAwardList(normalAwards);
+            RefreshHighAwardList(highAwards);
             // If the table has no type 1 or type 2 row, the matching reference stays null here.
             RefreshWinAwardList(winAward);
             RefreshFailAwardList(failedAward);

@@ -80,20 +80,20 @@ namespace Dalnoro.Module
                 return;
             }
 
-            string name1 = GetColorText(colorRed,content.attacker.nickName);
+            string attackerName = GetColorText(colorRed,content.attacker.nickName);
 
             // The target name is taken from the log first, then from the user cache, and otherwise
             // it is requested. When it is requested, _desLabel1 keeps the recycled row's old text
             // until OnRoleInfoResult updates it.
             if (this.content.target != null)
             {
-                string name2 = GetColorText(colorGreen, content.target.nickName);
-                _desLabel1.text = GetColorText(colorNomal, string.Format(LangDefined.GetText("{0} 进攻 {1}"), name1, name2));
+                string targetName = GetColorText(colorGreen, content.target.nickName);
+                _desLabel1.text = GetColorText(colorNomal, string.Format(LangDefined.GetText("{0} 进攻 {1}"), attackerName, targetName));
             }
             else if (UserManager.GetUserCacheInfo(this.content.roleId) != null)
             {
-                string name2 = GetColorText(colorGreen, UserManager.GetUserCacheInfo(this.content.roleId).nickName);
-                _desLabel1.text = GetColorText(colorNomal, string.Format(LangDefined.GetText("{0} 进攻 {1}"), name1, name2));
+                string targetName = GetColorText(colorGreen, UserManager.GetUserCacheInfo(this.content.roleId).nickName);
+                _desLabel1.text = GetColorText(colorNomal, string.Format(LangDefined.GetText("{0} 进攻 {1}"), attackerName, targetName));
             }
             else
             {

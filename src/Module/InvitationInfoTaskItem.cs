@@ -139,15 +139,15 @@ namespace Dalnoro.Module
 
         void RefreshIcon(AchieveDefinition def)
         {
-            string param;
-            string type1;
-            string param1;
-            def.passHotData.TryGetValue("inviteType", out type1);
-            def.passHotData.TryGetValue("inviteId", out param);
-            def.passHotData.TryGetValue("inviteNum", out param1);
+            string inviteId;
+            string inviteType;
+            string inviteNum;
+            def.passHotData.TryGetValue("inviteType", out inviteType);
+            def.passHotData.TryGetValue("inviteId", out inviteId);
+            def.passHotData.TryGetValue("inviteNum", out inviteNum);
             // Rewards come from the inviteType, inviteId and inviteNum entries; any missing key is
             // passed as null.
-            ActivityItemList rewards = new ActivityItemList(type1, param, param1);
+            ActivityItemList rewards = new ActivityItemList(inviteType, inviteId, inviteNum);
             for (int i = 0; i < rewards.list.Count; i++)
             {
                 CommonIcon ico = null;

@@ -175,13 +175,13 @@ namespace Dalnoro.Module
                     for (int i = 0; i < pair.Value.Count; i++)
                     {
                         var prize  = pair.Value[i];
-                        var param2 = prize.param2.ToLong();
+                        var needHurt = prize.param2.ToLong();
                         // The first tier is always taken so _pDef is set even before any damage is
                         // dealt.
                         if (_pDef == null)
                         {
                             _pDef = prize;
-                            if (allHurt >= param2)
+                            if (allHurt >= needHurt)
                             {
                                 continue;
                             }
@@ -192,7 +192,7 @@ namespace Dalnoro.Module
                         }
                         else
                         {
-                            if (allHurt < param2)
+                            if (allHurt < needHurt)
                             {
                                 _pDef = prize;
                                 return;

@@ -42,14 +42,14 @@ namespace Dalnoro.Module
                 string costValue = null;
                 if (listdef != null && upgradelevel != 0)
                 {
-                    uint stoveMaxNum1 = listdef.param1.ToUInt32();
-                    float time1 = 1 - listdef.param2.ToFloat();
-                    float cost1 = 1 - listdef.param3.ToFloat();
+                    uint nextStoveMaxNum = listdef.param1.ToUInt32();
+                    float nextTime = 1 - listdef.param2.ToFloat();
+                    float nextCost = 1 - listdef.param3.ToFloat();
 
-                    stoveMaxEx = string.Format(LangDefined.GetText("+{0}"), (stoveMaxNum1 - stoveMaxNum));
+                    stoveMaxEx = string.Format(LangDefined.GetText("+{0}"), (nextStoveMaxNum - stoveMaxNum));
                     // Gain in percentage points with one decimal; e.g. 0.9 to 0.85 shows "+-5.0%".
-                    timeValue = string.Format("+{0}%", ((time1 - time) * 100f).ToString("0.0"));
-                    costValue = string.Format("+{0}%", ((cost1 - cost) * 100f).ToString("0.0"));
+                    timeValue = string.Format("+{0}%", ((nextTime - time) * 100f).ToString("0.0"));
+                    costValue = string.Format("+{0}%", ((nextCost - cost) * 100f).ToString("0.0"));
                 }
 
                 showResouceLabels[0].Show(stoveMaxNum.ToString(), stoveMaxEx);

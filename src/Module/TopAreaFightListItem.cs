@@ -405,7 +405,7 @@ namespace Dalnoro.Module
             _rank = 0u;
             if (rankList != null && rankList.list != null)
             {
-                RankInfo rankInfo = rankList.list.Find((RankInfo o) => o.userId == _userId);
+                RankInfo rankInfo = rankList.list.Find((RankInfo rank) => rank.userId == _userId);
                 _rank = (rankInfo == null) ? 0u : rankInfo.rank;
             }
 

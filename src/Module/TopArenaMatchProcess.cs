@@ -392,10 +392,10 @@ namespace Dalnoro.Module
             List<TopArenaChampionInfo> sortedInfos = new List<TopArenaChampionInfo>();
             for (int i = 0; i < list.Count; i++)
             {
-                TopArenaChampionInfo l3 = list2.Find(t => t.UserId == list[i].UserId);
-                if (l3 != null)
+                TopArenaChampionInfo match = list2.Find(t => t.UserId == list[i].UserId);
+                if (match != null)
                 {
-                    sortedInfos.Add(l3);
+                    sortedInfos.Add(match);
                 }
             }
             return sortedInfos;

@@ -133,13 +133,11 @@ namespace Dalnoro.Module
 		{
 			// Init stops early only when the first child is a shop offer without a valid group.
 			// Every other case goes on to build the panel.
-			bool flag = info.definition.childList != null && info.definition.childList.Count > 0 && info.definition.childList[0] is ActivityShopDefinition;
-			if (flag)
+			if (info.definition.childList != null && info.definition.childList.Count > 0 && info.definition.childList[0] is ActivityShopDefinition)
 			{
 				ActivityShopDefinition def = info.definition.childList[0] as ActivityShopDefinition;
 				int defGroup = ActivityUnlockSellPanel.GetDefGroup(def);
-				bool flag2 = defGroup == -1;
-				if (flag2)
+				if (defGroup == -1)
 				{
 					return;
 				}
@@ -156,8 +154,7 @@ namespace Dalnoro.Module
 		private void RefreshActivityTime()
 		{
 			this._timeLabel.gameObject.SetActive(false);
-			bool flag = base.activityInfo != null && base.activityInfo.definition != null;
-			if (flag)
+			if (base.activityInfo != null && base.activityInfo.definition != null)
 			{
 				this._desLabel.text = base.activityInfo.definition.des;
 				// This call fills the label right away, so the time does not stay blank until the
@@ -185,8 +182,7 @@ namespace Dalnoro.Module
 		{
 			// The tab objects under nodeContainer are wrapped once. After a purchase the method
 			// runs again and reuses them instead of adding a second HotfixItem.
-			bool flag = this._nodeTabList.Count == 0;
-			if (flag)
+			if (this._nodeTabList.Count == 0)
 			{
 				for (int i = 0; i < this._nodeParent.childCount; i++)
 				{
@@ -197,31 +193,29 @@ namespace Dalnoro.Module
 					this._nodeTabList.Add(item);
 				}
 			}
-			int num = 0;
-			int num2 = -1;
+			int tabCount = 0;
+			int lastGroup = -1;
 			// Tabs are assigned by a change in group, not by distinct groups. Children must
 			// therefore be ordered by group. With groups 1,1,2,1 the result is three tabs: 1, 2
 			// and 1 again.
 			for (int j = 0; j < base.activityInfo.definition.childList.Count; j++)
 			{
 				int baseDefGroup = ActivityUnlockSellPanel.GetBaseDefGroup(base.activityInfo.definition.childList[j]);
-				bool flag2 = baseDefGroup != -1 && baseDefGroup != num2;
-				if (flag2)
+				if (baseDefGroup != -1 && baseDefGroup != lastGroup)
 				{
 					// Groups beyond the number of prepared tab objects are still counted but get
 					// no tab. The later loop hides only the tabs that were not used.
-					bool flag3 = num < this._nodeTabList.Count;
-					if (flag3)
+					if (tabCount < this._nodeTabList.Count)
 					{
-						ActivityUnlockNodeItem activityUnlockNodeItem = this._nodeTabList[num];
+						ActivityUnlockNodeItem activityUnlockNodeItem = this._nodeTabList[tabCount];
 						activityUnlockNodeItem.gameObject.SetActive(true);
 						activityUnlockNodeItem.Init((uint)baseDefGroup);
 					}
-					num2 = baseDefGroup;
-					num++;
+					lastGroup = baseDefGroup;
+					tabCount++;
 				}
 			}
-			for (int k = num; k < this._nodeTabList.Count; k++)
+			for (int k = tabCount; k < this._nodeTabList.Count; k++)
 			{
 				this._nodeTabList[k].gameObject.SetActive(false);
 			}
@@ -246,32 +240,29 @@ namespace Dalnoro.Module
 		{
 			for (int i = 0; i < base.activityInfo.definition.childList.Count; i++)
 			{
-				bool flag = ActivityUnlockSellPanel.GetBaseDefGroup(base.activityInfo.definition.childList[i]) == this._curGroup;
-				if (flag)
+				if (ActivityUnlockSellPanel.GetBaseDefGroup(base.activityInfo.definition.childList[i]) == this._curGroup)
 				{
 					ActivityShopDefinition activityShopDefinition = base.activityInfo.definition.childList[i] as ActivityShopDefinition;
-					string text;
-					string text2 = null;
-					string text3 = null;
+					string exGetType;
+					string exGetId = null;
+					string exGetNum = null;
 					// Only the first offer in the selected group that has all three ex keys sets
 					// the bonus text. If no offer in the group has them, the text from the
 					// previous tab stays.
-					bool flag2 = activityShopDefinition.passHotData.TryGetValue("exGetType", out text) && activityShopDefinition.passHotData.TryGetValue("exGetId", out text2) && activityShopDefinition.passHotData.TryGetValue("exGetNum", out text3);
-					if (flag2)
+					if (activityShopDefinition.passHotData.TryGetValue("exGetType", out exGetType) && activityShopDefinition.passHotData.TryGetValue("exGetId", out exGetId) && activityShopDefinition.passHotData.TryGetValue("exGetNum", out exGetNum))
 					{
-						ActivityItemList awardListWithRatio = new ActivityItemList(text, text2, text3);
-						string text4 = "";
+						ActivityItemList awardListWithRatio = new ActivityItemList(exGetType, exGetId, exGetNum);
+						string exRewardText = "";
 						for (int j = 0; j < awardListWithRatio.list.Count; j++)
 						{
 							// Only entries of type 5 are listed, each one written as "name"
 							// followed by x and the count, with a trailing space.
-							bool flag3 = awardListWithRatio.list[j].type == 5;
-							if (flag3)
+							if (awardListWithRatio.list[j].type == 5)
 							{
-								text4 = text4 + ItemDefined.GetInstance().GetItemName(awardListWithRatio.list[j].id) + "x" + awardListWithRatio.list[j].count.ToString() + " ";
+								exRewardText = exRewardText + ItemDefined.GetInstance().GetItemName(awardListWithRatio.list[j].id) + "x" + awardListWithRatio.list[j].count.ToString() + " ";
 							}
 						}
-						this._exRewardDes.text = text4;
+						this._exRewardDes.text = exRewardText;
 						break;
 					}
 				}
@@ -287,8 +278,7 @@ namespace Dalnoro.Module
 				for (int i = 0; i < base.activityInfo.definition.childList.Count; i++)
 				{
 					ActivityShopDefinition baseDef = base.activityInfo.definition.childList[i] as ActivityShopDefinition;
-					bool flag2 = baseDef != null && ActivityUnlockSellPanel.GetDefGroup(baseDef) == this._curGroup;
-					if (flag2)
+					if (baseDef != null && ActivityUnlockSellPanel.GetDefGroup(baseDef) == this._curGroup)
 					{
 						ActivityShopItemInfo activityShopItemInfo = new ActivityShopItemInfo();
 						activityShopItemInfo.activityInfo = base.activityInfo;
@@ -317,8 +307,7 @@ namespace Dalnoro.Module
 		{
 			// If nodeContainer has no children, no tab is selected and _curGroup keeps its default
 			// value.
-			bool flag = this._nodeTabList.Count > 0;
-			if (flag)
+			if (this._nodeTabList.Count > 0)
 			{
 				this.OnClickTab(this._nodeTabList[0].gameObject);
 			}
@@ -371,8 +360,7 @@ namespace Dalnoro.Module
 
 		private void OnClickHelp(GameObject btn)
 		{
-			bool flag = base.activityInfo != null && base.activityInfo.definition != null;
-			if (flag)
+			if (base.activityInfo != null && base.activityInfo.definition != null)
 			{
 				UIManager.ShowModule("DesPanel", new string[]
 				{
@@ -389,17 +377,16 @@ namespace Dalnoro.Module
 
 		private void SecondsInvoke()
 		{
-			string text = string.Empty;
-			ActivityManager.GetActivityTimeDes(out text, base.activityInfo, true);
-			this._timeLabel.text = text;
+			string timeDes = string.Empty;
+			ActivityManager.GetActivityTimeDes(out timeDes, base.activityInfo, true);
+			this._timeLabel.text = timeDes;
 		}
 
 		private void OnClickTab(GameObject go)
 		{
 			for (int i = 0; i < this._nodeTabList.Count; i++)
 			{
-				bool flag = go == this._nodeTabList[i].gameObject;
-				if (flag)
+				if (go == this._nodeTabList[i].gameObject)
 				{
 					this._nodeTabList[i].isSelect = true;
 					this._curGroup = (int)this._nodeTabList[i].Group;
@@ -417,11 +404,9 @@ namespace Dalnoro.Module
 		private void ResInit()
 		{
 			Transform transform = base.transform.Find("ResourcesToolBar");
-			bool flag = transform != null;
-			if (flag)
+			if (transform != null)
 			{
-				bool flag2 = base.activityInfo != null && base.activityInfo.definition.titleItemId != null && base.activityInfo.definition.titleItemId.Length > 0;
-				if (flag2)
+				if (base.activityInfo != null && base.activityInfo.definition.titleItemId != null && base.activityInfo.definition.titleItemId.Length > 0)
 				{
 					transform.gameObject.SetActive(true);
 					transform.transform.localPosition = new Vector3(500f, 316f);
@@ -432,21 +417,19 @@ namespace Dalnoro.Module
 						infoList = list
 					};
 					uint[] relationIds = base.activityInfo.definition.relationIds;
-					bool flag3 = relationIds != null;
-					if (flag3)
+					if (relationIds != null)
 					{
 						// Relation ids line up with the currency entries by index. Any extra ids,
 						// or extra entries, are ignored.
-						int num = Math.Min(list.Count, relationIds.Length);
-						for (int i = 0; i < num; i++)
+						int pairCount = Math.Min(list.Count, relationIds.Length);
+						for (int i = 0; i < pairCount; i++)
 						{
 							uint id = relationIds[i];
 							ActivityInfo acinfo = ActivityManager.GetActivityInfo(id);
 							// The add button opens the exchange panel only when the related
 							// activity is a shop with at least one child. Otherwise the entry
 							// keeps its default behaviour.
-							bool flag4 = acinfo != null && acinfo.definition.type == "shop" && acinfo.definition.childList != null && acinfo.definition.childList.Count > 0;
-							if (flag4)
+							if (acinfo != null && acinfo.definition.type == "shop" && acinfo.definition.childList != null && acinfo.definition.childList.Count > 0)
 							{
 								// acinfo is declared inside the loop, so each delegate captures
 								// the activity that belongs to its own entry.

@@ -638,12 +638,12 @@ namespace Dalnoro.Module
 			if (_monoInfo.joinType != 2 && !_stateButton.selected)
 			{
 				// Up to 11 frames of 0.1 s, about 1.1 s, ending early once GetTouzi is 0.
-				int num = 10;
+				int frameCount = 10;
 				float speed = 0.1f;
 				PlaySound("Chromon", isLoop: false);
-				while (num >= 0 && _monoInfo.GetTouzi != 0)
+				while (frameCount >= 0 && _monoInfo.GetTouzi != 0)
 				{
-					num--;
+					frameCount--;
 					_pointButton.mainTexture = _nTexList[_random.Next(0, _nTexList.Count)];
 					yield return (object)new WaitForSeconds(speed);
 				}
@@ -653,25 +653,25 @@ namespace Dalnoro.Module
 				// The face shown is the absolute roll. After new branch 3 the roll is halved with
 				// integer division, e.g. 5 shows face 2. Values of 0 or above the face count leave
 				// the last shuffle frame visible.
-				int num2 = _monoInfo.GetTouzi;
+				int face = _monoInfo.GetTouzi;
 				if (_monoInfo.GetTouzi < 0)
 				{
-					num2 = -num2;
+					face = -face;
 				}
 				if (_monoInfo.lastNewFrokingId == 3)
 				{
-					num2 /= 2;
+					face /= 2;
 				}
 				if (_tabBar.SelectIndex == 0)
 				{
-					if (num2 <= _nTexList.Count && num2 != 0)
+					if (face <= _nTexList.Count && face != 0)
 					{
-						_pointButton.mainTexture = _nTexList[num2 - 1];
+						_pointButton.mainTexture = _nTexList[face - 1];
 					}
 				}
-				else if (num2 <= _hTexList.Count && num2 != 0)
+				else if (face <= _hTexList.Count && face != 0)
 				{
-					_pointButton.mainTexture = _hTexList[num2 - 1];
+					_pointButton.mainTexture = _hTexList[face - 1];
 				}
 			}
 			if (list.Count > 0 && !_stateButton.selected)
@@ -926,7 +926,7 @@ namespace Dalnoro.Module
 					int i = 0;
 					// relationIds pair with resource bar entries by index. Only the shorter length
 					// is used, and only shop activities with children get an add button.
-					for (int num = Math.Min(infoList.Count, relationIds.Length); i < num; i++)
+					for (int pairCount = Math.Min(infoList.Count, relationIds.Length); i < pairCount; i++)
 					{
 						ActivityInfo acinfo = ActivityManager.GetActivityInfo(relationIds[i]);
 						if (acinfo != null && acinfo.definition.type == "shop" && acinfo.definition.childList != null && acinfo.definition.childList.Count > 0)

@@ -39,10 +39,10 @@ namespace Dalnoro.Module
 
 		private void RefreshTime()
 		{
-			string text;
+			string timeDes;
 
-			ActivityManager.GetActivityTimeDes(out text, _activityInfo);
-			_leftLabel.text = text;
+			ActivityManager.GetActivityTimeDes(out timeDes, _activityInfo);
+			_leftLabel.text = timeDes;
 		}
 
 		public override void OnDestory()

@@ -107,9 +107,9 @@ namespace Dalnoro.Module
                 hot.InitWithHotfixName(typeof(ActivityCardDayMainTab).Name);
             }
 
-            var item2 = hot.panel as ActivityCardDayMainTab;
-            _tabLlist.Add(item2);
-            return item2;
+            var newTab = hot.panel as ActivityCardDayMainTab;
+            _tabLlist.Add(newTab);
+            return newTab;
         }
 
         public static int ActivitySort(ActivityInfo x, ActivityInfo y)

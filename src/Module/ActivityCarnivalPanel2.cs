@@ -175,9 +175,9 @@ namespace Dalnoro.Module
 
         private void RefreshTime()
         {
-            string text;
-            ActivityManager.GetActivityTimeDes(out text, base.activityInfo, true);
-            _timeLabel.text = text;
+            string timeDes;
+            ActivityManager.GetActivityTimeDes(out timeDes, base.activityInfo, true);
+            _timeLabel.text = timeDes;
         }
 
         public override void OnDestory()

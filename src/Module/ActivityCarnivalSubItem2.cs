@@ -118,7 +118,7 @@ namespace Dalnoro.Module
         /// </summary>
         private void RefreshList()
         {
-            int num = 0;
+            int iconCount = 0;
             List<Defined.AwardInfoDefinition> infoList = _info.Definition.getList.list;
             // The outer list's scroll view, used so that drags on a row that needs no inner
             // scrolling move the outer list.
@@ -130,12 +130,12 @@ namespace Dalnoro.Module
                     Defined.AwardInfoDefinition info = infoList[i];
                     // Icons are created from the pool only when the list grows; existing ones are
                     // reused by index.
-                    if (num >= _iconList.Count)
+                    if (iconCount >= _iconList.Count)
                     {
                         App.UI.CommonIcon icon = App.Cache.GameObjectPoolManager.iconCache.AddComponent(_grid.gameObject);
                         _iconList.Add(icon);
                     }
-                    App.UI.CommonIcon scroll = _iconList[num];
+                    App.UI.CommonIcon scroll = _iconList[iconCount];
                     scroll.gameObject.SetActive(true);
                     UIDragScrollView _uiDrag = scroll.GetComponent<UIDragScrollView>();
                     if (_uiDrag == null)
@@ -155,7 +155,7 @@ namespace Dalnoro.Module
                     scroll.SetSize(65, 65);
                     App.UI.UIUtil.UpdateIconShow(scroll, info.id, info.type, info.count, false, scroll.gameObject, Enums.TipsTriggerType.RELEASE);
                     scroll.SetGetNum(info.count);
-                    ++num;
+                    ++iconCount;
 
                     // isSelect marks the icon as already claimed.
                     scroll.isSelect = _isGeted;
@@ -164,7 +164,7 @@ namespace Dalnoro.Module
             List<App.UI.CommonIcon> iconList = _iconList.GetList();
             // Icons beyond the current reward count are hidden, not destroyed, so they can be
             // reused later.
-            for (int i = num; i < iconList.Count; ++i)
+            for (int i = iconCount; i < iconList.Count; ++i)
             {
                 App.UI.CommonIcon icon = iconList[i];
                 if (icon != null && icon.gameObject != null)

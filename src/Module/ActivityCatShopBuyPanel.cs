@@ -145,9 +145,9 @@ namespace Dalnoro.Module
                 // type name before casting.
                 if (ss.panel == null)
                     ss.InitWithHotfixName(typeof(ActivityCatShopBuyItem).Name);
-                ActivityCatShopBuyItem item1 = ss.panel as ActivityCatShopBuyItem;
-                _itemList.Add(item1);
-                return item1;
+                ActivityCatShopBuyItem buyItem = ss.panel as ActivityCatShopBuyItem;
+                _itemList.Add(buyItem);
+                return buyItem;
             }
         }
 

@@ -51,9 +51,9 @@ namespace Dalnoro.Module
             HotfixCurrencyLoopBaseInfo info = obj as HotfixCurrencyLoopBaseInfo;
 
             if (info.hotfixExtendedDict != null &&
-                info.hotfixExtendedDict.TryGetValue("info", out var val))
+                info.hotfixExtendedDict.TryGetValue("info", out var tabInfoObj))
             {
-                _info = val as ActivityChallengeTabInfo;
+                _info = tabInfoObj as ActivityChallengeTabInfo;
             }
         }
 

@@ -414,8 +414,8 @@ namespace Dalnoro.Module
 
         private void SecondsInvoke()
         {
-            ActivityManager.GetActivityTimeDes(out var text, activityInfo, true);
-            _timeLabel.text = text;
+            ActivityManager.GetActivityTimeDes(out var timeDes, activityInfo, true);
+            _timeLabel.text = timeDes;
         }
 
         public override void OnDestory()

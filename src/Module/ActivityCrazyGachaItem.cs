@@ -80,8 +80,8 @@ namespace Dalnoro.Module
             if(_info.saveDict.Count>0)
             {
                 _getButton.gameObject.SetActive(true);
-                bool flag = HotfixActivityManager.activityCrazyGachaHandler.IsCanGet(_info,_def,false);
-                _getButton.SetGray(!flag);
+                bool canGet = HotfixActivityManager.activityCrazyGachaHandler.IsCanGet(_info,_def,false);
+                _getButton.SetGray(!canGet);
             }
             else
             {
@@ -142,9 +142,9 @@ namespace Dalnoro.Module
                 }
                 _card.gameObject.SetActive(true);
                 _card.Init(heroInfo);
-                bool flag = HotfixActivityManager.activityCrazyGachaHandler.IsGeted(_def);
+                bool isGeted = HotfixActivityManager.activityCrazyGachaHandler.IsGeted(_def);
                 // Marks the card as selected once the reward has been claimed.
-                _card.isSelect = flag;
+                _card.isSelect = isGeted;
             }
             else
             {

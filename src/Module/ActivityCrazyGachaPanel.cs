@@ -125,9 +125,9 @@ namespace Dalnoro.Module
             {
                 hotfixItem.InitWithHotfixName(typeof(ActivityCrazyGachaItem).Name);
             }
-            ActivityCrazyGachaItem item2 = hotfixItem.panel as ActivityCrazyGachaItem;
-            _itemList.Add(item2);
-            return item2;
+            ActivityCrazyGachaItem gachaItem = hotfixItem.panel as ActivityCrazyGachaItem;
+            _itemList.Add(gachaItem);
+            return gachaItem;
         }
 
         public override void OnDestory()

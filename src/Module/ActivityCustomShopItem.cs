@@ -377,8 +377,8 @@ namespace Dalnoro.Module
                         {
                             if (temps[0] == (byte)AwardType.PROP)
                             {
-                                var num = ids[i].ToInt32();
-                                var item = ItemDefined.GetInstance().GetItemDefinition((uint)num);
+                                var itemId = ids[i].ToInt32();
+                                var item = ItemDefined.GetInstance().GetItemDefinition((uint)itemId);
                                 if (item != null )
                                 {
                                     if(item.hideGet)

@@ -313,7 +313,7 @@ namespace Dalnoro.Module
         {
             if (Info.definion.awards != null)
             {
-                int num = 0;
+                int iconCount = 0;
 
                 for (int i = 0; i < Info.definion.awards.Count; i++)
                 {
@@ -323,13 +323,13 @@ namespace Dalnoro.Module
 
 
                     // Icons grow only as needed; existing ones are reused in order.
-                    if (num >= iconlist.Count)
+                    if (iconCount >= iconlist.Count)
                     {
 
                         CommonIcon item = GameObjectPoolManager.iconCache.AddComponent(_table.gameObject);
                         iconlist.Add(item);
                     }
-                    icon = iconlist[num];
+                    icon = iconlist[iconCount];
 
 
                     icon.AddComponent<TwoDragScrollView>();
@@ -340,21 +340,21 @@ namespace Dalnoro.Module
                     icon.SetGetNum(data.count);
                    
                     icon.isSelect = isGet;
-                    num++;
+                    iconCount++;
                 }
 
 
                 List<CommonIcon> list = iconlist.GetList();
                 // Icons beyond this award count are cleared so stale rewards from an earlier fill
                 // do not show.
-                for (int j = num; j < list.Count; j++)
+                for (int j = iconCount; j < list.Count; j++)
                 {
                     iconlist[j].Clear();
                 }
 
                 // If the icons fit within the panel width (scaled cell width), they are centred;
                 // otherwise aligned to the top so scrolling starts at the first icon.
-                if (num < _scrollView.panel.width / (_table.cellWidth * _table.transform.localScale.x))
+                if (iconCount < _scrollView.panel.width / (_table.cellWidth * _table.transform.localScale.x))
                 {
                     _table.pivot = UIWidget.Pivot.Center;
                     _scrollView.contentPivot = UIWidget.Pivot.Center;

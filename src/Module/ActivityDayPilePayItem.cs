@@ -215,7 +215,7 @@ namespace Dalnoro.Module
 
             if (Info.definion.awards != null)
             {
-                int num = 0;
+                int iconCount = 0;
 
                 for (int i = 0; i < Info.definion.awards.Count; i++)
                 {
@@ -224,13 +224,13 @@ namespace Dalnoro.Module
                     CommonIcon icon;
 
 
-                    if (num >= _iconList.Count)
+                    if (iconCount >= _iconList.Count)
                     {
 
                         CommonIcon item = GameObjectPoolManager.iconCache.AddComponent(_iconGrid.gameObject);
                         _iconList.Add(item);
                     }
-                    icon = _iconList[num];
+                    icon = _iconList[iconCount];
 
 
                     icon.AddComponent<TwoDragScrollView>();
@@ -247,7 +247,7 @@ namespace Dalnoro.Module
                     icon.gameObject.SetActive(true);
                     UIUtil.UpdateIconShow(icon, data.id, data.type, data.count, false, icon.gameObject, TipsTriggerType.Click, 2);
                     icon.SetGetNum(data.count);
-                    num++;
+                    iconCount++;
                 }
 
                 

@@ -307,8 +307,8 @@ namespace Dalnoro.Module
                 }
                 else if (awardInfo.type == 6)
                 {
-                    int num = EquipManager.GetEquipCount(awardInfo.id);
-                    if (awardInfo.count > num)
+                    int equipCount = EquipManager.GetEquipCount(awardInfo.id);
+                    if (awardInfo.count > equipCount)
                     {
                         UIManager.ShowFloatTips(LangDefined.GetText("消耗资源不足,无法兑换"), 1);
                         return;

@@ -115,7 +115,7 @@ namespace Dalnoro.Module
                 this._fundItemList.Clear();
                 // Index of the first row with a claimable reward, or -1 when none; used to scroll
                 // that row into view.
-                int num = -1;
+                int firstAwardIndex = -1;
                 bool isCanAward = false;
                 for (int i = 0; i < fundList.Count; i++)
                 {
@@ -137,9 +137,9 @@ namespace Dalnoro.Module
                     // records only the first claimable row.
                     panel.Init(this._activityInfo, fundList[i], ref isCanAward);
                     this._fundItemList.Add(panel);
-                    if ((num == -1) && isCanAward)
+                    if ((firstAwardIndex == -1) && isCanAward)
                     {
-                        num = i;
+                        firstAwardIndex = i;
                     }
                 }
                 for (int k = fundList.Count; k < this._itemGrid.transform.childCount; k++)
@@ -150,7 +150,7 @@ namespace Dalnoro.Module
                 // target position is worked out from the old layout.
                 this._itemGrid.Reposition();
                 this._itemView.ResetPosition();
-                UIUtil.SetScrollViewPosByIndex(this._itemView, num);
+                UIUtil.SetScrollViewPosByIndex(this._itemView, firstAwardIndex);
                 this.Refresh();
             }
         }

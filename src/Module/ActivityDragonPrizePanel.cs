@@ -289,7 +289,7 @@ namespace Dalnoro.Module
         //鍒锋柊缁堢偣
         private void RefreshRedPoint()
         {
-            bool flag = false;
+            bool hasRedPoint = false;
             for (int i = 0; i < activityInfo.definition.childList.Count; i++)
             {
                 ActivityDragonPrizeDefinition def = activityInfo.definition.childList[i] as ActivityDragonPrizeDefinition;
@@ -298,7 +298,7 @@ namespace Dalnoro.Module
                 // entries are never checked.
                 if (def.type == DragonPrizeHelper.Layer && data.CanGetAward(def.layer))
                 {
-                    flag = true;
+                    hasRedPoint = true;
                     break;
                 }
                 else if (def.type == DragonPrizeHelper.Layer && def.layer > data.CurLayer)
@@ -306,7 +306,7 @@ namespace Dalnoro.Module
                     break;
                 }
             }
-            redPoint.SetActive(flag);
+            redPoint.SetActive(hasRedPoint);
         }
 
         //鍒锋柊缁堢偣鎻愮ず
@@ -433,12 +433,12 @@ namespace Dalnoro.Module
         {
             // Not complete shows "view"; complete but unclaimed shows "claim"; complete and
             // claimed shows "go to next layer".
-            bool flag = data.IsComplete(data.CurLayer);
+            bool isComplete = data.IsComplete(data.CurLayer);
             bool hasAward;      //鏄惁鏈夊姳鍔?
             hasAward = data.IsGetedAward(data.CurLayer, out _);
             string des = string.Empty;
 
-            if (flag)
+            if (isComplete)
             {
                 des = hasAward ? LangDefined.GetText("前往下一层") : LangDefined.GetText("领 取");
             }

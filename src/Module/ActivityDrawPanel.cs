@@ -264,9 +264,9 @@ namespace Dalnoro.Module
         {
             if(index < this._itemList.Count)
             {
-                var item1 = this._itemList[index];
-                item1.gameObject.SetActive(true);
-                return item1;
+                var drawItem = this._itemList[index];
+                drawItem.gameObject.SetActive(true);
+                return drawItem;
             }
             
             var ht = NGUITools.AddChild(this._grid.gameObject, this.ActivityDrawItem).GetComponent<HotfixItem>();

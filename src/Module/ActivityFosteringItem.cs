@@ -291,12 +291,12 @@ namespace Dalnoro.Module
                 UIUtil.UpdateIconShow(icon, award.id, award.type, award.count, false, icon.gameObject);
                 index++;
             }
-            var list2 = iconList.GetList();
-            for (int i = index; i < list2.Count; i++)
+            var pooledIcons = iconList.GetList();
+            for (int i = index; i < pooledIcons.Count; i++)
             {
-                if (list2[i] != null && list2[i].gameObject != null)
+                if (pooledIcons[i] != null && pooledIcons[i].gameObject != null)
                 {
-                    list2[i].gameObject.SetActive(false);
+                    pooledIcons[i].gameObject.SetActive(false);
                 }
             }
             // The grid is repositioned after icons are shown or hidden, then the scroll view is

@@ -97,8 +97,8 @@ namespace Dalnoro.Module
 
         private void RefreshTime()
         {
-            ActivityManager.GetActivityTimeDes(out var val, activityInfo);
-            _timeLabel.text = val;
+            ActivityManager.GetActivityTimeDes(out var timeDes, activityInfo);
+            _timeLabel.text = timeDes;
         }
 
         private void RefreshHeroList()
@@ -173,10 +173,10 @@ namespace Dalnoro.Module
             {
                 hotfix.InitWithHotfixName(nameof(ActivityFosteringHero));
             }
-            var item2 = hotfix.panel as ActivityFosteringHero;
-            UIEventListener.Get(item2.gameObject).onClick += OnItemClick;
-            _itemList.Add(item2);
-            return item2;
+            var heroItem = hotfix.panel as ActivityFosteringHero;
+            UIEventListener.Get(heroItem.gameObject).onClick += OnItemClick;
+            _itemList.Add(heroItem);
+            return heroItem;
         }
 
         private void OnItemClick(GameObject go)

@@ -623,9 +623,9 @@ namespace Dalnoro.Module
                 Tick.RemoveTimeoutInvoke(AddTimeoutInvoke);
                 Tick.RemoveTimeoutInvoke(AddTimeoutInvoke1);
                 Tick.RemoveTimeoutInvoke(AddTimeoutInvoke2);
-                var array = obj as object[];
-                _lastCard = (int)array[0];
-                _isRepeat = (bool)array[1];
+                var cardData = obj as object[];
+                _lastCard = (int)cardData[0];
+                _isRepeat = (bool)cardData[1];
                 // With the state toggle on, the smash animation is skipped and the result is
                 // applied at once.
                 if (_stateButton.selected)

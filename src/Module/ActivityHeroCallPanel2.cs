@@ -246,8 +246,8 @@ namespace Dalnoro.Module
                         // relationIds pairs with the resource entries by index, so only the
                         // shorter length is walked. The plus button is wired only when the related
                         // activity is a shop that has children.
-                        int num = Math.Min(infoList.Count, relationIds.Length);
-                        for (int i = 0; i < num; i++)
+                        int pairCount = Math.Min(infoList.Count, relationIds.Length);
+                        for (int i = 0; i < pairCount; i++)
                         {
                             // Declared inside the loop so each delegate captures its own shop
                             // activity, not the last one found.

@@ -152,8 +152,8 @@ namespace Dalnoro.Module
             // Free catch-ups still ask for confirmation, but skip the diamond check.
             if (cost == 0)
             {
-                string text = LangDefined.GetText("是否补签?");
-                UIManager.ShowAlert("DefaultConfirmAlertPanel", text,
+                string confirmText = LangDefined.GetText("是否补签?");
+                UIManager.ShowAlert("DefaultConfirmAlertPanel", confirmText,
                     (object o) =>
                     {
                         // Claims the next unclaimed day, which is step plus 1.
@@ -166,8 +166,8 @@ namespace Dalnoro.Module
                 // the cost check.
                 if (CostManager.VerifyBlueDiamond((uint)cost))
                 {
-                    string text = string.Format(LangDefined.GetText("是否消耗{0}{1},来补签?"),cost,ItemFixedName.BlueDiamond);
-                    UIManager.ShowAlert("DefaultConfirmAlertPanel", text,
+                    string confirmText = string.Format(LangDefined.GetText("是否消耗{0}{1},来补签?"),cost,ItemFixedName.BlueDiamond);
+                    UIManager.ShowAlert("DefaultConfirmAlertPanel", confirmText,
                         (object o) =>
                         {
                             ActivityManager.ReqGetActivityAward(_info.id, (uint)_info.step + 1, "sign", 0);

@@ -54,10 +54,10 @@ namespace Dalnoro.Module
                 }
                 // Picks a random index in [0, max). showTitle, showDes and show must each hold at
                 // least max entries.
-                int num = this._random.Next(0, max);
-                this._titleLabel.text = showDef.showTitle[num];
-                this._desLabel.text = showDef.showDes[num];
-                uint id = showDef.show[num];
+                int showIndex = this._random.Next(0, max);
+                this._titleLabel.text = showDef.showTitle[showIndex];
+                this._desLabel.text = showDef.showDes[showIndex];
+                uint id = showDef.show[showIndex];
                 UnitDefinition unitDef = UnitDefined.GetInstance().GetUnitDefinition(id);
                 // An unknown unit id leaves the previous model in place but still shows the title
                 // and text.

@@ -69,9 +69,9 @@ namespace Dalnoro.Module
 
         public override void RefreshUI()
         {
-            int num = HotfixActivityManager.activityMonsterHandler.GetKillNum(def.id);
+            int kills = HotfixActivityManager.activityMonsterHandler.GetKillNum(def.id);
             // Progress is capped at the milestone, e.g. 57 kills against 50 shows 50/50.
-            this.stepLabel.text = string.Format("[afff00]{0}[-]/{1}", num > def.killNum ? def.killNum : num, def.killNum);
+            this.stepLabel.text = string.Format("[afff00]{0}[-]/{1}", kills > def.killNum ? def.killNum : kills, def.killNum);
             this.desLabel.text = def.des;
             int i = 0;
             for (; i < def.awardList.Count; i++)
@@ -90,7 +90,7 @@ namespace Dalnoro.Module
                 }
                 UIUtil.UpdateIcon(icon, def.awardList[i].id, def.awardList[i].type, def.awardList[i].count, true, true, 0, icon.gameObject, Enums.TipsTriggerType.Longpress, 2);
                 // Rewards of a reached milestone are shown gray.
-                if (def.killNum <= num)
+                if (def.killNum <= kills)
                 {
                     icon.SetGray(true);
                 }
@@ -178,18 +178,18 @@ namespace Dalnoro.Module
         void RefreshUI()
         {
             List<ActivityMonsterDefinition> list = HotfixActivityManager.activityMonsterHandler.GetDefListByType(activityInfo, (int)Message.ActivityMonsterShowType.SHOW_MONSTER_AWARD);
-            int num = HotfixActivityManager.activityMonsterHandler.GetKillNum(activityInfo.id);
+            int kills = HotfixActivityManager.activityMonsterHandler.GetKillNum(activityInfo.id);
 
             var candidates = Convert(list);
             // Unreached milestones come first, then reached ones, each group ascending by killNum;
             // with 30 kills, 10, 20, 50, 100 becomes 50, 100, 10, 20.
             candidates.Sort((a, b) =>
             {
-                if (a.def.killNum <= num && b.def.killNum <= num)
+                if (a.def.killNum <= kills && b.def.killNum <= kills)
                     return a.def.killNum - b.def.killNum;
-                else if (a.def.killNum <= num && b.def.killNum > num)
+                else if (a.def.killNum <= kills && b.def.killNum > kills)
                     return 1;
-                else if (a.def.killNum > num && b.def.killNum <= num)
+                else if (a.def.killNum > kills && b.def.killNum <= kills)
                     return -1;
                 else
                     return a.def.killNum - b.def.killNum;

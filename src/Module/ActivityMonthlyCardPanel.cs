@@ -67,11 +67,11 @@ namespace Dalnoro.Module
                 }
                 else
                 {
-                    GameObject obj3 = NGUITools.AddChild(this._grid.gameObject, this._itemPrefab);
-                    HotfixItem hotfixItem = obj3.GetComponent<HotfixItem>();
+                    GameObject itemObj = NGUITools.AddChild(this._grid.gameObject, this._itemPrefab);
+                    HotfixItem hotfixItem = itemObj.GetComponent<HotfixItem>();
                     if (hotfixItem == null)
                     {
-                        hotfixItem = obj3.AddComponent<HotfixItem>();
+                        hotfixItem = itemObj.AddComponent<HotfixItem>();
                     }
                     hotfixItem.InitWithHotfixName(typeof(ActivityMonthlyCardItem).Name);
                     item = hotfixItem.panel as ActivityMonthlyCardItem;
@@ -111,23 +111,23 @@ namespace Dalnoro.Module
         /// </summary>
         private static int CardSort(ActivityInfo x, ActivityInfo y)
         {
-            int num = 0;
-            int num2 = 0;
-            string str = null;
-            if (x.definition.passHotData.TryGetValue("priority", out str))
+            int xPriority = 0;
+            int yPriority = 0;
+            string xPriorityText = null;
+            if (x.definition.passHotData.TryGetValue("priority", out xPriorityText))
             {
-                int.TryParse(str, out num);
+                int.TryParse(xPriorityText, out xPriority);
             }
-            string str2 = null;
-            if (y.definition.passHotData.TryGetValue("priority", out str2))
+            string yPriorityText = null;
+            if (y.definition.passHotData.TryGetValue("priority", out yPriorityText))
             {
-                int.TryParse(str2, out num2);
+                int.TryParse(yPriorityText, out yPriority);
             }
-            if (num < num2)
+            if (xPriority < yPriority)
             {
                 return -1;
             }
-            if (num > num2)
+            if (xPriority > yPriority)
             {
                 return 1;
             }

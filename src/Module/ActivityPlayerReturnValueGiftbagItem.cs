@@ -310,8 +310,8 @@ namespace Dalnoro.Module
                         CommonIcon icon;
                         if (index >= _iconList.Count)
                         {
-                            var obj = GameObjectPoolManager.iconCache.AddComponent(_iconGrid.gameObject);
-                            _iconList.Add(obj);
+                            var newIcon = GameObjectPoolManager.iconCache.AddComponent(_iconGrid.gameObject);
+                            _iconList.Add(newIcon);
                         }
                         icon = _iconList[index];
                         // The name label takes reward 0 only. If reward 0 is skipped, the label

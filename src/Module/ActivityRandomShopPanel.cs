@@ -149,18 +149,18 @@ namespace Dalnoro.Module
             // refresh.
             if (shopInfo.subIdList.Count > 0)
             {
-                bool flag = true;
+                bool allBought = true;
                 for (int i = 0; i < shopInfo.subIdList.Count; i++)
                 {
                     BaseChildActivityDefinition def = activityInfo.definition.childList.Find(p => p.subId == shopInfo.subIdList[i]);
                     if (!ActivityManager.IsGetAwardOver(activityInfo, def))
                     {
-                        flag = false;
+                        allBought = false;
                         break;
                     }
                 }
 
-                if (flag)
+                if (allBought)
                 {
                     return true;
                 }

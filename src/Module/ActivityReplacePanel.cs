@@ -359,8 +359,8 @@ namespace Dalnoro.Module
                 {
                     for (int i = 0; i < _defList.Count; i++)
                     {
-                        int num;
-                        if (activityInfo.getAwardDict.TryGetValue(_defList[i].subId, out num) && num > 0)
+                        int awardCount;
+                        if (activityInfo.getAwardDict.TryGetValue(_defList[i].subId, out awardCount) && awardCount > 0)
                         {
                             canDef = _defList[i];
                             break;
@@ -371,18 +371,18 @@ namespace Dalnoro.Module
                 int index = 0;
                 for (int i = 0; i < _defList.Count; i++)
                 {
-                    var item0 = _defList[i];
+                    var replaceDef = _defList[i];
                     // Definitions with no hero cost get no cost button. That is why index counts
                     // only the buttons actually shown, not positions in _defList.
-                    if (item0.heroCost.list.Count > 0)
+                    if (replaceDef.heroCost.list.Count > 0)
                     {
                         ActivityReplaceCostItem item = GetItem(index);
-                        item.Init(item0.heroCost.list[0], item0, canDef);
+                        item.Init(replaceDef.heroCost.list[0], replaceDef, canDef);
                         // A locked canDef always wins the selection. Otherwise only the first
                         // button is chosen, and only when nothing is selected yet. OnSelectChanged
                         // and OnHeroItemClick clear _selectItem so the first button is picked
                         // again.
-                        if (canDef != null && canDef == item0)
+                        if (canDef != null && canDef == replaceDef)
                         {
                             _selectItem = item;
                         }
@@ -530,7 +530,7 @@ namespace Dalnoro.Module
             {
                 // Only the first value of GetLimit() is used as the total trade allowance.
                 int len = _selectItem.selectDef.GetLimit()[0];
-                int num = 0;
+                int usedTimes = 0;
                 // For a Mutual definition, trades across every definition in the group share one
                 // allowance. Otherwise only this definition's own trades count. For example, a
                 // limit of 3 with trades 1 and 1 in the group leaves 1.
@@ -542,7 +542,7 @@ namespace Dalnoro.Module
                         int count;
                         if (activityInfo.getAwardDict.TryGetValue(def.subId, out count))
                         {
-                            num += count;
+                            usedTimes += count;
                         }
                     }
                 }
@@ -551,11 +551,11 @@ namespace Dalnoro.Module
                     int count;
                     if (activityInfo.getAwardDict.TryGetValue(_selectItem.selectDef.subId, out count))
                     {
-                        num += count;
+                        usedTimes += count;
                     }
                 }
 
-                var result = len - num;
+                var result = len - usedTimes;
                 // A negative remainder is shown as 0, and the buy flow treats this as having no
                 // trades left.
                 if (result <= 0)

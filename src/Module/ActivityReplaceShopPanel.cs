@@ -101,11 +101,11 @@ namespace Dalnoro.Module
             }
 
             // Rows follow the dictionary's enumeration order, not the definition order.
-            foreach (var item1 in dict)
+            foreach (var typePair in dict)
             {
-                foreach (var item2 in item1.Value)
+                foreach (var groupPair in typePair.Value)
                 {
-                    var list = item2.Value;
+                    var list = groupPair.Value;
 
                     // Only runs of two or more can merge. Comparing neighbours is enough because
                     // every field IsCanMerge checks is compared by equality, so it carries across
@@ -191,25 +191,25 @@ namespace Dalnoro.Module
 
             for (int i = 0; i < def1.heroCost.list.Count; i++)
             {
-                var item1 = def1.heroCost.list[i];
-                var item2 = def2.heroCost.list[i];
+                var heroCost1 = def1.heroCost.list[i];
+                var heroCost2 = def2.heroCost.list[i];
 
-                if (item1.heroId == 0 || item2.heroId == 0 || item1.num != 1)
+                if (heroCost1.heroId == 0 || heroCost2.heroId == 0 || heroCost1.num != 1)
                     return false;
 
-                if (item1.num != item2.num || item1.rank != item2.rank)
+                if (heroCost1.num != heroCost2.num || heroCost1.rank != heroCost2.rank)
                     return false;
             }
 
             for (int i = 0; i < def1.cost.list.Count; i++)
             {
-                var item1 = def1.cost.list[i];
-                var item2 = def2.cost.list[i];
+                var cost1 = def1.cost.list[i];
+                var cost2 = def2.cost.list[i];
 
-                if (item1.id != item2.id || item1.type != item2.type)
+                if (cost1.id != cost2.id || cost1.type != cost2.type)
                     return false;
 
-                if (item1.count != item2.count)
+                if (cost1.count != cost2.count)
                     return false;
             }
             return true;

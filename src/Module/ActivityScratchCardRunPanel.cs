@@ -350,7 +350,7 @@ namespace Dalnoro.Module
                 if (_isPlaying)
                 {
                     _moveL--;
-                    bool flag = false;
+                    bool isSlowing = false;
                     float speed = _speed2;
                     // In the last _num steps the delay grows by _speed3 on each step, capped at
                     // _speed4, which gives the slowdown.
@@ -368,7 +368,7 @@ namespace Dalnoro.Module
                         }
 
 
-                        flag = true;
+                        isSlowing = true;
                     }
                     yield return new WaitForSeconds(speed);
                     if (_index >= _itemList.Count)
@@ -376,7 +376,7 @@ namespace Dalnoro.Module
                         _index = 0;
                     }
                     _move.position = _itemList[_index].tf.position;
-                    if (flag)
+                    if (isSlowing)
                     {
                         // Stops only once the light is in the slowdown and on the won slot. A null
                         // _getItem stops it on the first slowed step.

@@ -36,12 +36,12 @@ namespace Dalnoro.Module
             if(obj != null)
             {
                 HotfixCurrencyLoopBaseInfo info = obj as HotfixCurrencyLoopBaseInfo;
-                object obj1;
+                object defObj;
                 // Only data holding an AwardInfoDefinition under "def" is accepted; otherwise the
                 // previous _def stays and RefreshUI draws it.
-                if (info != null && info.hotfixExtendedDict.TryGetValue("def", out obj1) && obj1 is AwardInfoDefinition)
+                if (info != null && info.hotfixExtendedDict.TryGetValue("def", out defObj) && defObj is AwardInfoDefinition)
                 {
-                    _def = obj1 as AwardInfoDefinition;
+                    _def = defObj as AwardInfoDefinition;
                 }
             }
         }

@@ -298,11 +298,11 @@ namespace Dalnoro.Module
                 {
                     if (j < data.chooseSubId.Count)
                     {
-                        var num = data.chooseSubId[j];
+                        var chosenSubId = data.chooseSubId[j];
                         for (var k = 0; k < data.info.definition.childList.Count; k++)
                         {
                             var baseChildActivityDefinition = data.info.definition.childList[k];
-                            if (baseChildActivityDefinition.subId == num)
+                            if (baseChildActivityDefinition.subId == chosenSubId)
                             {
                                 ShowNomalAwardNode(j,
                                     (ActivitySelectTurntableDefintion) baseChildActivityDefinition);
@@ -397,7 +397,7 @@ namespace Dalnoro.Module
                 if (_isPlaying)
                 {
                     _moveL--;
-                    var flag = false;
+                    var isSlowing = false;
                     var speed = _speed2;
                     // Delays in the slowdown: 0.04 is raised to 0.08, then 0.12, 0.16, 0.20, and
                     // after that stays capped at 0.2.
@@ -415,7 +415,7 @@ namespace Dalnoro.Module
                             speed = _speed4;
                         }
 
-                        flag = true;
+                        isSlowing = true;
                     }
 
                     yield return new WaitForSeconds(speed);
@@ -427,7 +427,7 @@ namespace Dalnoro.Module
                     _move.position = _itemList[_index].tf.position;
                     // A null _getItem lets the spin stop on whatever slot it reaches once the
                     // slowdown begins.
-                    if (flag && (_getItem == _itemList[_index] || _getItem == null))
+                    if (isSlowing && (_getItem == _itemList[_index] || _getItem == null))
                     {
                         // Group 1 prizes land without the effect. Toggling it off and on replays
                         // it.
@@ -653,7 +653,7 @@ namespace Dalnoro.Module
         private void OnDorwItem(uint arg1, List<uint> arg2)
         {
             var itemList = arg2;
-            var num = -1;
+            var hitIndex = -1;
             for (var i = 0; i < _itemList.Count; i++)
             {
                 var def = _itemList[i].def;
@@ -663,26 +663,26 @@ namespace Dalnoro.Module
                     {
                         if (def.subId == itemList[j])
                         {
-                            num = i;
+                            hitIndex = i;
                             _getItem = _itemList[i];
                             break;
                         }
                     }
 
-                    if (num != -1)
+                    if (hitIndex != -1)
                     {
                         break;
                     }
                 }
             }
 
-            if (num != -1)
+            if (hitIndex != -1)
             {
                 StopCoroutine();
                 // Rewards gathered since OpenGet are held back until the spin lands.
                 _itemGetList = PropertyManager.GetAllList();
                 _isPlaying = true;
-                _getIndex = num;
+                _getIndex = hitIndex;
                 _speed = 0f;
                 // Distance from the current highlight index to the target plus _loop laps. For
                 // example, 8 slots, index 6 and target 2 give 8 + 2 - 6 + 16 = 20 steps.
@@ -741,12 +741,12 @@ namespace Dalnoro.Module
 
         private void OnJoin10Click(GameObject go)
         {
-            var num = 10;
+            var drawTimes = 10;
             // The ten-spin count is cut down to the spins left before the jackpot. For example,
             // atMost 50 and step 47 gives 3.
             if ((long) _subDef.atMost - activityInfo.step < 10L)
             {
-                num = (int) ((long) _subDef.atMost - activityInfo.step);
+                drawTimes = (int) ((long) _subDef.atMost - activityInfo.step);
             }
 
             if (_isPlaying && (TimeManager.GetServerLocalDateTime() - _joinTime).TotalSeconds < 5.0)
@@ -757,9 +757,9 @@ namespace Dalnoro.Module
 
             for (var i = 0; i < _subDef.costItems.Length; i++)
             {
-                // Each cost item must have at least num in stock, meaning one unit per spin of
+                // Each cost item must have at least drawTimes in stock, meaning one unit per spin of
                 // every listed item.
-                if (ItemManager.GetItemCount(_subDef.costItems[i]) < num)
+                if (ItemManager.GetItemCount(_subDef.costItems[i]) < drawTimes)
                 {
                     UIManager.ShowFloatTips(
                         string.Format(LangDefined.GetText("当前{0}不足"),
@@ -770,7 +770,7 @@ namespace Dalnoro.Module
 
             PropertyManager.OpenGet();
             _joinTime = TimeManager.GetServerLocalDateTime();
-            HotfixActivityManager.activitySelectTurntableHandler.ReqDraw(activityInfo, num);
+            HotfixActivityManager.activitySelectTurntableHandler.ReqDraw(activityInfo, drawTimes);
         }
 
         private void OnHelpClick(GameObject go)

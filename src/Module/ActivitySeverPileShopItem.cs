@@ -335,14 +335,14 @@ namespace Dalnoro.Module
 			{
 				bool noLimit = false;
 
-				int num = ActivityManager.GetAwardLeftTimes(_info.shopInfo, _info.shopDef, out noLimit);
+				int leftTimes = ActivityManager.GetAwardLeftTimes(_info.shopInfo, _info.shopDef, out noLimit);
 
 				// The label shows the times left only when GetAwardLeftTimes reports a limit
 				// through its out flag.
 				if (noLimit)
 				{
 					_limitLabel.gameObject.SetActive(true);
-					_limitLabel.text = string.Format(LangDefined.GetText("限购:[afff00]{0}[-]"), num.ToString());
+					_limitLabel.text = string.Format(LangDefined.GetText("限购:[afff00]{0}[-]"), leftTimes.ToString());
 				}
 				else
 				{
@@ -376,15 +376,15 @@ namespace Dalnoro.Module
 
 				item.transform.localPosition = new Vector3(width * (i + 1), 0, 0);
 
-				long num = 0;
+				long subStep = 0;
 
 				// Shown progress is the largest step found across this group's subIds. A subId
 				// with no entry adds nothing, so progress starts at 0.
-				if (_info.info.stepDict.TryGetValue(_info.list[i].subId, out num))
+				if (_info.info.stepDict.TryGetValue(_info.list[i].subId, out subStep))
 				{
-					if (num > step)
+					if (subStep > step)
 					{
-						step = num;
+						step = subStep;
 					}
 				}
 			}
@@ -491,17 +491,17 @@ namespace Dalnoro.Module
 			}
 			// The pool grows one box at a time. A new box's hotfix panel is created only if the
 			// prefab did not already bind one.
-			var obj = NGUITools.AddChild(_group.gameObject, ActivitySeverPileShopItemPos).GetComponent<HotfixItem>();
-			if (obj.panel == null)
+			var hotfixItem = NGUITools.AddChild(_group.gameObject, ActivitySeverPileShopItemPos).GetComponent<HotfixItem>();
+			if (hotfixItem.panel == null)
 			{
-				obj.InitWithHotfixName(typeof(ActivitySeverPileShopItemPos).Name);
+				hotfixItem.InitWithHotfixName(typeof(ActivitySeverPileShopItemPos).Name);
 			}
 
-			var item2 = obj.panel as ActivitySeverPileShopItemPos;
+			var posItem = hotfixItem.panel as ActivitySeverPileShopItemPos;
 
-			_itemList.Add(item2);
+			_itemList.Add(posItem);
 
-			return item2;
+			return posItem;
 		}
 
 		private void RefreshList()
@@ -554,16 +554,16 @@ namespace Dalnoro.Module
 						index++;
 					}
 
-					var list2 = _iconList.GetList();
+					var pooledIcons = _iconList.GetList();
 
 					// Leftover pooled icons are hidden before Reposition so the grid lays out only
 					// the active ones.
-					for (int i = index; i < list2.Count; i++)
+					for (int i = index; i < pooledIcons.Count; i++)
 					{
-						var obj = list2[i];
-						if (obj != null)
+						var pooledIcon = pooledIcons[i];
+						if (pooledIcon != null)
 						{
-							obj.gameObject.SetActive(false);
+							pooledIcon.gameObject.SetActive(false);
 						}
 					}
 

@@ -161,11 +161,11 @@ namespace Dalnoro.Module
         private void RefreshLimit()
         {
             bool isLimit;
-            int num = ActivityManager.GetAwardLeftTimes(activityInfo, _def, out isLimit);
+            int leftTimes = ActivityManager.GetAwardLeftTimes(activityInfo, _def, out isLimit);
             if (isLimit)
             {
                 _limitLabel.gameObject.SetActive(true);
-                _limitLabel.text = string.Format(LangDefined.GetText("限购:[afff00]{0}[-]"), num.ToString());
+                _limitLabel.text = string.Format(LangDefined.GetText("限购:[afff00]{0}[-]"), leftTimes.ToString());
             }
             else
             {

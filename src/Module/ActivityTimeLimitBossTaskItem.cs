@@ -46,17 +46,17 @@ namespace Dalnoro.Module
             _def = null;
             if (hotfixInfo.hotfixExtendedDict != null)
             {
-                object obj0;
-                if (hotfixInfo.hotfixExtendedDict.TryGetValue("def", out obj0))
-                    _def = obj0 as ActivityCarnivalDefinition;
+                object defObj;
+                if (hotfixInfo.hotfixExtendedDict.TryGetValue("def", out defObj))
+                    _def = defObj as ActivityCarnivalDefinition;
 
-                object obj1;
-                if (hotfixInfo.hotfixExtendedDict.TryGetValue("normalInfo", out obj1))
-                    _normalInfo = obj1 as PilePrizeInfo;
+                object normalInfoObj;
+                if (hotfixInfo.hotfixExtendedDict.TryGetValue("normalInfo", out normalInfoObj))
+                    _normalInfo = normalInfoObj as PilePrizeInfo;
 
-                object obj2;
-                if (hotfixInfo.hotfixExtendedDict.TryGetValue("superInfo", out obj2))
-                    _superInfo = obj2 as PilePrizeInfo;
+                object superInfoObj;
+                if (hotfixInfo.hotfixExtendedDict.TryGetValue("superInfo", out superInfoObj))
+                    _superInfo = superInfoObj as PilePrizeInfo;
             }
         }
         #region 生命周期

@@ -34,10 +34,10 @@ namespace Dalnoro.Module
             // skipped.
             if (_baseInfo.hotfixExtendedDict != null)
             {
-                object obj1;
-                if (_baseInfo.hotfixExtendedDict.TryGetValue("info", out obj1))
+                object defObj;
+                if (_baseInfo.hotfixExtendedDict.TryGetValue("info", out defObj))
                 {
-                    _def = obj1 as ActivityTreasuryDefinition;
+                    _def = defObj as ActivityTreasuryDefinition;
                 }
             }
             if (_def != null)

@@ -30,10 +30,10 @@ namespace Dalnoro.Module
             _def = null;
             if (_baseInfo.hotfixExtendedDict != null)
             {
-                object obj1;
-                if (_baseInfo.hotfixExtendedDict.TryGetValue("geDef", out obj1))
+                object defObj;
+                if (_baseInfo.hotfixExtendedDict.TryGetValue("geDef", out defObj))
                 {
-                    _def = obj1 as ActivityTreasuryDefinition;
+                    _def = defObj as ActivityTreasuryDefinition;
                 }
             }
             if (_def != null)

@@ -282,18 +282,18 @@ namespace Dalnoro.Module
         private void RefreshLimit()
         {
             bool isshow = false;
-            int num = ActivityManager.GetAwardLeftTimes(Info.activityInfo, Info.activityDef, out isshow);
+            int leftTimes = ActivityManager.GetAwardLeftTimes(Info.activityInfo, Info.activityDef, out isshow);
             if (isshow)
             {
                 _limitLabel.gameObject.SetActive(true);
-                _limitLabel.text = string.Format(LangDefined.GetText("限购:[afff00]{0}[-]"), num.ToString());
+                _limitLabel.text = string.Format(LangDefined.GetText("限购:[afff00]{0}[-]"), leftTimes.ToString());
             }
             else
             {
                 _limitLabel.gameObject.SetActive(false);
             }
 
-            _allBuyed.SetActive(num<=0);
+            _allBuyed.SetActive(leftTimes<=0);
         }
 
         private void SetOwnAndShowInfoContainerActive(uint section)

@@ -429,7 +429,7 @@ namespace Dalnoro.Module {
                 range.y = 0;
                 panel.baseClipRegion = range;
                 _iconGrid.transform.localPosition = Vector3.zero;
-                var num = 0;
+                var iconCount = 0;
                 for (int i = 0; i < awardList.Count; i++) {
                     var info = awardList[i];
                     if (info.type == (byte) AwardType.ITEM && ItemDefined.GetInstance().GetItemDefinition(info.id).section==ItemSection.Currency2) {
@@ -437,24 +437,24 @@ namespace Dalnoro.Module {
                     }
                     App.UI.CommonIcon icon;
                     // Pooled icons are created only when more are needed and reused afterwards;
-                    // extras beyond num are hidden below.
-                    if (num >= _iconList.Count) {
+                    // extras beyond iconCount are hidden below.
+                    if (iconCount >= _iconList.Count) {
                         App.UI.CommonIcon temp = App.Cache.GameObjectPoolManager.iconCache.AddComponent(_iconGrid.gameObject);
                         _iconList.Add(temp);
                     }
-                    icon = _iconList[num];
+                    icon = _iconList[iconCount];
                     icon.gameObject.SetActive(true);
                     icon.isTrigger = true;
                     icon.SetSize(60, 60);
                     UIUtil.UpdateIconShow(icon, info.id, info.type, info.count, false, icon.gameObject, TipsTriggerType.CLICK, 2);
                     icon.SetGetNum(info.count);
-                    num++;
+                    iconCount++;
                 }
                 UIScrollView sv = null;
                 // Up to ShowItemNum (4) icons are centered in one row, and dragging passes to the
                 // parent list. With more icons they lay out as a horizontally scrolling strip that
                 // drags on its own.
-                if (num <= ShowItemNum) {
+                if (iconCount <= ShowItemNum) {
                     _uiSv.contentPivot = UIWidget.Pivot.Center;
                     _uiSv.movement = UIScrollView.Movement.Vertical;
                     _iconGrid.pivot = UIWidget.Pivot.Center;
@@ -471,7 +471,7 @@ namespace Dalnoro.Module {
                 for (int i = 0; i < tempList.Count; i++) {
                     var temp = tempList[i];
                     if (temp != null) {
-                        if (i < num) {
+                        if (i < iconCount) {
                             var dragScrollView2 = temp.GetComponent<TwoDragScrollView>();
                             var dragScrollView = temp.GetComponent<UIDragScrollView>();
                             if (sv != null) {

@@ -263,11 +263,11 @@ namespace Dalnoro.Module
                 }
                 else
                 {
-                    GameObject obj = NGUITools.AddChild(_tabeGrid.gameObject, _tabItemPrefab);
-                    HotfixItem hotfixItem = obj.GetComponent<HotfixItem>();
+                    GameObject tabObj = NGUITools.AddChild(_tabeGrid.gameObject, _tabItemPrefab);
+                    HotfixItem hotfixItem = tabObj.GetComponent<HotfixItem>();
                     if (hotfixItem == null)
                     {
-                        hotfixItem = obj.AddComponent<HotfixItem>();
+                        hotfixItem = tabObj.AddComponent<HotfixItem>();
                     }
                     hotfixItem.hotfixName = typeof(ActivityValueGiftTabItem).Name;
                     hotfixItem.InitAwake();
@@ -275,7 +275,7 @@ namespace Dalnoro.Module
                     _tabItemList.Add(item);
                     // The click handler is attached only when the object is created, so reused
                     // tabs are never subscribed twice.
-                    UIEventListener.Get(obj).onClick += OnClickTab;
+                    UIEventListener.Get(tabObj).onClick += OnClickTab;
                 }
                 item.Init(_activityInfoList[i]);
                 activityCount++;

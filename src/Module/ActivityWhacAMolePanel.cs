@@ -284,11 +284,11 @@ namespace Dalnoro.Module
                 }
                 else
                 {
-                    GameObject obj = NGUITools.AddChild(_itemGroup.transform.GetChild(i).gameObject, _itemPrefab);
-                    HotfixItem hfi = obj.GetComponent<HotfixItem>();
+                    GameObject itemObj = NGUITools.AddChild(_itemGroup.transform.GetChild(i).gameObject, _itemPrefab);
+                    HotfixItem hfi = itemObj.GetComponent<HotfixItem>();
                     if (hfi == null)
                     {
-                        hfi = obj.AddComponent<HotfixItem>();
+                        hfi = itemObj.AddComponent<HotfixItem>();
                     }
                     hfi.hotfixName = "ActivityWhacAMoleItem";
                     hfi.InitAwake();

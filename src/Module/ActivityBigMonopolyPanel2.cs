@@ -116,12 +116,12 @@ namespace Dalnoro.Module
 			{
                 // Each child of Grid1 becomes a tile; list order follows child order and must
                 // match the order of the tile data.
-                var hItem2 = _bage.GetChild(i).AddComponent<HotfixItem>();
-                hItem2.hotfixName = "ActivityBigMonopolyItem";
-                hItem2.InitAwake();
-				(hItem2.panel as ActivityBigMonopolyItem).textureMount = mount;
-				_itemList.Add(hItem2.panel as ActivityBigMonopolyItem);
-				_list.Add(hItem2.transform);
+                var hotfixItem = _bage.GetChild(i).AddComponent<HotfixItem>();
+                hotfixItem.hotfixName = "ActivityBigMonopolyItem";
+                hotfixItem.InitAwake();
+				(hotfixItem.panel as ActivityBigMonopolyItem).textureMount = mount;
+				_itemList.Add(hotfixItem.panel as ActivityBigMonopolyItem);
+				_list.Add(hotfixItem.transform);
 			}
 			_smallPerson = this.transform.Find("SmallPer").GetComponent<TweenPosition>();
 			_unitRes = _smallPerson.transform.Find("Unit").AddComponent<UIUnitResView>();
@@ -242,9 +242,9 @@ namespace Dalnoro.Module
 
 		private void SecondsInvoke()
 		{
-			string str = string.Empty;
-			ActivityManager.GetActivityTimeDes(out str, this.activityInfo, true);
-			_timeLabel.text = str;
+			string timeDes = string.Empty;
+			ActivityManager.GetActivityTimeDes(out timeDes, this.activityInfo, true);
+			_timeLabel.text = timeDes;
 		}
 
 		public void RefreshRes()

@@ -377,15 +377,15 @@ namespace Dalnoro.Module
                         CommonIcon icon = GameObjectPoolManager.iconCache.AddComponent(_awardGrid.gameObject);
                         _iconList.Add(icon);
                     }
-                    CommonIcon cell2 = _iconList[index];
-                    cell2.gameObject.SetActive(true);
+                    CommonIcon awardIcon = _iconList[index];
+                    awardIcon.gameObject.SetActive(true);
                     // Pooled icons may already carry the drag component, so it is added only once.
-                    if (cell2.GetComponent<UIDragScrollView>() == null)
+                    if (awardIcon.GetComponent<UIDragScrollView>() == null)
                     {
-                        cell2.AddComponent<UIDragScrollView>();
+                        awardIcon.AddComponent<UIDragScrollView>();
                     }
-                    UIUtil.UpdateIconShow(cell2, awardInfo.id, awardInfo.type, awardInfo.count, false, cell2.gameObject);
-                    cell2.SetGetNum(awardInfo.count);
+                    UIUtil.UpdateIconShow(awardIcon, awardInfo.id, awardInfo.type, awardInfo.count, false, awardIcon.gameObject);
+                    awardIcon.SetGetNum(awardInfo.count);
                     index++;
                 }
                 var comps = _iconList.GetList();

@@ -375,8 +375,8 @@ namespace Dalnoro.Module
         void SecondsInvoke()
         {
             if (this.activityInfo != null) {
-                ActivityManager.GetActivityTimeDes(out string str, this.activityInfo, false);
-                timeLabel.text = str;
+                ActivityManager.GetActivityTimeDes(out string timeDes, this.activityInfo, false);
+                timeLabel.text = timeDes;
 
                 // The rank is re-requested at most every 300 seconds. This check shares LastReq
                 // with RefreshRankInfo.

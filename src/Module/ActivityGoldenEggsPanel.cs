@@ -488,9 +488,9 @@ namespace Dalnoro.Module
 
         void SecondsInvoke()
         {
-            string str = string.Empty;
-            ActivityManager.GetActivityTimeDes(out str, activityInfo);
-            _timeLabel.text = str;
+            string timeDes = string.Empty;
+            ActivityManager.GetActivityTimeDes(out timeDes, activityInfo);
+            _timeLabel.text = timeDes;
         }
 
         public override void OnDestory()

@@ -429,9 +429,9 @@ namespace Dalnoro.Module
 
         private void OnTime()
         {
-            string str = string.Empty;
-            ActivityManager.GetActivityTimeDes(out str, activityInfo, true);
-            _timeLabel.text = str;
+            string timeDes = string.Empty;
+            ActivityManager.GetActivityTimeDes(out timeDes, activityInfo, true);
+            _timeLabel.text = timeDes;
             if(_gameHandler.isPlaying)
             {
                 _gameTimeLabel.text = (_gameHandler.maxTime - _gameHandler.time).ToString();

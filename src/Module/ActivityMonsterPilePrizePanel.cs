@@ -72,14 +72,14 @@ namespace Dalnoro.Module
                 objList.AddRange(lilList);
             }
 
-            string str;
+            string extendRelationIdText;
             // extendRelationId is a comma-separated id list; ids with no activity, or whose
             // activity is not open or not of type "pilePrize", add nothing.
-            if (activityInfo != null && activityInfo.definition.passHotData.TryGetValue("extendRelationId", out str))
+            if (activityInfo != null && activityInfo.definition.passHotData.TryGetValue("extendRelationId", out extendRelationIdText))
             {
-                if (!string.IsNullOrEmpty(str))
+                if (!string.IsNullOrEmpty(extendRelationIdText))
                 {
-                    var relationIdList = str.ToUintArray(',');
+                    var relationIdList = extendRelationIdText.ToUintArray(',');
                     foreach (var relationId in relationIdList)
                     {
                         var activity = ActivityManager.GetActivityInfo(relationId);
@@ -89,10 +89,10 @@ namespace Dalnoro.Module
                             {
                                 if (activity.definition.type == "pilePrize")
                                 {
-                                    var lilList2 = ActivityManager.activityPilePrizeHandler.GetListById(activity);
-                                    if (lilList2 != null && lilList2.Count > 0)
+                                    var relationPrizes = ActivityManager.activityPilePrizeHandler.GetListById(activity);
+                                    if (relationPrizes != null && relationPrizes.Count > 0)
                                     {
-                                        objList.AddRange(lilList2);
+                                        objList.AddRange(relationPrizes);
                                     }
                                 }
                             }
@@ -113,8 +113,8 @@ namespace Dalnoro.Module
                         continue;
                     }
 
-                    string str2;
-                    if (definition.passHotData != null && definition.passHotData.TryGetValue("isHide", out str2))
+                    string isHideText;
+                    if (definition.passHotData != null && definition.passHotData.TryGetValue("isHide", out isHideText))
                     {
                         continue;
                     }

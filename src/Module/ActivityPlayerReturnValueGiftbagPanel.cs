@@ -186,20 +186,20 @@ namespace Dalnoro.Module
         /// </summary>
         public int SortItem(HotfixCurrencyLoopBaseInfo left, HotfixCurrencyLoopBaseInfo right)
         {
-            bool isHasLimit = false;
-            bool isHasLimit1 = false;
+            bool leftHasLimit = false;
+            bool rightHasLimit = false;
 
             ActivityShopItemInfo l = (ActivityShopItemInfo)left.hotfixExtendedDict["info"];
             ActivityShopItemInfo r = (ActivityShopItemInfo)right.hotfixExtendedDict["info"];
 
-            var left_0 = ActivityManager.GetAwardLeftTimes(l.activityInfo, l.activityDef, out isHasLimit);
-            var right_0 = ActivityManager.GetAwardLeftTimes(r.activityInfo, r.activityDef, out isHasLimit1);
+            var leftTimes = ActivityManager.GetAwardLeftTimes(l.activityInfo, l.activityDef, out leftHasLimit);
+            var rightTimes = ActivityManager.GetAwardLeftTimes(r.activityInfo, r.activityDef, out rightHasLimit);
 
-            if (isHasLimit1 && right_0 <= 0 && (!isHasLimit || left_0 > 0))
+            if (rightHasLimit && rightTimes <= 0 && (!leftHasLimit || leftTimes > 0))
             {
                 return -1;
             }
-            else if (isHasLimit && left_0 <= 0 && (!isHasLimit1 || right_0 > 0))
+            else if (leftHasLimit && leftTimes <= 0 && (!rightHasLimit || rightTimes > 0))
             {
                 return 1;
             }

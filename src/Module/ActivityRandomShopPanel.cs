@@ -436,15 +436,15 @@ namespace Dalnoro.Module
             if (!PrefsManager.GetNoAlertTime(NoAlertKey, 0).IsInTodayTimeLocal())
             {
                 var msg = string.Format(LangDefined.GetText("是否使用{0}{1}刷新秘宝?"), _def.refreshCostNum, ItemDefined.GetInstance().GetItemName(_def.refreshCostId));
-                var info1 = new AlertInfo();
-                info1.title = LangDefined.GetText("提示");
-                info1.extraData = new Object[] { LangDefined.GetText("今日不再提示"), NoAlertKey };
-                info1.message = msg;
-                info1.OnConfirm = p =>
+                var alertInfo = new AlertInfo();
+                alertInfo.title = LangDefined.GetText("提示");
+                alertInfo.extraData = new Object[] { LangDefined.GetText("今日不再提示"), NoAlertKey };
+                alertInfo.message = msg;
+                alertInfo.OnConfirm = p =>
                 {
                     ReqRefresh(false);
                 };
-                UIManager.ShowAlert("CanSetStateAlertPanel", info1);
+                UIManager.ShowAlert("CanSetStateAlertPanel", alertInfo);
             }
             else
             {

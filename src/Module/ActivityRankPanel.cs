@@ -181,9 +181,9 @@ namespace Dalnoro.Module
 
         void RefreshTime()
         {
-            string str = string.Empty;
-            ActivityManager.GetActivityTimeDes(out str, this.activityInfo, true);
-            _timeLabel.text = str;
+            string timeDes = string.Empty;
+            ActivityManager.GetActivityTimeDes(out timeDes, this.activityInfo, true);
+            _timeLabel.text = timeDes;
         }
 
 

@@ -634,10 +634,10 @@ namespace Dalnoro.Module
 
         private void RefreshTime()
         {
-            string str = "";
+            string timeDes = "";
 
-            ActivityManager.GetActivityTimeDes(out str, activityInfo, true);
-            _timeLabel.text = str;
+            ActivityManager.GetActivityTimeDes(out timeDes, activityInfo, true);
+            _timeLabel.text = timeDes;
         }
 
         public override void Start()

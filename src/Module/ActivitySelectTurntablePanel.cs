@@ -476,11 +476,11 @@ namespace Dalnoro.Module
 
         private void RefreshChallengeList()
         {
-            var activityPilePrizeInfo = ActivityManager.activityPilePrizeHandler.GetListById(_pilePrizeInfo);
+            var prizeInfos = ActivityManager.activityPilePrizeHandler.GetListById(_pilePrizeInfo);
             _listSort.Clear();
-            foreach (var activityPilePrizeInfo2 in activityPilePrizeInfo)
+            foreach (var prizeInfo in prizeInfos)
             {
-                _listSort.Add(activityPilePrizeInfo2);
+                _listSort.Add(prizeInfo);
             }
 
             // Claimable rewards come first, already-claimed rewards last, and ties are ordered by
@@ -489,10 +489,10 @@ namespace Dalnoro.Module
             int i;
             for (i = 0; i < _listSort.Count; i++)
             {
-                var activityPilePrizeInfo3 = _listSort[i];
+                var prizeInfo = _listSort[i];
                 var challengeItem = GetChallengeItem(_challengeItems, _challengeGrid.transform, i);
                 challengeItem.gameObject.SetActive(true);
-                challengeItem.Init(activityPilePrizeInfo3);
+                challengeItem.Init(prizeInfo);
             }
 
             // Surplus pooled rows are hidden rather than destroyed so they can be reused.
@@ -781,11 +781,11 @@ namespace Dalnoro.Module
 
         private void RefreshTime()
         {
-            ActivityManager.GetActivityTimeDes(out var str, activityInfo, true);
+            ActivityManager.GetActivityTimeDes(out var timeDes, activityInfo, true);
             // Runs every second, so the buttons and the jackpot counter also follow data changes
             // that no event reports.
             RefreshBtn();
-            _timeLabel.text = str;
+            _timeLabel.text = timeDes;
         }
 
         private void OnChooseClick(GameObject go)

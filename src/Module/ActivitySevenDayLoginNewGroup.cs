@@ -139,9 +139,9 @@ namespace Dalnoro.Module
             // DateTime.MaxValue stands for no end time, in which case the countdown is hidden.
             if (_activityInfo != null && _activityInfo.endTime < System.DateTime.MaxValue)
             {
-                var str = string.Empty;
-                ActivityManager.GetActivityTimeDes(out str, _activityInfo);
-                _timeLabel.text = str;
+                var timeDes = string.Empty;
+                ActivityManager.GetActivityTimeDes(out timeDes, _activityInfo);
+                _timeLabel.text = timeDes;
                 _timeLabel.gameObject.SetActive(true);
             }
             else

@@ -100,9 +100,9 @@ namespace Dalnoro.Module
 
         private void SecondsInvoke()
         {
-            string str = string.Empty;
-            ActivityManager.GetActivityTimeDes(out str, activityInfo, true);
-            _timeLabel.text = str;
+            string timeDes = string.Empty;
+            ActivityManager.GetActivityTimeDes(out timeDes, activityInfo, true);
+            _timeLabel.text = timeDes;
         }
 
         private void RefreshPrice()

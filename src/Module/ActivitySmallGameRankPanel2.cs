@@ -96,10 +96,10 @@ namespace Dalnoro.Module
                 _selfRank.headImgId = UserManager.HeadImgId;
                 _selfRank.headBorder = UserManager.HeadBorderId;
                 _selfRank.passHotData["TitleId"] = Dalnoro.App.User.HotfixUserManager.titleId.ToString();
-                var info1 = new Dalnoro.App.UI.HotfixCurrencyLoopBaseInfo();
-                info1.hotfixExtendedDict = new System.Collections.Generic.Dictionary<string, object>();
-                info1.hotfixExtendedDict["rankInfo"] = _selfRank;
-                _selfRankItem.Init(info1);
+                var selfRankInfo = new Dalnoro.App.UI.HotfixCurrencyLoopBaseInfo();
+                selfRankInfo.hotfixExtendedDict = new System.Collections.Generic.Dictionary<string, object>();
+                selfRankInfo.hotfixExtendedDict["rankInfo"] = _selfRank;
+                _selfRankItem.Init(selfRankInfo);
                 _selfRankItem.RefreshUI();
             }
             // The title is set even when the rank list is missing.

@@ -80,10 +80,10 @@ namespace Dalnoro.Module
             _grid = _scrollView.transform.Find("Grid");
             _helpButton = transform.Find("HelpButton").gameObject;
             _weightButton = transform.Find("WeightButton").gameObject;
-            var go2 = _prefabMount.GetGameObject("ActivityTreasuryGotItem");
-            go2.AddComponent<HotfixCurrencyLoopBaseItem>().hotfixName = typeof(ActivityTreasuryGotItem).Name;
+            var gotItemPrefab = _prefabMount.GetGameObject("ActivityTreasuryGotItem");
+            gotItemPrefab.AddComponent<HotfixCurrencyLoopBaseItem>().hotfixName = typeof(ActivityTreasuryGotItem).Name;
             _gotScrollView = transform.Find("GotScrollView").AddComponent<HotfixCurrencyLoopScrollView>();
-            _gotScrollView.ConfigScrollView(go2, ArrangeDirection.Vertical, 115, 36, 0, 1);
+            _gotScrollView.ConfigScrollView(gotItemPrefab, ArrangeDirection.Vertical, 115, 36, 0, 1);
             _gotScrollView.immediatelyNum = 10;
             _gotScrollView.isImmediately = true;
             startPosition = _gotScrollView.transform.localPosition;
@@ -151,10 +151,10 @@ namespace Dalnoro.Module
                     // The sum of all non-Box weights is the denominator for the drop-rate
                     // percentages in RefreshWeight.
                     weight += def.weight;
-                    var info2 = new HotfixCurrencyLoopBaseInfo();
-                    info2.hotfixExtendedDict = new Dictionary<string, object>();
-                    info2.hotfixExtendedDict["geDef"] = def;
-                    _list.Add(info2);
+                    var itemInfo = new HotfixCurrencyLoopBaseInfo();
+                    itemInfo.hotfixExtendedDict = new Dictionary<string, object>();
+                    itemInfo.hotfixExtendedDict["geDef"] = def;
+                    _list.Add(itemInfo);
                     if (def.flag != 0)
                     {
                         _flagList.Add(def);

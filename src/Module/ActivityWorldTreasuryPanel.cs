@@ -169,15 +169,15 @@ namespace Dalnoro.Module
         {
             if (_timeInfo != null)
             {
-                ActivityManager.GetActivityTimeDes(out var str, _timeInfo,true);
+                ActivityManager.GetActivityTimeDes(out var timeDes, _timeInfo,true);
                 // When the earliest ending child has moved to its shop-only phase but the main
                 // activity is still open, the countdown gets the shop-only note.
                 if(HotfixActivityOpenState.Shop == ActivityManager.GetActivityOpenState(_timeInfo) && HotfixActivityOpenState.Open == ActivityManager.GetActivityOpenState(activityInfo))
                 {
-                    _timeLabel.text = string.Format(LangDefined.GetText("{0}(仅商店兑换)"), str);
+                    _timeLabel.text = string.Format(LangDefined.GetText("{0}(仅商店兑换)"), timeDes);
                     return;
                 }
-                _timeLabel.text = str;
+                _timeLabel.text = timeDes;
             }
            
         }

@@ -94,7 +94,7 @@ namespace Dalnoro.Module
 		{
 			// The same TextureMount supplies the dice faces here and the tile art for each
 			// ActivityBigMonopolyItem below.
-			TextureMount component = ((Component)base.transform).GetComponent<TextureMount>();
+			TextureMount component = base.transform.GetComponent<TextureMount>();
 			_hTexList = new List<Texture2D>();
 			_nTexList = new List<Texture2D>();
 			// Premium dice faces use keys "201".."206" and normal faces use "101".."106". Face n
@@ -119,23 +119,23 @@ namespace Dalnoro.Module
 			}
 			_badges = base.transform.Find("Badges");
 			_badgesIcon = TransformExtend.AddComponent<ItemIconLoad>(_badges.Find("Icon"));
-			_bagesCount = ((Component)((Component)_badges).transform.Find("Count")).GetComponent<global::UILabel>();
+			_bagesCount = _badges.transform.Find("Count").GetComponent<global::UILabel>();
 			HotfixItem hotfixItem = TransformExtend.AddComponent<HotfixItem>(base.transform.Find("SelectGroup"));
-			((Component)hotfixItem).gameObject.SetActive(true);
+			hotfixItem.gameObject.SetActive(true);
 			hotfixItem.InitWithHotfixName("MonopolySelectGroup");
 			_selectGroup = hotfixItem.panel as MonopolySelectGroup;
 			_selectGroup.SetTex(_hTexList);
 			// Three above the panel's own depth, so the select and special groups draw over the
 			// board tiles.
-			int depth = ((Component)base.transform).GetComponent<global::UIPanel>().depth + 3;
-			((Component)_selectGroup.transform).GetComponent<global::UIPanel>().depth = depth;
-			((Component)_selectGroup.transform).GetComponent<global::UIPanel>().addOrder = 6;
+			int depth = base.transform.GetComponent<global::UIPanel>().depth + 3;
+			_selectGroup.transform.GetComponent<global::UIPanel>().depth = depth;
+			_selectGroup.transform.GetComponent<global::UIPanel>().addOrder = 6;
 			hotfixItem = TransformExtend.AddComponent<HotfixItem>(base.transform.Find("SpeicalGroup"));
-			((Component)hotfixItem).gameObject.SetActive(true);
+			hotfixItem.gameObject.SetActive(true);
 			hotfixItem.InitWithHotfixName("MonopolySpeicalGroup");
 			_speicalGroup = (hotfixItem.panel as MonopolySpeicalGroup);
-			((Component)_speicalGroup.transform).GetComponent<global::UIPanel>().depth = depth;
-			((Component)_speicalGroup.transform).GetComponent<global::UIPanel>().addOrder = 6;
+			_speicalGroup.transform.GetComponent<global::UIPanel>().depth = depth;
+			_speicalGroup.transform.GetComponent<global::UIPanel>().addOrder = 6;
 			_bage = base.transform.Find("Grid1");
 			_itemList = new List<ActivityBigMonopolyItem>();
 			_list = new List<Transform>();
@@ -148,17 +148,17 @@ namespace Dalnoro.Module
 				hotfixItem2.InitAwake();
 				(hotfixItem2.panel as ActivityBigMonopolyItem).textureMount = component;
 				_itemList.Add(hotfixItem2.panel as ActivityBigMonopolyItem);
-				_list.Add(((Component)hotfixItem2).transform);
+				_list.Add(hotfixItem2.transform);
 			}
-			_smallPerson = ((Component)base.transform.Find("SmallPer")).GetComponent<global::TweenPosition>();
-			_unitRes = TransformExtend.AddComponent<UIUnitResView>(((Component)_smallPerson).transform.Find("Unit"));
+			_smallPerson = base.transform.Find("SmallPer").GetComponent<global::TweenPosition>();
+			_unitRes = TransformExtend.AddComponent<UIUnitResView>(_smallPerson.transform.Find("Unit"));
 			_unitRes.isHideShow = true;
-			_pointButton = ((Component)base.transform.Find("PointButton")).GetComponent<global::UITexture>();
-			_costLabel = ((Component)((Component)_pointButton).transform.Find("CostLabel")).GetComponent<global::UILabel>();
-			_desLabel = ((Component)base.transform.Find("Des/DesLabel")).GetComponent<global::UILabel>();
-			_crosslabel = ((Component)base.transform.Find("Buff")).GetComponent<global::UILabel>();
-			_stateButton = ((Component)base.transform.Find("Lock")).GetComponent<ToggleButton>();
-			_helpBtn = ((Component)base.transform.Find("HelpBtn")).gameObject;
+			_pointButton = base.transform.Find("PointButton").GetComponent<global::UITexture>();
+			_costLabel = _pointButton.transform.Find("CostLabel").GetComponent<global::UILabel>();
+			_desLabel = base.transform.Find("Des/DesLabel").GetComponent<global::UILabel>();
+			_crosslabel = base.transform.Find("Buff").GetComponent<global::UILabel>();
+			_stateButton = base.transform.Find("Lock").GetComponent<ToggleButton>();
+			_helpBtn = base.transform.Find("HelpBtn").gameObject;
 			_isFrist = true;
 			_tabBar = TransformExtend.AddComponent<TabBar>(base.transform.Find("TabBar"));
 			_tabBar.Initialize("item", 0);
@@ -166,10 +166,10 @@ namespace Dalnoro.Module
 			_normalIcon = TransformExtend.AddComponent<ItemIconLoad>(tabTarget.transform.Find("Icon"));
 			GameObject tabTarget2 = _tabBar.GetTabTarget(1);
 			_highIcon = TransformExtend.AddComponent<ItemIconLoad>(tabTarget2.transform.Find("Icon"));
-			_timeLabel = ((Component)base.transform.Find("TimeLabel")).GetComponent<global::UILabel>();
+			_timeLabel = base.transform.Find("TimeLabel").GetComponent<global::UILabel>();
 			_resToolBar = base.transform.Find("ResourcesToolBar");
-			_automaticButton = ((Component)base.transform.Find("Automatic")).GetComponent<ToggleButton>();
-			_stopContainer = ((Component)base.transform.Find("Panel/StopContainer")).gameObject;
+			_automaticButton = base.transform.Find("Automatic").GetComponent<ToggleButton>();
+			_stopContainer = base.transform.Find("Panel/StopContainer").gameObject;
 		}
 
 		/// <summary>
@@ -233,8 +233,8 @@ namespace Dalnoro.Module
 				_isFrist = false;
 				_smallPerson.from = base.transform.InverseTransformPoint(_list[_monoInfo.ActivityInfoStep].TransformPoint(Vector3.zero));
 				((global::UITweener)_smallPerson).ResetToStart();
-				((Component)_smallPerson).transform.localPosition = _smallPerson.from;
-				((Behaviour)_smallPerson).enabled = false;
+				_smallPerson.transform.localPosition = _smallPerson.from;
+				_smallPerson.enabled = false;
 				if (_monoInfo.isSelect)
 				{
 					_speicalGroup.gameObject.SetActive(true);
@@ -330,8 +330,8 @@ namespace Dalnoro.Module
 		{
 			_isStop = true;
 			ItemManager.OnCountChange -= OnCountChange;
-			UIEventListener.Get(((Component)_pointButton).gameObject).onClick -= OnMoveClick;
-			UIEventListener.Get(((Component)_badgesIcon).gameObject).onClick -= OnBadgesClick;
+			UIEventListener.Get(_pointButton.gameObject).onClick -= OnMoveClick;
+			UIEventListener.Get(_badgesIcon.gameObject).onClick -= OnBadgesClick;
 			ActivityManager.OnJoinActivityEvent -= OnJoinActivityEvent;
 			if (_fightCoroutine != null)
 			{
@@ -346,7 +346,7 @@ namespace Dalnoro.Module
 			}
 			if (_stateButton != null)
 			{
-				UIEventListener.Get(((Component)_stateButton).gameObject).onClick -= OnStateClick;
+				UIEventListener.Get(_stateButton.gameObject).onClick -= OnStateClick;
 			}
 			UIEventListener.Get(_helpBtn.gameObject).onClick -= OnHelpClick;
 			_tabBar.OnSelectChanged -= OnSelectChanged;
@@ -358,7 +358,7 @@ namespace Dalnoro.Module
 				_monoInfo.InitLinkList(null);
 			}
 			SoundManager.StopPanelAudio();
-			UIEventListener.Get(((Component)_automaticButton).gameObject).onClick -= OnAutomaticClick;
+			UIEventListener.Get(_automaticButton.gameObject).onClick -= OnAutomaticClick;
 			UIEventListener.Get(_stopContainer).onClick -= OnStopContainerClick;
 			Tick.RemoveTimeoutInvoke((System.Action)AutomaticTimeoutInvoke);
 		}
@@ -375,19 +375,19 @@ namespace Dalnoro.Module
 		public override void OnEnable()
 		{
 			ItemManager.OnCountChange += OnCountChange;
-			UIEventListener.Get(((Component)_pointButton).gameObject).onClick += OnMoveClick;
-			UIEventListener.Get(((Component)_badgesIcon).gameObject).onClick += OnBadgesClick;
+			UIEventListener.Get(_pointButton.gameObject).onClick += OnMoveClick;
+			UIEventListener.Get(_badgesIcon.gameObject).onClick += OnBadgesClick;
 			ActivityManager.OnJoinActivityEvent += OnJoinActivityEvent;
 			HotfixEventUtil.AddEventListener("ActivityMonoStartAction", Refresh);
 			HotfixActivityManager.activityMonopolyHandler.isCan = true;
 			if (_stateButton != null)
 			{
-				UIEventListener.Get(((Component)_stateButton).gameObject).onClick += OnStateClick;
+				UIEventListener.Get(_stateButton.gameObject).onClick += OnStateClick;
 			}
 			UIEventListener.Get(_helpBtn.gameObject).onClick += OnHelpClick;
 			_tabBar.OnSelectChanged += OnSelectChanged;
 			_tabBar.OnSelectChanging += OnSelectChanging;
-			UIEventListener.Get(((Component)_automaticButton).gameObject).onClick += OnAutomaticClick;
+			UIEventListener.Get(_automaticButton.gameObject).onClick += OnAutomaticClick;
 			UIEventListener.Get(_stopContainer).onClick += OnStopContainerClick;
 		}
 
@@ -538,8 +538,8 @@ namespace Dalnoro.Module
 					_speicalGroup.ShowSpeicalCard();
 					_smallPerson.from = base.transform.InverseTransformPoint(_list[0].TransformPoint(Vector3.zero));
 					((global::UITweener)_smallPerson).ResetToStart();
-					((Component)_smallPerson).transform.localPosition = _smallPerson.from;
-					((Behaviour)_smallPerson).enabled = false;
+					_smallPerson.transform.localPosition = _smallPerson.from;
+					_smallPerson.enabled = false;
 					_unitRes.Play("idle", true);
 					HotfixActivityManager.activityMonopolyHandler.isCan = true;
 					SoundManager.StopPanelAudio();
@@ -550,8 +550,8 @@ namespace Dalnoro.Module
 				{
 					_smallPerson.from = base.transform.InverseTransformPoint(_list[0].TransformPoint(Vector3.zero));
 					((global::UITweener)_smallPerson).ResetToStart();
-					((Component)_smallPerson).transform.localPosition = _smallPerson.from;
-					((Behaviour)_smallPerson).enabled = false;
+					_smallPerson.transform.localPosition = _smallPerson.from;
+					_smallPerson.enabled = false;
 					_unitRes.Play("idle", true);
 					HotfixActivityManager.activityMonopolyHandler.isCan = true;
 					SoundManager.StopPanelAudio();
@@ -645,7 +645,7 @@ namespace Dalnoro.Module
 				{
 					frameCount--;
 					_pointButton.mainTexture = _nTexList[_random.Next(0, _nTexList.Count)];
-					yield return (object)new WaitForSeconds(speed);
+					yield return new WaitForSeconds(speed);
 				}
 			}
 			if (_monoInfo.GetTouzi != 0)
@@ -683,7 +683,7 @@ namespace Dalnoro.Module
 			// and keeps its facing when x is equal. Each reached entry is removed from the list.
 			while (list.Count > 0 && !_stateButton.selected)
 			{
-				_smallPerson.from = ((Component)_smallPerson).transform.localPosition;
+				_smallPerson.from = _smallPerson.transform.localPosition;
 				_smallPerson.to = ((IGameHotFixItemInterface)this).transform.InverseTransformPoint(list[0].TransformPoint(Vector3.zero));
 				if (_smallPerson.from.x > _smallPerson.to.x)
 				{
@@ -696,14 +696,14 @@ namespace Dalnoro.Module
 				((global::UITweener)_smallPerson).ResetToStart();
 				((global::UITweener)_smallPerson).PlayForward();
 				((global::UITweener)_smallPerson).duration = 0.6f;
-				yield return (object)new WaitForSeconds(0.6f);
+				yield return new WaitForSeconds(0.6f);
 				list.RemoveAt(0);
 			}
 			// With skipping on, the walk is dropped and the figure jumps to its tile in EndAction
 			// after a short pause.
 			if (_stateButton.selected)
 			{
-				yield return (object)new WaitForSeconds(0.05f);
+				yield return new WaitForSeconds(0.05f);
 			}
 			EndAction();
 			// Branch 4 without tono type 4 sends a follow-up join request itself. Auto-play's
@@ -731,8 +731,8 @@ namespace Dalnoro.Module
 			}
 			_smallPerson.from = base.transform.InverseTransformPoint(_list[_monoInfo.ActivityInfoStep].TransformPoint(Vector3.zero));
 			((global::UITweener)_smallPerson).ResetToStart();
-			((Component)_smallPerson).transform.localPosition = _smallPerson.from;
-			((Behaviour)_smallPerson).enabled = false;
+			_smallPerson.transform.localPosition = _smallPerson.from;
+			_smallPerson.enabled = false;
 			_unitRes.Play("idle", true);
 			RefreshList();
 			ToAutomatic();
@@ -795,8 +795,8 @@ namespace Dalnoro.Module
 			Transform transform = _speicalGroup.transform.Find("Lattice");
 			for (int i = 0; i < transform.childCount; i++)
 			{
-				((Component)transform.Find("Direction")).gameObject.SetActive(true);
-				((Component)transform.Find("Des")).gameObject.SetActive(false);
+				transform.Find("Direction").gameObject.SetActive(true);
+				transform.Find("Des").gameObject.SetActive(false);
 			}
 			_speicalGroup.gameObject.SetActive(true);
 		}
@@ -938,7 +938,7 @@ namespace Dalnoro.Module
 						}
 					}
 				}
-				UIManager.ShowWidget("ResourcesToolBar", ((UnityEngine.Object)base.gameObject).name + "ResourcesToolBar", resourcesToolBarInfo, "c", 0f, 0f);
+				UIManager.ShowWidget("ResourcesToolBar", base.gameObject.name + "ResourcesToolBar", resourcesToolBarInfo, "c", 0f, 0f);
 			}
 			else
 			{

@@ -270,7 +270,7 @@ namespace Dalnoro.Module
         {
             // The jump target comes from the activity's hot data. Without a panelGotoId entry, the
             // click does nothing.
-            if (this.activityInfo != null && ((BaseGameHotfixBsDefineExtend)this.activityInfo.definition).passHotData.TryGetValue("panelGotoId", out string gotos)) {
+            if (this.activityInfo != null && this.activityInfo.definition.passHotData.TryGetValue("panelGotoId", out string gotos)) {
                 PanelGoToUtil.GoTo(gotos.ToUInt32(), null);
             }
 

@@ -427,7 +427,7 @@ namespace Dalnoro.Module {
                     item.gameObject.SetActive(true);
                 }
                 else {
-                    item = (CommonIcon)GameObjectPoolManager.iconCache.AddComponent(_preBaseGrid.gameObject);
+                    item = GameObjectPoolManager.iconCache.AddComponent(_preBaseGrid.gameObject);
                     _preBaseIconList.Add(item);
                 }
                 UIDragScrollView drag = item.GetComponent<UIDragScrollView>();
@@ -478,7 +478,7 @@ namespace Dalnoro.Module {
                         item.gameObject.SetActive(true);
                     }
                     else {
-                        item = (CommonIcon)GameObjectPoolManager.iconCache.AddComponent(_endRewardGrid.gameObject);
+                        item = GameObjectPoolManager.iconCache.AddComponent(_endRewardGrid.gameObject);
                         _endRewardIconList.Add(item);
                     }
                     ItemGetInfo info = awardList[i];

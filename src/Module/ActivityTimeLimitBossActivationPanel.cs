@@ -42,7 +42,7 @@ namespace Dalnoro.Module
             ActivityTimeLimitBossActivationItem = _prefabMount.GetGameObject("ActivityTimeLimitBossActivationItem");
             _awardSv = transform.Find("ScrollView").AddComponent<AwardPreviewList>();
 
-            UIGrid _grid = ((Transform)_awardSv.transform.Find("Grid")).GetComponent<UIGrid>();
+            UIGrid _grid = _awardSv.transform.Find("Grid").GetComponent<UIGrid>();
             if (_grid != null)
             {
                 // When maxPerLine is 0 the grid is unbounded, so one column is forced. Otherwise

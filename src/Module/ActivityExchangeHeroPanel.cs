@@ -426,8 +426,7 @@ namespace Dalnoro.Module
         public void SecondTick()
         {
             string time;
-            var flag = ActivityManager.GetActivityTimeDes(out time, base.activityInfo, false);
-            if (flag)
+            if (ActivityManager.GetActivityTimeDes(out time, base.activityInfo, false))
                 _timeLabel.text = time;
         }
 

@@ -94,14 +94,14 @@ namespace Dalnoro.Module
 		{
 			// The same TextureMount supplies the dice faces here and the tile art for each
 			// ActivityBigMonopolyItem below.
-			TextureMount component = base.transform.GetComponent<TextureMount>();
+			TextureMount textureMount = base.transform.GetComponent<TextureMount>();
 			_hTexList = new List<Texture2D>();
 			_nTexList = new List<Texture2D>();
 			// Premium dice faces use keys "201".."206" and normal faces use "101".."106". Face n
 			// sits at index n-1, which StartFight relies on when it shows the rolled value.
 			for (int i = 1; i <= 6; i++)
 			{
-				_hTexList.Add(component.GetTexture((200 + i).ToString()));
+				_hTexList.Add(textureMount.GetTexture((200 + i).ToString()));
 			}
 			// Makes sure index 0 exists, because RefreshRes and RefreshSelect always read element
 			// 0.
@@ -111,7 +111,7 @@ namespace Dalnoro.Module
 			}
 			for (int j = 1; j <= 6; j++)
 			{
-				_nTexList.Add(component.GetTexture((100 + j).ToString()));
+				_nTexList.Add(textureMount.GetTexture((100 + j).ToString()));
 			}
 			if (_nTexList.Count <= 0)
 			{
@@ -146,7 +146,7 @@ namespace Dalnoro.Module
 				HotfixItem hotfixItem2 = TransformExtend.AddComponent<HotfixItem>(_bage.GetChild(k));
 				hotfixItem2.hotfixName = "ActivityBigMonopolyItem";
 				hotfixItem2.InitAwake();
-				(hotfixItem2.panel as ActivityBigMonopolyItem).textureMount = component;
+				(hotfixItem2.panel as ActivityBigMonopolyItem).textureMount = textureMount;
 				_itemList.Add(hotfixItem2.panel as ActivityBigMonopolyItem);
 				_list.Add(hotfixItem2.transform);
 			}

@@ -58,10 +58,10 @@ namespace Dalnoro.Module
                 this._firstGetEffect = this._firstGetBtn.Find("Effect");
             }
             // This finds the same scroll view as _sv.
-            UIScrollView component = base.transform.Find("Scroll View").GetComponent<UIScrollView>();
+            UIScrollView scrollView = base.transform.Find("Scroll View").GetComponent<UIScrollView>();
             if (base.transform.GetComponentInParent<UIPanel>() != null)
             {
-                component.GetComponent<UIPanel>().addOrder = 5;
+                scrollView.GetComponent<UIPanel>().addOrder = 5;
             }
         }
 

@@ -105,12 +105,12 @@ namespace Dalnoro.Module
             _desLabel = base.transform.Find("DesLabel").GetComponent<UILabel>();
             // The hero icon has its own UIPanel. It is raised two orders above the parent panel so
             // it draws over the panel's widgets.
-            UIPanel component = base.transform.Find("HeroIcon").GetComponent<UIPanel>();
-            UIPanel componentInParent = base.transform.GetComponentInParent<UIPanel>();
-            if (componentInParent != null)
+            UIPanel heroIconPanel = base.transform.Find("HeroIcon").GetComponent<UIPanel>();
+            UIPanel parentPanel = base.transform.GetComponentInParent<UIPanel>();
+            if (parentPanel != null)
             {
-                component.addOrder = componentInParent.addOrder + 2;
-                component.sortingOrder = componentInParent.sortingOrder + 2;
+                heroIconPanel.addOrder = parentPanel.addOrder + 2;
+                heroIconPanel.sortingOrder = parentPanel.sortingOrder + 2;
             }
 
             _heroShow = base.transform.Find("HeroIcon/UnSelectSp").gameObject;
@@ -352,14 +352,14 @@ namespace Dalnoro.Module
                 return _itemList[index];
             }
 
-            HotfixItem component = NGUITools.AddChild(_barStart, ActivityHeroCallAwardItem)
+            HotfixItem hotfixItem = NGUITools.AddChild(_barStart, ActivityHeroCallAwardItem)
                 .GetComponent<HotfixItem>();
-            if (component.panel == null)
+            if (hotfixItem.panel == null)
             {
-                component.InitWithHotfixName(typeof(ActivityHeroCallAwardItem).Name);
+                hotfixItem.InitWithHotfixName(typeof(ActivityHeroCallAwardItem).Name);
             }
 
-            ActivityHeroCallAwardItem item = component.panel as ActivityHeroCallAwardItem;
+            ActivityHeroCallAwardItem item = hotfixItem.panel as ActivityHeroCallAwardItem;
             _itemList.Add(item);
             return item;
         }

@@ -691,11 +691,11 @@ namespace Dalnoro.Module
 			ActivityLoginBlessData data = HotfixActivityManager.activityLoginBlessHandler.GetData(base.activityInfo.id);
 			// The just-opened card may already be in alreadyOpen. The Remove/Add at the end makes
 			// sure it appears exactly once, and last.
-			foreach (uint current in data.alreadyOpen)
+			foreach (uint openedCard in data.alreadyOpen)
 			{
-				if (temp.Contains((int)current))
+				if (temp.Contains((int)openedCard))
 				{
-					temp.Remove((int)current);
+					temp.Remove((int)openedCard);
 				}
 			}
 			int TempCaedCount = temp.Count;

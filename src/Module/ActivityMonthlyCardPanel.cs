@@ -28,8 +28,8 @@ namespace Dalnoro.Module
 
         public override void Awake()
         {
-            PrefabMount component = base.transform.GetComponent<PrefabMount>();
-            this._itemPrefab = component.GetGameObject("ActivityMonthlyCardItem");
+            PrefabMount prefabMount = base.transform.GetComponent<PrefabMount>();
+            this._itemPrefab = prefabMount.GetGameObject("ActivityMonthlyCardItem");
             this._scrollView = base.transform.Find("Scroll View").GetComponent<UIScrollView>();
             if (base.transform.GetComponentInParent<UIPanel>() != null)
             {

@@ -171,19 +171,19 @@ namespace Dalnoro.Module
 
         private void SetBtnGray(UnityEngine.GameObject gameObject, bool isGray)
         {
-            UIWidget component = gameObject.GetComponent<UIWidget>();
-            if (component != null)
+            UIWidget widget = gameObject.GetComponent<UIWidget>();
+            if (widget != null)
             {
-                component.SetGray(isGray);
+                widget.SetGray(isGray);
             }
         }
 
         private void SetBtnRedPoint(UnityEngine.GameObject gameObject, bool idRed)
         {
-            UnityEngine.Transform transform = gameObject.transform.Find("RedPoint");
-            if (transform != null)
+            UnityEngine.Transform redPoint = gameObject.transform.Find("RedPoint");
+            if (redPoint != null)
             {
-                transform.gameObject.SetActive(idRed);
+                redPoint.gameObject.SetActive(idRed);
             }
         }
 

@@ -209,10 +209,10 @@ namespace Dalnoro.Module
         /// </summary>
         private void SetBtnRedPoint(GameObject gameObject, bool idRed)
         {
-            Transform transform = gameObject.transform.Find("RedPoint");
-            if (transform != null)
+            Transform redPoint = gameObject.transform.Find("RedPoint");
+            if (redPoint != null)
             {
-                transform.gameObject.SetActive(idRed);
+                redPoint.gameObject.SetActive(idRed);
             }
         }
 

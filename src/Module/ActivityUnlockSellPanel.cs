@@ -116,11 +116,11 @@ namespace Dalnoro.Module
 		public override void Awake()
 		{
 			this._prefabMount = base.transform.GetComponent<PrefabMount>();
-			GameObject gameObject = this._prefabMount.GetGameObject("ActivityUnlockSellItem");
-			gameObject.AddComponent<HotfixCurrencyLoopBaseItem>().hotfixName = typeof(ActivityUnlockSellItem).Name;
+			GameObject itemPrefab = this._prefabMount.GetGameObject("ActivityUnlockSellItem");
+			itemPrefab.AddComponent<HotfixCurrencyLoopBaseItem>().hotfixName = typeof(ActivityUnlockSellItem).Name;
 			this._sv = base.transform.Find("ScrollView").AddComponent<HotfixCurrencyLoopScrollView>();
-			UIGrid component = base.transform.Find("ScrollView/Grid").GetComponent<UIGrid>();
-			this._sv.ConfigScrollView(gameObject, ArrangeDirection.Down, component.cellWidth, component.cellHeight, 0f, 3, false);
+			UIGrid grid = base.transform.Find("ScrollView/Grid").GetComponent<UIGrid>();
+			this._sv.ConfigScrollView(itemPrefab, ArrangeDirection.Down, grid.cellWidth, grid.cellHeight, 0f, 3, false);
 			this._sv.GetComponent<UIPanel>().addOrder = 2;
 			this._nodeParent = base.transform.Find("nodeContainer");
 			this._timeLabel = base.transform.Find("TimeLabel").GetComponent<UILabel>();
@@ -219,12 +219,12 @@ namespace Dalnoro.Module
 			{
 				this._nodeTabList[k].gameObject.SetActive(false);
 			}
-			foreach (ActivityUnlockNodeItem current in this._nodeTabList)
+			foreach (ActivityUnlockNodeItem nodeTab in this._nodeTabList)
 			{
 				// The handler is removed before it is added, so repeated calls here, or in
 				// OnEnable, leave one click handler per tab rather than stacking them.
-				UIEventListener.Get(current.gameObject).onClick -= new UIEventListener.VoidDelegate(this.OnClickTab);
-				UIEventListener.Get(current.gameObject).onClick += new UIEventListener.VoidDelegate(this.OnClickTab);
+				UIEventListener.Get(nodeTab.gameObject).onClick -= new UIEventListener.VoidDelegate(this.OnClickTab);
+				UIEventListener.Get(nodeTab.gameObject).onClick += new UIEventListener.VoidDelegate(this.OnClickTab);
 			}
 		}
 
@@ -339,9 +339,9 @@ namespace Dalnoro.Module
 			// timer ticks or manager events.
 			Tick.RemoveSecondsInvoke(new Action(this.SecondsInvoke));
 			UIEventListener.Get(this._helpBtn).onClick -= new UIEventListener.VoidDelegate(this.OnClickHelp);
-			foreach (ActivityUnlockNodeItem current in this._nodeTabList)
+			foreach (ActivityUnlockNodeItem nodeTab in this._nodeTabList)
 			{
-				UIEventListener.Get(current.gameObject).onClick -= new UIEventListener.VoidDelegate(this.OnClickTab);
+				UIEventListener.Get(nodeTab.gameObject).onClick -= new UIEventListener.VoidDelegate(this.OnClickTab);
 			}
 			ActivityManager.OnGetActivityAwardEvent -= new Action<uint, uint, string>(this.OnGetActivityAwardEvent);
 			ActivityManager.OnJoinActivityEvent -= new Action<uint, uint, string, int?>(this.OnJoinActivity);
@@ -350,9 +350,9 @@ namespace Dalnoro.Module
 		public override void OnEnable()
 		{
 			UIEventListener.Get(this._helpBtn).onClick += new UIEventListener.VoidDelegate(this.OnClickHelp);
-			foreach (ActivityUnlockNodeItem current in this._nodeTabList)
+			foreach (ActivityUnlockNodeItem nodeTab in this._nodeTabList)
 			{
-				UIEventListener.Get(current.gameObject).onClick += new UIEventListener.VoidDelegate(this.OnClickTab);
+				UIEventListener.Get(nodeTab.gameObject).onClick += new UIEventListener.VoidDelegate(this.OnClickTab);
 			}
 			ActivityManager.OnGetActivityAwardEvent += new Action<uint, uint, string>(this.OnGetActivityAwardEvent);
 			ActivityManager.OnJoinActivityEvent += new Action<uint, uint, string, int?>(this.OnJoinActivity);
@@ -403,17 +403,17 @@ namespace Dalnoro.Module
 
 		private void ResInit()
 		{
-			Transform transform = base.transform.Find("ResourcesToolBar");
-			if (transform != null)
+			Transform toolBar = base.transform.Find("ResourcesToolBar");
+			if (toolBar != null)
 			{
 				if (base.activityInfo != null && base.activityInfo.definition.titleItemId != null && base.activityInfo.definition.titleItemId.Length > 0)
 				{
-					transform.gameObject.SetActive(true);
-					transform.transform.localPosition = new Vector3(500f, 316f);
+					toolBar.gameObject.SetActive(true);
+					toolBar.transform.localPosition = new Vector3(500f, 316f);
 					List<ResourcesBarItemInfo> list = ComponentUtil.CreateResourceBar(base.activityInfo.definition.titleItemId);
 					ResourcesToolBarInfo info = new ResourcesToolBarInfo
 					{
-						parent = transform.gameObject,
+						parent = toolBar.gameObject,
 						infoList = list
 					};
 					uint[] relationIds = base.activityInfo.definition.relationIds;
@@ -444,7 +444,7 @@ namespace Dalnoro.Module
 				}
 				else
 				{
-					transform.gameObject.SetActive(false);
+					toolBar.gameObject.SetActive(false);
 				}
 			}
 		}

@@ -75,27 +75,27 @@ namespace Dalnoro.Module
                 _proLabel = transform.transform.Find("ProLabel").GetComponent<UILabel>();
             }
 
-            UIPanel componentInParent = base.transform.GetComponentInParent<UIPanel>();
-            if (componentInParent != null)
+            UIPanel parentPanel = base.transform.GetComponentInParent<UIPanel>();
+            if (parentPanel != null)
             {
                 // The scroll view panel takes the parent's sorting order and sits one depth above
                 // it so the icons draw over the row; the lock panel sits two above so it covers
                 // the icons.
-                UIPanel component = _sv.GetComponent<UIPanel>();
-                component.addOrder = 4;
-                component.sortingOrder = componentInParent.sortingOrder;
-                component.depth = componentInParent.depth + 1;
+                UIPanel childPanel = _sv.GetComponent<UIPanel>();
+                childPanel.addOrder = 4;
+                childPanel.sortingOrder = parentPanel.sortingOrder;
+                childPanel.depth = parentPanel.depth + 1;
                 // Whole cells that fit the visible width, truncated; for example a 300-wide view
                 // with 90-wide cells gives 3.
-                _maxCount = (int)(component.GetViewSize().x / _grid.cellWidth);
+                _maxCount = (int)(childPanel.GetViewSize().x / _grid.cellWidth);
                 if (_lock != null)
                 {
-                    component = _lock.GetComponent<UIPanel>();
-                    if (component != null)
+                    childPanel = _lock.GetComponent<UIPanel>();
+                    if (childPanel != null)
                     {
-                        component.addOrder = 4;
-                        component.sortingOrder = componentInParent.sortingOrder;
-                        component.depth = componentInParent.depth + 2;
+                        childPanel.addOrder = 4;
+                        childPanel.sortingOrder = parentPanel.sortingOrder;
+                        childPanel.depth = parentPanel.depth + 2;
                     }
                 }
             }

@@ -271,8 +271,7 @@ namespace Dalnoro.Module
 
 		public void RefreshShopItem()
 		{
-			bool flag = base.activityInfo == null;
-			if (!flag)
+			if (base.activityInfo != null)
 			{
 				List<HotfixCurrencyLoopBaseInfo> list = new List<HotfixCurrencyLoopBaseInfo>();
 				for (int i = 0; i < base.activityInfo.definition.childList.Count; i++)

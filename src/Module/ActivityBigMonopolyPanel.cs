@@ -143,12 +143,12 @@ namespace Dalnoro.Module
 			// index used in _monoInfo.
 			for (int k = 0; k < _bage.childCount; k++)
 			{
-				HotfixItem hotfixItem2 = TransformExtend.AddComponent<HotfixItem>(_bage.GetChild(k));
-				hotfixItem2.hotfixName = "ActivityBigMonopolyItem";
-				hotfixItem2.InitAwake();
-				(hotfixItem2.panel as ActivityBigMonopolyItem).textureMount = textureMount;
-				_itemList.Add(hotfixItem2.panel as ActivityBigMonopolyItem);
-				_list.Add(hotfixItem2.transform);
+				HotfixItem tileHotfixItem = TransformExtend.AddComponent<HotfixItem>(_bage.GetChild(k));
+				tileHotfixItem.hotfixName = "ActivityBigMonopolyItem";
+				tileHotfixItem.InitAwake();
+				(tileHotfixItem.panel as ActivityBigMonopolyItem).textureMount = textureMount;
+				_itemList.Add(tileHotfixItem.panel as ActivityBigMonopolyItem);
+				_list.Add(tileHotfixItem.transform);
 			}
 			_smallPerson = base.transform.Find("SmallPer").GetComponent<global::TweenPosition>();
 			_unitRes = TransformExtend.AddComponent<UIUnitResView>(_smallPerson.transform.Find("Unit"));
@@ -162,10 +162,10 @@ namespace Dalnoro.Module
 			_isFrist = true;
 			_tabBar = TransformExtend.AddComponent<TabBar>(base.transform.Find("TabBar"));
 			_tabBar.Initialize("item", 0);
-			GameObject tabTarget = _tabBar.GetTabTarget(0);
-			_normalIcon = TransformExtend.AddComponent<ItemIconLoad>(tabTarget.transform.Find("Icon"));
-			GameObject tabTarget2 = _tabBar.GetTabTarget(1);
-			_highIcon = TransformExtend.AddComponent<ItemIconLoad>(tabTarget2.transform.Find("Icon"));
+			GameObject normalTabTarget = _tabBar.GetTabTarget(0);
+			_normalIcon = TransformExtend.AddComponent<ItemIconLoad>(normalTabTarget.transform.Find("Icon"));
+			GameObject highTabTarget = _tabBar.GetTabTarget(1);
+			_highIcon = TransformExtend.AddComponent<ItemIconLoad>(highTabTarget.transform.Find("Icon"));
 			_timeLabel = base.transform.Find("TimeLabel").GetComponent<global::UILabel>();
 			_resToolBar = base.transform.Find("ResourcesToolBar");
 			_automaticButton = base.transform.Find("Automatic").GetComponent<ToggleButton>();

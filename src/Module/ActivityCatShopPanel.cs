@@ -130,10 +130,10 @@ namespace Dalnoro.Module
             // still unclaimed, the open view is forced so the player can claim it.
             if (isFirstOpen && activityInfo.relationInfo != null)
             {
-                ActivityShopDefinition def2 = activityInfo.relationInfo.definition.childList[0] as ActivityShopDefinition;
-                if (!ActivityManager.IsGetAwardOver(def2))
+                ActivityShopDefinition relationDef = activityInfo.relationInfo.definition.childList[0] as ActivityShopDefinition;
+                if (!ActivityManager.IsGetAwardOver(relationDef))
                 {
-                    if (def2.costList.list.Count == 0)
+                    if (relationDef.costList.list.Count == 0)
                     {
                         isFirstOpen = false;
                     }

@@ -134,9 +134,9 @@ namespace Dalnoro.Module
         public override void Init(ActivityInfo info)
         {
             _selectItem = null;
-            List<PilePrizeInfo> listById2 = ActivityManager.activityPilePrizeHandler.GetListById(info);
+            List<PilePrizeInfo> prizeInfos = ActivityManager.activityPilePrizeHandler.GetListById(info);
             int index = 0;
-            if (listById2 != null)
+            if (prizeInfos != null)
             {
                 for (int i = 0; i < activityInfo.definition.childList.Count; i++)
                 {
@@ -144,7 +144,7 @@ namespace Dalnoro.Module
 
                     // Definitions with no matching server entry are skipped and do not advance
                     // index, so later entries move up a slot.
-                    var pilePrizeInfo = listById2.Find((PilePrizeInfo p) => p.subId == childDef.subId);
+                    var pilePrizeInfo = prizeInfos.Find((PilePrizeInfo p) => p.subId == childDef.subId);
 
                     if (pilePrizeInfo != null)
                     {

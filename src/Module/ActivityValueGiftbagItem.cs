@@ -472,11 +472,11 @@ namespace Dalnoro.Module {
                     var temp = tempList[i];
                     if (temp != null) {
                         if (i < iconCount) {
-                            var dragScrollView2 = temp.GetComponent<TwoDragScrollView>();
+                            var twoDragScrollView = temp.GetComponent<TwoDragScrollView>();
                             var dragScrollView = temp.GetComponent<UIDragScrollView>();
                             if (sv != null) {
-                                if (dragScrollView2 != null) {
-                                    dragScrollView2.enabled = false;
+                                if (twoDragScrollView != null) {
+                                    twoDragScrollView.enabled = false;
                                 }
                                 if (dragScrollView == null) {
                                     dragScrollView = temp.AddComponent<UIDragScrollView>();
@@ -488,10 +488,10 @@ namespace Dalnoro.Module {
                                 if (dragScrollView != null) {
                                     dragScrollView.enabled = false;
                                 }
-                                if (dragScrollView2 == null) {
-                                    dragScrollView2 = temp.AddComponent<TwoDragScrollView>();
+                                if (twoDragScrollView == null) {
+                                    twoDragScrollView = temp.AddComponent<TwoDragScrollView>();
                                 }
-                                dragScrollView2.enabled = true;
+                                twoDragScrollView.enabled = true;
                             }
                         }
                         else {

@@ -106,7 +106,7 @@ namespace Dalnoro.Module
                     // end up in one list even when they are not adjacent.
                     Dictionary<long, List<Defined.AncientWarsPrizeDefinition>> dict = new Dictionary<long, List<Defined.AncientWarsPrizeDefinition>>();
 
-                    List<Defined.AncientWarsPrizeDefinition> li2 = null;
+                    List<Defined.AncientWarsPrizeDefinition> sameParamDefs = null;
                     long need = -1;
                     for(int i =0; i < defList.Count; i ++)
                     {
@@ -114,14 +114,14 @@ namespace Dalnoro.Module
                         // The lookup runs only when param1 changes from the previous entry; for
                         // input sorted by param1, e.g. 0,0,1,1,2, it runs three times instead of
                         // five.
-                        if(need != def.param1 || li2 == null){
+                        if(need != def.param1 || sameParamDefs == null){
                             need = def.param1;
-                             if(false == dict.TryGetValue(need, out li2)){
-                                li2 = new List<Defined.AncientWarsPrizeDefinition>();
-                                dict[need] = li2;
+                             if(false == dict.TryGetValue(need, out sameParamDefs)){
+                                sameParamDefs = new List<Defined.AncientWarsPrizeDefinition>();
+                                dict[need] = sameParamDefs;
                             }
                         }
-                        li2.Add(def);
+                        sameParamDefs.Add(def);
                     }
 
                     List<HotfixCurrencyLoopBaseInfo> li = new List<HotfixCurrencyLoopBaseInfo>();

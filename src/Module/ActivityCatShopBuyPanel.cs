@@ -75,19 +75,19 @@ namespace Dalnoro.Module
 
             if (obj is object[])
             {
-                object[] list = obj as object[];
-                if (list.Length == 2)
+                object[] args = obj as object[];
+                if (args.Length == 2)
                 {
-                    _info = list[0] as ActivityInfo;
-                    if (list[1] is ActivityShopDefinition)
+                    _info = args[0] as ActivityInfo;
+                    if (args[1] is ActivityShopDefinition)
                     {
-                        _def = list[1] as ActivityShopDefinition;
+                        _def = args[1] as ActivityShopDefinition;
                         _defList.Add(_def);
                     }
                     else
                     {
                         // For a list, _def stays null, so OnOkClick takes the multi-item branch.
-                        _defList = list[1] as List<ActivityShopDefinition>;
+                        _defList = args[1] as List<ActivityShopDefinition>;
                     }
                 }
             }

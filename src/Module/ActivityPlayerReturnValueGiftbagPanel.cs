@@ -271,10 +271,10 @@ namespace Dalnoro.Module
             {
                 AssetManager.PreviewCancelLoad(OnPersonTextureComplete);
                 _personTexture.mainTexture = null;
-                string str;
-                if (_curActivityInfo.definition.passHotData.TryGetValue("unitImgId", out str))
+                string unitImgIdText;
+                if (_curActivityInfo.definition.passHotData.TryGetValue("unitImgId", out unitImgIdText))
                 {
-                    uint unitImgId = str.ToUInt32();
+                    uint unitImgId = unitImgIdText.ToUInt32();
                     AssetManager.PreviewLoad("Preview/Activity", unitImgId, OnPersonTextureComplete, null, LangManager.systemLang, true);
                 }
             }

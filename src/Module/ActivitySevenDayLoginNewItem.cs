@@ -232,10 +232,10 @@ namespace Dalnoro.Module
                 uint day = HotActivityLoginDayHandler.GetDay(activity);
 
                 AwardDefinition award = null;
-                string str;
-                if (Info.activityDef.passHotData.TryGetValue("awardId", out str))
+                string awardIdText;
+                if (Info.activityDef.passHotData.TryGetValue("awardId", out awardIdText))
                 {
-                    var awardId = str.ToUInt32();
+                    var awardId = awardIdText.ToUInt32();
                     award = AwardDefined.GetInstance().GetAwardDefinition(awardId);
                 }
 

@@ -133,7 +133,7 @@ namespace Dalnoro.Module
                         hotfixItem.InitAwake();
                         panel = hotfixItem.panel as ActivityDiamondFundItem;
                     }
-                    // isCanAward is passed by ref and stays true once a row sets it, so num
+                    // isCanAward is passed by ref and stays true once a row sets it, so firstAwardIndex
                     // records only the first claimable row.
                     panel.Init(this._activityInfo, fundList[i], ref isCanAward);
                     this._fundItemList.Add(panel);

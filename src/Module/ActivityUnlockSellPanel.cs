@@ -41,9 +41,8 @@ namespace Dalnoro.Module
 		private static int GetBaseDefGroup(BaseChildActivityDefinition baseDef)
 		{
 			ActivityShopDefinition activityShopDefinition = baseDef as ActivityShopDefinition;
-			bool flag = activityShopDefinition == null;
 			int result;
-			if (flag)
+			if (activityShopDefinition == null)
 			{
 				result = -1;
 			}

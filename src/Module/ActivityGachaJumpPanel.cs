@@ -82,11 +82,9 @@
 		/// </summary>
 		public override void Init(ActivityInfo info) {
 			  this._iconShow.Clear();
-			  bool flag = info != null && info.definition != null;
-			  if (flag)
+			  if (info != null && info.definition != null)
 			  {
-				  bool flag2 = info.definition.titleItemId != null && info.definition.titleItemId.Length != 0;
-				  if (flag2)
+				  if (info.definition.titleItemId != null && info.definition.titleItemId.Length != 0)
 				  {
 					  this._iconShow.Init(info.definition.titleItemId[0]);
 				  }
@@ -106,15 +104,13 @@
  
  			Transform transform = base.transform.Find("ResourcesToolBar");
  
- 			bool flag = transform != null;
  
- 			if (flag) { 
+ 			if (transform != null) { 
  
  				// A toolbar is shown only when the activity lists title items; otherwise it is
  				// hidden, not left over from a previous activity.
- 				bool flag2 = base.activityInfo != null && base.activityInfo.definition != null && base.activityInfo.definition.titleItemId != null && base.activityInfo.definition.titleItemId.Length > 0;
  
- 				if (flag2) { 
+ 				if (base.activityInfo != null && base.activityInfo.definition != null && base.activityInfo.definition.titleItemId != null && base.activityInfo.definition.titleItemId.Length > 0) { 
  
  					transform.gameObject.SetActive(true);
  
@@ -130,9 +126,8 @@
  
  					uint[] relationIds = base.activityInfo.definition.relationIds;
  
- 					bool flag3 = relationIds != null;
  
- 					if (flag3) { 
+ 					if (relationIds != null) { 
  
  						// Relation ids are paired with toolbar entries by index, so only the
  						// shorter of the two lists is walked. For example, 3 resources and 2
@@ -149,9 +144,8 @@
  							// The add button opens the exchange panel only for a related activity
  							// of type "shop" that has child entries. Other entries keep the
  							// default button behaviour.
- 							bool flag4 = acinfo != null && acinfo.definition.type == "shop" && acinfo.definition.childList != null && acinfo.definition.childList.Count > 0;
  
- 							if (flag4) { 
+ 							if (acinfo != null && acinfo.definition.type == "shop" && acinfo.definition.childList != null && acinfo.definition.childList.Count > 0) { 
 
  
  
@@ -243,9 +237,8 @@
 
  
 			// A goto id of 0 means no target, so the click does nothing.
-			bool flag = base.activityInfo != null && base.activityInfo.definition != null && base.activityInfo.definition.panelGoToId > 0U;
  
-			if (flag) { 
+			if (base.activityInfo != null && base.activityInfo.definition != null && base.activityInfo.definition.panelGoToId > 0U) { 
  
 				PanelGoToUtil.GoTo(base.activityInfo.definition.panelGoToId, null);
  
@@ -263,9 +256,8 @@
 		public void OnClickHelp(GameObject btn) { 
 
  
-			bool flag = base.activityInfo != null && base.activityInfo.definition != null;
  
-			if (flag) { 
+			if (base.activityInfo != null && base.activityInfo.definition != null) { 
 
 				UIManager.ShowModule("DesPanel", new string[]
 				{
@@ -282,9 +274,8 @@
  		public void RefreshTime() { 
 
  
-			bool flag = base.activityInfo == null;
  
-			if (!flag) { 
+			if (base.activityInfo != null) { 
 
 				string text = string.Empty;
  

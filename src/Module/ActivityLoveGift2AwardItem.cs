@@ -50,9 +50,8 @@
 
 		public override void OnDisable() { 
  
-			bool flag = this.icon != null;
  
-			if (flag) { 
+			if (this.icon != null) { 
 
 				// The icon goes back to the pool and is cleared, so OnEnable fetches a fresh one.
 				GameObjectPoolManager.ManualDropToCache(this.icon, true);
@@ -65,9 +64,8 @@
 
 		public override void OnEnable() { 
  
-			bool flag = this.icon == null;
  
-			if (flag) { 
+			if (this.icon == null) { 
 
 				this.icon = GameObjectPoolManager.iconCache.AddComponent(base.transform.Find("Icon").gameObject);
  

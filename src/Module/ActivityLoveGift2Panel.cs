@@ -106,13 +106,11 @@
  		private bool RefreshReq() { 
 
  
-			bool flag = this._giftInfo.list.Count == 0;
  
-			if (flag) { 
+			if (this._giftInfo.list.Count == 0) { 
 
-				bool flag2 = ActivityManager.GetActivityOpenState(base.activityInfo) == ActivityOpenState.Open;
  
-				if (flag2) { 
+				if (ActivityManager.GetActivityOpenState(base.activityInfo) == ActivityOpenState.Open) { 
 
 					ActivityManager.ReqJoinActivity(base.activityInfo.id, 0U, new int?(ActivityLoveGiftHandler.ResetActivity), null, false, null);
  
@@ -130,14 +128,12 @@
 
 			// Reads base.activityInfo, not the info argument, so the base must already hold the
 			// activity before Init is called.
-			bool flag = base.activityInfo.definition != null;
  
-			if (flag) { 
+			if (base.activityInfo.definition != null) { 
 				Debug.Log(111);
  
-				bool flag2 = base.activityInfo.definition.childList.Count > 0;
  
-				if (flag2) { 
+				if (base.activityInfo.definition.childList.Count > 0) { 
 					Debug.Log(222);
  
 					BaseChildActivityDefinition temp = base.activityInfo.definition.childList[0];
@@ -167,9 +163,8 @@
  
 			this.awardDefs.Clear();
  
-			bool flag = base.activityInfo != null;
  
-			if (flag) { 
+			if (base.activityInfo != null) { 
 
 				for (int i = 0; i < base.activityInfo.definition.childList.Count; i++) { 
 
@@ -301,9 +296,8 @@
 			// and nothing else clears that state.
 			this._getAwardBtn.GetComponent<UIWidget>()?.SetGray(false);
  
-			bool flag = ItemManager.GetItemCount(this._def.costId) < this._def.costNum;
  
-			if (flag) { 
+			if (ItemManager.GetItemCount(this._def.costId) < this._def.costNum) { 
 
 				this._getAwardBtn.GetComponent<UIWidget>()?.SetGray(true);
  
@@ -318,9 +312,8 @@
  
 			// When step has reached the list length, every prize has been drawn and the button
 			// stays gray even if the player can afford the draw.
-			bool flag2 = this._giftInfo.list.Count <= this._giftInfo.step;
  
-			if (flag2) { 
+			if (this._giftInfo.list.Count <= this._giftInfo.step) { 
 
 				this._getAwardBtn.GetComponent<UIWidget>()?.SetGray(true);
  
@@ -425,9 +418,8 @@
  		private void Update() { 
 
  
-			bool flag = this.animGroup != null;
  
-			if (flag) { 
+			if (this.animGroup != null) { 
 
 				this.animGroup.Update();
  
@@ -453,13 +445,11 @@
 			} 
 
  
-			bool flag = ActivityManager.GetActivityOpenState(base.activityInfo) == ActivityOpenState.Open;
  
-			if (flag) { 
+			if (ActivityManager.GetActivityOpenState(base.activityInfo) == ActivityOpenState.Open) { 
 
-				bool flag2 = this._giftInfo.list.Count <= this._giftInfo.step;
  
-				if (flag2) { 
+				if (this._giftInfo.list.Count <= this._giftInfo.step) { 
 
 					UIManager.ShowFloatTips(LangDefined.GetText("活动已经结束"), 1f, 1f);
  
@@ -468,9 +458,8 @@
 				} 
 
 				// The cost check scales by One, the same count that is sent with the request.
-				bool flag3 = ItemManager.GetItemCount(this._def.costId) >= ActivityLoveGiftHandler.One * this._def.costNum;
  
-				if (flag3) { 
+				if (ItemManager.GetItemCount(this._def.costId) >= ActivityLoveGiftHandler.One * this._def.costNum) { 
 
 					PropertyManager.OpenGet();
  
@@ -503,9 +492,8 @@
  		public void RefreshTime() { 
 
  
-			bool flag = base.activityInfo == null;
  
-			if (!flag) { 
+			if (base.activityInfo != null) { 
 
 				string text = string.Empty;
  

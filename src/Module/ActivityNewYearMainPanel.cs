@@ -21,16 +21,14 @@
  
 			List<ActivityInfo> list = new List<ActivityInfo>();
  
-			bool flag = this._currentCycleInfo != null && this._currentCycleInfo.definition != null && this._currentCycleInfo.definition.relationIds != null && this._currentCycleInfo.definition.relationIds.Length > 0;
  
-			if (flag) { 
+			if (this._currentCycleInfo != null && this._currentCycleInfo.definition != null && this._currentCycleInfo.definition.relationIds != null && this._currentCycleInfo.definition.relationIds.Length > 0) { 
 				uint[] Ids = this._currentCycleInfo.definition.relationIds;
 
 				foreach(var Id in Ids)
 				{
 					ActivityInfo activityInfo = ActivityManager.GetActivityInfo(Id);
-					bool flag2 = activityInfo != null && ActivityManager.GetActivityOpenState(activityInfo) == ActivityOpenState.Open;
-					if (flag2)
+					if (activityInfo != null && ActivityManager.GetActivityOpenState(activityInfo) == ActivityOpenState.Open)
 					{
 						list.Add(activityInfo);
 					}
@@ -69,9 +67,8 @@
  
 			// An int or a numeric string selects a tab by id; anything else is treated as an
 			// ActivityInfo, which may be null.
-			bool flag = obj is int;
  
-			if (flag) { 
+			if (obj is int) { 
 
 				selectId = (int)obj;
  
@@ -82,9 +79,8 @@
 			} 
 
  
-			bool flag2 = obj is string;
  
-			if (flag2) { 
+			if (obj is string) { 
 
 				// Convert.ToInt32 throws on a string that is not numeric.
 				selectId = Convert.ToInt32(obj);

@@ -102,26 +102,26 @@
  		private void ResInit() { 
 
  
- 			Transform transform = base.transform.Find("ResourcesToolBar");
+ 			Transform toolBar = base.transform.Find("ResourcesToolBar");
  
  
- 			if (transform != null) { 
+ 			if (toolBar != null) { 
  
  				// A toolbar is shown only when the activity lists title items; otherwise it is
  				// hidden, not left over from a previous activity.
  
  				if (base.activityInfo != null && base.activityInfo.definition != null && base.activityInfo.definition.titleItemId != null && base.activityInfo.definition.titleItemId.Length > 0) { 
  
- 					transform.gameObject.SetActive(true);
+ 					toolBar.gameObject.SetActive(true);
  
- 					transform.transform.localPosition = new Vector3(500f, 316f);
+ 					toolBar.transform.localPosition = new Vector3(500f, 316f);
  
- 					List<ResourcesBarItemInfo> list = ComponentUtil.CreateResourceBar(base.activityInfo.definition.titleItemId);
+ 					List<ResourcesBarItemInfo> resourceItems = ComponentUtil.CreateResourceBar(base.activityInfo.definition.titleItemId);
  
  					ResourcesToolBarInfo data = new ResourcesToolBarInfo {
  
- 					parent = transform.gameObject,
- 					infoList = list
+ 					parent = toolBar.gameObject,
+ 					infoList = resourceItems
  					};
  
  					uint[] relationIds = base.activityInfo.definition.relationIds;
@@ -132,9 +132,9 @@
  						// Relation ids are paired with toolbar entries by index, so only the
  						// shorter of the two lists is walked. For example, 3 resources and 2
  						// relation ids give add buttons on the first two entries only.
- 						int num = Math.Min(list.Count, relationIds.Length);
+ 						int pairCount = Math.Min(resourceItems.Count, relationIds.Length);
  
- 						for (int i = 0; i < num; i++) { 
+ 						for (int i = 0; i < pairCount; i++) { 
 
  
  							uint relationId = relationIds[i];
@@ -151,7 +151,7 @@
  
 								// acinfo is declared inside the loop, so each closure captures
 								// that iteration's activity and not the last one.
-								list[i].addButtonBack = delegate(uint id)
+								resourceItems[i].addButtonBack = delegate(uint id)
 								{
 
  
@@ -176,7 +176,7 @@
  
 				} else { 
  
-					transform.gameObject.SetActive(false);
+					toolBar.gameObject.SetActive(false);
  
 				} 
  
@@ -277,11 +277,11 @@
  
 			if (base.activityInfo != null) { 
 
-				string text = string.Empty;
+				string timeText = string.Empty;
  
-				ActivityManager.GetActivityTimeDes(out text, base.activityInfo, true);
+				ActivityManager.GetActivityTimeDes(out timeText, base.activityInfo, true);
  
-				this._timeLabel.text = text;
+				this._timeLabel.text = timeText;
  
 			} 
  

@@ -495,11 +495,11 @@
  
 			if (base.activityInfo != null) { 
 
-				string text = string.Empty;
+				string timeText = string.Empty;
  
-				ActivityManager.GetActivityTimeDes(out text, base.activityInfo, true);
+				ActivityManager.GetActivityTimeDes(out timeText, base.activityInfo, true);
  
-				this._timeLabel.text = text;
+				this._timeLabel.text = timeText;
  
 			} 
  

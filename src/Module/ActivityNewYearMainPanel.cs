@@ -19,7 +19,7 @@
  		public override List<ActivityInfo> GetActivityList() { 
 
  
-			List<ActivityInfo> list = new List<ActivityInfo>();
+			List<ActivityInfo> openActivities = new List<ActivityInfo>();
  
  
 			if (this._currentCycleInfo != null && this._currentCycleInfo.definition != null && this._currentCycleInfo.definition.relationIds != null && this._currentCycleInfo.definition.relationIds.Length > 0) { 
@@ -30,12 +30,12 @@
 					ActivityInfo activityInfo = ActivityManager.GetActivityInfo(Id);
 					if (activityInfo != null && ActivityManager.GetActivityOpenState(activityInfo) == ActivityOpenState.Open)
 					{
-						list.Add(activityInfo);
+						openActivities.Add(activityInfo);
 					}
 				}
  			} 
 
- 			return list;
+ 			return openActivities;
  		} 
  		
 		/// <summary>

@@ -121,17 +121,17 @@ namespace Dalnoro.Module
         /// </summary>
         private void RefreshState()
         {
-            int num = 0;
+            int selectedCount = 0;
             // This loop runs before the null check on selectSource further down. A null source
             // would throw here before the empty label is considered.
             foreach (var item in openParm.selectSource)
             {
                 if(item.selectIndex>0)
                 {
-                    num++;
+                    selectedCount++;
                 }
             }
-            confirmBtn.GetComponent<UIWidget>().SetGray(num != openParm.AllCount);
+            confirmBtn.GetComponent<UIWidget>().SetGray(selectedCount != openParm.AllCount);
 
             emptyLabel.gameObject.SetActive(openParm.selectSource == null || openParm.selectSource.Count == 0);
         }

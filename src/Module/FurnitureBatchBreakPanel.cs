@@ -115,17 +115,17 @@ public class FurnitureBatchBreakPanel : FurnitureSelectPanel
 
 		this.returnGrid.Reposition();
 		this.returnSv.ResetPosition();
-		int num1 = 0;
+		int selectedCount = 0;
 		for (int j = 0; j < this.OpenParm.list.Count; j++)
 		{
 			if (this.OpenParm.list[j].isSelect)
 			{
-				num1 = num1 + 1;
+				selectedCount = selectedCount + 1;
 			}
 		}
 
 		// Unlike the base rule (exact count), any selection of one or more enables confirming.
-		this._surBtnColor.SetGray(num1 == 0);
+		this._surBtnColor.SetGray(selectedCount == 0);
 	}
 
 	public override void OnEnable()

@@ -134,18 +134,18 @@ public class FurnitureSelectPanel : IGameHotFixPanelInterface
 		this.RefreshAfterChoose();
 	}
 	protected virtual void RefreshAfterChoose() {
-		int num = 0;
+		int selectedCount = 0;
 		for (int j = 0; j < this._openParm.list.Count; j++)
 		{
 			if (this._openParm.list[j].isSelect)
 			{
-				num = num + 1;
+				selectedCount = selectedCount + 1;
 			}
 		}
 
-		this._selectNumberLabel.text = string.Format("{0}/{1}", num, this._openParm.count);
+		this._selectNumberLabel.text = string.Format("{0}/{1}", selectedCount, this._openParm.count);
 		// The button stays grey unless exactly count items are selected, e.g. 2/3 stays grey.
-		this._surBtnColor.SetGray(num != this._openParm.count);
+		this._surBtnColor.SetGray(selectedCount != this._openParm.count);
 	}
 
 	public override void OnDestory()

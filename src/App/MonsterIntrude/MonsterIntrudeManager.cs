@@ -228,9 +228,9 @@ namespace Dalnoro.App.MonsterIntrude
             List<MonsterIntrudeDefintion> list = MonsterIntrudeDefined.GetInstance().list;
             MonsterIntrudeDefintion item;
 
-            foreach (var item1 in list)
+            foreach (var candidate in list)
             {
-                item = item1;
+                item = candidate;
 
                 if (item.startTime <= serverTime && item.endTime > serverTime)
                 {
@@ -250,9 +250,9 @@ namespace Dalnoro.App.MonsterIntrude
             List<MonsterIntrudeDefintion> list = MonsterIntrudeDefined.GetInstance().list;
             MonsterIntrudeDefintion item;
 
-            foreach (var item1 in list)
+            foreach (var candidate in list)
             {
-                item = item1;
+                item = candidate;
 
                 if (item.startTime <= time && item.endTime > time)
                 {
@@ -908,14 +908,14 @@ namespace Dalnoro.App.MonsterIntrude
                                                          list.param1 = result.Data[@"Param1"].AsInt();
                                                      }
 
-                                                     var array = SpUtil.ToSpObjectArray(result.Data[@"RankList"]);
+                                                     var rankObjects = SpUtil.ToSpObjectArray(result.Data[@"RankList"]);
 
-                                                     if (array != null)
+                                                     if (rankObjects != null)
                                                      {
-                                                         for (int i = 0; i < array.Length; i++)
+                                                         for (int i = 0; i < rankObjects.Length; i++)
                                                          {
                                                              RankInfo rankInfo =
-                                                                 RankInfo.CreateFromProto(array[i], RankType.ARENA);
+                                                                 RankInfo.CreateFromProto(rankObjects[i], RankType.ARENA);
                                                              rankInfo.type = RankType.ARENA;
                                                              list.list.Add(rankInfo);
                                                          }

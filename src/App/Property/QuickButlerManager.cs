@@ -1459,19 +1459,19 @@ namespace Dalnoro.App.Property
                         ItemInfo item = ItemManager.GetItemInfo(defines[i].itemId);
                         if (item != null)
                         {
-                            uint tmp = 0;
+                            uint usedCount = 0;
                             // Free plots are filled in order from the first faery type, one plot
                             // for each item held. The next type is used only when the stock runs
                             // out. For example, plots [2,5,6] with 2 of type A and 4 of type B
                             // give {2:A,5:A,6:B}.
                             while (emptyList.Count > 0)
                             {
-                                if (item.count <= tmp)
+                                if (item.count <= usedCount)
                                 {
                                     break;
                                 }
                                 dict[emptyList[0]] = item.itemId;
-                                tmp++;
+                                usedCount++;
                                 emptyList.RemoveAt(0);
                             }
                             if (emptyList.Count == 0)

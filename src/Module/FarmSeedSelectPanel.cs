@@ -538,7 +538,7 @@ namespace Dalnoro.Module
                         var interval = App.TimeDate.TimeManager.GetServerLocalDateTime() - time;
                         if (interval.TotalSeconds > define.matureTime)
                         {
-                            canGetList.Add((int)item.index);
+                            canGetList.Add(item.index);
                         }
                     }
                 }

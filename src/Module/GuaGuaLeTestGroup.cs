@@ -181,7 +181,7 @@ namespace Dalnoro.Module
                     {
                         count++;
                         texture2D.SetPixel(brushPixel.x, brushPixel.y, new Color(1, 1, 1, 0));
-                        blackPixel[(int)brushPixel.x + (int)brushPixel.y * 60] = true;
+                        blackPixel[brushPixel.x + brushPixel.y * 60] = true;
                     }
                 }
             }

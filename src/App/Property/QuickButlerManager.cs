@@ -93,24 +93,24 @@ namespace Dalnoro.App.Property
             // Clearing first makes Init repeatable without leaving old mappings behind.
             typeDict.Clear();
             funcDict.Clear();
-            typeDict[(int)EnergyExchange] = (uint)FuncFixedId.QuickButlerEnergyExchange;
-            funcDict[(int)EnergyExchange] = (uint)FuncFixedId.DrawSolute;
-            typeDict[(int)FriendsHeart] = (uint)FuncFixedId.QuickButlerFriend;
-            funcDict[(int)FriendsHeart] = (uint)FuncFixedId.Friend;
-            typeDict[(int)Gacha] = (uint)FuncFixedId.QuickButlerGacha;
-            funcDict[(int)Gacha] = (uint)FuncFixedId.Gacha;
-            typeDict[(int)DuplicateReceive] = (uint)FuncFixedId.QuickButlerDuplicate;
-            funcDict[(int)DuplicateReceive] = (uint)FuncFixedId.Duplicate;
-            typeDict[(int)RankLike] = (uint)FuncFixedId.QuickButlerRankLike;
-            funcDict[(int)RankLike] = (uint)FuncFixedId.HotfixRankLike;
+            typeDict[EnergyExchange] = (uint)FuncFixedId.QuickButlerEnergyExchange;
+            funcDict[EnergyExchange] = (uint)FuncFixedId.DrawSolute;
+            typeDict[FriendsHeart] = (uint)FuncFixedId.QuickButlerFriend;
+            funcDict[FriendsHeart] = (uint)FuncFixedId.Friend;
+            typeDict[Gacha] = (uint)FuncFixedId.QuickButlerGacha;
+            funcDict[Gacha] = (uint)FuncFixedId.Gacha;
+            typeDict[DuplicateReceive] = (uint)FuncFixedId.QuickButlerDuplicate;
+            funcDict[DuplicateReceive] = (uint)FuncFixedId.Duplicate;
+            typeDict[RankLike] = (uint)FuncFixedId.QuickButlerRankLike;
+            funcDict[RankLike] = (uint)FuncFixedId.HotfixRankLike;
             // HeroLike has only a butler-entry id, so IsOpen checks just that one gate for it.
             // HeroArchives has no entry in either dictionary, so IsOpen always returns true for
             // it.
-            typeDict[(int)HeroLike] = (uint)FuncFixedId.QuickButlerHeroLike;
-            typeDict[(int)ThreeThroneLike] = (uint)FuncFixedId.QuickButlerThrone;
-            funcDict[(int)ThreeThroneLike] = (uint)FuncFixedId.ThroneNew;
-            typeDict[(int)DailyChallenges] = (uint)FuncFixedId.QuickButlerDailyMission;
-            funcDict[(int)DailyChallenges] = (uint)FuncFixedId.DailyMission;
+            typeDict[HeroLike] = (uint)FuncFixedId.QuickButlerHeroLike;
+            typeDict[ThreeThroneLike] = (uint)FuncFixedId.QuickButlerThrone;
+            funcDict[ThreeThroneLike] = (uint)FuncFixedId.ThroneNew;
+            typeDict[DailyChallenges] = (uint)FuncFixedId.QuickButlerDailyMission;
+            funcDict[DailyChallenges] = (uint)FuncFixedId.DailyMission;
             // Both homeworld faery tasks and the coin task share the homeworld feature gate, and
             // the two faery tasks also share one butler-entry id.
             typeDict[FaeriesPlantGet] = (uint)FuncFixedId.QuickButlerHomeworld;

@@ -434,9 +434,8 @@
  		public void OnClickGetAward(GameObject btn) { 
 
  
-			bool isPlaying = this.animGroup.isPlaying;
  
-			if (isPlaying) { 
+			if (this.animGroup.isPlaying) { 
 
 				UIManager.ShowFloatTips(string.Format(LangDefined.GetText("动画正在播放中"), Array.Empty<object>()), 1f, 1f);
  

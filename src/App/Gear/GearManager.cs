@@ -349,21 +349,21 @@ namespace Dalnoro.App.Gear
 				if (nowLevelDef2 != null && nowLevelDef2.id == saveLevelId)
 				{
 					temporaryList.Clear();
-					bool flag = false;
+					bool needsResave = false;
 					// The team is copied into temporaryList. A skill beyond the owned item count
-					// is cleared, and flag marks that the team must be saved again.
+					// is cleared, and needsResave marks that the team must be saved again.
 					for (int j = 0; j < teamList.Count; j++)
 					{
 						var item = new GearTeamInfo();
 						GearTeamInfo.CopyTo(teamList[j], item);
 						// If a teammate has left the room or changed fight type, checking stops
-						// and no re-save is made, even if an earlier slot had already set flag.
+						// and no re-save is made, even if an earlier slot had already set needsResave.
 						if (item.userId != UserManager.roleId)
 						{
 							GearRoomUserInfo roomUserInfo = GetRoomUserInfo(item.userId);
 							if (roomUserInfo == null || roomUserInfo.fightType != item.fightType)
 							{
-								flag = false;
+								needsResave = false;
 								break;
 							}
 						}
@@ -381,7 +381,7 @@ namespace Dalnoro.App.Gear
 							{
 								item.skillId = 0u;
 								temporaryList.Add(item);
-								flag = true;
+								needsResave = true;
 							}
 						}
 						else
@@ -389,7 +389,7 @@ namespace Dalnoro.App.Gear
 							temporaryList.Add(item);
 						}
 					}
-					if (flag)
+					if (needsResave)
 					{
 						// ReqSaveTeam sends temporaryList, so it has to be fully rebuilt before
 						// this call.
@@ -518,16 +518,16 @@ namespace Dalnoro.App.Gear
 				}
 				if (result.Data["KitsList"] != null)
 				{
-					SpObject[] spObjectArray2 = SpUtil.ToSpObjectArray(result.Data["KitsList"]);
-					if (spObjectArray2 != null)
+					SpObject[] kitsArray = SpUtil.ToSpObjectArray(result.Data["KitsList"]);
+					if (kitsArray != null)
 					{
-						for (int n = 0; n < spObjectArray2.Length; n++)
+						for (int n = 0; n < kitsArray.Length; n++)
 						{
-							SpObject spObject2 = spObjectArray2[n];
-							if (spObject2["BoxId"] != null)
+							SpObject kitsObject = kitsArray[n];
+							if (kitsObject["BoxId"] != null)
 							{
-								GearKitsInfo item2 = GearKitsInfo.Create(spObject2);
-								kitsList.Add(item2);
+								GearKitsInfo kitsInfo = GearKitsInfo.Create(kitsObject);
+								kitsList.Add(kitsInfo);
 							}
 						}
 					}
@@ -681,8 +681,8 @@ namespace Dalnoro.App.Gear
 		{
 			if (obj.Data["UserId"] != null)
 			{
-				uint num = obj.Data["UserId"].AsUint();
-				if (num == UserManager.roleId)
+				uint userId = obj.Data["UserId"].AsUint();
+				if (userId == UserManager.roleId)
 				{
 					roomInfo = null;
 					isShared = false;
@@ -702,7 +702,7 @@ namespace Dalnoro.App.Gear
 				}
 				else if (roomInfo != null)
 				{
-					GearRoomUserInfo gearRoomUserInfo = roomInfo.list.Find((GearRoomUserInfo p) => p.userId == num);
+					GearRoomUserInfo gearRoomUserInfo = roomInfo.list.Find((GearRoomUserInfo p) => p.userId == userId);
 					if (gearRoomUserInfo != null)
 					{
 						roomInfo.list.Remove(gearRoomUserInfo);
@@ -720,10 +720,10 @@ namespace Dalnoro.App.Gear
 		{
 			if (obj.Data["Uid"] != null)
 			{
-				uint num = obj.Data["Uid"].AsUint();
-				if (num == roomUid || roomUid == 0)
+				uint uid = obj.Data["Uid"].AsUint();
+				if (uid == roomUid || roomUid == 0)
 				{
-					roomUid = num;
+					roomUid = uid;
 					if (obj.Data["UserId"] != null && obj.Data["UserId"].AsUint() == UserManager.roleId)
 					{
 						joinTime = TimeManager.GetServerLocalDateTime();
@@ -809,19 +809,19 @@ namespace Dalnoro.App.Gear
 					// With a 600 s CD and 450 s elapsed, the tip shows 150 s left.
 					if (gearRoomUserInfo.isLeader)
 					{
-						long val = (long)(TimeManager.GetServerLocalDateTime() - roomTime).TotalSeconds;
-						if (val <= (long)HotProjectDefined.gearDissolveRoomCD)
+						long elapsedSeconds = (long)(TimeManager.GetServerLocalDateTime() - roomTime).TotalSeconds;
+						if (elapsedSeconds <= (long)HotProjectDefined.gearDissolveRoomCD)
 						{
-							UIManager.ShowFloatTips(string.Format(LangDefined.GetText("{0}后才能解散房间"), TimeUtil.GetShortDesOffsetString((int)((long)HotProjectDefined.gearDissolveRoomCD - val))));
+							UIManager.ShowFloatTips(string.Format(LangDefined.GetText("{0}后才能解散房间"), TimeUtil.GetShortDesOffsetString((int)((long)HotProjectDefined.gearDissolveRoomCD - elapsedSeconds))));
 							return;
 						}
 					}
 					else
 					{
-						long val2 = (long)(TimeManager.GetServerLocalDateTime() - joinTime).TotalSeconds;
-						if (val2 <= (long)HotProjectDefined.gearExitRoomCD)
+						long elapsedSeconds = (long)(TimeManager.GetServerLocalDateTime() - joinTime).TotalSeconds;
+						if (elapsedSeconds <= (long)HotProjectDefined.gearExitRoomCD)
 						{
-							UIManager.ShowFloatTips(string.Format(LangDefined.GetText("{0}后才能退出房间"), TimeUtil.GetShortDesOffsetString((int)((long)HotProjectDefined.gearExitRoomCD - val2))));
+							UIManager.ShowFloatTips(string.Format(LangDefined.GetText("{0}后才能退出房间"), TimeUtil.GetShortDesOffsetString((int)((long)HotProjectDefined.gearExitRoomCD - elapsedSeconds))));
 							return;
 						}
 					}
@@ -983,13 +983,13 @@ namespace Dalnoro.App.Gear
 						SpObject spObject = spObjectArray[i];
 						if (spObject["Uid"] != null)
 						{
-							uint num = spObject["Uid"].AsUint();
-							if (gearRoomInfo == null || gearRoomInfo.uid != num)
+							uint uid = spObject["Uid"].AsUint();
+							if (gearRoomInfo == null || gearRoomInfo.uid != uid)
 							{
 								gearRoomInfo = new GearRoomInfo();
-								gearRoomInfo.uid = num;
+								gearRoomInfo.uid = uid;
 								gearRoomInfo.isApply = (spObject["IsApply"] != null && spObject["IsApply"].AsByte() == 1);
-								if (num == getUid)
+								if (uid == getUid)
 								{
 									roomInfo = gearRoomInfo;
 								}
@@ -1096,18 +1096,18 @@ namespace Dalnoro.App.Gear
 			}
 			else
 			{
-				SpObject spObject = new SpObject();
+				SpObject teamArray = new SpObject();
 				List<FightSettingInfo> dataTemp = new List<FightSettingInfo>();
 				for (int j = 0; j < formationIds.Count; j++)
 				{
-					SpObject spObject2 = new SpObject();
-					int num = formationIds[j];
+					SpObject heroArray = new SpObject();
+					int fightWayType = formationIds[j];
 					int petOffset;
 					int heroOffset;
-					GetFightWayOffset(num, out heroOffset, out petOffset);
-					var action = new FightSettingInfo();
-					action.fightWayType = num;
-					dataTemp.Add(action);
+					GetFightWayOffset(fightWayType, out heroOffset, out petOffset);
+					var formation = new FightSettingInfo();
+					formation.fightWayType = fightWayType;
+					dataTemp.Add(formation);
 					// Each formation takes six UI slots. A UI index is converted to a cell index,
 					// and empty slots are skipped.
 					for (int k = 0; k < 6; k++)
@@ -1116,36 +1116,36 @@ namespace Dalnoro.App.Gear
 						HeroInfo heroInfo = tempHeroList[index];
 						if (heroInfo != null)
 						{
-							FightPositionInfo action2 = new FightPositionInfo();
-							action2.unitId = heroInfo.unitId;
-							action2.cellIndex = UnitFightPlace.GetCellIndexByUIIndex(k);
-							action2.uid = heroInfo.uid;
-							action.list.Add(action2);
-							spObject2.Insert(k, new SpTable("CellIndex", action2.cellIndex, "UnitId", action2.unitId, "Uid", action2.uid));
+							FightPositionInfo heroPosition = new FightPositionInfo();
+							heroPosition.unitId = heroInfo.unitId;
+							heroPosition.cellIndex = UnitFightPlace.GetCellIndexByUIIndex(k);
+							heroPosition.uid = heroInfo.uid;
+							formation.list.Add(heroPosition);
+							heroArray.Insert(k, new SpTable("CellIndex", heroPosition.cellIndex, "UnitId", heroPosition.unitId, "Uid", heroPosition.uid));
 						}
 					}
-					SpObject action3 = new SpObject();
+					SpObject petArray = new SpObject();
 					PetNewInfo petNewInfo = tempPetInfo[petOffset];
 					if (petNewInfo != null)
 					{
-						FightPositionInfo action4 = new FightPositionInfo();
-						action4.uid = petNewInfo.uid;
+						FightPositionInfo petPosition = new FightPositionInfo();
+						petPosition.uid = petNewInfo.uid;
 						// The pet always sits in cell 21, and only the first pet per formation is
 						// sent.
-						action4.cellIndex = 21;
-						action4.unitId = petNewInfo.petId;
-						action.petList.Add(action4);
-						action3.Insert(0, new SpTable("CellIndex", (byte)21, "Id", petNewInfo.petId, "Uid", petNewInfo.uid));
+						petPosition.cellIndex = 21;
+						petPosition.unitId = petNewInfo.petId;
+						formation.petList.Add(petPosition);
+						petArray.Insert(0, new SpTable("CellIndex", (byte)21, "Id", petNewInfo.petId, "Uid", petNewInfo.uid));
 					}
-					SpObject spObject3 = new SpTable("HeroList", spObject2, "PetList", action3, "Type", action.fightWayType);
-					spObject.Insert(j, spObject3);
+					SpObject teamObject = new SpTable("HeroList", heroArray, "PetList", petArray, "Type", formation.fightWayType);
+					teamArray.Insert(j, teamObject);
 				}
 				Action<SpRpcResult> callback = delegate
 				{
 					// Once the save is confirmed, the formation handler's private list is updated
 					// by reflection. Any formation it lacks is added, and the hero team hooks are
 					// called to remove the old team and add the new one.
-					List<FightSettingInfo> list = global::ClassPrivateTool.GetPrivateField(FightManager.formationHandler, "_formations", null) as List<FightSettingInfo>;
+					List<FightSettingInfo> formations = global::ClassPrivateTool.GetPrivateField(FightManager.formationHandler, "_formations", null) as List<FightSettingInfo>;
 					for (int k2 = 0; k2 < dataTemp.Count; k2++)
 					{
 						int fightWayType = dataTemp[k2].fightWayType;
@@ -1154,7 +1154,7 @@ namespace Dalnoro.App.Gear
 						{
 							fightSettingInfo = new FightSettingInfo();
 							fightSettingInfo.fightWayType = fightWayType;
-							list.Add(fightSettingInfo);
+							formations.Add(fightSettingInfo);
 						}
 						global::ClassPrivateTool.CallPrivateMethod(FightManager.formationHandler, "SetHeroRemoveTrem", new object[] { fightSettingInfo.list, fightWayType });
 						fightSettingInfo.list.Clear();
@@ -1174,7 +1174,7 @@ namespace Dalnoro.App.Gear
 					GearManager.shareType = shareType;
 					DispatchSaveFight();
 				};
-				SpTable send = new SpTable("TeamList", spObject, "ShareType", shareType);
+				SpTable send = new SpTable("TeamList", teamArray, "ShareType", shareType);
 				SocketConnection.SendAsyncDiscRetry("c4381", send, callback, null);
 			}
 		}
@@ -1194,18 +1194,18 @@ namespace Dalnoro.App.Gear
 					Debug.LogError("该方法不处理 这种战斗方式");
 					continue;
 				}
-				List<HeroInfo> list = tempHeroList;
-				bool flag = true;
+				List<HeroInfo> heroList = tempHeroList;
+				bool isRowEmpty = true;
 				for (int i = 0; i < 6; i++)
 				{
-					int num = heroOffset + i;
-					if (list[num] != null)
+					int slotIndex = heroOffset + i;
+					if (heroList[slotIndex] != null)
 					{
-						flag = false;
+						isRowEmpty = false;
 						break;
 					}
 				}
-				if (flag)
+				if (isRowEmpty)
 				{
 					return true;
 				}
@@ -1419,15 +1419,15 @@ namespace Dalnoro.App.Gear
 
 		public static uint GetUseKitsCount(uint kitsId)
 		{
-			uint num = 0u;
+			uint count = 0u;
 			for (int i = 0; i < kitsList.Count; i++)
 			{
 				if (kitsList[i].kitsId == kitsId)
 				{
-					num++;
+					count++;
 				}
 			}
-			return num;
+			return count;
 		}
 
 		public static string GetTemporaryFightDes(uint userId, int fightType)
@@ -1445,15 +1445,15 @@ namespace Dalnoro.App.Gear
 
 		public static uint GetUseSkillCount(uint skillId)
 		{
-			uint num = 0u;
+			uint count = 0u;
 			for (int i = 0; i < teamList.Count; i++)
 			{
 				if (teamList[i].skillId == skillId)
 				{
-					num++;
+					count++;
 				}
 			}
-			return num;
+			return count;
 		}
 
 		public static void ShowPetSettingPanel(FightParam fightParam)
@@ -1498,8 +1498,7 @@ namespace Dalnoro.App.Gear
 		{
 			for (int i = 0; i < 3; i++)
 			{
-				int num2 = i;
-				if (tempPetInfo[num2] == petNewInfo)
+				if (tempPetInfo[i] == petNewInfo)
 				{
 					return true;
 				}
@@ -1567,17 +1566,17 @@ namespace Dalnoro.App.Gear
 
 		public static void ClearTempHeros(int fightWayType)
 		{
-			int num;
-			int num2;
-			if (!GetFightWayOffset(fightWayType, out num, out num2))
+			int heroOffset;
+			int petOffset;
+			if (!GetFightWayOffset(fightWayType, out heroOffset, out petOffset))
 			{
 				return;
 			}
 			for (int i = 0; i < 6; i++)
 			{
-				tempHeroList[i + num] = null;
+				tempHeroList[i + heroOffset] = null;
 			}
-			tempPetInfo[num2] = null;
+			tempPetInfo[petOffset] = null;
 		}
 
 		public static int GetRealTimeFightPower()
@@ -1660,28 +1659,28 @@ namespace Dalnoro.App.Gear
 
 		public static bool IsHaveShared()
 		{
-			List<GearKitsInfo> list = new List<GearKitsInfo>();
-			list.AddRange(kitsList);
+			List<GearKitsInfo> sortedKits = new List<GearKitsInfo>();
+			sortedKits.AddRange(kitsList);
 			GearSharedInfo value;
 			if (sharedDict.TryGetValue(UserManager.roleId, out value))
 			{
-				list.Sort(KitsSort);
+				sortedKits.Sort(KitsSort);
 				for (int i = 0; i < value.list.Count; i++)
 				{
 					GearSharedDataInfo gearSharedDataInfo = value.list[i];
-					if (gearSharedDataInfo.kitsList.Count == list.Count)
+					if (gearSharedDataInfo.kitsList.Count == sortedKits.Count)
 					{
 						gearSharedDataInfo.kitsList.Sort(KitsSort);
-						bool flag = true;
+						bool isSame = true;
 						for (int j = 0; j < gearSharedDataInfo.kitsList.Count; j++)
 						{
-							if (!GearKitsInfo.CheckEquals(gearSharedDataInfo.kitsList[j], list[j]))
+							if (!GearKitsInfo.CheckEquals(gearSharedDataInfo.kitsList[j], sortedKits[j]))
 							{
-								flag = false;
+								isSame = false;
 								break;
 							}
 						}
-						if (flag)
+						if (isSame)
 						{
 							return true;
 						}
@@ -1726,14 +1725,14 @@ namespace Dalnoro.App.Gear
 						SpObject spObject = spObjectArray[i];
 						if (spObject["UserId"] != null && spObject["Data"] != null)
 						{
-							uint num = spObject["UserId"].AsUint();
-							if (value == null || value.userId != num)
+							uint userId = spObject["UserId"].AsUint();
+							if (value == null || value.userId != userId)
 							{
-								if (!sharedDict.TryGetValue(num, out value))
+								if (!sharedDict.TryGetValue(userId, out value))
 								{
 									value = new GearSharedInfo();
-									value.userId = num;
-									sharedDict[num] = value;
+									value.userId = userId;
+									sharedDict[userId] = value;
 								}
 							}
 							GearSharedDataInfo gearSharedDataInfo = GearSharedDataInfo.Create(spObject);
@@ -1765,10 +1764,10 @@ namespace Dalnoro.App.Gear
 				GearSharedInfo value;
 				if (sharedDict.TryGetValue(UserManager.roleId, out value))
 				{
-					int num = value.list.FindIndex((GearSharedDataInfo p) => p.index == index);
-					if (num != -1)
+					int shareIndex = value.list.FindIndex((GearSharedDataInfo p) => p.index == index);
+					if (shareIndex != -1)
 					{
-						value.list.RemoveAt(num);
+						value.list.RemoveAt(shareIndex);
 					}
 				}
 				DispatchDeleteShared();

@@ -146,10 +146,10 @@ namespace Dalnoro.App.FairArena
         /// </summary>
         public static List<FairFurnitureInfo> GetFairFurniture(this HeroInfo info)
         {
-            object obj;
-            if (info.emptyHotObject != null && info.emptyHotObject.TryGetValue(Furniture, out obj))
+            object furniture;
+            if (info.emptyHotObject != null && info.emptyHotObject.TryGetValue(Furniture, out furniture))
             {
-                return obj as List<FairFurnitureInfo>;
+                return furniture as List<FairFurnitureInfo>;
             }
             return null;
         }
@@ -792,10 +792,10 @@ namespace Dalnoro.App.FairArena
                         hero.emptyHotObject = new Dictionary<string, object>();
                     }
                     List<EquipGemstonePartInfo> partList;
-                    object obj;
-                    if (hero.emptyHotObject.TryGetValue("Gem", out obj))
+                    object gemValue;
+                    if (hero.emptyHotObject.TryGetValue("Gem", out gemValue))
                     {
-                        partList = obj as List<EquipGemstonePartInfo>;
+                        partList = gemValue as List<EquipGemstonePartInfo>;
                     }
                     else
                     {
@@ -923,12 +923,12 @@ namespace Dalnoro.App.FairArena
             _myRecordList = new List<ArenaRecordInfo>();
             _myRecordTime = TimeManager.GetServerLocalDateTime();
 
-            SpObject[] array = obj.Data["LogList"].ToSpObjectArray();
-            if (array != null)
+            SpObject[] logArray = obj.Data["LogList"].ToSpObjectArray();
+            if (logArray != null)
             {
-                for (int i = 0; i < array.Length; i++)
+                for (int i = 0; i < logArray.Length; i++)
                 {
-                    ArenaRecordInfo info = ArenaRecordInfo.CreateFromProto4098(array[i]);
+                    ArenaRecordInfo info = ArenaRecordInfo.CreateFromProto4098(logArray[i]);
                     info.fightWayType = 50;
                     _myRecordList.Add(info);
                 }
@@ -1138,10 +1138,10 @@ namespace Dalnoro.App.FairArena
         {
             Action<SpRpcResult> succeedCallback = delegate (SpRpcResult result)
             {
-                int num = 0;
+                int rankNum = 0;
                 if(result.Data["Num"] != null)
                 {
-                    num = result.Data["Num"].AsInt();
+                    rankNum = result.Data["Num"].AsInt();
                 }
 
                 // The count and time are cached per rank for IsRankNum's 300-second window.
@@ -1153,7 +1153,7 @@ namespace Dalnoro.App.FairArena
                     _rankNumList.Add(info);
                 }
                 info.time = TimeManager.GetServerLocalDateTime();
-                info.num = num;
+                info.num = rankNum;
 
                 DispatchRankNumBack();
             };
@@ -1177,10 +1177,10 @@ namespace Dalnoro.App.FairArena
                    {
                        for (int i = 0; i < objs.Length; i++)
                        {
-                           SpObject obj = objs[i];
-                           if (obj["Type"] != null)
+                           SpObject teamObj = objs[i];
+                           if (teamObj["Type"] != null)
                            {
-                               FairArenaFormationInfo info = CreateFairArenaFormationInfoInfo(obj);
+                               FairArenaFormationInfo info = CreateFairArenaFormationInfoInfo(teamObj);
                                otherUserList.Add(info);
                            }
                        }
@@ -1197,12 +1197,12 @@ namespace Dalnoro.App.FairArena
             FairArenaFormationInfo info = new FairArenaFormationInfo();
             info.type = obj["Type"].AsByte();
 
-            SpObject[] array = obj["HeroList"].ToSpObjectArray();
-            if (array != null)
+            SpObject[] heroArray = obj["HeroList"].ToSpObjectArray();
+            if (heroArray != null)
             {
-                for (int i = 0; i < array.Length; i++)
+                for (int i = 0; i < heroArray.Length; i++)
                 {
-                    SpObject heroObj = array[i];
+                    SpObject heroObj = heroArray[i];
                     if (heroObj["UnitId"] != null)
                     {
                         HeroInfo hero = CreateHeroInfo(heroObj);
@@ -1545,16 +1545,16 @@ namespace Dalnoro.App.FairArena
 
             if (spObject["HeroList"] != null)
             {
-                SpObject[] array = spObject["HeroList"].ToSpObjectArray();
+                SpObject[] heroArray = spObject["HeroList"].ToSpObjectArray();
                 if (unitId != 0)
                 {
                     heroList.RemoveAll((p) => { return p.unitId == unitId; });
                 }
-                if (array != null)
+                if (heroArray != null)
                 {
-                    for (int i = 0; i < array.Length; i++)
+                    for (int i = 0; i < heroArray.Length; i++)
                     {
-                        HeroInfo info = CreateHeroInfo(array[i]);
+                        HeroInfo info = CreateHeroInfo(heroArray[i]);
                         heroList.Add(info);
                     }
                 }
@@ -1562,15 +1562,15 @@ namespace Dalnoro.App.FairArena
 
             if (unitId == 0 && spObject["TeamList"] != null)
             {
-                SpObject[] array = spObject["TeamList"].ToSpObjectArray();
-                if (array != null)
+                SpObject[] teamArray = spObject["TeamList"].ToSpObjectArray();
+                if (teamArray != null)
                 {
-                    for (int i = 0; i < array.Length; i++)
+                    for (int i = 0; i < teamArray.Length; i++)
                     {
-                        SpObject obj = array[i];
-                        if (obj["Type"] != null)
+                        SpObject teamObj = teamArray[i];
+                        if (teamObj["Type"] != null)
                         {
-                            FightSettingInfo info = CreateFightSettingInfo(obj);
+                            FightSettingInfo info = CreateFightSettingInfo(teamObj);
 
                             formations.Add(info);
                         }
@@ -1588,16 +1588,16 @@ namespace Dalnoro.App.FairArena
             FightSettingInfo info = new FightSettingInfo();
             info.fightWayType = obj["Type"].AsInt();
 
-            SpObject[] array = obj["HeroList"].ToSpObjectArray();
-            if (array != null)
+            SpObject[] heroArray = obj["HeroList"].ToSpObjectArray();
+            if (heroArray != null)
             {
-                for (int i = 0; i < array.Length; i++)
+                for (int i = 0; i < heroArray.Length; i++)
                 {
-                    if (array[i]["CellIndex"] != null)
+                    if (heroArray[i]["CellIndex"] != null)
                     {
                         FightPositionInfo position = new FightPositionInfo();
-                        position.unitId = array[i]["UnitId"].AsUint();
-                        position.cellIndex = array[i]["CellIndex"].AsInt();
+                        position.unitId = heroArray[i]["UnitId"].AsUint();
+                        position.cellIndex = heroArray[i]["CellIndex"].AsInt();
                         position.uid = position.unitId + 100000000;
                         info.list.Add(position);
                     }
@@ -1651,8 +1651,8 @@ namespace Dalnoro.App.FairArena
             {
                 FightSettingInfo formationInfo = setList[n];
                 int sceneType = typeList[n];
-                SpObject obj = new SpObject();
-                obj.Insert("Type", sceneType);
+                SpObject formationObj = new SpObject();
+                formationObj.Insert("Type", sceneType);
                 List<SpObject> heroList = new List<SpObject>();
                 for (int i = 0; i < formationInfo.list.Count; i++)
                 {
@@ -1670,7 +1670,7 @@ namespace Dalnoro.App.FairArena
                         }
                     }
                 }
-                obj.Insert("HeroList", new SpList<SpObject>(heroList));
+                formationObj.Insert("HeroList", new SpList<SpObject>(heroList));
 
                 //Pet
                 uint petId = 0;
@@ -1683,12 +1683,12 @@ namespace Dalnoro.App.FairArena
                         if (pet != null)
                         {
                             petId = pet.petId;
-                            obj.Insert("PetId", petId);
+                            formationObj.Insert("PetId", petId);
                         }
                     }
                 }
 
-                objList.Add(obj);
+                objList.Add(formationObj);
             }
             // Each team must keep at least one hero that resolves in heroList; otherwise nothing
             // is sent.
@@ -1794,22 +1794,22 @@ namespace Dalnoro.App.FairArena
                 {
                     info.equipTotalList = new List<EquipInfo>();
                 }
-                SpObject[] array = spObject["EquipList"].ToSpObjectArray();
-                if (array != null)
+                SpObject[] equipArray = spObject["EquipList"].ToSpObjectArray();
+                if (equipArray != null)
                 {
-                    for (int i = 0; i < array.Length; i++)
+                    for (int i = 0; i < equipArray.Length; i++)
                     {
-                        SpObject obj = array[i];
-                        if (obj["Id"] != null)
+                        SpObject equipObj = equipArray[i];
+                        if (equipObj["Id"] != null)
                         {
                             uint attrId = 0;
-                            if (obj["AttrId"] != null)
+                            if (equipObj["AttrId"] != null)
                             {
-                                attrId = obj["AttrId"].AsUint();
+                                attrId = equipObj["AttrId"].AsUint();
                             }
                             if (attrId != 0)
                             {
-                                MagicInfo equip = MagicInfo.ToMagicInfoFromProto(obj);
+                                MagicInfo equip = MagicInfo.ToMagicInfoFromProto(equipObj);
                                 if (equip.definition != null)
                                 {
                                     info.equipTotalList.Add(equip);
@@ -1818,7 +1818,7 @@ namespace Dalnoro.App.FairArena
                             }
                             else
                             {
-                                EquipInfo equip = EquipInfo.ToFromProto(obj);
+                                EquipInfo equip = EquipInfo.ToFromProto(equipObj);
                                 if (equip.definition != null)
                                 {
                                     info.equipTotalList.Add(equip);
@@ -1836,15 +1836,15 @@ namespace Dalnoro.App.FairArena
             List<EquipGemstonePartInfo> gemList = new List<EquipGemstonePartInfo>();
             if (spObject["GemList"] != null)
             {
-                SpObject[] array = spObject["GemList"].ToSpObjectArray();
-                if (array != null)
+                SpObject[] gemArray = spObject["GemList"].ToSpObjectArray();
+                if (gemArray != null)
                 {
-                    for (int i = 0; i < array.Length; i++)
+                    for (int i = 0; i < gemArray.Length; i++)
                     {
-                        SpObject obj = array[i];
-                        if (obj["Part"] != null)
+                        SpObject gemObj = gemArray[i];
+                        if (gemObj["Part"] != null)
                         {
-                            EquipGemstonePartInfo partInfo = EquipGemstonePartInfo.InfoFromProto4197(obj);
+                            EquipGemstonePartInfo partInfo = EquipGemstonePartInfo.InfoFromProto4197(gemObj);
                             gemList.Add(partInfo);
                             if (partInfo.list.Count > 0)
                             {
@@ -1873,10 +1873,10 @@ namespace Dalnoro.App.FairArena
             List<FairFurnitureInfo> furList = new List<FairFurnitureInfo>();
             if (spObject["FurnitureList"] != null)
             {
-                SpObject[] array = spObject["FurnitureList"].ToSpObjectArray();
-                if (array != null)
+                SpObject[] furnitureArray = spObject["FurnitureList"].ToSpObjectArray();
+                if (furnitureArray != null)
                 {
-                    foreach (SpObject value in array)
+                    foreach (SpObject value in furnitureArray)
                     {
                         if (value["Id"] != null)
                         {

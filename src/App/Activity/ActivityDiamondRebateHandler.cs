@@ -54,8 +54,8 @@ namespace Dalnoro.App.Activity
         {
             ActivityDiamondRebateData data = GetData(activityId);
             if (data != null)
-                if (data.save.TryGetValue(day, out long num))
-                    return num;
+                if (data.save.TryGetValue(day, out long saved))
+                    return saved;
             return 0;
         }
         /// <summary>
@@ -64,16 +64,16 @@ namespace Dalnoro.App.Activity
         /// </summary>
         public long GetAllSave(uint activityId)
         {
-            long num = 0;
+            long total = 0;
             ActivityDiamondRebateData data = GetData(activityId);
             if (data != null)
             {
                 foreach (var item in data.save)
                 {
-                    num += (long)Math.Floor(data.save[item.Key] * data.saveRate[item.Key]);
+                    total += (long)Math.Floor(data.save[item.Key] * data.saveRate[item.Key]);
                 }
             }
-            return num;
+            return total;
         }
         /// <summary>
         /// A day with no stored rate falls back to the highest rate already reached on any day, but
@@ -83,8 +83,8 @@ namespace Dalnoro.App.Activity
         {
             ActivityDiamondRebateData data = GetData(activityId);
             if (data != null)
-                if (data.saveRate.TryGetValue(day, out float num))
-                    return num;
+                if (data.saveRate.TryGetValue(day, out float rate))
+                    return rate;
             ActivityDiamondRebateDefintion def = ActivityManager.GetActivityInfo(activityId).definition.childList[0] as ActivityDiamondRebateDefintion;
             float c = def.rebate[0];
             if (data != null)
@@ -102,8 +102,8 @@ namespace Dalnoro.App.Activity
         {
             ActivityDiamondRebateData data = GetData(activityId);
             if (data != null)
-                if (data.rebate.TryGetValue(day, out long num))
-                    return num;
+                if (data.rebate.TryGetValue(day, out long rebate))
+                    return rebate;
             return -1;
         }
         /// <summary>
@@ -252,25 +252,25 @@ namespace Dalnoro.App.Activity
             {
                 if (table["re"] != null)
                 {
-                    ArrayList array = table["re"] as ArrayList;
-                    if (array != null)
+                    ArrayList rates = table["re"] as ArrayList;
+                    if (rates != null)
                     {
-                        for (uint i = 0; i < array.Count; i++)
+                        for (uint i = 0; i < rates.Count; i++)
                         {
-                            float num = Convert.ToSingle(array[(int)i]);
-                            data.saveRate[i + 1] = num;
+                            float rate = Convert.ToSingle(rates[(int)i]);
+                            data.saveRate[i + 1] = rate;
                         }
                     }
                 }
                 if (table["cd"] != null)
                 {
-                    ArrayList array = table["cd"] as ArrayList;
-                    if (array != null)
+                    ArrayList saves = table["cd"] as ArrayList;
+                    if (saves != null)
                     {
-                        for (uint i = 0; i < array.Count; i++)
+                        for (uint i = 0; i < saves.Count; i++)
                         {
-                            long num = Convert.ToInt64(array[(int)i]);
-                            data.save[i + 1] = num;
+                            long saved = Convert.ToInt64(saves[(int)i]);
+                            data.save[i + 1] = saved;
                         }
                     }
                 }
@@ -289,9 +289,9 @@ namespace Dalnoro.App.Activity
             {
                 foreach (DictionaryEntry item in table)
                 {
-                    uint num = Convert.ToUInt32(item.Key);
-                    long num2 = Convert.ToInt64(item.Value);
-                    data.rebate[num] = num2;
+                    uint day = Convert.ToUInt32(item.Key);
+                    long rebate = Convert.ToInt64(item.Value);
+                    data.rebate[day] = rebate;
                 }
             }
             return false;

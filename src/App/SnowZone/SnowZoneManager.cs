@@ -483,13 +483,13 @@ namespace Dalnoro.App.SnowZone
 
                                 Hashtable table = JsonUtil.jsonDecode(heropathTable["Attr"].ToString()) as Hashtable;
 
-                                foreach (DictionaryEntry obj in table)
+                                foreach (DictionaryEntry entry in table)
                                 {
 
-                                    double value = Convert.ToDouble(obj.Value);
+                                    double value = Convert.ToDouble(entry.Value);
 
 
-                                    doubleTable.AddValue(obj.Key.ToString(), value);
+                                    doubleTable.AddValue(entry.Key.ToString(), value);
                                 }
 
                                 if (heroPath.emptyHotObject == null)
@@ -558,13 +558,13 @@ namespace Dalnoro.App.SnowZone
 
                             Hashtable table = JsonUtil.jsonDecode(heropathTable["Attr"].ToString()) as Hashtable;
 
-                            foreach (DictionaryEntry obj in table)
+                            foreach (DictionaryEntry entry in table)
                             {
 
-                                double value = Convert.ToDouble(obj.Value);
+                                double value = Convert.ToDouble(entry.Value);
 
 
-                                doubleTable.AddValue(obj.Key.ToString(), value);
+                                doubleTable.AddValue(entry.Key.ToString(), value);
                             }
 
                             if (heroPath.emptyHotObject == null)
@@ -706,19 +706,19 @@ namespace Dalnoro.App.SnowZone
                             {
                                 if (def.type == SnowZoneSkillType.HeroPoolAdd)
                                 {
-                                    int num = 0;
-                                    if (int.TryParse(def.value1, out num))
+                                    int poolAdd = 0;
+                                    if (int.TryParse(def.value1, out poolAdd))
                                     {
-                                        heroPool += num;
+                                        heroPool += poolAdd;
                                     }
 
                                 }
                                 else if (def.type == SnowZoneSkillType.ButtRondAdd)
                                 {
-                                    int num = 0;
-                                    if (int.TryParse(def.value1, out num))
+                                    int roundAdd = 0;
+                                    if (int.TryParse(def.value1, out roundAdd))
                                     {
-                                        buffContinued += num;
+                                        buffContinued += roundAdd;
                                     }
 
 
@@ -804,24 +804,24 @@ namespace Dalnoro.App.SnowZone
                 {
                     for (int i = 0; i < objs.Length; i++)
                     {
-                        SpObject obj = objs[i];
-                        if (obj["Type"] != null)
+                        SpObject randomObj = objs[i];
+                        if (randomObj["Type"] != null)
                         {
-                            byte type = obj["Type"].AsByte();
+                            byte type = randomObj["Type"].AsByte();
 
                             if (type == AddBuff)
                             {
-                                if (obj["BuffRandom"] != null)
+                                if (randomObj["BuffRandom"] != null)
                                 {
-                                    randomBuff.AddRange(SpUtil.ToUintList(obj["BuffRandom"]));
+                                    randomBuff.AddRange(SpUtil.ToUintList(randomObj["BuffRandom"]));
                                 }
                             }
                             else if (type == AddHero)
                             {
-                                if (obj["Hero"] != null)
+                                if (randomObj["Hero"] != null)
                                 {
                                     //可增加英雄
-                                    SetAddHeroList(obj["Hero"].AsString());
+                                    SetAddHeroList(randomObj["Hero"].AsString());
                                 }
 
                             }
@@ -908,19 +908,19 @@ namespace Dalnoro.App.SnowZone
                 {
                     if (def.type == SnowZoneSkillType.HeroPoolAdd)
                     {
-                        int num = 0;
-                        if (int.TryParse(def.value1, out num))
+                        int poolAdd = 0;
+                        if (int.TryParse(def.value1, out poolAdd))
                         {
-                            heroPool += num;
+                            heroPool += poolAdd;
                         }
 
                     }
                     else if (def.type == SnowZoneSkillType.ButtRondAdd)
                     {
-                        int num = 0;
-                        if (int.TryParse(def.value1, out num))
+                        int roundAdd = 0;
+                        if (int.TryParse(def.value1, out roundAdd))
                         {
-                            buffContinued += num;
+                            buffContinued += roundAdd;
                         }
 
 
@@ -970,22 +970,22 @@ namespace Dalnoro.App.SnowZone
             for (int i = 0; i < snowZoneInfo.list.Count; i++)
             {
                 FightPositionInfo fightPos = snowZoneInfo.list[i];
-                SpObject obj = new SpObject();
+                SpObject positionObj = new SpObject();
 
                 // Assist heroes are sent by server Id, with the offset removed; owned heroes by
                 // uid.
                 if (fightPos.uid > HelpHeroUid)
                 {
-                    obj.Insert("Id", fightPos.uid - HelpHeroUid);
+                    positionObj.Insert("Id", fightPos.uid - HelpHeroUid);
                 }
                 else
                 {
-                    obj.Insert("Uid", fightPos.uid);
+                    positionObj.Insert("Uid", fightPos.uid);
                 }
 
-                obj.Insert("CellIndex", fightPos.cellIndex);
+                positionObj.Insert("CellIndex", fightPos.cellIndex);
 
-                objList.Add(obj);
+                objList.Add(positionObj);
             }
             uint petUid = 0;
             for (int i = 0; i < snowZoneInfo.petList.Count; i++)

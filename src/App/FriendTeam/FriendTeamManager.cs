@@ -1214,12 +1214,12 @@ namespace Dalnoro.App.FriendTeam {
 				if (objs != null) {
 					for (int i = 0; i < objs.Length; i++) {
 						FriendAddTeamInfo info = new FriendAddTeamInfo();
-						SpObject obj = objs[i];
-						if (obj["Id"] != null) info.id = obj["Id"].AsUint();
-						if (obj["Name"] != null) info.SetName(obj["Name"].AsString());
-						if (obj["Num"] != null) info.num = obj["Num"].AsUint();
-						if (obj["TeamList"] != null) {
-							SpObject[] infos = SpUtil.ToSpObjectArray(obj["TeamList"]);
+						SpObject teamObj = objs[i];
+						if (teamObj["Id"] != null) info.id = teamObj["Id"].AsUint();
+						if (teamObj["Name"] != null) info.SetName(teamObj["Name"].AsString());
+						if (teamObj["Num"] != null) info.num = teamObj["Num"].AsUint();
+						if (teamObj["TeamList"] != null) {
+							SpObject[] infos = SpUtil.ToSpObjectArray(teamObj["TeamList"]);
 							foreach (SpObject single in infos) {
 								FriendTeamMemberInfo member = new FriendTeamMemberInfo();
 								if (single["UserId"] != null) member.userId = single["UserId"].AsUint();
@@ -1262,16 +1262,16 @@ namespace Dalnoro.App.FriendTeam {
 					SpObject[] objs = SpUtil.ToSpObjectArray(result.Data["MessageList"]);
 					if (objs != null) {
 						for (int i = 0; i < objs.Length; i++) {
-							SpObject obj = objs[i];
+							SpObject messageObj = objs[i];
 							FriendTeamMemberInfo info = new FriendTeamMemberInfo();
-							if (obj["UserId"] != null) info.userId = obj["UserId"].AsUint();
-							if (obj["Time"] != null) info.time = TimeUtil.ToServerLocalDateTime(obj["Time"].AsLong());
-							info.HonorId = obj.GetHonorId("HonorId");
-							info.TitleId = obj.GetTitleId("TitleId");
-							if (obj["Level"] != null) info.Level = obj["Level"].AsUint();
-							if (obj["Nickname"] != null) info.Nickname = obj["Nickname"].AsString();
-							info.HeadBorder = obj.GetHeadBorder("HeadBorder");
-							info.HeadImgId = obj.GetHeadImgId("HeadImgId");
+							if (messageObj["UserId"] != null) info.userId = messageObj["UserId"].AsUint();
+							if (messageObj["Time"] != null) info.time = TimeUtil.ToServerLocalDateTime(messageObj["Time"].AsLong());
+							info.HonorId = messageObj.GetHonorId("HonorId");
+							info.TitleId = messageObj.GetTitleId("TitleId");
+							if (messageObj["Level"] != null) info.Level = messageObj["Level"].AsUint();
+							if (messageObj["Nickname"] != null) info.Nickname = messageObj["Nickname"].AsString();
+							info.HeadBorder = messageObj.GetHeadBorder("HeadBorder");
+							info.HeadImgId = messageObj.GetHeadImgId("HeadImgId");
 							applyList.Add(info);
 						}
 					}

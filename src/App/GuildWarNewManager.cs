@@ -360,10 +360,10 @@ namespace Dalnoro.App
                 {
                     for (int i = 0; i < objs.Length; i++)
                     {
-                        SpObject obj = objs[i];
-                        if (obj != null)
+                        SpObject userObj = objs[i];
+                        if (userObj != null)
                         {
-                            GuildWarNewUserInfo userInfo = GuildWarNewUserInfo.ToFromProto(obj);
+                            GuildWarNewUserInfo userInfo = GuildWarNewUserInfo.ToFromProto(userObj);
 
                             if (ProjectSetting.IsRobot(userInfo.userInfo.userId))
                             {
@@ -555,12 +555,12 @@ namespace Dalnoro.App
             int useNum = AwardManager.GetTimes(HotProjectDefined.guildWarFightActionAwardId);
             // If more points were used than the limit allows, the result is 0 rather than a
             // negative number.
-            int num = totalNum - useNum;
-            if (num < 0)
+            int leftNum = totalNum - useNum;
+            if (leftNum < 0)
             {
                 return 0;
             }
-            return num;
+            return leftNum;
         }
 
         private static List<uint> mirrorList = new List<uint>();
@@ -715,19 +715,19 @@ namespace Dalnoro.App
                 {
                     for (int i = 0; i < objs.Length; i++)
                     {
-                        SpObject obj = objs[i];
-                        if (obj != null)
+                        SpObject fortObj = objs[i];
+                        if (fortObj != null)
                         {
-                            int pos = obj["Pos"].AsInt();
-                            uint guildID = obj["GuildId"].AsUint();
-                            long blood = obj["Blood"].AsLong();
+                            int pos = fortObj["Pos"].AsInt();
+                            uint guildID = fortObj["GuildId"].AsUint();
+                            long blood = fortObj["Blood"].AsLong();
                             //这里的maxBlood当我们的minAttackBlood配置为0的时候
                             //blood可能为-1 也可能是据点总血量,这个时候如果再use它的话
                             //就有问题了
                             long maxBlood = 0;
-                            if (obj["BloodMax"] != null)
+                            if (fortObj["BloodMax"] != null)
                             {
-                                maxBlood = obj["BloodMax"].AsLong();
+                                maxBlood = fortObj["BloodMax"].AsLong();
                             }
                             else
                             {
@@ -845,21 +845,21 @@ namespace Dalnoro.App
             {
                 for (int i = 0; i < objs.Length; i++)
                 {
-                    SpObject obj = objs[i];
-                    if (obj != null)
+                    SpObject statusObj = objs[i];
+                    if (statusObj != null)
                     {
-                        if (obj["GuildId"].AsUint() == GuildManager.currentGuildInfo.id)
+                        if (statusObj["GuildId"].AsUint() == GuildManager.currentGuildInfo.id)
                         {
-                            myFightStatus = GuildWarNewStatusInfo.ToFromProto(obj);
+                            myFightStatus = GuildWarNewStatusInfo.ToFromProto(statusObj);
                             // The match type is read only from our own guild's entry.
-                            if (obj["togid"] != null)
+                            if (statusObj["togid"] != null)
                             {
-                                currentMatchType = obj["togid"].AsInt();
+                                currentMatchType = statusObj["togid"].AsInt();
                             }
                         }
                         else
                         {
-                            otherFightStatus = GuildWarNewStatusInfo.ToFromProto(obj);
+                            otherFightStatus = GuildWarNewStatusInfo.ToFromProto(statusObj);
                         }
                     }
                 }
@@ -897,10 +897,10 @@ namespace Dalnoro.App
                 {
                     for (int i = 0; i < objs.Length; i++)
                     {
-                        SpObject obj = objs[i];
-                        if (obj != null)
+                        SpObject logObj = objs[i];
+                        if (logObj != null)
                         {
-                            GuildWarNewLogInfo logInfo = GuildWarNewLogInfo.ToFromProto(obj);
+                            GuildWarNewLogInfo logInfo = GuildWarNewLogInfo.ToFromProto(logObj);
                             if (pos == -1)
                             {
                                 logList.Add(logInfo);

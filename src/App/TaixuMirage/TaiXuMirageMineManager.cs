@@ -1133,16 +1133,16 @@ namespace Dalnoro.App.TaixuMirage
                     {
                         for (int i = 0; i < temp.Length; i++)
                         {
-                            SpObject obj = temp[i];
-                            uint vcrid = obj["VcrId"].AsUint();
-                            uint userid = obj["UserId"].AsUint();
-                            int type = obj["Type"].AsInt();
-                            DateTime time = obj["Time"].AsLong().ToServerLocalDateTime();
+                            SpObject logObj = temp[i];
+                            uint vcrid = logObj["VcrId"].AsUint();
+                            uint userid = logObj["UserId"].AsUint();
+                            int type = logObj["Type"].AsInt();
+                            DateTime time = logObj["Time"].AsLong().ToServerLocalDateTime();
 
                             string nickname = string.Empty;
-                            if (obj["Nickname"] != null)
+                            if (logObj["Nickname"] != null)
                             {
-                                nickname = obj["Nickname"].AsString();
+                                nickname = logObj["Nickname"].AsString();
                             }
 
                             // For robot ids, the name from robot config replaces the nickname sent
@@ -1196,9 +1196,9 @@ namespace Dalnoro.App.TaixuMirage
                     {
                         for (int i = 0; i < temp.Length; i++)
                         {
-                            SpObject obj = temp[i];
-                            uint slaveid = obj["SlaveOwnerId"].AsUint();
-                            uint userid = obj["UserId"].AsUint();
+                            SpObject fightObj = temp[i];
+                            uint slaveid = fightObj["SlaveOwnerId"].AsUint();
+                            uint userid = fightObj["UserId"].AsUint();
 
                             SavefightList.Add(new TaiXuMirageMineSaveFightInfo
                             {
@@ -1237,9 +1237,9 @@ namespace Dalnoro.App.TaixuMirage
                     {
                         for (int i = 0; i < temp.Length; i++)
                         {
-                            SpObject obj = temp[i];
-                            int fightPower = obj["FightPower"].AsInt();
-                            uint userid = obj["UserId"].AsUint();
+                            SpObject fightObj = temp[i];
+                            int fightPower = fightObj["FightPower"].AsInt();
+                            uint userid = fightObj["UserId"].AsUint();
 
                             SlavefightList.Add(new TaiXuMirageMineSlaveFightInfo
                             {

@@ -266,11 +266,11 @@ namespace Dalnoro.App.TaixuMirage {
 						SpObject[] objs = SpUtil.ToSpObjectArray(result.Data["BuildList"]);
 						if (objs != null) {
 							for (int i = 0; i < objs.Length; i++) {
-								SpObject obj = objs[i];
-								TaixuMirageBuildInfo info = TaixuMirageBuildInfo.CreateFromProto(obj);
+								SpObject buildObj = objs[i];
+								TaixuMirageBuildInfo info = TaixuMirageBuildInfo.CreateFromProto(buildObj);
 								infoList.Add(info);
-								if (obj["ParaList"] != null) {
-									List<uint> list = SpUtil.ToUintList(obj["ParaList"]);
+								if (buildObj["ParaList"] != null) {
+									List<uint> list = SpUtil.ToUintList(buildObj["ParaList"]);
 									if (list != null) {
 										//铸造台
 										if (info.id == 1) {
@@ -456,11 +456,11 @@ namespace Dalnoro.App.TaixuMirage {
 					SpObject[] objs = SpUtil.ToSpObjectArray(result.Data["BuildList"]);
 					if (objs != null) {
 						for (int i = 0; i < objs.Length; i++) {
-							SpObject obj = objs[i];
-							if (obj["Id"] != null && obj["LastTime"] != null) {
-								TaixuMirageBuildInfo info = GetBuildInfoById(obj["Id"].AsUint());
+							SpObject buildObj = objs[i];
+							if (buildObj["Id"] != null && buildObj["LastTime"] != null) {
+								TaixuMirageBuildInfo info = GetBuildInfoById(buildObj["Id"].AsUint());
 								if (info != null) {
-									info.lastTime = TimeUtil.ToServerLocalDateTime(obj["LastTime"].AsLong());
+									info.lastTime = TimeUtil.ToServerLocalDateTime(buildObj["LastTime"].AsLong());
 								}
 							}
 						}
@@ -924,12 +924,12 @@ namespace Dalnoro.App.TaixuMirage {
 					SpObject[] objs = result.Data.ToArray();
 					if (objs != null) {
 						for (int i = 0; i < objs.Length; i++) {
-							SpObject obj = objs[i];
-							if (obj["Id"] != null && obj["Count"] != null && obj["Type"] != null) {
+							SpObject itemObj = objs[i];
+							if (itemObj["Id"] != null && itemObj["Count"] != null && itemObj["Type"] != null) {
 								ItemGetInfo info = new ItemGetInfo();
-								info.id = obj["Id"].AsUint();
-								info.count = obj["Count"].AsLong();
-								info.type = obj["Type"].AsByte();
+								info.id = itemObj["Id"].AsUint();
+								info.count = itemObj["Count"].AsLong();
+								info.type = itemObj["Type"].AsByte();
 								if (info.count > 0) {
 									items.Add(info);
 								}
@@ -1240,20 +1240,20 @@ namespace Dalnoro.App.TaixuMirage {
 					info.buildings.Clear();
 					SpObject[] list = SpUtil.ToSpObjectArray(sp.Data["Array"]);
 					if (list != null) {
-						foreach (SpObject obj in list) {
-							if (obj["BuildId"] != null) {
-								uint buildId = obj["BuildId"].AsUint();
+						foreach (SpObject buildingObj in list) {
+							if (buildingObj["BuildId"] != null) {
+								uint buildId = buildingObj["BuildId"].AsUint();
 								TaixuPropBuilding building = info.buildings.Find(p=>p.type== buildId);
 								if (building == null) {
 									building = new TaixuPropBuilding();
 									info.buildings.Add(building);
 									building.type = buildId;
 								}
-								if (obj["Type"] != null) {
-									uint propType = obj["Type"].AsUint();
+								if (buildingObj["Type"] != null) {
+									uint propType = buildingObj["Type"].AsUint();
 									PropInfo prop = null;
-									if (obj["Id"] != null) {
-										uint id = obj["Id"].AsUint();
+									if (buildingObj["Id"] != null) {
+										uint id = buildingObj["Id"].AsUint();
 										prop = building.propInfos.Find(p=>p.type== propType && p.id == id);
 										if (prop == null) {
 											prop = new PropInfo();
@@ -1263,8 +1263,8 @@ namespace Dalnoro.App.TaixuMirage {
 											building.propInfos.Add(prop);
 										}
 									}
-									if (obj["Count"] != null) {
-										uint count = obj["Count"].AsUint();
+									if (buildingObj["Count"] != null) {
+										uint count = buildingObj["Count"].AsUint();
 										prop.count += count;
 
 									}

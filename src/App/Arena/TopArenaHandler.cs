@@ -322,16 +322,16 @@ namespace Dalnoro.App.Arena
                         foreach (var item in infoArray)
                         {
                             uint userId = 0;
-                            int num = 0;
+                            int supportNum = 0;
                             if (item["UserId"] != null)
                             {
                                 userId = item["UserId"].AsUint();
                             }
                             if (item["Support"] != null)
                             {
-                                num = item["Support"].AsInt();
+                                supportNum = item["Support"].AsInt();
                             }
-                            info.Set(userId, num);
+                            info.Set(userId, supportNum);
                         }
                     }
                     fightGroupSupportDic[fightGroup] = info;
@@ -1725,11 +1725,11 @@ namespace Dalnoro.App.Arena
         /// <returns></returns>
         public bool IsOpenWeek()
         {
-            var num = StartWeek();
-            if (num < 0) return false;
+            var weekIndex = StartWeek();
+            if (weekIndex < 0) return false;
             // Even weeks (0, 2, ...) are open and odd weeks are closed, which gives the
             // fortnightly rhythm.
-            if ((num & 1) == 0)
+            if ((weekIndex & 1) == 0)
             {
                 return true;
             }
@@ -1977,8 +1977,8 @@ namespace Dalnoro.App.Arena
             championInfos.Clear();
             if (result.Data != null && result.Data["Array"] != null)
             {
-                var array = result.Data["Array"].ToSpObjectArray();
-                foreach (var item in array)
+                var championArray = result.Data["Array"].ToSpObjectArray();
+                foreach (var item in championArray)
                 {
                     TopArenaChampionInfo info = new TopArenaChampionInfo();
                     if (item["UserId"] != null)

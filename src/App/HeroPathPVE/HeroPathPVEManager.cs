@@ -597,16 +597,16 @@ namespace Dalnoro.App.HeroPathPVE
             chooseBuffs.Clear();
             if (data["BuffRandom"] != null)
             {
-                var array = SpUtil.ToUintArray(data["BuffRandom"]);
-                chooseBuffs.AddRange(array);
+                var randomBuffIds = SpUtil.ToUintArray(data["BuffRandom"]);
+                chooseBuffs.AddRange(randomBuffIds);
             }
 
 
             buffList.Clear();
             if (data["Buff"] != null)
             {
-                var array = SpUtil.ToUintArray(data["Buff"]);
-                buffList.AddRange(array);
+                var buffIds = SpUtil.ToUintArray(data["Buff"]);
+                buffList.AddRange(buffIds);
             }
 
             if (data["LevelList"] != null)
@@ -945,10 +945,10 @@ namespace Dalnoro.App.HeroPathPVE
                 // creates by default.
                 try
                 {
-                    var obj = JsonUtil.jsonDecode(json) as Hashtable;
-                    if (obj.ContainsKey("h"))
+                    var jsonTable = JsonUtil.jsonDecode(json) as Hashtable;
+                    if (jsonTable.ContainsKey("h"))
                     {
-                        var heroTable = obj["h"] as Hashtable;
+                        var heroTable = jsonTable["h"] as Hashtable;
                         foreach (DictionaryEntry item in heroTable)
                         {
                             var cellId = Convert.ToInt32(item.Key);

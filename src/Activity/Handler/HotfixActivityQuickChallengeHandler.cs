@@ -188,12 +188,12 @@ namespace Activity.Handler
             {
                 // Remaining free attempts = configured freeTimes minus used, floored at 0; e.g. 3
                 // allowed, 1 used gives 2.
-                int num = (aInfo.definition.childList[0] as ActivityQuickChallengeDefintion).freeTimes - GetUsedFreeTimes(aInfo);
-                if (num < 0)
+                int leftTimes = (aInfo.definition.childList[0] as ActivityQuickChallengeDefintion).freeTimes - GetUsedFreeTimes(aInfo);
+                if (leftTimes < 0)
                 {
-                    num = 0;
+                    leftTimes = 0;
                 }
-                return num;
+                return leftTimes;
             }
             return 0;
         }
@@ -214,12 +214,12 @@ namespace Activity.Handler
             if (aInfo != null && aInfo.definition.childList.Count > 0)
             {
                 // Same rule for bought attempts, taken from the first child definition.
-                int num = (aInfo.definition.childList[0] as ActivityQuickChallengeDefintion).buyTimes - GetUserBuyTimes(aInfo);
-                if (num < 0)
+                int leftTimes = (aInfo.definition.childList[0] as ActivityQuickChallengeDefintion).buyTimes - GetUserBuyTimes(aInfo);
+                if (leftTimes < 0)
                 {
-                    num = 0;
+                    leftTimes = 0;
                 }
-                return num;
+                return leftTimes;
             }
             return 0;
         }

@@ -728,9 +728,9 @@ namespace Dalnoro.App.Activity
                 int maxtime = def.GetLimitTimesByIndex(index);
                 if (maxtime > 0)
                 {
-                    int flag = def.GetLimitFlagByIndex(index);
+                    int limitFlag = def.GetLimitFlagByIndex(index);
                     // Never below zero: a limit of 3 with 5 claims leaves 0.
-                    lefttimes = Math.Max(0, maxtime - GetAwardGetedTimes(flag));
+                    lefttimes = Math.Max(0, maxtime - GetAwardGetedTimes(limitFlag));
                     return true;
                 }
             }

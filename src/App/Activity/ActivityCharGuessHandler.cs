@@ -252,12 +252,12 @@ namespace Dalnoro.App.Activity
         /// </summary>
         private void QuestManager_OnQuestAwardBack(List<QuestInfo> obj)
         {
-            int num = QuestManager.liveness;
+            int livenessBefore = QuestManager.liveness;
             foreach (QuestInfo item in obj)
             {
                 if (item.Definition.showTag == AchieveShowType.Task)
                 {
-                    num -= item.Definition.liveness;
+                    livenessBefore -= item.Definition.liveness;
                 }
             }
 

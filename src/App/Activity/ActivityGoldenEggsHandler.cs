@@ -91,18 +91,18 @@ namespace Dalnoro.App.Activity
             goldenEggsInfo.Reset();
             if (!string.IsNullOrEmpty(json))
             {
-                // If the json does not decode to a Hashtable, obj is null and the next lookup
+                // If the json does not decode to a Hashtable, table is null and the next lookup
                 // throws.
-                var obj = JsonUtil.jsonDecode(json) as Hashtable;
+                var table = JsonUtil.jsonDecode(json) as Hashtable;
                 //fd 卡牌终结Id 对应
-                if (obj["fd"] != null)
+                if (table["fd"] != null)
                 {
-                    goldenEggsInfo.finalSubId = Convert.ToUInt32(obj["fd"]);
+                    goldenEggsInfo.finalSubId = Convert.ToUInt32(table["fd"]);
                 }
                 //cd 开启卡牌列表
-                if (obj["cd"] != null)
+                if (table["cd"] != null)
                 {
-                    var cardDataArray = obj["cd"] as ArrayList;
+                    var cardDataArray = table["cd"] as ArrayList;
                     if (cardDataArray != null)
                     {
                         for (int i = 0; i < cardDataArray.Count; i++)

@@ -104,8 +104,8 @@ namespace Dalnoro.App.Activity
         public override void InitJson(ActivityInfo info, string json)
         {
             var data = GetData(info.id);
-            var obj = JsonUtil.jsonDecode(json) as System.Collections.Hashtable;
-            if (obj != null)
+            var table = JsonUtil.jsonDecode(json) as System.Collections.Hashtable;
+            if (table != null)
             {
                 // The sign day comes from activityInfo.step. A value of 0 is raised to 1.
                 data.signDay = (uint)data.activityInfo.step;
@@ -113,22 +113,22 @@ namespace Dalnoro.App.Activity
                 {
                     data.signDay = 1;
                 }
-                if (obj["n"] != null)
+                if (table["n"] != null)
                 {
                     // The JSON numbers are boxed ints, so they are unboxed to int first. A direct
                     // unboxing cast to uint would throw.
-                    data.usedSign = (uint)((int)obj["n"]);
+                    data.usedSign = (uint)((int)table["n"]);
                 }
                 
-                if (obj["cn"] != null)
+                if (table["cn"] != null)
                 {
-                    data.step = (uint)((int)obj["cn"]);
+                    data.step = (uint)((int)table["cn"]);
                 }
                 
 
-                if (obj["card"] != null)
+                if (table["card"] != null)
                 {
-                    var temp = (obj["card"]) as System.Collections.ArrayList;
+                    var temp = (table["card"]) as System.Collections.ArrayList;
                     foreach (var item in temp)
                     {
                         data.alreadyOpen.Add((uint)((int)item));
@@ -210,16 +210,16 @@ namespace Dalnoro.App.Activity
                 do
                 {
                     v++;
-                    int num = 0;
+                    int cardCount = 0;
                     if (prvDef != null)
                     {
-                        num = (int)(nextDef.rank - prvDef.rank);
+                        cardCount = (int)(nextDef.rank - prvDef.rank);
                     }
                     else
                     {
-                        num = (int)nextDef.rank;
+                        cardCount = (int)nextDef.rank;
                     }
-                    cardIdx = (uint)UnityEngine.Random.Range(0, num);
+                    cardIdx = (uint)UnityEngine.Random.Range(0, cardCount);
                 } while (tabData.alreadyOpen.Contains(cardIdx + 1) && v < 1000);
                 int data = (int)cardIdx;
                 tabData.usedSign += 1;

@@ -231,14 +231,14 @@ namespace Dalnoro.App.Activity
                 if (resultObj["Step2"] != null)
                 {
                     ActivityLotteryInfo lotteryInfo = GetLotteryInfo(info);
-                    uint num = resultObj["Step2"].AsUint();
-                    if (type == 1 && num != 0)
+                    uint step2 = resultObj["Step2"].AsUint();
+                    if (type == 1 && step2 != 0)
                     {
                         bool isAwarded = lotteryInfo.isAwarded;
                         // A Step2 of 1 marks the draw as done without a winner: isAwarded becomes
                         // true while winId stays 0, which keeps the popup from playing.
-                        lotteryInfo.winId = ((num == 1) ? 0u : num);
-                        lotteryInfo.isAwarded = (num != 0);
+                        lotteryInfo.winId = ((step2 == 1) ? 0u : step2);
+                        lotteryInfo.isAwarded = (step2 != 0);
                         DispatchGetActivityPublicInfo(info.id);
                         // The popup plays at most once per entry: isPlay latches, and a draw
                         // already seen as awarded before this reply is never replayed.
@@ -260,7 +260,7 @@ namespace Dalnoro.App.Activity
                     }
                     else if (type == 2)
                     {
-                        lotteryInfo.lastWinId = num;
+                        lotteryInfo.lastWinId = step2;
                     }
                 }
             }

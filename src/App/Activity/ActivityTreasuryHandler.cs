@@ -181,11 +181,11 @@ namespace Dalnoro.App.Activity
 			// The log list replaces gotIds wholesale, so it is not merged with earlier claims.
 			if (null != treasureInfo && null != map && map.ContainsKey("log"))
 			{
-				var array = map["log"] as ArrayList;
+				var logList = map["log"] as ArrayList;
 				treasureInfo.gotIds = new List<uint>();
-				for (int i = 0; i < array.Count; i++)
+				for (int i = 0; i < logList.Count; i++)
 				{
-					treasureInfo.gotIds.Add(Convert.ToUInt32(array[i]));
+					treasureInfo.gotIds.Add(Convert.ToUInt32(logList[i]));
 				}
 			}
 		}

@@ -309,20 +309,20 @@ namespace Dalnoro.App.Activity {
                 {
                     for (int i = 0; i < objArray.Length; i++)
                     {
-                        SpObject obj = objArray[i];
+                        SpObject activityObj = objArray[i];
                         // Objects without an Id are still processed but are not counted in ids.
-                        if (obj["Id"] != null)
+                        if (activityObj["Id"] != null)
                         {
-                            ids.Add(obj["Id"].AsUint());
+                            ids.Add(activityObj["Id"].AsUint());
                         }
                         ActivityInfo info = ActivityManager.GetActivityInfo(activityId);
                         if (info != null && info.definition.type == "charGuess")
                         {
-                            activityCharGuessHandler.GetActivityPublicInfoSuccess(obj, info);
+                            activityCharGuessHandler.GetActivityPublicInfoSuccess(activityObj, info);
                         }
                         else
                         {
-                            ClassPrivateTool.CallStaticMethod(typeof(ActivityManager), "ReqPublicInfoResult", new object[] { obj });
+                            ClassPrivateTool.CallStaticMethod(typeof(ActivityManager), "ReqPublicInfoResult", new object[] { activityObj });
                         }
                     }
                 }

@@ -691,20 +691,20 @@ namespace Dalnoro.App.AncientWars
                 battleBoss = info;
                 battleResInfo = new BattleResultInfo();
                 battleResInfo.isWin = true;
-                long num = 0;
+                long hurt = 0;
                 try
                 {
                     battleResInfo.sceneType = 58;
                     battleResInfo.isSkipFight = isSkip;
                     if (result.Data["Hurt"] != null)
                     {
-                        num = result.Data["Hurt"].AsLong();
+                        hurt = result.Data["Hurt"].AsLong();
                     }
                     battleResInfo.labelName = LangDefined.GetText("伤害:");
                     // The displayed number is capped at uint.MaxValue. The full 64-bit damage is
                     // passed on as a string.
-                    battleResInfo.labelNum = ((num > uint.MaxValue) ? uint.MaxValue : ((uint)num));
-                    battleResInfo.passHotData["HurtNum"] = num.ToString();
+                    battleResInfo.labelNum = ((hurt > uint.MaxValue) ? uint.MaxValue : ((uint)hurt));
+                    battleResInfo.passHotData["HurtNum"] = hurt.ToString();
                     DuplicateDropBoxInfo.CreateListFromPropProto(result.Data, battleResInfo.drops, null);
                 }
                 catch (Exception ex)
@@ -735,7 +735,7 @@ namespace Dalnoro.App.AncientWars
                     }
                     Dalnoro.App.Fight.FightManager.LookFight(info1);
                 }
-                DispatchFightBack(info.camp, info.index, num.ToString());
+                DispatchFightBack(info.camp, info.index, hurt.ToString());
             };
 
             // Registers the pending watch before sending, so a reply can either play or cancel it.
@@ -944,20 +944,20 @@ namespace Dalnoro.App.AncientWars
             // Today's sign-in and today's make-up sign-in each grant the free count, and bought
             // times are added. The result is never negative.
             int day = GetDay();
-            int num = 0;
+            int totalTimes = 0;
             if (signList.Contains(day))
-                num += HotProjectDefined.ancientWarsFreeTimes;
+                totalTimes += HotProjectDefined.ancientWarsFreeTimes;
             if (isRepair)
             {//当前是否补签过
-                num += HotProjectDefined.ancientWarsFreeTimes;//当前领取次数
+                totalTimes += HotProjectDefined.ancientWarsFreeTimes;//当前领取次数
             }
 
-            num += AwardManager.GetTimes(HotProjectDefined.ancientWarsBuyTimesCost);
-            if (num <= fightTimes)
+            totalTimes += AwardManager.GetTimes(HotProjectDefined.ancientWarsBuyTimesCost);
+            if (totalTimes <= fightTimes)
             {
                 return 0;
             }
-            return num - fightTimes;
+            return totalTimes - fightTimes;
         }
         #endregion
 

@@ -216,10 +216,10 @@ namespace Dalnoro.App.Guild
         {
             if (obj != null && obj.Data["Num"] != null)
             {
-                int num = obj.Data["Num"].AsInt();
+                int addNum = obj.Data["Num"].AsInt();
                 // The server sends a delta, not a total. A negative Num lowers the count, and the
                 // count is clamped at zero.
-                buffNum += num;
+                buffNum += addNum;
                 if (buffNum < 0)
                 {
                     buffNum = 0;

@@ -267,19 +267,19 @@ namespace Dalnoro.App.Guild
             {
                 for (int i = 0; i < spObjectArray.Length; i++)
                 {
-                    var obj = spObjectArray[i];
-                    if (obj["key"] != null)
+                    var timesObj = spObjectArray[i];
+                    if (timesObj["key"] != null)
                     {
-                        var key = obj["key"].AsString().ToByteArray(',');
+                        var key = timesObj["key"].AsString().ToByteArray(',');
                         if (key != null && key.Length >= 2)
                         {
                             byte type = key[0];
                             byte group = key[1];
                             var timesInfo = GetTimesInfo(type);
                             int times = 0;
-                            if (obj["Times"] != null)
+                            if (timesObj["Times"] != null)
                             {
-                                times = obj["Times"].AsInt();
+                                times = timesObj["Times"].AsInt();
                             }
 
                             timesInfo.SetTimes(group, times);

@@ -116,12 +116,12 @@ namespace Dalnoro.App.Guild
             {
                 // "GotUsers" is a JSON array of claimer ids; isGot is derived from it for the
                 // current role.
-                var array = JsonUtil.jsonDecode(spObject["GotUsers"].AsString()) as ArrayList;
-                if (array != null)
+                var gotUsers = JsonUtil.jsonDecode(spObject["GotUsers"].AsString()) as ArrayList;
+                if (gotUsers != null)
                 {
-                    for (int i = 0; i < array.Count; i++)
+                    for (int i = 0; i < gotUsers.Count; i++)
                     {
-                        info._gotIds.Add(Convert.ToUInt32(array[i]));
+                        info._gotIds.Add(Convert.ToUInt32(gotUsers[i]));
                     }
                 }
             }

@@ -192,10 +192,10 @@ namespace Dalnoro.App.Guild
         {
             if (GuildManager.currentGuildInfo == null)
                 return 0;
-            string val;
-            if (GuildManager.currentGuildInfo.passHotData.TryGetValue("TaskLevel", out val))
+            string taskLevel;
+            if (GuildManager.currentGuildInfo.passHotData.TryGetValue("TaskLevel", out taskLevel))
             {
-                return val.ToInt32();
+                return taskLevel.ToInt32();
             }
 
             return 0;
@@ -237,10 +237,10 @@ namespace Dalnoro.App.Guild
                 List<GuildDefinition> defs = GuildDefined.GetInstance().list;
                 for (int i = 0; i < defs.Count; i++)
                 {
-                    string val;
-                    if (level == defs[i].level && defs[i].passHotData.TryGetValue("maxLiveness", out val))
+                    string maxLiveness;
+                    if (level == defs[i].level && defs[i].passHotData.TryGetValue("maxLiveness", out maxLiveness))
                     {
-                        return val.ToInt32();
+                        return maxLiveness.ToInt32();
                     }
                 }
             }

@@ -26,17 +26,17 @@ namespace Dalnoro.App.Invitation
             {
                 return 0;
             }
-            int num = 0;
+            int count = 0;
             for (int i = 0; i < defList.Count; i++)
             {
                 // An achievement counts as complete once step reaches its stepMax; with a null
                 // defList the count is zero.
                 if (defList[i].stepMax <= step)
                 {
-                    num++;
+                    count++;
                 }
             }
-            return num;
+            return count;
         }
 
         public AchieveDefinition GetNowDef(bool isDirectGet)

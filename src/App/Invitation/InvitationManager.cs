@@ -280,11 +280,11 @@ namespace Dalnoro.App.Invitation
                 SpObject[] objs = data.ToArray();
                 if (objs != null)
                 {
-                    foreach (SpObject obj in objs)
+                    foreach (SpObject applyObj in objs)
                     {
-                        if (obj != null)
+                        if (applyObj != null)
                         {
-                            list.Add(InvitationApplyInfo.CreateFromProto(obj));
+                            list.Add(InvitationApplyInfo.CreateFromProto(applyObj));
                         }
                     }
                 }

@@ -77,7 +77,7 @@ namespace Dalnoro.App.Notify
             if (!LevelOpenVerify.IsOpen(FuncFixedId.VAULT_SYSTEM))
                 return 0;
 
-            int num = 0;
+            int count = 0;
             if (id != null)
             {
                 uint rankType = (uint)id;
@@ -86,10 +86,10 @@ namespace Dalnoro.App.Notify
                 {
                     RankSystemRankAwardDefintion def = defList[i];
                     if (RankSystemManager.CanGetReward(def.id))
-                        num++;
+                        count++;
                 }
             }
-            return num;
+            return count;
         }
 
     }

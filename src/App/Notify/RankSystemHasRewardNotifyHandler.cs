@@ -53,7 +53,7 @@ namespace Dalnoro.App.Notify
             if (!LevelOpenVerify.IsOpen(FuncFixedId.VAULT_SYSTEM))
                 return 0;
 
-            int num = 0;
+            int count = 0;
             System.Collections.Generic.List<RankSystemRankAwardDefintion> defList = RankSystemDefined.GetInstance().GetRankAwardDefList();
             for (int i = 0; i < defList.Count; i++)
             {
@@ -62,9 +62,9 @@ namespace Dalnoro.App.Notify
                 if (defList[i].rankType == 0)
                     continue;
                 if (RankSystemManager.CanGetReward(def.id))
-                    num++;
+                    count++;
             }
-            return num;
+            return count;
         }
 
     }

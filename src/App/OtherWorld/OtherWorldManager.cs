@@ -916,11 +916,11 @@ namespace Dalnoro.App.OtherWorld
                     }
                 }
                 DispatchMopUp(def);
-                string text = string.Format(LangDefined.GetText("已为您自动扫荡至{0}层"), pagodaId);
+                string tip = string.Format(LangDefined.GetText("已为您自动扫荡至{0}层"), pagodaId);
                 // Collects the rewards gathered since PropertyManager.OpenGet() below and shows
                 // them after the alert closes.
                 List<ItemGetInfo> prizelist = PropertyManager.GetAllList();
-                UIManager.ShowAlert("DefaultAlertPanel", text, delegate (object o)
+                UIManager.ShowAlert("DefaultAlertPanel", tip, delegate (object o)
                 {
                     if (prizelist != null && prizelist.Count > 0)
                     {

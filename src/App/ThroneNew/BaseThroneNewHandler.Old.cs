@@ -86,14 +86,14 @@ namespace Dalnoro.App.ThroneNew
         public static double GetShowColdingTime(this BaseThroneNewHandler handler)
         {
             // For example, _totalCd of 600 with 450 seconds elapsed gives 150.
-            double num = (double)handler._totalCd - (TimeManager.GetServerLocalDateTime() - handler._lastFightTime).TotalSeconds;
+            double leftSeconds = (double)handler._totalCd - (TimeManager.GetServerLocalDateTime() - handler._lastFightTime).TotalSeconds;
             // Once the elapsed time passes _totalCd the result is clamped to 0 rather than going
             // negative. After a reset, _lastFightTime is DateTime.MinValue, so this always clamps.
-            if (num < 0.0)
+            if (leftSeconds < 0.0)
             {
                 return 0.0;
             }
-            return num;
+            return leftSeconds;
         }
 
         /// <summary>

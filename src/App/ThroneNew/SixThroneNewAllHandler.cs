@@ -602,16 +602,16 @@ namespace Dalnoro.App.ThroneNew
                     SpObject[] objs = sp.Data.ToArray();
                     if (objs != null)
                     {
-                        foreach (var obj in objs)
+                        foreach (var logObj in objs)
                         {
-                            if (obj["Times"] != null)
+                            if (logObj["Times"] != null)
                             {
                                 SelfRankLogData data = new SelfRankLogData();
-                                data.times = obj["Times"].AsInt();
-                                if (obj["Pos"] != null)
-                                    data.pos = obj["Pos"].AsInt();
-                                if (obj["Rank"] != null)
-                                    data.rank = obj["Rank"].AsInt();
+                                data.times = logObj["Times"].AsInt();
+                                if (logObj["Pos"] != null)
+                                    data.pos = logObj["Pos"].AsInt();
+                                if (logObj["Rank"] != null)
+                                    data.rank = logObj["Rank"].AsInt();
                                 selfRankData.Add(data);
                             }
                         }

@@ -140,11 +140,11 @@ namespace Dalnoro.App.User
             _birthDayDay = 31;
             if (table.ContainsKey("Birthday"))
             {
-                int val = table["Birthday"].AsInt();
+                int birthday = table["Birthday"].AsInt();
                 // Birthday is packed as month*100+day, so 1231 gives month 12 and day 31; the same
                 // packing is sent by ReqSetBirthDay.
-                _birthDayMouth = (uint)(val / 100);
-                _birthDayDay = (uint)(val % 100);
+                _birthDayMouth = (uint)(birthday / 100);
+                _birthDayDay = (uint)(birthday % 100);
             }
             DateTime? lastbirthDay = default;
             if (table.ContainsKey("LastBirthday"))

@@ -128,11 +128,11 @@ namespace Dalnoro.App.Util
                 {
                     break;
                 }
-                float num = 1f / typewriterEffect.charsPerSecond;
+                float charDelay = 1f / typewriterEffect.charsPerSecond;
                 char illegal = first < textLength ? textString[first] : '\n';
                 if (illegal == '\n')
                 {
-                    num += typewriterEffect.delayOnNewLine;
+                    charDelay += typewriterEffect.delayOnNewLine;
                 }else
                 if (first + 1 == textLength || textString[first + 1] <= ' ')
                 {
@@ -141,20 +141,20 @@ namespace Dalnoro.App.Util
                         // An ellipsis counts three period delays, and its extra dots are skipped.
                         if (first + 2 < textLength && textString[first + 1] == '.' && textString[first + 2] == '.')
                         {
-                            num += typewriterEffect.delayOnPeriod * 3f;
+                            charDelay += typewriterEffect.delayOnPeriod * 3f;
                             first += 2;
                         }
                         else
                         {
-                            num += typewriterEffect.delayOnPeriod;
+                            charDelay += typewriterEffect.delayOnPeriod;
                         }
                     }
                     else if (illegal == '!' || illegal == '?')
                     {
-                        num += typewriterEffect.delayOnPeriod;
+                        charDelay += typewriterEffect.delayOnPeriod;
                     }
                 }
-                total += num;
+                total += charDelay;
             }
             // Fade-in time is added once, at the end.
             if (typewriterEffect.fadeInTime != 0f)

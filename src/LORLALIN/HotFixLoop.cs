@@ -801,10 +801,10 @@ namespace LORLALIN
             }
             if (def.panelName == "Special")
             {
-                var array = def.param as string[];
+                var args = def.param as string[];
                 // Only a first parameter of "1" opens the throne panel. Anything else falls
                 // through and returns false.
-                if (array != null && array.Length != 0 && array[0] == "1")
+                if (args != null && args.Length != 0 && args[0] == "1")
                 {
                     ThroneNewHelper.TryToOpenPanelByMainScene(true);
                     return true;
@@ -835,12 +835,12 @@ namespace LORLALIN
                 {
                     if (def.param is string[])
                     {
-                        var array2 = def.param as string[];
-                        if (array2 != null && array2.Length != 0)
+                        var shopArgs = def.param as string[];
+                        if (shopArgs != null && shopArgs.Length != 0)
                         {
                             // The first parameter is converted to a byte and passed to the shop
                             // panel.
-                            UIManager.ShowModule("ShopNewPanel", (object)array2[0].ToByte());
+                            UIManager.ShowModule("ShopNewPanel", (object)shopArgs[0].ToByte());
                         }
                         else
                         {
@@ -857,10 +857,10 @@ namespace LORLALIN
                 {
                     if (def.param is string[])
                     {
-                        var array3 = def.param as string[];
-                        if (array3 != null && array3.Length != 0)
+                        var heroArgs = def.param as string[];
+                        if (heroArgs != null && heroArgs.Length != 0)
                         {
-                            var id = array3[0].ToUInt32();
+                            var id = heroArgs[0].ToUInt32();
                             // An id of zero, an unknown hero, or a missing or empty parameter
                             // still returns true, but no panel opens.
                             if (id != 0u)
@@ -1218,8 +1218,8 @@ namespace LORLALIN
                 }
                 // Slot 0 holds 38 itself. Entries 1, 2 and 3 map to 39, 81 and 98. Any other entry
                 // leaves its slot at 0. For example, the list {1,3} gives [38,39,98].
-                var array = new int[list.Length + 1];
-                array[0] = 38;
+                var notifyIds = new int[list.Length + 1];
+                notifyIds[0] = 38;
                 for (int i = 0; i < list.Length; i++)
                 {
                     var b = list[i];
@@ -1227,12 +1227,12 @@ namespace LORLALIN
                     {
                         case 1:
                             {
-                                array[i + 1] = 39;
+                                notifyIds[i + 1] = 39;
                                 continue;
                             }
                         case 2:
                             {
-                                array[i + 1] = 81;
+                                notifyIds[i + 1] = 81;
                                 continue;
                             }
                         case 3:
@@ -1242,9 +1242,9 @@ namespace LORLALIN
                         default:
                             continue;
                     }
-                    array[i + 1] = 98;
+                    notifyIds[i + 1] = 98;
                 }
-                notifys[38] = new MultiMessageNotifyHandle(array);
+                notifys[38] = new MultiMessageNotifyHandle(notifyIds);
             }
         }
 

@@ -26,9 +26,9 @@ namespace Dalnoro.App.Fight
                 SceneFightInfo sceneFightInfo = SceneManager.currentInfo.extendData as SceneFightInfo;
                 // Needs the "resultInfo" entry to hold a BattleResultInfo; any miss falls through
                 // to the main scene.
-                if (sceneFightInfo.emptyHotObject != null && sceneFightInfo.emptyHotObject.TryGetValue("resultInfo", out object obj) && obj is BattleResultInfo)
+                if (sceneFightInfo.emptyHotObject != null && sceneFightInfo.emptyHotObject.TryGetValue("resultInfo", out object resultObj) && resultObj is BattleResultInfo)
                 {
-                    BattleResultInfo battleResultInfo = obj as BattleResultInfo;
+                    BattleResultInfo battleResultInfo = resultObj as BattleResultInfo;
                     UIManager.ShowModule("AdventureResultPanel", battleResultInfo, string.Empty, 1);
 
                     // Copies the optional "realityType" value into fightWayType after the panel is

@@ -37,8 +37,8 @@ namespace Dalnoro.App.Fight
             UIManager.ShowModule(typeof(ImmortalArrayMainPanel).Name);
             // The "target" entry of the result picks the sub panel: nonzero means an area fight,
             // zero a boss fight.
-            var obj = Convert.ToInt32(ImmortalArrayManager.resultTemp.emptyHotObject["target"]);
-            if (obj != 0)
+            var target = Convert.ToInt32(ImmortalArrayManager.resultTemp.emptyHotObject["target"]);
+            if (target != 0)
             {
                 UIManager.ShowModule(typeof(ImmortalArraySubAreaPanel).Name);
             }

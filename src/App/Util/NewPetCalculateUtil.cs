@@ -53,13 +53,13 @@ namespace Dalnoro.App.Util{
             {
                 foreach (var pair in info.definition.baseDic)
                 {
-                    double num1 = pair.Value;
-                    // A stat with no growth entry leaves num2 at 0, so only its base value counts.
-                    double num2;
-                    info.definition.growDic.TryGetValue(pair.Key, out num2);
+                    double baseValue = pair.Value;
+                    // A stat with no growth entry leaves growValue at 0, so only its base value counts.
+                    double growValue;
+                    info.definition.growDic.TryGetValue(pair.Key, out growValue);
                     // Level 1 gives the base value alone; e.g. base 100, growth 5 at level 10
                     // gives 100 + 5 * 9 = 145.
-                    dic.AddValue(pair.Key, num1+(num2*(info.level-1)));
+                    dic.AddValue(pair.Key, baseValue+(growValue*(info.level-1)));
                 }
             }
 

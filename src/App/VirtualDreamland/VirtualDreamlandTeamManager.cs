@@ -646,9 +646,9 @@ namespace Dalnoro.App.VirtualDreamland
 			{
 				DispatchSelectBoss(levelId);
 			};
-			SpObject obj = new SpTable(
+			SpObject send = new SpTable(
 				"LevelId", levelId);
-			SocketConnection.SendAsyncDiscRetry("c4307", obj, function);
+			SocketConnection.SendAsyncDiscRetry("c4307", send, function);
 		}
 
 		/// <summary>
@@ -741,10 +741,10 @@ namespace Dalnoro.App.VirtualDreamland
 			{
 				for (int i = 0; i < _posList.Count; i++)
 				{
-					SpObject obj = new SpObject();
-					obj.Insert("UserId", _posList[i]);
-					obj.Insert("PosId", i + 1);
-					arr.Add(obj);
+					SpObject posObj = new SpObject();
+					posObj.Insert("UserId", _posList[i]);
+					posObj.Insert("PosId", i + 1);
+					arr.Add(posObj);
 				}
 			}
 

@@ -118,15 +118,15 @@ namespace Dalnoro.Defined
             definition.flags = content.ToIntArray(',');
             bS2Info.TryGetValue(node, "flagTimes", out content);
             definition.flagTimes = content.ToIntArray(',');
-            int num = 0;
+            int awardCount = 0;
             // awards stays null unless all three arrays parse. The list has the length of the
-            // shortest array, and the loop only runs when num is above 0.
+            // shortest array, and the loop only runs when awardCount is above 0.
             if (rewardIds != null && rewardTypes != null && rewardNums != null)
             {
-                num = Math.Min(rewardIds.Length, Math.Min(rewardTypes.Length, rewardNums.Length));
+                awardCount = Math.Min(rewardIds.Length, Math.Min(rewardTypes.Length, rewardNums.Length));
                 definition.awards = new System.Collections.Generic.List<AwardInfoDefinition>();
             }
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < awardCount; i++)
             {
                 AwardInfoDefinition award = new AwardInfoDefinition
                 {

@@ -470,15 +470,15 @@ namespace Dalnoro.Defined.Hotfix
                 var node = info.nodeList[i];
                 ActivityLanternDefintion def = new ActivityLanternDefintion();
                 ActivityDefined.GetInstance().PhaseChildCommonXml(def, info, node);
-                info.TryGetValue(node, "type", out var list);
+                info.TryGetValue(node, "type", out var text);
                 // An empty or missing cell falls back to 0 or null instead of failing the parse.
-                def.type = string.IsNullOrEmpty(list) ? (byte)0 : list.ToByte();
-                info.TryGetValue(node, "start", out list);
-                def.start = string.IsNullOrEmpty(list) ? null : list.ToUintArray();
-                info.TryGetValue(node, "num", out list);
-                def.num = string.IsNullOrEmpty(list) ? 0 : list.ToUInt32();
-                info.TryGetValue(node, "mailId", out list);
-                def.mailId = string.IsNullOrEmpty(list) ? 0 : list.ToUInt32();
+                def.type = string.IsNullOrEmpty(text) ? (byte)0 : text.ToByte();
+                info.TryGetValue(node, "start", out text);
+                def.start = string.IsNullOrEmpty(text) ? null : text.ToUintArray();
+                info.TryGetValue(node, "num", out text);
+                def.num = string.IsNullOrEmpty(text) ? 0 : text.ToUInt32();
+                info.TryGetValue(node, "mailId", out text);
+                def.mailId = string.IsNullOrEmpty(text) ? 0 : text.ToUInt32();
                 info.TryGetValue(node, "costType", out var costType);
                 info.TryGetValue(node, "costId", out var costId);
                 info.TryGetValue(node, "costNum", out var costNum);
@@ -558,7 +558,7 @@ namespace Dalnoro.Defined.Hotfix
             for (int i = 0; i < info.nodeList.Count; i++)
             {
                 var node = info.nodeList[i];
-                string list;
+                string text;
                 ActivityDailyGiftPileDefinition def = new ActivityDailyGiftPileDefinition();
                 ActivityDefined.GetInstance().PhaseChildCommonXml(def, info, node);
                 // This reset relies on the rows of one id being contiguous. If they are not, the
@@ -569,18 +569,18 @@ namespace Dalnoro.Defined.Hotfix
                     group = 1;
                     realDay = 0;
                 }
-                info.TryGetValue(node, "type", out list);
-                def.type = list.ToInt32();
-                info.TryGetValue(node, "day", out list);
-                def.day = list.ToInt32();
-                info.TryGetValue(node, "awardId", out list);
-                def.awardId = list.ToUInt32();
-                info.TryGetValue(node, "cycle", out list);
-                def.cycle = list.ToInt32();
-                info.TryGetValue(node, "value", out list);
-                def.value = list.ToInt32();
-                info.TryGetValue(node, "freeType", out list);
-                def.freeType = list.ToInt32();
+                info.TryGetValue(node, "type", out text);
+                def.type = text.ToInt32();
+                info.TryGetValue(node, "day", out text);
+                def.day = text.ToInt32();
+                info.TryGetValue(node, "awardId", out text);
+                def.awardId = text.ToUInt32();
+                info.TryGetValue(node, "cycle", out text);
+                def.cycle = text.ToInt32();
+                info.TryGetValue(node, "value", out text);
+                def.value = text.ToInt32();
+                info.TryGetValue(node, "freeType", out text);
+                def.freeType = text.ToInt32();
                 // Only free rows advance the day counter. Paid rows share the current group but
                 // keep their default realDay.
                 if (def.type == (int)ActivityDailyGiftPileType.Free) realDay += 1;
@@ -631,27 +631,27 @@ namespace Dalnoro.Defined.Hotfix
             for (int i = 0; i < info.nodeList.Count; i++)
             {
                 var node = info.nodeList[i];
-                string list;
+                string text;
                 ActivityDayPilePayDefinition def = new ActivityDayPilePayDefinition();
                 ActivityDefined.GetInstance().PhaseChildCommonXml(def, info, node);
                 // A missing column falls back to 0 here. An empty cell still goes through the
                 // converter.
-                def.pileDay = info.TryGetValue(node, "pileDay", out list) ? list.ToInt32() : 0;
-                def.payNum = info.TryGetValue(node, "payNum", out list) ? list.ToInt32() : 0;
-                def.des = LangDefined.GetText( info.TryGetValue(node, "des", out list)?list:string.Empty);
-                def.tran = info.TryGetValue(node, "tran", out list) ? list.ToUInt32() : 0;
-                def.mailId = info.TryGetValue(node, "mailId", out list) ? list.ToUInt32() : 0;
+                def.pileDay = info.TryGetValue(node, "pileDay", out text) ? text.ToInt32() : 0;
+                def.payNum = info.TryGetValue(node, "payNum", out text) ? text.ToInt32() : 0;
+                def.des = LangDefined.GetText( info.TryGetValue(node, "des", out text)?text:string.Empty);
+                def.tran = info.TryGetValue(node, "tran", out text) ? text.ToUInt32() : 0;
+                def.mailId = info.TryGetValue(node, "mailId", out text) ? text.ToUInt32() : 0;
                 // When the group column is present but empty, the group becomes -1. When the
                 // column is absent entirely, def.group keeps whatever value it already had.
-                if (info.TryGetValue(node, "group", out list))
+                if (info.TryGetValue(node, "group", out text))
                 {
-                    if (string.IsNullOrEmpty(list))
+                    if (string.IsNullOrEmpty(text))
                     {
                         def.group = -1;
                     }
                     else
                     {
-                        def.group = list.ToInt32();
+                        def.group = text.ToInt32();
                     }
                 }
                 // The rewards come from three parallel comma lists of the same length, such as
@@ -707,16 +707,16 @@ namespace Dalnoro.Defined.Hotfix
             for (int i = 0; i < info.nodeList.Count; i++)
             {
                 var node = info.nodeList[i];
-                string list;
+                string text;
                 ActivityDailyPayDefinition def = new ActivityDailyPayDefinition();
                 ActivityDefined.GetInstance().PhaseChildCommonXml(def, info, node);
-                info.TryGetValue(node, "payNum", out list);
+                info.TryGetValue(node, "payNum", out text);
                 // An empty payNum means 1 rather than 0.
-                def.payNum = string.IsNullOrEmpty(list) ? 1 : list.ToInt32();
-                info.TryGetValue(node, "mailId", out list);
-                def.mailId = string.IsNullOrEmpty(list) ? 0 : list.ToUInt32();
-                info.TryGetValue(node, "tran", out list);
-                def.tran = string.IsNullOrEmpty(list) ? 0 : list.ToUInt32();
+                def.payNum = string.IsNullOrEmpty(text) ? 1 : text.ToInt32();
+                info.TryGetValue(node, "mailId", out text);
+                def.mailId = string.IsNullOrEmpty(text) ? 0 : text.ToUInt32();
+                info.TryGetValue(node, "tran", out text);
+                def.tran = string.IsNullOrEmpty(text) ? 0 : text.ToUInt32();
                 info.TryGetValue(node, "rewardType", out var rewardType);
                 info.TryGetValue(node, "rewardId", out var rewardId);
                 info.TryGetValue(node, "rewardNum", out var rewardNum);
@@ -742,16 +742,16 @@ namespace Dalnoro.Defined.Hotfix
             for (int i = 0; i < info.nodeList.Count; i++)
             {
                 var node = info.nodeList[i];
-                string list;
+                string text;
                 ActivityWeekCardDefinition def = new ActivityWeekCardDefinition();
                 ActivityDefined.GetInstance().PhaseChildCommonXml(def, info, node);
-                info.TryGetValue(node, "day", out list);
+                info.TryGetValue(node, "day", out text);
                 // An empty day means 1.
-                def.day = string.IsNullOrEmpty(list) ? 1 : list.ToInt32();
-                info.TryGetValue(node, "imgId", out list);
-                def.imgId = string.IsNullOrEmpty(list) ? null : list.ToUintArray();
-                info.TryGetValue(node, "name", out list);
-                def.name = string.IsNullOrEmpty(list) ? null : list.ToStringArray();
+                def.day = string.IsNullOrEmpty(text) ? 1 : text.ToInt32();
+                info.TryGetValue(node, "imgId", out text);
+                def.imgId = string.IsNullOrEmpty(text) ? null : text.ToUintArray();
+                info.TryGetValue(node, "name", out text);
+                def.name = string.IsNullOrEmpty(text) ? null : text.ToStringArray();
                 info.TryGetValue(node, "rewardType", out var rewardType);
                 info.TryGetValue(node, "rewardId", out var rewardId);
                 info.TryGetValue(node, "rewardNum", out var rewardNum);
@@ -797,23 +797,23 @@ namespace Dalnoro.Defined.Hotfix
             for (int i = 0; i < info.nodeList.Count; i++)
             {
                 var node = info.nodeList[i];
-                string list;
+                string text;
                 ActivityTreviFountainUpDefinition def = new ActivityTreviFountainUpDefinition();
                 ActivityDefined.GetInstance().PhaseChildCommonXml(def, info, node);
-                info.TryGetValue(node, "type", out list);
-                def.type = new TreviFountainType(list.ToByte());
-                info.TryGetValue(node, "grid", out list);
-                def.grid = list.ToUInt32();
-                info.TryGetValue(node, "add", out list);
-                def.add = list.ToFloat();
-                info.TryGetValue(node, "trigger", out list);
+                info.TryGetValue(node, "type", out text);
+                def.type = new TreviFountainType(text.ToByte());
+                info.TryGetValue(node, "grid", out text);
+                def.grid = text.ToUInt32();
+                info.TryGetValue(node, "add", out text);
+                def.add = text.ToFloat();
+                info.TryGetValue(node, "trigger", out text);
                 // The trigger is written as a ratio "a,b" and stored as a / b. For example, "1,4"
                 // becomes 0.25. Any other element count leaves trigger at its default, and since
                 // this is float division, b = 0 gives an infinity.
-                var array = list.ToFloatArray(',');
-                if (array != null && array.Length == 2)
+                var triggerParts = text.ToFloatArray(',');
+                if (triggerParts != null && triggerParts.Length == 2)
                 {
-                    def.trigger = array[0] / array[1];
+                    def.trigger = triggerParts[0] / triggerParts[1];
                 }
                 def.ParseExtend(info, node);
 
@@ -838,23 +838,23 @@ namespace Dalnoro.Defined.Hotfix
             for (int i = 0; i < info.nodeList.Count; i++)
             {
                 var node = info.nodeList[i];
-                string list;
+                string text;
                 ActivityDailyShopDefinition def = new ActivityDailyShopDefinition();
                 ActivityDefined.GetInstance().PhaseChildCommonXml(def, info, node);
-                info.TryGetValue(node, "type", out list);
-                def.type = list.ToUInt32();
-                info.TryGetValue(node, "awardId", out list);
-                def.awardId = list.ToUInt32();
-                info.TryGetValue(node, "flagShow", out list);
-                def.flagShow = list.ToBool();
-                info.TryGetValue(node, "awardDes", out list);
-                def.awardDes = list;
-                info.TryGetValue(node, "RebateDes", out list);
-                def.RebateDes = list;
-                info.TryGetValue(node, "iconId", out list);
-                def.iconId = list.ToUInt32();
-                info.TryGetValue(node, "day", out list);
-                def.day = list.ToUInt32();
+                info.TryGetValue(node, "type", out text);
+                def.type = text.ToUInt32();
+                info.TryGetValue(node, "awardId", out text);
+                def.awardId = text.ToUInt32();
+                info.TryGetValue(node, "flagShow", out text);
+                def.flagShow = text.ToBool();
+                info.TryGetValue(node, "awardDes", out text);
+                def.awardDes = text;
+                info.TryGetValue(node, "RebateDes", out text);
+                def.RebateDes = text;
+                info.TryGetValue(node, "iconId", out text);
+                def.iconId = text.ToUInt32();
+                info.TryGetValue(node, "day", out text);
+                def.day = text.ToUInt32();
                 info.TryGetValue(node, "getTypes", out var getTypes);
                 info.TryGetValue(node, "getIds", out var getIds);
                 info.TryGetValue(node, "getNums", out var getNums);
@@ -881,34 +881,34 @@ namespace Dalnoro.Defined.Hotfix
             for (int i = 0; i < info.nodeList.Count; i++)
             {
                 var node = info.nodeList[i];
-                string list;
+                string text;
                 ActivityHeroModelDefintion def = new ActivityHeroModelDefintion();
                 ActivityDefined.GetInstance().PhaseChildCommonXml(def, info, node);
                 // Here ParseExtend runs before the specific fields are read. Any field that both
                 // steps set ends up with the value read below.
                 def.ParseExtend(info, node);
-                info.TryGetValue(node, "name", out list);
-                def.name = LangDefined.GetText(list);
-                info.TryGetValue(node, "type", out list);
-                def.type = list.ToUInt32();
-                info.TryGetValue(node, "num", out list);
-                def.num = list.ToUInt32();
-                info.TryGetValue(node, "startNum", out list);
-                def.startShowNum = list.ToUInt32();
-                info.TryGetValue(node, "subType", out list);
-                def.subType = list.ToUInt32();
-                info.TryGetValue(node, "unitId", out list);
-                def.unitId = list.ToUInt32();
-                info.TryGetValue(node, "rank", out list);
-                def.rank = list.ToUInt32();
-                info.TryGetValue(node, "rankShow", out list);
-                def.rankShow = list.ToUInt32();
-                info.TryGetValue(node, "rewardType", out list);
-                def.rewardType = list.ToUInt32();
-                info.TryGetValue(node, "rewardNum", out list);
-                def.rewardNum = list.ToUInt32();
-                info.TryGetValue(node, "mailId", out list);
-                def.mailId = list.ToUInt32();
+                info.TryGetValue(node, "name", out text);
+                def.name = LangDefined.GetText(text);
+                info.TryGetValue(node, "type", out text);
+                def.type = text.ToUInt32();
+                info.TryGetValue(node, "num", out text);
+                def.num = text.ToUInt32();
+                info.TryGetValue(node, "startNum", out text);
+                def.startShowNum = text.ToUInt32();
+                info.TryGetValue(node, "subType", out text);
+                def.subType = text.ToUInt32();
+                info.TryGetValue(node, "unitId", out text);
+                def.unitId = text.ToUInt32();
+                info.TryGetValue(node, "rank", out text);
+                def.rank = text.ToUInt32();
+                info.TryGetValue(node, "rankShow", out text);
+                def.rankShow = text.ToUInt32();
+                info.TryGetValue(node, "rewardType", out text);
+                def.rewardType = text.ToUInt32();
+                info.TryGetValue(node, "rewardNum", out text);
+                def.rewardNum = text.ToUInt32();
+                info.TryGetValue(node, "mailId", out text);
+                def.mailId = text.ToUInt32();
                 type = def.id;
                 if (type != preType)
                 {
@@ -929,16 +929,16 @@ namespace Dalnoro.Defined.Hotfix
             for (int i = 0; i < info.nodeList.Count; i++)
             {
                 var node = info.nodeList[i];
-                string list;
+                string text;
                 ActivityLuckDrawDefintion def = new ActivityLuckDrawDefintion();
                 ActivityDefined.GetInstance().PhaseChildCommonXml(def, info, node);
                 def.ParseExtend(info, node);
-                info.TryGetValue(node, "group", out list);
-                def.group = list.ToUInt32();
-                info.TryGetValue(node, "weight", out list);
-                def.weight = list.ToUintArray();
-                info.TryGetValue(node, "group", out list);
-                def.group = list.ToUInt32();
+                info.TryGetValue(node, "group", out text);
+                def.group = text.ToUInt32();
+                info.TryGetValue(node, "weight", out text);
+                def.weight = text.ToUintArray();
+                info.TryGetValue(node, "group", out text);
+                def.group = text.ToUInt32();
                 info.TryGetValue(node, "getTypes", out var getTypes);
                 info.TryGetValue(node, "getIds", out var getIds);
                 info.TryGetValue(node, "getNums", out var getNums);
@@ -947,8 +947,8 @@ namespace Dalnoro.Defined.Hotfix
                 info.TryGetValue(node, "costId", out var costId);
                 info.TryGetValue(node, "costType", out var costType);
                 def.costItems = new ActivityItemList(costType, costId, costNum);
-                info.TryGetValue(node, "isSpecial", out list);
-                def.isSpecial = list.ToBool();
+                info.TryGetValue(node, "isSpecial", out text);
+                def.isSpecial = text.ToBool();
                 type = def.id;
                 if (type != preType)
                 {
@@ -968,20 +968,20 @@ namespace Dalnoro.Defined.Hotfix
             for (int i = 0; i < info.nodeList.Count; i++)
             {
                 var node = info.nodeList[i];
-                string list;
+                string text;
                 ActivitySelectTurntableDefintion def = new ActivitySelectTurntableDefintion();
                 ActivityDefined.GetInstance().PhaseChildCommonXml(def, info, node);
                 def.ParseExtend(info, node);
-                info.TryGetValue(node, "group", out list);
-                def.group = list.ToUInt32();
-                info.TryGetValue(node, "weight", out list);
-                def.weight = list.ToUintArray();
-                info.TryGetValue(node, "group", out list);
-                def.group = list.ToUInt32();
-                info.TryGetValue(node, "groupNum", out list);
-                def.groupNum = list.ToUInt32();
-                info.TryGetValue(node, "atMost", out list);
-                def.atMost = list.ToUInt32();
+                info.TryGetValue(node, "group", out text);
+                def.group = text.ToUInt32();
+                info.TryGetValue(node, "weight", out text);
+                def.weight = text.ToUintArray();
+                info.TryGetValue(node, "group", out text);
+                def.group = text.ToUInt32();
+                info.TryGetValue(node, "groupNum", out text);
+                def.groupNum = text.ToUInt32();
+                info.TryGetValue(node, "atMost", out text);
+                def.atMost = text.ToUInt32();
                 info.TryGetValue(node, "getTypes", out var getTypes);
                 info.TryGetValue(node, "getIds", out var getIds);
                 info.TryGetValue(node, "getNums", out var getNums);
@@ -1027,34 +1027,34 @@ namespace Dalnoro.Defined.Hotfix
             for (int i = 0; i < info.nodeList.Count; i++)
             {
                 var node = info.nodeList[i];
-                string list;
+                string text;
                 ActivitySmallGameDefinition def = new ActivitySmallGameDefinition();
                 ActivityDefined.GetInstance().PhaseChildCommonXml(def, info, node);
                 //float数值*100传过来
-                info.TryGetValue(node, "rate", out list);
-                def.rate = list.ToInt32();
+                info.TryGetValue(node, "rate", out text);
+                def.rate = text.ToInt32();
                 //float数值*100传过来
-                info.TryGetValue(node, "extraMin", out list);
-                def.extraMin = list.ToInt32();
+                info.TryGetValue(node, "extraMin", out text);
+                def.extraMin = text.ToInt32();
                 //float数值*100传过来
-                info.TryGetValue(node, "extraMax", out list);
-                def.extraMax = list.ToInt32();
-                info.TryGetValue(node, "gameType", out list);
-                def.gameType = list.ToInt32();
-                info.TryGetValue(node, "gameId", out list);
-                def.gameId = list.ToUInt32();
-                info.TryGetValue(node, "time", out list);
-                def.time = list.ToInt32();
-                info.TryGetValue(node, "count", out list);
-                def.count = list.ToInt32();
-                info.TryGetValue(node, "clearType", out list);
-                def.clearType = list.ToInt32();
-                info.TryGetValue(node, "weight", out list);
-                def.weight = list.ToInt32();
-                info.TryGetValue(node, "rankShow", out list);
-                def.rankShow =  list.ToBool();
-                info.TryGetValue(node, "pointMax", out list);
-                def.pointMax = list.ToInt32();
+                info.TryGetValue(node, "extraMax", out text);
+                def.extraMax = text.ToInt32();
+                info.TryGetValue(node, "gameType", out text);
+                def.gameType = text.ToInt32();
+                info.TryGetValue(node, "gameId", out text);
+                def.gameId = text.ToUInt32();
+                info.TryGetValue(node, "time", out text);
+                def.time = text.ToInt32();
+                info.TryGetValue(node, "count", out text);
+                def.count = text.ToInt32();
+                info.TryGetValue(node, "clearType", out text);
+                def.clearType = text.ToInt32();
+                info.TryGetValue(node, "weight", out text);
+                def.weight = text.ToInt32();
+                info.TryGetValue(node, "rankShow", out text);
+                def.rankShow =  text.ToBool();
+                info.TryGetValue(node, "pointMax", out text);
+                def.pointMax = text.ToInt32();
                 info.TryGetValue(node, "specialTypes", out var specialTypes);
                 info.TryGetValue(node, "specialIds", out var specialIds);
                 info.TryGetValue(node, "specialNums", out var specialNums);
@@ -1380,21 +1380,21 @@ namespace Dalnoro.Defined.Hotfix
             for (int i = 0; i < info.nodeList.Count; i++)
             {
                 var node = info.nodeList[i];
-                string list;
+                string text;
                 ActivityLoginBlessDefintion def = new ActivityLoginBlessDefintion();
                 ActivityDefined.GetInstance().PhaseChildCommonXml(def, info, node);
-                info.TryGetValue(node, "type", out list);
+                info.TryGetValue(node, "type", out text);
                 // An empty type means 1. The name goes through LangDefined only when it is not
                 // empty.
-                def.type = string.IsNullOrEmpty(list) ? 1 : list.ToUInt32();
-                info.TryGetValue(node, "rank", out list);
-                def.rank = string.IsNullOrEmpty(list) ? 0 : list.ToUInt32();
-                info.TryGetValue(node, "name", out list);
-                def.name = string.IsNullOrEmpty(list) ? string.Empty : LangDefined.GetText(list);
-                info.TryGetValue(node, "textGroup", out list);
-                def.textGroup = string.IsNullOrEmpty(list) ? 0 : list.ToUInt32();
-                info.TryGetValue(node, "img", out list);
-                def.img = string.IsNullOrEmpty(list) ? 0 : list.ToUInt32();
+                def.type = string.IsNullOrEmpty(text) ? 1 : text.ToUInt32();
+                info.TryGetValue(node, "rank", out text);
+                def.rank = string.IsNullOrEmpty(text) ? 0 : text.ToUInt32();
+                info.TryGetValue(node, "name", out text);
+                def.name = string.IsNullOrEmpty(text) ? string.Empty : LangDefined.GetText(text);
+                info.TryGetValue(node, "textGroup", out text);
+                def.textGroup = string.IsNullOrEmpty(text) ? 0 : text.ToUInt32();
+                info.TryGetValue(node, "img", out text);
+                def.img = string.IsNullOrEmpty(text) ? 0 : text.ToUInt32();
                 info.TryGetValue(node, "rewardType", out var rewardType);
                 info.TryGetValue(node, "rewardId", out var rewardId);
                 info.TryGetValue(node, "rewardNum", out var rewardNum);
@@ -1649,20 +1649,20 @@ namespace Dalnoro.Defined.Hotfix
             for (int i = 0; i < info.nodeList.Count; i++)
             {
                 var node = info.nodeList[i];
-                string list;
+                string text;
                 ActivityCharGuessDefinition def = new ActivityCharGuessDefinition();
                 ActivityDefined.GetInstance().PhaseChildCommonXml(def, info, node);
                 def.ParseExtend(info, node);
-                info.TryGetValue(node, "charArray", out list);
-                def.chars = list.ToStringArray();
-                info.TryGetValue(node, "showHeros", out list);
-                def.heroIds = list.ToUintArray();
-                info.TryGetValue(node, "lotteryTime", out list);
-                def.showAwardTime = list.ToUInt32();
-                info.TryGetValue(node, "getSelectChance", out list);
-                def.getSelectChance = list.ToUInt32();
-                info.TryGetValue(node, "getExtendSelectChance", out list);
-                def.getExtendSelectChance = list.ToUInt32();
+                info.TryGetValue(node, "charArray", out text);
+                def.chars = text.ToStringArray();
+                info.TryGetValue(node, "showHeros", out text);
+                def.heroIds = text.ToUintArray();
+                info.TryGetValue(node, "lotteryTime", out text);
+                def.showAwardTime = text.ToUInt32();
+                info.TryGetValue(node, "getSelectChance", out text);
+                def.getSelectChance = text.ToUInt32();
+                info.TryGetValue(node, "getExtendSelectChance", out text);
+                def.getExtendSelectChance = text.ToUInt32();
                 info.TryGetValue(node, "winPrizeType", out var winPrizeType);
                 info.TryGetValue(node, "winPrizeId", out var winPrizeId);
                 info.TryGetValue(node, "winPrizeNum", out var winPrizeNum);

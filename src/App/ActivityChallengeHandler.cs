@@ -79,8 +79,8 @@ namespace Dalnoro.App
 			// until Reset.
 			if (!pilePrizeDict.ContainsKey(activityInfo.id))
 			{
-				List<PilePrizeInfo> list = new List<PilePrizeInfo>();
-				List<PilePrizeInfo> list2 = new List<PilePrizeInfo>();
+				List<PilePrizeInfo> ordinaryList = new List<PilePrizeInfo>();
+				List<PilePrizeInfo> aggregateList = new List<PilePrizeInfo>();
 				for (int i = 0; i < activityInfo.definition.childList.Count; i++)
 				{
 					ActivityChallengeDefinition activityChallengeDefinition = activityInfo.definition.childList[i] as ActivityChallengeDefinition;
@@ -92,37 +92,37 @@ namespace Dalnoro.App
 						// comma-separated, the subIds of the ordinary targets they group.
 						if (33 == pilePrizeInfo.Definition.processType)
 						{
-							list2.Add(pilePrizeInfo);
+							aggregateList.Add(pilePrizeInfo);
 						}
 						else
 						{
-							list.Add(pilePrizeInfo);
+							ordinaryList.Add(pilePrizeInfo);
 						}
 					}
 				}
-				for (int j = 0; j < list2.Count; j++)
+				for (int j = 0; j < aggregateList.Count; j++)
 				{
 					List<PilePrizeInfo> subList = new List<PilePrizeInfo>();
 					// Example: para2 "3,4" makes the targets with subId 3 and 4 the sublist of
 					// this aggregate.
-					uint[] array = StringExtend.ToUintArray(list2[j].Definition.para2, ',');
-					if (array != null)
+					uint[] subIds = StringExtend.ToUintArray(aggregateList[j].Definition.para2, ',');
+					if (subIds != null)
 					{
-						List<uint> list3 = new List<uint>(array);
-						for (int k = 0; k < list.Count; k++)
+						List<uint> subIdList = new List<uint>(subIds);
+						for (int k = 0; k < ordinaryList.Count; k++)
 						{
-							PilePrizeInfo pilePrizeInfo2 = list[k];
-							if (list3.IndexOf(pilePrizeInfo2.subId) != -1)
+							PilePrizeInfo ordinaryPrize = ordinaryList[k];
+							if (subIdList.IndexOf(ordinaryPrize.subId) != -1)
 							{
-								subList.Add(list[k]);
+								subList.Add(ordinaryList[k]);
 							}
 						}
 					}
-					list2[j].SetSubList(subList);
+					aggregateList[j].SetSubList(subList);
 				}
 				// Aggregate targets come first in the stored list, followed by the ordinary ones.
-				list2.AddRange(list);
-				pilePrizeDict.Add(activityInfo.id, list2);
+				aggregateList.AddRange(ordinaryList);
+				pilePrizeDict.Add(activityInfo.id, aggregateList);
 				// Progress watchers are created only for activities that have not ended.
 				if (ActivityManager.GetActivityOpenState(activityInfo) != ActivityOpenState.End)
 				{
@@ -200,20 +200,20 @@ namespace Dalnoro.App
 			// The raw type is mapped through ActivityChallengeDefinition.GetType before it is
 			// matched against processType.
 			type = ActivityChallengeDefinition.GetType(type);
-			List<PilePrizeInfo> list = new List<PilePrizeInfo>();
-			List<PilePrizeInfo> list2;
-			if (pilePrizeDict.TryGetValue(id, out list2))
+			List<PilePrizeInfo> matchList = new List<PilePrizeInfo>();
+			List<PilePrizeInfo> prizeList;
+			if (pilePrizeDict.TryGetValue(id, out prizeList))
 			{
-				for (int i = 0; i < list2.Count; i++)
+				for (int i = 0; i < prizeList.Count; i++)
 				{
-					PilePrizeInfo pilePrizeInfo = list2[i];
+					PilePrizeInfo pilePrizeInfo = prizeList[i];
 					if (pilePrizeInfo.Id == id && pilePrizeInfo.Definition.processType == type)
 					{
-						list.Add(pilePrizeInfo);
+						matchList.Add(pilePrizeInfo);
 					}
 				}
 			}
-			return list;
+			return matchList;
 		}
 
 		public PilePrizeInfo GetGroupInfo(uint id, uint subId)

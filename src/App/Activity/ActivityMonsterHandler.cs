@@ -243,10 +243,10 @@ namespace Dalnoro.App.Activity
             }
             // Every child is cast without a check; a child of another type gives null and throws
             // on the monsterType read.
-            var list = info.definition.childList;
-            for (int i = 0; i < list.Count; i++)
+            var childList = info.definition.childList;
+            for (int i = 0; i < childList.Count; i++)
             {
-                var def = list[i] as ActivityMonsterDefinition;
+                var def = childList[i] as ActivityMonsterDefinition;
                 if (def.monsterType == monsterType)
                 {
                     return def;
@@ -259,18 +259,18 @@ namespace Dalnoro.App.Activity
         {
             if (info != null)
             {
-                var list = info.definition.childList;
-                List<ActivityMonsterDefinition> list2 = new List<ActivityMonsterDefinition>();
-                for (int i = 0; i < list.Count; i++)
+                var childList = info.definition.childList;
+                List<ActivityMonsterDefinition> monsterDefs = new List<ActivityMonsterDefinition>();
+                for (int i = 0; i < childList.Count; i++)
                 {
-                    var def = list[i] as ActivityMonsterDefinition;
+                    var def = childList[i] as ActivityMonsterDefinition;
                     // Filters on type 3 whatever monsterType is passed in.
                     if (def.monsterType == 3)
                     {
-                        list2.Add(def);
+                        monsterDefs.Add(def);
                     }
                 }
-                return list2;
+                return monsterDefs;
             }
             return null;
         }
@@ -283,10 +283,10 @@ namespace Dalnoro.App.Activity
             {
                 data = new ActivityMonsterActivityData();
                 this.dic.Add(info.id, data);
-                var list = info.definition.childList;
-                for (int i = 0; i < list.Count; i++)
+                var childList = info.definition.childList;
+                for (int i = 0; i < childList.Count; i++)
                 {
-                    var def = list[i] as ActivityMonsterDefinition;
+                    var def = childList[i] as ActivityMonsterDefinition;
                     // Type 3 definitions get no hp entry, so GetHP returns 0 and SetHP does
                     // nothing for them.
                     if (def.monsterType != 3)

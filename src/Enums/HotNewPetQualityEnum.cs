@@ -25,11 +25,11 @@ namespace Dalnoro.Enums
                 // Free aspect lets the width be set below without the height being changed to
                 // match.
                 uISprite.keepAspectRatio = UIWidget.AspectRatioSource.Free;
-                var Sprite = uISprite.GetAtlasSprite();
+                var atlasSprite = uISprite.GetAtlasSprite();
                 // Keeps the atlas sprite's proportions at the widget's current height, e.g. a
                 // 80x40 sprite at height 30 gives width 60.
-                if (Sprite != null)
-                    uISprite.width = (int)(Sprite.width / (float)Sprite.height * uISprite.height);
+                if (atlasSprite != null)
+                    uISprite.width = (int)(atlasSprite.width / (float)atlasSprite.height * uISprite.height);
             }
         }
 

@@ -689,17 +689,17 @@ namespace Dalnoro.App.SnowZone
                 {
                     for (int i = 0; i < objs.Length; i++)
                     {
-                        SpObject Obj = objs[i];
-                        if (Obj["Id"] != null)
+                        SpObject skillObj = objs[i];
+                        if (skillObj["Id"] != null)
                         {
-                            uint Id = Obj["Id"].AsUint();
+                            uint skillId = skillObj["Id"].AsUint();
                             // Skill levels from the bag are merged into the tracked definitions;
                             // stat bonuses from HeroPoolAdd and ButtRondAdd are added on top of
                             // the bases Clear set.
                             SnowZoneSkillInfo info = SnowZoneSkillInfo.CreateFromProto(skillList.Find((SnowZoneSkillInfo p) =>
                             {
-                                return p.id == Id;
-                            }), Obj, Id);
+                                return p.id == skillId;
+                            }), skillObj, skillId);
 
                             SnowZoneSkillDefinition def = info.battleDef;
                             if (def != null)

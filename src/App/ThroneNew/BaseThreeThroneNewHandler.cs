@@ -353,7 +353,7 @@ namespace Dalnoro.App.ThroneNew
                 //添加远征军职业人数
                 ClassPrivateTool.CallPrivateMethod(FightManager.formationHandler, "SetHeroAddTeam", new object[] { setting.list, fightWayTypes[n] });
 
-                SpObject Array = new SpObject();
+                SpObject heroArray = new SpObject();
                 for (int i = 0; i < setting.list.Count; i++)
                 {
                     FightPositionInfo item = setting.list[i];
@@ -362,7 +362,7 @@ namespace Dalnoro.App.ThroneNew
                     {
                         // The entry keeps its list index, so positions stay aligned even when a
                         // slot with an unknown uid is skipped.
-                        Array.Insert(i, (SpObject)new SpTable(new object[6]
+                        heroArray.Insert(i, (SpObject)new SpTable(new object[6]
                         {
                     "CellIndex"                         ,item.cellIndex,
                     "UnitId"                            ,item.unitId,
@@ -371,7 +371,7 @@ namespace Dalnoro.App.ThroneNew
                     }
                 }
                 //添加宠物判断
-                SpObject array2 = new SpObject();
+                SpObject petArray = new SpObject();
                 for (int i = 0; i < setting.petList.Count; i++)
                 {
                     FightPositionInfo infoPet = setting.petList[i];
@@ -383,7 +383,7 @@ namespace Dalnoro.App.ThroneNew
                         if (infoSmall == null || infoSmall.mainPetId != 0) break;
                         // Every pet is sent with the same cell index regardless of its stored
                         // cellIndex.
-                        array2.Insert(i, new SpTable(new object[6]
+                        petArray.Insert(i, new SpTable(new object[6]
                         {
                         "CellIndex", (byte)SsteamID.ItemType.Pet_Range_1,
                         "Id", infoPet.unitId,
@@ -393,8 +393,8 @@ namespace Dalnoro.App.ThroneNew
                 }
 
                 var data = new SpTable(
-                    "HeroList",Array,
-                    "PetList",array2,
+                    "HeroList",heroArray,
+                    "PetList",petArray,
                     "Type", setting.fightWayType
                 );
 

@@ -150,11 +150,11 @@ namespace Dalnoro.App.ThroneNew
             }
             FuncOpenTipsDefinition def = FuncOpenTipsDefined.GetInstance().GetDefinition(funcId);
             btn.btnName.text = def != null ? def.name : string.Empty;
-            string str1 = "";
-            string str2 = "";
-            other.GetMainPanelTimeShow(ref str1, ref str2);
-            btn.timeLabel1.text = str1;
-            btn.timeLabel2.text = str2;
+            string timeText = "";
+            string stageText = "";
+            other.GetMainPanelTimeShow(ref timeText, ref stageText);
+            btn.timeLabel1.text = timeText;
+            btn.timeLabel2.text = stageText;
         }
 
         /// <summary>

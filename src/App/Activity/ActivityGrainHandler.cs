@@ -200,16 +200,16 @@ namespace Dalnoro.App.Activity
             }
             for (int i = 0; i < _gotSubIds.Count; i++)
             {
-                bool flag = false;
+                bool isCurrent = false;
                 for (int j = 0; j < currentSubList.Count; j++)
                 {
                     if (currentSubList[j].subId == _gotSubIds[i])
                     {
-                        flag = true;
+                        isCurrent = true;
                         break;
                     }
                 }
-                if (!flag)
+                if (!isCurrent)
                 {
                     return false;
                 }

@@ -909,9 +909,9 @@ namespace Dalnoro.App.HeroPathPVE
                     FightPositionInfo fight = HotFightSettingHandler.heroPathPVEInfo.list[i];
                     if (fight.uid != 0)
                     {
-                        Hashtable obj = new Hashtable();
-                        obj["i"] = fight.uid;
-                        heroTable[fight.cellIndex] = obj;
+                        Hashtable heroEntry = new Hashtable();
+                        heroEntry["i"] = fight.uid;
+                        heroTable[fight.cellIndex] = heroEntry;
                     }
                 }
 
@@ -920,9 +920,9 @@ namespace Dalnoro.App.HeroPathPVE
                     FightPositionInfo fight = HotFightSettingHandler.heroPathPVEInfo.petList[i];
                     if (fight.uid != 0)
                     {
-                        Hashtable obj = new Hashtable();
-                        obj["p"] = fight.uid;
-                        heroTable[fight.cellIndex] = obj;
+                        Hashtable petEntry = new Hashtable();
+                        petEntry["p"] = fight.uid;
+                        heroTable[fight.cellIndex] = petEntry;
                     }
                 }
             }

@@ -43,7 +43,7 @@ namespace Dalnoro.App
         /// </summary>
         public static void ReqNewHeroAward(uint unitId)
         {
-	        Action<SpRpcResult> callBack = delegate(SpRpcResult obj)
+	        Action<SpRpcResult> callBack = delegate(SpRpcResult result)
 	        {
 		        PropertyManager.ShowItemList("", 1);
 		        HotfixEventUtil.DispatchEvent("HeroReqAwardEvent", unitId);
@@ -56,10 +56,10 @@ namespace Dalnoro.App
         /// </summary>
         public static void ReqOnePutRank(List<SpObject> costs = null)
         {
-	        Action<SpRpcResult> callBack = delegate(SpRpcResult obj)
+	        Action<SpRpcResult> callBack = delegate(SpRpcResult result)
 	        {
 		        #region 获取回退信息
-		        uint[] uid = SpUtil.ToUintArray(obj.Data["Uids"]);
+		        uint[] uid = SpUtil.ToUintArray(result.Data["Uids"]);
 		        List<HeroInfo> infoList = new List<HeroInfo>();
 		        if(uid!=null && uid.Length >0)
 		        {
@@ -459,9 +459,9 @@ namespace Dalnoro.App
 			        inscriptionInfo = HotEquipInfoUtil.GetEquipInscriptionInfo(artifactInfo);
 		        }
 
-		        Action<SpRpcResult> callBack = delegate(SpRpcResult obj)
+		        Action<SpRpcResult> callBack = delegate(SpRpcResult result)
 		        {
-			        var data = obj.Data.ToArray();
+			        var data = result.Data.ToArray();
 			        if (data != null)
 			        {
 				        // Attributes are snapshotted before and after the server's equip data is

@@ -297,7 +297,7 @@ namespace Dalnoro.App
         public static void ReqNewPetAward(uint petId)
         {
             PropertyManager.OpenGet();
-            Action<SpRpcResult> open = delegate (SpRpcResult obj)
+            Action<SpRpcResult> open = delegate (SpRpcResult result)
             {
                 PropertyManager.ShowItemList(string.Empty, 1);
 
@@ -311,13 +311,13 @@ namespace Dalnoro.App
         //灵宠激活列表
         public static void ReqAwardPets()
         {
-            Action<SpRpcResult> open = delegate (SpRpcResult obj)
+            Action<SpRpcResult> open = delegate (SpRpcResult result)
             {
-                if (obj != null && obj.Data != null)
+                if (result != null && result.Data != null)
                 {
                     // The server's list replaces the local set; without data it is rebuilt from
                     // the distinct pet ids currently held.
-                    _awardPetList = SpUtil.ToUintList(obj.Data["PetUids"]);
+                    _awardPetList = SpUtil.ToUintList(result.Data["PetUids"]);
                 }
                 else
                 {

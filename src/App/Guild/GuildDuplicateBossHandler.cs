@@ -365,9 +365,9 @@ namespace Dalnoro.App.Guild
                 {
                     return;
                 }
-                Action<SpRpcResult> onBack = delegate (SpRpcResult obj)
+                Action<SpRpcResult> onBack = delegate (SpRpcResult result)
                 {
-                    currentInfo = GuildDuplicateInfo.CreateSproto(obj);
+                    currentInfo = GuildDuplicateInfo.CreateSproto(result);
                     if (currentInfo.bossList != null)
                     {
                         // Entries with bossId 0 are dropped so that empty slots never count toward
@@ -380,9 +380,9 @@ namespace Dalnoro.App.Guild
                     // more attempt.
                     isAreadyUpdateTime = true;
                     buffNum = 0;
-                    if (obj.Data["BuffNum"] != null)
+                    if (result.Data["BuffNum"] != null)
                     {
-                        buffNum = obj.Data["BuffNum"].AsInt();
+                        buffNum = result.Data["BuffNum"].AsInt();
                     }
                     isGetInfo = true;
                     DispatchGuildDuplicateProcessBack();

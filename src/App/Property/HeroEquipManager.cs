@@ -42,7 +42,7 @@ namespace Dalnoro.App.Property
                 return false;
             }
 
-            Action<SpRpcResult> changeInfoHandler = delegate (SpRpcResult obj)
+            Action<SpRpcResult> changeInfoHandler = delegate (SpRpcResult result)
             {
                 // The pending values are read again when the reply arrives, not when the request
                 // is made, so they reflect EquipManager's state at the time of the reply.
@@ -84,7 +84,7 @@ namespace Dalnoro.App.Property
                 EquipManager.CleanMagicAttrId();
             };
 
-            Action<SpRpcResult> changeInfoPromptHandler = delegate (SpRpcResult obj)
+            Action<SpRpcResult> changeInfoPromptHandler = delegate (SpRpcResult result)
             {
                 // On failure the values are read after CleanMagicAttrId runs, so the dispatched
                 // ids are the cleared ones.
@@ -93,7 +93,7 @@ namespace Dalnoro.App.Property
                 uint _magicAttrId = (uint)ClassPrivateTool.GetStaticNoPublicField(typeof(EquipManager), "_magicAttrId");
                 ClassPrivateTool.CallStaticMethod(typeof(EquipManager), "DispatchEquipMagicChangeSave", new object[] { heroInfo.uid, _magicId, _magicAttrId });
                 // Error 400 means the stored change data has expired, and the player is told that.
-                if (obj.Error == 400)
+                if (result.Error == 400)
                 {
                     UIManager.ShowAlert("DefaultAlertPanel", LangDefined.GetText("离线时间过长,转换数据已失效"));
                 }
@@ -115,7 +115,7 @@ namespace Dalnoro.App.Property
         /// </summary>
         public static void ReqUnlockMagicLib(uint uid, int index)
         {
-            Action<SpRpcResult> changeInfoHandler = delegate (SpRpcResult obj)
+            Action<SpRpcResult> changeInfoHandler = delegate (SpRpcResult result)
             {
                 HeroInfo heroInfo = HeroManager.GetInfoByUid(uid);
                 if (heroInfo != null)
@@ -189,7 +189,7 @@ namespace Dalnoro.App.Property
             }
 
             Action<SpRpcResult> changeInfoHandler = null;
-            changeInfoHandler = delegate (SpRpcResult obj)
+            changeInfoHandler = delegate (SpRpcResult result)
             {
                 MagicInfo magicInfo = heroInfo.magicInfo;
                 if (magicInfo != null)

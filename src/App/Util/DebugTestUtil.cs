@@ -96,8 +96,8 @@ namespace Dalnoro.App.Util
             // The input prompt opens only in debug builds on servers with an id below 3000.
             if (VersionManager.isDebug && UserManager.serverId < 3000u)
             {
-                UIManager.ShowAlert("DefaultConfirmMessagePanel", "输入", (obj) => {
-                    OpenTest((string)obj);
+                UIManager.ShowAlert("DefaultConfirmMessagePanel", "输入", (input) => {
+                    OpenTest((string)input);
                 }, null);
             }
         }

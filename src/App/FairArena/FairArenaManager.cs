@@ -165,10 +165,10 @@ namespace Dalnoro.App.FairArena
                 if(_leftHeroList == null)
                 {
                     _leftHeroList = new List<uint>();
-                    List<FairArenaHeroDefinition> list = FairArenaDefined.GetInstance().heroList;
-                    for (int i = 0; i < list.Count; i++)
+                    List<FairArenaHeroDefinition> heroDefs = FairArenaDefined.GetInstance().heroList;
+                    for (int i = 0; i < heroDefs.Count; i++)
                     {
-                        FairArenaHeroDefinition def = list[i];
+                        FairArenaHeroDefinition def = heroDefs[i];
                         if (!IsHaveHero(def.id))
                         {
                             _leftHeroList.Add(def.id);
@@ -191,10 +191,10 @@ namespace Dalnoro.App.FairArena
                 // stays.
                 if (_levelDef == null || !IsInRange(_levelDef))
                 {
-                    List<FairArenaScoreRatioDefinition> list = FairArenaDefined.GetInstance().scoreList;
-                    for (int i = 0; i < list.Count; i++)
+                    List<FairArenaScoreRatioDefinition> scoreDefs = FairArenaDefined.GetInstance().scoreList;
+                    for (int i = 0; i < scoreDefs.Count; i++)
                     {
-                        FairArenaScoreRatioDefinition def = list[i];
+                        FairArenaScoreRatioDefinition def = scoreDefs[i];
                         if (IsInRange(def))
                         {
                             _levelDef = def;
@@ -427,10 +427,10 @@ namespace Dalnoro.App.FairArena
         /// </summary>
         public static bool IsCanGetFirst()
         {
-            List<FairArenaFirstPrizeDefinition> list = FairArenaDefined.GetInstance().firstPrizeList;
-            for (int i = list.Count - 1; i >= 0; i--)
+            List<FairArenaFirstPrizeDefinition> firstPrizeDefs = FairArenaDefined.GetInstance().firstPrizeList;
+            for (int i = firstPrizeDefs.Count - 1; i >= 0; i--)
             {
-                FairArenaFirstPrizeDefinition def = list[i];
+                FairArenaFirstPrizeDefinition def = firstPrizeDefs[i];
                 if (!IsGetFirst(def.rankId) && topLevel != 0 && topLevel <= def.rankId)
                 {
                     return true;
@@ -561,10 +561,10 @@ namespace Dalnoro.App.FairArena
                 }
             }
 
-            List<FairArenaEquipDefinition> list = FairArenaDefined.GetInstance().equipList;
-            for (int i = 0; i < list.Count; i++)
+            List<FairArenaEquipDefinition> equipDefs = FairArenaDefined.GetInstance().equipList;
+            for (int i = 0; i < equipDefs.Count; i++)
             {
-                FairArenaEquipDefinition def = list[i];
+                FairArenaEquipDefinition def = equipDefs[i];
                 if (def.type == 2)
                 {
                     // The default is filled only when still null. ReLogining nulls it, so a
@@ -750,24 +750,24 @@ namespace Dalnoro.App.FairArena
                     {
                         equip.emptyHotObject = new Dictionary<string, object>();
                     }
-                    List<EquipGemstoneInfo> list = null;
+                    List<EquipGemstoneInfo> gems = null;
                     if (equip.emptyHotObject.ContainsKey("Gem"))
                     {
-                        list = equip.emptyHotObject["Gem"] as List<EquipGemstoneInfo>;
+                        gems = equip.emptyHotObject["Gem"] as List<EquipGemstoneInfo>;
                     }
                     else
                     {
-                        list = new List<EquipGemstoneInfo>();
-                        equip.emptyHotObject["Gem"] = list;
+                        gems = new List<EquipGemstoneInfo>();
+                        equip.emptyHotObject["Gem"] = gems;
                     }
                     // Gem slots are matched by p2, the slot index. A new slot is filled only for a
                     // non-zero item and set to max level; an existing slot is removed when p3 is
                     // 0.
-                    FairEquipGemestoneInfo gemStoneInfo = list.Find((p) => { return ((FairEquipGemestoneInfo)p).index == p2; }) as FairEquipGemestoneInfo;
+                    FairEquipGemestoneInfo gemStoneInfo = gems.Find((p) => { return ((FairEquipGemestoneInfo)p).index == p2; }) as FairEquipGemestoneInfo;
                     if (gemStoneInfo == null && p3 != 0)
                     {
                         gemStoneInfo = new FairEquipGemestoneInfo();
-                        list.Add(gemStoneInfo);
+                        gems.Add(gemStoneInfo);
                         gemStoneInfo.index = p2;
                         if(p3 != 0)
                         {
@@ -777,7 +777,7 @@ namespace Dalnoro.App.FairArena
                     }
                     else if(p3 == 0)
                     {
-                        list.Remove(gemStoneInfo);
+                        gems.Remove(gemStoneInfo);
                     }
                     else
                     {
@@ -808,13 +808,13 @@ namespace Dalnoro.App.FairArena
 
                     if (partInfo != null)
                     {
-                        partInfo.list = list;
+                        partInfo.list = gems;
                     }
                     else
                     {
                         partInfo = new EquipGemstonePartInfo();
                         partInfo.part = (byte)p1;
-                        partInfo.list = list;
+                        partInfo.list = gems;
                         partList.Add(partInfo);
                     }
 
@@ -1229,11 +1229,11 @@ namespace Dalnoro.App.FairArena
         public static void SetPetList()
         {
             petList.Clear();
-            List<FairArenaPetDefinition> list = FairArenaDefined.GetInstance().petList;
-            for (int i = 0; i < list.Count; i++)
+            List<FairArenaPetDefinition> petDefs = FairArenaDefined.GetInstance().petList;
+            for (int i = 0; i < petDefs.Count; i++)
             {
                 PetNewInfo info = new PetNewInfo();
-                FairArenaPetDefinition def = list[i];
+                FairArenaPetDefinition def = petDefs[i];
                 info.petId = def.id;
                 if (info.definition != null)
                 {
@@ -1250,11 +1250,11 @@ namespace Dalnoro.App.FairArena
         public static void SetPetFixed(PetNewInfo newInfo)
         {
             newInfo.level = PetUpgradeDefined.GetInstance().GetPetExpMaxLevel((uint)newInfo.definition.quality);
-            List<NewPetAdwanceDefintion> list = PetUpgradeDefined.GetInstance().GetPetDefinedById(newInfo.petId);
+            List<NewPetAdwanceDefintion> advanceDefs = PetUpgradeDefined.GetInstance().GetPetDefinedById(newInfo.petId);
             uint maxPhase = 0;
-            for (int i = list.Count - 1; i >= 0; i--)
+            for (int i = advanceDefs.Count - 1; i >= 0; i--)
             {
-                NewPetAdwanceDefintion def = list[i];
+                NewPetAdwanceDefintion def = advanceDefs[i];
                 if (maxPhase < def.phase)
                 {
                     maxPhase = def.phase;
@@ -1391,10 +1391,10 @@ namespace Dalnoro.App.FairArena
             if (_magicList == null)
             {
                 _magicList = new List<EquipInfo>();
-                List<FairArenaEquipDefinition> list = FairArenaDefined.GetInstance().equipList;
-                for (int i = 0; i < list.Count; i++)
+                List<FairArenaEquipDefinition> equipDefs = FairArenaDefined.GetInstance().equipList;
+                for (int i = 0; i < equipDefs.Count; i++)
                 {
-                    FairArenaEquipDefinition def = list[i];
+                    FairArenaEquipDefinition def = equipDefs[i];
                     if (def.type == 2)
                     {
                         MagicInfo info = new MagicInfo();
@@ -1421,10 +1421,10 @@ namespace Dalnoro.App.FairArena
             if (_artifactList == null)
             {
                 _artifactList = new List<EquipInfo>();
-                List<FairArenaEquipDefinition> list = FairArenaDefined.GetInstance().equipList;
-                for (int i = 0; i < list.Count; i++)
+                List<FairArenaEquipDefinition> equipDefs = FairArenaDefined.GetInstance().equipList;
+                for (int i = 0; i < equipDefs.Count; i++)
                 {
-                    FairArenaEquipDefinition def = list[i];
+                    FairArenaEquipDefinition def = equipDefs[i];
                     if (def.type == 3)
                     {
                         EquipInfo info = new EquipInfo();
@@ -2144,15 +2144,15 @@ namespace Dalnoro.App.FairArena
             {
                 info.emptyHotObject[Furniture] = new List<FairFurnitureInfo>();
             }
-            List<FairFurnitureInfo> list = info.emptyHotObject[Furniture] as List<FairFurnitureInfo>;
+            List<FairFurnitureInfo> furnitures = info.emptyHotObject[Furniture] as List<FairFurnitureInfo>;
             for (int part = 1; part <= FurnitureType.Ex; part++)
             {
-                FairFurnitureInfo furInfo = list.Find((p) => { return p.part == part; });
+                FairFurnitureInfo furInfo = furnitures.Find((p) => { return p.part == part; });
                 if(furInfo == null)
                 {
                     furInfo = new FairFurnitureInfo();
                     furInfo.part = (uint)part;
-                    list.Add(furInfo);
+                    furnitures.Add(furInfo);
                 }
 
                 if(furInfo.id == 0)

@@ -123,32 +123,32 @@ namespace Dalnoro.App.HeroPathPVE
         /// </summary>
         public static List<HeroInfo> GetHeroPathPVEHeros()
         {
-            var list = new List<HeroInfo>();
+            var fitHeroes = new List<HeroInfo>();
             var heroList = HotfixHeroManager.GetCanFightHeroList();
             for (int i = 0; i < heroList.Count; i++)
             {
                 if (heroList[i].level >= ProjectDefined.GetInstance().heroPathHeroLevelLimit && !IsHeroDie(heroList[i].uid))
                 {
-                    list.Add(heroList[i]);
+                    fitHeroes.Add(heroList[i]);
                 }
             }
-            list.AddRange(GetAddAliveHeros());
-            return list;
+            fitHeroes.AddRange(GetAddAliveHeros());
+            return fitHeroes;
         }
 
         public static List<HeroInfo> GetHeroPathPVEAllHeros()
         {
-            var list = new List<HeroInfo>();
+            var allHeroes = new List<HeroInfo>();
             var heroList = HeroManager.GetList();
             for (int i = 0; i < heroList.Count; i++)
             {
                 if (heroList[i].level >= ProjectDefined.GetInstance().heroPathHeroLevelLimit)
                 {
-                    list.Add(heroList[i]);
+                    allHeroes.Add(heroList[i]);
                 }
             }
-            list.AddRange(GetAddHeros());
-            return list;
+            allHeroes.AddRange(GetAddHeros());
+            return allHeroes;
         }
 
         private static List<HeroPathHeroInfo> CreateTestHeroData()
@@ -206,48 +206,48 @@ namespace Dalnoro.App.HeroPathPVE
 
         public static List<HeroInfo> DieHeroInfo()
         {
-            var list = new List<HeroInfo>();
+            var dieHeroes = new List<HeroInfo>();
             foreach (var hero in heros)
             {
                 if (hero.isDie)
                 {
-                    list.Add(hero.info);
+                    dieHeroes.Add(hero.info);
                 }
             }
-            return list;
+            return dieHeroes;
         }
 
         public static List<HeroInfo> GetAddAliveHeros()
         {
-            var list = new List<HeroInfo>();
+            var aliveHeroes = new List<HeroInfo>();
 
             foreach (var hero in addHeros)
             {
                 if (!hero.isDie)
                 {
-                    list.Add(hero.info);
+                    aliveHeroes.Add(hero.info);
                 }
             }
 
-            return list;
+            return aliveHeroes;
         }
 
 
         public static List<HeroInfo> GetAddHeros()
         {
-            var list = new List<HeroInfo>();
+            var addedHeroes = new List<HeroInfo>();
 
             foreach (var hero in addHeros)
             {
-                list.Add(hero.info);
+                addedHeroes.Add(hero.info);
             }
 
-            return list;
+            return addedHeroes;
         }
 
         private static List<HeroPathPVENode> CreateTestMapData()
         {
-            var list = new List<HeroPathPVENode>();
+            var nodes = new List<HeroPathPVENode>();
 
             //**************添加英雄测试*******************
             HeroPathPVENode data5 = new HeroPathPVENode();
@@ -265,7 +265,7 @@ namespace Dalnoro.App.HeroPathPVE
             var info2 = new HeroInfo();
             info2.unitId = 1103;
             data5.addHero.Add(info2);
-            list.Add(data5);
+            nodes.Add(data5);
 
             //**************商城测试*******************
             HeroPathPVENode data = new HeroPathPVENode();
@@ -273,21 +273,21 @@ namespace Dalnoro.App.HeroPathPVE
             data.idx = 2;
             data.NodeType = HeroPathPVENodeType.Store;
             data.shopItems = new List<uint>() { 1, 2, 3 };
-            list.Add(data);
+            nodes.Add(data);
 
             //***************复活测试******************
             HeroPathPVENode data1 = new HeroPathPVENode();
             data1.group = 2;
             data1.idx = 1;
             data1.NodeType = HeroPathPVENodeType.Revive;
-            list.Add(data1);
+            nodes.Add(data1);
 
             //***************治疗测试******************
             HeroPathPVENode data2 = new HeroPathPVENode();
             data2.group = 2;
             data2.idx = 2;
             data2.NodeType = HeroPathPVENodeType.Heal;
-            list.Add(data2);
+            nodes.Add(data2);
 
             //***************战斗测试******************
             HeroPathPVENode data3 = new HeroPathPVENode();
@@ -295,44 +295,44 @@ namespace Dalnoro.App.HeroPathPVE
             data3.idx = 3;
             data3.NodeType = HeroPathPVENodeType.EasyEnmey;
             data3.enmeyId = 1;
-            list.Add(data3);
+            nodes.Add(data3);
 
             HeroPathPVENode data4 = new HeroPathPVENode();
             data4.group = 3;
             data4.idx = 1;
             data4.enmeyId = 2;
             data4.NodeType = HeroPathPVENodeType.EasyEnmey;
-            list.Add(data4);
+            nodes.Add(data4);
 
             HeroPathPVENode data5_1 = new HeroPathPVENode();
             data5_1.group = 3;
             data5_1.idx = 2;
             data5_1.enmeyId = 3;
             data5_1.NodeType = HeroPathPVENodeType.EasyEnmey;
-            list.Add(data5_1);
+            nodes.Add(data5_1);
 
             HeroPathPVENode data6 = new HeroPathPVENode();
             data6.group = 4;
             data6.idx = 1;
             data6.enmeyId = 4;
             data6.NodeType = HeroPathPVENodeType.EasyEnmey;
-            list.Add(data6);
+            nodes.Add(data6);
 
             HeroPathPVENode data7 = new HeroPathPVENode();
             data7.group = 4;
             data7.idx = 2;
             data7.enmeyId = 5;
             data7.NodeType = HeroPathPVENodeType.EasyEnmey;
-            list.Add(data7);
+            nodes.Add(data7);
 
             HeroPathPVENode data8 = new HeroPathPVENode();
             data8.group = 4;
             data8.idx = 3;
             data8.enmeyId = 6;
             data8.NodeType = HeroPathPVENodeType.EasyEnmey;
-            list.Add(data8);
+            nodes.Add(data8);
 
-            return list;
+            return nodes;
         }
 
         /// <summary>
@@ -611,8 +611,8 @@ namespace Dalnoro.App.HeroPathPVE
 
             if (data["LevelList"] != null)
             {
-                var list = SpUtil.ToSpObjectArray(data["LevelList"]);
-                foreach (var item in list)
+                var levelArray = SpUtil.ToSpObjectArray(data["LevelList"]);
+                foreach (var item in levelArray)
                 {
                     // Entries whose group/index pair is not in the map built by InitMap are logged
                     // and skipped rather than creating new nodes.
@@ -723,8 +723,8 @@ namespace Dalnoro.App.HeroPathPVE
             if (data["HeroList"] != null)
             {
                 var magicDic = EquipDefined.GetInstance().GetPrivateField("_magicDict") as Dictionary<uint, EquipMagicDefinition>;
-                var list = SpUtil.ToSpObjectArray(data["HeroList"]);
-                foreach (var item in list)
+                var heroArray = SpUtil.ToSpObjectArray(data["HeroList"]);
+                foreach (var item in heroArray)
                 {
                     HeroPathHeroInfo info = new HeroPathHeroInfo();
                     HeroInfo fakeInfo = new HeroInfo();
@@ -787,8 +787,8 @@ namespace Dalnoro.App.HeroPathPVE
 
             if (data["MyHpList"] != null)
             {
-                var list = SpUtil.ToSpObjectArray(data["MyHpList"]);
-                foreach (var item in list)
+                var hpArray = SpUtil.ToSpObjectArray(data["MyHpList"]);
+                foreach (var item in hpArray)
                 {
                     // Owned heroes get an entry in heros only once the server reports their
                     // health, so an owned hero missing from this list counts as alive with

@@ -555,15 +555,15 @@ namespace Dalnoro.App.SnowZone
 
         public static List<HeroInfo> GetFightList()
         {
-            List<HeroInfo> list = new List<HeroInfo>();
+            List<HeroInfo> aliveHeroes = new List<HeroInfo>();
             for (int i = 0; i < heroList.Count; i++)
             {
                 if (!heroList[i].isDie)
                 {
-                    list.Add(heroList[i].info);
+                    aliveHeroes.Add(heroList[i].info);
                 }
             }
-            return list;
+            return aliveHeroes;
         }
 
         public static SnowZoneOpponentInfo GetOpponentInfo(uint id)
@@ -817,12 +817,12 @@ namespace Dalnoro.App.SnowZone
             }
             if (result.Data[jRes.BuffList] != null)
             {
-                SpObject[] list = result.Data[jRes.BuffList].ToSpObjectArray();
-                if (list != null)
+                SpObject[] buffArray = result.Data[jRes.BuffList].ToSpObjectArray();
+                if (buffArray != null)
                 {
-                    for (int i = 0; i < list.Length; i++)
+                    for (int i = 0; i < buffArray.Length; i++)
                     {
-                        SnowZoneBuffInfo info = SnowZoneBuffInfo.CreateFromProto(list[i]);
+                        SnowZoneBuffInfo info = SnowZoneBuffInfo.CreateFromProto(buffArray[i]);
                         _buffList.Add(info);
                     }
                 }
@@ -830,12 +830,12 @@ namespace Dalnoro.App.SnowZone
 
             if (result.Data[jRes.BagList] != null)
             {
-                SpObject[] list = result.Data[jRes.BagList].ToSpObjectArray();
-                if (list != null)
+                SpObject[] bagArray = result.Data[jRes.BagList].ToSpObjectArray();
+                if (bagArray != null)
                 {
-                    for (int i = 0; i < list.Length; i++)
+                    for (int i = 0; i < bagArray.Length; i++)
                     {
-                        SpObject item = list[i];
+                        SpObject item = bagArray[i];
 
                         if (item[jRes.Id] != null)
                         {
@@ -877,12 +877,12 @@ namespace Dalnoro.App.SnowZone
             opponentList.Clear();
             if (result.Data[jRes.CurrMonsterList] != null)
             {
-                SpObject[] list = result.Data[jRes.CurrMonsterList].ToSpObjectArray();
-                if (list != null)
+                SpObject[] monsterArray = result.Data[jRes.CurrMonsterList].ToSpObjectArray();
+                if (monsterArray != null)
                 {
-                    for (int i = 0; i < list.Length; i++)
+                    for (int i = 0; i < monsterArray.Length; i++)
                     {
-                        SnowZoneOpponentInfo info = SnowZoneOpponentInfo.CreateFromProto(list[i]);
+                        SnowZoneOpponentInfo info = SnowZoneOpponentInfo.CreateFromProto(monsterArray[i]);
                         opponentList.Add(info);
                     }
                 }
@@ -913,12 +913,12 @@ namespace Dalnoro.App.SnowZone
             {
                 if (result.Data[jRes.RandomList] != null)
                 {
-                    SpObject[] list = result.Data[jRes.RandomList].ToSpObjectArray();
-                    if (list != null)
+                    SpObject[] randomArray = result.Data[jRes.RandomList].ToSpObjectArray();
+                    if (randomArray != null)
                     {
-                        for (int i = 0; i < list.Length; i++)
+                        for (int i = 0; i < randomArray.Length; i++)
                         {
-                            SpObject item = list[i];
+                            SpObject item = randomArray[i];
                             if (item[jRes.Type] != null)
                             {
                                 byte type = item[jRes.Type].AsByte();
@@ -1012,7 +1012,7 @@ namespace Dalnoro.App.SnowZone
             // and reads them from here.
             _fightLevelId = levelId;
             _skipFight = skipFight;
-            List<SpObject> list = new List<SpObject>();
+            List<SpObject> heroObjs = new List<SpObject>();
             for (int i = 0; i < snowZoneInfo.list.Count; i++)
             {
                 FightPositionInfo info = snowZoneInfo.list[i];
@@ -1027,7 +1027,7 @@ namespace Dalnoro.App.SnowZone
                     pObject.Insert(jRes.Uid, info.uid);
                 }
                 pObject.Insert(jRes.CellIndex, info.cellIndex);
-                list.Add(pObject);
+                heroObjs.Add(pObject);
             }
             uint petUid = 0;
             // This is not a loop: it stops at the first pet slot. The pet is sent only when its
@@ -1045,12 +1045,12 @@ namespace Dalnoro.App.SnowZone
             if (petUid == 0)
             {
                 SocketConnection.SendAsyncDiscRetry(Dalnoro.Net.NetProtocolNames_ID.c4283,
-               new SpTable(jRes.LevelId, levelId, jRes.HeroList, new SpList<SpObject>(list)), BattleBack);
+               new SpTable(jRes.LevelId, levelId, jRes.HeroList, new SpList<SpObject>(heroObjs)), BattleBack);
             }
             else
             {
                 SocketConnection.SendAsyncDiscRetry(Dalnoro.Net.NetProtocolNames_ID.c4283,
-                  new SpTable(jRes.LevelId, levelId, jRes.HeroList, new SpList<SpObject>(list), jRes.PetId, petUid), BattleBack);
+                  new SpTable(jRes.LevelId, levelId, jRes.HeroList, new SpList<SpObject>(heroObjs), jRes.PetId, petUid), BattleBack);
             }
 
             SaveFightSetting();
@@ -1083,8 +1083,8 @@ namespace Dalnoro.App.SnowZone
                 SnowZoneOpponentInfo opponent = GetOpponentInfo(_fightLevelId);
                 if (result.Data[jRes.MonsterList] != null)
                 {
-                    SpObject[] list = result.Data[jRes.MonsterList].ToSpObjectArray();
-                    if (list != null)
+                    SpObject[] monsterArray = result.Data[jRes.MonsterList].ToSpObjectArray();
+                    if (monsterArray != null)
                     {
                         if (opponent == null)
                         {
@@ -1093,9 +1093,9 @@ namespace Dalnoro.App.SnowZone
                             opponentList.Add(opponent);
                         }
                         opponent.list.Clear();
-                        for (int i = 0; i < list.Length; i++)
+                        for (int i = 0; i < monsterArray.Length; i++)
                         {
-                            SpObject item = list[i];
+                            SpObject item = monsterArray[i];
                             SnowZoneMonsterInfo monsterInfo = new SnowZoneMonsterInfo();
                             if (item[jRes.Pos] != null)
                             {
@@ -1127,12 +1127,12 @@ namespace Dalnoro.App.SnowZone
 
             if (result.Data[jRes.HeroList] != null)
             {
-                SpObject[] list = result.Data[jRes.HeroList].ToSpObjectArray();
-                if (list != null)
+                SpObject[] heroArray = result.Data[jRes.HeroList].ToSpObjectArray();
+                if (heroArray != null)
                 {
-                    for (int i = 0; i < list.Length; i++)
+                    for (int i = 0; i < heroArray.Length; i++)
                     {
-                        SpObject item = list[i];
+                        SpObject item = heroArray[i];
                         if (item[jRes.Uid] != null)
                         {
                             uint uid = item[jRes.Uid].AsUint();

@@ -274,8 +274,8 @@ namespace Dalnoro.App.Gear
 				GearTeamInfo item = teamList[j];
 				if (item.skillId != 0)
 				{
-					List<GearTeamInfo> list = teamList.FindAll((GearTeamInfo p) => p.skillId == item.skillId);
-					if (ItemManager.GetItemCount(item.skillId) < list.Count)
+					List<GearTeamInfo> sameSkillTeams = teamList.FindAll((GearTeamInfo p) => p.skillId == item.skillId);
+					if (ItemManager.GetItemCount(item.skillId) < sameSkillTeams.Count)
 					{
 						return false;
 					}
@@ -345,8 +345,8 @@ namespace Dalnoro.App.Gear
 				{
 					maxScore = score;
 				}
-				GearLevelDefinition nowLevelDef2 = GetNowLevelDef();
-				if (nowLevelDef2 != null && nowLevelDef2.id == saveLevelId)
+				GearLevelDefinition currentLevelDef = GetNowLevelDef();
+				if (currentLevelDef != null && currentLevelDef.id == saveLevelId)
 				{
 					temporaryList.Clear();
 					bool needsResave = false;
@@ -369,11 +369,11 @@ namespace Dalnoro.App.Gear
 						}
 						if (item.skillId != 0)
 						{
-							List<GearTeamInfo> list = temporaryList.FindAll((GearTeamInfo p) => p.skillId == item.skillId);
+							List<GearTeamInfo> sameSkillTeams = temporaryList.FindAll((GearTeamInfo p) => p.skillId == item.skillId);
 							// The count covers earlier slots already placed with the same skill.
 							// With 2 items owned, the first two slots keep the skill and the third
 							// loses it.
-							if (ItemManager.GetItemCount(item.skillId) > list.Count)
+							if (ItemManager.GetItemCount(item.skillId) > sameSkillTeams.Count)
 							{
 								temporaryList.Add(item);
 							}
@@ -411,8 +411,8 @@ namespace Dalnoro.App.Gear
 				GearTeamInfo item = teamList[j];
 				if (item.skillId != 0)
 				{
-					List<GearTeamInfo> list = temporaryList.FindAll((GearTeamInfo p) => p.skillId == item.skillId);
-					if (ItemManager.GetItemCount(item.skillId) < list.Count)
+					List<GearTeamInfo> sameSkillTeams = temporaryList.FindAll((GearTeamInfo p) => p.skillId == item.skillId);
+					if (ItemManager.GetItemCount(item.skillId) < sameSkillTeams.Count)
 					{
 						return false;
 					}
@@ -567,17 +567,17 @@ namespace Dalnoro.App.Gear
 				DateTime serverLocalDateTime = TimeManager.GetServerLocalDateTime();
 				DateTime time = serverLocalDateTime.AddHours(1.0);
 				serverLocalDateTime = serverLocalDateTime.AddHours(-1.0);
-				GearLevelDefinition nowLevelDefByTime = GetNowLevelDefByTime(serverLocalDateTime);
-				GearLevelDefinition nowLevelDefByTime2 = GetNowLevelDefByTime(time);
+				GearLevelDefinition levelDefBefore = GetNowLevelDefByTime(serverLocalDateTime);
+				GearLevelDefinition levelDefAfter = GetNowLevelDefByTime(time);
 				// This is a reference comparison, so two lookups that both return null count as
 				// equal and do not end the level.
-				if ((object)nowLevelDefByTime != nowLevelDefByTime2)
+				if ((object)levelDefBefore != levelDefAfter)
 				{
 					GearFightManager.ToOver();
 					roomList = null;
 					applyList = null;
 					DispatchLevelOver();
-					if (nowLevelDefByTime2 != null)
+					if (levelDefAfter != null)
 					{
 						ReqInit();
 					}
@@ -1237,7 +1237,7 @@ namespace Dalnoro.App.Gear
 				return;
 			}
 			List<GearMapPointDefinition> startPoint = mapDef.GetStartPoint();
-			List<SpObject> list = new List<SpObject>();
+			List<SpObject> teamObjs = new List<SpObject>();
 			// Slots are matched to the map's start points in order. Any slot beyond the number of
 			// start points gets boxId 0.
 			for (int j = 0; j < temporaryList.Count; j++)
@@ -1262,10 +1262,10 @@ namespace Dalnoro.App.Gear
 				{
 					spObject.Insert("SkillId", gearTeamInfo.skillId);
 				}
-				list.Add(spObject);
+				teamObjs.Add(spObject);
 			}
 			var spTable = new SpTable();
-			spTable.Insert("TeamList", new SpList<SpObject>(list));
+			spTable.Insert("TeamList", new SpList<SpObject>(teamObjs));
 			spTable.Insert("LevelId", saveLevelId);
 			SocketConnection.SendAsyncDiscRetry("c4382", spTable, callback, null);
 		}
@@ -1303,37 +1303,37 @@ namespace Dalnoro.App.Gear
 				{
 					// Removal locally needs a matching kitsId too, while the sent list drops any
 					// kit at the box.
-					GearKitsInfo gearKitsInfo2 = kitsList.Find((GearKitsInfo p) => p.boxId == boxId && p.kitsId == kitsId);
-					if (gearKitsInfo2 != null)
+					GearKitsInfo gearKitsInfo = kitsList.Find((GearKitsInfo p) => p.boxId == boxId && p.kitsId == kitsId);
+					if (gearKitsInfo != null)
 					{
-						kitsList.Remove(gearKitsInfo2);
+						kitsList.Remove(gearKitsInfo);
 					}
 				}
 				DispatchSaveKits();
 			};
-			List<SpObject> list = new List<SpObject>();
+			List<SpObject> kitsObjs = new List<SpObject>();
 			for (int j = 0; j < kitsList.Count; j++)
 			{
-				GearKitsInfo gearKitsInfo3 = kitsList[j];
-				if (gearKitsInfo3.boxId != boxId)
+				GearKitsInfo gearKitsInfo = kitsList[j];
+				if (gearKitsInfo.boxId != boxId)
 				{
 					SpObject spObject = new SpObject();
-					spObject.Insert("BoxId", gearKitsInfo3.boxId);
-					spObject.Insert("Id", gearKitsInfo3.kitsId);
-					spObject.Insert("Param", gearKitsInfo3.param);
-					list.Add(spObject);
+					spObject.Insert("BoxId", gearKitsInfo.boxId);
+					spObject.Insert("Id", gearKitsInfo.kitsId);
+					spObject.Insert("Param", gearKitsInfo.param);
+					kitsObjs.Add(spObject);
 				}
 			}
 			if (isAdd)
 			{
-				SpObject spObject2 = new SpObject();
-				spObject2.Insert("BoxId", boxId);
-				spObject2.Insert("Id", kitsId);
-				spObject2.Insert("Param", param);
-				list.Add(spObject2);
+				SpObject addedKitObj = new SpObject();
+				addedKitObj.Insert("BoxId", boxId);
+				addedKitObj.Insert("Id", kitsId);
+				addedKitObj.Insert("Param", param);
+				kitsObjs.Add(addedKitObj);
 			}
 			var spTable = new SpTable();
-			spTable.Insert("KitsList", new SpList<SpObject>(list));
+			spTable.Insert("KitsList", new SpList<SpObject>(kitsObjs));
 			spTable.Insert("LevelId", saveLevelId);
 			SocketConnection.SendAsyncDiscRetry("c4383", spTable, callback, null);
 		}
@@ -1365,7 +1365,7 @@ namespace Dalnoro.App.Gear
 				UIManager.ShowFloatTips(LangDefined.GetText("使用成功"));
 				DispatchSaveKits();
 			};
-			List<SpObject> list = new List<SpObject>();
+			List<SpObject> kitsObjs = new List<SpObject>();
 			for (int j = 0; j < kList.Count; j++)
 			{
 				GearKitsInfo gearKitsInfo = kList[j];
@@ -1373,10 +1373,10 @@ namespace Dalnoro.App.Gear
 				spObject.Insert("BoxId", gearKitsInfo.boxId);
 				spObject.Insert("Id", gearKitsInfo.kitsId);
 				spObject.Insert("Param", gearKitsInfo.param);
-				list.Add(spObject);
+				kitsObjs.Add(spObject);
 			}
 			var spTable = new SpTable();
-			spTable.Insert("KitsList", new SpList<SpObject>(list));
+			spTable.Insert("KitsList", new SpList<SpObject>(kitsObjs));
 			spTable.Insert("LevelId", saveLevelId);
 			SocketConnection.SendAsyncDiscRetry("c4383", spTable, callback, null);
 		}

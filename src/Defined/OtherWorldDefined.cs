@@ -240,10 +240,10 @@ namespace Dalnoro.Defined
         /// </summary>
         public OtherWorldPrizeSubDefinition GetOnePrizeByTypeAndDifficulty(byte type, uint difficultyId)
         {
-            List<OtherWorldPrizeSubDefinition> list = GetPrizeByTypeAndDifficulty(type, difficultyId);
-            if (list != null && list.Count > 0)
+            List<OtherWorldPrizeSubDefinition> prizes = GetPrizeByTypeAndDifficulty(type, difficultyId);
+            if (prizes != null && prizes.Count > 0)
             {
-                return list[0];
+                return prizes[0];
             }
             return null;
         }
@@ -253,11 +253,11 @@ namespace Dalnoro.Defined
         /// </summary>
         public OtherWorldPrizeSubDefinition GetOnePrizeByTypeAndDifficultyAndParam1(byte type, uint difficultyId, uint param1)
         {
-            List<OtherWorldPrizeSubDefinition> list = GetPrizeByTypeAndDifficulty(type, difficultyId);
-            if (list != null && list.Count > 0)
+            List<OtherWorldPrizeSubDefinition> prizes = GetPrizeByTypeAndDifficulty(type, difficultyId);
+            if (prizes != null && prizes.Count > 0)
             {
                 string param1Str = param1.ToString();
-                return list.Find(delegate(OtherWorldPrizeSubDefinition p)
+                return prizes.Find(delegate(OtherWorldPrizeSubDefinition p)
                 {
                     return p.param1 == param1Str;
                 });
@@ -294,16 +294,16 @@ namespace Dalnoro.Defined
         /// </summary>
         public List<OtherWorldPrizeSubDefinition> GetPrizeListByTypeAndParam1(byte type, uint param1)
         {
-            List<OtherWorldPrizeSubDefinition> list = new List<OtherWorldPrizeSubDefinition>();
+            List<OtherWorldPrizeSubDefinition> prizes = new List<OtherWorldPrizeSubDefinition>();
             OtherWorldPrizeDefinition prizeDef = GetPrizeByType(type);
             if (prizeDef != null)
             {
                 foreach (KeyValuePair<uint, List<OtherWorldPrizeSubDefinition>> pair in prizeDef.dict)
                 {
-                    list.AddRange(pair.Value.FindAll(p => p.paramInt1 != 0 && p.paramInt1 <= param1));
+                    prizes.AddRange(pair.Value.FindAll(p => p.paramInt1 != 0 && p.paramInt1 <= param1));
                 }
             }
-            return list;
+            return prizes;
         }
     }
 
@@ -409,10 +409,10 @@ namespace Dalnoro.Defined
         {
             get
             {
-                List<OtherWorldMapPosDefinition> list = startList;
-                if (list != null && list.Count > 0)
+                List<OtherWorldMapPosDefinition> startPoints = startList;
+                if (startPoints != null && startPoints.Count > 0)
                 {
-                    return list[0];
+                    return startPoints[0];
                 }
                 return null;
             }

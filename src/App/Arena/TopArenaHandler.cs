@@ -364,9 +364,9 @@ namespace Dalnoro.App.Arena
                 likeRecordList.Clear();
                 if ((result.Data != null) && (result.Data["Array"] != null))
                 {
-                    SpObject[] list = result.Data["Array"].ToSpObjectArray();
+                    SpObject[] likeArray = result.Data["Array"].ToSpObjectArray();
 
-                    foreach (SpObject item in list)
+                    foreach (SpObject item in likeArray)
                     {
                         if (item["idx_fight"] != null)
                         {
@@ -1866,18 +1866,18 @@ namespace Dalnoro.App.Arena
             fightRecordInfos.Clear();
             if (result.Data != null)
             {
-                SpObject[] list = null;
+                SpObject[] recordArray = null;
                 if (result.Data["Array"] != null)
                 {
-                    list = result.Data["Array"].ToSpObjectArray();
+                    recordArray = result.Data["Array"].ToSpObjectArray();
 
                 }
 
-                if (list != null)
+                if (recordArray != null)
                 {
-                    for (int i = 0; i < list.Length; i++)
+                    for (int i = 0; i < recordArray.Length; i++)
                     {
-                        SpObject item = list[i];
+                        SpObject item = recordArray[i];
                         TopArenaFightRecordInfo info = new TopArenaFightRecordInfo();
                         if (item["UserId"] != null)
                         {
@@ -2100,12 +2100,12 @@ namespace Dalnoro.App.Arena
             supportRecordInfos.Clear();
             if (result.Data != null && result.Data["Array"] != null)
             {
-                SpObject[] list = result.Data["Array"].ToSpObjectArray();
-                if (list != null)
+                SpObject[] recordArray = result.Data["Array"].ToSpObjectArray();
+                if (recordArray != null)
                 {
-                    for (int i = 0; i < list.Length; i++)
+                    for (int i = 0; i < recordArray.Length; i++)
                     {
-                        SpObject item = list[i];
+                        SpObject item = recordArray[i];
                         TopArenaSupportRecordInfo info = new TopArenaSupportRecordInfo();
                         if (item["UserId"] != null)
                         {

@@ -865,10 +865,10 @@ namespace Dalnoro.App.OtherWorld
         /// </summary>
         public static OtherWorldDefinition GetNowDef(DateTime time)
         {
-            List<OtherWorldDefinition> list = OtherWorldDefined.GetInstance().list;
-            for (int i = 0; i < list.Count; i++)
+            List<OtherWorldDefinition> worldDefs = OtherWorldDefined.GetInstance().list;
+            for (int i = 0; i < worldDefs.Count; i++)
             {
-                OtherWorldDefinition def = list[i];
+                OtherWorldDefinition def = worldDefs[i];
                 if (def.signUpStartTime <= time && time <= def.hideTime)
                 {
                     return def;
@@ -928,19 +928,19 @@ namespace Dalnoro.App.OtherWorld
                     }
                 }, null, null, null, null);
             };
-            List<uint> list = new List<uint>();
+            List<uint> boxIds = new List<uint>();
             // The grid the player stands on is left out of the request, so only steps still to
             // take are sent.
             for (int i = 0; i < path.Count; i++)
             {
                 if (path[i].boxId != currBoxId)
                 {
-                    list.Add(path[i].boxId);
+                    boxIds.Add(path[i].boxId);
                 }
             }
             PropertyManager.OpenGet();
             // When the path reduces to the current grid only, nothing is sent.
-            if (list.Count > 0)
+            if (boxIds.Count > 0)
             {
                 Action<SpRpcResult> onError = delegate (SpRpcResult result)
                 {
@@ -953,7 +953,7 @@ namespace Dalnoro.App.OtherWorld
                         UIManager.ShowFloatTips(LangDefined.GetText("网络错误请重新尝试"), 1);
                     }
                 };
-                SocketConnection.SendAsyncDiscRetry("c4485", new SpTable("BoxId", new SpList<uint>(list)), onMopup, onError);
+                SocketConnection.SendAsyncDiscRetry("c4485", new SpTable("BoxId", new SpList<uint>(boxIds)), onMopup, onError);
             }
         }
 
@@ -1195,12 +1195,12 @@ namespace Dalnoro.App.OtherWorld
                     DispatchMove(def.boxId, isTween);
                 }
             };
-            List<uint> list = new List<uint>();
+            List<uint> boxIds = new List<uint>();
             for (int i = 0; i < path.Count; i++)
             {
                 if (path[i].boxId != currBoxId)
                 {
-                    list.Add(path[i].boxId);
+                    boxIds.Add(path[i].boxId);
                 }
             }
             // A fight view is opened before the request, and the reply either plays the fight or
@@ -1210,9 +1210,9 @@ namespace Dalnoro.App.OtherWorld
                 FightManager.AddLookFight();
             }
             SpTable table = new SpTable();
-            if (list.Count > 0)
+            if (boxIds.Count > 0)
             {
-                table.Insert("BoxId", new SpList<uint>(list));
+                table.Insert("BoxId", new SpList<uint>(boxIds));
             }
             if (levelId > 0)
             {
@@ -1481,12 +1481,12 @@ namespace Dalnoro.App.OtherWorld
             Action<SpRpcResult> onGetRank = delegate (SpRpcResult result)
             {
                 rankList.Clear();
-                SpObject[] list = result.Data.ToArray();
-                if (list != null)
+                SpObject[] rankArray = result.Data.ToArray();
+                if (rankArray != null)
                 {
-                    for (int i = 0; i < list.Length; i++)
+                    for (int i = 0; i < rankArray.Length; i++)
                     {
-                        OtherWorldBossRankInfo ORInfo = OtherWorldBossRankInfo.Create(list[i]);
+                        OtherWorldBossRankInfo ORInfo = OtherWorldBossRankInfo.Create(rankArray[i]);
                         // Ranks are 1-based and follow the server's order.
                         ORInfo.rank = (uint)i + 1;
                         rankList.Add(ORInfo);

@@ -111,12 +111,12 @@ namespace Dalnoro.App.Quest
 
         public static QuestInfo GetQuestBuyId(uint id)
         {
-            List<QuestInfo> list = QuestManager.GetList(false);
-            for (int i = 0; i < list.Count; i++)
+            List<QuestInfo> quests = QuestManager.GetList(false);
+            for (int i = 0; i < quests.Count; i++)
             {
-                if (list[i].Id == id)
+                if (quests[i].Id == id)
                 {
-                    return list[i];
+                    return quests[i];
                 }
             }
             return null;
@@ -272,10 +272,10 @@ namespace Dalnoro.App.Quest
 
         private static void ClearGuildQuestStep()
         {
-            List<QuestInfo> list = GetList();
-            for (int i = 0; i < list.Count; i++)
+            List<QuestInfo> quests = GetList();
+            for (int i = 0; i < quests.Count; i++)
             {
-                QuestInfo info = list[i];
+                QuestInfo info = quests[i];
                 if (IsGuildQuest(info))
                 {
                     if (info == null) continue;
@@ -296,32 +296,32 @@ namespace Dalnoro.App.Quest
             var tasklevel = HotfixGuildManager.GetGuildTaskLevel();
             // The guild task level limits which quests count as sub quests, so the aggregate
             // maximum changes when that level changes.
-            List<QuestInfo> list = GetList().FindAll(q=>q.Definition.guildLevel <= HotfixGuildManager.GetGuildTaskLevel());
+            List<QuestInfo> quests = GetList().FindAll(q=>q.Definition.guildLevel <= HotfixGuildManager.GetGuildTaskLevel());
             Dictionary<uint, List<QuestInfo>> dic = new Dictionary<uint, List<QuestInfo>>();
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < quests.Count; i++)
             {
-                if (def.id != list[i].Definition.id)
+                if (def.id != quests[i].Definition.id)
                 {
-                    if (dic.ContainsKey(list[i].Definition.group))
+                    if (dic.ContainsKey(quests[i].Definition.group))
                     {
-                        dic[list[i].Definition.group].Add(list[i]);
+                        dic[quests[i].Definition.group].Add(quests[i]);
                     }
                     else
                     {
-                        dic.Add(list[i].Definition.group, new List<QuestInfo> { list[i] });
+                        dic.Add(quests[i].Definition.group, new List<QuestInfo> { quests[i] });
                     }
                 }
             }
-            list.Clear();
+            quests.Clear();
             foreach (var pair in dic)
             {
                 int count = pair.Value.Count;
                 if (count != 0)
                 {
-                    list.Add(pair.Value[count - 1]);
+                    quests.Add(pair.Value[count - 1]);
                 }
             }
-            return list;
+            return quests;
         }
 
         private static long GetMainStep(QuestInfo questInfo)
@@ -531,7 +531,7 @@ namespace Dalnoro.App.Quest
                 SetProcessComplete(0);
                 return;
             }
-            List<Dalnoro.App.AncientWars.AncientWarsCampInfo> list = Dalnoro.App.AncientWars.AncientWarsManager.infoList;
+            List<Dalnoro.App.AncientWars.AncientWarsCampInfo> campInfos = Dalnoro.App.AncientWars.AncientWarsManager.infoList;
             int finishCount = 0;
             int signDay = Dalnoro.App.AncientWars.AncientWarsManager.signDay;
             List<AncientWarsBuffDefinition> signlist = Dalnoro.Defined.AncientWarsDefined.GetInstance().GetBuffListDef(Dalnoro.Defined.AncientWarsDefined.SignBuff);
@@ -549,9 +549,9 @@ namespace Dalnoro.App.Quest
                     }
                 }
             }
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < campInfos.Count; i++)
             {
-                Dalnoro.App.AncientWars.AncientWarsCampInfo num = list[i];
+                Dalnoro.App.AncientWars.AncientWarsCampInfo num = campInfos[i];
                 if (num.camp <= min)
                 {
                     Dalnoro.Defined.AncientWarsDefinition def = Dalnoro.Defined.AncientWarsDefined.GetInstance().GetDeByType(num.camp, Dalnoro.Defined.AncientWarsDefined.AncientWarsTotems);

@@ -449,10 +449,10 @@ namespace Dalnoro.App.Activity
 
         public void ParseGotJson(string gotjson)
         {
-            ArrayList list = JsonUtil.jsonDecode(gotjson) as ArrayList;
-            if (list != null)
+            ArrayList gotList = JsonUtil.jsonDecode(gotjson) as ArrayList;
+            if (gotList != null)
             {
-                foreach (object o in list)
+                foreach (object o in gotList)
                 {
                     // Each entry must be a boxed int, or the cast throws.
                     GetedLayers.Add((int) o);
@@ -701,11 +701,11 @@ namespace Dalnoro.App.Activity
 
         public ActivityDragonPrizeDefinition GetDef(int layer)
         {
-            List<BaseChildActivityDefinition> list = ActivityInfo.definition.childList;
+            List<BaseChildActivityDefinition> childList = ActivityInfo.definition.childList;
 
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < childList.Count; i++)
             {
-                ActivityDragonPrizeDefinition def = list[i] as ActivityDragonPrizeDefinition;
+                ActivityDragonPrizeDefinition def = childList[i] as ActivityDragonPrizeDefinition;
                 if (def.layer == layer)
                 {
                     return def;
@@ -778,10 +778,10 @@ namespace Dalnoro.App.Activity
         // 连线读取
         public void LoadMapData()
         {
-            Hashtable list = JsonUtil.jsonDecode(HotfixPlayerPrefsUtil.GetActivityDragonPrizeMapData(ActivityInfo.id)) as Hashtable;
-            if (list != null)
+            Hashtable mapTable = JsonUtil.jsonDecode(HotfixPlayerPrefsUtil.GetActivityDragonPrizeMapData(ActivityInfo.id)) as Hashtable;
+            if (mapTable != null)
             {
-                foreach (DictionaryEntry de in list)
+                foreach (DictionaryEntry de in mapTable)
                 {
                     int key = Convert.ToInt32(de.Key);
                     int idx = Convert.ToInt32(de.Value);

@@ -33,13 +33,13 @@ namespace Dalnoro.App.Activity
             // Each child definition goes into flowerSubList only once per itemId, keeping the
             // first child seen for that item. stepMax is the largest target across all children,
             // whatever their item.
-            List<BaseChildActivityDefinition> list = info.definition.childList;
-            for (int i = 0; i < list.Count; i++)
+            List<BaseChildActivityDefinition> childList = info.definition.childList;
+            for (int i = 0; i < childList.Count; i++)
             {
                 bool isAdd = true;
                 // The cast is not checked. A child that is not an ActivityGrainDefinition makes
                 // def null, and the next access throws.
-                ActivityGrainDefinition def = list[i] as ActivityGrainDefinition;
+                ActivityGrainDefinition def = childList[i] as ActivityGrainDefinition;
                 for (int j = 0; j < flowerSubList.Count; j++)
                 {
                     if (flowerSubList[j].itemId == def.itemId)
@@ -104,12 +104,12 @@ namespace Dalnoro.App.Activity
         public void Plant(uint subId)
         {
             ActivityGrainDefinition childDef = null;
-            List<BaseChildActivityDefinition> list = info.definition.childList;
-            for (int i = 0; i < list.Count; i++)
+            List<BaseChildActivityDefinition> childList = info.definition.childList;
+            for (int i = 0; i < childList.Count; i++)
             {
-                if (list[i].subId == subId)
+                if (childList[i].subId == subId)
                 {
-                    childDef = list[i] as ActivityGrainDefinition;
+                    childDef = childList[i] as ActivityGrainDefinition;
                     break;
                 }
             }
@@ -129,10 +129,10 @@ namespace Dalnoro.App.Activity
         void ResetCurrentSubList()
         {
             currentSubList.Clear();
-            List<BaseChildActivityDefinition> list = info.definition.childList;
-            for (int i = 0; i < list.Count; i++)
+            List<BaseChildActivityDefinition> childList = info.definition.childList;
+            for (int i = 0; i < childList.Count; i++)
             {
-                ActivityGrainDefinition def = list[i] as ActivityGrainDefinition;
+                ActivityGrainDefinition def = childList[i] as ActivityGrainDefinition;
                 if (def.itemId == currentItem)
                 {
                     currentSubList.Add(def);

@@ -466,10 +466,10 @@ namespace Dalnoro.App.Arena
         /// <param name="index"></param>
         public bool MoveForwardPos(int index, bool defend = true)
         {
-            var list = defend ? Data.DefPosDic : Data.AtkPosDic;
+            var posDic = defend ? Data.DefPosDic : Data.AtkPosDic;
             // Moving a member forward swaps them with the previous slot. Index 0 fails the bounds
             // check, so nothing moves and the method returns false.
-            return Swap(list, index, index - 1);
+            return Swap(posDic, index, index - 1);
         }
 
         public void DelTeam()
@@ -487,10 +487,10 @@ namespace Dalnoro.App.Arena
         /// <param name="index"></param>
         public bool MoveBackPos(int index, bool defend = true)
         {
-            var list = defend ? Data.DefPosDic : Data.AtkPosDic;
+            var posDic = defend ? Data.DefPosDic : Data.AtkPosDic;
             // Moving a member back swaps them with the next slot. The last index fails the bounds
             // check and returns false.
-            return Swap(list, index, index + 1);
+            return Swap(posDic, index, index + 1);
         }
 
         /// <summary>
@@ -578,28 +578,28 @@ namespace Dalnoro.App.Arena
         {
             // The list returned by FriendTeamManager is sorted in place here, and its members'
             // pos_t values are overwritten.
-            var list = FriendTeamManager.GetMembers();
-            if (list != null)
+            var members = FriendTeamManager.GetMembers();
+            if (members != null)
             {
                 switch (type)
                 {
                     case NewTeamArenaSortType.Default:
-                        list.Sort(NewTeamArenaTeamInfo.DefaultSort);
+                        members.Sort(NewTeamArenaTeamInfo.DefaultSort);
                         break;
                     case NewTeamArenaSortType.Def:
-                        SetFightPos(list, Data.DefPosDic);
-                        list.Sort(NewTeamArenaTeamInfo.SortByPos);
+                        SetFightPos(members, Data.DefPosDic);
+                        members.Sort(NewTeamArenaTeamInfo.SortByPos);
                         break;
                     case NewTeamArenaSortType.Atk:
-                        SetFightPos(list, Data.AtkPosDic);
-                        list.Sort(NewTeamArenaTeamInfo.SortByPos);
+                        SetFightPos(members, Data.AtkPosDic);
+                        members.Sort(NewTeamArenaTeamInfo.SortByPos);
                         break;
                     default:
                         break;
                 }
             }
 
-            return list;
+            return members;
         }
 
         /// <summary>

@@ -237,12 +237,12 @@ namespace Dalnoro.App.Guild
                 uint levelId = obj.Data["LevelId"].AsUint();
                 if (currentInfo.levelId == levelId)
                 {
-                    SpObject[] list = SpUtil.ToSpObjectArray(obj.Data["DuplicateList"]);
-                    if (list != null)
+                    SpObject[] duplicateArray = SpUtil.ToSpObjectArray(obj.Data["DuplicateList"]);
+                    if (duplicateArray != null)
                     {
-                        for (int i = 0; i < list.Length; i++)
+                        for (int i = 0; i < duplicateArray.Length; i++)
                         {
-                            SpObject proto = list[i];
+                            SpObject proto = duplicateArray[i];
                             if (proto["Id"] != null)
                             {
                                 uint bossId = proto["Id"].AsUint();
@@ -256,11 +256,11 @@ namespace Dalnoro.App.Guild
                                 int index = bossList.FindIndex(x => x.bossId == bossId);
                                 if (index != -1)
                                 {
-                                    if (list[i]["Blood"] != null)
+                                    if (duplicateArray[i]["Blood"] != null)
                                     {
                                         bossList[index].blood = proto["Blood"].AsLong();
                                     }
-                                    if (list[i]["BloodMax"] != null)
+                                    if (duplicateArray[i]["BloodMax"] != null)
                                     {
                                         bossList[index].bloodMax = proto["BloodMax"].AsLong();
                                     }
@@ -588,14 +588,14 @@ namespace Dalnoro.App.Guild
         {
             Action<SpRpcResult> onBack = p =>
             {
-                var list = new List<GuildDuplicateLogInfo>();
+                var logs = new List<GuildDuplicateLogInfo>();
                 var objs = p.Data.ToArray();
                 if (objs != null)
                 {
                     for (var i = 0; i < objs.Length; i++)
                     {
                         var r = GuildDuplicateLogInfo.CreateFromProto(objs[i]);
-                        list.Add(r);
+                        logs.Add(r);
                     }
                 }
 
@@ -609,13 +609,13 @@ namespace Dalnoro.App.Guild
                     // Cleared and refilled in place rather than replaced, so a list reference
                     // handed out earlier by GetLog sees the new entries.
                     _logList.Clear();
-                    _logList.AddRange(list);
+                    _logList.AddRange(logs);
                 }
                 else
                 {
-                    _logDict[levelId] = list;
+                    _logDict[levelId] = logs;
                 }
-                DispatchGuildDuplicateLogBack(list);
+                DispatchGuildDuplicateLogBack(logs);
 
             };
             SpObject send = new SpTable("LevelId", levelId);
@@ -665,7 +665,7 @@ namespace Dalnoro.App.Guild
         {
             Action<SpRpcResult> onBack = p =>
             {
-                var list = new List<GuildRankInfo>();
+                var ranks = new List<GuildRankInfo>();
                 var objs = p.Data.ToArray();
                 if (objs != null)
                 {
@@ -676,7 +676,7 @@ namespace Dalnoro.App.Guild
                         // The rank is the 1-based position in the server's order. Example: the
                         // third entry gets rank 3.
                         r.rank = i + 1;
-                        list.Add(r);
+                        ranks.Add(r);
                     }
                 }
 
@@ -687,13 +687,13 @@ namespace Dalnoro.App.Guild
                     _rankList.Clear();
                     // Refilled in place for the same reason as the log list, so references from
                     // GetRank stay current.
-                    _rankList.AddRange(list);
+                    _rankList.AddRange(ranks);
                 }
                 else
                 {
-                    _rankDict[levelId] = list;
+                    _rankDict[levelId] = ranks;
                 }
-                DispatchRequestDuplicateDpsRank(levelId, (GuildHuntRankType)type, list);
+                DispatchRequestDuplicateDpsRank(levelId, (GuildHuntRankType)type, ranks);
 
             };
             SpObject send = new SpTable("LevelId", levelId, "Type", type);

@@ -17,15 +17,15 @@ namespace Dalnoro.App.Property
 
         public List<EquipInscriptionInfo> GetListAndSort()
         {
-            List<EquipInscriptionInfo> list = new List<EquipInscriptionInfo>();
+            List<EquipInscriptionInfo> inscriptions = new List<EquipInscriptionInfo>();
             foreach (var keyValuePair in dict)
             {
-                list.Add(keyValuePair.Value);
+                inscriptions.Add(keyValuePair.Value);
             }
             // Orders by activation count, most first. Sets with equal counts may come out in any
             // order, since List.Sort is not stable.
-            list.Sort(InscriptionSort);
-            return list;
+            inscriptions.Sort(InscriptionSort);
+            return inscriptions;
         }
 
         private static int InscriptionSort(EquipInscriptionInfo x, EquipInscriptionInfo y)
@@ -87,14 +87,14 @@ namespace Dalnoro.App.Property
                 if (_defList == null || _defList.Count != activationList.Count)
                 {
                     _defList = new List<ArtifactEnhanceDefinition>();
-                    var list = ArtifactEnhanceDefined.GetInstance().GetDefList(equipId);
-                    if (list != null)
+                    var enhanceDefs = ArtifactEnhanceDefined.GetInstance().GetDefList(equipId);
+                    if (enhanceDefs != null)
                     {
                         List<uint> notValidList = new List<uint>();
 
                         for (int i = 0; i < activationList.Count; i++)
                         {
-                            var def = list.Find(p => p.stoneId == activationList[i]);
+                            var def = enhanceDefs.Find(p => p.stoneId == activationList[i]);
                             if (def != null)
                             {
                                 _defList.Add(def);
@@ -149,14 +149,14 @@ namespace Dalnoro.App.Property
         public Dictionary<AttributeDefinition, double> GetAllAttr()
         {
             Dictionary<AttributeDefinition, double> dict = new Dictionary<AttributeDefinition, double>();
-            var list = defList;
-            if (list == null)
+            var defs = defList;
+            if (defs == null)
             {
                 return dict;
             }
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < defs.Count; i++)
             {
-                var def = list[i];
+                var def = defs[i];
                 if (def != null && def.type != null && def.baseValue != null)
                 {
                     // Definitions whose type and value arrays differ in length add nothing.

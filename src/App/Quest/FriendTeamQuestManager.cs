@@ -120,12 +120,12 @@ namespace Dalnoro.App.Quest
         }
         public static QuestInfo GetQuestBuyId(uint id)
         {
-            List<QuestInfo> list = QuestManager.GetList(false);
-            for (int i = 0; i < list.Count; i++)
+            List<QuestInfo> quests = QuestManager.GetList(false);
+            for (int i = 0; i < quests.Count; i++)
             {
-                if (list[i].Id == id)
+                if (quests[i].Id == id)
                 {
-                    return list[i];
+                    return quests[i];
                 }
             }
             return null;
@@ -214,10 +214,10 @@ namespace Dalnoro.App.Quest
         /// </summary>
         public static void ClearGuildQuestStep()
         {
-            List<QuestInfo> list = GetAllList();
-            for (int i = 0; i < list.Count; i++)
+            List<QuestInfo> quests = GetAllList();
+            for (int i = 0; i < quests.Count; i++)
             {
-                QuestInfo info = list[i];
+                QuestInfo info = quests[i];
                 // Only FriendTeam quests are reset; FriendTeamPrivilege quests keep their
                 // progress.
                 if (IsTeamQuest(info))
@@ -236,34 +236,34 @@ namespace Dalnoro.App.Quest
         /// </summary>
         private static List<QuestInfo> ParseSubId(Defined.AchieveDefinition def)
         {
-            List<QuestInfo> list = GetAllList();
+            List<QuestInfo> quests = GetAllList();
             Dictionary<uint, List<QuestInfo>> dic = new Dictionary<uint, List<QuestInfo>>();
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < quests.Count; i++)
             {
-                if (def.id != list[i].Definition.id)
+                if (def.id != quests[i].Definition.id)
                 {
-                    if (dic.ContainsKey(list[i].Definition.group))
+                    if (dic.ContainsKey(quests[i].Definition.group))
                     {
-                        dic[list[i].Definition.group].Add(list[i]);
+                        dic[quests[i].Definition.group].Add(quests[i]);
                     }
                     else
                     {
-                        dic.Add(list[i].Definition.group, new List<QuestInfo> { list[i] });
+                        dic.Add(quests[i].Definition.group, new List<QuestInfo> { quests[i] });
                     }
                 }
             }
             // The source list is reused to hold the result, one quest per group, in the
             // dictionary's enumeration order.
-            list.Clear();
+            quests.Clear();
             foreach (var pair in dic)
             {
                 int count = pair.Value.Count;
                 if (count != 0)
                 {
-                    list.Add(pair.Value[count - 1]);
+                    quests.Add(pair.Value[count - 1]);
                 }
             }
-            return list;
+            return quests;
         }
 
         private static long GetMainStep(QuestInfo questInfo)

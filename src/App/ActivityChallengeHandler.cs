@@ -51,12 +51,12 @@ namespace Dalnoro.App
 		/// </summary>
 		public void SetGetTimes(ActivityInfo aInfo, List<uint> subList)
 		{
-			List<PilePrizeInfo> list = null;
-			if (pilePrizeDict.TryGetValue(aInfo.id, out list))
+			List<PilePrizeInfo> prizeList = null;
+			if (pilePrizeDict.TryGetValue(aInfo.id, out prizeList))
 			{
-				for (int i = 0; i < list.Count; i++)
+				for (int i = 0; i < prizeList.Count; i++)
 				{
-					PilePrizeInfo pilePrizeInfo = list[i];
+					PilePrizeInfo pilePrizeInfo = prizeList[i];
 					if (subList != null && subList.Contains(pilePrizeInfo.Definition.subId))
 					{
 						pilePrizeInfo.hasGetAward = true;
@@ -133,12 +133,12 @@ namespace Dalnoro.App
 
 		public void SetTargetPro(uint id, uint subId, long pro)
 		{
-			List<PilePrizeInfo> list = null;
-			if (pilePrizeDict.TryGetValue(id, out list))
+			List<PilePrizeInfo> prizeList = null;
+			if (pilePrizeDict.TryGetValue(id, out prizeList))
 			{
-				for (int i = 0; i < list.Count; i++)
+				for (int i = 0; i < prizeList.Count; i++)
 				{
-					PilePrizeInfo pilePrizeInfo = list[i];
+					PilePrizeInfo pilePrizeInfo = prizeList[i];
 					// Equal progress is ignored, so update and reach events fire only on a real
 					// change.
 					if (pilePrizeInfo != null && pilePrizeInfo.Id == id && pilePrizeInfo.Definition.subId == subId && pro != pilePrizeInfo.CurrentStep)
@@ -256,13 +256,13 @@ namespace Dalnoro.App
 				if (hashtable != null && hashtable["fl"] != null)
 				{
 					ArrayList arrayList = hashtable["fl"] as ArrayList;
-					List<uint> list = new List<uint>();
+					List<uint> gotSubIds = new List<uint>();
 					for (int i = 0; arrayList != null && i < arrayList.Count; i++)
 					{
 						uint item = Convert.ToUInt32(arrayList[i]);
-						list.Add(item);
+						gotSubIds.Add(item);
 					}
-					SetGetTimes(info, list);
+					SetGetTimes(info, gotSubIds);
 				}
 			}
 			DispatchUpdatePush(info);
@@ -287,12 +287,12 @@ namespace Dalnoro.App
 		/// </summary>
 		public List<PilePrizeInfo> GetNeedProcessList(uint id)
 		{
-			List<PilePrizeInfo> list = new List<PilePrizeInfo>();
-			if (!pilePrizeDict.TryGetValue(id, out list) || list == null)
+			List<PilePrizeInfo> prizeList = new List<PilePrizeInfo>();
+			if (!pilePrizeDict.TryGetValue(id, out prizeList) || prizeList == null)
 			{
 				return new List<PilePrizeInfo>();
 			}
-			return list.FindAll(FilterNeedProcessList);
+			return prizeList.FindAll(FilterNeedProcessList);
 		}
 
 		private bool FilterNeedProcessList(PilePrizeInfo info)

@@ -205,7 +205,7 @@ namespace Dalnoro.App
         private static void CacalDefCanActive()
         {
             var defs = Defined.HeroFetterDefined.GetInstance().GetAllDefs();
-            List<HeroNexusNeedHeroInfo> list = new List<HeroNexusNeedHeroInfo>();
+            List<HeroNexusNeedHeroInfo> needHeroes = new List<HeroNexusNeedHeroInfo>();
             foreach (var item in defs)
             {
                 HeroFetterInfo info = GetInfo(item.id);
@@ -220,7 +220,7 @@ namespace Dalnoro.App
                 }
                 // The list is reused per definition, so it is cleared before the required slots
                 // are rebuilt.
-                list.Clear();
+                needHeroes.Clear();
                 // heroId and heroRank are read in parallel, so both arrays must have the same
                 // length.
                 for (int i = 0; i < item.heroId.Length; i++)
@@ -228,7 +228,7 @@ namespace Dalnoro.App
                     var data = new HeroNexusNeedHeroInfo();
                     data.unitid = item.heroId[i];
                     data.rank = item.heroRank[i];
-                    list.Add(data);
+                    needHeroes.Add(data);
                 }
                 //找到各条件符合的英雄
                 IList<HeroInfo> heros = HeroManager.GetList();
@@ -238,16 +238,16 @@ namespace Dalnoro.App
                     {
                         // Walks backwards so the matched slot can be removed mid-loop; each hero
                         // fills at most one slot thanks to the break.
-                        for (int i = list.Count - 1; i >= 0; i--)
+                        for (int i = needHeroes.Count - 1; i >= 0; i--)
                         {
-                            if (list[i].heroInfo == null)
+                            if (needHeroes[i].heroInfo == null)
                             {
-                                uint unitId = list[i].unitid;
-                                uint rank = list[i].rank;
+                                uint unitId = needHeroes[i].unitid;
+                                uint rank = needHeroes[i].rank;
                                 if (h.unitId == unitId && h.rank == rank)
                                 {
-                                    list[i].heroInfo = h; ;
-                                    list.Remove(list[i]);
+                                    needHeroes[i].heroInfo = h; ;
+                                    needHeroes.Remove(needHeroes[i]);
                                     break;
                                 }
                             }
@@ -259,7 +259,7 @@ namespace Dalnoro.App
 
                 // Eligible only when every required unit and rank slot was filled by a distinct
                 // hero.
-                if (list.Count == 0)
+                if (needHeroes.Count == 0)
                 {
                     info.canActive = true;
                 }

@@ -94,10 +94,10 @@ namespace Dalnoro.App
         {
             DateTime now = TimeManager.GetServerLocalDateTime();
 
-            var list = HeroLegendTimeDefined.GetInstance().defs;
-            for (int i = 0; i < list.Count; i++)
+            var timeDefs = HeroLegendTimeDefined.GetInstance().defs;
+            for (int i = 0; i < timeDefs.Count; i++)
             {
-                var def = list[i];
+                var def = timeDefs[i];
                 if (def.startTime <= now && def.endTime > now)
                 {
                     return def;
@@ -108,9 +108,9 @@ namespace Dalnoro.App
                 }
             }
 
-            if (list.Count > 0)
+            if (timeDefs.Count > 0)
             {
-                return list[list.Count - 1];
+                return timeDefs[timeDefs.Count - 1];
             }
             return null;
         }
@@ -447,12 +447,12 @@ namespace Dalnoro.App
 
         public static List<Property.HeroInfo> GetAllAddHero()
         {
-            List<Property.HeroInfo> list = new List<HeroInfo>();
+            List<Property.HeroInfo> friendHeroes = new List<HeroInfo>();
             for (int i = 0; i < helpHeroData.friendHeroInfo.Count; i++)
             {
-                list.Add(helpHeroData.friendHeroInfo[i].heroInfo);
+                friendHeroes.Add(helpHeroData.friendHeroInfo[i].heroInfo);
             }
-            return list;
+            return friendHeroes;
         }
 
         /// <summary>

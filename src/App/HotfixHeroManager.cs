@@ -335,9 +335,9 @@ namespace Dalnoro.App
         /// </summary>
         public static List<HeroInfo> GetCanFightHeroList() 
         {
-			var list = HeroManager.GetList ();
+			var heroes = HeroManager.GetList ();
 			var newList = new List<HeroInfo>();
-			foreach (var item in list) {
+			foreach (var item in heroes) {
 				if (HotHeroManager.CheckInFetter(item, false)) 
 				{
 					newList.Add (item);
@@ -472,7 +472,7 @@ namespace Dalnoro.App
 				        CreateUnitParam.CreateMyUnitParamAllAttr(p,heroInfo);
 				        var oldTable = UnitAttributeUtil.CreateFixedAttribute(p);
 				        PoolCache.PutObject(p);
-				        var list = new List<uint>();
+				        var equipIds = new List<uint>();
 				        for (int i = 0; i < data.Length; i++)
 				        {
 					        if (data[i]["EquipId"] != null)
@@ -483,7 +483,7 @@ namespace Dalnoro.App
 						        {
 							        attrId = data[i]["AttrId"].AsUint();
 						        }
-						        list.Add(equipId);
+						        equipIds.Add(equipId);
 						        // The inscription is given only to the entry whose equipId matches
 						        // the artifact. Every other returned equip gets none, which clears
 						        // any inscription it had.
@@ -502,7 +502,7 @@ namespace Dalnoro.App
 				        CreateUnitParam.CreateMyUnitParamAllAttr(p1,heroInfo);
 				        var newTable = UnitAttributeUtil.CreateFixedAttribute(p1);
 				        PoolCache.PutObject(p1);
-				        ClassPrivateTool.CallStaticMethod(typeof(HeroManager), "DispatchHeroEquipChange", new object[]{list,heroInfo});
+				        ClassPrivateTool.CallStaticMethod(typeof(HeroManager), "DispatchHeroEquipChange", new object[]{equipIds,heroInfo});
 				        ClassPrivateTool.CallStaticMethod(typeof(HeroManager), "DispatchShowHeroAttrUp", new object[]{heroInfo,oldTable,newTable});
 			        }
 		        };

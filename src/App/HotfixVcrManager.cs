@@ -470,14 +470,14 @@ namespace Dalnoro.App
         /// </summary>
         public static void AddFightPower(FightLogInfo info, uint userid, int f)
         {
-            Dictionary<uint, int> list = null;
-            if (fightPowerDic.TryGetValue(info, out list) == false)
+            Dictionary<uint, int> powerDic = null;
+            if (fightPowerDic.TryGetValue(info, out powerDic) == false)
             {
-                list = new Dictionary<uint, int>();
-                fightPowerDic[info] = list;
+                powerDic = new Dictionary<uint, int>();
+                fightPowerDic[info] = powerDic;
             }
 
-            list[userid] = f;
+            powerDic[userid] = f;
         }
 
         /// <summary>

@@ -361,12 +361,12 @@ namespace Dalnoro.App
         /// </summary>
         public static void ReqSaveFormation(int[] fightWayTypes, FightSettingInfo info, Action callBack = null)
         {
-            List<FightSettingInfo> list = new List<FightSettingInfo>();
+            List<FightSettingInfo> formations = new List<FightSettingInfo>();
             for (int i = 0; i < fightWayTypes.Length; i++)
             {
-                list.Add(info);
+                formations.Add(info);
             }
-            SaveFormations(fightWayTypes, list, callBack);
+            SaveFormations(fightWayTypes, formations, callBack);
         }
 
         /// <summary>

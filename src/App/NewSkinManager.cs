@@ -193,7 +193,7 @@ namespace Dalnoro.App
         private static void OnAddNewSkin(SpRpcResult result)
         {
             SpObject[] data = result.Data.ToArray();
-            List<ClothesInfo> list = new List<ClothesInfo>();
+            List<ClothesInfo> clothesList = new List<ClothesInfo>();
             for (int i=0;i<data.Length;i++)
             {
                 
@@ -201,7 +201,7 @@ namespace Dalnoro.App
 
                 if ((null != newInfo.definition) && (null != newInfo.attrDef))
                 {
-                    list.Add(newInfo);
+                    clothesList.Add(newInfo);
 
                     _list.Add(newInfo);
                     AddGet(newInfo);
@@ -222,7 +222,7 @@ namespace Dalnoro.App
                     Debug.LogError("NewSkin definition = null" + newInfo.id + "_" + newInfo.level);
                 }
             }
-            DispatchAddClothes(list);
+            DispatchAddClothes(clothesList);
         }
         /// <summary>
         /// Adds the outfit to PropertyManager's private "_heroGetList" by reflection, so that list

@@ -63,10 +63,10 @@ namespace Dalnoro.App.Activity
         {
             ActivityLuckDrawData data = this.GetData(info);
 
-            ArrayList list = JsonUtil.jsonDecode(gotJson) as ArrayList;
-            if (list != null)
+            ArrayList gotList = JsonUtil.jsonDecode(gotJson) as ArrayList;
+            if (gotList != null)
             {
-                foreach (object o in list)
+                foreach (object o in gotList)
                 {
                     data.haveGetedGroup1.Add(System.Convert.ToUInt32(o));
                 }
@@ -86,10 +86,10 @@ namespace Dalnoro.App.Activity
             Hashtable table = JsonUtil.jsonDecode(json) as Hashtable;
             if (table != null && table["gl"] != null)
             {
-                ArrayList list = table["gl"] as ArrayList;
-                if (list != null)
+                ArrayList gotList = table["gl"] as ArrayList;
+                if (gotList != null)
                 {
-                    foreach (object o in list)
+                    foreach (object o in gotList)
                     {
                         data.haveGetedGroup2.Add(System.Convert.ToUInt32(o));
                     }

@@ -91,10 +91,10 @@ namespace Dalnoro.App.Activity
                     }
                     if(hash["hl"] != null)
                     {
-                        ArrayList list = hash["hl"] as ArrayList;
-                        if(list != null)
+                        ArrayList historyList = hash["hl"] as ArrayList;
+                        if(historyList != null)
                         {
-                            foreach (var item in list)
+                            foreach (var item in historyList)
                             {
                                 drawInfo.history.Add(Convert.ToInt32(item));
                             }

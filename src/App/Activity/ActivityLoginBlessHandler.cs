@@ -172,21 +172,21 @@ namespace Dalnoro.App.Activity
         {
             var tabData = GetData(testActivityIdTemp);
 
-            var list = tabData.activityInfo.definition.childList;
+            var childList = tabData.activityInfo.definition.childList;
             ActivityLoginBlessDefintion prvDef = null;
             ActivityLoginBlessDefintion nextDef = null;
             // This finds the current type-2 chest definition and the entry before it. The card
             // range for the flip is the gap between their ranks.
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < childList.Count; i++)
             {
-                var def = list[i] as ActivityLoginBlessDefintion;
+                var def = childList[i] as ActivityLoginBlessDefintion;
                 if (tabData.next == true)
                 {
                     if (def.rank >= tabData.usedSign && def.type == 2)
                     {
                         nextDef = def;
                         if (i > 1)
-                            prvDef = list[i - 1] as ActivityLoginBlessDefintion;
+                            prvDef = childList[i - 1] as ActivityLoginBlessDefintion;
                         break;
                     }
                 }
@@ -196,7 +196,7 @@ namespace Dalnoro.App.Activity
                     {
                         nextDef = def;
                         if (i > 1)
-                            prvDef = list[i - 1] as ActivityLoginBlessDefintion;
+                            prvDef = childList[i - 1] as ActivityLoginBlessDefintion;
                         break;
                     }
                 }

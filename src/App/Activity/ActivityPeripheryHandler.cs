@@ -163,9 +163,9 @@ namespace Dalnoro.App.Activity
             }
 
             var info = activityInfo.definition;
-            var list = info.childList;
+            var childList = info.childList;
 
-            if (list == null)
+            if (childList == null)
             {
                 return;
             }

@@ -191,19 +191,19 @@ namespace Dalnoro.App.Activity
         /// </summary>
         public void SetHeroBack(int index, List<HeroInfo> hList)
         {
-            List<HeroInfo> list = null;
-            if (_selectDict.TryGetValue(index, out list))
+            List<HeroInfo> selectHeroes = null;
+            if (_selectDict.TryGetValue(index, out selectHeroes))
             {
-                optionList.AddRange(list);
+                optionList.AddRange(selectHeroes);
             }
             if (hList != null)
             {
-                if (list != null)
+                if (selectHeroes != null)
                 {
                     // The stored list is refilled in place, so hList must not be that same list;
                     // clearing first would empty both.
-                    list.Clear();
-                    list.AddRange(hList);
+                    selectHeroes.Clear();
+                    selectHeroes.AddRange(hList);
                 }
                 else
                 {

@@ -69,14 +69,14 @@ namespace Dalnoro.App.Activity
             string param;
             if (monoSs.passHotData.TryGetValue("param", out param))
             {
-                var list = param.ToUintArray(',');
-                if (null != list && list.Length >= 2)
+                var actionIds = param.ToUintArray(',');
+                if (null != actionIds && actionIds.Length >= 2)
                 {
-                    normalActionId = list[0];
-                    highActionId = list[1];
-                    if (list.Length >= 4)
+                    normalActionId = actionIds[0];
+                    highActionId = actionIds[1];
+                    if (actionIds.Length >= 4)
                     {
-                        badgesId = list[3];
+                        badgesId = actionIds[3];
                     }
                 }
             }

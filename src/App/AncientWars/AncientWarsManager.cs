@@ -252,7 +252,7 @@ namespace Dalnoro.App.AncientWars
 
                         if (infos.Count > 0 && _list != null)
                         {
-                            List<QuestInfo> list = new List<QuestInfo>();
+                            List<QuestInfo> quests = new List<QuestInfo>();
 
                             for (int i = 0; i < infos.Count; i++)
                             {
@@ -262,16 +262,16 @@ namespace Dalnoro.App.AncientWars
                                 // collected to be restarted.
                                 if (quest.Definition.preIds == null || quest.Definition.preIds.Length == 0)
                                 {
-                                    list.Add(quest);
+                                    quests.Add(quest);
                                     continue;
                                 }
                                 BaseQuestProcess process = _list.Find(p => p.Info != null && p.Info.Id == quest.Id);
                                 if (process != null && _list.Remove(process)) process.Destroy();
                             }
                             List<QuestInfo> needProcessList = new List<QuestInfo>();
-                            for (int i = 0; i < list.Count; i++)
+                            for (int i = 0; i < quests.Count; i++)
                             {
-                                QuestInfo quest = list[i];
+                                QuestInfo quest = quests[i];
                                 if (QuestManager.FilterNeedProcessList(quest))
                                 {
                                     // A process is added only for root quests that pass the

@@ -158,12 +158,12 @@ namespace Dalnoro.App.FairArena
 
             if (!string.IsNullOrEmpty(jsonString))
             {
-                ArrayList list = JsonUtil.jsonDecode(jsonString) as ArrayList;
-                if (list != null)
+                ArrayList furnitureList = JsonUtil.jsonDecode(jsonString) as ArrayList;
+                if (furnitureList != null)
                 {
-                    for (int i = 0; i < list.Count; ++i)
+                    for (int i = 0; i < furnitureList.Count; ++i)
                     {
-                        Hashtable subTable = list[i] as Hashtable;
+                        Hashtable subTable = furnitureList[i] as Hashtable;
                         if (subTable != null)
                         {
                             FairArenaFormationInfo formationInfo = new FairArenaFormationInfo();

@@ -192,11 +192,11 @@ namespace Dalnoro.App.FriendTeam {
 			if (info.Id == GetPrivilegeId() && HasPrivilege()) {
 				if (HasTeam()) {
 					//开启特权后，已完成的步骤标记为已领取奖励
-					var list = FriendTeamQuestManager.GetPrivilegeShowList(true);
-					for (int i = 0; i < list.Count; i++) {
-						var info2 = list[i];
-						if (info2.IsStepComplete) {
-							info2.hasGetAward = true;
+					var privilegeQuests = FriendTeamQuestManager.GetPrivilegeShowList(true);
+					for (int i = 0; i < privilegeQuests.Count; i++) {
+						var quest = privilegeQuests[i];
+						if (quest.IsStepComplete) {
+							quest.hasGetAward = true;
 						}
 					}
 				}
@@ -1202,13 +1202,13 @@ namespace Dalnoro.App.FriendTeam {
 
 		public static void ReqGetTeamList(Byte type, String val = null) {
 			Action<SpRpcResult> cb = (result) => {
-				List<FriendAddTeamInfo> list = addTeamList;
+				List<FriendAddTeamInfo> targetList = addTeamList;
 				// Search results and recommendations are kept in separate lists. Only the list for
 				// the requested type is replaced.
 				if (type == AddTeamSearch) {
-					list = searchTeamList;
+					targetList = searchTeamList;
 				}
-				list.Clear();
+				targetList.Clear();
 				SpObject[] objs = result.Data.ToArray();
 
 				if (objs != null) {
@@ -1233,7 +1233,7 @@ namespace Dalnoro.App.FriendTeam {
 								info.AddMember(member);
 							}
 						}
-						list.Add(info);
+						targetList.Add(info);
 					}
 				}
 				DispatchAddTeamLsitBack(type);

@@ -21,13 +21,13 @@ namespace Dalnoro.App.Guide
 
         public override bool IsCheckCanStart()
         {
-            List<HeroInfo> list = HeroManager.GetList();
+            List<HeroInfo> heroes = HeroManager.GetList();
             // Only for accounts with at most 20 heroes; any hero with advanced above 1 shows the
             // player already knows upgrading.
-            if (list.Count > 20) { return false; }
-            for (int i = 0; i < list.Count; i++)
+            if (heroes.Count > 20) { return false; }
+            for (int i = 0; i < heroes.Count; i++)
             {
-                if (list[i].advanced > 1)
+                if (heroes[i].advanced > 1)
                 {
                     return false;
                 }

@@ -266,7 +266,7 @@ namespace Dalnoro.App.Guild
             bool refresh = false;
             Action<SpRpcResult> OnBack = delegate (SpRpcResult result)
             {
-                List<GuildInfo> list = new List<GuildInfo>();
+                List<GuildInfo> guilds = new List<GuildInfo>();
 
                 SpObject[] json = SpUtil.ToSpObjectArray(result.Data["GuildList"]);
                 if (json != null)
@@ -274,7 +274,7 @@ namespace Dalnoro.App.Guild
                     for (int t = 0; t < json.Length; t++)
                     {
                         GuildInfo guildInfo = GuildInfo.ToFromProto(json[t]);
-                        list.Add(guildInfo);
+                        guilds.Add(guildInfo);
 
                         // Contains relies on GuildInfo equality, so without value equality every
                         // reply adds duplicates.
@@ -293,7 +293,7 @@ namespace Dalnoro.App.Guild
                 }
                 // Listeners get just this reply's guilds, unsorted, while the merged list stays
                 // sorted by activity.
-                ClassPrivateTool.CallStaticMethod(typeof(GuildManager), "DispatchGuildListBack", list);
+                ClassPrivateTool.CallStaticMethod(typeof(GuildManager), "DispatchGuildListBack", guilds);
             };
 
             if (guildId != 0)

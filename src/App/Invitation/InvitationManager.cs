@@ -274,7 +274,7 @@ namespace Dalnoro.App.Invitation
 
         private static List<InvitationApplyInfo> ToApplyList(SpObject data)
         {
-            List<InvitationApplyInfo> list = new List<InvitationApplyInfo>();
+            List<InvitationApplyInfo> applyInfos = new List<InvitationApplyInfo>();
             if (data != null)
             {
                 SpObject[] objs = data.ToArray();
@@ -284,12 +284,12 @@ namespace Dalnoro.App.Invitation
                     {
                         if (applyObj != null)
                         {
-                            list.Add(InvitationApplyInfo.CreateFromProto(applyObj));
+                            applyInfos.Add(InvitationApplyInfo.CreateFromProto(applyObj));
                         }
                     }
                 }
             }
-            return list;
+            return applyInfos;
         }
 
         /// <summary>

@@ -179,16 +179,16 @@ namespace Dalnoro.App
                 // The obtained-items list is private to PropertyManager and is read by field name
                 // through reflection; this step does nothing if that field is missing or has
                 // another type. Type 13 is the entry kind used for pets throughout this class.
-                List<ItemGetInfo> list = ClassPrivateTool.GetStaticNoPublicField(typeof(PropertyManager), "_heroGetList") as List<ItemGetInfo>;
-                if (list != null)
+                List<ItemGetInfo> heroGetList = ClassPrivateTool.GetStaticNoPublicField(typeof(PropertyManager), "_heroGetList") as List<ItemGetInfo>;
+                if (heroGetList != null)
                 {
                     ItemGetInfo getInfo = null;
-                    for (int i = 0; i < list.Count; i++)
+                    for (int i = 0; i < heroGetList.Count; i++)
                     {
-                        if (list[i].id == info.petId && list[i].type == 13)
+                        if (heroGetList[i].id == info.petId && heroGetList[i].type == 13)
                         {
-                            list[i].count++;
-                            getInfo = list[i];
+                            heroGetList[i].count++;
+                            getInfo = heroGetList[i];
                             break;
                         }
                     }
@@ -198,7 +198,7 @@ namespace Dalnoro.App
                         getInfo.id = info.petId;
                         getInfo.count = 1;
                         getInfo.type = 13;
-                        list.Add(getInfo);
+                        heroGetList.Add(getInfo);
                     }
                 }
             }
@@ -547,23 +547,23 @@ namespace Dalnoro.App
 
         private static void ShowPetGet(PetNewInfo pet1, PetNewInfo pet2)
         {
-            List<ItemGetInfo> list = new List<ItemGetInfo>();
+            List<ItemGetInfo> getInfos = new List<ItemGetInfo>();
 
             ItemGetInfo temp = new ItemGetInfo();
             temp.id = pet1.petId;
             temp.count = 1;
             temp.type = 13;
             temp.isShowCount = false;
-            list.Add(temp);
+            getInfos.Add(temp);
 
             temp = new ItemGetInfo();
             temp.id = pet2.petId;
             temp.count = 1;
             temp.type = 13;
             temp.isShowCount = false;
-            list.Add(temp);
+            getInfos.Add(temp);
 
-            UIManager.ShowModule("ItemGetPanel", string.Empty, list, (byte)1);
+            UIManager.ShowModule("ItemGetPanel", string.Empty, getInfos, (byte)1);
         }
 
         //灵宠列表请求

@@ -60,10 +60,10 @@ namespace Dalnoro.App.Notify
         /// </summary>
         public void FreeTimeTick(float delta)
         {
-            var list = ActivityManager.GetActivityListByType("gacha", true);
-            for (int i = 0; i < list.Count; i++)
+            var gachaInfos = ActivityManager.GetActivityListByType("gacha", true);
+            for (int i = 0; i < gachaInfos.Count; i++)
             {
-                var info = list[i];
+                var info = gachaInfos[i];
                 var gachaData = ActivityManager.activityGachaHandler.GetData(info.id);
                 if (gachaData != null && gachaData.def != null && gachaData.def.freeTime != 0)
                 {

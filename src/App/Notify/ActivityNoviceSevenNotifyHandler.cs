@@ -91,12 +91,12 @@ namespace Dalnoro.App.Notify
             {
 
                 // Only the tasks listed by GetListByDay for the current day are considered.
-                var list = ActivityManager.activityNoviceHandler.GetListByDay(info);
-                if (list != null && list.Count > 0)
+                var dayList = ActivityManager.activityNoviceHandler.GetListByDay(info);
+                if (dayList != null && dayList.Count > 0)
                 {
-                    for (int i = 0, length = list.Count; i < length; i++)
+                    for (int i = 0, length = dayList.Count; i < length; i++)
                     {
-                        var unit = list[i];
+                        var unit = dayList[i];
 
                         // Tasks with activityType 0 belong to types 10031 and 10032 and count only
                         // when extraShow is 3.

@@ -69,15 +69,15 @@ namespace Dalnoro.App.Notify
                 {
                     // The list holds the purchase entries produced by this main activity; an empty
                     // or null list means nothing to claim.
-                    List<PilePrizeInfo> list = ActivityManager.activityPilePrizeHandler.GetListById(mainActivityInfo);
-                    if (list != null && list.Count > 0)
+                    List<PilePrizeInfo> prizeList = ActivityManager.activityPilePrizeHandler.GetListById(mainActivityInfo);
+                    if (prizeList != null && prizeList.Count > 0)
                     {
                         //当前活动所产生的所有活动
-                        for (int j = 0; j < list.Count; j++)
+                        for (int j = 0; j < prizeList.Count; j++)
                         {
                             // Entries paid out by mail are skipped because the player has no
                             // button to press, and entries already fully claimed are skipped too.
-                            PilePrizeInfo relationPPInfo = list[j];
+                            PilePrizeInfo relationPPInfo = prizeList[j];
                             //这一笔活动
                             if (relationPPInfo != null && relationPPInfo.Definition != null && !relationPPInfo.Definition.isMail && relationPPInfo.CanGetAward &&
                                 !ActivityManager.IsGetAwardOver(mainActivityInfo, relationPPInfo.Definition))

@@ -103,14 +103,14 @@ namespace Dalnoro.App.Notify
             // Without a team the badge is 0, even if team quest data is still present.
             if (FriendTeamManager.HasTeam())
             {
-                var list = FriendTeamQuestManager.GetShowList(HotfixAchieveShowType.FriendTeam);
-                if(list != null)
+                var quests = FriendTeamQuestManager.GetShowList(HotfixAchieveShowType.FriendTeam);
+                if(quests != null)
                 {
-                    for(int i = 0;i < list.Count;i++)
+                    for(int i = 0;i < quests.Count;i++)
                     {
                         // A task counts only when its step is complete and its award is not yet
                         // taken.
-                        if(list[i].IsStepComplete && !list[i].hasGetAward)
+                        if(quests[i].IsStepComplete && !quests[i].hasGetAward)
                         {
                             return 1;
                         }

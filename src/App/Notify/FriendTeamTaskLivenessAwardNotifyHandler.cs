@@ -152,13 +152,13 @@ namespace Dalnoro.App.Notify
         {
             if (FriendTeamManager.HasTeam())
             {
-                var list = FriendTeamLivenessPrizeDefined.GetInstance().list;
+                var prizeDefs = FriendTeamLivenessPrizeDefined.GetInstance().list;
 
-                if (list != null)
+                if (prizeDefs != null)
                 {
-                    for (int i = 0; i < list.Count; ++i)
+                    for (int i = 0; i < prizeDefs.Count; ++i)
                     {
-                        if (FriendTeamManager.CanGetLiveness(list[i]))
+                        if (FriendTeamManager.CanGetLiveness(prizeDefs[i]))
                         {
                             return 1;
                         }

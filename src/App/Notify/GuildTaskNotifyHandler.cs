@@ -110,13 +110,13 @@ namespace Dalnoro.App.Notify
             }
 
             var value = HotfixGuildManager.GetGuildLiveness();
-            var list = GuildLivenessPrizeDefined.GetInstance().list;
-            for (int i = 0; i < list.Count; ++i)
+            var prizeDefs = GuildLivenessPrizeDefined.GetInstance().list;
+            for (int i = 0; i < prizeDefs.Count; ++i)
             {
                 // Each needLiveness value is a share of the guild maximum; for example, 0.5 with a
                 // maximum of 200 needs 100. A tier only counts if its award has not yet been
                 // taken, meaning its times count is still 0.
-                if (AwardManager.GetTimes(list[i].awardId) == 0 && value >= list[i].needLiveness * HotfixGuildManager.GetMaxLiveness())
+                if (AwardManager.GetTimes(prizeDefs[i].awardId) == 0 && value >= prizeDefs[i].needLiveness * HotfixGuildManager.GetMaxLiveness())
                 {
                     return 1;
                 }

@@ -231,10 +231,10 @@ namespace Dalnoro.App.Notify
 
         public override int GetCount()
         {
-            var list = HeroManager.GetList();
-            for (int i = 0; i < list.Count; i++)
+            var heroes = HeroManager.GetList();
+            for (int i = 0; i < heroes.Count; i++)
             {
-                var item = list[i];
+                var item = heroes[i];
                 if (CheckHero(item) == 1)
                 {
                     return 1;

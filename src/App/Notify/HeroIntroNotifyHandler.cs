@@ -51,11 +51,11 @@ namespace Dalnoro.App.Notify
             // Keyed by unitId, so several states of the same unit count once. The last entry in
             // the list wins.
             Dictionary<uint, HeroInfo> dic = new Dictionary<uint, HeroInfo>();
-            List<HeroInfo> list = HeroManager.heroStateList;
+            List<HeroInfo> heroes = HeroManager.heroStateList;
 
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < heroes.Count; i++)
             {
-                HeroInfo item = list[i];
+                HeroInfo item = heroes[i];
                 if (item.isEverActived)
                 {
                     dic[item.unitId] = item;

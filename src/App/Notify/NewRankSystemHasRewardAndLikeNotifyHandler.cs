@@ -58,12 +58,12 @@ namespace Dalnoro.App.Notify
 
         void OnTopScoreBack()
         {
-            var list = RankSystemDefined.GetInstance().GetRankTypeList();
-            if (list != null)
+            var rankTypes = RankSystemDefined.GetInstance().GetRankTypeList();
+            if (rankTypes != null)
             {
-                for (int i = 0; i < list.Count; i++)
+                for (int i = 0; i < rankTypes.Count; i++)
                 {
-                    DispatchNotifyWithId(list[i]);
+                    DispatchNotifyWithId(rankTypes[i]);
                 }
             }
         }

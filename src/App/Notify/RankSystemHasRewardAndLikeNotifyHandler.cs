@@ -56,12 +56,12 @@ namespace Dalnoro.App.Notify
         /// </summary>
         void OnTopScoreBack()
         {
-            System.Collections.Generic.List<uint> list = RankSystemDefined.GetInstance().GetRankTypeList();
-            if (list != null)
+            System.Collections.Generic.List<uint> rankTypes = RankSystemDefined.GetInstance().GetRankTypeList();
+            if (rankTypes != null)
             {
-                for (int i = 0; i < list.Count; i++)
+                for (int i = 0; i < rankTypes.Count; i++)
                 {
-                    DispatchNotifyWithId(list[i]);
+                    DispatchNotifyWithId(rankTypes[i]);
                 }
             }
 

@@ -194,8 +194,8 @@ namespace Dalnoro.App.Notify
                         // earlier stay cached.
                         break;
                     }
-                    List<PilePrizeInfo> list = ActivityManager.activityPilePrizeHandler.GetListById(activityInfo);
-                    if (list == null)
+                    List<PilePrizeInfo> prizeList = ActivityManager.activityPilePrizeHandler.GetListById(activityInfo);
+                    if (prizeList == null)
                     {
                         break;
                     }
@@ -203,7 +203,7 @@ namespace Dalnoro.App.Notify
                     info = new ActivityCarnivalPanel3Info();
                     info.activityInfo = activityInfo;
 
-                    info.list.AddRange(list);
+                    info.list.AddRange(prizeList);
 
                     _infoList.Add(info);
                 }

@@ -18,12 +18,12 @@ namespace Dalnoro.App.OtherWorld
             { 
                 // A null message or list gives an empty room; when two entries share a user id,
                 // the later one replaces the earlier.
-                var list = spObject.ToSpObjectList();
-                if (list != null)
+                var userObjs = spObject.ToSpObjectList();
+                if (userObjs != null)
                 {
-                    for (int i = 0; i < list.Count; i++)
+                    for (int i = 0; i < userObjs.Count; i++)
                     {
-                        OtherWorldUserInfo user = OtherWorldUserInfo.Create(list[i], mapDef);
+                        OtherWorldUserInfo user = OtherWorldUserInfo.Create(userObjs[i], mapDef);
                         info.dict[user.userId] = user;
                     }
                 }    

@@ -240,10 +240,10 @@ namespace Dalnoro.App.Pet
             {
                 if (sp.Data != null && sp.Data["Id"] != null)
                 {
-                    var list = sp.Data["Id"].ToUintList();
-                    if (list != null)
+                    var activeIds = sp.Data["Id"].ToUintList();
+                    if (activeIds != null)
                     {
-                        _activeList.AddRange(list);
+                        _activeList.AddRange(activeIds);
                     }
                 }
             };
@@ -285,8 +285,8 @@ namespace Dalnoro.App.Pet
         /// </summary>
         public static List<PetClothesAtlasAttrDefinition> ActivationAtlasAttr()
         {
-            List<PetClothesAtlasAttrDefinition> list = new List<PetClothesAtlasAttrDefinition>();
-            if (!LevelOpenVerify.IsOpen(FuncFixedId.PetSkin, false)) return list;
+            List<PetClothesAtlasAttrDefinition> attrDefs = new List<PetClothesAtlasAttrDefinition>();
+            if (!LevelOpenVerify.IsOpen(FuncFixedId.PetSkin, false)) return attrDefs;
             Dictionary<uint, uint> dict = new Dictionary<uint, uint>();
             for (int i = 0; i < _list.Count; i++)
             {
@@ -325,12 +325,12 @@ namespace Dalnoro.App.Pet
                         var def = arr[j];
                         if (def.unlockParams <= index)
                         {
-                            list.Add(def); break;
+                            attrDefs.Add(def); break;
                         }
                     }
                 }
             }
-            return list;
+            return attrDefs;
         }
 
         public static void ReqSkinWear(PetNewInfo petNewInfo, PetSkinInfo petSkinInfo)

@@ -17,10 +17,10 @@ namespace Dalnoro.App.Quest
         {
             //先获取收集进度
             Dictionary<uint, int> dicId = new Dictionary<uint, int>();
-            List<HeroInfo> list = HeroManager.heroStateList;
-            for (int i = 0; i < list.Count; i++)
+            List<HeroInfo> heroes = HeroManager.heroStateList;
+            for (int i = 0; i < heroes.Count; i++)
             {
-                HeroInfo heroInfo = list[i];
+                HeroInfo heroInfo = heroes[i];
                 if (heroInfo.isEverActived)
                 {
                     dicId[heroInfo.unitId] = 1;

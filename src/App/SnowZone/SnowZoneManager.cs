@@ -355,15 +355,15 @@ namespace Dalnoro.App.SnowZone
         //存活的上阵英雄
         public static List<HeroInfo> GetFightList()
         {
-            List<HeroInfo> list = new List<HeroInfo>();
+            List<HeroInfo> aliveHeroes = new List<HeroInfo>();
             for (int i = 0; i < heroList.Count; i++)
             {
                 if (!heroList[i].isDie)
                 {
-                    list.Add(heroList[i].info);
+                    aliveHeroes.Add(heroList[i].info);
                 }
             }
-            return list;
+            return aliveHeroes;
         }
 
         //登录时初始化
@@ -841,18 +841,18 @@ namespace Dalnoro.App.SnowZone
                         Hashtable hs = arrayList[i] as Hashtable;
                         if (hs != null && hs["BuffRandom"] != null)
                         {
-                            ArrayList list = hs["BuffRandom"] as ArrayList;
-                            if (list != null)
+                            ArrayList buffIds = hs["BuffRandom"] as ArrayList;
+                            if (buffIds != null)
                             {
-                                if (list.Count > 0)
+                                if (buffIds.Count > 0)
                                 {
 
                                     List<uint> uintList = new List<uint>();
 
 
-                                    for (int j = 0; j < list.Count; j++)
+                                    for (int j = 0; j < buffIds.Count; j++)
                                     {
-                                        uint id = Convert.ToUInt32(list[j]);
+                                        uint id = Convert.ToUInt32(buffIds[j]);
                                         if (id != 0)
                                         {
                                             uintList.Add(id);

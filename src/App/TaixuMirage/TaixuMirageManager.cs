@@ -270,15 +270,15 @@ namespace Dalnoro.App.TaixuMirage {
 								TaixuMirageBuildInfo info = TaixuMirageBuildInfo.CreateFromProto(buildObj);
 								infoList.Add(info);
 								if (buildObj["ParaList"] != null) {
-									List<uint> list = SpUtil.ToUintList(buildObj["ParaList"]);
-									if (list != null) {
+									List<uint> paraList = SpUtil.ToUintList(buildObj["ParaList"]);
+									if (paraList != null) {
 										//铸造台
 										if (info.id == 1) {
-											heroList.AddRange(list);
+											heroList.AddRange(paraList);
 										} else if (info.id == 4) {
 											//技能
-											for (int j = 0; j < list.Count; j++) {
-												uint id = list[j];
+											for (int j = 0; j < paraList.Count; j++) {
+												uint id = paraList[j];
 												TaixuMirageMasterInfo masterInfo = masterList.Find(p => p.id == id);
 												if (masterInfo != null) {
 													masterEnableList.Add(masterInfo);
@@ -1238,9 +1238,9 @@ namespace Dalnoro.App.TaixuMirage {
 					info.startTime = startTime;
 					info.endTime = endTime;
 					info.buildings.Clear();
-					SpObject[] list = SpUtil.ToSpObjectArray(sp.Data["Array"]);
-					if (list != null) {
-						foreach (SpObject buildingObj in list) {
+					SpObject[] buildingArray = SpUtil.ToSpObjectArray(sp.Data["Array"]);
+					if (buildingArray != null) {
+						foreach (SpObject buildingObj in buildingArray) {
 							if (buildingObj["BuildId"] != null) {
 								uint buildId = buildingObj["BuildId"].AsUint();
 								TaixuPropBuilding building = info.buildings.Find(p=>p.type== buildId);

@@ -152,7 +152,7 @@ namespace Dalnoro.App.ThroneNew
         public static SixThroneTimeDefintion GetCurrentDef(bool isTimeReset)
         {
 
-            List<SixThroneTimeDefintion> list = SixThroneTimeDefined.GetInstance().list;
+            List<SixThroneTimeDefintion> timeDefs = SixThroneTimeDefined.GetInstance().list;
             DateTime curTime = TimeManager.GetServerLocalDateTime();
             // During a reset at hour 23, the lookup moves to one second past the next midnight.
             // Example: 23:59:58 on the 5th is treated as 00:00:01 on the 6th, so a season starting
@@ -165,9 +165,9 @@ namespace Dalnoro.App.ThroneNew
             }
 
             SixThroneTimeDefintion def = null;
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < timeDefs.Count; i++)
             {
-                def = list[i];
+                def = timeDefs[i];
                 if (curTime <= def.startTime)
                 {
                     return def;

@@ -125,7 +125,7 @@ namespace Dalnoro.App.ThroneNew
       //重置时间内，暂不考虑隔天的情况
       public static SixThroneAreaTimeDefintion GetCurrentDef(bool isTimeReset)
       {
-         var list = SixThroneTimeDefined.GetInstance().listArea;
+         var areaTimeDefs = SixThroneTimeDefined.GetInstance().listArea;
          var now = TimeManager.GetServerLocalDateTime();
          SixThroneAreaTimeDefintion minday = null;
          // At 23:xx during a day-reset callback the lookup is moved to 00:00:01 of the next day,
@@ -141,9 +141,9 @@ namespace Dalnoro.App.ThroneNew
          // The list is scanned in stored order and the first entry whose draw time or show end is
          // still ahead wins, so entries are expected to be sorted by time. If every entry has
          // passed, the last one is returned. Null comes back only for an empty list.
-         for (var i = 0; i < list.Count; i++)
+         for (var i = 0; i < areaTimeDefs.Count; i++)
          {
-            minday = list[i];
+            minday = areaTimeDefs[i];
             if (now <= minday.drawTime)
             {
                return minday;

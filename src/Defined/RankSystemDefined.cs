@@ -95,12 +95,12 @@ namespace Dalnoro.Defined
         {
             // Returns the first row of that type in table order, so when a type has several gears
             // the lowest-ordered row wins.
-            List<RankSystemRankAwardDefintion> list = dic.GetList();
-            for (int i = 0; i < list.Count; i++)
+            List<RankSystemRankAwardDefintion> defs = dic.GetList();
+            for (int i = 0; i < defs.Count; i++)
             {
-                if (list[i].rankType == type)
+                if (defs[i].rankType == type)
                 {
-                    return list[i];
+                    return defs[i];
                 }
             }
 
@@ -115,13 +115,13 @@ namespace Dalnoro.Defined
         /// <returns></returns>
         public RankSystemRankAwardDefintion GetDefinitionByTypeAndGear(uint type, int gear)
         {
-            List<RankSystemRankAwardDefintion> list = dic.GetList();
-            for (int i = 0; i < list.Count; i++)
+            List<RankSystemRankAwardDefintion> defs = dic.GetList();
+            for (int i = 0; i < defs.Count; i++)
             {
                 // value1 holds the gear condition; type and gear must both match, otherwise null.
-                if (list[i].rankType == type && list[i].value1 == gear)
+                if (defs[i].rankType == type && defs[i].value1 == gear)
                 {
-                    return list[i];
+                    return defs[i];
                 }
             }
 

@@ -174,12 +174,12 @@ namespace LORLALIN
                 {
                     // The list is read by reflection and may be null. In that case each item is
                     // still destroyed, just not removed from the manager.
-                    var list = ClassPrivateTool.GetStaticNoPublicField(typeof(QuestProcessManager), "_list") as System.Collections.Generic.List<BaseQuestProcess>;
+                    var processList = ClassPrivateTool.GetStaticNoPublicField(typeof(QuestProcessManager), "_list") as System.Collections.Generic.List<BaseQuestProcess>;
                     foreach (var item in _tempBaseQuests)
                     {
-                        if (list != null)
+                        if (processList != null)
                         {
-                            list.Remove(item);
+                            processList.Remove(item);
                         }
                         item.Destroy();
                     }
@@ -1211,18 +1211,18 @@ namespace LORLALIN
             }
             if (notifys.ContainsKey(38))
             {
-                var list = CenterType.GetList(CenterType.Guild);
-                if (list == null || list.Length == 0)
+                var guildTypes = CenterType.GetList(CenterType.Guild);
+                if (guildTypes == null || guildTypes.Length == 0)
                 {
                     return;
                 }
                 // Slot 0 holds 38 itself. Entries 1, 2 and 3 map to 39, 81 and 98. Any other entry
                 // leaves its slot at 0. For example, the list {1,3} gives [38,39,98].
-                var notifyIds = new int[list.Length + 1];
+                var notifyIds = new int[guildTypes.Length + 1];
                 notifyIds[0] = 38;
-                for (int i = 0; i < list.Length; i++)
+                for (int i = 0; i < guildTypes.Length; i++)
                 {
-                    var b = list[i];
+                    var b = guildTypes[i];
                     switch (b)
                     {
                         case 1:

@@ -264,9 +264,9 @@ namespace Dalnoro.App.ThroneNew
             }
             for (int n = 0; n < dataTemp.Count; n++)
             {
-                var list = dataTemp[n];
+                var formation = dataTemp[n];
                 bool isHave = false;
-                foreach (FightPositionInfo info in list.list)
+                foreach (FightPositionInfo info in formation.list)
                 {
                     // A formation counts as filled as soon as one of its uids resolves to an owned
                     // hero; uids of heroes no longer owned do not count.

@@ -726,7 +726,7 @@ namespace Dalnoro.App.ThroneNew
         {
             SpObject[] serverLists = result.Data.ToArray();
 
-            Throne_ServerListInfo list = null;
+            Throne_ServerListInfo areaList = null;
             // Existing area objects are kept and only emptied, so selfServerList and other held
             // references stay valid across refreshes.
             foreach (var item in throne_ServerListInfos)
@@ -744,14 +744,14 @@ namespace Dalnoro.App.ThroneNew
                     uint area = spObj["Area"].AsUint();
                     // Consecutive entries from the same area reuse the area looked up last, which
                     // avoids a search per entry.
-                    if (list == null || list.Area != area)
+                    if (areaList == null || areaList.Area != area)
                     {
-                        list = GetServerList(area);
+                        areaList = GetServerList(area);
                     }
 
-                    // An entry without Area is added to no list, although list may still point at
+                    // An entry without Area is added to no list, although areaList may still point at
                     // the area used before.
-                    list.infos.Add(serverInfo);
+                    areaList.infos.Add(serverInfo);
                 }
 
                 if (spObj["Server"] != null)
@@ -763,7 +763,7 @@ namespace Dalnoro.App.ThroneNew
                         // selfServerData and selfServerList are set only when this server appears
                         // in the reply. Otherwise they keep their earlier values.
                         selfServerData = serverInfo;
-                        selfServerList = list;
+                        selfServerList = areaList;
                     }
                 }
 

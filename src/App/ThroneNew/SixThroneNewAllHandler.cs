@@ -556,8 +556,8 @@ namespace Dalnoro.App.ThroneNew
                     fightLogs[pos] = new List<ThroneFightLogData>();
                 }
 
-                List<ThroneFightLogData> list = fightLogs[pos];
-                ParseFightLogByProto(pos, result, list);
+                List<ThroneFightLogData> logs = fightLogs[pos];
+                ParseFightLogByProto(pos, result, logs);
                 DispatchReqFightLog();
             };
             SocketConnection.SendAsyncDiscRetry("c4403", new SpTable(

@@ -181,14 +181,14 @@ namespace Dalnoro.App.User
         //设置道具展示称号
         public static void SetItemTitle()
         {
-            List<CustomizeShowDefinition> list = CustomizeShowDefined.GetInstance().GetList(CustomizeShowType.称号3);
-            if (list != null)
+            List<CustomizeShowDefinition> titleDefs = CustomizeShowDefined.GetInstance().GetList(CustomizeShowType.称号3);
+            if (titleDefs != null)
             {
                 // The list is walked from the end, so the last owned entry of group 1 wins. If
                 // none is owned, _topItem keeps its old value.
-                for (int i = list.Count - 1; i >= 0; i--)
+                for (int i = titleDefs.Count - 1; i >= 0; i--)
                 {
-                    CustomizeShowDefinition definition = list[i];
+                    CustomizeShowDefinition definition = titleDefs[i];
                     if (Property.ItemManager.GetItemCount(definition.itemId)>0 && definition.GroupId() == 1)
                     {
                         _topItem = definition.itemId;
@@ -325,10 +325,10 @@ namespace Dalnoro.App.User
         {
             if (RankManager.HasRankListData(RankType.卅界王座))
             {
-                var list = RankManager.GetRankList<RankInfo>(RankType.卅界王座);
+                var rankList = RankManager.GetRankList<RankInfo>(RankType.卅界王座);
                 // Only the holder of first place on the throne ranking counts; no ranking data
                 // means false.
-                if (list != null && list.list.Count>0 && list.list[0].userId == UserManager.roleId)
+                if (rankList != null && rankList.list.Count>0 && rankList.list[0].userId == UserManager.roleId)
                 {
                     return true;
                 }

@@ -45,10 +45,10 @@ namespace Dalnoro.App.Util
             // Running total of everything the plan has spent so far, keyed by item id. Each
             // affordability check compares stock against this total plus the next cost.
             Dictionary<uint, AwardInfoDefinition> awardDict = new Dictionary<uint, AwardInfoDefinition>();
-            // list holds step kinds (2 = advance, 1 = level) and times holds a matching count. A
+            // stepKinds holds step kinds (2 = advance, 1 = level) and times holds a matching count. A
             // run of level-ups shares one entry, and an advance always has its own entry with
             // count 0.
-            List<int> list = new List<int>();
+            List<int> stepKinds = new List<int>();
             List<int> times = new List<int>();
             byte lastType = 0;
             while (dummyInfo != null)
@@ -94,7 +94,7 @@ namespace Dalnoro.App.Util
                     }
 
                     lastType = 2;
-                    list.Add(2);
+                    stepKinds.Add(2);
                     times.Add(0);
                     successed = true;
                     dummyInfo.advanced++;
@@ -134,10 +134,10 @@ namespace Dalnoro.App.Util
                 }
 
                 // Consecutive level-ups are merged. Example: level, level, advance, level gives
-                // list [1,2,1] and times [2,0,1].
+                // stepKinds [1,2,1] and times [2,0,1].
                 if (lastType != 1)
                 {
-                    list.Add(1);
+                    stepKinds.Add(1);
                     times.Add(1);
                 }
                 else
@@ -150,7 +150,7 @@ namespace Dalnoro.App.Util
                 dummyInfo.level++;
             }
 
-            return new OneClickLevelUpData<HeroInfo>(successed, dummyInfo, new List<AwardInfoDefinition>(awardDict.Values), list, times);
+            return new OneClickLevelUpData<HeroInfo>(successed, dummyInfo, new List<AwardInfoDefinition>(awardDict.Values), stepKinds, times);
         }
 
         /// <summary>

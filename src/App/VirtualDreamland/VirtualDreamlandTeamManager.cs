@@ -687,19 +687,19 @@ namespace Dalnoro.App.VirtualDreamland
 
 					battleResultInfo.isWin = isWin;
 
-					List<ItemGetInfo> list = PropertyManager.GetAllList();
+					List<ItemGetInfo> prizeList = PropertyManager.GetAllList();
 					if (isWin)
 					{
 						battleResultInfo.sceneType = 64;
 						// Winning moves the squad on to the next stage.
 						levelId += 1;
 
-						if (list != null)
+						if (prizeList != null)
 						{
-							for (int i = 0; i < list.Count; i++)
+							for (int i = 0; i < prizeList.Count; i++)
 							{
 								DuplicateDropBoxInfo _DuplicateDropBoxInfo = new DuplicateDropBoxInfo();
-								ItemGetInfo info = list[i];
+								ItemGetInfo info = prizeList[i];
 								_DuplicateDropBoxInfo.count = (int)info.count;
 								_DuplicateDropBoxInfo.id = info.id;
 								_DuplicateDropBoxInfo.propertyType = info.type;

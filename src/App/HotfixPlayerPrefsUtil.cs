@@ -394,8 +394,7 @@ namespace Dalnoro.App
 
         public static string GetSnowZoneFightJson()
         {
-            string lastDrawsJson = PlayerPrefs.GetString(UserManager.roleId.ToString() + "App.SnowZoneFight");
-            return lastDrawsJson;
+            return PlayerPrefs.GetString(UserManager.roleId.ToString() + "App.SnowZoneFight");
         }
         //沙域绿洲阵法
         public static void SetSandGreenFightJson(string json)
@@ -406,8 +405,7 @@ namespace Dalnoro.App
 
         public static string GetSandGreenFightJson()
         {
-            string lastDrawsJson = PlayerPrefs.GetString(UserManager.roleId.ToString() + "App.SandGreenFight");
-            return lastDrawsJson;
+            return PlayerPrefs.GetString(UserManager.roleId.ToString() + "App.SandGreenFight");
         }
 
         //伙伴之路阵法
@@ -419,8 +417,7 @@ namespace Dalnoro.App
 
         public static string GetHeroPathPVEFightJson()
         {
-            string lastDrawsJson = PlayerPrefs.GetString(UserManager.roleId.ToString() + "App.HeroPathPVEFight");
-            return lastDrawsJson;
+            return PlayerPrefs.GetString(UserManager.roleId.ToString() + "App.HeroPathPVEFight");
         }
 
         //雪域界域和沙域绿洲通用阵法

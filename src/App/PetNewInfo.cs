@@ -107,8 +107,7 @@ namespace Dalnoro.App
             {
                 if (_definition != null && _definition.nextId != 0)
                 {
-                    NewPetDefinition newPetDefinition = PetUpgradeDefined.GetInstance().GetPetDefinitionById(_definition.nextId);
-                    return newPetDefinition;
+                    return PetUpgradeDefined.GetInstance().GetPetDefinitionById(_definition.nextId);
                 }
                 return null;
             }

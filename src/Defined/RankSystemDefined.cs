@@ -82,8 +82,7 @@ namespace Dalnoro.Defined
         /// <returns></returns>
         public RankSystemRankAwardDefintion GetDefintion(uint id)
         {
-            RankSystemRankAwardDefintion info = dic.GetValue(id);
-            return info;
+            return dic.GetValue(id);
         }
 
         /// <summary>

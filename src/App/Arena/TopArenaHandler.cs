@@ -1140,8 +1140,7 @@ namespace Dalnoro.App.Arena
         {
             var nextTime = TopArenaUtil.GetNextMatcheTime(TimeManager.GetServerLocalDateTime());
             Predicate<TopArenaChampionInfo> pre = (info) => { return info.Time <= nextTime; };
-            var list = championInfos.FindAll(pre);
-            return list;
+            return championInfos.FindAll(pre);
         }
 
         public List<TopArenaChampionInfo> GetNextChampDetailInfoList()
@@ -1149,8 +1148,7 @@ namespace Dalnoro.App.Arena
             var nextTime = TopArenaUtil.GetNextMatcheTime(TimeManager.GetServerLocalDateTime());
             Debugger.Log("下一轮比赛时间:" + nextTime.ToString());
             Predicate<TopArenaChampionInfo> preNext = (info) => { return info.Time == nextTime; };
-            var listNext = championInfos.FindAll(preNext);
-            return listNext;
+            return championInfos.FindAll(preNext);
         }
 
         public TopArenaChampionInfo GetChampInfo(int fightGroup)

@@ -59,8 +59,7 @@ namespace Dalnoro.App.Notify
         }
         public override int GetCount()
         {
-            bool open = User.LevelOpenVerify.IsOpen(Enums.FuncFixedId.Train_Open, false);
-            if (open)
+            if (User.LevelOpenVerify.IsOpen(Enums.FuncFixedId.Train_Open, false))
             {
                 // State and time are recalculated here so isOpening is current when it is read
                 // below, not left over from the last event.

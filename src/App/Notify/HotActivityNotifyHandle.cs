@@ -353,8 +353,7 @@ namespace Dalnoro.App.Notify
                 ActivityManager.GetActivityOpenState(info) == ActivityOpenState.Activity)
             {
                 uint cost;
-                bool res = HotfixActivityManager.activityTreasuryHandler.IsRedPoint(info, out cost);
-                if (res)
+                if (HotfixActivityManager.activityTreasuryHandler.IsRedPoint(info, out cost))
                 {
                     return 1;
                 }

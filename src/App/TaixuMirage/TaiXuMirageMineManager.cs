@@ -455,8 +455,7 @@ namespace Dalnoro.App.TaixuMirage
         /// </summary>
         public static FightSettingInfo GetAtkFormation()
         {
-            FightSettingInfo fs = FightManager.formationHandler.GetFormation(62);
-            return fs;
+            return FightManager.formationHandler.GetFormation(62);
         }
 
         /// <summary>

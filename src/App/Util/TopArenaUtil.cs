@@ -409,8 +409,7 @@ namespace Dalnoro.App.Util
         /// </summary>
         public static DateTime GetGuessTime(DateTime time)
         {
-            DateTime endTime = time.AddHours(-4);
-            return endTime;
+            return time.AddHours(-4);
         }
 
         private static List<TopArenaChampionInfo> testData;

@@ -140,7 +140,7 @@ namespace Dalnoro.App.Activity
                 // that is still above the claimed step. That means a chest is ready to advance.
                 for (int i = 0; i < info.definition.childList.Count; i++)
                 {
-                    var def = (ActivityLoginBlessDefintion)(object)info.definition.childList[i];
+                    var def = (ActivityLoginBlessDefintion)info.definition.childList[i];
                     if (def.type == 2 && data.usedSign == def.rank && data.usedSign > data.step)
                     {
                         data.next = true;

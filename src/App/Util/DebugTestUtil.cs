@@ -106,7 +106,7 @@ namespace Dalnoro.App.Util
         {
             BindingFlags field = BindingFlags.Static | BindingFlags.Public;
             // Throws NullReferenceException when no public static field has that name.
-            type.GetField(fieldName, field).SetValue(null, (object)value);
+            type.GetField(fieldName, field).SetValue(null, value);
         }
     }
 }

@@ -675,17 +675,17 @@ namespace Dalnoro.App
             {
                 if (sp != null && sp.Data != null && sp.Data["Uid"] != null)
                 {
-                    uint uid1 = sp.Data["Uid"].AsUint();
-                    PetNewInfo info1 = GetPetInfoByUid(uid1);
-                    if (info1 != null)
+                    uint newUid = sp.Data["Uid"].AsUint();
+                    PetNewInfo newPetInfo = GetPetInfoByUid(newUid);
+                    if (newPetInfo != null)
                     {
                         //灵宠羁绊，设置自己以及主灵宠
                         if (dependentsInfo != null)
                         {
                             // The slot in the main pet that held the old uid is made to point at
                             // the new uid, and the new pet keeps the same main pet.
-                            dependentsInfo.uid = uid1;
-                            info1.mainPetId = dependentsInfo.mainId;
+                            dependentsInfo.uid = newUid;
+                            newPetInfo.mainPetId = dependentsInfo.mainId;
                         }
 
                         //灵宠羁绊，子羁绊灵宠的主id修改
@@ -693,13 +693,13 @@ namespace Dalnoro.App
                         {
                             // The old dependents list object is reused as-is; only slots that
                             // still resolve to a pet have their main id moved to the new uid.
-                            info1.dependents = dependents;
-                            for (int i = 0; i < info1.dependents.Count; i++)
+                            newPetInfo.dependents = dependents;
+                            for (int i = 0; i < newPetInfo.dependents.Count; i++)
                             {
-                                if (info1.dependents[i].info != null)
+                                if (newPetInfo.dependents[i].info != null)
                                 {
-                                    info1.dependents[i].mainId = info1.uid;
-                                    info1.dependents[i].info.mainPetId = info1.uid;
+                                    newPetInfo.dependents[i].mainId = newPetInfo.uid;
+                                    newPetInfo.dependents[i].info.mainPetId = newPetInfo.uid;
                                 }
                             }
                         }
@@ -707,12 +707,12 @@ namespace Dalnoro.App
                         //灵宠皮肤
                         if (petSkinInfo != null)
                         {
-                            petSkinInfo.petUid = info1.uid;
-                            info1.skinUid = petSkinInfo.uid;
+                            petSkinInfo.petUid = newPetInfo.uid;
+                            newPetInfo.skinUid = petSkinInfo.uid;
                         }
                         
                         PropertyManager.ShowItemList(string.Empty, 1);
-                        UIManager.ShowModule("PetGetPanel", info1);
+                        UIManager.ShowModule("PetGetPanel", newPetInfo);
                     }
 
                     //培养刷新

@@ -127,16 +127,16 @@ namespace Dalnoro.App.FairArena
                                 // default, so the hero always shows a full set.
                                 for (int part = 1; part <= FurnitureType.Ex; part++)
                                 {
-                                    var info3 = fairFurnitureInfos.Find(p => p.part == part);
-                                    if (info3 == null)
+                                    var furnitureInfo = fairFurnitureInfos.Find(p => p.part == part);
+                                    if (furnitureInfo == null)
                                     {
-                                        info3 = new FairFurnitureInfo();
-                                        info3.part = (uint)part;
-                                        fairFurnitureInfos.Add(info3);
+                                        furnitureInfo = new FairFurnitureInfo();
+                                        furnitureInfo.part = (uint)part;
+                                        fairFurnitureInfos.Add(furnitureInfo);
                                     }
-                                    if (info3.id == 0)
+                                    if (furnitureInfo.id == 0)
                                     {
-                                        info3.id = FairArenaManager.DefaultFurniture[part];
+                                        furnitureInfo.id = FairArenaManager.DefaultFurniture[part];
                                     }
                                 }
                                 formationInfo.heroList.Add(heroInfo);

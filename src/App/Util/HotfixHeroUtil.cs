@@ -110,7 +110,7 @@ namespace Dalnoro.App.Util
                     break;
                 }
 
-                bool enough2 = false;
+                bool levelEnough = false;
                 var def = HeroUpgradeDefined.GetInstance().GetHeroLevelDefinition(dummyInfo.level + 1);
                 if (def != null)
                 {
@@ -122,13 +122,13 @@ namespace Dalnoro.App.Util
                     if (ItemManager.GetItemCount(6u) >= itemCount + def.exp &&
                         UserManager.gold >= userGold + def.needGold)
                     {
-                        enough2 = true;
+                        levelEnough = true;
                         awardDict.AddCount(6u, def.exp);
                         awardDict.AddCount(1u, def.needGold);
                     }
                 }
 
-                if (!enough2)
+                if (!levelEnough)
                 {
                     break;
                 }

@@ -884,32 +884,32 @@ namespace Dalnoro.App
         /// </summary>
         public static void SetActivityLoveGift2List(uint activityId, List<uint> ids)
         {
-            string list = "";
+            string idsText = "";
             for(int i=0;i<ids.Count;++i)
             {
-                list += ids[i];
+                idsText += ids[i];
                 if (i != ids.Count - 1)
                 {
-                    list += ",";
+                    idsText += ",";
                 }
             }
             // The activityId is concatenated straight after roleId with no separator. Role 1 with
             // activity 23 and role 12 with activity 3 therefore produce the same key.
-            PlayerPrefs.SetString(UserManager.roleId.ToString() + activityId.ToString() + "App.ActivityLoveGift2Random", list);
+            PlayerPrefs.SetString(UserManager.roleId.ToString() + activityId.ToString() + "App.ActivityLoveGift2Random", idsText);
         }
 
         public static void SetActivitySelectTableList(uint activityId, List<uint> ids)
         {
-            string list = "";
+            string idsText = "";
             for (int i = 0; i < ids.Count; ++i)
             {
-                list += ids[i];
+                idsText += ids[i];
                 if (i != ids.Count - 1)
                 {
-                    list += ",";
+                    idsText += ",";
                 }
             }
-            PlayerPrefs.SetString(UserManager.roleId.ToString() + activityId.ToString() + "App.ActivitySeletTurntable", list);
+            PlayerPrefs.SetString(UserManager.roleId.ToString() + activityId.ToString() + "App.ActivitySeletTurntable", idsText);
         }
 
         /// <summary>

@@ -541,8 +541,8 @@ namespace Dalnoro.App.ThroneNew
                fightLogs[pos] = new List<ThroneFightLogData>();
             }
 
-            var list = fightLogs[pos];
-            ParseFightLogByProto(pos, result, list);
+            var logs = fightLogs[pos];
+            ParseFightLogByProto(pos, result, logs);
             DispatchReqFightLog();
          };
 

@@ -135,10 +135,10 @@ namespace Dalnoro.App
             {
                 // Position 0 is a fort for my side only and is never in otherForts. HasEmpty
                 // treats it as having no limit.
-                GuildWarNewFortInfo info0 = new GuildWarNewFortInfo();
-                info0.isMy = true;
-                info0.pos = 0;
-                myForts[0] = info0;
+                GuildWarNewFortInfo myFort = new GuildWarNewFortInfo();
+                myFort.isMy = true;
+                myFort.pos = 0;
+                myForts[0] = myFort;
                 // The handler is removed before it is added, so calling Initialize again does not
                 // register it twice.
                 FightManager.formationHandler.OnFormationSave -= FormationHandler_OnFormationSave;

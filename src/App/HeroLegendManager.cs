@@ -161,18 +161,18 @@ namespace Dalnoro.App
                 for (int i = 0; i < fightInfo.list.Count; i++)
                 {
                     var item = fightInfo.list[i];
-                    Hashtable params0 = new Hashtable();
-                    params0["i"] = item.uid;
-                    mapShadow[item.cellIndex] = params0;
+                    Hashtable heroEntry = new Hashtable();
+                    heroEntry["i"] = item.uid;
+                    mapShadow[item.cellIndex] = heroEntry;
                 }
                 for (int i = 0; i < fightInfo.petList.Count; i++)
                 {
                     var item = fightInfo.petList[i];
                     if (item.uid != 0)
                     {
-                        Hashtable params0 = new Hashtable();
-                        params0["p"] = item.uid;
-                        mapShadow[item.cellIndex] = params0;
+                        Hashtable petEntry = new Hashtable();
+                        petEntry["p"] = item.uid;
+                        mapShadow[item.cellIndex] = petEntry;
                     }
                 }
             }
@@ -469,10 +469,10 @@ namespace Dalnoro.App
             for (int i = 0; i < diffcult.nodes.Count; i++)
             {
                 var lockLevel = diffcult.nodes[i];
-                var enable1 = (levelDef == lockLevel);
-                var enable2 = false;
-                enable2 = IsPreNode(levelDef, lockLevel);
-                if (!enable1 && !enable2)
+                var isCurrent = (levelDef == lockLevel);
+                var isPrevious = false;
+                isPrevious = IsPreNode(levelDef, lockLevel);
+                if (!isCurrent && !isPrevious)
                 {
                     if (_data != null && _data.LevelDatas != null)
                     {
@@ -542,12 +542,12 @@ namespace Dalnoro.App
             for (int i = 0; i < diffcult.nodes.Count; i++)
             {
                 var lockLevel = diffcult.nodes[i];
-                var enable1 = (levelDef == lockLevel);
-                var enable2 = false;
+                var isCurrent = (levelDef == lockLevel);
+                var isPrevious = false;
 
-                enable2 = IsPreNode(levelDef, lockLevel);
+                isPrevious = IsPreNode(levelDef, lockLevel);
 
-                if (!enable1 && !enable2)
+                if (!isCurrent && !isPrevious)
                 {
                     if (_data != null && _data.LevelDatas != null)
                     {

@@ -752,21 +752,21 @@ namespace Dalnoro.App
                 FightPositionInfo info = setting.list[i];
                 if (IsAliveHero(info.uid))
                 {
-                    SpObject table2 = new SpObject();
+                    SpObject heroObj = new SpObject();
 
                     if (info.uid > addHeroUidOffset)
                     {
-                        table2.Insert(Field.UnitId, info.uid - addHeroUidOffset);
-                        table2.Insert(Field.CellIndex, info.cellIndex);
+                        heroObj.Insert(Field.UnitId, info.uid - addHeroUidOffset);
+                        heroObj.Insert(Field.CellIndex, info.cellIndex);
                     }
                     else
                     {
-                        table2.Insert(Field.Uid, info.uid);
-                        table2.Insert(Field.UnitId, info.unitId);
-                        table2.Insert(Field.CellIndex, info.cellIndex);
+                        heroObj.Insert(Field.Uid, info.uid);
+                        heroObj.Insert(Field.UnitId, info.unitId);
+                        heroObj.Insert(Field.CellIndex, info.cellIndex);
                     }
 
-                    heros.Add(table2);
+                    heros.Add(heroObj);
                 }
             }
 
@@ -791,11 +791,11 @@ namespace Dalnoro.App
                 PetNewInfo petInfo = PetNewManager.GetPetInfoByUid(info.uid);
                 if(petInfo != null)
                 {
-                    SpObject table2 = new SpObject();
-                    table2.Insert(Field.Uid, info.uid);
-                    table2.Insert(Field.Id, petInfo.petId);
-                    table2.Insert(Field.CellIndex, info.cellIndex);
-                    petServerFormation.Add(table2);
+                    SpObject petObj = new SpObject();
+                    petObj.Insert(Field.Uid, info.uid);
+                    petObj.Insert(Field.Id, petInfo.petId);
+                    petObj.Insert(Field.CellIndex, info.cellIndex);
+                    petServerFormation.Add(petObj);
                 }
             }
 
@@ -1116,14 +1116,14 @@ namespace Dalnoro.App
                     }
                     // Equipment and advance level come from the hero path tables, using the rank
                     // and level read just above. This is why rank and level must be parsed first.
-                    List<uint> temp3 = HeroPathPVEDefined.GetInstance().GetHeroEquipes(heroInfo.rank);
-                    uint temp3AdvanceLv = HeroPathPVEDefined.GetInstance().GetAdvance(heroInfo.level);
-                    heroInfo.advanced = (byte)temp3AdvanceLv;
+                    List<uint> equipIds = HeroPathPVEDefined.GetInstance().GetHeroEquipes(heroInfo.rank);
+                    uint advanceLevel = HeroPathPVEDefined.GetInstance().GetAdvance(heroInfo.level);
+                    heroInfo.advanced = (byte)advanceLevel;
                     heroInfo.equipTotalList = new List<EquipInfo>();
 
                     addHeroTemp[heroInfo.uid] = heroInfo;
 
-                    AddEquip(equipDic, heroInfo, temp3);
+                    AddEquip(equipDic, heroInfo, equipIds);
 
                 }
             }

@@ -218,12 +218,12 @@ namespace Dalnoro.App.Activity
                 int type = resultObj["Step1"].AsInt();
                 if (resultObj["Step3"] != null && type == 1)
                 {
-                    ActivityLotteryInfo info2 = GetLotteryInfo(info);
-                    int index = info2.winAwardIndex;
-                    info2.winAwardIndex = resultObj["Step3"].AsInt();
+                    ActivityLotteryInfo lotteryInfo = GetLotteryInfo(info);
+                    int index = lotteryInfo.winAwardIndex;
+                    lotteryInfo.winAwardIndex = resultObj["Step3"].AsInt();
                     // Listeners hear about the award index only when it changes, so repeated
                     // pushes of the same index cause no redraw.
-                    if (index != info2.winAwardIndex)
+                    if (index != lotteryInfo.winAwardIndex)
                     {
                         DispatchGetActivityWinAwardShow(info.id);
                     }

@@ -89,11 +89,11 @@ public class ActivityPlayerReturnHandler : BaseActivityHandler
             {
                 // A forced entry starts at DateTime.MinValue until InitJson reads "st", so its end
                 // is duration days after year 1 and it stays hidden.
-                ActivityPlayerReturnData data2 = new ActivityPlayerReturnData();
-                data2.startTime = DateTime.MinValue;
-                datas[id] = data2;
-                data2.mainAcitivyId = id;
-                return data2;
+                ActivityPlayerReturnData newData = new ActivityPlayerReturnData();
+                newData.startTime = DateTime.MinValue;
+                datas[id] = newData;
+                newData.mainAcitivyId = id;
+                return newData;
             }
         }
         return null;

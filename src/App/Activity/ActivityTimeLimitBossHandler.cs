@@ -390,11 +390,11 @@ namespace Dalnoro.App.Activity
         /// </summary>
         public List<PilePrizeInfo> GetPileList(ActivityInfo activityInfo)
         {
-            List<PilePrizeInfo> pileList2 = ActivityManager.activityPilePrizeHandler.GetListById(activityInfo);
+            List<PilePrizeInfo> sourceList = ActivityManager.activityPilePrizeHandler.GetListById(activityInfo);
             List<PilePrizeInfo> pileList = new List<PilePrizeInfo>();
-            for (int i = 0, imax = pileList2.Count; i < imax; i++)
+            for (int i = 0, imax = sourceList.Count; i < imax; i++)
             {
-                PilePrizeInfo info = pileList2[i];
+                PilePrizeInfo info = sourceList[i];
                 int index = 0;
                 for (int j = pileList.Count - 1; j >= 0; j--)
                 {

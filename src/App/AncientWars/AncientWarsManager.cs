@@ -722,18 +722,18 @@ namespace Dalnoro.App.AncientWars
                 }
                 else
                 {
-                    SceneFightInfo info1 = new SceneFightInfo();
-                    info1.fightWayType = 58;
+                    SceneFightInfo fightInfo = new SceneFightInfo();
+                    fightInfo.fightWayType = 58;
                     LevelDefinition levelDefinition = info.def != null ? DuplicateDefined.GetInstance().GetLevelDefinition((uint)info.def.param1, (uint)info.def.param2) : null;
                     if (levelDefinition != null)
                     {
-                        info1.sceneDef = SceneDefined.GetInstance().GetSceneFightDefinition(levelDefinition.bgPreview);
+                        fightInfo.sceneDef = SceneDefined.GetInstance().GetSceneFightDefinition(levelDefinition.bgPreview);
                     }
-                    if (info1.sceneDef == null)
+                    if (fightInfo.sceneDef == null)
                     {
-                        info1.sceneDef = SceneDefined.GetInstance().GetRandomSceneFightDefinition();
+                        fightInfo.sceneDef = SceneDefined.GetInstance().GetRandomSceneFightDefinition();
                     }
-                    Dalnoro.App.Fight.FightManager.LookFight(info1);
+                    Dalnoro.App.Fight.FightManager.LookFight(fightInfo);
                 }
                 DispatchFightBack(info.camp, info.index, hurt.ToString());
             };

@@ -521,19 +521,19 @@ namespace Dalnoro.App.Arena
         {
             // If there is no saved formation for type 60, the one for type 59 is copied, given
             // type 60 and saved. Later calls then find it directly.
-            var temp = FightManager.formationHandler.GetFormation(60);
-            var temp2 = FightManager.formationHandler.GetFormation(59);
+            var formation = FightManager.formationHandler.GetFormation(60);
+            var fallback = FightManager.formationHandler.GetFormation(59);
             // When both types are missing, null is returned and nothing is saved.
-            if (temp == null && temp2 != null)
+            if (formation == null && fallback != null)
             {
-                temp = new FightSettingInfo();
-                temp.list = temp2.list;
-                temp.petList = temp2.petList;
-                temp.fightWayType = 60;
-                temp.techId = temp2.techId;
-                FightManager.formationHandler.SaveFormation(temp);
+                formation = new FightSettingInfo();
+                formation.list = fallback.list;
+                formation.petList = fallback.petList;
+                formation.fightWayType = 60;
+                formation.techId = fallback.techId;
+                FightManager.formationHandler.SaveFormation(formation);
             }
-            return temp;
+            return formation;
         }
 
         /// <summary>

@@ -2070,8 +2070,8 @@ namespace Dalnoro.App.FairArena
             }
             for (int i = 0; i < currencyEquipList.Count; i++)
             {
-                EquipInfo equipInfo0 = currencyEquipList[i];
-                info.equipTotalList.Add(EquipInfo.CopyValueOnly(equipInfo0));
+                EquipInfo currencyEquip = currencyEquipList[i];
+                info.equipTotalList.Add(EquipInfo.CopyValueOnly(currencyEquip));
             }
         }
 
@@ -2092,10 +2092,10 @@ namespace Dalnoro.App.FairArena
             info.passHotData["FairArena"] = "1";
             if (!magic)
             {
-                MagicInfo equipInfo2 = new MagicInfo();
-                equipInfo2.equipId = magicInfo.equipId;
-                equipInfo2.magicAttrId = magicInfo.magicAttrId;
-                info.equipTotalList.Add(equipInfo2);
+                MagicInfo magicEquip = new MagicInfo();
+                magicEquip.equipId = magicInfo.equipId;
+                magicEquip.magicAttrId = magicInfo.magicAttrId;
+                info.equipTotalList.Add(magicEquip);
             }
             if (!artifact)
             {

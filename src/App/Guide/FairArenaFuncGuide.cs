@@ -100,10 +100,10 @@ namespace Dalnoro.App.Guide
                         List<GuideQueueInfo> _list = ClassPrivateTool.GetPrivateField(controller, "_list") as List<GuideQueueInfo>;
                         for (int i = index; i < _list.Count; i++)
                         {
-                            GuideQueueInfo info2 = _list[i];
-                            if (info2.special != 2)
+                            GuideQueueInfo queueInfo = _list[i];
+                            if (queueInfo.special != 2)
                             {
-                                ClassPrivateTool.SetPrivateField(controller, "_index", info2.indexId - 1);
+                                ClassPrivateTool.SetPrivateField(controller, "_index", queueInfo.indexId - 1);
                                 break;
                             }
                         }
@@ -117,10 +117,10 @@ namespace Dalnoro.App.Guide
                         List<GuideQueueInfo> _list = ClassPrivateTool.GetPrivateField(controller, "_list") as List<GuideQueueInfo>;
                         for (int i = index; i < _list.Count; i++)
                         {
-                            GuideQueueInfo info2 = _list[i];
-                            if (info2.special != 3)
+                            GuideQueueInfo queueInfo = _list[i];
+                            if (queueInfo.special != 3)
                             {
-                                ClassPrivateTool.SetPrivateField(controller, "_index", info2.indexId - 1);
+                                ClassPrivateTool.SetPrivateField(controller, "_index", queueInfo.indexId - 1);
                                 break;
                             }
                         }

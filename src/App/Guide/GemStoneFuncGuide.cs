@@ -148,9 +148,9 @@ namespace Dalnoro.App.Guide
                             }
                             return true;
                         case 2://heros
-                            UIModuleProxy module2 = UIManager.GetModule("HeroListPanel");
-                            if (module2 == null || module2.gameObject == null || !module2.gameObject.activeInHierarchy) { return true; }
-                            HeroListPanel heroListPanel = module2.gameObject.GetComponent<HeroListPanel>();
+                            UIModuleProxy heroListModule = UIManager.GetModule("HeroListPanel");
+                            if (heroListModule == null || heroListModule.gameObject == null || !heroListModule.gameObject.activeInHierarchy) { return true; }
+                            HeroListPanel heroListPanel = heroListModule.gameObject.GetComponent<HeroListPanel>();
                             if (heroListPanel == null) { return true; }
                             HeroListSV heroListSV = ClassPrivateTool.GetPrivateField(heroListPanel, "_heroListSV", null) as HeroListSV;
                             if (heroListSV == null) { return true; }

@@ -172,14 +172,14 @@ namespace Dalnoro.App.Notify
                 {
                     return 0;
                 }
-                var p1 = allequipTemp[part][0];
-                if (p1.quality > temp.quality)
+                var firstEquip = allequipTemp[part][0];
+                if (firstEquip.quality > temp.quality)
                 {
                     return 1;
                 }
-                else if (p1.quality == temp.quality)
+                else if (firstEquip.quality == temp.quality)
                 {
-                    if (p1.definition.rank > temp.definition.rank)
+                    if (firstEquip.definition.rank > temp.definition.rank)
                     {
                         return 1;
                     }

@@ -301,24 +301,24 @@ namespace Dalnoro.App.Pet
                     dict[item.id] = item.level;
                 }
             }
-            var dict1 = new Dictionary<uint, uint>();
+            var levelCounts = new Dictionary<uint, uint>();
             foreach (var kv in dict)
             {
                 uint index;
-                if (dict1.TryGetValue(kv.Value, out index))
+                if (levelCounts.TryGetValue(kv.Value, out index))
                 {
-                    dict1[kv.Value] = index + 1;
+                    levelCounts[kv.Value] = index + 1;
                 }
                 else
                 {
-                    dict1[kv.Value] = 1;
+                    levelCounts[kv.Value] = 1;
                 }
             }
             foreach (var kv in PetSkinDefined.GetInstance().atlasAttrDict)
             {
                 var arr = kv.Value;
                 uint index;
-                if (dict1.TryGetValue(kv.Key, out index))
+                if (levelCounts.TryGetValue(kv.Key, out index))
                 {
                     for (int j = arr.Count - 1; j >= 0; j--)
                     {

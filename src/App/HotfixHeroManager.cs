@@ -601,14 +601,14 @@ namespace Dalnoro.App
 						        object listParamObject = null;
 						        if (hInfo.emptyHotObject.TryGetValue("Gem",out listParamObject))
 						        {
-							        var gemInfo0 = (listParamObject as List<EquipGemstonePartInfo>).Find((p) => { return p.part == eInfo.definition.part; });
-							        if (gemInfo0 != null)
+							        var gemPart = (listParamObject as List<EquipGemstonePartInfo>).Find((p) => { return p.part == eInfo.definition.part; });
+							        if (gemPart != null)
 							        {
 								        if (eInfo.emptyHotObject==null)
 								        {
 									        eInfo.emptyHotObject = new Dictionary<string, object>();
 								        }
-								        eInfo.emptyHotObject["Gem"]=gemInfo0.list;
+								        eInfo.emptyHotObject["Gem"]=gemPart.list;
 							        }
 						        }
 					        }

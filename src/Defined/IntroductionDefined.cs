@@ -120,16 +120,16 @@ namespace Dalnoro.Defined
                 {
                     if (FIXED_USER_SIGNATURE == type)
                     {
-                        var def1 = desList.Find(p => p.id == HotProjectDefined.defaultSign);
+                        var signDef = desList.Find(p => p.id == HotProjectDefined.defaultSign);
                         // Falls back to the first row when the default id is absent; a type
                         // present with an empty list would throw here, though Initialize never
                         // creates empty lists.
-                        return def1 != null ? def1 : desList[0];  
+                        return signDef != null ? signDef : desList[0];  
                     }
                     else if (FIXED_GUILD_DES == type)
                     {
-                        var def2 = desList.Find(p => p.id == HotProjectDefined.defaultGuildSign);
-                        return def2 != null ? def2 : desList[0];
+                        var guildDesDef = desList.Find(p => p.id == HotProjectDefined.defaultGuildSign);
+                        return guildDesDef != null ? guildDesDef : desList[0];
                     }
                     else return desList[0];
                 }

@@ -74,10 +74,10 @@ namespace Dalnoro.App.Activity
             switch (param)
             {
                 case 1: // 3.2.移动请求
-                    ActivityDragonPrizeMainDefinition def1 = ActivityDragonPrizeDefined.GetInstance().GetMainDefById(info.id);
+                    ActivityDragonPrizeMainDefinition mainDefinition = ActivityDragonPrizeDefined.GetInstance().GetMainDefById(info.id);
                     // The free move is counted before the result list is checked, so a move with
                     // an empty result still uses a free time.
-                    if (data.UsedFreeTimes < def1.freeTimes)
+                    if (data.UsedFreeTimes < mainDefinition.freeTimes)
                     {
                         data.LastFreeTime = TimeManager.GetServerLocalDateTime();
                         data.UsedFreeTimes++;

@@ -30,8 +30,8 @@ namespace Dalnoro.App.Guide
                 return false;
 
             // The open-state check above is what keeps actPointExchange from being null here.
-            ActivityShopDefinition defTmp1 = actPointExchange.definition.childList.Find(p => p.subId == 28) as ActivityShopDefinition;
-            if (defTmp1 == null || ActivityManager.IsGetAwardOver(actPointExchange, defTmp1))
+            ActivityShopDefinition shopDef = actPointExchange.definition.childList.Find(p => p.subId == 28) as ActivityShopDefinition;
+            if (shopDef == null || ActivityManager.IsGetAwardOver(actPointExchange, shopDef))
                 return false;
 
             return base.IsCheckCanStart();

@@ -209,12 +209,12 @@ namespace Dalnoro.App.Pet
 
                 // Wear links are rebuilt from each pet's skinUid because skin records from the
                 // server carry no petUid.
-                var arr2 = PetNewManager.petList;
-                if (arr2 != null)
+                var pets = PetNewManager.petList;
+                if (pets != null)
                 {
-                    for (int j = 0; j < arr2.Count; j++)
+                    for (int j = 0; j < pets.Count; j++)
                     {
-                        PetNewInfo item = arr2[j];
+                        PetNewInfo item = pets[j];
                         if (item.skinUid != 0)
                         {
                             PetSkinInfo skinInfo = item.petSkinInfo;

@@ -19,22 +19,16 @@ namespace Dalnoro.Defined
             ActivityDefined.GetInstance().PhaseChildCommonXml(def, dict, node);
 
             dict.TryGetValue(node, "getTypes1", out var gtStr);
-            string gt1 = gtStr;
             dict.TryGetValue(node, "getIds1", out var giStr);
-            string gi1 = giStr;
             dict.TryGetValue(node, "getNums1", out var gnStr);
-            string gn1 = gnStr;
 
-            def.getList = new ActivityItemList(gt1, gi1, gn1);
+            def.getList = new ActivityItemList(gtStr, giStr, gnStr);
 
             dict.TryGetValue(node, "getTypes2", out var gt2Str);
-            string gt2 = gt2Str;
             dict.TryGetValue(node, "getIds2", out var gi2Str);
-            string gi2 = gi2Str;
             dict.TryGetValue(node, "getNums2", out var gn2Str);
-            string gn2 = gn2Str;
 
-            def.getList2 = new ActivityItemList(gt2, gi2, gn2);
+            def.getList2 = new ActivityItemList(gt2Str, gi2Str, gn2Str);
 
             dict.TryGetValue(node, "start", out var startStr);
             // start and end are read without validation, so nothing here enforces start <= end.

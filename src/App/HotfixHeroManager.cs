@@ -498,10 +498,10 @@ namespace Dalnoro.App
 					        }
 				        }
 				      
-				        var p1 = PoolCache.GetObject<UnitParam>();
-				        CreateUnitParam.CreateMyUnitParamAllAttr(p1,heroInfo);
-				        var newTable = UnitAttributeUtil.CreateFixedAttribute(p1);
-				        PoolCache.PutObject(p1);
+				        var unitParam = PoolCache.GetObject<UnitParam>();
+				        CreateUnitParam.CreateMyUnitParamAllAttr(unitParam,heroInfo);
+				        var newTable = UnitAttributeUtil.CreateFixedAttribute(unitParam);
+				        PoolCache.PutObject(unitParam);
 				        ClassPrivateTool.CallStaticMethod(typeof(HeroManager), "DispatchHeroEquipChange", new object[]{equipIds,heroInfo});
 				        ClassPrivateTool.CallStaticMethod(typeof(HeroManager), "DispatchShowHeroAttrUp", new object[]{heroInfo,oldTable,newTable});
 			        }

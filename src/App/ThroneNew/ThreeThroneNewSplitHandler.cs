@@ -181,11 +181,11 @@ namespace Dalnoro.App.ThroneNew
                 Debug.LogWarning("没有配置分区");
                 return false;
             }
-            FuncOpenTipsDefinition def1 = FuncOpenTipsDefined.GetInstance().GetDefinition((uint)FuncFixedId.ThreeThrone);
-            if (def1 != null)
+            FuncOpenTipsDefinition tipsDef = FuncOpenTipsDefined.GetInstance().GetDefinition((uint)FuncFixedId.ThreeThrone);
+            if (tipsDef != null)
             {
-                int k21 = 0;
-                foreach (var y in def1.openDict)
+                int openDelay = 0;
+                foreach (var y in tipsDef.openDict)
                 {
                     if(y.Key == 1)
                     {
@@ -193,13 +193,13 @@ namespace Dalnoro.App.ThroneNew
                     }
                     else if(y.Key == 5)
                     {
-                        k21 = y.Value[0];//天数
+                        openDelay = y.Value[0];//天数
                     }
                 }
                 // The key-5 value is added as seconds even though it is labelled as days. A value
                 // of 0 or less skips this check.
-                DateTime dt = TimeManager.openServerDateTime.AddSeconds(k21);//相对开服时间
-                if (k21 > 0 && dt > _startTime)
+                DateTime dt = TimeManager.openServerDateTime.AddSeconds(openDelay);//相对开服时间
+                if (openDelay > 0 && dt > _startTime)
                 {
                     if (isShowTips) UIManager.ShowFloatTips("三清王座未开启", 1);
                     return false;

@@ -173,8 +173,8 @@ namespace Dalnoro.App.Util
                 return;
             }
             
-            var p2 = PetNewManager.GetPetInfoByUid(petInfo.uid);
-            AddPetDependExpend(tr, p2, pivot);
+            var newPetInfo = PetNewManager.GetPetInfoByUid(petInfo.uid);
+            AddPetDependExpend(tr, newPetInfo, pivot);
         }
         
         public static void AddPetDependExpend(Transform tr, PetNewInfo petInfo, UIWidget.Pivot pivot = UIWidget.Pivot.Center)

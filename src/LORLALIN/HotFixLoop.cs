@@ -1254,19 +1254,19 @@ namespace LORLALIN
         /// </summary>
         private System.Collections.Generic.Dictionary<int, BaseNotifyHandle> GetHotfixNotifys()
         {
-            var dictionary = new System.Collections.Generic.Dictionary<int, BaseNotifyHandle>();
-            dictionary.Add(232, new ActivitySevenDayLoginNotifyHandler(232));
-            dictionary.Add(10006, new ActivityNoviceSubNotifyHandler(10006));
-            dictionary.Add(10031, new ActivityNoviceSevenNotifyHandler(10031));
-            dictionary.Add(10033, new ActivityNoviceSevenNotifyHandler(10033));
-            dictionary.Add(10034, new ActivityNoviceSevenNotifyHandler(10034));
-            dictionary.Add(10035, new ActivityNoviceSevenNotifyHandler(10035));
-            dictionary.Add(10032, new ActivityNoviceSevenNotifyHandler(10032));
-            dictionary.Add(20001, new GuildEliteNotifyHandler(20001));
+            var notifys = new System.Collections.Generic.Dictionary<int, BaseNotifyHandle>();
+            notifys.Add(232, new ActivitySevenDayLoginNotifyHandler(232));
+            notifys.Add(10006, new ActivityNoviceSubNotifyHandler(10006));
+            notifys.Add(10031, new ActivityNoviceSevenNotifyHandler(10031));
+            notifys.Add(10033, new ActivityNoviceSevenNotifyHandler(10033));
+            notifys.Add(10034, new ActivityNoviceSevenNotifyHandler(10034));
+            notifys.Add(10035, new ActivityNoviceSevenNotifyHandler(10035));
+            notifys.Add(10032, new ActivityNoviceSevenNotifyHandler(10032));
+            notifys.Add(20001, new GuildEliteNotifyHandler(20001));
 
-            dictionary.Add(10042, new GuildDuplicateBossNotifyHandler(10042));
-            dictionary.Add(10050, new GuildTaskNotifyHandler(10050));
-            dictionary.Add(181, new MultiMessageNotifyHandle(new int[]
+            notifys.Add(10042, new GuildDuplicateBossNotifyHandler(10042));
+            notifys.Add(10050, new GuildTaskNotifyHandler(10050));
+            notifys.Add(181, new MultiMessageNotifyHandle(new int[]
             {
             181,
             20001,
@@ -1278,21 +1278,21 @@ namespace LORLALIN
             10080,
             10079
             }));
-            dictionary.Add(10101, new ActivityDailyShopNotifyHandler(10101));
+            notifys.Add(10101, new ActivityDailyShopNotifyHandler(10101));
             // These two handlers are built without passing their key.
-            dictionary.Add(10009, new ActivityDailyGiftPileNotifyHandler());
-            dictionary.Add(10102, new ActivityValueGiftbagNotifyHandler());
-            dictionary.Add(10030, new ActivityFundLevelNotifyHandler(10030));
-            dictionary.Add(10036, new FirstPayNotifyHandler(10036));
-            dictionary.Add(10037, new ActivityMultiNotifyHandle(10037));
-            dictionary.Add(10038, new ActivityDailyPayNotifyHandler(10038));
-            dictionary.Add(10039, new HeroIntroNotifyHandler(10039));
-            dictionary.Add(10040, new ActivityWeekCardNotifyHandler(10040));
-            dictionary.Add(10041, new StroyNotifyHandler(10041));
-            dictionary.Add(233, new ActivityGachaFreeNotifyHandler(233));
-            dictionary.Add(10019, new NewMailNotifyHandle(10019));
-            dictionary.Add(10020, new NewMailNotifyHandle(10020));
-            dictionary.Add(1, new MultiMessageNotifyHandle(new int[]
+            notifys.Add(10009, new ActivityDailyGiftPileNotifyHandler());
+            notifys.Add(10102, new ActivityValueGiftbagNotifyHandler());
+            notifys.Add(10030, new ActivityFundLevelNotifyHandler(10030));
+            notifys.Add(10036, new FirstPayNotifyHandler(10036));
+            notifys.Add(10037, new ActivityMultiNotifyHandle(10037));
+            notifys.Add(10038, new ActivityDailyPayNotifyHandler(10038));
+            notifys.Add(10039, new HeroIntroNotifyHandler(10039));
+            notifys.Add(10040, new ActivityWeekCardNotifyHandler(10040));
+            notifys.Add(10041, new StroyNotifyHandler(10041));
+            notifys.Add(233, new ActivityGachaFreeNotifyHandler(233));
+            notifys.Add(10019, new NewMailNotifyHandle(10019));
+            notifys.Add(10020, new NewMailNotifyHandle(10020));
+            notifys.Add(1, new MultiMessageNotifyHandle(new int[]
             {
             1,
             10020,
@@ -1300,111 +1300,111 @@ namespace LORLALIN
             8,
             10019
             }));
-            dictionary.Add(10065, new ActivityScratchCardNotifyHandler(10065));
-            dictionary.Add(10043, new RankSystemLikeNotifyHandler(10043));
-            dictionary.Add(10044, new RankSystemHasRewardNotifyHandler(10044));
-            dictionary.Add(10045, new MultiMessageNotifyHandle(new int[]
+            notifys.Add(10065, new ActivityScratchCardNotifyHandler(10065));
+            notifys.Add(10043, new RankSystemLikeNotifyHandler(10043));
+            notifys.Add(10044, new RankSystemHasRewardNotifyHandler(10044));
+            notifys.Add(10045, new MultiMessageNotifyHandle(new int[]
             {
             10045,
             10044,
             10043
             }));
-            dictionary.Add(10048, new RankSystemHasRewardAndLikeNotifyHandler(10048));
-            dictionary.Add(10054, new NewRankSystemHasRewardAndLikeNotifyHandler(10054));
-            dictionary.Add(10046, new PetActiveCanAwardNotifyHandler(10046));
-            dictionary.Add(10049, new ActivityMultiNotifyHandle(10049));
-            dictionary.Add(10047, new ActivityGoldenEggsNotifyHandler(10047));
-            dictionary.Add(10062, new MultiMessageNotifyHandle(new int[]
+            notifys.Add(10048, new RankSystemHasRewardAndLikeNotifyHandler(10048));
+            notifys.Add(10054, new NewRankSystemHasRewardAndLikeNotifyHandler(10054));
+            notifys.Add(10046, new PetActiveCanAwardNotifyHandler(10046));
+            notifys.Add(10049, new ActivityMultiNotifyHandle(10049));
+            notifys.Add(10047, new ActivityGoldenEggsNotifyHandler(10047));
+            notifys.Add(10062, new MultiMessageNotifyHandle(new int[]
             {
             10062,
             10063,
             10051,
             10070
             }));
-            dictionary.Add(10063, new TopArenaHasSelfMatchNotifyHandler(10063));
-            dictionary.Add(10051, new TopArenaMainEnterNotifyHandler(10051));
-            dictionary.Add(10070, new TopArenaFreeChallageNotifyHandler(10070));
-            dictionary.Add(10052, new TopArenaDailyPrizeNotifyHandler(10052));
-            dictionary.Add(10055, new InvitationTaskNotifyHandler(10055));
-            dictionary.Add(10056, new InvitationAwardNotifyHandler(10056));
-            dictionary.Add(10058, new InvitationApplyNotifyHandler(10058));
-            dictionary.Add(10057, new MultiMessageNotifyHandle(new int[]
+            notifys.Add(10063, new TopArenaHasSelfMatchNotifyHandler(10063));
+            notifys.Add(10051, new TopArenaMainEnterNotifyHandler(10051));
+            notifys.Add(10070, new TopArenaFreeChallageNotifyHandler(10070));
+            notifys.Add(10052, new TopArenaDailyPrizeNotifyHandler(10052));
+            notifys.Add(10055, new InvitationTaskNotifyHandler(10055));
+            notifys.Add(10056, new InvitationAwardNotifyHandler(10056));
+            notifys.Add(10058, new InvitationApplyNotifyHandler(10058));
+            notifys.Add(10057, new MultiMessageNotifyHandle(new int[]
             {
             10057,
             10055,
             10056,
             10058
             }));
-            dictionary.Add(10064, new EveryDayChanllegeNotifyHandler(10064));
-            dictionary.Add(10060, new FreeGachaByActivityNotifyHandler(10060));
-            dictionary.Add(10061, new MultiMessageNotifyHandle(new int[]
+            notifys.Add(10064, new EveryDayChanllegeNotifyHandler(10064));
+            notifys.Add(10060, new FreeGachaByActivityNotifyHandler(10060));
+            notifys.Add(10061, new MultiMessageNotifyHandle(new int[]
             {
             10061,
             10060,
             100
             }));
-            dictionary.Add(10066, new ActivityMultiNotifyHandle(10066));
-            dictionary.Add(10067, new ActivityHeroPairNotifyHandler(10067));
-            dictionary.Add(10059, new ActivitySmallGameNotifyHandler(10059));
-            dictionary.Add(10068, new ActivityMonsterNotifyHandler(10068));
-            dictionary.Add(10069, new ActivityPilePrizeSolitaryNotifyHandler(10069));
-            dictionary.Add(10074, new MultiMessageNotifyHandle(new int[]
+            notifys.Add(10066, new ActivityMultiNotifyHandle(10066));
+            notifys.Add(10067, new ActivityHeroPairNotifyHandler(10067));
+            notifys.Add(10059, new ActivitySmallGameNotifyHandler(10059));
+            notifys.Add(10068, new ActivityMonsterNotifyHandler(10068));
+            notifys.Add(10069, new ActivityPilePrizeSolitaryNotifyHandler(10069));
+            notifys.Add(10074, new MultiMessageNotifyHandle(new int[]
             {
             10074,
             10071,
             10073,
             10126
             }));
-            dictionary.Add(10071, new TaixuMiragePorpNotifyHandler(10071));
-            dictionary.Add(10073, new TaixuMirageAlchemyNotifyHandler(10073));
-            dictionary.Add(10126, new TaixuMirageFightChanceNotifyHandler(10126));
-            dictionary.Add(10072, new FairArenaFirstNotifyHandler(10072));
-            dictionary.Add(10121, new HeroLegendNotifyHandler(10121));
-            dictionary.Add(10075, new ActivityBigMonoNotifyHandler(10075));
-            dictionary.Add(10076, new BagGemstonelHandler(10076));
-            dictionary.Add(10077, new ActivityTimeLimitBossNotifyHandler(10077));
-            dictionary.Add(10081, new MultiMessageNotifyHandle(new int[]
+            notifys.Add(10071, new TaixuMiragePorpNotifyHandler(10071));
+            notifys.Add(10073, new TaixuMirageAlchemyNotifyHandler(10073));
+            notifys.Add(10126, new TaixuMirageFightChanceNotifyHandler(10126));
+            notifys.Add(10072, new FairArenaFirstNotifyHandler(10072));
+            notifys.Add(10121, new HeroLegendNotifyHandler(10121));
+            notifys.Add(10075, new ActivityBigMonoNotifyHandler(10075));
+            notifys.Add(10076, new BagGemstonelHandler(10076));
+            notifys.Add(10077, new ActivityTimeLimitBossNotifyHandler(10077));
+            notifys.Add(10081, new MultiMessageNotifyHandle(new int[]
             {
             10081,
             10078,
             10080,
             10079
             }));
-            dictionary.Add(10078, new GuildWarNewCanFightNotifyHandler(10078));
-            dictionary.Add(10080, new GuildWarNewMasterClickNotifyHandler(10080));
-            dictionary.Add(10079, new GuildWarNewNoSignInNotifyHandler(10079));
-            dictionary.Add(10085, new MultiMessageNotifyHandle(new int[]
+            notifys.Add(10078, new GuildWarNewCanFightNotifyHandler(10078));
+            notifys.Add(10080, new GuildWarNewMasterClickNotifyHandler(10080));
+            notifys.Add(10079, new GuildWarNewNoSignInNotifyHandler(10079));
+            notifys.Add(10085, new MultiMessageNotifyHandle(new int[]
             {
             10085,
             10082,
             10083,
             10084
             }));
-            dictionary.Add(10082, new AncientWarsTaskNotifyHandler(10082));
-            dictionary.Add(10083, new AncientWarsAwardNotifyHandler(10083));
-            dictionary.Add(10084, new AncientWarsSignNotifyHandler(10084));
-            dictionary.Add(10086, new FriendTeamInviteListNotifyHandler(10086));
-            dictionary.Add(10092, new FriendTeamTaskLivenessAwardNotifyHandler(10092));
-            dictionary.Add(10093, new FriendTeamTaskCanGetNotifyHandler(10093));
-            dictionary.Add(10090, new FriendTeamPrivilegeTaskCanGetNotifyHandler(10090));
-            dictionary.Add(10091, new MultiMessageNotifyHandle(new int[]
+            notifys.Add(10082, new AncientWarsTaskNotifyHandler(10082));
+            notifys.Add(10083, new AncientWarsAwardNotifyHandler(10083));
+            notifys.Add(10084, new AncientWarsSignNotifyHandler(10084));
+            notifys.Add(10086, new FriendTeamInviteListNotifyHandler(10086));
+            notifys.Add(10092, new FriendTeamTaskLivenessAwardNotifyHandler(10092));
+            notifys.Add(10093, new FriendTeamTaskCanGetNotifyHandler(10093));
+            notifys.Add(10090, new FriendTeamPrivilegeTaskCanGetNotifyHandler(10090));
+            notifys.Add(10091, new MultiMessageNotifyHandle(new int[]
             {
             10091,
             10092,
             10093
             }));
-            dictionary.Add(10087, new ActivityLoginBlessNotifyHandler(10087));
-            dictionary.Add(10089, new MultiMessageNotifyHandle(new int[]
+            notifys.Add(10087, new ActivityLoginBlessNotifyHandler(10087));
+            notifys.Add(10089, new MultiMessageNotifyHandle(new int[]
             {
             10089,
             10088,
             10039
             }));
-            dictionary.Add(10088, new HeroEquipNotifyHandler(10088));
-            dictionary.Add(10094, new NewTeamArenaFightNotifyHandler(10094));
-            dictionary.Add(10098, new TaixuMineGetNotifyHandler(10098));
-            dictionary.Add(10096, new UnGetMedalTaskHandle(10096));
-            dictionary.Add(5, new MultiMessageNotifyHandle(new int[]
+            notifys.Add(10088, new HeroEquipNotifyHandler(10088));
+            notifys.Add(10094, new NewTeamArenaFightNotifyHandler(10094));
+            notifys.Add(10098, new TaixuMineGetNotifyHandler(10098));
+            notifys.Add(10096, new UnGetMedalTaskHandle(10096));
+            notifys.Add(5, new MultiMessageNotifyHandle(new int[]
             {
             5,
             3,
@@ -1412,64 +1412,64 @@ namespace LORLALIN
             10091,
             10096
             }));
-            dictionary.Add(10097, new ActivityShopFreeNotifyHandler(10097));
-            dictionary.Add(10099, new ActivityLoveGiftNotifyHandler(10099));
-            dictionary.Add(10103, new PetDependentsOpenNotifyHandler(10103));
-            dictionary.Add(10104, new MultiMessageNotifyHandle(new int[]
+            notifys.Add(10097, new ActivityShopFreeNotifyHandler(10097));
+            notifys.Add(10099, new ActivityLoveGiftNotifyHandler(10099));
+            notifys.Add(10103, new PetDependentsOpenNotifyHandler(10103));
+            notifys.Add(10104, new MultiMessageNotifyHandle(new int[]
             {
             10104,
             10103,
             10046
             }));
-            dictionary.Add(10105, new FriendTeamApplyNotifyHandler(10105));
-            dictionary.Add(10106, new ChampionClickNotifyHandle(10106));
-            dictionary.Add(10095, new MultiMessageNotifyHandle(new int[]
+            notifys.Add(10105, new FriendTeamApplyNotifyHandler(10105));
+            notifys.Add(10106, new ChampionClickNotifyHandle(10106));
+            notifys.Add(10095, new MultiMessageNotifyHandle(new int[]
             {
             10095,
             10094,
             10070,
             10106
             }));
-            dictionary.Add(10107, new HomewordCoinNotifyHandler(10107));
-            dictionary.Add(10111, new FaerisFarmNotifyHandler(10111));
-            dictionary.Add(10108, new ThreeThroneNotifyHander(10108));
-            dictionary.Add(10113, new ActivityGrainNotifyHandler(10113));
-            dictionary.Add(10114, new ActivityTreasuryNotifyHandler(10114));
-            dictionary.Add(10122, new ActivityCrazyGachaNotifyHandler(10122));
-            dictionary.Add(10123, new ActivitySeverPilePrizeNotifyHandler(10123));
-            dictionary.Add(10115, new ActivityTourNotifyHandler(10115));
-            dictionary.Add(10116, new ActivityShopCatNotifyHandler(10116));
-            dictionary.Add(10112, new ActivityHeroModelNotifyHandler(10112));
-            dictionary.Add(10127, new ActivityLotteryNotifyHandler(10127));
-            dictionary.Add(10129, new ActivityRouletteNewNotifyHandler(10129));
+            notifys.Add(10107, new HomewordCoinNotifyHandler(10107));
+            notifys.Add(10111, new FaerisFarmNotifyHandler(10111));
+            notifys.Add(10108, new ThreeThroneNotifyHander(10108));
+            notifys.Add(10113, new ActivityGrainNotifyHandler(10113));
+            notifys.Add(10114, new ActivityTreasuryNotifyHandler(10114));
+            notifys.Add(10122, new ActivityCrazyGachaNotifyHandler(10122));
+            notifys.Add(10123, new ActivitySeverPilePrizeNotifyHandler(10123));
+            notifys.Add(10115, new ActivityTourNotifyHandler(10115));
+            notifys.Add(10116, new ActivityShopCatNotifyHandler(10116));
+            notifys.Add(10112, new ActivityHeroModelNotifyHandler(10112));
+            notifys.Add(10127, new ActivityLotteryNotifyHandler(10127));
+            notifys.Add(10129, new ActivityRouletteNewNotifyHandler(10129));
             // Each cycle activity id gets its own handler. An id that repeats one added above
             // makes Add throw.
             for (var index = 0; index < HotfixNotifyType.CycleMainArray.Length; index++)
             {
                 var item = HotfixNotifyType.CycleMainArray[index];
-                dictionary.Add(item, new ActivityMultiNotifyHandle(item));
+                notifys.Add(item, new ActivityMultiNotifyHandle(item));
             }
-            dictionary.Add(10109, new CanActiveHeroFetterNotifyHandler(10109));
-            dictionary.Add(10110, new MultiMessageNotifyHandle(new int[]
+            notifys.Add(10109, new CanActiveHeroFetterNotifyHandler(10109));
+            notifys.Add(10110, new MultiMessageNotifyHandle(new int[]
             {
             10110,
             10107,
             10109,
             10111
             }));
-            dictionary.Add(10117, new SnowZoneNotifyHandler(10117));
-            dictionary.Add(10118, new VirtualDreamlandNotifyHandler(10118));
-            dictionary.Add(10119, new DeadlyTrainNotifyHandler(10119));
-            dictionary.Add(10120, new MultiMessageNotifyHandle(new int[]
+            notifys.Add(10117, new SnowZoneNotifyHandler(10117));
+            notifys.Add(10118, new VirtualDreamlandNotifyHandler(10118));
+            notifys.Add(10119, new DeadlyTrainNotifyHandler(10119));
+            notifys.Add(10120, new MultiMessageNotifyHandle(new int[]
             {
             10120,
             10119,
             162
             }));
-            dictionary.Add(10124, new ActivityCharGuessNotifyHandler(10124));
-            dictionary.Add(10125, new OtherWorldNotifyHandler(10125));
-            dictionary.Add(20000, new AllShowNotifyHandler(20000));
-            return dictionary;
+            notifys.Add(10124, new ActivityCharGuessNotifyHandler(10124));
+            notifys.Add(10125, new OtherWorldNotifyHandler(10125));
+            notifys.Add(20000, new AllShowNotifyHandler(20000));
+            return notifys;
         }
 
         /// <summary>

@@ -668,33 +668,33 @@ namespace Dalnoro.App.FriendTeam {
 						TeamData.Reset();
 					}
 
-					SpObject obj = null;
-					obj = sp.Data["Name"]; if (obj != null) SetName(obj.AsString());
-					obj = sp.Data["Id"]; if (obj != null) TeamData.id = obj.AsUint();
-					obj = sp.Data["TeamList"];
-					if (obj != null) {
-						SpObject[] objs = SpUtil.ToSpObjectArray(obj);
+					SpObject value = null;
+					value = sp.Data["Name"]; if (value != null) SetName(value.AsString());
+					value = sp.Data["Id"]; if (value != null) TeamData.id = value.AsUint();
+					value = sp.Data["TeamList"];
+					if (value != null) {
+						SpObject[] objs = SpUtil.ToSpObjectArray(value);
 						for (int i = 0; i < objs.Length; i++) {
 							FriendTeamMemberInfo info = new FriendTeamMemberInfo();
-							obj = objs[i]["UserId"]; if (obj != null) info.userId = obj.AsUint();
-					obj = objs[i]["Role"]; if (obj != null) info.Role = obj.AsByte();
+							value = objs[i]["UserId"]; if (value != null) info.userId = value.AsUint();
+					value = objs[i]["Role"]; if (value != null) info.Role = value.AsByte();
 							info.HonorId = objs[i].GetHonorId("HonorId");
 					info.TitleId = objs[i].GetTitleId("TitleId");
-					obj = objs[i]["Level"]; if (obj != null) info.Level = obj.AsUint();
-					obj = objs[i]["Nickname"]; if (obj != null) info.Nickname = obj.AsString();
-					obj = objs[i]["Time"]; if (obj != null) info.time = TimeUtil.ToServerLocalDateTime(obj.AsLong());
+					value = objs[i]["Level"]; if (value != null) info.Level = value.AsUint();
+					value = objs[i]["Nickname"]; if (value != null) info.Nickname = value.AsString();
+					value = objs[i]["Time"]; if (value != null) info.time = TimeUtil.ToServerLocalDateTime(value.AsLong());
 					info.HeadBorder = objs[i].GetHeadBorder("HeadBorder");
 					info.HeadImgId = objs[i].GetHeadImgId("HeadImgId");
-							obj = objs[i]["Liveness"]; 
+							value = objs[i]["Liveness"]; 
 							// Liveness is stored only for members with a nonzero user id, so no
 							// entry is ever keyed by 0.
-							if (obj != null && info.userId > 0) {
-								SetLiveness(info.userId, obj.AsInt(), true);
+							if (value != null && info.userId > 0) {
+								SetLiveness(info.userId, value.AsInt(), true);
 							}
 							AddMember(info);
 						}
 					}
-					obj = sp.Data["Liveness"]; if (obj != null) TeamData.Liveness.SelfLiveness = sp.Data["Liveness"].AsInt();
+					value = sp.Data["Liveness"]; if (value != null) TeamData.Liveness.SelfLiveness = sp.Data["Liveness"].AsInt();
 				}
 				// Applications are fetched only when this client leads a team that still has room,
 				// since only then can they be accepted.
@@ -879,21 +879,21 @@ namespace Dalnoro.App.FriendTeam {
 				// The invite list is cleared even when the reply carries no data.
 				inviteList.Clear();
 				if (sp.Data != null) {
-					SpObject obj = null;
-					obj = sp.Data["InviteList"];
-					if (obj != null) {
-						SpObject[] objs = SpUtil.ToSpObjectArray(obj);
+					SpObject value = null;
+					value = sp.Data["InviteList"];
+					if (value != null) {
+						SpObject[] objs = SpUtil.ToSpObjectArray(value);
 						for (var i = 0; i < objs.Length; i++) {
 							FriendTeamInviteInfo info = new FriendTeamInviteInfo();
 							inviteList.Add(info);
-							obj = objs[i]["Id"]; if (obj != null) info.id = obj.AsInt();
-					obj = objs[i]["Number"]; if (obj != null) info.number = obj.AsInt();
-					obj = objs[i]["Time"]; if (obj != null) info.time = TimeUtil.ToServerLocalDateTime(obj.AsLong());
-					obj = objs[i]["Name"]; if (obj != null) info.teamName = obj.AsString();
+							value = objs[i]["Id"]; if (value != null) info.id = value.AsInt();
+					value = objs[i]["Number"]; if (value != null) info.number = value.AsInt();
+					value = objs[i]["Time"]; if (value != null) info.time = TimeUtil.ToServerLocalDateTime(value.AsLong());
+					value = objs[i]["Name"]; if (value != null) info.teamName = value.AsString();
 					info.leaderInfo.TitleId = objs[i].GetTitleId("LeaderTitleId");
 							info.leaderInfo.HonorId = objs[i].GetHonorId("LeaderHonorId");
-					obj = objs[i]["LeaderLevel"]; if (obj != null) info.leaderInfo.Level = obj.AsUint();
-					obj = objs[i]["LeaderName"]; if (obj != null) info.leaderInfo.Nickname = obj.AsString();
+					value = objs[i]["LeaderLevel"]; if (value != null) info.leaderInfo.Level = value.AsUint();
+					value = objs[i]["LeaderName"]; if (value != null) info.leaderInfo.Nickname = value.AsString();
 					info.leaderInfo.HeadBorder = objs[i].GetHeadBorder("LeaderHeadBorder");
 					info.leaderInfo.HeadImgId = objs[i].GetHeadImgId("LeaderHeadImgId");
 						}
@@ -943,24 +943,24 @@ namespace Dalnoro.App.FriendTeam {
 			}
 			FriendTeamMemberInfo info = new FriendTeamMemberInfo();
 			info.Role = 1;
-			SpObject obj = null;
-			obj = sp.Data["UserId"];
-			if (obj != null) {
-				info.userId = obj.AsUint();
+			SpObject value = null;
+			value = sp.Data["UserId"];
+			if (value != null) {
+				info.userId = value.AsUint();
 			}
 							info.HeadBorder = sp.Data.GetHeadBorder("HeadBorder");
 							info.HeadImgId = sp.Data.GetHeadImgId("HeadImgId");
-			obj = sp.Data["Nickname"];
-			if (obj != null) {
-				info.Nickname = obj.AsString();
+			value = sp.Data["Nickname"];
+			if (value != null) {
+				info.Nickname = value.AsString();
 			}
-			obj = sp.Data["Level"];
-			if (obj != null) {
-				info.Level = obj.AsUint();
+			value = sp.Data["Level"];
+			if (value != null) {
+				info.Level = value.AsUint();
 			}
-			obj = sp.Data["Time"];
-			if (obj != null) {
-				info.time = TimeUtil.ToServerLocalDateTime(obj.AsLong());
+			value = sp.Data["Time"];
+			if (value != null) {
+				info.time = TimeUtil.ToServerLocalDateTime(value.AsLong());
 			}
 			// A push without Time, or with Time mapping to the default DateTime, falls back to the
 			// current server time. The member's join time is therefore never left unset.
@@ -969,13 +969,13 @@ namespace Dalnoro.App.FriendTeam {
 			}
 			info.TitleId = sp.Data.GetTitleId("TitleId");
 			info.HonorId = sp.Data.GetHonorId("HonorId");
-			obj = sp.Data["Accept"];
+			value = sp.Data["Accept"];
 			// Accept defaults to 1 when the field is absent, so a push without it is treated as a
 			// join. With 0, only the friend's invite marker is cleared. Any other value changes
 			// nothing, but listeners are still notified.
 			Int32 accept = 1;
-			if (obj != null) {
-				accept = obj.AsInt();
+			if (value != null) {
+				accept = value.AsInt();
 			}
 			if (accept == 1) {
 				AddMember(info);
@@ -994,18 +994,18 @@ namespace Dalnoro.App.FriendTeam {
 
 		private static void TeamMsgChangePush(SpRpcResult sp) {
 			tempMsgInfo.Clear();
-			SpObject obj = null;
-			obj = sp.Data["Type"];
-			if (obj != null) {
-				tempMsgInfo.Type = (FriendTeamMsgType)obj.AsInt();
+			SpObject value = null;
+			value = sp.Data["Type"];
+			if (value != null) {
+				tempMsgInfo.Type = (FriendTeamMsgType)value.AsInt();
 			}
-			obj = sp.Data["UserId"];
-			if (obj != null) {
-				tempMsgInfo.userId = obj.AsUint();
+			value = sp.Data["UserId"];
+			if (value != null) {
+				tempMsgInfo.userId = value.AsUint();
 			}
-			obj = sp.Data["Name"];
-			if (obj != null) {
-				tempMsgInfo.teamName = obj.AsString();
+			value = sp.Data["Name"];
+			if (value != null) {
+				tempMsgInfo.teamName = value.AsString();
 			}
 			// Quit and Kick of the local user drop the whole team. For another user they remove
 			// only that member, their friend team name and their liveness entry.

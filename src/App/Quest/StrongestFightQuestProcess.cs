@@ -38,12 +38,12 @@ namespace Dalnoro.App.Quest
             //1	战斗常规布阵
             //15 精灵商店
             //54 最强布阵 
-            int form1 = FightManager.formationHandler.GetFightPower(54);
-            int form2 = FightManager.formationHandler.GetFightPower(1);
-            int form3 = FightManager.formationHandler.GetFightPower(15);
+            int strongestPower = FightManager.formationHandler.GetFightPower(54);
+            int normalPower = FightManager.formationHandler.GetFightPower(1);
+            int shopPower = FightManager.formationHandler.GetFightPower(15);
             // Takes the max of the three, so a stronger lineup saved in any of them raises the
             // step, and a weaker best lineup lowers it.
-            SetProcessComplete((long)Math.Max(Math.Max(form1, form2), form3));
+            SetProcessComplete((long)Math.Max(Math.Max(strongestPower, normalPower), shopPower));
         }
         public override void Destroy()
         {

@@ -486,15 +486,15 @@ namespace Dalnoro.App
         /// </summary>
         private static void ExchangeDependents(PetNewInfo pet1, PetNewInfo pet2)
         {
-            List<PetNewDependentsInfo> list1 = new List<PetNewDependentsInfo>();
-            List<PetNewDependentsInfo> list2 = new List<PetNewDependentsInfo>();
+            List<PetNewDependentsInfo> dependents1 = new List<PetNewDependentsInfo>();
+            List<PetNewDependentsInfo> dependents2 = new List<PetNewDependentsInfo>();
 
-            list1.AddRange(pet1.dependents);
-            list2.AddRange(pet2.dependents);
+            dependents1.AddRange(pet1.dependents);
+            dependents2.AddRange(pet2.dependents);
             pet1.dependents.Clear();
-            for (int i = 0; i < list2.Count; i++)
+            for (int i = 0; i < dependents2.Count; i++)
             {
-                PetNewDependentsInfo dependent = list2[i];
+                PetNewDependentsInfo dependent = dependents2[i];
 
                 // The cached info is cleared before mainId changes because the slot now belongs to
                 // the other pet; the helper is still resolved through the cache before uid is set
@@ -511,12 +511,12 @@ namespace Dalnoro.App
                 }
                 dependent.uid = 0;
             }
-            pet1.dependents.AddRange(list2);
+            pet1.dependents.AddRange(dependents2);
 
             pet2.dependents.Clear();
-            for (int i = 0; i < list1.Count; i++)
+            for (int i = 0; i < dependents1.Count; i++)
             {
-                PetNewDependentsInfo dependent = list1[i];
+                PetNewDependentsInfo dependent = dependents1[i];
 
                 dependent.CleanInfoCache();
                 dependent.mainId = pet2.uid;
@@ -530,7 +530,7 @@ namespace Dalnoro.App
                 }
                 dependent.uid = 0;
             }
-            pet2.dependents.AddRange(list1);
+            pet2.dependents.AddRange(dependents1);
         }
 
         private static void SetActivePet(uint min, uint max, NewPetDefinition def)

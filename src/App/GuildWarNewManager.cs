@@ -644,8 +644,7 @@ namespace Dalnoro.App
             DateTime signInStateTime = startTime.AddDays(3);
             DateTime signInEndEndTime = signInStateTime.AddDays(2);
             DateTime fightStateTime = signInEndEndTime.AddDays(2);
-            DateTime fightEndTime = fightStateTime.AddDays(7);
-            return fightEndTime;
+            return fightStateTime.AddDays(7);
         }
 
         //现在的情况就是需要知道当前周期现在是什么状态

@@ -958,8 +958,7 @@ namespace Dalnoro.App.ThroneNew
             // Once enough time has passed to refill every missing attempt, no countdown is shown.
             // For example, with maxFightTime 5, fightTime 3 and fightCd 600, this happens after
             // 1200 seconds.
-            bool maxedOut = totalSeconds > ((maxFightTime - fightTime) * fightCd);
-            if (maxedOut)
+            if (totalSeconds > ((maxFightTime - fightTime) * fightCd))
             {
                 return 0;
             }

@@ -75,13 +75,13 @@ namespace Dalnoro.Hotfix
         private void Initialize(byte[] bytes)
         {
             this._sectionDict.Clear();
-            bool flag = false;
+            bool isMainTable = false;
             // Only the main adventure table resets the shared boss award, the adventure list and
             // the minimum section.
             if (this._duplicateName == DuplicateListDefined.duplicateName)
             {
                 HotAdventureHandler.bossExAward = null;
-                flag = true;
+                isMainTable = true;
                 this.adventureList.Clear();
                 DuplicateSubDefined.duplicate_main_minSection = 1u;
             }
@@ -92,19 +92,19 @@ namespace Dalnoro.Hotfix
                 var itemNode = info.nodeList[i];
                 string str;
                 info.TryGetValue(itemNode, "sectionId", out str);
-                uint num = str.ToUInt32();
+                uint sectionId = str.ToUInt32();
                 // Rows of one section are expected to be contiguous; the cached section is reused
                 // until the id changes, otherwise it is looked up again.
-                if (sectionDefinition == null || sectionDefinition.id != num)
+                if (sectionDefinition == null || sectionDefinition.id != sectionId)
                 {
                     sectionDefinition = null;
-                    sectionDefinition = this.GetSectionDefinition(num);
+                    sectionDefinition = this.GetSectionDefinition(sectionId);
                 }
                 if (sectionDefinition == null)
                 {
                     sectionDefinition = new SectionDefinition();
                     sectionDefinition.difficultyMap = new Dictionary<byte, List<LevelDefinition>>();
-                    sectionDefinition.id = num;
+                    sectionDefinition.id = sectionId;
                     info.TryGetValue(itemNode, "sectionName", out str);
                     sectionDefinition.name = LangDefined.GetText(str);
                     info.TryGetValue(itemNode, "openLevel", out str);
@@ -121,7 +121,7 @@ namespace Dalnoro.Hotfix
                     info.TryGetValue(itemNode, "spaceShipOpen", out str);
                     sectionDefinition.spaceShipOpen = str.ToUInt32();
                     sectionDefinition.ParseExtend(info, itemNode);
-                    if (flag)
+                    if (isMainTable)
                     {
                         this.adventureList.Add(sectionDefinition);
                         // The first section read sets the minimum; later sections leave it as is.
@@ -132,18 +132,18 @@ namespace Dalnoro.Hotfix
                     }
                 }
                 info.TryGetValue(itemNode, "difficulty", out str);
-                byte num2 = str.ToByte();
-                LevelDefinition item = LevelDefinition.Create(num, num2, info, itemNode);
-                List<LevelDefinition> list = null;
-                if (!sectionDefinition.difficultyMap.TryGetValue(num2, out list))
+                byte difficulty = str.ToByte();
+                LevelDefinition item = LevelDefinition.Create(sectionId, difficulty, info, itemNode);
+                List<LevelDefinition> levelList = null;
+                if (!sectionDefinition.difficultyMap.TryGetValue(difficulty, out levelList))
                 {
-                    list = new List<LevelDefinition>();
-                    sectionDefinition.difficultyMap.Add(num2, list);
+                    levelList = new List<LevelDefinition>();
+                    sectionDefinition.difficultyMap.Add(difficulty, levelList);
                 }
-                list.Add(item);
+                levelList.Add(item);
             }
             info.Clear();
-            if (flag)
+            if (isMainTable)
             {
                 // Mirrors the list into the existing DuplicateDefined singleton only if it was
                 // already created; otherwise it is left untouched.

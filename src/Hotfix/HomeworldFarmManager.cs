@@ -581,15 +581,15 @@ namespace Dalnoro.Hotfix
 		public static void GotFaeriesPlant(List<int> id)
 		{
 			var info = GetInfo(UserManager.roleId);
-			foreach(int item in id)
+			foreach(int seedIndex in id)
 			{
-				var seed = info.framsItems.Find(p => p.index == item);
+				var seed = info.framsItems.Find(p => p.index == seedIndex);
 				if(seed != null)
 				{
-					var item2 = HomeworldFarmDefined.GetInstance().GetSeedDef(seed.itemId);
-					if(item2 != null)
+					var seedDef = HomeworldFarmDefined.GetInstance().GetSeedDef(seed.itemId);
+					if(seedDef != null)
 					{
-						info.exp += item2.gardenExp;
+						info.exp += seedDef.gardenExp;
 					}
 
 					foreach(var sx in HomeworldFarmDefined.GetInstance().gardenDefines)

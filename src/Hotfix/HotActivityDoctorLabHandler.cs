@@ -86,8 +86,8 @@ namespace Dalnoro.Hotfix
                     }
 
                     // A param of 0 is stored as sequence 1.
-                    uint val = (uint)info.definition.param;
-                    _squDic[info.id] = val == 0 ? 1 : val;
+                    uint defaultSequence = (uint)info.definition.param;
+                    _squDic[info.id] = defaultSequence == 0 ? 1 : defaultSequence;
                 }
             }
 
@@ -101,8 +101,8 @@ namespace Dalnoro.Hotfix
             // is wiped afterwards.
             bool isReset = false;
             Hashtable table = JsonUtil.jsonDecode(json) as Hashtable;
-            uint val = (uint)info.definition.param;
-            _squDic[info.id] = val == 0 ? 1 : val;
+            uint defaultSequence = (uint)info.definition.param;
+            _squDic[info.id] = defaultSequence == 0 ? 1 : defaultSequence;
             if (table != null)
             {
                 if (table["sq"] != null)
@@ -123,8 +123,8 @@ namespace Dalnoro.Hotfix
                         if ((Dalnoro.App.TimeDate.TimeManager.GetServerLocalDateTime() - startTime).TotalDays >= 30)
                         {
                             isReset = true;
-                            uint val1 = (uint)info.definition.param;
-                            _squDic[info.id] = val1 == 0 ? 1 : val1;
+                            uint resetSequence = (uint)info.definition.param;
+                            _squDic[info.id] = resetSequence == 0 ? 1 : resetSequence;
                         }
                         _startTime[info.id] = startTime;
                     }
@@ -198,8 +198,8 @@ namespace Dalnoro.Hotfix
                 ActivityInfo info = ActivityManager.GetActivityInfo(id);
                 if (info != null)
                 {
-                    uint val = (uint)info.definition.param;
-                    _squDic[info.id] = val == 0 ? 1 : val;
+                    uint defaultSequence = (uint)info.definition.param;
+                    _squDic[info.id] = defaultSequence == 0 ? 1 : defaultSequence;
                     return _squDic[info.id];
                 }
             }

@@ -140,13 +140,13 @@ namespace Dalnoro.Hotfix
 
                 
                 AssetManager.PreviewCancelLoad(OnHeroIdComplete);
-                string val;
+                string unitImgId;
                 // The hero image id is optional in passHotData; a missing or empty value clears
                 // the texture.
-                info.definition.passHotData.TryGetValue("unitImgId", out val);
+                info.definition.passHotData.TryGetValue("unitImgId", out unitImgId);
 
-                if(!string.IsNullOrEmpty(val))
-                AssetManager.PreviewLoad("Preview/Activity", val.ToUInt32(), OnHeroIdComplete, null, LangManager.systemLang, true);
+                if(!string.IsNullOrEmpty(unitImgId))
+                AssetManager.PreviewLoad("Preview/Activity", unitImgId.ToUInt32(), OnHeroIdComplete, null, LangManager.systemLang, true);
                 else
                 {
                     _personTex.mainTexture = null;
@@ -589,19 +589,19 @@ namespace Dalnoro.Hotfix
             uint idx = 0;
             ActivityDoctorLabRewardShowItemInfo maxInfo = null;
             ActivityDoctorLabRewardShowSv sv = group.GetPrivateField("_rewardShowSv") as ActivityDoctorLabRewardShowSv;
-            List<List<ActivityDoctorLabRewardShowItem>> list = sv.itemsList;
+            List<List<ActivityDoctorLabRewardShowItem>> itemRows = sv.itemsList;
            
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < itemRows.Count; i++)
             {
-                var item1 = list[i];
-                for (int j = 0; j < item1.Count; j++)
+                var rowItems = itemRows[i];
+                for (int j = 0; j < rowItems.Count; j++)
                 {
                     // Rows are compared by normalDef.level, so every info reached here needs a
                     // normalDef.
-                    if (item1[j].Info != null && idx < item1[j].Info.normalDef.level)
+                    if (rowItems[j].Info != null && idx < rowItems[j].Info.normalDef.level)
                     {
-                        idx = item1[j].Info.normalDef.level;
-                        maxInfo = item1[j].Info;
+                        idx = rowItems[j].Info.normalDef.level;
+                        maxInfo = rowItems[j].Info;
                     }
                 }
             }

@@ -182,10 +182,10 @@ namespace Dalnoro.Hotfix
                 {
                     var _desLabel = (UILabel)ClassPrivateTool.GetPrivateField(source, "_desLabel");
                     _desLabel.text = _itemInfo.definition.des;
-                    var num = Math.Max(0, (int)(_itemInfo.endTime - TimeManager.GetServerLocalDateTime()).TotalSeconds);
-                    if (num >= 0)
+                    var leftSeconds = Math.Max(0, (int)(_itemInfo.endTime - TimeManager.GetServerLocalDateTime()).TotalSeconds);
+                    if (leftSeconds >= 0)
                     {
-                        var offsetString = TimeUtil.GetFullOffsetString(num);
+                        var offsetString = TimeUtil.GetFullOffsetString(leftSeconds);
                         _desLabel.text += string.Format(LangDefined.GetText("\n剩余时间:{0}"), offsetString);
                     }
                 }
@@ -302,10 +302,10 @@ namespace Dalnoro.Hotfix
                     if (isShowGem && def != null)
                     {
                         builder.Append(LangDefined.GetText("\n可能附加的额外属性:"));
-                        var list1 = GemstoneDefined.GetInstance().GetGemstoneGroupDefList(def.group);
-                        for (int i = 0; i < list1.Count; i++)
+                        var gemGroupDefs = GemstoneDefined.GetInstance().GetGemstoneGroupDefList(def.group);
+                        for (int i = 0; i < gemGroupDefs.Count; i++)
                         {
-                            var d1 = list1[i];
+                            var d1 = gemGroupDefs[i];
                             GemstoneDefinition d2 = null;
                             // At level 1 each group entry's subDef is used; higher levels look up
                             // the sub-definition with the matching level, and entries with no
@@ -440,10 +440,10 @@ namespace Dalnoro.Hotfix
                 {
                     var _desLabel = (UILabel)ClassPrivateTool.GetPrivateField(Source, "_desLabel");
                     _desLabel.text = _itemInfo.definition.des;
-                    var num = Math.Max(0, (int)(_itemInfo.endTime - TimeManager.GetServerLocalDateTime()).TotalSeconds);
-                    if (num >= 0)
+                    var leftSeconds = Math.Max(0, (int)(_itemInfo.endTime - TimeManager.GetServerLocalDateTime()).TotalSeconds);
+                    if (leftSeconds >= 0)
                     {
-                        var offsetString = TimeUtil.GetFullOffsetString(num);
+                        var offsetString = TimeUtil.GetFullOffsetString(leftSeconds);
                         _desLabel.text += string.Format(LangDefined.GetText("\n剩余时间:{0}"), offsetString);
                     }
                     return;
@@ -499,12 +499,12 @@ namespace Dalnoro.Hotfix
                 {
                     if (_equipInfo.passHotData.TryGetValue("ArtifactBook", out string value) && value == "1")
                     {
-                        var list = ArtifactEnhanceDefined.GetInstance().GetDefList(_equipInfo.equipId);
-                        if (list != null && list.Count > 0)
+                        var enhanceDefs = ArtifactEnhanceDefined.GetInstance().GetDefList(_equipInfo.equipId);
+                        if (enhanceDefs != null && enhanceDefs.Count > 0)
                         {
                             var inscriptionInfo = new EquipInscriptionInfo();
                             inscriptionInfo.equipId = _equipInfo.equipId;
-                            inscriptionInfo.SetArtifactBook(list);
+                            inscriptionInfo.SetArtifactBook(enhanceDefs);
                             HotEquipInfoUtil.SetEquipInscriptionInfo(_equipInfo, inscriptionInfo);
                         }
                     }
@@ -644,8 +644,8 @@ namespace Dalnoro.Hotfix
             {
                 if (_equipInfo.passHotData.TryGetValue("ArtifactBook", out string value) && value == "1")
                 {
-                    var list = ArtifactEnhanceDefined.GetInstance().GetDefList(_equipInfo.equipId);
-                    if (list != null && list.Count > 0)
+                    var enhanceDefs = ArtifactEnhanceDefined.GetInstance().GetDefList(_equipInfo.equipId);
+                    if (enhanceDefs != null && enhanceDefs.Count > 0)
                     {
                         UIManager.ShowModule(HotfixUIModuleName.ArtifactInscriptionPanel, new object[] { _equipInfo });
                     }
@@ -688,8 +688,8 @@ namespace Dalnoro.Hotfix
             {
                 if (_equipInfo.passHotData.TryGetValue("ArtifactBook", out string value) && value == "1")
                 {
-                    var list = ArtifactEnhanceDefined.GetInstance().GetDefList(_equipInfo.equipId);
-                    if (list != null && list.Count > 0)
+                    var enhanceDefs = ArtifactEnhanceDefined.GetInstance().GetDefList(_equipInfo.equipId);
+                    if (enhanceDefs != null && enhanceDefs.Count > 0)
                     {
                         if (artifactLookButton != null)
                         {
@@ -699,8 +699,8 @@ namespace Dalnoro.Hotfix
                 }
                 else
                 {
-                    var list = ArtifactEnhanceDefined.GetInstance().GetDefList(_equipInfo.equipId);
-                    if (list != null && list.Count > 0)
+                    var enhanceDefs = ArtifactEnhanceDefined.GetInstance().GetDefList(_equipInfo.equipId);
+                    if (enhanceDefs != null && enhanceDefs.Count > 0)
                     {
                         if (artifactEnhanceButton != null)
                         {

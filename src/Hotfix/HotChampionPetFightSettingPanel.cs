@@ -32,27 +32,27 @@ namespace Dalnoro.Hotfix
             _petSubPanel.Init();
             List<PetNewInfo> fightList = PetNewManager.GetFightList();
             fightList.Sort(PetNewInfo.OnSort3);
-            List<PetInfo> list = new List<PetInfo>();
-            List<PetInfo> list2 = new List<PetInfo>();
+            List<PetInfo> petList = new List<PetInfo>();
+            List<PetInfo> otherPets = new List<PetInfo>();
             for (int i = 0; i < fightList.Count; i++)
             {
                 PetNewInfo petNewInfo = fightList[i];
                 PetInfo petInfoByPetNewInfo = HotChampionHandler.GetPetInfoByPetNewInfo(petNewInfo);
                 if (ArenaManager.championHandler.tempPetInfo.IndexOf(petInfoByPetNewInfo) != -1)
                 {
-                    list.Add(petInfoByPetNewInfo);
+                    petList.Add(petInfoByPetNewInfo);
                 }
                 else
                 {
-                    list2.Add(petInfoByPetNewInfo);
+                    otherPets.Add(petInfoByPetNewInfo);
                 }
             }
-            list.AddRange(list2);
-            if (list != null && list.Count > 0)
+            petList.AddRange(otherPets);
+            if (petList != null && petList.Count > 0)
             {
                 _noGrownPetRemind.SetActive(false);
                 _petListPanel.gameObject.SetActive(true);
-                _petListPanel.Init(list);
+                _petListPanel.Init(petList);
             }
             else
             {
@@ -71,13 +71,13 @@ namespace Dalnoro.Hotfix
             {
                 return -1;
             }
-            bool flag = ArenaManager.championHandler.tempPetInfo.IndexOf(itemX) != -1;
-            bool flag2 = ArenaManager.championHandler.tempPetInfo.IndexOf(itemY) != -1;
-            if (flag && !flag2)
+            bool isXInTeam = ArenaManager.championHandler.tempPetInfo.IndexOf(itemX) != -1;
+            bool isYInTeam = ArenaManager.championHandler.tempPetInfo.IndexOf(itemY) != -1;
+            if (isXInTeam && !isYInTeam)
             {
                 return -1;
             }
-            if (!flag && flag2)
+            if (!isXInTeam && isYInTeam)
             {
                 return 1;
             }

@@ -189,10 +189,10 @@ namespace Dalnoro.Hotfix
                         {
                             if (result.Data["AwardList"] == null)
                             {
-                                List<SpObject> list = new List<SpObject>();
+                                List<SpObject> awardList = new List<SpObject>();
                                 SpTable item = new SpTable("Id", dropId, "Type", 5, "Count", dropNum);
-                                list.Add(item);
-                                result.Data.Insert("AwardList", new SpList<SpObject>(list));
+                                awardList.Add(item);
+                                result.Data.Insert("AwardList", new SpList<SpObject>(awardList));
                             }
                         }
                     }
@@ -230,16 +230,16 @@ namespace Dalnoro.Hotfix
             InitMonster();
             if (obj.Data["MonsterList"] != null)
             {
-                var array = obj.Data["MonsterList"].ToSpObjectArray();
-                if (array != null)
+                var monsterArray = obj.Data["MonsterList"].ToSpObjectArray();
+                if (monsterArray != null)
                 {
-                    for (int i = 0; i < array.Length; i++)
+                    for (int i = 0; i < monsterArray.Length; i++)
                     {
-                        var sp = array[i];
+                        var sp = monsterArray[i];
                         if (sp["Pos"] != null)
                         {
                             var pos = sp["Pos"].AsUint();
-                            DeadlyTrainManager.monsterInfo[pos] = MonsterInfo.ProtocalFromServes(array[i]);
+                            DeadlyTrainManager.monsterInfo[pos] = MonsterInfo.ProtocalFromServes(monsterArray[i]);
                         }
                     }
                 }
@@ -251,18 +251,18 @@ namespace Dalnoro.Hotfix
         {
             if (DeadlyTrainManager.levelDef != null)
             {
-                UnitSpawnerDefinition[] list = null;
+                UnitSpawnerDefinition[] spawners = null;
                 // Only the first wave fills the monster preview; an empty wave list leaves it
                 // empty.
                 if (DeadlyTrainManager.levelDef.waveList.Length > 0)
                 {
-                    list = DeadlyTrainManager.levelDef.waveList[0].spawnerList;
+                    spawners = DeadlyTrainManager.levelDef.waveList[0].spawnerList;
                 }
-                if (list != null)
+                if (spawners != null)
                 {
-                    for (int i = 0; i < list.Length; i++)
+                    for (int i = 0; i < spawners.Length; i++)
                     {
-                        var spawnerDef = list[i];
+                        var spawnerDef = spawners[i];
                         Debug.LogWarning("InitMonster-----------------------:" + spawnerDef.cellIndex.ToString());
                         DeadlyTrainManager.monsterInfo[(uint)spawnerDef.cellIndex] = new MonsterInfo
                         {

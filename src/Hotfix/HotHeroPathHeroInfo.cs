@@ -37,8 +37,8 @@ namespace Dalnoro.Hotfix
 					DoubleTable doubleTable = new DoubleTable();
 					foreach (DictionaryEntry item in hashtable)
 					{
-						double num2 = Convert.ToDouble(item.Value);
-						doubleTable.AddValue(item.Key.ToString(), num2);
+						double attrValue = Convert.ToDouble(item.Value);
+						doubleTable.AddValue(item.Key.ToString(), attrValue);
 					}
 					if (info.emptyHotObject == null)
 					{

@@ -20,31 +20,31 @@ namespace Dalnoro.Hotfix
 		{
             if (info.mirrorInfo != null)
             {
-                long num;
+                long totalPower;
                 if (info.mirrorInfo.heroList.Count > 0 && ((BaseGameHotFixInfoExtend)info.mirrorInfo.heroList[0]).passHotData.ContainsKey("MirrorAllFight"))
                 {
-                    long num2 = StringExtend.ToLong(((BaseGameHotFixInfoExtend)info.mirrorInfo.heroList[0]).passHotData["MirrorAllFight"]);
+                    long mirrorAllFight = StringExtend.ToLong(((BaseGameHotFixInfoExtend)info.mirrorInfo.heroList[0]).passHotData["MirrorAllFight"]);
                     // Zero counts as absent and falls through to the per-hero sum.
-                    if (num2 != 0L)
+                    if (mirrorAllFight != 0L)
                     {
-                        return num2;
+                        return mirrorAllFight;
                     }
                 }
-                num = 0L;
+                totalPower = 0L;
                 for (int i = 0; i < info.mirrorInfo.heroList.Count; i++)
                 {
                     HeroPathHeroInfo heroPathHeroInfo = info.mirrorInfo.heroList[i];
                     if (((BaseGameHotFixInfoExtend)heroPathHeroInfo).emptyHotObject != null && ((BaseGameHotFixInfoExtend)heroPathHeroInfo).emptyHotObject.ContainsKey("data"))
                     {
                         DoubleTable doubleTable = ((BaseGameHotFixInfoExtend)heroPathHeroInfo).emptyHotObject["data"] as DoubleTable;
-                        num += UnitCalculateUtil.GetFightPower(doubleTable, ((UnitInfo)heroPathHeroInfo.info).level);
+                        totalPower += UnitCalculateUtil.GetFightPower(doubleTable, ((UnitInfo)heroPathHeroInfo.info).level);
                     }
                     else
                     {
-                        num += info.mirrorInfo.heroList[i].fightPower;
+                        totalPower += info.mirrorInfo.heroList[i].fightPower;
                     }
                 }
-                return num;
+                return totalPower;
             }
             return 0L;
 		}

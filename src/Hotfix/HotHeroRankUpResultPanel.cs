@@ -39,54 +39,54 @@ namespace Dalnoro.Hotfix
 			ClassPrivateTool.SetPrivateField(panel, "_isOpenTweenScale", true);
 			panel.maskAlpha = 0.6f;
 			panel.maskDepth = 1;
-			UIPanel component = panel.transform.Find("TopPanel").GetComponent<UIPanel>();
-			component.addOrder = 4;
+			UIPanel topPanel = panel.transform.Find("TopPanel").GetComponent<UIPanel>();
+			topPanel.addOrder = 4;
 			// _nameLabelList must already exist and is appended to. The other three lists are new.
 			// All four are filled in the same order, so index i is the same row in each.
-			List<UILabel> privateField = ClassPrivateTool.GetPrivateField(panel, "_nameLabelList") as List<UILabel>;
-			List<UILabel> list = new List<UILabel>();
-			ClassPrivateTool.SetPrivateField(panel, "_growPreLabelList", list);
-			List<UILabel> list2 = new List<UILabel>();
-			ClassPrivateTool.SetPrivateField(panel, "_growNextLabelList", list2);
-			List<GameObject> list3 = new List<GameObject>();
-			ClassPrivateTool.SetPrivateField(panel, "_proGroupList", list3);
-			GameObject gameObject = component.transform.Find("Info").gameObject;
-			ClassPrivateTool.SetPrivateField(panel, "_info", gameObject);
-			GameObject gameObject2 = component.transform.Find("ProGroup").gameObject;
-			ClassPrivateTool.SetPrivateField(panel, "_proGroup", gameObject2);
+			List<UILabel> nameLabels = ClassPrivateTool.GetPrivateField(panel, "_nameLabelList") as List<UILabel>;
+			List<UILabel> growPreLabels = new List<UILabel>();
+			ClassPrivateTool.SetPrivateField(panel, "_growPreLabelList", growPreLabels);
+			List<UILabel> growNextLabels = new List<UILabel>();
+			ClassPrivateTool.SetPrivateField(panel, "_growNextLabelList", growNextLabels);
+			List<GameObject> proGroups = new List<GameObject>();
+			ClassPrivateTool.SetPrivateField(panel, "_proGroupList", proGroups);
+			GameObject infoObject = topPanel.transform.Find("Info").gameObject;
+			ClassPrivateTool.SetPrivateField(panel, "_info", infoObject);
+			GameObject proGroup = topPanel.transform.Find("ProGroup").gameObject;
+			ClassPrivateTool.SetPrivateField(panel, "_proGroup", proGroup);
 			// Children must be named AttributeLabel0 through AttributeLabel(childCount-1), each
 			// with Label and NextLabel children. A missing name throws.
-			for (int i = 0; i < gameObject2.transform.childCount; i++)
+			for (int i = 0; i < proGroup.transform.childCount; i++)
 			{
-				Transform transform = gameObject2.transform.Find("AttributeLabel" + i);
-				list3.Add(transform.gameObject);
-				privateField.Add(transform.GetComponent<UILabel>());
-				list.Add(transform.Find("Label").GetComponent<UILabel>());
-				list2.Add(transform.Find("NextLabel").GetComponent<UILabel>());
+				Transform attributeLabel = proGroup.transform.Find("AttributeLabel" + i);
+				proGroups.Add(attributeLabel.gameObject);
+				nameLabels.Add(attributeLabel.GetComponent<UILabel>());
+				growPreLabels.Add(attributeLabel.Find("Label").GetComponent<UILabel>());
+				growNextLabels.Add(attributeLabel.Find("NextLabel").GetComponent<UILabel>());
 			}
 			// The effect is optional and starts hidden.
 			if (panel.transform.Find("Effect") != null)
 			{
-				GameObject gameObject3 = panel.transform.Find("Effect").gameObject;
-				gameObject3.SetActive(value: false);
-				ClassPrivateTool.SetPrivateField(panel, "_effect", gameObject3);
+				GameObject effect = panel.transform.Find("Effect").gameObject;
+				effect.SetActive(value: false);
+				ClassPrivateTool.SetPrivateField(panel, "_effect", effect);
 			}
-			CommonIconHeroStar commonIconHeroStar = gameObject.transform.Find("QualityChange/Later").AddComponent<CommonIconHeroStar>();
-			CommonIconHeroStar commonIconHeroStar2 = gameObject.transform.Find("QualityChange/Original").AddComponent<CommonIconHeroStar>();
-			ClassPrivateTool.SetPrivateField(panel, "_starLater", commonIconHeroStar);
-			ClassPrivateTool.SetPrivateField(panel, "_starOriginal", commonIconHeroStar2);
-			UIDynamicLoader uIDynamicLoader = panel.transform.AddComponent<UIDynamicLoader>();
+			CommonIconHeroStar starLater = infoObject.transform.Find("QualityChange/Later").AddComponent<CommonIconHeroStar>();
+			CommonIconHeroStar starOriginal = infoObject.transform.Find("QualityChange/Original").AddComponent<CommonIconHeroStar>();
+			ClassPrivateTool.SetPrivateField(panel, "_starLater", starLater);
+			ClassPrivateTool.SetPrivateField(panel, "_starOriginal", starOriginal);
+			UIDynamicLoader bgLoader = panel.transform.AddComponent<UIDynamicLoader>();
 			// The path is "Dynamic/Bg".
-			uIDynamicLoader.Init($"{"Dynamic"}/{"Bg"}", DynamicBgFixedId.HeroStarUp);
-			uIDynamicLoader.offsetOrder = 1;
-			ClassPrivateTool.SetPrivateField(panel, "_loader", uIDynamicLoader);
-			Transform transform2 = panel.transform.Find("TopPanel/Skill/Grid");
+			bgLoader.Init($"{"Dynamic"}/{"Bg"}", DynamicBgFixedId.HeroStarUp);
+			bgLoader.offsetOrder = 1;
+			ClassPrivateTool.SetPrivateField(panel, "_loader", bgLoader);
+			Transform skillGrid = panel.transform.Find("TopPanel/Skill/Grid");
 			// Each slot's HeroSkillItem is swapped for a HotfixItem hosting
 			// HeroRankUpSkillShowItem. ShowInfo reaches that item through its panel property.
-			for (int j = 0; j < transform2.transform.childCount; j++)
+			for (int j = 0; j < skillGrid.transform.childCount; j++)
 			{
-				UnityEngine.Object.Destroy(transform2.GetChild(j).GetComponent<HeroSkillItem>());
-				transform2.GetChild(j).AddComponent<HotfixItem>().InitWithHotfixName("HeroRankUpSkillShowItem");
+				UnityEngine.Object.Destroy(skillGrid.GetChild(j).GetComponent<HeroSkillItem>());
+				skillGrid.GetChild(j).AddComponent<HotfixItem>().InitWithHotfixName("HeroRankUpSkillShowItem");
 			}
 			// Collected last, so it includes components added above.
 			UITweener[] tweens = panel.transform.GetComponentsInChildren<UITweener>();
@@ -95,48 +95,48 @@ namespace Dalnoro.Hotfix
 		[ReplaceFunction]
 		public static void ShowInfo(HeroRankUpResultPanel panel)
 		{
-			HeroInfo privateField = ClassPrivateTool.GetPrivateField(panel, "_heroInfo") as  HeroInfo;
-			CommonIconHeroStar commonIconHeroStar = ClassPrivateTool.GetPrivateField(panel, "_starOriginal") as CommonIconHeroStar;
-			CommonIconHeroStar commonIconHeroStar2 = ClassPrivateTool.GetPrivateField(panel, "_starLater") as CommonIconHeroStar;
-			List<GameObject> privateField2 = ClassPrivateTool.GetPrivateField(panel, "_proGroupList") as List<GameObject>;
+			HeroInfo heroInfo = ClassPrivateTool.GetPrivateField(panel, "_heroInfo") as  HeroInfo;
+			CommonIconHeroStar starOriginal = ClassPrivateTool.GetPrivateField(panel, "_starOriginal") as CommonIconHeroStar;
+			CommonIconHeroStar starLater = ClassPrivateTool.GetPrivateField(panel, "_starLater") as CommonIconHeroStar;
+			List<GameObject> proGroups = ClassPrivateTool.GetPrivateField(panel, "_proGroupList") as List<GameObject>;
 			ClassPrivateTool.GetPrivateField(panel, "_skillItems");
-			UILabel component = panel.transform.Find("TopPanel/Skill/Title/Label").GetComponent<UILabel>();
+			UILabel skillTitleLabel = panel.transform.Find("TopPanel/Skill/Title/Label").GetComponent<UILabel>();
 			// The hero already holds the new rank, so the old one is rank - 1. For example, rank 4
 			// shows stars 3 then 4.
-			byte star = (byte)(privateField.rank - 1);
-			commonIconHeroStar.Init(star);
-			commonIconHeroStar2.Init(privateField.rank);
+			byte star = (byte)(heroInfo.rank - 1);
+			starOriginal.Init(star);
+			starLater.Init(heroInfo.rank);
 			// One pooled UnitParam serves both builds. Its rank is switched between them, and it
 			// goes back to the pool afterwards.
 			UnitParam unitParam = PoolCache.GetObject<UnitParam>();
-			CreateUnitParam.CreateMyUnitParamAllAttr(unitParam, privateField);
+			CreateUnitParam.CreateMyUnitParamAllAttr(unitParam, heroInfo);
 			unitParam.rank = star;
 			DoubleTable fightAttribute = UnitAttributeUtil.CreateFixedAttribute(unitParam);
-			unitParam.rank = privateField.rank;
+			unitParam.rank = heroInfo.rank;
 			DoubleTable nextFightAttribute = UnitAttributeUtil.CreateFixedAttribute(unitParam);
 			PoolCache.PutObject(unitParam);
-			for (int i = 0; i < privateField2.Count; i++)
+			for (int i = 0; i < proGroups.Count; i++)
 			{
-				privateField2[i].SetActive(value: false);
+				proGroups[i].SetActive(value: false);
 			}
-			HeroRankUpDefinition rankDef = privateField.rankDef;
-			Transform transform = panel.transform.Find("TopPanel/Skill/Grid");
-			GameObject gameObject = panel.transform.Find("Title/Words").gameObject;
-			GameObject gameObject2 = panel.transform.Find("Title/Energize").gameObject;
+			HeroRankUpDefinition rankDef = heroInfo.rankDef;
+			Transform skillGrid = panel.transform.Find("TopPanel/Skill/Grid");
+			GameObject wordsTitle = panel.transform.Find("Title/Words").gameObject;
+			GameObject energizeTitle = panel.transform.Find("Title/Energize").gameObject;
 			// At or above EnergizeStar, the panel lists energize skills and shows the Energize
 			// title instead of Words.
-			if (privateField.rank >= HeroStar.EnergizeStar)
+			if (heroInfo.rank >= HeroStar.EnergizeStar)
 			{
-				component.text = LangDefined.GetText("解锁天赋");
+				skillTitleLabel.text = LangDefined.GetText("解锁天赋");
 				uint[] energizeSkills = rankDef.energizeSkills;
-				for (int j = 0; j < transform.transform.childCount; j++)
+				for (int j = 0; j < skillGrid.transform.childCount; j++)
 				{
-					HeroRankUpSkillShowItem heroRankUpSkillShowItem = transform.GetChild(j).GetComponent<HotfixItem>().panel as HeroRankUpSkillShowItem;
+					HeroRankUpSkillShowItem heroRankUpSkillShowItem = skillGrid.GetChild(j).GetComponent<HotfixItem>().panel as HeroRankUpSkillShowItem;
 					heroRankUpSkillShowItem.gameObject.SetActive(value: true);
 					// Slots beyond the number of energize skills are hidden.
 					if (energizeSkills != null && j < energizeSkills.Length)
 					{
-						heroRankUpSkillShowItem.Init(SkillDefined.GetInstance().GetSkillDefinition(energizeSkills[j], privateField.skinId));
+						heroRankUpSkillShowItem.Init(SkillDefined.GetInstance().GetSkillDefinition(energizeSkills[j], heroInfo.skinId));
 						heroRankUpSkillShowItem.HideLevel();
 					}
 					else
@@ -144,8 +144,8 @@ namespace Dalnoro.Hotfix
 						heroRankUpSkillShowItem.gameObject.SetActive(value: false);
 					}
 				}
-				gameObject.gameObject.SetActive(value: false);
-				gameObject2.gameObject.SetActive(value: true);
+				wordsTitle.gameObject.SetActive(value: false);
+				energizeTitle.gameObject.SetActive(value: true);
 				// When the previous rank's definition exists, the rows are level cap, hp and atk.
 				// Otherwise they are hp, atk and speed.
 				HeroRankUpDefinition rankUpDef = HeroUpgradeDefined.GetInstance().GetRankUpDef(rankDef.uintId, (byte)(rankDef.rank - 1));
@@ -164,30 +164,30 @@ namespace Dalnoro.Hotfix
 			}
 			else
 			{
-				component.text = LangDefined.GetText("技能提升");
-				for (int k = 0; k < transform.transform.childCount; k++)
+				skillTitleLabel.text = LangDefined.GetText("技能提升");
+				for (int k = 0; k < skillGrid.transform.childCount; k++)
 				{
-					HeroRankUpSkillShowItem heroRankUpSkillShowItem2 = transform.GetChild(k).GetComponent<HotfixItem>().panel as HeroRankUpSkillShowItem;
-					heroRankUpSkillShowItem2.gameObject.SetActive(value: true);
+					HeroRankUpSkillShowItem heroRankUpSkillShowItem = skillGrid.GetChild(k).GetComponent<HotfixItem>().panel as HeroRankUpSkillShowItem;
+					heroRankUpSkillShowItem.gameObject.SetActive(value: true);
 					// A null rankDef hides every skill slot.
-					if (rankDef != null && k < privateField.rankDef.skillList.Count)
+					if (rankDef != null && k < heroInfo.rankDef.skillList.Count)
 					{
-						heroRankUpSkillShowItem2.Init(SkillDefined.GetInstance().GetSkillDefinition(privateField.rankDef.skillList[k].skillId, privateField.skinId));
+						heroRankUpSkillShowItem.Init(SkillDefined.GetInstance().GetSkillDefinition(heroInfo.rankDef.skillList[k].skillId, heroInfo.skinId));
 					}
 					else
 					{
-						heroRankUpSkillShowItem2.gameObject.SetActive(value: false);
+						heroRankUpSkillShowItem.gameObject.SetActive(value: false);
 					}
 				}
-				gameObject.gameObject.SetActive(value: true);
-				gameObject2.gameObject.SetActive(value: false);
+				wordsTitle.gameObject.SetActive(value: true);
+				energizeTitle.gameObject.SetActive(value: false);
 				SetAttribute(panel, 0, "hp", fightAttribute, nextFightAttribute);
 				SetAttribute(panel, 1, "atk", fightAttribute, nextFightAttribute);
 				SetAttribute(panel, 2, "speed", fightAttribute, nextFightAttribute);
 			}
-			if (transform != null)
+			if (skillGrid != null)
 			{
-				transform.GetComponent<UIGrid>().Reposition();
+				skillGrid.GetComponent<UIGrid>().Reposition();
 			}
 		}
 
@@ -201,26 +201,26 @@ namespace Dalnoro.Hotfix
 
 		private static void SetAttribute(HeroRankUpResultPanel panel, int index, string attrName, DoubleTable fightAttribute, DoubleTable nextFightAttribute)
 		{
-			List<UILabel> list = ClassPrivateTool.GetPrivateField(panel, "_growPreLabelList") as List<UILabel>;
-			List<UILabel> privateField = ClassPrivateTool.GetPrivateField(panel, "_nameLabelList")  as List<UILabel>;
-			List<UILabel> list2 = ClassPrivateTool.GetPrivateField(panel, "_growNextLabelList") as List<UILabel>;
+			List<UILabel> growPreLabels = ClassPrivateTool.GetPrivateField(panel, "_growPreLabelList") as List<UILabel>;
+			List<UILabel> nameLabels = ClassPrivateTool.GetPrivateField(panel, "_nameLabelList")  as List<UILabel>;
+			List<UILabel> growNextLabels = ClassPrivateTool.GetPrivateField(panel, "_growNextLabelList") as List<UILabel>;
 			// Both values are floored before the gain is taken. For example, 1200.7 and 1350.2
 			// show "1350 (+150)".
-			double value = Math.Floor(fightAttribute.GetValue(attrName));
-			list[index].text = value.ToString();
-			privateField[index].text = AttributeDefined.GetInstance().GetName(attrName);
-			double value2 = Math.Floor(nextFightAttribute.GetValue(attrName));
-			int num = (int)(value2 - value);
-			list2[index].text = value2.ToString() + " (+" + num + ")";
+			double currentValue = Math.Floor(fightAttribute.GetValue(attrName));
+			growPreLabels[index].text = currentValue.ToString();
+			nameLabels[index].text = AttributeDefined.GetInstance().GetName(attrName);
+			double nextValue = Math.Floor(nextFightAttribute.GetValue(attrName));
+			int gain = (int)(nextValue - currentValue);
+			growNextLabels[index].text = nextValue.ToString() + " (+" + gain + ")";
 		}
 		private static void SetAttribute(HeroRankUpResultPanel panel, int index, string attrName, uint levelOld, uint level)
 		{
-			List<UILabel> list = ClassPrivateTool.GetPrivateField(panel, "_growPreLabelList") as List<UILabel>;
-			List<UILabel> privateField = ClassPrivateTool.GetPrivateField(panel, "_nameLabelList") as List<UILabel>;
-			List<UILabel> list2 = ClassPrivateTool.GetPrivateField(panel, "_growNextLabelList") as List<UILabel>;
-			list[index].text = levelOld.ToString();
-			privateField[index].text = attrName;
-			list2[index].text = level.ToString() + " (+" + (level - levelOld) + ")";
+			List<UILabel> growPreLabels = ClassPrivateTool.GetPrivateField(panel, "_growPreLabelList") as List<UILabel>;
+			List<UILabel> nameLabels = ClassPrivateTool.GetPrivateField(panel, "_nameLabelList") as List<UILabel>;
+			List<UILabel> growNextLabels = ClassPrivateTool.GetPrivateField(panel, "_growNextLabelList") as List<UILabel>;
+			growPreLabels[index].text = levelOld.ToString();
+			nameLabels[index].text = attrName;
+			growNextLabels[index].text = level.ToString() + " (+" + (level - levelOld) + ")";
 		}
 
 		private static wxb.Hotfix __Hotfix_Awake;

@@ -17,18 +17,18 @@ namespace Dalnoro.Hotfix
 		/// </summary>
 		private static void UIPanel_OnSortComplete()
 		{
-			uint num = 1u;
+			uint sortingOrder = 1u;
 			List<global::Dalnoro.App.UI.UIModuleProxy> moduleList = global::Dalnoro.App.UI.UIManager.GetModuleList();
 			for (int i = 0; i < moduleList.Count; i++)
 			{
 				global::Dalnoro.App.UI.UIModuleProxy uIModuleProxy = moduleList[i];
 				if (uIModuleProxy.gameObject != null)
 				{
-					global::Dalnoro.App.UI.BasePanel component = uIModuleProxy.gameObject.GetComponent<global::Dalnoro.App.UI.BasePanel>();
-					if (!(component == null) && component.gameObject.activeInHierarchy)
+					global::Dalnoro.App.UI.BasePanel basePanel = uIModuleProxy.gameObject.GetComponent<global::Dalnoro.App.UI.BasePanel>();
+					if (!(basePanel == null) && basePanel.gameObject.activeInHierarchy)
 					{
-						component.SetSortingOrder((int)num);
-						num++;
+						basePanel.SetSortingOrder((int)sortingOrder);
+						sortingOrder++;
 					}
 				}
 			}
@@ -49,11 +49,11 @@ namespace Dalnoro.Hotfix
 			// original call set.
 			if (HotUIAdaptHandler.IsNoHight && global::Dalnoro.App.UI.UIManager.camera.aspect < HotUIAdaptHandler.MaxScreenRatio)
 			{
-				// num is the height the screen would have at exactly MaxScreenRatio, and num2 is
-				// half of the extra height. For example, 1080x2400 with a ratio of 0.5 gives num =
-				// 2160 and num2 = (2400 - 2160) / 2 = 120 pixels.
-				float num = (float)global::Dalnoro.App.UI.UIManager.camera.pixelWidth / HotUIAdaptHandler.MaxScreenRatio;
-				float num2 = ((float)global::Dalnoro.App.UI.UIManager.camera.pixelHeight - num) / 2f;
+				// fittedHeight is the height the screen would have at exactly MaxScreenRatio, and anchorShift is
+				// half of the extra height. For example, 1080x2400 with a ratio of 0.5 gives fittedHeight =
+				// 2160 and anchorShift = (2400 - 2160) / 2 = 120 pixels.
+				float fittedHeight = (float)global::Dalnoro.App.UI.UIManager.camera.pixelWidth / HotUIAdaptHandler.MaxScreenRatio;
+				float anchorShift = ((float)global::Dalnoro.App.UI.UIManager.camera.pixelHeight - fittedHeight) / 2f;
 				// Top anchors move down, so their offset is negated. Bottom anchors move up, so it
 				// stays positive. Any other anchor type gets zero and is left untouched.
 				switch (type)
@@ -61,55 +61,55 @@ namespace Dalnoro.Hotfix
 				case "tl":
 				case "tc":
 				case "tr":
-					num2 = -num2;
+					anchorShift = -anchorShift;
 					break;
 				case "bl":
 				case "bc":
 				case "br":
 					break;
 				default:
-					num2 = 0f;
+					anchorShift = 0f;
 					break;
 				}
-				if (num2 != 0f)
+				if (anchorShift != 0f)
 				{
 					global::UnityEngine.GameObject root = global::Dalnoro.App.UI.UIManager.root;
 					// The private anchor map entry is overwritten with the object found under the
 					// root, so later lookups return the anchor adjusted here.
-					Dictionary<string, global::UnityEngine.GameObject> dictionary = global::ClassPrivateTool.GetStaticNoPublicField(typeof(global::Dalnoro.App.UI.UIManager), "_anchorMap") as Dictionary<string, global::UnityEngine.GameObject>;
-					global::UnityEngine.GameObject gameObject = root.transform.Find(global::Dalnoro.Enums.AnchorType.GetAnchorName(type)).gameObject;
-					dictionary[type] = gameObject;
-					global::UIAnchor component = gameObject.GetComponent<global::UIAnchor>();
-					if (component != null)
+					Dictionary<string, global::UnityEngine.GameObject> anchorMap = global::ClassPrivateTool.GetStaticNoPublicField(typeof(global::Dalnoro.App.UI.UIManager), "_anchorMap") as Dictionary<string, global::UnityEngine.GameObject>;
+					global::UnityEngine.GameObject anchorObject = root.transform.Find(global::Dalnoro.Enums.AnchorType.GetAnchorName(type)).gameObject;
+					anchorMap[type] = anchorObject;
+					global::UIAnchor anchor = anchorObject.GetComponent<global::UIAnchor>();
+					if (anchor != null)
 					{
-						global::UnityEngine.Vector2 pixelOffset = component.pixelOffset;
+						global::UnityEngine.Vector2 pixelOffset = anchor.pixelOffset;
 						// UIData keeps the anchor's offset as it was before the first shift, under
 						// the key "offsetY". Every later call starts from that stored value, so
-						// calling again does not stack the shift. With a stored 0 and num2 = 120,
+						// calling again does not stack the shift. With a stored 0 and anchorShift = 120,
 						// the offset is 120 no matter how often this runs.
-						global::Dalnoro.Mount.UIData uIData = component.transform.GetComponent<global::Dalnoro.Mount.UIData>();
+						global::Dalnoro.Mount.UIData uIData = anchor.transform.GetComponent<global::Dalnoro.Mount.UIData>();
 						if (uIData == null)
 						{
-							uIData = component.transform.AddComponent<global::Dalnoro.Mount.UIData>();
-							global::Dalnoro.Mount.UIDataInfo item = new global::Dalnoro.Mount.UIDataInfo
+							uIData = anchor.transform.AddComponent<global::Dalnoro.Mount.UIData>();
+							global::Dalnoro.Mount.UIDataInfo offsetInfo = new global::Dalnoro.Mount.UIDataInfo
 							{
 								key = "offsetY",
 								value = pixelOffset.y
 							};
-							uIData._dateList.Add(item);
+							uIData._dateList.Add(offsetInfo);
 						}
 						else
 						{
 							pixelOffset.y = uIData.GetValueByKey("offsetY", pixelOffset.y);
 						}
-						pixelOffset.y += num2;
-						component.pixelOffset = pixelOffset;
+						pixelOffset.y += anchorShift;
+						anchor.pixelOffset = pixelOffset;
 					}
 					// This can only switch the anchor on. Passing false leaves its current enabled
 					// state as it is.
-					if (enabled && component != null)
+					if (enabled && anchor != null)
 					{
-						component.enabled = enabled;
+						anchor.enabled = enabled;
 					}
 				}
 			}
@@ -159,11 +159,11 @@ namespace Dalnoro.Hotfix
 				try
 				{
 					global::Dalnoro.Defined.UnitDefinition unitDefinition = global::ClassPrivateTool.GetPrivateField(source, "_unitDef", null) as global::Dalnoro.Defined.UnitDefinition;
-					uint num = (uint)global::ClassPrivateTool.GetPrivateField(source, "_modelId", null);
+					uint currentModelId = (uint)global::ClassPrivateTool.GetPrivateField(source, "_modelId", null);
 					// An already loaded unit is reused only when the unit id, model id and spine
 					// skin all match the new hero and a unit object exists. The original InitNew
 					// still runs afterwards in every case.
-					if (unitDefinition != null && unitDefinition.id == source.unitId && num == heroInfo.modelId && heroInfo.spineSkin == source.spineSkin && source.unit != null)
+					if (unitDefinition != null && unitDefinition.id == source.unitId && currentModelId == heroInfo.modelId && heroInfo.spineSkin == source.spineSkin && source.unit != null)
 					{
 						global::ClassPrivateTool.SetPrivateField(source, "_heroInfo", heroInfo, null);
 						uIModelViewExtend.OnLoadComplete(source.unit);
@@ -203,7 +203,7 @@ namespace Dalnoro.Hotfix
 			global::ClassPrivateTool.SetPrivateField(source, "_sortingOrder", 0, null);
 			// Hero info is cleared because this overload builds from a unit id, not a HeroInfo.
 			global::ClassPrivateTool.SetPrivateField(source, "_heroInfo", null, null);
-			uint num = 0u;
+			uint newModelId = 0u;
 			global::Dalnoro.Defined.UnitDefinition unitDefinition = global::Dalnoro.Defined.UnitDefined.GetInstance().GetUnitDefinition(unitId);
 			// If the unit definition or the rank definition is missing, the view keeps its
 			// previous model, but the state, sorting order and hero info above are already reset.
@@ -221,11 +221,11 @@ namespace Dalnoro.Hotfix
 			global::ClassPrivateTool.SetPrivateField(source, "_modelY", 0f, null);
 			// Without an explicit skin, the spine skin stays empty. That empty value is what the
 			// reuse check below compares against.
-			string text = string.Empty;
+			string newSpineSkin = string.Empty;
 			if (skinDefinition != null)
 			{
-				num = HotUIModelView.GetModelId(unitId, skinDefinition);
-				text = skinDefinition.spineSkin;
+				newModelId = HotUIModelView.GetModelId(unitId, skinDefinition);
+				newSpineSkin = skinDefinition.spineSkin;
 				global::ClassPrivateTool.SetPrivateField(source, "_modelY", rankUpDef.yOffset, null);
 				global::ClassPrivateTool.SetPrivateField(source, "_uiScale", rankUpDef.uiSize, null);
 			}
@@ -236,20 +236,20 @@ namespace Dalnoro.Hotfix
 				global::Dalnoro.Defined.SkinDefinition rankBaseSkin = SkinDefinitionExtend.GetRankBaseSkin(rankUpDef.uintId, rankUpDef.rank);
 				if (rankBaseSkin != null)
 				{
-					num = HotUIModelView.GetModelId(unitId, rankBaseSkin);
+					newModelId = HotUIModelView.GetModelId(unitId, rankBaseSkin);
 				}
 				else
 				{
-					num = rankUpDef.modelId;
+					newModelId = rankUpDef.modelId;
 				}
 				global::ClassPrivateTool.SetPrivateField(source, "_modelY", rankUpDef.yOffset, null);
 				global::ClassPrivateTool.SetPrivateField(source, "_uiScale", rankUpDef.uiSize, null);
 			}
-			global::Dalnoro.Defined.UnitDefinition unitDefinition2 = global::ClassPrivateTool.GetPrivateField(source, "_unitDef", null) as global::Dalnoro.Defined.UnitDefinition;
-			uint num2 = (uint)global::ClassPrivateTool.GetPrivateField(source, "_modelId", null);
+			global::Dalnoro.Defined.UnitDefinition currentUnitDef = global::ClassPrivateTool.GetPrivateField(source, "_unitDef", null) as global::Dalnoro.Defined.UnitDefinition;
+			uint currentModelId = (uint)global::ClassPrivateTool.GetPrivateField(source, "_modelId", null);
 			// If the same unit, model and skin are already shown, nothing is reloaded. Only a
 			// changed rank definition is stored and its rank effect is reapplied.
-			if (unitDefinition2 != null && unitDefinition2.id == unitId && num2 == num && text == source.spineSkin)
+			if (currentUnitDef != null && currentUnitDef.id == unitId && currentModelId == newModelId && newSpineSkin == source.spineSkin)
 			{
 				global::Dalnoro.Defined.HeroRankUpDefinition heroRankUpDefinition = global::ClassPrivateTool.GetPrivateField(source, "_ranDef", null) as global::Dalnoro.Defined.HeroRankUpDefinition;
 				if (rankUpDef != heroRankUpDefinition)
@@ -266,15 +266,15 @@ namespace Dalnoro.Hotfix
 			// OnDisable runs before the new fields are written, so the old model is released while
 			// the old state is still in place.
 			global::ClassPrivateTool.CallPrivateMethod(source, "OnDisable", new object[0]);
-			source.spineSkin = text;
-			global::ClassPrivateTool.SetPrivateField(source, "_modelId", num, null);
+			source.spineSkin = newSpineSkin;
+			global::ClassPrivateTool.SetPrivateField(source, "_modelId", newModelId, null);
 			global::ClassPrivateTool.SetPrivateField(source, "_unitDef", unitDefinition, null);
 			global::ClassPrivateTool.SetPrivateField(source, "_ranDef", rankUpDef, null);
 			global::ClassPrivateTool.SetPrivateField(source, "_uiScale", rankUpDef.uiSize, null);
 			global::ClassPrivateTool.SetPrivateField(source, "_localScale", scale, null);
 			global::ClassPrivateTool.CallPrivateMethod(source, "RefreshModel", new object[]
 			{
-				num
+				newModelId
 			});
 		}
 
@@ -363,13 +363,13 @@ namespace Dalnoro.Hotfix
 		public static void SetSpinSkin(global::UIModelView source)
 		{
 			global::Spine.Unity.SkeletonAnimation skeletonAnimation = global::ClassPrivateTool.GetPrivateField(source, "_animator", null) as global::Spine.Unity.SkeletonAnimation;
-			bool flag = (bool)global::ClassPrivateTool.GetPrivateField(source, "_isLeftWeapon", null);
-			uint num = (uint)global::ClassPrivateTool.GetPrivateField(source, "_modelId", null);
+			bool isShowSkin = (bool)global::ClassPrivateTool.GetPrivateField(source, "_isLeftWeapon", null);
+			uint modelId = (uint)global::ClassPrivateTool.GetPrivateField(source, "_modelId", null);
 			// When the show skin flag is set, a skin entry with a matching model id may replace
 			// spineSkin with its "showSkin" value. An empty value is ignored.
-			if (flag && skeletonAnimation != null)
+			if (isShowSkin && skeletonAnimation != null)
 			{
-				global::Dalnoro.Defined.SkinDefinition skinDefinition = global::Dalnoro.Defined.SkinDefined.GetInstance().list.Find((global::Dalnoro.Defined.SkinDefinition p) => p.modelId == num);
+				global::Dalnoro.Defined.SkinDefinition skinDefinition = global::Dalnoro.Defined.SkinDefined.GetInstance().list.Find((global::Dalnoro.Defined.SkinDefinition p) => p.modelId == modelId);
 				string value;
 				if (skinDefinition != null && skinDefinition.passHotData.TryGetValue("showSkin", out value) && !string.IsNullOrEmpty(value))
 				{
@@ -483,16 +483,16 @@ namespace Dalnoro.Hotfix
 			});
 			// After the original completion, the stored state loops on track 0. An empty or null
 			// state clears that track instead of leaving an old animation playing.
-			global::Spine.Unity.SkeletonAnimation componentInChildren = go.GetComponentInChildren<global::Spine.Unity.SkeletonAnimation>();
-			if (componentInChildren != null)
+			global::Spine.Unity.SkeletonAnimation skeletonAnimation = go.GetComponentInChildren<global::Spine.Unity.SkeletonAnimation>();
+			if (skeletonAnimation != null)
 			{
-				string text = global::ClassPrivateTool.GetPrivateField(view, "_state", null) as string;
-				if (!string.IsNullOrEmpty(text))
+				string state = global::ClassPrivateTool.GetPrivateField(view, "_state", null) as string;
+				if (!string.IsNullOrEmpty(state))
 				{
-					componentInChildren.state.SetAnimation(0, text, true);
+					skeletonAnimation.state.SetAnimation(0, state, true);
 					return;
 				}
-				componentInChildren.state.ClearTrack(0);
+				skeletonAnimation.state.ClearTrack(0);
 			}
 		}
 	}

@@ -503,10 +503,10 @@ namespace Dalnoro.Hotfix
                 if (_bossExAward == null)
                 {
                     _bossExAward = new DuplicateBossExAward();
-                    List<SectionDefinition> list = DuplicateDefined.GetInstance().adventureList;
-                    for (int i = 0; i < list.Count; i++)
+                    List<SectionDefinition> adventureList = DuplicateDefined.GetInstance().adventureList;
+                    for (int i = 0; i < adventureList.Count; i++)
                     {
-                        var def = list[i];
+                        var def = adventureList[i];
                         var info = new DuplicateBossExAwardInfo();
                         _bossExAward.dict[def.id] = info;
                         _bossExAward.list.Add(info);

@@ -95,35 +95,35 @@ namespace Dalnoro.Hotfix
 
 					// Slots are limited to the shortest of the four per-slot arrays; for example
 					// lengths 3, 3, 2 and 3 give 2 slots.
-					int num = GetMin(nextRankDef);
-					for (int i = 0; i < num; i++)
+					int slotCount = GetMin(nextRankDef);
+					for (int i = 0; i < slotCount; i++)
 					{
 						if (_selectDict.ContainsKey(i))
 						{
-							var list = _selectDict[i];
+							var selections = _selectDict[i];
 
 							int currNum = 0;
-							for (int j = 0; j < list.Count; j++)
+							for (int j = 0; j < selections.Count; j++)
 							{
 								// A picked hero counts once; a picked item counts selectNum times,
 								// so selectNum 3 adds 3 toward costs[i].
-								if (list[j].heroInfo != null)
+								if (selections[j].heroInfo != null)
 								{
-									heros.Add(list[j].heroInfo);
+									heros.Add(selections[j].heroInfo);
 									currNum++;
 
 									// Costs are only recorded for slots whose camp is 0, using the
 									// material's own camp.
 									if (nextRankDef.heroCamps[i] == 0)
-										HotHeroManager.AddCostTemp(list[j].heroInfo.definition.camp,list[j].heroInfo.rank,1);
+										HotHeroManager.AddCostTemp(selections[j].heroInfo.definition.camp,selections[j].heroInfo.rank,1);
 								}
 								else
 								{
-									for (int k = 0; k < list[j].selectNum; k++)
+									for (int k = 0; k < selections[j].selectNum; k++)
 									{
 										currNum++;
 										if (nextRankDef.heroCamps[i] == 0)
-											HotHeroManager.AddCostTemp(list[j].itemInfo.definition.camp,nextRankDef.heroRanks[i],1);
+											HotHeroManager.AddCostTemp(selections[j].itemInfo.definition.camp,nextRankDef.heroRanks[i],1);
 									}
 								}
 							}
@@ -141,8 +141,8 @@ namespace Dalnoro.Hotfix
 					if (nextRankDef.itemIds != null && nextRankDef.itemCosts != null)
 					{
 						// Item checks cover only the pairs present in both arrays.
-						num = Math.Min(nextRankDef.itemIds.Length, nextRankDef.itemCosts.Length);
-						for (int i = 0; i < num; i++)
+						slotCount = Math.Min(nextRankDef.itemIds.Length, nextRankDef.itemCosts.Length);
+						for (int i = 0; i < slotCount; i++)
 						{
 							if (ItemManager.GetItemCount(nextRankDef.itemIds[i]) < nextRankDef.itemCosts[i])
 								enough = false;

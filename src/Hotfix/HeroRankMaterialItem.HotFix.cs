@@ -30,15 +30,15 @@ namespace Dalnoro.Hotfix
 				Func<HeroInfo, bool, bool> func = ClassPrivateTool.GetDelegate(typeof(Func<HeroInfo, bool, bool>),
 					"IsCanSelect", source.GetType(), source) as Func<HeroInfo, bool, bool>;
 
-				uint num = (uint) source.GetPrivateField("_needNum");
+				uint needNum = (uint) source.GetPrivateField("_needNum");
 				byte camp = (byte) source.GetPrivateField("_needCamp");
 				uint heroId = (uint) source.GetPrivateField("_needHero");
-				List<HeroSelectItemInfo> list = source.GetPrivateField("_canSelectList") as List<HeroSelectItemInfo>;
+				List<HeroSelectItemInfo> canSelectList = source.GetPrivateField("_canSelectList") as List<HeroSelectItemInfo>;
 				
 				// The object array passes 1 and the required hero id through to the picker as they
 				// stand.
-				var pass = new HeroSelectPassData(callback,num,new object[]{1,heroId},camp,func);
-				pass.list = list;
+				var pass = new HeroSelectPassData(callback,needNum,new object[]{1,heroId},camp,func);
+				pass.list = canSelectList;
 				UIManager.ShowModule("HeroSelectPanel", pass);
 			}
 		}

@@ -908,19 +908,19 @@ namespace Dalnoro.Hotfix
             }
             if(obj["FurnitureList"]!=null)
             {
-                var list = obj["FurnitureList"].ToSpObjectArray();
-                if(list!=null)
+                var furnitureArray = obj["FurnitureList"].ToSpObjectArray();
+                if(furnitureArray!=null)
                 {
-                    for(int i=0;i<list.Length;i++)
+                    for(int i=0;i<furnitureArray.Length;i++)
                     {
-                        if (list[i]["Uid"] != null)
+                        if (furnitureArray[i]["Uid"] != null)
                         {
                             // Furniture that is not already in the manager's list is skipped and
                             // logged, never created here.
-                            var furniture = HomeworldManager.GetFurnitureInfo(list[i]["Uid"].AsUint());
+                            var furniture = HomeworldManager.GetFurnitureInfo(furnitureArray[i]["Uid"].AsUint());
                             if (furniture == null)
                             {
-                                Debugger.Log("该家具不存在+"+ list[i]["Uid"].AsUint());
+                                Debugger.Log("该家具不存在+"+ furnitureArray[i]["Uid"].AsUint());
                                 continue;
                             }
                             // This ties the furniture to the room both ways: through roomIdx and

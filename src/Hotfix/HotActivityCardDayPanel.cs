@@ -33,15 +33,15 @@ namespace Dalnoro.Hotfix
         {
             // Grid cell size and column count are read before the original Awake runs, with 120 by
             // 150 and 5 columns used when no UIGrid is found.
-            UIGrid component = panel.transform.Find("ScrollView/Grid").GetComponent<UIGrid>();
+            UIGrid grid = panel.transform.Find("ScrollView/Grid").GetComponent<UIGrid>();
             float width = 120f;
             float height = 150f;
             int col = 5;
-            if ((UnityEngine.Object) component != (UnityEngine.Object) null)
+            if ((UnityEngine.Object) grid != (UnityEngine.Object) null)
             {
-                width = component.cellWidth;
-                height = component.cellHeight;
-                col = component.maxPerLine;
+                width = grid.cellWidth;
+                height = grid.cellHeight;
+                col = grid.maxPerLine;
             }
 
             __Hotfix_Awake.Invoke(panel);
@@ -84,18 +84,18 @@ namespace Dalnoro.Hotfix
                         privateField1.Init(infoList);
                     }
 
-                    var num = 0;
+                    var immediateValue = 0;
                     // The first reward of type 3, or of type 5 with id 2, sets the immediate value
                     // label; when none matches the label shows 0.
                     for (var index = 0; index < awardDefinition.reward.Count; ++index)
                         if (awardDefinition.reward[index].type == 3 ||
                             awardDefinition.reward[index].type == 5 && awardDefinition.reward[index].id == 2U)
                         {
-                            num = awardDefinition.reward[index].count;
+                            immediateValue = awardDefinition.reward[index].count;
                             break;
                         }
 
-                    privateField.text = num.ToString();
+                    privateField.text = immediateValue.ToString();
                     return;
                 }
 
@@ -215,9 +215,9 @@ namespace Dalnoro.Hotfix
                 }
 
                 // The countdown runs to the last join time, not to the activity end.
-                var num = (long) (HotActivityCardDayHandler.LastJoinTime(activityInfo) -
+                var leftSeconds = (long) (HotActivityCardDayHandler.LastJoinTime(activityInfo) -
                                  TimeManager.GetServerLocalDateTime()).TotalSeconds;
-                _timeLabel.text = TimeUtil.GetFullOffsetString(num);
+                _timeLabel.text = TimeUtil.GetFullOffsetString(leftSeconds);
             }
             else
             {
@@ -245,7 +245,7 @@ namespace Dalnoro.Hotfix
         {
             if (activityInfo.step <= 0L)
                 return 0;
-            var num = activityInfo.definition.childList.Count;
+            var totalDays = activityInfo.definition.childList.Count;
             // A bad or missing totalDay is ignored and the child count is kept.
             try
             {
@@ -254,14 +254,14 @@ namespace Dalnoro.Hotfix
                 {
                     var int32 = s.ToInt32();
                     if (int32 > 0)
-                        num = int32;
+                        totalDays = int32;
                 }
             }
             catch
             {
             }
 
-            var a = num - activityInfo.step;
+            var a = totalDays - activityInfo.step;
             if (a < 0L)
                 a = 0L;
             return a;

@@ -44,12 +44,12 @@ namespace Dalnoro.Hotfix
         [ReplaceFunction]
         private static void Refresh(ActivityCarnivalItem item)
         {
-            var component = item.GetComponent<HotfixItem>();
-            if ((UnityEngine.Object) component != (UnityEngine.Object) null)
-                (component.panel as ActivityCarnivalItemExtend).RefreshFront(item);
+            var hotfixItem = item.GetComponent<HotfixItem>();
+            if ((UnityEngine.Object) hotfixItem != (UnityEngine.Object) null)
+                (hotfixItem.panel as ActivityCarnivalItemExtend).RefreshFront(item);
             __Hotfix_Refresh.Invoke(item);
-            if (component != (UnityEngine.Object) null)
-                (component.panel as ActivityCarnivalItemExtend).RefreshUI(item);
+            if (hotfixItem != (UnityEngine.Object) null)
+                (hotfixItem.panel as ActivityCarnivalItemExtend).RefreshUI(item);
         }
 
         [ReplaceFunction]

@@ -294,22 +294,22 @@ namespace Dalnoro.Hotfix
         private static App.Activity.PilePrizeInfo GetInfo(ActivityCarnivalDefinition def)
         {
             var info = App.Activity.ActivityManager.GetActivityInfo(def.relatedId);
-            List<App.Activity.PilePrizeInfo> list = App.Activity.ActivityManager.activityPilePrizeHandler.GetListById(info);
+            List<App.Activity.PilePrizeInfo> pilePrizeList = App.Activity.ActivityManager.activityPilePrizeHandler.GetListById(info);
 
             App.Activity.PilePrizeInfo targetinfo = null;
 
-            for (int i=0;i<list.Count;i++)
+            for (int i=0;i<pilePrizeList.Count;i++)
             {
-                if(list[i].subId == def.normalSubId)
+                if(pilePrizeList[i].subId == def.normalSubId)
                 {
-                    targetinfo = list[i];
+                    targetinfo = pilePrizeList[i];
                     if (targetinfo == null)
                         continue;
                     break;
                 }
-                else if(list[i].subId == def.superSubId)
+                else if(pilePrizeList[i].subId == def.superSubId)
                 {
-                    targetinfo = list[i];
+                    targetinfo = pilePrizeList[i];
                     if (targetinfo != null)
                         break;
                 }

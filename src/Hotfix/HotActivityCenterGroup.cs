@@ -37,15 +37,15 @@ namespace Dalnoro.Hotfix
         {
             // The list is rebuilt in place before the original GridOper runs, so the original lays
             // out the reordered entries.
-            List<App.Activity.ActivityInfo> list = new List<App.Activity.ActivityInfo>(group.showPanelList);
+            List<App.Activity.ActivityInfo> panelList = new List<App.Activity.ActivityInfo>(group.showPanelList);
 
             group.showPanelList.Clear();
 
-            if (list != null && list.Count > 0)
+            if (panelList != null && panelList.Count > 0)
             {
-                for (int i = 0; i < list.Count; i++)
+                for (int i = 0; i < panelList.Count; i++)
                 {
-                    App.Activity.ActivityInfo info = list[i];
+                    App.Activity.ActivityInfo info = panelList[i];
                     int index = group.showPanelList.Count;
                     string priority;
                     if (info != null && info.definition != null &&
@@ -197,13 +197,13 @@ namespace Dalnoro.Hotfix
         {
             if (ids != null)
             {
-                List<Module.ActivityCenterBar> list = group.toggles;
-                for (int i = 0; i < list.Count; i++)
+                List<Module.ActivityCenterBar> bars = group.toggles;
+                for (int i = 0; i < bars.Count; i++)
                 {
                     if (i < ids.Length)
                     {
                         App.Notify.NotifyInfo ni = new App.Notify.NotifyInfo();
-                        ni.attachObject = list[i].gameObject;
+                        ni.attachObject = bars[i].gameObject;
                         ni.type = HotfixCenterType.GetNotify((Enums.CenterType)ids[i]);
                         ni.offsetX = 40;
                         ni.offsetY = 40;

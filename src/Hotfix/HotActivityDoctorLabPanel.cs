@@ -73,13 +73,13 @@ namespace Dalnoro.Hotfix
         {
             // Of the open doctor activities, the one with the latest startTime wins; ties keep the
             // earlier entry.
-            var list = ActivityManager.GetActivityListByType("doctor", true);
+            var doctorActivities = ActivityManager.GetActivityListByType("doctor", true);
             ActivityInfo info = null;
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < doctorActivities.Count; i++)
             {
-                if (info == null || info.startTime < list[i].startTime)
+                if (info == null || info.startTime < doctorActivities[i].startTime)
                 {
-                    info = list[i];
+                    info = doctorActivities[i];
                 }
             }
 

@@ -193,10 +193,10 @@ namespace Dalnoro.Hotfix
         /// </summary>
         public static ActivityDoctorLabSymDefinition GetDoctorLabExtendDef(uint id, int group)
         {
-            var list = GetDoctorLabExtendDef(id);
-            if (list != null && group >= 0 && list.Count > group)
+            var extendDefs = GetDoctorLabExtendDef(id);
+            if (extendDefs != null && group >= 0 && extendDefs.Count > group)
             {
-                return list[group];
+                return extendDefs[group];
             }
             return null;
         }
@@ -205,9 +205,9 @@ namespace Dalnoro.Hotfix
         /// </summary>
         public static int GetDoctorLabGroup(uint id)
         {
-            var list = GetDoctorLabExtendDef(id);
-            if (list == null) return 0;
-            return list.Count;
+            var extendDefs = GetDoctorLabExtendDef(id);
+            if (extendDefs == null) return 0;
+            return extendDefs.Count;
         }
     }
 

@@ -195,8 +195,8 @@ namespace Dalnoro.Hotfix
         }
         private static bool IsShopCustom(ActivityShopDefinition source)
         {
-            string val;
-            if (source.passHotData.TryGetValue("isCustom", out val) && val == "1")
+            string customValue;
+            if (source.passHotData.TryGetValue("isCustom", out customValue) && customValue == "1")
             {
 
                 string[] types = GetCustomTypes(source);

@@ -49,10 +49,10 @@ namespace Dalnoro.Hotfix
             // The list is rebuilt from scratch, so calling this again drops every ActivityInfo
             // built before, along with its runtime state.
             ActivityManager.list.Clear();
-            Dictionary<uint, ActivityDefinition>.Enumerator enumerator = ActivityDefined.GetInstance().activityMap.GetEnumerator();
-            while (enumerator.MoveNext())
+            Dictionary<uint, ActivityDefinition>.Enumerator activityEnumerator = ActivityDefined.GetInstance().activityMap.GetEnumerator();
+            while (activityEnumerator.MoveNext())
             {
-                ActivityInfo info = new ActivityInfo(enumerator.Current.Value);
+                ActivityInfo info = new ActivityInfo(activityEnumerator.Current.Value);
                 // serverLimits lists servers that must not see the activity; a match skips it. A
                 // null array means no limit by id.
                 if (info.definition.serverLimits != null && Array.IndexOf(info.definition.serverLimits, UserManager.serverId) != -1)
@@ -238,12 +238,12 @@ namespace Dalnoro.Hotfix
                     if (!string.IsNullOrEmpty(param1))
                     {
                         List<uint> gotList = HotActivityFundLevelHandler.ForceGetData(ActivityManager.activityFundLevelHandler, activityId)._rewardGotList;
-                        ArrayList list = JsonUtil.jsonDecode(param1) as ArrayList;
-                        if (list != null && list.Count != 0)
+                        ArrayList rewardKeys = JsonUtil.jsonDecode(param1) as ArrayList;
+                        if (rewardKeys != null && rewardKeys.Count != 0)
                         {
-                            for (int i = 0; i < list.Count; i++)
+                            for (int i = 0; i < rewardKeys.Count; i++)
                             {
-                                uint key = Convert.ToUInt32(list[i]);
+                                uint key = Convert.ToUInt32(rewardKeys[i]);
                                 // The key equal to subId is skipped here because it is recorded by
                                 // the original handler called below, so it is not counted twice.
                                 // Zero keys are never recorded.

@@ -36,16 +36,16 @@ namespace Dalnoro.Hotfix
         {
             // type 0 counts every claimable reward up to the current step; type 55 only rewards of
             // that type.
-            List<NoviceInfo> list = new List<NoviceInfo>();
-            if (source.noviceDict.TryGetValue(info.id,out list))
+            List<NoviceInfo> noviceList = new List<NoviceInfo>();
+            if (source.noviceDict.TryGetValue(info.id,out noviceList))
             {
                 if(type == 0)
                 {
-                    return list.Exists(x => x.CanGetAward && x.Definition.day <= info.step );
+                    return noviceList.Exists(x => x.CanGetAward && x.Definition.day <= info.step );
                 }
                 else if(type == 55)
                 {
-                    return list.Exists(x => x.CanGetAward && x.Definition.type == type && x.Definition.day <= info.step);
+                    return noviceList.Exists(x => x.CanGetAward && x.Definition.type == type && x.Definition.day <= info.step);
                 }
                 else
                 {
@@ -58,29 +58,29 @@ namespace Dalnoro.Hotfix
                         {
                             if (info.definition.panelName == "ActivityNovicePanel")
                             {
-                                return list.Exists(x => x.CanGetAward && x.Definition.day == day && x.Definition.activityType == 1 && x.Definition.day <= info.step && (x.Definition.type != (int)ActivityPanelType.KillMons));
+                                return noviceList.Exists(x => x.CanGetAward && x.Definition.day == day && x.Definition.activityType == 1 && x.Definition.day <= info.step && (x.Definition.type != (int)ActivityPanelType.KillMons));
                             }
                             else
                             {
-                                return list.Exists(x => x.CanGetAward && x.Definition.day == day && x.Definition.day <= info.step && x.Definition.type != 55 && (x.Definition.type != (int)ActivityPanelType.KillMons));
+                                return noviceList.Exists(x => x.CanGetAward && x.Definition.day == day && x.Definition.day <= info.step && x.Definition.type != 55 && (x.Definition.type != (int)ActivityPanelType.KillMons));
                             }
                         }
                         else
                         {
                             // info was already used above, so this branch only runs when
                             // info.definition is null.
-                            return list.Exists(x => x.CanGetAward && x.Definition.day == day && x.Definition.day <= info.step);
+                            return noviceList.Exists(x => x.CanGetAward && x.Definition.day == day && x.Definition.day <= info.step);
                         }
                     }
                     else
                     {
                         if (type == (int)ActivityPanelType.KillMons)
                         {
-                            return list.Exists(x => x.CanGetAward && x.Definition.day <= info.step && x.Definition.type == type);
+                            return noviceList.Exists(x => x.CanGetAward && x.Definition.day <= info.step && x.Definition.type == type);
                         }
                         else
                         {
-                            return list.Exists(x => x.CanGetAward && x.Definition.day <= info.step && x.Definition.type != 55);
+                            return noviceList.Exists(x => x.CanGetAward && x.Definition.day <= info.step && x.Definition.type != 55);
                         }
                     }
                 }
@@ -93,13 +93,13 @@ namespace Dalnoro.Hotfix
         [ReplaceFunction("__Hotfix_IsRedPoint_0")]
         public static bool IsRedPoint(uint id, int subType)
         {
-            List<NoviceInfo> list;
-            ActivityManager.activityNoviceHandler.noviceDict.TryGetValue(id, out list);
-            if (list != null && list.Count > 0)
+            List<NoviceInfo> noviceList;
+            ActivityManager.activityNoviceHandler.noviceDict.TryGetValue(id, out noviceList);
+            if (noviceList != null && noviceList.Count > 0)
             {
-                for (int i = 0; i < list.Count; i++)
+                for (int i = 0; i < noviceList.Count; i++)
                 {
-                    NoviceInfo unit = list[i];
+                    NoviceInfo unit = noviceList[i];
                     if (unit != null && unit.Definition != null)
                     {
                         if (unit.Definition.activityType == 2 && unit.Definition.activitySubType == subType)

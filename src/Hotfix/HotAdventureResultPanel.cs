@@ -112,10 +112,10 @@ namespace Dalnoro.Hotfix
                 var guide = GetCanStartGuide();
                 if (guide != null)//自动点击
                 {
-                    List<GuideQueueInfo> list = GuideControllerDefined.GetInstance().GetInfoList(guide.id);
+                    List<GuideQueueInfo> guideQueue = GuideControllerDefined.GetInstance().GetInfoList(guide.id);
                     // Only auto-clicks when the guide's first queued step is type 4 aimed at
                     // FuncOpenPanel. An empty queue does nothing.
-                    if (list.Count > 0 && list[0].type == 4 && list[0].panelName == "FuncOpenPanel")
+                    if (guideQueue.Count > 0 && guideQueue[0].type == 4 && guideQueue[0].panelName == "FuncOpenPanel")
                     {
                         UIModuleProxy module = UIManager.GetModule("ToolBar");
                         if (module != null && module.gameObject != null)
@@ -157,10 +157,10 @@ namespace Dalnoro.Hotfix
             // A failed reflection lookup gives null, and the clear is skipped.
             if (tempList != null) tempList.Clear();
 
-            List<UIModuleProxy> list = UIManager.GetModuleList();
-            for (int i = 0; i < list.Count; i++)
+            List<UIModuleProxy> moduleList = UIManager.GetModuleList();
+            for (int i = 0; i < moduleList.Count; i++)
             {
-                UIModuleProxy proxy = list[i];
+                UIModuleProxy proxy = moduleList[i];
 
                 // Null and hidden proxies are skipped. IndexOf returning -1 means the name is not
                 // in stayOpenList.
@@ -987,13 +987,13 @@ namespace Dalnoro.Hotfix
             // are skipped. Returns null if nothing matches.
             foreach (var kv in FuncOpenTipsDefined.GetInstance().funcMap)
             {
-                if (kv.Value.openDict.TryGetValue(2, out var list))
+                if (kv.Value.openDict.TryGetValue(2, out var openParams))
                 {
-                    if (list.Count >= 3)
+                    if (openParams.Count >= 3)
                     {
                         string isNotice = string.Empty;
                         bool ret = kv.Value.passHotData.TryGetValue("isNotice", out isNotice);
-                        if (list[0] == sectionId && list[1] == diffcult && list[2] == levelId && ret && isNotice == "1")
+                        if (openParams[0] == sectionId && openParams[1] == diffcult && openParams[2] == levelId && ret && isNotice == "1")
                         {
                             return kv.Value;
                         }

@@ -201,12 +201,12 @@ namespace Dalnoro.Hotfix
 
             NewPetCalculateUtil.CalPetPower(info.fightWayType);
 
-            var list = info.list;
+            var positions = info.list;
             List<HeroInfo> heros = new List<HeroInfo>();
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < positions.Count; i++)
             {
                 // Uids with no known hero, such as empty slots, are skipped and add nothing.
-                HeroInfo hero = HeroManager.GetInfoByUid(list[i].uid);
+                HeroInfo hero = HeroManager.GetInfoByUid(positions[i].uid);
                 if (hero != null)
                 {
                     heros.Add(hero);

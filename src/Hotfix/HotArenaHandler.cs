@@ -121,7 +121,7 @@ namespace Dalnoro.Hotfix
 
 		private static List<HeroInfo> HotfixParseRebotDefinitionToList(ArenaRobotDefinition def, bool containRole, string name = null)
 		{
-			List<HeroInfo> list = new List<HeroInfo>();
+			List<HeroInfo> heroList = new List<HeroInfo>();
 
 			// Zero unit ids are skipped, but cellIndex keeps the slot position i, so gaps in the
 			// formation survive.
@@ -136,11 +136,11 @@ namespace Dalnoro.Hotfix
 					info.level = def.heroLevel[i];
 					info.rank = def.heroRank[i];
 					info.cellIndex = i;
-					list.Add(info);
+					heroList.Add(info);
 				}
 			}
 
-			return list;
+			return heroList;
 		}
 
 		[ReplaceFunction]

@@ -61,7 +61,7 @@ namespace Dalnoro.Hotfix
 			var normalCost = item.transform.Find("Cost");
 			var spendText = item.transform.Find("AttackButton/Label");
 			var freeGroup = item.transform.Find("FreeLabel");
-			var num = item.transform.Find("FreeLabel/Num").GetComponent<UILabel>();
+			var freeNumLabel = item.transform.Find("FreeLabel/Num").GetComponent<UILabel>();
 			// Only the standard arena has free attempts; every other type shows the normal cost
 			// and hides the counter.
 			if (type == ArenaMainType.Arena)
@@ -72,13 +72,13 @@ namespace Dalnoro.Hotfix
 				// subtraction cannot wrap.
 				if (ArenaManager.arenaHandler.myPlayerInfo != null && ProjectDefined.GetInstance().arenaFreeTimes > ArenaManager.arenaHandler.myPlayerInfo.fightTimes)
 				{
-					num.text = (ProjectDefined.GetInstance().arenaFreeTimes - ArenaManager.arenaHandler.myPlayerInfo.fightTimes).ToString();
+					freeNumLabel.text = (ProjectDefined.GetInstance().arenaFreeTimes - ArenaManager.arenaHandler.myPlayerInfo.fightTimes).ToString();
 					normalCost.gameObject.SetActive(false);
 					spendText.gameObject.SetActive(true);
 				}
 				else
 				{
-					num.text = "0";
+					freeNumLabel.text = "0";
 					normalCost.gameObject.SetActive(true);
 					spendText.gameObject.SetActive(false);
 				}
@@ -86,7 +86,7 @@ namespace Dalnoro.Hotfix
 			else
 			{
 				freeGroup.gameObject.SetActive(false);
-				num.text = "0";
+				freeNumLabel.text = "0";
 				normalCost.gameObject.SetActive(true);
 				spendText.gameObject.SetActive(false);
 			}

@@ -30,12 +30,12 @@ namespace Dalnoro.Hotfix
         private static void Awake(Dalnoro.Module.ArenaSelectItem item)
         {
             __Hotfix_Awake.Invoke(item);
-            var component = item.transform.GetComponent<Dalnoro.Module.HotfixItem>();
-            if (component == null)
+            var hotfixItem = item.transform.GetComponent<Dalnoro.Module.HotfixItem>();
+            if (hotfixItem == null)
             {
-                component = item.transform.AddComponent<Dalnoro.Module.HotfixItem>();
+                hotfixItem = item.transform.AddComponent<Dalnoro.Module.HotfixItem>();
             }
-            component.InitWithHotfixName(typeof(Dalnoro.Module.ArenaSelectItemExtend).Name);
+            hotfixItem.InitWithHotfixName(typeof(Dalnoro.Module.ArenaSelectItemExtend).Name);
         }
         /// <summary>
         /// Inactive items return before the original Init runs, so neither the item nor its extend
@@ -51,11 +51,11 @@ namespace Dalnoro.Hotfix
             // The original Init runs first, so the extend panel's Init sees the item's state after
             // it has been set up.
             __Hotfix_Init.Invoke(item, v);
-            var component = item.transform.GetComponent<Dalnoro.Module.HotfixItem>();
-            if (component != null && component.panel is Dalnoro.Module.ArenaSelectItemExtend)
+            var hotfixItem = item.transform.GetComponent<Dalnoro.Module.HotfixItem>();
+            if (hotfixItem != null && hotfixItem.panel is Dalnoro.Module.ArenaSelectItemExtend)
             {
-                (component.panel as Dalnoro.Module.ArenaSelectItemExtend).typeFlag = (byte)v;
-                (component.panel as Dalnoro.Module.ArenaSelectItemExtend).Init();
+                (hotfixItem.panel as Dalnoro.Module.ArenaSelectItemExtend).typeFlag = (byte)v;
+                (hotfixItem.panel as Dalnoro.Module.ArenaSelectItemExtend).Init();
             }
         }
         /// <summary>

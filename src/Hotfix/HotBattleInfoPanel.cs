@@ -88,11 +88,11 @@ namespace Dalnoro.Hotfix
                }
             }
 
-            var list = AuraDefined.GetInstance().list;
+            var auraDefs = AuraDefined.GetInstance().list;
             List<AuraDefinition> glist = new List<AuraDefinition>();
-            for (int j = 0; j < list.Count; j++)
+            for (int j = 0; j < auraDefs.Count; j++)
             {
-               var aDef = list[j];
+               var aDef = auraDefs[j];
                bool all = false;
                // An aura qualifies when there are enough distinct camps, enough total units, and
                // each needCamp[k] has at least needNum[k] heroes.

@@ -220,8 +220,8 @@ namespace Dalnoro.Hotfix
         {
             if (info1 != null && info1.list != null)
             {
-                var list = info1.list;
-                foreach (var pos in list)
+                var positions = info1.list;
+                foreach (var pos in positions)
                 {
                     if (pos.uid != 0)
                     {

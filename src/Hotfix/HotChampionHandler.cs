@@ -196,40 +196,40 @@ namespace Dalnoro.Hotfix
         {
             int sum = 0;
             {
-                List<HeroInfo> list = new List<HeroInfo>();
-                list.Clear();
+                List<HeroInfo> heroList = new List<HeroInfo>();
+                heroList.Clear();
                 for (int i = 0; i < 6; i++)
                 {
                     if (source.tempHeroList[i] != null)
                     {
-                        list.Add(source.tempHeroList[i]);
+                        heroList.Add(source.tempHeroList[i]);
                     }
                 }
-                sum += GetSelfFightPower(list, source.tempPetInfo[0]);
+                sum += GetSelfFightPower(heroList, source.tempPetInfo[0]);
             }
             {
-                List<HeroInfo> list = new List<HeroInfo>();
-                list.Clear();
+                List<HeroInfo> heroList = new List<HeroInfo>();
+                heroList.Clear();
                 for (int i = 6; i < 12; i++)
                 {
                     if (source.tempHeroList[i] != null)
                     {
-                        list.Add(source.tempHeroList[i]);
+                        heroList.Add(source.tempHeroList[i]);
                     }
                 }
-                sum += GetSelfFightPower(list, source.tempPetInfo[1]);
+                sum += GetSelfFightPower(heroList, source.tempPetInfo[1]);
             }
             {
-                List<HeroInfo> list = new List<HeroInfo>();
-                list.Clear();
+                List<HeroInfo> heroList = new List<HeroInfo>();
+                heroList.Clear();
                 for (int i = 12; i < 18; i++)
                 {
                     if (source.tempHeroList[i] != null)
                     {
-                        list.Add(source.tempHeroList[i]);
+                        heroList.Add(source.tempHeroList[i]);
                     }
                 }
-                sum += GetSelfFightPower(list, source.tempPetInfo[2]);
+                sum += GetSelfFightPower(heroList, source.tempPetInfo[2]);
             }
             return sum;
         }

@@ -56,10 +56,10 @@ namespace Dalnoro.Hotfix
                     var hotfixItem = source.GetComponent<Dalnoro.Module.HotfixItem>();
                     if (hotfixItem != null && hotfixItem.panel is UIObjectData)
                     {
-                        UIObjectData obj = hotfixItem.panel as UIObjectData;
+                        UIObjectData objectData = hotfixItem.panel as UIObjectData;
                         // Guild messages are shown only when paramId or userId matches the panel's
                         // unitNum1.
-                        if (obj != null && ( info.paramId == obj.unitNum1 || info.userId == obj.unitNum1))
+                        if (objectData != null && ( info.paramId == objectData.unitNum1 || info.userId == objectData.unitNum1))
                         {
                             __Hotfix_AddChatInfo.Invoke(source, info);
                         }
@@ -80,9 +80,9 @@ namespace Dalnoro.Hotfix
         {
             List<ChatInfo> _newsRecordList = ClassPrivateTool.GetPrivateField(sv, "_newsRecordList") as List<ChatInfo>;
             _newsRecordList.Clear();
-            bool flag = false;
+            bool isShowTime = false;
             DateTime minValue = DateTime.MinValue;
-            DateTime minValue2 = DateTime.MinValue;
+            DateTime showTime = DateTime.MinValue;
 
             if (infoList != null)
             {
@@ -91,9 +91,9 @@ namespace Dalnoro.Hotfix
                     ChatInfo chatInfo = infoList[i];
                     if (i == 0)
                     {
-                        flag = true;
-                        minValue2 = chatInfo.date;
-                        minValue = minValue2.AddSeconds(-600);
+                        isShowTime = true;
+                        showTime = chatInfo.date;
+                        minValue = showTime.AddSeconds(-600);
                     }
                     else
                     {
@@ -101,23 +101,23 @@ namespace Dalnoro.Hotfix
                         // gets none, one at 11:49 gets a stamp.
                         if (chatInfo.date > minValue)
                         {
-                            flag = false;
+                            isShowTime = false;
                         }
                         else
                         {
-                            flag = true;
+                            isShowTime = true;
                             minValue = chatInfo.date.AddSeconds(-600);
                         }
                     }
                     chatInfo.isRead = true;
-                    chatInfo.isShowTime = flag;
+                    chatInfo.isShowTime = isShowTime;
                     _newsRecordList.Add(chatInfo);
                 }
             }
             _newsRecordList.Reverse();
             // _showTime holds the first (newest) message date, or DateTime.MinValue for empty or
             // null input.
-            ClassPrivateTool.SetPrivateField(sv, "_showTime", minValue2);
+            ClassPrivateTool.SetPrivateField(sv, "_showTime", showTime);
 
             sv.SetIndex(true, false);
             sv.Init(_newsRecordList, 0, false);

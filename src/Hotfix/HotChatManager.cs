@@ -43,7 +43,7 @@ namespace Dalnoro.Hotfix
             _lastChatTime[ChatType.KingSpecial] = DateTime.MinValue;
             _lastChatTime[ChatType.KingWorld] = DateTime.MinValue;
             _lastChatTime[ChatType.Private] = DateTime.MinValue;
-            List<uint> list = new List<uint>
+            List<uint> chatTypes = new List<uint>
             {
                 (uint)ChatType.Horn,
                 (uint)ChatType.World,
@@ -57,12 +57,12 @@ namespace Dalnoro.Hotfix
             if (FriendTeamManager.HasTeam())
             {
                 _isTeamLastChat = true;
-                list.Add((uint)ChatType.FriendTeam);
+                chatTypes.Add((uint)ChatType.FriendTeam);
             }
             // System is added after the optional FriendTeam entry, which keeps the request order
             // the same with or without a team.
-            list.Add((uint)ChatType.System);
-            HotfixLastInfo(_lastChatTime, list);
+            chatTypes.Add((uint)ChatType.System);
+            HotfixLastInfo(_lastChatTime, chatTypes);
         }
 
         /// <summary>
@@ -244,12 +244,12 @@ namespace Dalnoro.Hotfix
                 }
             };
 
-            List<uint> list = new List<uint>
+            List<uint> chatTypes = new List<uint>
             {
                 (uint)ChatType.FriendTeam,
             };
             SocketConnection.SendDiscRetry("c4123", new SpTable(
-                "Type", new SpList<uint>(list)
+                "Type", new SpList<uint>(chatTypes)
             ), action);
         }
 
@@ -265,7 +265,7 @@ namespace Dalnoro.Hotfix
             {
                 // Special messages are inserted directly into the World list, keeping it ordered
                 // by date, instead of going through AddChatInfo.
-                List<ChatInfo> list = ChatManager.GetChatList(ChatType.World);
+                List<ChatInfo> worldChats = ChatManager.GetChatList(ChatType.World);
                 for (int i = 0; i < chatList.Length; i++)
                 {
                     ChatInfo chatInfo = ChatInfo.CreateFromProto(chatList[i]);
@@ -274,7 +274,7 @@ namespace Dalnoro.Hotfix
                     chatInfo.isCanClick = true;
                     if (!ChatManager.IsShield(chatInfo.userId))
                     {
-                        HotfixAddInfoByTime(list, chatInfo);
+                        HotfixAddInfoByTime(worldChats, chatInfo);
                     }
 
                     // Marks the message read even when it was shielded and therefore not added.

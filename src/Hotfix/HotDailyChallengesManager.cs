@@ -102,30 +102,30 @@ namespace Dalnoro.Hotfix
         [ReplaceFunction]
         public static List<DailyChallengeType> GetAllOpenDailyChallengeType()
         {
-            List<DailyChallengeType> list = new List<DailyChallengeType>();
+            List<DailyChallengeType> challengeTypes = new List<DailyChallengeType>();
 
             if (LevelOpenVerify.IsOpen(FuncFixedId.DAILY_MATERIAL))
             {
-                list.Add(DailyChallengeType.MATERIAL_COPY);
+                challengeTypes.Add(DailyChallengeType.MATERIAL_COPY);
             }
 
             if (LevelOpenVerify.IsOpen(FuncFixedId.DAILY_DAIMOND))
             {
-                list.Add(DailyChallengeType.DIAMOND_COPY);
+                challengeTypes.Add(DailyChallengeType.DIAMOND_COPY);
             }
 
             if (LevelOpenVerify.IsOpen(FuncFixedId.DAILY_BEAST))
             {
-                list.Add(DailyChallengeType.BEAST_COPY);
+                challengeTypes.Add(DailyChallengeType.BEAST_COPY);
             }
 
             if (LevelOpenVerify.IsOpen(FuncFixedId.EMULATE_FIGHT))
             {
-                list.Add(DailyChallengeType.EMULATE_FIGHT);
+                challengeTypes.Add(DailyChallengeType.EMULATE_FIGHT);
 
             }
 
-            return list;
+            return challengeTypes;
         }
 
         #endregion

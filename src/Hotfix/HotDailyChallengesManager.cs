@@ -218,10 +218,10 @@ namespace Dalnoro.Hotfix
                     // b.count is not negative, so the division cannot be by zero.
                     if (b != null && b.count > a.count)
                     {
-                        int num = (int)Math.Round((double)b.count / (double)a.count);
-                        if (num >= 2)
+                        int ratio = (int)Math.Round((double)b.count / (double)a.count);
+                        if (ratio >= 2)
                         {
-                            b.ratioFlag = num;
+                            b.ratioFlag = ratio;
                         }
                     }
                 }

@@ -19,11 +19,11 @@ namespace Dalnoro.Hotfix
 
         static List<UnitFightStatistics> GetList(DamageStatisticsPanel source, string tag)
         {
-            var list = __Hotfix_GetList.Invoke(source, tag) as List<UnitFightStatistics>;
+            var statistics = __Hotfix_GetList.Invoke(source, tag) as List<UnitFightStatistics>;
             // Sorts in place, so the list returned by the wrapped GetList is itself reordered; a
             // null result would throw here.
-            list.Sort(ListSort);
-            return list;
+            statistics.Sort(ListSort);
+            return statistics;
         }
 
 

@@ -37,16 +37,16 @@ namespace Dalnoro.Hotfix
 				if (rankUpDef.display)
 				{
 					DisplayHeroInfo info = new DisplayHeroInfo(heroInfo.definition, skinDefs, rankUpDef.rank);
-					List<DisplayHeroInfo> list = null;
+					List<DisplayHeroInfo> displayInfos = null;
 					if (_infoDict.ContainsKey(key))
 					{
-						list = _infoDict[key];
-						list.Add(info);
+						displayInfos = _infoDict[key];
+						displayInfos.Add(info);
 					}
 					else
 					{
-						list = new List<DisplayHeroInfo> { info };
-						_infoDict.Add(key, list);
+						displayInfos = new List<DisplayHeroInfo> { info };
+						_infoDict.Add(key, displayInfos);
 					}
 				}
 			}

@@ -118,10 +118,10 @@ namespace Dalnoro.Hotfix
                 dropListTemp.Add(new DuplicateDropBoxInfo { id = def.income[i].id, propertyType = def.income[i].type, count = (int)(def.income[i].count * time * (vipAdd+1+DuplicateManager.adventureHandler.GetDropInfoRatio(def.income[i])) / def.dropTime) });
             }
             // Stored drops are appended after the income rows.
-            var list = DuplicateManager.adventureHandler.duplicateAutoPlayInfo.dropList;
-            for (int i = 0; i < list.Count; i++)
+            var storedDrops = DuplicateManager.adventureHandler.duplicateAutoPlayInfo.dropList;
+            for (int i = 0; i < storedDrops.Count; i++)
             {
-                dropListTemp.Add(list[i]);
+                dropListTemp.Add(storedDrops[i]);
             }
 
             //收集数量增加

@@ -98,9 +98,9 @@ namespace Dalnoro.Hotfix
             // Inscription data lives in the equipment's loose extension dictionary under fixed
             // keys; a missing entry reads as null.
             if (info == null || info.emptyHotObject == null) return null;
-            object obj;
-            info.emptyHotObject.TryGetValue("InscriptionGroup", out obj);
-            return obj as EquipInscriptionGroupInfo;
+            object value;
+            info.emptyHotObject.TryGetValue("InscriptionGroup", out value);
+            return value as EquipInscriptionGroupInfo;
         }
 
         /// <summary>
@@ -137,9 +137,9 @@ namespace Dalnoro.Hotfix
         public static EquipInscriptionInfo GetEquipInscriptionInfo(this EquipInfo info)
         {
             if (info == null || info.emptyHotObject == null) return null;
-            object obj;
-            info.emptyHotObject.TryGetValue("Inscription", out obj);
-            return obj as EquipInscriptionInfo;
+            object value;
+            info.emptyHotObject.TryGetValue("Inscription", out value);
+            return value as EquipInscriptionInfo;
         }
 
         public static void SetEquipInscriptionInfo(this EquipInfo info, EquipInscriptionInfo inscriptionInfo)
@@ -161,9 +161,9 @@ namespace Dalnoro.Hotfix
         public static EquipInscriptionInfo GetItemGetInfoInscriptionInfo(this ItemGetInfo info)
         {
             if (info == null || info.emptyHotObject == null) return null;
-            object obj;
-            info.emptyHotObject.TryGetValue("Inscription", out obj);
-            return obj as EquipInscriptionInfo;
+            object value;
+            info.emptyHotObject.TryGetValue("Inscription", out value);
+            return value as EquipInscriptionInfo;
         }
 
         public static void SetItemGetInfoInscriptionInfo(this ItemGetInfo info, EquipInscriptionInfo inscriptionInfo)

@@ -25,12 +25,12 @@ namespace Dalnoro.Hotfix {
         static void OnEquipUpdate(SpRpcResult obj) {
             // Each entry in the pushed list is one equipment record; ids already held are merged
             // into the local entry, unknown ids create a new one.
-            SpObject[] list = obj.Data.ToArray();
-            if (list != null) {
+            SpObject[] equipArray = obj.Data.ToArray();
+            if (equipArray != null) {
                 List<EquipInfo> hotEquipList = EquipManager.list;
 
-                for (int i = 0; i < list.Length; i++) {
-                    SpObject equip = list[i];
+                for (int i = 0; i < equipArray.Length; i++) {
+                    SpObject equip = equipArray[i];
 
                     // A known id means a stack increase: the count is added first and the
                     // inscription group is replaced before any combat power is counted.
@@ -154,12 +154,12 @@ namespace Dalnoro.Hotfix {
         #region 删除装备
         [ReplaceFunction]
         static void OnRemoveEquip(SpRpcResult obj) {
-            SpObject[] list = obj.Data.ToArray();
-            if (list != null) {
+            SpObject[] equipArray = obj.Data.ToArray();
+            if (equipArray != null) {
                 List<EquipInfo> hotEquipList = EquipManager.list;
 
-                for (int i = 0; i < list.Length; i++) {
-                    SpObject equip = list[i];
+                for (int i = 0; i < equipArray.Length; i++) {
+                    SpObject equip = equipArray[i];
 
                     EquipInfo localEquip = EquipManager.GetEquipInfo(equip["Id"].AsUint());
                     if (localEquip != null) {

@@ -20,17 +20,17 @@ namespace Dalnoro.Hotfix
             if (buffDefinition != null && buffList != null && buffDefinition.type == 11)
             {
                 var nameLabel = ClassPrivateTool.GetPrivateField(source, "_nameLabel") as UILabel;
-                long val = 0;
+                long coefSum = 0;
                 for (int i = 0; i < buffList.Count; i++)
                 {
                     // Coefficients are stored times 100. Three stacks of 250 sum to 750 and
                     // display as 7, with integer division dropping the fraction.
-                    val += buffList[i].buffCoef.Value;
+                    coefSum += buffList[i].buffCoef.Value;
                 }
                 // A sum of zero or less keeps the label the original Init wrote.
-                if (val > 0)
+                if (coefSum > 0)
                 {
-                    nameLabel.text = string.Format("{0}[65E542]({1})[-]", buffDefinition.name, val / 100);
+                    nameLabel.text = string.Format("{0}[65E542]({1})[-]", buffDefinition.name, coefSum / 100);
                 }
             }
         }

@@ -41,7 +41,7 @@ namespace Dalnoro.Hotfix
                 var bg = ClassPrivateTool.GetPrivateField(source, "_bg") as UIWidget;
                 var bgx = (float)ClassPrivateTool.GetPrivateField(source, "_bgX");
                 var buffInfoList = fightHero.buffHandler.buffInfoList;
-                int num = 0;
+                int shownCount = 0;
                 // At most three grid rows of icons are shown. Buffs beyond that are dropped.
                 int max = 3 * uiGrid.maxPerLine;
                 for (int i = 0; i < buffInfoList.Count; i++)
@@ -49,11 +49,11 @@ namespace Dalnoro.Hotfix
                     // Buffs without an icon take no slot.
                     if (buffInfoList[i].buffDef != null && buffInfoList[i].buffDef.iconId != 0)
                     {
-                        var item = ClassPrivateTool.CallPrivateMethod(source, "GetItem", new object[] { num }) as FightHeroBuffItem;
+                        var item = ClassPrivateTool.CallPrivateMethod(source, "GetItem", new object[] { shownCount }) as FightHeroBuffItem;
                         item.gameObject.SetActive(true);
                         item.Init(buffInfoList[i].buffDef, buffInfoList[i].buffList);
-                        num += 1;
-                        if (num >= max)
+                        shownCount += 1;
+                        if (shownCount >= max)
                         {
                             break;
                         }
@@ -61,18 +61,18 @@ namespace Dalnoro.Hotfix
                 }
                 // Slots left over from an earlier refresh are hidden rather than destroyed, so
                 // GetItem can reuse them.
-                for (int i = num; i < itemList.Count; i++)
+                for (int i = shownCount; i < itemList.Count; i++)
                 {
                     itemList[i].gameObject.SetActive(false);
                 }
                 uiGrid.Reposition();
                 // Changes the count to the index of the last item, so the width grows only once a
                 // row spills into a new column. With maxPerLine 3 and 4 items: 3/3 = 1 extra cell.
-                if (num > 0)
+                if (shownCount > 0)
                 {
-                    num--;
+                    shownCount--;
                 }
-                bg.width = (int)bgx + (int)uiGrid.cellWidth * (num / uiGrid.maxPerLine);
+                bg.width = (int)bgx + (int)uiGrid.cellWidth * (shownCount / uiGrid.maxPerLine);
                 var ar = bg.GetComponentsInChildren<UIWidget>();
                 if (ar != null)
                 {

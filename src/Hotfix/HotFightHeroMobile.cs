@@ -127,13 +127,13 @@ namespace Dalnoro.Hotfix
         static void SetAuraEffect(FightHeroMobile mobile, GameObject unit)
         {
             var tran = unit.transform.Find("AuraEffect");
-            object val;
+            object auraValue;
             // The aura list is written onto heroInfo by HotFightPerloadManager.SetAuraEffect
             // during preload, so heroes preloaded without one get no aura.
-            if (mobile.heroInfo != null && mobile.heroInfo.emptyHotObject != null && mobile.heroInfo.emptyHotObject.TryGetValue("auraEffect", out val))
+            if (mobile.heroInfo != null && mobile.heroInfo.emptyHotObject != null && mobile.heroInfo.emptyHotObject.TryGetValue("auraEffect", out auraValue))
             {
-                var list = val as System.Collections.Generic.List<uint>;
-                if (list != null && list.Count > 0)
+                var auraIds = auraValue as System.Collections.Generic.List<uint>;
+                if (auraIds != null && auraIds.Count > 0)
                 {
                     HotfixItem hotfix = null;
                     if (tran == null)
@@ -154,7 +154,7 @@ namespace Dalnoro.Hotfix
                     FightHeroMobileAuraEffect fightHeroMobileAuraEffect = hotfix.panel as FightHeroMobileAuraEffect;
                     if (null != fightHeroMobileAuraEffect)
                     {
-                        fightHeroMobileAuraEffect.Init(mobile, list);
+                        fightHeroMobileAuraEffect.Init(mobile, auraIds);
                     }
                 }
             }

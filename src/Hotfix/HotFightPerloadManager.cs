@@ -55,13 +55,13 @@ namespace Dalnoro.Hotfix
 
         static void AddFurnitureSuitSkill(HeroInfo heroInfo)
         {
-            object val;
-            if (heroInfo != null && heroInfo.emptyHotObject != null && heroInfo.emptyHotObject.TryGetValue("furniture_suit_skill", out val))
+            object suitSkillValue;
+            if (heroInfo != null && heroInfo.emptyHotObject != null && heroInfo.emptyHotObject.TryGetValue("furniture_suit_skill", out suitSkillValue))
             {
-                if (val is List<uint>)
+                if (suitSkillValue is List<uint>)
                 {
-                    var list = val as List<uint>;
-                    foreach (var item in list)
+                    var suitSkillIds = suitSkillValue as List<uint>;
+                    foreach (var item in suitSkillIds)
                     {
                         if (item != 0)
                         {
@@ -124,10 +124,10 @@ namespace Dalnoro.Hotfix
                     string result;
                     if (auraList[i].passHotData.TryGetValue("fightEffect", out result) && !string.IsNullOrEmpty(result))
                     {
-                        var val = result.ToUInt32();
-                        if (val != 0 && !auraEffectList.Contains(val))
+                        var auraId = result.ToUInt32();
+                        if (auraId != 0 && !auraEffectList.Contains(auraId))
                         {
-                            auraEffectList.Add(val);
+                            auraEffectList.Add(auraId);
                         }
                     }
                 }

@@ -40,12 +40,12 @@ namespace Dalnoro.Hotfix
 
             if (HotFightHeroMobile.isFaeries)
             {
-                List<FightUnitMobile> list = FightUnitManager.list;
-                if (list != null)
+                List<FightUnitMobile> units = FightUnitManager.list;
+                if (units != null)
                 {
-                    for (int i = 0; i < list.Count; i++)
+                    for (int i = 0; i < units.Count; i++)
                     {
-                        FightUnitMobile unit = list[i];
+                        FightUnitMobile unit = units[i];
                         if (unit is FightHeroMobile && unit.gameObject != null)
                         {
                             HotFightHeroMobile.ClearFaeries((unit as FightHeroMobile));

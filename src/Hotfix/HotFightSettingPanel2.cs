@@ -89,14 +89,14 @@ namespace Dalnoro.Hotfix
             else if (p.fightWayType == FightConst.HeroPath_PVE_Act)
             {
                 var tem = new List<HeroInfo>();
-                var list = App.HotfixHeroManager.GetCanFightHeroList();
-                for (int i = 0; i < list.Count; i++)
+                var canFightHeroes = App.HotfixHeroManager.GetCanFightHeroList();
+                for (int i = 0; i < canFightHeroes.Count; i++)
                 {
                     // Heroes must reach the configured level and must not have died in this hero
                     // path.
-                    if (list[i].level >= Defined.ProjectDefined.GetInstance().heroPathHeroLevelLimit && !App.HeroPathPVE.HeroPathPVEManager.IsHeroDie(list[i].uid))
+                    if (canFightHeroes[i].level >= Defined.ProjectDefined.GetInstance().heroPathHeroLevelLimit && !App.HeroPathPVE.HeroPathPVEManager.IsHeroDie(canFightHeroes[i].uid))
                     {
-                        tem.Add(list[i]);
+                        tem.Add(canFightHeroes[i]);
                     }      
                 }
                 // Extra living heroes are appended after the filtered ones and are not checked

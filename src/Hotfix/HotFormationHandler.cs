@@ -217,13 +217,13 @@ namespace Dalnoro.Hotfix
         [wxb.ReplaceFunction]
         public static void SaveFormation(FormationHandler handler, FightSettingInfo data)
         {
-            SpObject obj = new SpObject();
+            SpObject heroObj = new SpObject();
             for (int i = 0; i < data.list.Count; i++)
             {
                 FightPositionInfo item = data.list[i];
                 if (item != null)
                 {
-                    obj.Insert(i, new SpTable(new object[]
+                    heroObj.Insert(i, new SpTable(new object[]
                     {
                         "CellIndex", item.cellIndex,
                         "UnitId", item.unitId,
@@ -251,7 +251,7 @@ namespace Dalnoro.Hotfix
                 }
 
             }
-            ReqSaveFormation(handler, data, obj, petObj);
+            ReqSaveFormation(handler, data, heroObj, petObj);
         }
 
         [wxb.ReplaceFunction]
@@ -531,12 +531,12 @@ namespace Dalnoro.Hotfix
                     // The mirror list is dispatched even when it is empty or every entry lacks a
                     // mirror.
                     List<FightMirrorInfo> mirrors = new List<FightMirrorInfo>();
-                    SpObject[] array = sp.Data.ToArray();
-                    if (array != null)
+                    SpObject[] mirrorArray = sp.Data.ToArray();
+                    if (mirrorArray != null)
                     {
-                        for (int i = 0; i < array.Length; i++)
+                        for (int i = 0; i < mirrorArray.Length; i++)
                         {
-                            SpObject item = array[i];
+                            SpObject item = mirrorArray[i];
                             if (item["mirror"] != null)
                             {
                                 string mirrorString = item["mirror"].AsString();
@@ -630,12 +630,12 @@ namespace Dalnoro.Hotfix
                 sp =>
                 {
                     List<FightMirrorInfo> mirrors = new List<FightMirrorInfo>();
-                    SpObject[] array = sp.Data.ToArray();
-                    if (array != null)
+                    SpObject[] mirrorArray = sp.Data.ToArray();
+                    if (mirrorArray != null)
                     {
-                        for (int i = 0; i < array.Length; i++)
+                        for (int i = 0; i < mirrorArray.Length; i++)
                         {
-                            SpObject item = array[i];
+                            SpObject item = mirrorArray[i];
                             if (item["mirror"] != null)
                             {
                                 string mirrorString = item["mirror"].AsString();
@@ -708,13 +708,13 @@ namespace Dalnoro.Hotfix
         {
             // Returns null for an empty string or when the JSON is not an array. Fields missing
             // from an entry keep their defaults.
-            ArrayList list = JsonUtil.jsonDecode(json) as ArrayList;
-            if (string.IsNullOrEmpty(json) || list == null)
+            ArrayList petArray = JsonUtil.jsonDecode(json) as ArrayList;
+            if (string.IsNullOrEmpty(json) || petArray == null)
             {
                 return null;
             }
             List<PetMirrorInfo> petMirrorInfos = new List<PetMirrorInfo>();
-            foreach (var item in list)
+            foreach (var item in petArray)
             {
                 Hashtable info = item as Hashtable;
                 if (item != null)

@@ -41,15 +41,15 @@ namespace Dalnoro.Hotfix
         static public List<GachaDropDefinition> GetGroup(this GachaDefined gachaDefined,uint groupId)
         {
             var _gachaDropList = ClassPrivateTool.GetPrivateField(gachaDefined, "_gachaDropList") as List<GachaDropDefinition>;
-            var list = new List<GachaDropDefinition>();
+            var groupDrops = new List<GachaDropDefinition>();
             for (int i = 0; i < _gachaDropList.Count; i++)
             {
                 if (_gachaDropList[i].groupId == groupId)
                 {
-                    list.Add(_gachaDropList[i]);
+                    groupDrops.Add(_gachaDropList[i]);
                 }
             }
-            return list;
+            return groupDrops;
         }
     }
 }

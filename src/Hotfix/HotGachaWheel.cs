@@ -54,14 +54,14 @@ namespace Dalnoro.Hotfix
 
                 if (guaranteeActivityList.Count > 0)
                 {
-                    SpObject[] array = SpUtil.ToSpObjectArray(result["IdsList"]);
-                    if (array != null)
+                    SpObject[] idsArray = SpUtil.ToSpObjectArray(result["IdsList"]);
+                    if (idsArray != null)
                     {
                         // Every drawn entry with a Uid counts as one step for each tracked
                         // activity, so a ten-draw of heroes adds up to ten.
-                        for (int i = 0; i < array.Length; i++)
+                        for (int i = 0; i < idsArray.Length; i++)
                         {
-                            SpObject spObject = array[i];
+                            SpObject spObject = idsArray[i];
                             if (spObject["Uid"] != null)
                             {
                                 HeroInfo newHero = HeroManager.GetInfoByUid(spObject["Uid"].AsUint());
@@ -375,17 +375,17 @@ namespace Dalnoro.Hotfix
                 {
                     gachaInfo.SetInfoFromeServer(data);
                 }
-                SpObject[] array = SpUtil.ToSpObjectArray(data["IdsList"]);
+                SpObject[] idsArray = SpUtil.ToSpObjectArray(data["IdsList"]);
                 var getList = new List<GachaResultItemInfo>();
-                if (array != null)
+                if (idsArray != null)
                 {
                     // resultList is cleared only when the response carries an item list, so a
                     // response without one keeps the previous results.
                     GachaManager.resultList.Clear();
 
-                    for (int i = 0; i < array.Length; i++)
+                    for (int i = 0; i < idsArray.Length; i++)
                     {
-                        GachaResultItemInfo gachaResultItemInfo = GachaResultItemInfo.CreateFromProto(array[i]);
+                        GachaResultItemInfo gachaResultItemInfo = GachaResultItemInfo.CreateFromProto(idsArray[i]);
                         // Items with type 5 and id 9 are left out of both the display and the
                         // rank-5 counter.
                         if (gachaResultItemInfo.type == 5 && gachaResultItemInfo.itemId == 9)

@@ -22,7 +22,7 @@ namespace Dalnoro.Hotfix
             {
                 return privateFiled as List<GemstoneDefinition>;
             }
-            List<GemstoneDefinition> list = new List<GemstoneDefinition>();
+            List<GemstoneDefinition> gemDefs = new List<GemstoneDefinition>();
             GemstoneDefinition fristDef = new GemstoneDefinition();
             fristDef.gemId = def.gemId;
             fristDef.level = 1;
@@ -42,7 +42,7 @@ namespace Dalnoro.Hotfix
             {
                 maxLevel = gdList[gdList.Count - 1].level;
             }
-            list.Add(fristDef);
+            gemDefs.Add(fristDef);
             for (int i = 2; i <= maxLevel; i++)
             {
                 GemstoneDefinition subDef = new GemstoneDefinition();
@@ -59,9 +59,9 @@ namespace Dalnoro.Hotfix
                 subDef.baseValue = levelNumber * fristDef.baseValue;
                 subDef.exCampValue = levelNumber * fristDef.exCampValue;
                 subDef.type = def.type;
-                list.Add(subDef);
+                gemDefs.Add(subDef);
             }
-            return list;
+            return gemDefs;
         }
 
 

@@ -366,13 +366,13 @@ namespace Dalnoro.Hotfix
             }
             else
             {
-                bool flag = false;
+                bool changed = false;
                 SpObject request = new SpTable();
 
                 if (GuildManager.currentGuildInfo.guildIcon != icon)
                 {
                     request.Insert("Icon", icon);
-                    flag = true;
+                    changed = true;
                 }
                 // Fight limit and approval are always sent as a pair, even if only one of them
                 // changed.
@@ -380,10 +380,10 @@ namespace Dalnoro.Hotfix
                 {
                     request.Insert("Fight", fight);
                     request.Insert("Approval", type);
-                    flag = true;
+                    changed = true;
                 }
                 // If nothing changed, no request goes out and the callback never runs.
-                if (flag)
+                if (changed)
                 {
                     SocketConnection.SendAsyncDiscRetry("c3143",
                     request, serverCallBack, null);

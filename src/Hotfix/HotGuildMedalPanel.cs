@@ -36,8 +36,8 @@ namespace Dalnoro.Hotfix
                 ClassPrivateTool.SetPrivateField(source, "_selectId", _selectId);
             }
 
-            var list = GuildIconDefined.GetInstance().list;
-            for (int i = 0; i < list.Count; i++)
+            var iconDefs = GuildIconDefined.GetInstance().list;
+            for (int i = 0; i < iconDefs.Count; i++)
             {
                 // Items are created only when the list grows past the existing count; surplus
                 // items beyond the definition count are left untouched.
@@ -50,7 +50,7 @@ namespace Dalnoro.Hotfix
                 var onClick = ClassPrivateTool.GetDelegate(typeof(UIEventListener.VoidDelegate), "OnItemClick", source.GetType(), source) as UIEventListener.VoidDelegate;
                 UIEventListener.Get(_itemList[i]).onClick -= onClick;
                 UIEventListener.Get(_itemList[i]).onClick += onClick;
-                _itemList[i].Init(list[i].id);
+                _itemList[i].Init(iconDefs[i].id);
                 // _selectId is 1-based against the list position, so id 1 highlights the first
                 // item.
                 if ((i + 1) == _selectId)

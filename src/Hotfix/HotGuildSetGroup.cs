@@ -274,15 +274,15 @@ namespace Dalnoro.Hotfix
                     _fightInput.value = GuildManager.currentGuildInfo.fightLimit.ToString();
                     return;
                 }
-                int num = str.ToInt32();
-                if (num < 0)
+                int fightLimit = str.ToInt32();
+                if (fightLimit < 0)
                 {
                     UIManager.ShowFloatTips(LangDefined.GetText("战斗力限制需要大于等于0"));
                     _fightInput.value = GuildManager.currentGuildInfo.fightLimit.ToString();
                     return;
                 }
-                // num is known to be non-negative here, so the cast to uint keeps its value.
-                GuildManager.AlterGuildSettingToLevel((uint)num);
+                // fightLimit is known to be non-negative here, so the cast to uint keeps its value.
+                GuildManager.AlterGuildSettingToLevel((uint)fightLimit);
             }
             source.SetPrivateField("_canFightSave", !_canFightSave);
         }

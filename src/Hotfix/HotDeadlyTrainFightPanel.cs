@@ -128,8 +128,7 @@ namespace Dalnoro.Hotfix
                 _enemyModel.InitNew(unitDef.id, monsterInfo.def.rank, 105, null, null, "idle");
                 _enemylevel.text = monsterInfo.def.level.ToString();
                 // Counts every monster in the wave, not only the previewed one.
-                var num = DeadlyTrainManager.monsterInfo.Count;
-                _enemyNum.text = num.ToString();
+                _enemyNum.text = DeadlyTrainManager.monsterInfo.Count.ToString();
             }
             else
             {

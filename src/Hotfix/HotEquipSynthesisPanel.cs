@@ -50,8 +50,7 @@ namespace Dalnoro.Hotfix
         static void RefreshUI(EquipSynthesisPanel panel)
         {
             __Hotfix_RefreshUI.Invoke(panel);
-            object obj = panel.GetPrivateField("_selectDef");
-            EquipDefinition def = obj as EquipDefinition;
+            EquipDefinition def = panel.GetPrivateField("_selectDef") as EquipDefinition;
             // A fusionNums of zero would divide by zero in the next line. Such definitions keep
             // whatever counter state they had before.
             if (def != null && def.fusionNums != 0u)
@@ -161,8 +160,7 @@ namespace Dalnoro.Hotfix
         [ReplaceFunction]
         static void OnSynthesisClick(EquipSynthesisPanel panel, GameObject go)
         {
-            object obj = panel.GetPrivateField("_cntLabel");
-            UIInput lbl = obj as UIInput;
+            UIInput lbl = panel.GetPrivateField("_cntLabel") as UIInput;
             if (lbl != null)
             {
                 // Before the original handler runs, the slider's count is copied into the input

@@ -29,10 +29,10 @@ namespace Dalnoro.Hotfix
             __Hotfix_Awake.Invoke(panel);
 
             TabBar tabbar = ClassPrivateTool.GetPrivateField(panel, "_leftTabBar") as TabBar;
-            List<RecommendLineDefinition> list = HelpDocDefined.GetInstance().GetLines();
+            List<RecommendLineDefinition> recommendLines = HelpDocDefined.GetInstance().GetLines();
             // With no recommend lines, tab 1 is hidden and the grid repositioned so no gap is left
             // where it was.
-            if (list == null || list.Count <= 0)
+            if (recommendLines == null || recommendLines.Count <= 0)
             {
                 TabBar.TabButton button = tabbar.GetTabItem(1);
                 if (button != null && button.target != null)
@@ -288,22 +288,22 @@ namespace Dalnoro.Hotfix
         [ReplaceFunction]
         static List<FuncOpenTipsDefinition> SortFunc(HelpExplainPanel panel, List<FuncOpenTipsDefinition> funcs)
         {
-            List<HotfixSortUtilInfo> list = new List<HotfixSortUtilInfo>();
+            List<HotfixSortUtilInfo> sortInfos = new List<HotfixSortUtilInfo>();
             for (int i = 0; i < funcs.Count; i++)
             {
                 HotfixSortUtilInfo info = new HotfixSortUtilInfo();
                 info.parameter4 = LevelOpenVerify.IsOpen(funcs[i], false) ? 1 : -1;
                 info.parameter5 = funcs[i].GetSort();
                 info.obj = funcs[i];
-                list.Add(info);
+                sortInfos.Add(info);
             }
 
-            HotfixSortUtil.HotfixSortUtil2(list, 1);
+            HotfixSortUtil.HotfixSortUtil2(sortInfos, 1);
 
             funcs.Clear();
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < sortInfos.Count; i++)
             {
-                funcs.Add(list[i].obj as FuncOpenTipsDefinition);
+                funcs.Add(sortInfos[i].obj as FuncOpenTipsDefinition);
             }
 
             return funcs;

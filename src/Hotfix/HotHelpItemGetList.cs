@@ -18,7 +18,7 @@ namespace Dalnoro.Hotfix
         static void OnItemBack(HelpItemGetList helpItem, HelpItemGetItem item)
         {
             HelpItemGetItem selectItem = ClassPrivateTool.GetPrivateField(helpItem, "_selectItem") as HelpItemGetItem;
-            List<HelpItemGetItem> list = ClassPrivateTool.GetPrivateField(helpItem, "_list") as List<HelpItemGetItem>;
+            List<HelpItemGetItem> itemList = ClassPrivateTool.GetPrivateField(helpItem, "_list") as List<HelpItemGetItem>;
 
             // When another item is already open, the replaced handler swaps the selection; the
             // first open is handled here.
@@ -34,9 +34,9 @@ namespace Dalnoro.Hotfix
                     int addHight = item.addHight;
                     // Entries after the opened one move down by addHight; for example with
                     // addHight 120 each later entry's y drops by 120.
-                    for (int i = item.dataIndex + 1; i < list.Count; i++)
+                    for (int i = item.dataIndex + 1; i < itemList.Count; i++)
                     {
-                        list[i].transform.localPosition -= new Vector3(0, addHight);
+                        itemList[i].transform.localPosition -= new Vector3(0, addHight);
                     }
                     ClassPrivateTool.SetPrivateField(helpItem, "_selectItem", item as object);
                 }
@@ -49,9 +49,9 @@ namespace Dalnoro.Hotfix
 
                 item.Close();
                 int addHight = item.addHight;
-                for (int i = item.dataIndex + 1; i < list.Count; i++)
+                for (int i = item.dataIndex + 1; i < itemList.Count; i++)
                 {
-                    list[i].transform.localPosition += new Vector3(0, addHight);
+                    itemList[i].transform.localPosition += new Vector3(0, addHight);
                 }
             }
         }

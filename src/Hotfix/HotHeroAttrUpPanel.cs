@@ -33,9 +33,9 @@ namespace Dalnoro.Hotfix
 			// never show that attribute.
 			if ((bool)source.GetPrivateField("_isPet") && heroShow != null && heroShow.Length != 0)
 			{
-				List<string> list = heroShow.ToList<string>();
-				list.Remove("def");
-				heroShow = list.ToArray();
+				List<string> showList = heroShow.ToList<string>();
+				showList.Remove("def");
+				heroShow = showList.ToArray();
 			}
 			__Hotfix_RefreshAttr.Invoke(source, doubleTable, heroShow);
 			PlayAudio(source);

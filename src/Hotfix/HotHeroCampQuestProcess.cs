@@ -57,7 +57,7 @@ namespace Dalnoro.Hotfix
 					byte camp = Convert.ToByte(tempList[i].GetPrivateField("_camp"));
 					if (rank == 5)
 					{
-						int num = 0;
+						int campHeroCount = 0;
 						for (int j = 0; j < ids.Length; j++)
 						{
 							HeroInfo heroInfo = HeroManager.GetInfoByUid(ids[j]);
@@ -65,13 +65,13 @@ namespace Dalnoro.Hotfix
 								&& heroInfo.definition != null
 								&& camp == heroInfo.definition.camp)
 							{
-								num++;
+								campHeroCount++;
 							}
 						}
 
-						if (num > 0)
+						if (campHeroCount > 0)
 						{
-							tempList[i].SetProcessComplete(tempList[i].Info.CurrentStep + num);
+							tempList[i].SetProcessComplete(tempList[i].Info.CurrentStep + campHeroCount);
 						}
 					}
 				}

@@ -120,7 +120,7 @@ namespace Dalnoro.Hotfix
                     }
 
                     List<HeroRankSubstituteInfo> items = _selectDict[i];
-                    int num = 0;
+                    int costCount = 0;
                     for (int j = 0; j < items.Count; j++)
                     {
                         if (items[j].heroInfo != null)
@@ -131,7 +131,7 @@ namespace Dalnoro.Hotfix
                             spObject.Insert("Type", (byte)7);
                             spObject.Insert("CostId", items[j].heroInfo.uid);
                             costList.Add(spObject);
-                            num++;
+                            costCount++;
                             // Only slots whose required camp is 0 are added to the camp and rank
                             // tally.
                             if (def.heroCamps[i] == 0)
@@ -147,7 +147,7 @@ namespace Dalnoro.Hotfix
                                 spObject.Insert("Type", (byte)5);
                                 spObject.Insert("CostId", items[j].camp);
                                 costList.Add(spObject);
-                                num++;
+                                costCount++;
                                 if (def.heroCamps[i] == 0)
                                 {
                                     HotHeroManager.AddCostTemp(items[j].itemInfo.definition.camp, def.heroRanks[i], 1);
@@ -157,7 +157,7 @@ namespace Dalnoro.Hotfix
                     }
                     // A slot with fewer entries than its cost stops the click, e.g. 1 hero
                     // selected for a cost of 2.
-                    if (num < def.costs[i])
+                    if (costCount < def.costs[i])
                     {
                         UIManager.ShowFloatTips(LangDefined.GetText("请添加强化消耗的英雄!"), 1f);
                         return;

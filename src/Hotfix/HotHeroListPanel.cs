@@ -150,30 +150,30 @@ namespace Dalnoro.Hotfix
             List<DisplayHeroInfo> displaHeroInofList = ClassPrivateTool.GetPrivateField(source, "displaHeroInofList") as List<DisplayHeroInfo>;
             TabBar _campTabBar = ClassPrivateTool.GetPrivateField(source, "_campTabBar") as TabBar;
             HeroFilterInfo _filterInfo = ClassPrivateTool.GetPrivateField(source, "_filterInfo") as HeroFilterInfo;
-            List<DisplayHeroInfo> list = group.GetAll();
+            List<DisplayHeroInfo> heroes = group.GetAll();
             displaHeroInofList.Clear();
             // Camp index 0 means all camps, and any other index must equal unitDef.camp.
             if (_campTabBar.SelectIndex == 0)
             {
-                list = FilterRank(list, _filterInfo);
+                heroes = FilterRank(heroes, _filterInfo);
 
             }
             else
             {
-                list = list.FindAll((p) =>
+                heroes = heroes.FindAll((p) =>
                 {
                     return p.unitDef.camp == _campTabBar.SelectIndex;
                 });
             }
-            list = group.FilterHeroInfoList(list, _filterInfo.selectJob);
-            list = FilterRank(list, _filterInfo);
-            displaHeroInofList.AddRange(list);
+            heroes = group.FilterHeroInfoList(heroes, _filterInfo.selectJob);
+            heroes = FilterRank(heroes, _filterInfo);
+            displaHeroInofList.AddRange(heroes);
             displaHeroInofList.Sort(new Comparison<DisplayHeroInfo>(DisplaySort));
             ClassPrivateTool.CallPrivateMethod(source, "DisplaySVInit");
         }
         static List<DisplayHeroInfo> FilterRank(List<DisplayHeroInfo> infoList, HeroFilterInfo filterInfo)
         {
-            List<DisplayHeroInfo> list = new List<DisplayHeroInfo>();
+            List<DisplayHeroInfo> filtered = new List<DisplayHeroInfo>();
             // Equal bounds of 0 mean no star filter and keep everything. Equal non-zero bounds
             // keep only that exact rank. Otherwise the inclusive range min to max is kept, so a
             // min above max keeps nothing.
@@ -181,24 +181,24 @@ namespace Dalnoro.Hotfix
             {
                 if (filterInfo.selectRankMin != 0)
                 {
-                    list.AddRange(infoList.FindAll((p) =>
+                    filtered.AddRange(infoList.FindAll((p) =>
                     {
                         return p.unitDef.rank == filterInfo.selectRankMin;
                     }));
                 }
                 else
                 {
-                    list.AddRange(infoList);
+                    filtered.AddRange(infoList);
                 }
             }
             else
             {
-                list.AddRange(infoList.FindAll((p) =>
+                filtered.AddRange(infoList.FindAll((p) =>
                 {
                     return p.unitDef.rank >= filterInfo.selectRankMin && p.unitDef.rank <= filterInfo.selectRankMax;
                 }));
             }
-            return list;
+            return filtered;
         }
         /// <summary>
         /// Orders showcase entries in descending order of rank, then quality, then unit id. Equal

@@ -38,17 +38,17 @@ namespace Dalnoro.Hotfix
         public static int get_hasHeroCount()
         {
             List<HeroInfo> userHeroList = HeroManager.GetList();
-            int num = 0;
+            int unbondedCount = 0;
             for (int i = 0; i < userHeroList.Count; i++)
             {
                 // Only heroes with no bond (fetter id 0) are counted, so bonded heroes do not add
                 // to the owned-hero total.
                 if (userHeroList[i].GetHeroFetters() <= 0u)
                 {
-                    num++;
+                    unbondedCount++;
                 }
             }
-            return num;
+            return unbondedCount;
         }
         #endregion
 
@@ -480,20 +480,20 @@ namespace Dalnoro.Hotfix
             // raised again.
             unitRankDict.Clear();
 
-            List<HeroInfo> list = HeroManager.heroStateList;
+            List<HeroInfo> heroStateList = HeroManager.heroStateList;
             if (result.Data["RanksList"] != null)
             {
-                SpObject[] array = SpUtil.ToSpObjectArray(result.Data["RanksList"]);
-                for (int j = 0; j < array.Length; j++)
+                SpObject[] ranksArray = SpUtil.ToSpObjectArray(result.Data["RanksList"]);
+                for (int j = 0; j < ranksArray.Length; j++)
                 {
-                    SpObject spObject = array[j];
+                    SpObject spObject = ranksArray[j];
                     uint paramId = spObject["UnitId"].AsUint();
                     int rank = spObject["Rank"].AsInt();
                     unitRankDict[paramId] = rank;
                 }
             }
 
-            list.Clear();
+            heroStateList.Clear();
 
             List<UnitDefinition> userHeroList = UnitDefined.GetInstance().userHeroList;
             for (int i = 0; i < userHeroList.Count; i++)
@@ -535,7 +535,7 @@ namespace Dalnoro.Hotfix
                     // Heroes whose definition does not resolve are left out of the state list.
                     if (info.definition != null)
                     {
-                        list.Add(info);//在使用带商店版本apk的时候，不存在的情况
+                        heroStateList.Add(info);//在使用带商店版本apk的时候，不存在的情况
                     }
                 }
             }
@@ -745,11 +745,11 @@ namespace Dalnoro.Hotfix
                     }
                     else
                     {
-                        var val = magicLibList.Find(p => { return p.index == 1; });
-                        if (val != null)
+                        var magicLib = magicLibList.Find(p => { return p.index == 1; });
+                        if (magicLib != null)
                         {
-                            val.id = magicInfo.equipId;
-                            val.magicAttrId = magicInfo.magicAttrId;
+                            magicLib.id = magicInfo.equipId;
+                            magicLib.magicAttrId = magicInfo.magicAttrId;
                         }
                     }
                 }

@@ -36,16 +36,16 @@ namespace Dalnoro.Hotfix
 			{
 				// Loops over a copy so any change to _list during SetProcessComplete cannot
 				// disturb the loop.
-				List<HeroOnlyRankUpQuestProcess> list = new List<HeroOnlyRankUpQuestProcess>();
-				list.AddRange(_list);
-				for (int i = 0; i < list.Count; i++)
+				List<HeroOnlyRankUpQuestProcess> processes = new List<HeroOnlyRankUpQuestProcess>();
+				processes.AddRange(_list);
+				for (int i = 0; i < processes.Count; i++)
 				{
 					// Only processes whose private _rank is 5 advance. Each activated id adds one
 					// step, e.g. current step 2 with 3 ids completes at 5.
-					if (Convert.ToByte(ClassPrivateTool.GetPrivateField(list[i], "_rank")) == 5)
+					if (Convert.ToByte(ClassPrivateTool.GetPrivateField(processes[i], "_rank")) == 5)
 					{
-						long maxStep = list[i].Info.CurrentStep + ids.Length;
-						list[i].SetProcessComplete(maxStep);
+						long maxStep = processes[i].Info.CurrentStep + ids.Length;
+						processes[i].SetProcessComplete(maxStep);
 					}
 				}
 			}

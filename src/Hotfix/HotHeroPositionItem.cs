@@ -55,22 +55,22 @@ namespace Dalnoro.Hotfix
 					transform.GetComponent<UILabel>().text = info.name;
 				}
 			}
-			BoxCollider component = item.gameObject.GetComponent<BoxCollider>();
+			BoxCollider boxCollider = item.gameObject.GetComponent<BoxCollider>();
 			// Heroes fixed by an activity cannot be tapped. Every other case, including null info,
 			// re-enables the collider because items are reused.
 			if (info!=null && HotHeroInfo.IsActivityFix(info))
 			{
-				component.enabled = false;
+				boxCollider.enabled = false;
 			}
 			else
 			{
-				component.enabled = true;
+				boxCollider.enabled = true;
 			}
 			// The Extend panel draws 2 orders above the item.
-			UIPanel component2 = item.transform.Find("Extend")?.GetComponent<UIPanel>();
-			if (component2 != null)
+			UIPanel extendPanel = item.transform.Find("Extend")?.GetComponent<UIPanel>();
+			if (extendPanel != null)
 			{
-				UIUtil.UpdatePanelOrder(component2, 2);
+				UIUtil.UpdatePanelOrder(extendPanel, 2);
 			}
 			Transform transform2 = item.transform.Find("Extend/isAdd");
 			Transform transform3 = item.transform.Find("Extend/isFirend");

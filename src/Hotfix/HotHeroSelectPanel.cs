@@ -107,19 +107,19 @@ namespace Dalnoro.Hotfix
                 {
                     // param3 must parse as an integer; int.Parse throws otherwise.
                     var param3 = int.Parse(buildInfo.levelDef.param3);
-                    var num = 0;
+                    var extendCount = 0;
                     foreach (var info in _selectList)
                     {
                         // Each selected hero at or above extendHeroStar adds one slot, capped at
                         // extendMaxNum. Example: three such heroes, cap 2, param3 4 gives a limit
                         // of 6.
                         if (HeroManager.GetInfoByUid(info.heroInfo.uid).rank >= HotProjectDefined.extendHeroStar
-                            && num < HotProjectDefined.extendMaxNum)
+                            && extendCount < HotProjectDefined.extendMaxNum)
                         {
-                            num++;
+                            extendCount++;
                         }
                     }
-                    _data.selectNum = (uint)num + (uint)param3;
+                    _data.selectNum = (uint)extendCount + (uint)param3;
                 }
             }
             __Hotfix_SelectItem.Invoke(source, item);
@@ -167,7 +167,7 @@ namespace Dalnoro.Hotfix
         [ReplaceFunction]
         public static void Init(Dalnoro.Module.HeroSelectPanel source, object obj = null, bool isResume = false)
         {
-            bool flag = false;
+            bool hasExPanel = false;
 
             var trans = source.transform.Find("Ex");
             if (trans != null)
@@ -198,7 +198,7 @@ namespace Dalnoro.Hotfix
                         hot.InitWithHotfixName(typeof(Dalnoro.Module.HeroSelectPanelEx).Name);
                     hot.gameObject.SetActive(true);
                     (hot.panel as Dalnoro.Module.HeroSelectPanelEx).Init(param[1] as List<ActivityReplaceHeroDefinition>, param[2] as string);
-                    flag = true;
+                    hasExPanel = true;
                 }
             }
 
@@ -235,7 +235,7 @@ namespace Dalnoro.Hotfix
             }
 
             //***兼容旧写法，根据是否有ex面板，屏蔽tab
-            if (flag)
+            if (hasExPanel)
             {
                 // The tab bar was activated above and is hidden again only when the Ex page is
                 // shown.

@@ -33,18 +33,18 @@ namespace Dalnoro.Hotfix
             {
                 // A copy is iterated in case SetProcessComplete leads to Destroy removing items
                 // from _list.
-                List<HeroStarQuestProcess> list = new List<HeroStarQuestProcess>();
-                list.AddRange(_list);
+                List<HeroStarQuestProcess> processes = new List<HeroStarQuestProcess>();
+                processes.AddRange(_list);
 
-                for (int i = 0; i < list.Count; i++)
+                for (int i = 0; i < processes.Count; i++)
                 {
-                    long v = list[i].Info.CurrentStep;
+                    long v = processes[i].Info.CurrentStep;
                     // _rank must convert to a byte; a value above 255 throws.
-                    byte rank = System.Convert.ToByte(list[i].GetPrivateField("_rank") );
+                    byte rank = System.Convert.ToByte(processes[i].GetPrivateField("_rank") );
                     if (rank == 5)
                     {
                         v += ids.Length;
-                        list[i].SetProcessComplete(v);
+                        processes[i].SetProcessComplete(v);
                     }
 
                 }

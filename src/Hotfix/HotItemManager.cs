@@ -49,14 +49,14 @@ namespace Dalnoro.Hotfix
                         long lastNum = 0;
                         if (_virtualDict.ContainsKey(id))
                         {
-                            long num = count - _virtualDict[id];//货币只执行时间点金额增减操作
+                            long addNum = count - _virtualDict[id];//货币只执行时间点金额增减操作
                             // A drop in a currency amount is not added here, but it is still
                             // reported through lastNum as a negative change.
-                            if (num > 0)
+                            if (addNum > 0)
                             {
-                                PropertyManager.AddItem(id, num);
+                                PropertyManager.AddItem(id, addNum);
                             }
-                            lastNum = num;
+                            lastNum = addNum;
                         }
                         else
                         {

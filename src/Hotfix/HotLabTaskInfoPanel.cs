@@ -46,7 +46,7 @@ namespace Dalnoro.Hotfix
             // toggles the candidate list.
             if(heroItem.uid > 0)
             {
-                bool flag = false;
+                bool removed = false;
                 for(int i = 0; i < _info.heroList.Count; i++)
                 {
                     // The hero found by uid is read without a null check, so every uid in heroList
@@ -54,7 +54,7 @@ namespace Dalnoro.Hotfix
                     HeroInfo removedInfo = HeroManager.GetInfoByUid(_info.heroList[i]);
                     if(removedInfo.uid == heroItem.uid)
                     {
-                        flag = true;
+                        removed = true;
                         // Break straight after Remove, because the loop index is stale once the
                         // list has shifted.
                         _info.heroList.Remove(_info.heroList[i]);
@@ -62,7 +62,7 @@ namespace Dalnoro.Hotfix
                         break;
                     }
                 }
-                if(flag)
+                if(removed)
                 {
                     heroItem.Clear();
                     ClassPrivateTool.CallPrivateMethod(source, "SetConditionInfo");

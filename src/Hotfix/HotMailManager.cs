@@ -23,10 +23,10 @@ namespace Dalnoro.Hotfix
         public static int GetAttachmentCount(int type)
         {
             int count = 0;
-            List<MailInfo> list = MailManager.getList();
-            if (list != null)
+            List<MailInfo> mails = MailManager.getList();
+            if (mails != null)
             {
-                foreach (MailInfo info in list)
+                foreach (MailInfo info in mails)
                 {
                     if (info != null && info.type == type && info.hasAttachment() && !info.isGot)
                     {

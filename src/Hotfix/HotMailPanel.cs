@@ -863,8 +863,8 @@ namespace Dalnoro.Hotfix
             panel.CallPrivateMethod("UpdateLeftView", type);
             if (flag)
             {
-                List<MailInfo> list = MailManager.getList();
-                panel.CallPrivateMethod("OnMailListFromServer", list, true, type);
+                List<MailInfo> mails = MailManager.getList();
+                panel.CallPrivateMethod("OnMailListFromServer", mails, true, type);
 
                 // Asks for exactly as many mails from the top as the server reported as new, for
                 // example 3 new gives RequestMailList(0, 3).
@@ -874,7 +874,7 @@ namespace Dalnoro.Hotfix
                 }
                 else
                 {
-                    if (list.Count <= 5 && MailManager.canLoadNextPage && (MailManager.GetReadCount(type).count > 0 || HotMailManager.GetAttachmentCount(type) > 0))
+                    if (mails.Count <= 5 && MailManager.canLoadNextPage && (MailManager.GetReadCount(type).count > 0 || HotMailManager.GetAttachmentCount(type) > 0))
                     {
                         MailManager.RequestMailList(MailManager.GetLastMailId(type), 10, false, type);
                     }

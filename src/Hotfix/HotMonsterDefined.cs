@@ -37,18 +37,18 @@ namespace Dalnoro.Hotfix
         [ReplaceFunction]
         public static MonsterDefinition GetMonsterDefinition(MonsterDefined def, uint monsterId)
         {
-            var list = MonsterSubDefined.GetInstance(monsterId);
-            if (list != null)
-                return list.GetMonsterDefinition(monsterId);
+            var subDefined = MonsterSubDefined.GetInstance(monsterId);
+            if (subDefined != null)
+                return subDefined.GetMonsterDefinition(monsterId);
             return null;
         }
 
         [ReplaceFunction]
         public static uint GetUnitId(MonsterDefined def, uint monsterId)
         {
-            var list = MonsterSubDefined.GetInstance(monsterId);
-            if(list != null)
-                return list.GetUnitId(monsterId);
+            var subDefined = MonsterSubDefined.GetInstance(monsterId);
+            if(subDefined != null)
+                return subDefined.GetUnitId(monsterId);
             return 0;
 
         }
@@ -59,13 +59,13 @@ namespace Dalnoro.Hotfix
         /// </summary>
         public static void JianCha()
         {
-            List<string> list = new List<string>();
+            List<string> names = new List<string>();
             var dulist = DuplicateListDefined.GetInstance().list;
             for (int i = 0; i < dulist.Count; i++)
             {
-                if (!list.Contains(dulist[i].duplicateName))
+                if (!names.Contains(dulist[i].duplicateName))
                 {
-                    list.Add(dulist[i].duplicateName);
+                    names.Add(dulist[i].duplicateName);
                     JianCha(MonsterSubDefined.GetInstance(dulist[i].monsterName), dulist[i]);
                 }
             }
@@ -107,27 +107,27 @@ namespace Dalnoro.Hotfix
             public static MonsterSubDefined GetInstance(string name)
             {
 
-                MonsterSubDefined list = null;
-                if (!dict.TryGetValue(name, out list))
+                MonsterSubDefined subDefined = null;
+                if (!dict.TryGetValue(name, out subDefined))
                 {
-                    list = new MonsterSubDefined();
-                    list._monsterName = name;
-                    dict.Add(name, list);
+                    subDefined = new MonsterSubDefined();
+                    subDefined._monsterName = name;
+                    dict.Add(name, subDefined);
                 }
                 byte[] bytes;
                 string xml;
-                if (DefinedManager.TryByteStream2(list._monsterName, out bytes, out xml))
+                if (DefinedManager.TryByteStream2(subDefined._monsterName, out bytes, out xml))
                 {
-                    Debug.LogWarning("monsterName:" + list._monsterName );
+                    Debug.LogWarning("monsterName:" + subDefined._monsterName );
                     if (!string.IsNullOrEmpty(xml))
                     {
                         // XML content, when present, takes priority over the bytes fetched
                         // alongside it.
                         bytes = ConfigUtil.XmlToByteStream2(xml);
                     }
-                    list.Initialize(bytes);
+                    subDefined.Initialize(bytes);
                 }
-                return list;
+                return subDefined;
             }
             public static MonsterSubDefined GetInstance(uint monsterId)
             {

@@ -50,12 +50,12 @@ namespace Dalnoro.Hotfix
         /// <returns></returns>
         public static int GetHouseLike(this MyFriendInfo info)
         {
-            int num;
+            int houseLike;
             // Returns 0 when the data is missing, the key is absent, or the value does not parse
             // as an int.
-            if (info.passHotData != null && info.passHotData.ContainsKey("HouseLike") && int.TryParse(info.passHotData["HouseLike"], out num))
+            if (info.passHotData != null && info.passHotData.ContainsKey("HouseLike") && int.TryParse(info.passHotData["HouseLike"], out houseLike))
             {
-                return num;
+                return houseLike;
             }
             return 0;
         }

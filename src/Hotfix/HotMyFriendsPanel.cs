@@ -34,15 +34,15 @@ namespace Dalnoro.Hotfix
             var _selectUserId = (uint)source.GetPrivateField("_selectUserId");
             // The list is newly built by GetFriendsList, so removing entries here leaves
             // FriendsManager.myFriendsList untouched.
-            var list = source.CallPrivateMethod("GetFriendsList", true) as List<FriendsItemInfo>;
+            var friends = source.CallPrivateMethod("GetFriendsList", true) as List<FriendsItemInfo>;
 
-            if(FriendTeamManager.InviteMode && list != null)
+            if(FriendTeamManager.InviteMode && friends != null)
             {
                 // Index-based loop because items are removed in place; i-- keeps the next item
                 // from being skipped after a RemoveAt.
-                for (int i = 0; i < list.Count; i++)
+                for (int i = 0; i < friends.Count; i++)
                 {
-                    var item = list[i];
+                    var item = friends[i];
                     var teamName = string.Empty;
                     item.friendInfo.passHotData.TryGetValue("TeamName", out teamName);
                     // A friend is dropped when their team feature is closed, they are already a
@@ -52,7 +52,7 @@ namespace Dalnoro.Hotfix
                     || FriendTeamManager.IsInvited(item.friendInfo)
                     || !string.IsNullOrEmpty(teamName))
                     {
-                        list.RemoveAt(i);
+                        friends.RemoveAt(i);
                         i--;
                     }
                 }
@@ -63,18 +63,18 @@ namespace Dalnoro.Hotfix
             {
                 // Keeps the previous selection if that friend is still listed; otherwise, or when
                 // no user was selected, the view starts at index 0.
-                findIndex = list.FindIndex((FriendsItemInfo item) => { return item.friendInfo.userId == _selectUserId; });
+                findIndex = friends.FindIndex((FriendsItemInfo item) => { return item.friendInfo.userId == _selectUserId; });
                 if(findIndex < 0)
                 {
                     findIndex = 0;
                 }
             }
 
-            _myFriendsSV.Init(list, findIndex);
+            _myFriendsSV.Init(friends, findIndex);
 
             // The tips label appears only for an empty list, which includes invite mode filtering
             // out every friend.
-            if(list.Count == 0)
+            if(friends.Count == 0)
             {
                 _tipsLabel.SetActive(true);
             }
@@ -158,7 +158,7 @@ namespace Dalnoro.Hotfix
         [ReplaceFunction]
         static List<FriendsItemInfo> GetFriendsList(MyFriendsPanel panel, bool isSort)
         {
-            List<FriendsItemInfo> list = new List<FriendsItemInfo>();
+            List<FriendsItemInfo> friends = new List<FriendsItemInfo>();
             if (isSort)
             {
                 // Sorting reorders the shared FriendsManager.myFriendsList itself, not just the
@@ -167,9 +167,9 @@ namespace Dalnoro.Hotfix
             }
             for (var i = 0; i < FriendsManager.myFriendsList.Count; i++)
             {
-                list.Add(new FriendsItemInfo(FriendsManager.myFriendsList[i]));
+                friends.Add(new FriendsItemInfo(FriendsManager.myFriendsList[i]));
             }
-            return list;
+            return friends;
         }
 
         /// <summary>

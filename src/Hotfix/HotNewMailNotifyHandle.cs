@@ -44,29 +44,29 @@ namespace Dalnoro.Hotfix
         public static int GetCount(NewMailNotifyHandle handle)
         {
             int type = (int)handle.GetPrivateField("type");
-            int num = 0;
+            int count = 0;
             if (type == (int)NotifyType.ActivityState)
             {
                 // Activity-state and active-warn counts include only read counts, while monthly
                 // and task-push also add attachment counts.
-                num = MailManager.GetReadCount(2).count;
+                count = MailManager.GetReadCount(2).count;
             }
             else if (type == (int)NotifyType.MonthlyActiity)
             {
-                num += MailManager.GetReadCount(3).count + HotMailManager.GetAttachmentCount(3);
+                count += MailManager.GetReadCount(3).count + HotMailManager.GetAttachmentCount(3);
             }
             else if (type == (int)NotifyType.TaskPush)
             {
-                num = MailManager.GetReadCount(0).count + HotMailManager.GetAttachmentCount(0);
+                count = MailManager.GetReadCount(0).count + HotMailManager.GetAttachmentCount(0);
             }
             else if (type == (int)NotifyType.ActiveWarn)
             {
-                num = MailManager.GetReadCount(1).count;
+                count = MailManager.GetReadCount(1).count;
             }
 
             // Any other notification type falls through with 0.
-            if (num > 0)
-                return num;
+            if (count > 0)
+                return count;
 
             return 0;
         }

@@ -15,19 +15,19 @@ namespace Dalnoro.Hotfix
         [ReplaceFunction]
         public static void ParseExtend(NewPetAdwanceDefintion def, BS2Info bS2Info, int[] node)
         {
-            string val;
-            // If a key is missing from the config, TryGetValue leaves val as null and that null is
+            string skillValue;
+            // If a key is missing from the config, TryGetValue leaves skillValue as null and that null is
             // stored, so AdvanceSkill still finds the key.
-            bS2Info.TryGetValue(node, "advanceSkill", out val);
-            def.passHotData["advanceSkill"] = val;
-            bS2Info.TryGetValue(node, "advanceSkill1", out val);
-            def.passHotData["advanceSkill1"] = val;
-            bS2Info.TryGetValue(node, "advanceSkill2", out val);
-            def.passHotData["advanceSkill2"] = val;
-            bS2Info.TryGetValue(node, "advanceSkill3", out val);
-            def.passHotData["advanceSkill3"] = val;
-            bS2Info.TryGetValue(node, "advanceSkill4", out val);
-            def.passHotData["advanceSkill4"] = val;
+            bS2Info.TryGetValue(node, "advanceSkill", out skillValue);
+            def.passHotData["advanceSkill"] = skillValue;
+            bS2Info.TryGetValue(node, "advanceSkill1", out skillValue);
+            def.passHotData["advanceSkill1"] = skillValue;
+            bS2Info.TryGetValue(node, "advanceSkill2", out skillValue);
+            def.passHotData["advanceSkill2"] = skillValue;
+            bS2Info.TryGetValue(node, "advanceSkill3", out skillValue);
+            def.passHotData["advanceSkill3"] = skillValue;
+            bS2Info.TryGetValue(node, "advanceSkill4", out skillValue);
+            def.passHotData["advanceSkill4"] = skillValue;
         }
 
         /// <summary>

@@ -101,19 +101,19 @@ namespace Dalnoro.Hotfix
             // "priority" is opened.
             if (isShowAlert)
             {
-                List<ActivityInfo> list = new List<ActivityInfo>();
-                ActivityManager.InsertActivityInfo(list, CenterType.Home);
+                List<ActivityInfo> homeActivities = new List<ActivityInfo>();
+                ActivityManager.InsertActivityInfo(homeActivities, CenterType.Home);
 
-                if (list == null || list.Count <= 0)
+                if (homeActivities == null || homeActivities.Count <= 0)
                     return false;
 
                 ActivityInfo info1 = null;
                 // 9999 is the starting bound, so a priority of 9999 or more is never chosen.
                 int mini = 9999;
 
-                for (int i = 0; i < list.Count; ++i)
+                for (int i = 0; i < homeActivities.Count; ++i)
                 {
-                    var l = list[i];
+                    var l = homeActivities[i];
                     if (l.definition != null)
                     {
                         var priority = string.Empty;
@@ -132,7 +132,7 @@ namespace Dalnoro.Hotfix
                 if (info1 == null)
                 {
                     // When no activity has a priority, the first listed one is used.
-                    info1 = list[0];
+                    info1 = homeActivities[0];
                 }
 
                 ActivityManager.OpenActivityPanel(info1.id, out info1);

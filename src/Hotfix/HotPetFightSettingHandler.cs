@@ -309,10 +309,10 @@ namespace Dalnoro.Hotfix
 				// Mode-supplied data in emptyHotObject takes priority over the player's pet data,
 				// so the cell index is written to the object the UI reads.
 				PetNewInfo petNewInfo = null;
-				object obj;
-				if(info.emptyHotObject != null && info.emptyHotObject.TryGetValue("PetNewInfo",out obj))
+				object petObj;
+				if(info.emptyHotObject != null && info.emptyHotObject.TryGetValue("PetNewInfo",out petObj))
 				{
-					petNewInfo = obj as PetNewInfo;
+					petNewInfo = petObj as PetNewInfo;
 				}
 				if (petNewInfo == null)
 				{

@@ -30,10 +30,10 @@ namespace Dalnoro.Hotfix
 			}
 			UILabel nameLabel = item.transform.Find("Info/NameLabel").GetComponent<UILabel>();
 			PetNewInfo hotPetNewInfo = null;
-			object obj;
-			if(item.Info.emptyHotObject != null && item.Info.emptyHotObject.TryGetValue("PetNewInfo",out obj))
+			object petObj;
+			if(item.Info.emptyHotObject != null && item.Info.emptyHotObject.TryGetValue("PetNewInfo",out petObj))
 			{
-				hotPetNewInfo = obj as PetNewInfo;
+				hotPetNewInfo = petObj as PetNewInfo;
 				if(hotPetNewInfo != null)
 				{
 					if (hotPetNewInfo.isActivityFixed)

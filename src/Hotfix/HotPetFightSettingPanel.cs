@@ -49,7 +49,7 @@ namespace Dalnoro.Hotfix
             (panel.GetPrivateField("_petSubPanel") as Dalnoro.Module.PetSubPanel).Init(fightParam);
 
             var listPanel = panel.GetPrivateField("_petListPanel") as PetFightSettingListSubPanel;
-            List<PetInfo> list = new List<PetInfo>();
+            List<PetInfo> pets = new List<PetInfo>();
 
             List<PetNewInfo> petNewList = null;
 
@@ -132,9 +132,9 @@ namespace Dalnoro.Hotfix
                     // Keeps the source PetNewInfo so the slot item can read isActivityFixed and
                     // skip the uid lookup.
                     petInfo.emptyHotObject["PetNewInfo"] = newPet;
-                    list.Add(petInfo);
+                    pets.Add(petInfo);
                 }
-                listPanel.Init(list);
+                listPanel.Init(pets);
             }
             else
             {

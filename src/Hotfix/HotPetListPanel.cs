@@ -40,16 +40,16 @@ namespace Dalnoro.Hotfix
         static void RefreshUI(Dalnoro.Module.PetListPanel panel)
         {
             // Sorts PetNewManager.petList in place; a null list shows an empty view.
-            var list = PetNewManager.petList;
+            var newPets = PetNewManager.petList;
             var petList = new List<HotfixCurrencyLoopBaseInfo>();
-            if (list != null)
+            if (newPets != null)
             {
-                list.Sort(PetNewInfo.OnSort);
-                for (int i = 0; i < list.Count; i++)
+                newPets.Sort(PetNewInfo.OnSort);
+                for (int i = 0; i < newPets.Count; i++)
                 {
                     HotfixCurrencyLoopBaseInfo newPet = new HotfixCurrencyLoopBaseInfo();
                     newPet.hotfixExtendedDict = new Dictionary<string, object>();
-                    newPet.hotfixExtendedDict["petInfo"] = list[i];
+                    newPet.hotfixExtendedDict["petInfo"] = newPets[i];
                     petList.Add(newPet);
                 }
             }

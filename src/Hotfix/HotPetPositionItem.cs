@@ -21,12 +21,12 @@ namespace Dalnoro.Hotfix
             if (item.petInfo != null)
             {
                 Dalnoro.App.PetNewInfo pet = null;
-                object obj;
+                object petObj;
                 // Prefers the PetNewInfo stored by the formation screen and falls back to a uid
                 // lookup.
-                if (item.petInfo.emptyHotObject != null && item.petInfo.emptyHotObject.TryGetValue("PetNewInfo", out obj))
+                if (item.petInfo.emptyHotObject != null && item.petInfo.emptyHotObject.TryGetValue("PetNewInfo", out petObj))
                 {
-                    pet = obj as PetNewInfo;
+                    pet = petObj as PetNewInfo;
                     // Activity-fixed pets cannot be tapped, so they cannot be moved.
                     if (pet != null && pet.isActivityFixed)
                     {

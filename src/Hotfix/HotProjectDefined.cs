@@ -1186,9 +1186,9 @@ namespace Dalnoro.Hotfix
                     string[] profitAddStrs = profitAddition[i].ToStringArray('|');
                     if(profitAddStrs != null && profitAddStrs.Length == 2)
                     {
-                        uint num = profitAddStrs[0].ToUInt32();
+                        uint profitKey = profitAddStrs[0].ToUInt32();
                         double profit = profitAddStrs[1].ToDouble();
-                        otherWorldProfitAddition[num] = profit;
+                        otherWorldProfitAddition[profitKey] = profit;
                     }
                 }
             }
@@ -1207,9 +1207,9 @@ namespace Dalnoro.Hotfix
                     string[] profitAddStrs = profitAddition[i].ToStringArray('|');
                     if (profitAddStrs != null && profitAddStrs.Length == 2)
                     {
-                        uint num = profitAddStrs[0].ToUInt32();
+                        uint profitKey = profitAddStrs[0].ToUInt32();
                         double profit = profitAddStrs[1].ToDouble();
-                        otherWorldBossAtkAddition[num] = profit;
+                        otherWorldBossAtkAddition[profitKey] = profit;
                     }
                 }
             }

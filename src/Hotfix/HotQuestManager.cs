@@ -101,11 +101,11 @@ namespace Dalnoro.Hotfix
         #region 进度推送
         static void AchieveUpdateProcessPush(SpRpcResult result) {
             if (result.Data != null) {
-                SpObject[] list = result.Data.ToArray();
-                if (list != null && list.Length != 0) {
+                SpObject[] questArray = result.Data.ToArray();
+                if (questArray != null && questArray.Length != 0) {
                     List<QuestInfo> tempList = QuestManager.GetList(false);
-                    for (int i = 0; i < list.Length; i++) {
-                        AchieveUpdateProcess(list[i], tempList);
+                    for (int i = 0; i < questArray.Length; i++) {
+                        AchieveUpdateProcess(questArray[i], tempList);
                     }
                 }
             }

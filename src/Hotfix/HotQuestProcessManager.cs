@@ -22,21 +22,21 @@ namespace Dalnoro.Hotfix
         {
             // Each Destroy is isolated so that one failing process cannot stop the others from
             // being destroyed or the list from being cleared.
-            List<BaseQuestProcess> list = ClassPrivateTool.GetStaticNoPublicField(typeof(QuestProcessManager), "_list") 
+            List<BaseQuestProcess> processList = ClassPrivateTool.GetStaticNoPublicField(typeof(QuestProcessManager), "_list") 
                                                             as List<BaseQuestProcess>;
-            if (list != null)
+            if (processList != null)
             {
-                for (int i = 0; i < list.Count; ++i)
+                for (int i = 0; i < processList.Count; ++i)
                 {
                     try
                     {
-                        list[i].Destroy();
+                        processList[i].Destroy();
                     }
                     catch
                     {
                     }
                 }
-                list.Clear();
+                processList.Clear();
             }
         }
 
@@ -72,14 +72,14 @@ namespace Dalnoro.Hotfix
                 }
                 else
                 {
-                    List<BaseQuestProcess> list = ClassPrivateTool.GetStaticNoPublicField(typeof(QuestProcessManager), "_list")
+                    List<BaseQuestProcess> processList = ClassPrivateTool.GetStaticNoPublicField(typeof(QuestProcessManager), "_list")
                                                                    as List<BaseQuestProcess>;
                     BaseQuestProcess process 
                         = ClassPrivateTool.CallStaticMethod(typeof(QuestProcessManager), "GetProcessByQuestInfo", item.Id) 
                                                             as BaseQuestProcess;
                     // Next quests are added only if the process was really in the list, so an
                     // unknown or already-removed quest adds nothing.
-                    if (list.Remove(process))
+                    if (processList.Remove(process))
                     {
                         process.Destroy();
                         List<QuestInfo> newQuestInfos = QuestManager.GetNextQuestInfos(item);

@@ -190,8 +190,8 @@ namespace Dalnoro.Hotfix
         /// </summary>
         public static void AddDefinitionInfoToCheck(RecyclingCenterFallbackPanel source, HeroRankUpDefinition def)
         {
-            int num = (int) source.CallPrivateMethod("GetMin", def);
-            for (int i = 0; i < num; i++)
+            int slotCount = (int) source.CallPrivateMethod("GetMin", def);
+            for (int i = 0; i < slotCount; i++)
             {
                 uint costId = def.heroIds[i];
                 uint costCamp = def.heroCamps[i];
@@ -211,8 +211,8 @@ namespace Dalnoro.Hotfix
         {
             var renewalInfoList = source.GetPrivateField("renewalInfoList") as List<HeroRenewalInfo>;
 
-            int num = (int) source.CallPrivateMethod("GetMin", def);
-            for (int i = 0; i < num; i++)
+            int slotCount = (int) source.CallPrivateMethod("GetMin", def);
+            for (int i = 0; i < slotCount; i++)
             {
                 uint costId = def.heroIds[i];
                 uint costCamp = def.heroCamps[i];

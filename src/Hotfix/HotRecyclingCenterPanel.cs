@@ -196,35 +196,35 @@ namespace Dalnoro.Hotfix
         {
             // Heroes for the recycle list are those whose rank the recycling definition marks
             // decomposable, sorted by RecyclingCenterSort1.
-            List<HeroInfo> list = HeroManager.GetList().FindAll((HeroInfo p) =>
+            List<HeroInfo> heroes = HeroManager.GetList().FindAll((HeroInfo p) =>
             {
                 return HotfixCanRecycling(p);
             });
-            list.Sort(RecyclingCenterSort1);
-            return list;
+            heroes.Sort(RecyclingCenterSort1);
+            return heroes;
 
         }
 
         [ReplaceFunction]
         static System.Collections.Generic.List<Dalnoro.App.Property.HeroInfo> GetResetHeroLsit(Dalnoro.Module.RecyclingCenterPanel source)
         {
-            List<HeroInfo> list = HeroManager.GetList().FindAll((HeroInfo p) =>
+            List<HeroInfo> heroes = HeroManager.GetList().FindAll((HeroInfo p) =>
             {
                 return HitfixCanReset(p);
             });
-            list.Sort(RecyclingCenterSort1);
-            return list;
+            heroes.Sort(RecyclingCenterSort1);
+            return heroes;
         }
 
         [ReplaceFunction]
         static System.Collections.Generic.List<Dalnoro.App.Property.HeroInfo> GetFallbackHeroLsit(Dalnoro.Module.RecyclingCenterPanel source)
         {
-            List<HeroInfo> list = HeroManager.GetList().FindAll((HeroInfo p) =>
+            List<HeroInfo> heroes = HeroManager.GetList().FindAll((HeroInfo p) =>
             {
                 return HitfixCanFallback(p);
             });
-            list.Sort(RecyclingCenterSort2);
-            return list;
+            heroes.Sort(RecyclingCenterSort2);
+            return heroes;
         }
 
         /// <summary>
@@ -256,25 +256,25 @@ namespace Dalnoro.Hotfix
 
         static bool HitfixCanReset(HeroInfo info)
         {
-            bool flag = false;
+            bool canReset = false;
             // Only active heroes strictly above the rebirth level limit can be reset; a hero
             // exactly at the limit is excluded.
             if (info.isActive && info.level > ProjectDefined.GetInstance().heroRebirthLevelLimit)
             {
-                flag = true;
+                canReset = true;
             }
-            return flag;
+            return canReset;
         }
 
         static bool HitfixCanFallback(HeroInfo info)
         {
-            bool flag = false;
+            bool canFallback = false;
             // Both rank bounds are inclusive.
             if (info.isActive && (info.rank >= ProjectDefined.GetInstance().heroFallbackRankMinLimit && info.rank <= ProjectDefined.GetInstance().heroFallbackRankMaxLimit))
             {
-                flag = true;
+                canFallback = true;
             }
-            return flag;
+            return canFallback;
         }
 
         static bool HotfixCanRecycling(HeroInfo info)

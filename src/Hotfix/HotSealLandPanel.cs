@@ -42,7 +42,7 @@ namespace Dalnoro.Hotfix
 
             SealLandInfo info = SealLandManager.GetSealLandInfo(camp);
 
-            List<SealLandItemInfo> list = new List<SealLandItemInfo>();
+            List<SealLandItemInfo> itemInfos = new List<SealLandItemInfo>();
 
             var t = SealLandManager.GetListByCamp(camp);
             int k = 0;
@@ -83,7 +83,7 @@ namespace Dalnoro.Hotfix
                 // once ShowNum are collected.
                 if (t[i].sealLandInfo.maxLevel <= t[i].definition.id || max - i <= Module.SealLandPanel.ShowNum)
                 {
-                    list.Add(t[i]);
+                    itemInfos.Add(t[i]);
 
                     k++;
                     if (k >= Module.SealLandPanel.ShowNum)
@@ -93,7 +93,7 @@ namespace Dalnoro.Hotfix
                 }
             }
 
-            scrollView.Init(list, -1, false);
+            scrollView.Init(itemInfos, -1, false);
 
             campTitle.SetActive(true);
             campSp.spriteName = UIUtil.GetCommonIconCamp(camp);

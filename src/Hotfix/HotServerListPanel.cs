@@ -77,21 +77,21 @@ namespace Dalnoro.Hotfix
         {
             if (roleInfo != null)
             {
-                List<RoleInfoSortInfo> list = new List<RoleInfoSortInfo>();
+                List<RoleInfoSortInfo> sortInfos = new List<RoleInfoSortInfo>();
                 for (int i = 0; i < roleInfo.Count; i++)
                 {
                     ServerInfo sInfo = serverList.Find(p => p.id == roleInfo[i].serverId);
                     if (sInfo != null)
                     {
-                        list.Add(new RoleInfoSortInfo() { roleInfo = roleInfo[i], serverInfo = sInfo });
+                        sortInfos.Add(new RoleInfoSortInfo() { roleInfo = roleInfo[i], serverInfo = sInfo });
                     }
                 }
-                list.Sort(RoleInfoSort);
+                sortInfos.Sort(RoleInfoSort);
 
                 roleInfo = new List<RoleInfo>();
-                for (int i = 0; i < list.Count; i++)
+                for (int i = 0; i < sortInfos.Count; i++)
                 {
-                    roleInfo.Add(list[i].roleInfo);
+                    roleInfo.Add(sortInfos[i].roleInfo);
                 }
             }
             __Hotfix_CreateRoleList.Invoke(panel, roleInfo, serverList);

@@ -191,18 +191,18 @@ namespace Dalnoro.Hotfix {
 			TabBar _typeBar = ClassPrivateTool.GetPrivateField(panel, "_typeBar", null) as TabBar;
 			UIGrid _typeGrid = ClassPrivateTool.GetPrivateField(panel, "_typeGrid", null) as UIGrid;
 			_activityShopDict.Clear();
-			List<ActivityInfo> list = (ActivityManager.GetShopList());
+			List<ActivityInfo> shopActivities = (ActivityManager.GetShopList());
 			GameObject tab = _typeBar.GetTabTarget(ShopNewFlag.Activity);
-			if (list == null || list.Count <= 0)
+			if (shopActivities == null || shopActivities.Count <= 0)
 			{
 				tab.SetActive(false);
 			}
 			else
 			{
 				tab.SetActive(true);
-				for (int i = 0; i < list.Count; i++)
+				for (int i = 0; i < shopActivities.Count; i++)
 				{
-					ActivityInfo info = list[i];
+					ActivityInfo info = shopActivities[i];
 					List<ActivityInfo> dict = null;
 					//取出商店类型
 					if (!_activityShopDict.TryGetValue(info.definition.shopType, out dict))

@@ -14,30 +14,30 @@ namespace Dalnoro.Hotfix
 		private static void ParseExtend(ShopTypeDefinition def, BS2Info bS2Info, int[] node)
 		{
 			// A missing key is stored as null, which the getters below treat as absent.
-			string val = null;
-			bS2Info.TryGetValue(node, "foldGroup", out val);
-			def.passHotData["foldGroup"] = val;
+			string value = null;
+			bS2Info.TryGetValue(node, "foldGroup", out value);
+			def.passHotData["foldGroup"] = value;
 
-			bS2Info.TryGetValue(node, "foldGroupName", out val);
-			def.passHotData["foldGroupName"] = val;
+			bS2Info.TryGetValue(node, "foldGroupName", out value);
+			def.passHotData["foldGroupName"] = value;
 		}
 		public static uint GetFoldGroup(this ShopTypeDefinition def)
 		{
-			string val;
+			string value;
 			uint result;
 			// Returns 0 when the key is absent or the value does not parse as a uint.
-			if (def.passHotData.TryGetValue("foldGroup", out val)
-				&& uint.TryParse(val, out result)) {
+			if (def.passHotData.TryGetValue("foldGroup", out value)
+				&& uint.TryParse(value, out result)) {
 				return result;
 			}
 			return 0;
 		}
 		public static string GetFoldGroupName(this ShopTypeDefinition def)
 		{
-			string val;
-			if (def.passHotData.TryGetValue("foldGroupName", out val))
+			string value;
+			if (def.passHotData.TryGetValue("foldGroupName", out value))
 			{
-				return LangDefined.GetText(val);
+				return LangDefined.GetText(value);
 			}
 			return string.Empty;
 		}

@@ -49,9 +49,9 @@ namespace Dalnoro.Hotfix
                     {
                         for (int i = 0; i < texts.Length; i++)
                         {
-                            string text = texts[i];
+                            string message = texts[i];
                             Regex type = new Regex("(?i)\\[type\\=[\\s\\S]+?\\]");
-                            Match typeMatch = type.Match(text);
+                            Match typeMatch = type.Match(message);
                             if (typeMatch != null && !string.IsNullOrEmpty(typeMatch.Value))
                             {
                                 // Drops the closing bracket and keeps what follows '=', for
@@ -66,13 +66,13 @@ namespace Dalnoro.Hotfix
                                     if (tmpType == "notice" || tmpType == "preview") //筛选掉活动文本 只提取公告和预告
                                     {
                                         TextNewNotifyInfo tmpInfo = new TextNewNotifyInfo();
-                                        tmpInfo.texId = GetValue(text, "texId").ToUInt32();
-                                        tmpInfo.title = LangDefined.GetText(GetValueCapacity(text, "title"));
-                                        tmpInfo.text = LangDefined.GetText(GetValueCapacity(text, "text"));
+                                        tmpInfo.texId = GetValue(message, "texId").ToUInt32();
+                                        tmpInfo.title = LangDefined.GetText(GetValueCapacity(message, "title"));
+                                        tmpInfo.text = LangDefined.GetText(GetValueCapacity(message, "text"));
                                         tmpInfo.type = tmpType;
-                                        tmpInfo.buttonName = LangDefined.GetText(GetValueCapacity(text, "button"));
-                                        tmpInfo.path = GetValue(text, "path");
-                                        tmpInfo.lang = GetValue(text, "lang").ToBool();
+                                        tmpInfo.buttonName = LangDefined.GetText(GetValueCapacity(message, "button"));
+                                        tmpInfo.path = GetValue(message, "path");
+                                        tmpInfo.lang = GetValue(message, "lang").ToBool();
                                         textList.Add(tmpInfo);
                                     }
                                 }

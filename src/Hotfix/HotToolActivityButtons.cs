@@ -872,10 +872,10 @@ namespace Dalnoro.Hotfix
         private static void OnPayClick(GameObject go)
         {
             // Opens the first "fundLevel" activity in the list. If there is none, nothing happens.
-            List<ActivityInfo> list = ActivityManager.GetActivityListByType("fundLevel", true);
-            if (list != null && list.Count > 0)
+            List<ActivityInfo> fundLevelActivities = ActivityManager.GetActivityListByType("fundLevel", true);
+            if (fundLevelActivities != null && fundLevelActivities.Count > 0)
             {
-                UIManager.ShowModule("ActivityPanel", list[0]);
+                UIManager.ShowModule("ActivityPanel", fundLevelActivities[0]);
             }
         }
 
@@ -1321,10 +1321,10 @@ namespace Dalnoro.Hotfix
                 {
                     // Opens the main panel with the icon's list in both branches. Only when new
                     // data exists is the icon refreshed first.
-                    var list = GetNewHeroModel();
-                    if (list.Count > 0)
+                    var heroModels = GetNewHeroModel();
+                    if (heroModels.Count > 0)
                     {
-                        icon.Init(list);
+                        icon.Init(heroModels);
                         UIManager.ShowModule("ActivityHeroModelMainPanel", icon.list);
                     }
                     else
@@ -1355,14 +1355,14 @@ namespace Dalnoro.Hotfix
                 Module.ActivityHeroModelNewIcon icon = hotfixComponent.panel as Module.ActivityHeroModelNewIcon;
                 if (icon != null)
                 {
-                    var list = GetNewHeroModel();
+                    var heroModels = GetNewHeroModel();
                     // Shown only if at least one model needs showing and at least one model is
                     // still unclaimed. The two checks may be satisfied by different entries.
-                    if (list.Find(p => p.needShow) != null)
+                    if (heroModels.Find(p => p.needShow) != null)
                     {
-                        if (list.Find(p => p.hasGet == false) != null)
+                        if (heroModels.Find(p => p.hasGet == false) != null)
                         {
-                            icon.Init(list);
+                            icon.Init(heroModels);
                             return;
                         }
                     }
@@ -1382,7 +1382,7 @@ namespace Dalnoro.Hotfix
         private static List<Dalnoro.App.Activity.ActivityHeroModelData> GetNewHeroModel()
         {
             List<ActivityInfo> infos = ActivityManager.GetActivityListByTypeAndSubType(Enums.HotfixActivityType.HeroModel, "new", true);
-            List<Dalnoro.App.Activity.ActivityHeroModelData> list = new List<Dalnoro.App.Activity.ActivityHeroModelData>();
+            List<Dalnoro.App.Activity.ActivityHeroModelData> heroModels = new List<Dalnoro.App.Activity.ActivityHeroModelData>();
             for (int i = 0; i < infos.Count; i++)
             {
                 if (ActivityManager.IsShowActivity(infos[i]) == TransientState.start)
@@ -1390,18 +1390,18 @@ namespace Dalnoro.Hotfix
                     Dalnoro.App.Activity.ActivityHeroModelData activityHeroModelData = HotfixActivityManager.activityPeripheryHandler.GetActivityByInfo(infos[i]);
                     if (activityHeroModelData != null)
                     {
-                        list.Add(activityHeroModelData);
+                        heroModels.Add(activityHeroModelData);
                     }
                 }
             }
-            return list;
+            return heroModels;
         }
 
         public static void SetHeroModelBtnState(Dalnoro.Module.ToolActivityButtons source)
         {
             // Fills up to MaxHandleNumber slots in order. For example, with 3 slots and 2 entries,
             // slots 0–1 are initialised and slot 2 is hidden.
-            List<Dalnoro.App.Activity.ActivityHeroModelData> list = HotfixActivityManager.activityPeripheryHandler.GetShowActivityList(ActivityPeripheryHandler.MaxHandleNumber);
+            List<Dalnoro.App.Activity.ActivityHeroModelData> showList = HotfixActivityManager.activityPeripheryHandler.GetShowActivityList(ActivityPeripheryHandler.MaxHandleNumber);
 
             for (int i = 0; i < ActivityPeripheryHandler.MaxHandleNumber; i++)
             {
@@ -1419,9 +1419,9 @@ namespace Dalnoro.Hotfix
                     Module.ActivityHeroModelIcon icon = hotfixItem.panel as Module.ActivityHeroModelIcon;
                     if (icon != null)
                     {
-                        if (i < list.Count)
+                        if (i < showList.Count)
                         {
-                            icon.Init(list[i]);
+                            icon.Init(showList[i]);
                         }
                         else
                         {

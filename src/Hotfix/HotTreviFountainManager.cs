@@ -46,18 +46,18 @@ namespace Dalnoro.Hotfix
                     // parameter for everything below.
                     type = (TreviFountainType)(int)(a.Data["Type"]).AsByte();
 
-                    List<uint> list = ((SpObject)(a.Data)["GridList"]).ToUintList();
+                    List<uint> gridList = ((SpObject)(a.Data)["GridList"]).ToUintList();
                     List<uint> listActivie= ((SpObject)(a.Data)["ActivityId"]).ToUintList();
                   
-                    TreviFountainManager.rollingAwardGrid[type] = list;
+                    TreviFountainManager.rollingAwardGrid[type] = gridList;
 
                     TreviTableInfo infoList = TreviFountainManager.TryGetTurntableInfoList(type);
 
                     List<TreviGroupDefinition> haveList = new List<TreviGroupDefinition>();
-                    for (int i = 0; i < list.Count; i++)
+                    for (int i = 0; i < gridList.Count; i++)
                     {
                         // Grids whose id is not in the table definition are skipped silently.
-                        TreviGroupDefinition info = infoList.gridDefList.Find(p => p.id == list[i]);
+                        TreviGroupDefinition info = infoList.gridDefList.Find(p => p.id == gridList[i]);
                         if (info is object)
                         {
                             // A grid won more than once gets its own copy, so the event marker set

@@ -21,10 +21,10 @@ namespace Dalnoro.Hotfix
         {
             UIUnitResViewExtends ude = HotfixUIUtil.GetOrAddHotfixItemComponent<UIUnitResViewExtends>(source.transform);
             ude.SetGray(v);
-            var obj= source.GetPrivateField("_unit");
-            if (obj != null && obj is UnityEngine.GameObject)
+            var unit= source.GetPrivateField("_unit");
+            if (unit != null && unit is UnityEngine.GameObject)
             {
-                var go = obj as UnityEngine.GameObject;
+                var go = unit as UnityEngine.GameObject;
                 if (go != null)
                 {
                     var anim = go.GetComponentInChildren<SkeletonAnimation>();
@@ -48,25 +48,25 @@ namespace Dalnoro.Hotfix
         {
             source.SetPrivateField("_prefabFilp", null);
             source.SetPrivateField("_unit", go);
-            UnityEngine.GameObject gameObject = source.GetPrivateField("_modelContainer") as UnityEngine.GameObject;
-            UnityEngine.GameObject gameObject2 = source.GetPrivateField("_unit") as UnityEngine.GameObject;
-            TransformUtil.SetParentAndLayer(gameObject, gameObject2);
-            gameObject2.SetActive(true);
+            UnityEngine.GameObject modelContainer = source.GetPrivateField("_modelContainer") as UnityEngine.GameObject;
+            UnityEngine.GameObject unitObject = source.GetPrivateField("_unit") as UnityEngine.GameObject;
+            TransformUtil.SetParentAndLayer(modelContainer, unitObject);
+            unitObject.SetActive(true);
             // Applies one value of _localScale to all three axes. For example, 1.5 gives (1.5,
             // 1.5, 1.5).
-            float num = (float)source.GetPrivateField("_localScale");
-            gameObject2.transform.localScale = new UnityEngine.Vector3(num, num, num);
-            source.SetPrivateField("_unitPs", gameObject2.GetComponentsInChildren<UnityEngine.Renderer>(true));
-            SkeletonAnimation component = go.GetComponentInChildren<SkeletonAnimation>();
+            float scale = (float)source.GetPrivateField("_localScale");
+            unitObject.transform.localScale = new UnityEngine.Vector3(scale, scale, scale);
+            source.SetPrivateField("_unitPs", unitObject.GetComponentsInChildren<UnityEngine.Renderer>(true));
+            SkeletonAnimation skeleton = go.GetComponentInChildren<SkeletonAnimation>();
             // Plays "idle" on looping track 0 only if the skeleton has that animation. Models
             // without it keep their default pose.
-            if (component != null && component.state != null && AnimationUtil.IsHasAnim(component, "idle"))
+            if (skeleton != null && skeleton.state != null && AnimationUtil.IsHasAnim(skeleton, "idle"))
             {
-                component.state.SetAnimation(0, "idle", true);
+                skeleton.state.SetAnimation(0, "idle", true);
             }
             if (source.isHideShow)
             {
-                gameObject2.AddComponent<UnitUI>();
+                unitObject.AddComponent<UnitUI>();
             }
             // Sort order is reset after parenting and after the renderers are collected into
             // _unitPs.
@@ -74,9 +74,9 @@ namespace Dalnoro.Hotfix
             var h= source.transform.GetHotfixItemComponent<UIUnitResViewExtends>();
             // Reapplies the grey state from SetGray, in case it was set before this model finished
             // loading.
-            if(h!=null&&gameObject2!=null)
+            if(h!=null&&unitObject!=null)
             {
-                var anim = gameObject2.GetComponentInChildren<SkeletonAnimation>();
+                var anim = unitObject.GetComponentInChildren<SkeletonAnimation>();
                 if (anim != null)
                 {
                     anim.Skeleton.SetColor(h.GetGray() ? dark : UnityEngine.Color.white);

@@ -626,8 +626,8 @@ namespace Dalnoro.Hotfix
                 object fairObj;
                 if (unitParam.dict.TryGetValue("Fair", out fairObj) && fairObj is bool)
                 {
-                    bool val = (bool)fairObj;
-                    if (val && unitParam.unitDef != null)
+                    bool isFair = (bool)fairObj;
+                    if (isFair && unitParam.unitDef != null)
                     {
                         List<GuildResearchDefinition> defList = GuildResearchDefined.GetInstance().GetResearchDefList(unitParam.unitDef.profession);
                         if (defList != null)
@@ -891,8 +891,8 @@ namespace Dalnoro.Hotfix
             object uidObj = 0;
             if (unitParam.dict.TryGetValue("Uid", out uidObj) && uidObj is uint && info._HeroRoomDic.ContainsKey((uint)uidObj))
             {
-                List<HomeworldFurnitureInfo> list = info._HeroRoomDic[(uint)uidObj].Furniture;
-                AddFurnitureAttr(fixedAttr, list);
+                List<HomeworldFurnitureInfo> furniture = info._HeroRoomDic[(uint)uidObj].Furniture;
+                AddFurnitureAttr(fixedAttr, furniture);
             }
         }
         /// <summary>

@@ -20,12 +20,12 @@ namespace Dalnoro.Hotfix
             if (!(bool)ClassPrivateTool.GetPrivateField(statistics, "_isGetInfo"))
             {
                 FightStatisticsHandler fightStatisticsHandler = App.Fight.FightManager.statisticsHandler;
-                object obj;
+                object handlerObj;
                 // A handler stored under "Handler" in emptyHotObject takes precedence over the
                 // global FightManager handler. Only an actual FightStatisticsHandler is accepted.
-                if (statistics.emptyHotObject != null && statistics.emptyHotObject.TryGetValue("Handler", out obj) && obj is FightStatisticsHandler)
+                if (statistics.emptyHotObject != null && statistics.emptyHotObject.TryGetValue("Handler", out handlerObj) && handlerObj is FightStatisticsHandler)
                 {
-                    fightStatisticsHandler = (obj as FightStatisticsHandler);
+                    fightStatisticsHandler = (handlerObj as FightStatisticsHandler);
                 }
                 FightUnitInfo fightUnitInfo;
                 FightPetInfo fightPetInfo;
@@ -51,10 +51,10 @@ namespace Dalnoro.Hotfix
             if (!(bool)ClassPrivateTool.GetPrivateField(statistics, "_isGetInfo"))
             {
                 FightStatisticsHandler fightStatisticsHandler = App.Fight.FightManager.statisticsHandler;
-                object obj;
-                if (statistics.emptyHotObject != null && statistics.emptyHotObject.TryGetValue("Handler", out obj) && obj is FightStatisticsHandler)
+                object handlerObj;
+                if (statistics.emptyHotObject != null && statistics.emptyHotObject.TryGetValue("Handler", out handlerObj) && handlerObj is FightStatisticsHandler)
                 {
-                    fightStatisticsHandler = (obj as FightStatisticsHandler);
+                    fightStatisticsHandler = (handlerObj as FightStatisticsHandler);
                 }
                 FightUnitInfo fightUnitInfo;
                 FightPetInfo fightPetInfo;

@@ -48,11 +48,11 @@ namespace Dalnoro.Hotfix
             // called.
             if (heros == null)
             {
-                var list = _fightHeroItemList.GetList();
+                var heroItems = _fightHeroItemList.GetList();
                 bool iconExist = false;
-                for (int i = 0; i < list.Count; i++)
+                for (int i = 0; i < heroItems.Count; i++)
                 {
-                    if (list[i] != null)
+                    if (heroItems[i] != null)
                     {
                         iconExist = true;
                         break;

@@ -19,14 +19,14 @@ namespace Dalnoro.Hotfix
 
             // An unknown pet, or a level above every advanceLevel, returns 0.
             uint phase = 0;
-            List<NewPetAdwanceDefintion> list;
-            if (_newPetdvancedDict != null && _newPetdvancedDict.TryGetValue(petId, out list))
+            List<NewPetAdwanceDefintion> advanceDefs;
+            if (_newPetdvancedDict != null && _newPetdvancedDict.TryGetValue(petId, out advanceDefs))
             {
-                for (int i = 0; i < list.Count; ++i)
+                for (int i = 0; i < advanceDefs.Count; ++i)
                 {
-                    if (level <= list[i].advanceLevel)
+                    if (level <= advanceDefs[i].advanceLevel)
                     {
-                        phase = list[i].phase;
+                        phase = advanceDefs[i].phase;
                         break;
                     }
                 }

@@ -152,12 +152,12 @@ namespace Dalnoro.Hotfix
                 }
 
                 // A missing RankList or a null array after conversion is skipped.
-                Qingame.Sproto.SpObject[] array = result.Data["RankList"] != null ? result.Data["RankList"].ToSpObjectArray() : null;
-                if (array != null)
+                Qingame.Sproto.SpObject[] rankArray = result.Data["RankList"] != null ? result.Data["RankList"].ToSpObjectArray() : null;
+                if (rankArray != null)
                 {
-                    for (int forCount = 0; forCount < array.Length; forCount++)
+                    for (int forCount = 0; forCount < rankArray.Length; forCount++)
                     {
-                        RankInfo info = RankInfo.CreateFromProto(array[forCount], type);
+                        RankInfo info = RankInfo.CreateFromProto(rankArray[forCount], type);
                         info.type = type;
                         infoList.list.Add(info);
                     }
@@ -234,12 +234,12 @@ namespace Dalnoro.Hotfix
                     infoList.param1 = result.Data["Param1"].AsInt();
                 }
 
-                Qingame.Sproto.SpObject[] array = result.Data["RankList"] != null ? result.Data["RankList"].ToSpObjectArray() : null;
-                if (array != null)
+                Qingame.Sproto.SpObject[] rankArray = result.Data["RankList"] != null ? result.Data["RankList"].ToSpObjectArray() : null;
+                if (rankArray != null)
                 {
-                    for (int forCount = 0; forCount < array.Length; forCount++)
+                    for (int forCount = 0; forCount < rankArray.Length; forCount++)
                     {
-                        RankInfo info = RankInfo.CreateFromProto(array[forCount], type);
+                        RankInfo info = RankInfo.CreateFromProto(rankArray[forCount], type);
                         info.type = type;
                         infoList.list.Add(info);
                     }

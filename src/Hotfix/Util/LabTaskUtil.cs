@@ -18,14 +18,14 @@ namespace Hotfix.Util
         {
             List<LabTaskConditionType> hadReachList = GetHadReachCondition(info);
             List<LabTaskConditionType> notReachList = new List<LabTaskConditionType>();
-            List<LabTaskConditionType> list = SetConditionInfo(info);
-            foreach (LabTaskConditionType type in list)
+            List<LabTaskConditionType> conditions = SetConditionInfo(info);
+            foreach (LabTaskConditionType type in conditions)
             {
                 notReachList.Add(type);
             }
             if (hadReachList.Count > 0)
             {
-                foreach (LabTaskConditionType ctype in list)
+                foreach (LabTaskConditionType ctype in conditions)
                 {
                     foreach (LabTaskConditionType htype in hadReachList)
                     {
@@ -171,29 +171,29 @@ namespace Hotfix.Util
 
         private static List<LabTaskConditionType> SetConditionInfo(LabItemInfo info)
         {
-            List<LabTaskConditionType> list = new List<LabTaskConditionType>();
+            List<LabTaskConditionType> conditions = new List<LabTaskConditionType>();
             if (info.definition.needRank > 0)
             {
-                list.Add(LabTaskConditionType.HERO_RANK);
+                conditions.Add(LabTaskConditionType.HERO_RANK);
             }
             if (info.definition.needPro > 0)
             {
-                list.Add(LabTaskConditionType.HERO_ADVANCE);
+                conditions.Add(LabTaskConditionType.HERO_ADVANCE);
             }
             if (info.definition.needCamp1 > 0)
             {
-                list.Add(LabTaskConditionType.HERO_CAMP1);
+                conditions.Add(LabTaskConditionType.HERO_CAMP1);
             }
             if (info.definition.needCamp2 > 0)
             {
-                list.Add(LabTaskConditionType.HERO_CAMP2);
+                conditions.Add(LabTaskConditionType.HERO_CAMP2);
             }
-            return list;
+            return conditions;
         }
 
         private static List<LabTaskConditionType> GetHadReachCondition(LabItemInfo taskInfo)
         {
-            List<LabTaskConditionType> list = new List<LabTaskConditionType>();
+            List<LabTaskConditionType> conditions = new List<LabTaskConditionType>();
             if (taskInfo.heroList != null)
             {
                 // A hero meeting several conditions adds each of them, and duplicates across
@@ -206,25 +206,25 @@ namespace Hotfix.Util
                     {
                         if (taskInfo.definition.needRank > 0 && info.rank >= taskInfo.definition.needRank)
                         {
-                            list.Add(LabTaskConditionType.HERO_RANK);
+                            conditions.Add(LabTaskConditionType.HERO_RANK);
                         }
                         if (taskInfo.definition.needPro > 0 && info.definition.profession == taskInfo.definition.needPro)
                         {
-                            list.Add(LabTaskConditionType.HERO_ADVANCE);
+                            conditions.Add(LabTaskConditionType.HERO_ADVANCE);
                         }
                         if (taskInfo.definition.needCamp1 > 0 && info.definition.camp == taskInfo.definition.needCamp1)
                         {
-                            list.Add(LabTaskConditionType.HERO_CAMP1);
+                            conditions.Add(LabTaskConditionType.HERO_CAMP1);
                         }
                         if (taskInfo.definition.needCamp2 > 0 && info.definition.camp == taskInfo.definition.needCamp2)
                         {
-                            list.Add(LabTaskConditionType.HERO_CAMP2);
+                            conditions.Add(LabTaskConditionType.HERO_CAMP2);
                         }
                     }
                 }
-                list.Sort(ReachSort);
+                conditions.Sort(ReachSort);
             }
-            return list;
+            return conditions;
         }
 
         private static void MatchHeroRank(List<HeroInfo> heros, LabItemInfo info)

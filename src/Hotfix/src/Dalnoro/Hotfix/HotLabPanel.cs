@@ -181,16 +181,16 @@ namespace Hotfix.src.Dalnoro.Hotfix
             OnSetLabList = false;
             (ClassPrivateTool.GetPrivateField(_source, "_refreshPriceLabel") as UILabel).text =
                 (LabManager.GetTaskCountByLockState(false) * ProjectDefined.GetInstance().labRefreshDiamond).ToString();
-            var list = (ClassPrivateTool.GetPrivateField(_source, "_labPanelList") as LabPanelList);
+            var labPanelList = (ClassPrivateTool.GetPrivateField(_source, "_labPanelList") as LabPanelList);
             // A burst of changes rebuilds the list with Init; a single change uses the lighter
             // ChangeListNoInit.
             if (batch)
             {
-                list.Init(LabManager.labListInfo);
+                labPanelList.Init(LabManager.labListInfo);
             }
             else
             {
-                list.ChangeListNoInit(LabManager.labListInfo);
+                labPanelList.ChangeListNoInit(LabManager.labListInfo);
             }
             // Cleared so the next burst starts as a single change.
             batch = false;

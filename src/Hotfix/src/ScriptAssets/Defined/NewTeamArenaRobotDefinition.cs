@@ -113,29 +113,29 @@ namespace Hotfix.src.ScriptAssets.Defined
         public static NewTeamArenaRobotDefinition Create(BS2Info bS2Info,int[] node)
         {
             NewTeamArenaRobotDefinition def = new NewTeamArenaRobotDefinition();
-            string val;
-            def.id = (uint)(bS2Info.TryGetValue(node, "id", out val) ? val.ToUInt32() : 0);
-            def.teamId = (uint)(bS2Info.TryGetValue(node, "teamId", out val) ? val.ToUInt32() : 0);
-            def.level = (uint)(bS2Info.TryGetValue(node, "level", out val) ? val.ToUInt32() : 0);
-            def.headImgId = (uint)(bS2Info.TryGetValue(node, "headImg", out val) ? val.ToUInt32() : 0);
-            def.headBorder = (uint)(bS2Info.TryGetValue(node, "headBorder", out val) ? val.ToUInt32() : 0);
-            def.score = (uint)(bS2Info.TryGetValue(node, "score", out val) ? val.ToUInt32() : 0);
-            def.name = bS2Info.TryGetValue(node, "name", out val) ? val.ToString() : string.Empty;
-            def.teamName = bS2Info.TryGetValue(node, "teamName", out val) ? val.ToString() : string.Empty;
+            string value;
+            def.id = (uint)(bS2Info.TryGetValue(node, "id", out value) ? value.ToUInt32() : 0);
+            def.teamId = (uint)(bS2Info.TryGetValue(node, "teamId", out value) ? value.ToUInt32() : 0);
+            def.level = (uint)(bS2Info.TryGetValue(node, "level", out value) ? value.ToUInt32() : 0);
+            def.headImgId = (uint)(bS2Info.TryGetValue(node, "headImg", out value) ? value.ToUInt32() : 0);
+            def.headBorder = (uint)(bS2Info.TryGetValue(node, "headBorder", out value) ? value.ToUInt32() : 0);
+            def.score = (uint)(bS2Info.TryGetValue(node, "score", out value) ? value.ToUInt32() : 0);
+            def.name = bS2Info.TryGetValue(node, "name", out value) ? value.ToString() : string.Empty;
+            def.teamName = bS2Info.TryGetValue(node, "teamName", out value) ? value.ToString() : string.Empty;
 
-            // The TryGetValue result is ignored here, so a missing key passes whatever val holds
+            // The TryGetValue result is ignored here, so a missing key passes whatever value holds
             // into ToUintArray.
-            bS2Info.TryGetValue(node, "unitList", out val);
-            def.unitList = val.ToUintArray();
+            bS2Info.TryGetValue(node, "unitList", out value);
+            def.unitList = value.ToUintArray();
 
-            bS2Info.TryGetValue(node, "rank", out val);
-            def.heroRank = val.ToByteArray();
+            bS2Info.TryGetValue(node, "rank", out value);
+            def.heroRank = value.ToByteArray();
 
-            bS2Info.TryGetValue(node, "heroLevel", out val);
-            def.heroLevel = val.ToUintArray();
+            bS2Info.TryGetValue(node, "heroLevel", out value);
+            def.heroLevel = value.ToUintArray();
 
-            bS2Info.TryGetValue(node, "advanced", out val);
-            def.heroAdvanced = val.ToByteArray();
+            bS2Info.TryGetValue(node, "advanced", out value);
+            def.heroAdvanced = value.ToByteArray();
 
             // A border of 0 means none was configured, so the project-wide default border id is
             // used instead.

@@ -79,11 +79,11 @@ namespace Hotfix.src.ScriptAssets.Defined
         public uint[] raceType;
         public static ScratchCardUnitDefinition Create(BS2Info bS2Info, int[] node)
         {
-            string val;
+            string value;
             return new ScratchCardUnitDefinition()
             {
-                campId = (uint)(bS2Info.TryGetValue(node, "subId", out val) ? val.ToUInt32() : 0),
-                raceType = bS2Info.TryGetValue(node, "raceType", out val) ? val.ToUintArray() : null,
+                campId = (uint)(bS2Info.TryGetValue(node, "subId", out value) ? value.ToUInt32() : 0),
+                raceType = bS2Info.TryGetValue(node, "raceType", out value) ? value.ToUintArray() : null,
             };
         }
     }

@@ -626,8 +626,7 @@ namespace Dalnoro.Hotfix
                 object fairObj;
                 if (unitParam.dict.TryGetValue("Fair", out fairObj) && fairObj is bool)
                 {
-                    bool isFair = (bool)fairObj;
-                    if (isFair && unitParam.unitDef != null)
+                    if ((bool)fairObj && unitParam.unitDef != null)
                     {
                         List<GuildResearchDefinition> defList = GuildResearchDefined.GetInstance().GetResearchDefList(unitParam.unitDef.profession);
                         if (defList != null)

@@ -23,8 +23,7 @@ namespace Dalnoro.Hotfix
             string serverId = string.Empty;
             if (spObject["ServerId"] != null)
             {
-                uint num = spObject["ServerId"].AsUint();
-                serverId = num.ToString();
+                serverId = spObject["ServerId"].AsUint().ToString();
             }
             // A missing ServerId is stored as "0", so the key is always present.
             info.passHotData["ServerId"] = (string.IsNullOrEmpty(serverId) ? "0" : serverId);

@@ -518,9 +518,9 @@ namespace Dalnoro.Hotfix
                                 var levelDefinition = levelList[j];
                                 if (levelDefinition.bossId != 0 && levelDefinition.exList.list.Count > 0)
                                 {
-                                    var info2 = new DuplicateBossExAwardSubInfo() { def = levelDefinition };
-                                    info.dict[levelDefinition.id] = info2;
-                                    info.list.Add(info2);
+                                    var subInfo = new DuplicateBossExAwardSubInfo() { def = levelDefinition };
+                                    info.dict[levelDefinition.id] = subInfo;
+                                    info.list.Add(subInfo);
                                 }
                             }
                         }

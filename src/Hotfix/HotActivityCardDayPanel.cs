@@ -58,16 +58,16 @@ namespace Dalnoro.Hotfix
             // here.
             __Hotfix_Init.Invoke(source, info);
             var def = info.definition.childList[0] as ActivityCardDayDefinition;
-            UILabel privateField = source.GetPrivateField("_immeValueLabel") as UILabel;
+            UILabel immeValueLabel = source.GetPrivateField("_immeValueLabel") as UILabel;
             if (def.awardId > 0U)
             {
                 var awardDefinition = AwardDefined.GetInstance().GetAwardDefinition(def.awardId);
                 if (awardDefinition != null)
                 {
-                    var privateField1 = source.GetPrivateField("_sv") as ActivityCardDaySv;
+                    var sv = source.GetPrivateField("_sv") as ActivityCardDaySv;
                     // The reward list is filled only once, so later Init calls keep the existing
                     // scroll view data.
-                    if (privateField1.datasList == null || privateField1.datasList.Count == 0)
+                    if (sv.datasList == null || sv.datasList.Count == 0)
                     {
                         // Every icon shares one fresh, empty definition rather than the activity's
                         // own.
@@ -81,7 +81,7 @@ namespace Dalnoro.Hotfix
                             infoList.Add(dayIconInfo);
                         }
 
-                        privateField1.Init(infoList);
+                        sv.Init(infoList);
                     }
 
                     var immediateValue = 0;
@@ -95,15 +95,15 @@ namespace Dalnoro.Hotfix
                             break;
                         }
 
-                    privateField.text = immediateValue.ToString();
+                    immeValueLabel.text = immediateValue.ToString();
                     return;
                 }
 
-                privateField.text = "0";
+                immeValueLabel.text = "0";
                 return;
             }
 
-            privateField.text = "0";
+            immeValueLabel.text = "0";
         }
 
         [ReplaceFunction]
@@ -178,27 +178,27 @@ namespace Dalnoro.Hotfix
             var activityInfo = source.activityInfo;
             if (activityInfo != null)
             {
-                var privateField = source.GetPrivateField("_timeLabel") as UILabel;
-                var gameObject = privateField.transform.Find("EndLabel");
+                var timeLabel = source.GetPrivateField("_timeLabel") as UILabel;
+                var endLabel = timeLabel.transform.Find("EndLabel");
                 // The EndLabel child picks the layout: active cards show the remaining reward
                 // days, the others show the join time.
-                if ((UnityEngine.Object) gameObject != (UnityEngine.Object) null && gameObject.gameObject.activeInHierarchy)
+                if ((UnityEngine.Object) endLabel != (UnityEngine.Object) null && endLabel.gameObject.activeInHierarchy)
                 {
                     (source.GetPrivateField("_receiveSign") as GameObject).SetActive(false);
                     if (source.activityInfo.step > 0L)
                     {
                         var leftDay = GetLeftDay(activityInfo);
-                        privateField.text = string.Format(LangDefined.GetText("{0}天"), (object) leftDay);
-                        gameObject.GetComponent<UILabel>().text = LangDefined.GetText("剩余奖励天数:");
+                        timeLabel.text = string.Format(LangDefined.GetText("{0}天"), (object) leftDay);
+                        endLabel.GetComponent<UILabel>().text = LangDefined.GetText("剩余奖励天数:");
                         return;
                     }
 
-                    RefreshTime(activityInfo, privateField);
-                    gameObject.GetComponent<UILabel>().text = LangDefined.GetText("活动参与时间:");
+                    RefreshTime(activityInfo, timeLabel);
+                    endLabel.GetComponent<UILabel>().text = LangDefined.GetText("活动参与时间:");
                     return;
                 }
 
-                RefreshTime(activityInfo, privateField);
+                RefreshTime(activityInfo, timeLabel);
             }
         }
 
@@ -272,26 +272,26 @@ namespace Dalnoro.Hotfix
         {
             // The total value icon is kept or reattached to its own GameObject, while the other
             // two icons go back to the pool.
-            var commonIcon1 = GameObjectPoolManager.iconCache.AddOrGetComponent(source.transform.Find("TotalValueGroup/Icon").gameObject, source.GetPrivateField("_totalValueIcon") as CommonIcon);
-            var privateField = source.GetPrivateField("_immeIcon") as CommonIcon;
-            if ((UnityEngine.Object) privateField != (UnityEngine.Object) null)
+            var totalValueIcon = GameObjectPoolManager.iconCache.AddOrGetComponent(source.transform.Find("TotalValueGroup/Icon").gameObject, source.GetPrivateField("_totalValueIcon") as CommonIcon);
+            var immeIcon = source.GetPrivateField("_immeIcon") as CommonIcon;
+            if ((UnityEngine.Object) immeIcon != (UnityEngine.Object) null)
             {
-                GameObjectPoolManager.ManualDropToCache(privateField);
-                privateField = null;
+                GameObjectPoolManager.ManualDropToCache(immeIcon);
+                immeIcon = null;
             }
 
-            var commonIcon2 = source.GetPrivateField("_buyIcon") as CommonIcon;
-            if ((UnityEngine.Object) commonIcon2 != (UnityEngine.Object) null)
+            var buyIcon = source.GetPrivateField("_buyIcon") as CommonIcon;
+            if ((UnityEngine.Object) buyIcon != (UnityEngine.Object) null)
             {
-                GameObjectPoolManager.ManualDropToCache(commonIcon2);
-                commonIcon2 = null;
+                GameObjectPoolManager.ManualDropToCache(buyIcon);
+                buyIcon = null;
             }
 
-            source.SetPrivateField("_totalValueIcon", commonIcon1);
+            source.SetPrivateField("_totalValueIcon", totalValueIcon);
             // All three fields point at the one kept icon, so no field still refers to a pooled
             // icon when the original OnDisable runs.
-            source.SetPrivateField("_immeIcon", commonIcon1);
-            source.SetPrivateField("_buyIcon", commonIcon1);
+            source.SetPrivateField("_immeIcon", totalValueIcon);
+            source.SetPrivateField("_buyIcon", totalValueIcon);
             __Hotfix_OnDisable.Invoke(source);
         }
 

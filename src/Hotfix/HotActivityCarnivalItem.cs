@@ -58,19 +58,19 @@ namespace Dalnoro.Hotfix
             __Hotfix_Init.Invoke(item, def);
             // When a super prize is already set, the original Init result is kept and no extra
             // Refresh runs.
-            var privateField1 = item.GetPrivateField("_superInfo") as PilePrizeInfo;
-            if (privateField1 != null)
+            var superInfo = item.GetPrivateField("_superInfo") as PilePrizeInfo;
+            if (superInfo != null)
                 return;
-            var privateField2 = item.GetPrivateField("_pileInfo") as ActivityInfo;
-            if (privateField2 == null)
+            var pileInfo = item.GetPrivateField("_pileInfo") as ActivityInfo;
+            if (pileInfo == null)
                 return;
-            var listById = ActivityManager.activityPilePrizeHandler.GetListById(privateField2);
+            var listById = ActivityManager.activityPilePrizeHandler.GetListById(pileInfo);
             if (listById != null && listById.Count > 0)
                 for (var index = 0; index < listById.Count; ++index)
                     if (listById[index].subId == def.superSubId)
                     {
-                        privateField1 = listById[index];
-                        item.SetPrivateField("_superInfo", privateField1);
+                        superInfo = listById[index];
+                        item.SetPrivateField("_superInfo", superInfo);
                         break;
                     }
 

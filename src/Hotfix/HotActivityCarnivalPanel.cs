@@ -94,8 +94,8 @@ namespace Dalnoro.Hotfix
             _scrollView.ResetPosition();
 
             // Price and card text come from the first entry after filtering and sorting.
-            ActivityCarnivalDefinition def1 = listDef[0] as ActivityCarnivalDefinition;
-            var awardDef = AwardDefined.GetInstance().GetAwardDefinition(def1.awardId);
+            ActivityCarnivalDefinition firstDef = listDef[0] as ActivityCarnivalDefinition;
+            var awardDef = AwardDefined.GetInstance().GetAwardDefinition(firstDef.awardId);
             _costLabel.text = PayDefined.GetInstance().GetPayConvertShow(Channel.ChannelManager.GetCountryCode(), PayDefined.GetInstance().GetPayDefinitionByAwardId(awardDef.id));
             _cardDesLabel.text = awardDef.des;
             _desLabel.text = source.activityInfo.definition.des;

@@ -305,22 +305,22 @@ namespace Dalnoro.Hotfix
                         var gemGroupDefs = GemstoneDefined.GetInstance().GetGemstoneGroupDefList(def.group);
                         for (int i = 0; i < gemGroupDefs.Count; i++)
                         {
-                            var d1 = gemGroupDefs[i];
-                            GemstoneDefinition d2 = null;
+                            var groupDef = gemGroupDefs[i];
+                            GemstoneDefinition subDef = null;
                             // At level 1 each group entry's subDef is used; higher levels look up
                             // the sub-definition with the matching level, and entries with no
                             // match are skipped.
                             if (gLv == 1)
                             {
-                                d2 = d1.subDef;
+                                subDef = groupDef.subDef;
                             }
                             else
                             {
-                                d2 = d1.subList.Find(p => p.level == gLv);
+                                subDef = groupDef.subList.Find(p => p.level == gLv);
                             }
-                            if (d2 != null)
+                            if (subDef != null)
                             {
-                                builder.Append(GetGemStrGroup(d2.exCampAttr, d2.exCampValue, d2.exCamp));
+                                builder.Append(GetGemStrGroup(subDef.exCampAttr, subDef.exCampValue, subDef.exCamp));
                             }
                         }
                     }

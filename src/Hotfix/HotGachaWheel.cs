@@ -40,13 +40,13 @@ namespace Dalnoro.Hotfix
                 // least one hero are tracked; the two lists stay index-aligned.
                 for (int i = 0; i < actList.Count; i++)
                 {
-                    ActivityInfo info2 = actList[i];
-                    if (info2.definition.childList.Count > 0)
+                    ActivityInfo actInfo = actList[i];
+                    if (actInfo.definition.childList.Count > 0)
                     {
-                        ActivityGuaranteeDefintion guaranteDefinition = info2.definition.childList[0] as ActivityGuaranteeDefintion;
+                        ActivityGuaranteeDefintion guaranteDefinition = actInfo.definition.childList[0] as ActivityGuaranteeDefintion;
                         if (guaranteDefinition != null && guaranteDefinition.heroList != null && guaranteDefinition.heroList.Length > 0)
                         {
-                            guaranteeActivityList.Add(info2);
+                            guaranteeActivityList.Add(actInfo);
                             guaranteeDefinitionList.Add(guaranteDefinition);
                         }
                     }

@@ -72,15 +72,15 @@ namespace Dalnoro.Hotfix
 			{
 				UIUtil.UpdatePanelOrder(extendPanel, 2);
 			}
-			Transform transform2 = item.transform.Find("Extend/isAdd");
-			Transform transform3 = item.transform.Find("Extend/isFirend");
-			if (transform2 != null)
+			Transform isAddMark = item.transform.Find("Extend/isAdd");
+			Transform isFriendMark = item.transform.Find("Extend/isFirend");
+			if (isAddMark != null)
 			{
-				transform2.gameObject.SetActive(HotHeroInfo.GetHeroLegendAddHero(info));
+				isAddMark.gameObject.SetActive(HotHeroInfo.GetHeroLegendAddHero(info));
 			}
-			if (transform3 != null)
+			if (isFriendMark != null)
 			{
-				transform3.gameObject.SetActive(HotHeroInfo.GetHeroLegendRoleId(info) != 0);
+				isFriendMark.gameObject.SetActive(HotHeroInfo.GetHeroLegendRoleId(info) != 0);
 			}
 		}
 		
@@ -91,15 +91,15 @@ namespace Dalnoro.Hotfix
             // neutral.
             __Hotfix_Clear.Invoke(item);
 			item.gameObject.GetComponent<BoxCollider>().enabled = true;
-			Transform transform = item.transform.Find("Extend/isAdd");
-			Transform transform2 = item.transform.Find("Extend/isFirend");
-			if (transform != null)
+			Transform isAddMark = item.transform.Find("Extend/isAdd");
+			Transform isFriendMark = item.transform.Find("Extend/isFirend");
+			if (isAddMark != null)
 			{
-				transform.gameObject.SetActive(value: false);
+				isAddMark.gameObject.SetActive(value: false);
 			}
-			if (transform2 != null)
+			if (isFriendMark != null)
 			{
-				transform2.gameObject.SetActive(value: false);
+				isFriendMark.gameObject.SetActive(value: false);
 			}
 		}
 

@@ -107,7 +107,7 @@ namespace Dalnoro.Hotfix
                 if (homeActivities == null || homeActivities.Count <= 0)
                     return false;
 
-                ActivityInfo info1 = null;
+                ActivityInfo targetInfo = null;
                 // 9999 is the starting bound, so a priority of 9999 or more is never chosen.
                 int mini = 9999;
 
@@ -122,20 +122,20 @@ namespace Dalnoro.Hotfix
                             var p = Convert.ToInt32(priority);
                             if (p < mini)
                             {
-                                info1 = l;
+                                targetInfo = l;
                                 mini = p;
                             }
                         }
                     }
                 }
 
-                if (info1 == null)
+                if (targetInfo == null)
                 {
                     // When no activity has a priority, the first listed one is used.
-                    info1 = homeActivities[0];
+                    targetInfo = homeActivities[0];
                 }
 
-                ActivityManager.OpenActivityPanel(info1.id, out info1);
+                ActivityManager.OpenActivityPanel(targetInfo.id, out targetInfo);
             }
             return false;
         }

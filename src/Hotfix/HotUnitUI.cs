@@ -85,14 +85,14 @@ namespace Dalnoro.Hotfix
                         UnityEngine.Material material = new UnityEngine.Material(atlasAssets[0].materials[0]);
                         material.shader = AssemblyManager.GetShader("Qingame/SpineUI");
                         int nameID = UnityEngine.Shader.PropertyToID("_ClipRange0");
-                        UIPanel uIPanel = uI.GetPrivateField("_panel") as UIPanel;
-                        if (uIPanel && uIPanel.clipping == UIDrawCall.Clipping.SoftClip)
+                        UIPanel clipPanel = uI.GetPrivateField("_panel") as UIPanel;
+                        if (clipPanel && clipPanel.clipping == UIDrawCall.Clipping.SoftClip)
                         {
                             // worldCorners[0] is the bottom-left corner and [2] is the top-right.
                             // _ClipRange0 receives (minX, minY, maxX, maxY) in world space.
-                            UnityEngine.Vector3 vector = uIPanel.worldCorners[0];
-                            UnityEngine.Vector3 vector2 = uIPanel.worldCorners[2];
-                            Vector4 value = new Vector4(vector.x, vector.y, vector2.x, vector2.y);
+                            UnityEngine.Vector3 bottomLeft = clipPanel.worldCorners[0];
+                            UnityEngine.Vector3 topRight = clipPanel.worldCorners[2];
+                            Vector4 value = new Vector4(bottomLeft.x, bottomLeft.y, topRight.x, topRight.y);
                             material.SetVector(nameID, value);
                         }
                         // The override is keyed by the original material, so each refresh replaces

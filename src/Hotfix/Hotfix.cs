@@ -21,10 +21,10 @@ namespace Dalnoro.Hotfix
 			List<global::Dalnoro.App.UI.UIModuleProxy> moduleList = global::Dalnoro.App.UI.UIManager.GetModuleList();
 			for (int i = 0; i < moduleList.Count; i++)
 			{
-				global::Dalnoro.App.UI.UIModuleProxy uIModuleProxy = moduleList[i];
-				if (uIModuleProxy.gameObject != null)
+				global::Dalnoro.App.UI.UIModuleProxy moduleProxy = moduleList[i];
+				if (moduleProxy.gameObject != null)
 				{
-					global::Dalnoro.App.UI.BasePanel basePanel = uIModuleProxy.gameObject.GetComponent<global::Dalnoro.App.UI.BasePanel>();
+					global::Dalnoro.App.UI.BasePanel basePanel = moduleProxy.gameObject.GetComponent<global::Dalnoro.App.UI.BasePanel>();
 					if (!(basePanel == null) && basePanel.gameObject.activeInHierarchy)
 					{
 						basePanel.SetSortingOrder((int)sortingOrder);
@@ -87,20 +87,20 @@ namespace Dalnoro.Hotfix
 						// the key "offsetY". Every later call starts from that stored value, so
 						// calling again does not stack the shift. With a stored 0 and anchorShift = 120,
 						// the offset is 120 no matter how often this runs.
-						global::Dalnoro.Mount.UIData uIData = anchor.transform.GetComponent<global::Dalnoro.Mount.UIData>();
-						if (uIData == null)
+						global::Dalnoro.Mount.UIData uiData = anchor.transform.GetComponent<global::Dalnoro.Mount.UIData>();
+						if (uiData == null)
 						{
-							uIData = anchor.transform.AddComponent<global::Dalnoro.Mount.UIData>();
+							uiData = anchor.transform.AddComponent<global::Dalnoro.Mount.UIData>();
 							global::Dalnoro.Mount.UIDataInfo offsetInfo = new global::Dalnoro.Mount.UIDataInfo
 							{
 								key = "offsetY",
 								value = pixelOffset.y
 							};
-							uIData._dateList.Add(offsetInfo);
+							uiData._dateList.Add(offsetInfo);
 						}
 						else
 						{
-							pixelOffset.y = uIData.GetValueByKey("offsetY", pixelOffset.y);
+							pixelOffset.y = uiData.GetValueByKey("offsetY", pixelOffset.y);
 						}
 						pixelOffset.y += anchorShift;
 						anchor.pixelOffset = pixelOffset;
@@ -150,8 +150,8 @@ namespace Dalnoro.Hotfix
 		{
 			// The extension is created here if missing, so event hooks exist before the original
 			// InitNew runs.
-			global::Dalnoro.Module.UIModelViewExtend uIModelViewExtend = HotUIModelView.GetUIModelViewExtend(source, true);
-			if (uIModelViewExtend != null)
+			global::Dalnoro.Module.UIModelViewExtend viewExtend = HotUIModelView.GetUIModelViewExtend(source, true);
+			if (viewExtend != null)
 			{
 				// The reuse check reads private fields by reflection. Unboxing a missing _modelId
 				// to uint throws, and the empty catch turns any such failure into "no reuse"
@@ -166,13 +166,13 @@ namespace Dalnoro.Hotfix
 					if (unitDefinition != null && unitDefinition.id == source.unitId && currentModelId == heroInfo.modelId && heroInfo.spineSkin == source.spineSkin && source.unit != null)
 					{
 						global::ClassPrivateTool.SetPrivateField(source, "_heroInfo", heroInfo, null);
-						uIModelViewExtend.OnLoadComplete(source.unit);
+						viewExtend.OnLoadComplete(source.unit);
 					}
 				}
 				catch
 				{
 				}
-				uIModelViewExtend.AddEvent();
+				viewExtend.AddEvent();
 			}
 			HotUIModelView.__Hotfix_InitNew_0.Invoke(source, new object[]
 			{
@@ -187,16 +187,16 @@ namespace Dalnoro.Hotfix
 		{
 			// Here the extension is not created. Views without one skip the pet handling. A
 			// faeries id of 0 removes any shown pet, and any other id re-hooks events.
-			global::Dalnoro.Module.UIModelViewExtend uIModelViewExtend = HotUIModelView.GetUIModelViewExtend(source, false);
-			if (uIModelViewExtend != null)
+			global::Dalnoro.Module.UIModelViewExtend viewExtend = HotUIModelView.GetUIModelViewExtend(source, false);
+			if (viewExtend != null)
 			{
-				if (uIModelViewExtend.faeriesId == 0u)
+				if (viewExtend.faeriesId == 0u)
 				{
-					uIModelViewExtend.ClearFaeries();
+					viewExtend.ClearFaeries();
 				}
 				else
 				{
-					uIModelViewExtend.AddEvent();
+					viewExtend.AddEvent();
 				}
 			}
 			global::ClassPrivateTool.SetPrivateField(source, "_state", state, null);
@@ -316,19 +316,19 @@ namespace Dalnoro.Hotfix
 
 		public static void SetFaeriesId(global::UIModelView source, uint id)
 		{
-			global::Dalnoro.Module.UIModelViewExtend uIModelViewExtend = HotUIModelView.GetUIModelViewExtend(source, true);
-			if (uIModelViewExtend != null)
+			global::Dalnoro.Module.UIModelViewExtend viewExtend = HotUIModelView.GetUIModelViewExtend(source, true);
+			if (viewExtend != null)
 			{
-				uIModelViewExtend.faeriesId = id;
+				viewExtend.faeriesId = id;
 			}
 		}
 
 		public static void RefreshFaeries(global::UIModelView source)
 		{
-			global::Dalnoro.Module.UIModelViewExtend uIModelViewExtend = HotUIModelView.GetUIModelViewExtend(source, true);
-			if (uIModelViewExtend != null)
+			global::Dalnoro.Module.UIModelViewExtend viewExtend = HotUIModelView.GetUIModelViewExtend(source, true);
+			if (viewExtend != null)
 			{
-				uIModelViewExtend.RefreshFaeries();
+				viewExtend.RefreshFaeries();
 			}
 		}
 
@@ -354,9 +354,9 @@ namespace Dalnoro.Hotfix
 				hotfixItem = gameObject.AddComponent<global::Dalnoro.Module.HotfixItem>();
 				hotfixItem.InitWithHotfixName(typeof(global::Dalnoro.Module.UIModelViewExtend).Name);
 			}
-			global::Dalnoro.Module.UIModelViewExtend uIModelViewExtend = hotfixItem.panel as global::Dalnoro.Module.UIModelViewExtend;
-			uIModelViewExtend.view = source;
-			return uIModelViewExtend;
+			global::Dalnoro.Module.UIModelViewExtend viewExtend = hotfixItem.panel as global::Dalnoro.Module.UIModelViewExtend;
+			viewExtend.view = source;
+			return viewExtend;
 		}
 
 		[wxb.ReplaceFunction]

@@ -278,8 +278,7 @@ namespace Dalnoro.Hotfix
                     UnitActivationDefinition activeDef = UnitDefined.GetInstance().GetActivationDefinition(def.id);
                     if (activeDef != null)
                     {
-                        HeroInfo result = HeroManager.heroStateList.Find(p => p.unitId == activeDef.unitId);
-                        return result;
+                        return HeroManager.heroStateList.Find(p => p.unitId == activeDef.unitId);
                     }
                 }
             }

@@ -111,8 +111,7 @@ namespace Dalnoro.Hotfix
         /// </summary>
         static bool IsShowFlag(uint uid)
         {
-            bool _flag = LabManager.IsUsed(uid);
-            return _flag;
+            return LabManager.IsUsed(uid);
         }
 
         [ReplaceFunction]

@@ -9,8 +9,8 @@ namespace Dalnoro.Hotfix
         /// </summary>
         public bool IsActivationGroup1()
         {
-            uint val;
-            if (maexDic.TryGetValue(1, out val) && val != 0)
+            uint maexValue;
+            if (maexDic.TryGetValue(1, out maexValue) && maexValue != 0)
             {
                 return true;
             }

@@ -125,11 +125,11 @@ namespace Dalnoro.Hotfix
             MealParam mealParam = null;
             if (mealParms.TryGetValue(activityId, out mealParam))
             {
-                int num = 0;
-                mealParam.upgradeLevelNums.TryGetValue(awardId,out num);
-                num = totalNum - num;
-                num = UnityEngine.Mathf.Max(0, num);
-                return num;
+                int levelNum = 0;
+                mealParam.upgradeLevelNums.TryGetValue(awardId,out levelNum);
+                levelNum = totalNum - levelNum;
+                levelNum = UnityEngine.Mathf.Max(0, levelNum);
+                return levelNum;
             }
             // Returns 0 when the activity has no stored slots, not totalNum.
             return 0;

@@ -313,14 +313,14 @@ namespace Dalnoro.Hotfix {
                 return;
             }
             Action<SpRpcResult> callback = null;
-            callback = delegate (SpRpcResult obj)
+            callback = delegate (SpRpcResult result)
             {
                 // AttrId is optional in the reply; when absent zero is passed on as the magic
                 // attribute.
                 uint magicAttrId = 0;
-                if (obj.Data["AttrId"] != null)
+                if (result.Data["AttrId"] != null)
                 {
-                    magicAttrId = obj.Data["AttrId"].AsUint();
+                    magicAttrId = result.Data["AttrId"].AsUint();
                 }
                 EquipDefinition definison = EquipDefined.GetInstance().GetEquipDefinition(nextId);
                 // The acquisition panel is shown only for definitions whose artifactGrowId is

@@ -78,8 +78,8 @@ namespace Dalnoro.Hotfix
         [ReplaceFunction]
         static void OnEnable(EquipSynthesisPanel panel)
         {
-            object obj = panel.GetPrivateField("_resultIcon");
-            Dalnoro.App.UI.CommonIcon icon = obj as Dalnoro.App.UI.CommonIcon;
+            object fieldValue = panel.GetPrivateField("_resultIcon");
+            Dalnoro.App.UI.CommonIcon icon = fieldValue as Dalnoro.App.UI.CommonIcon;
             if (icon == null)
             {
                 // The cost and result icons are created through the pool before the original
@@ -87,8 +87,8 @@ namespace Dalnoro.Hotfix
                 icon = Dalnoro.App.Cache.GameObjectPoolManager.iconCache.AddOrGetComponent(panel.transform.Find("EquipSynthesis/resultIcon").gameObject, icon);
                 panel.SetPrivateField("_resultIcon", icon);
             }
-            obj = panel.GetPrivateField("_costEquipIcon");
-            Dalnoro.App.UI.CommonIcon icon2 = obj as Dalnoro.App.UI.CommonIcon;
+            fieldValue = panel.GetPrivateField("_costEquipIcon");
+            Dalnoro.App.UI.CommonIcon icon2 = fieldValue as Dalnoro.App.UI.CommonIcon;
             if (icon2 == null)
             {
                 icon2 = Dalnoro.App.Cache.GameObjectPoolManager.iconCache.AddOrGetComponent(panel.transform.Find("EquipSynthesis/CostEquipIcon").gameObject, icon2);
@@ -106,15 +106,15 @@ namespace Dalnoro.Hotfix
         [ReplaceFunction]
         static void OnDisable(EquipSynthesisPanel panel)
         {
-            object obj = panel.GetPrivateField("_resultIcon");
-            Dalnoro.App.UI.CommonIcon icon = obj as Dalnoro.App.UI.CommonIcon;
+            object fieldValue = panel.GetPrivateField("_resultIcon");
+            Dalnoro.App.UI.CommonIcon icon = fieldValue as Dalnoro.App.UI.CommonIcon;
             if (icon == null)
             {
                 icon = Dalnoro.App.Cache.GameObjectPoolManager.iconCache.AddOrGetComponent(panel.transform.Find("EquipSynthesis/resultIcon").gameObject, icon);
                 panel.SetPrivateField("_resultIcon", icon);
             }
-            obj = panel.GetPrivateField("_costEquipIcon");
-            Dalnoro.App.UI.CommonIcon icon2 = obj as Dalnoro.App.UI.CommonIcon;
+            fieldValue = panel.GetPrivateField("_costEquipIcon");
+            Dalnoro.App.UI.CommonIcon icon2 = fieldValue as Dalnoro.App.UI.CommonIcon;
             if (icon2 == null)
             {
                 icon2 = Dalnoro.App.Cache.GameObjectPoolManager.iconCache.AddOrGetComponent(panel.transform.Find("EquipSynthesis/CostEquipIcon").gameObject, icon2);
@@ -179,8 +179,8 @@ namespace Dalnoro.Hotfix
             {
                 num = 1;
             }
-            object obj = panel.GetPrivateField("_selectDef");
-            EquipDefinition def = obj as EquipDefinition;
+            object fieldValue = panel.GetPrivateField("_selectDef");
+            EquipDefinition def = fieldValue as EquipDefinition;
             if (def == null)
             {
                 return;
@@ -189,14 +189,14 @@ namespace Dalnoro.Hotfix
             // For example, fusionNums 3 with num 4 needs 12 equipment. The label turns red when
             // _haveNum is below that.
             long needEquipNum = def.fusionNums * num;
-            obj = panel.GetPrivateField("_costEquipNumLabel");
-            UILabel lbl = obj as UILabel;
+            fieldValue = panel.GetPrivateField("_costEquipNumLabel");
+            UILabel lbl = fieldValue as UILabel;
             if (haveNum >= needEquipNum)
                 lbl.text = Dalnoro.Utils.TextColorUtil.GetWhilte(needEquipNum.ToString());
             else
                 lbl.text = Dalnoro.Utils.TextColorUtil.GetRed(needEquipNum.ToString());
-            obj = panel.GetPrivateField("_costEquipIcon");
-            Dalnoro.App.UI.CommonIcon icon = obj as Dalnoro.App.UI.CommonIcon;
+            fieldValue = panel.GetPrivateField("_costEquipIcon");
+            Dalnoro.App.UI.CommonIcon icon = fieldValue as Dalnoro.App.UI.CommonIcon;
             // The cost icon is greyed only when none is owned, not when the amount owned is too
             // low.
             if (haveNum == 0)
@@ -211,8 +211,8 @@ namespace Dalnoro.Hotfix
             // The material cost scales linearly with the batch count, in the same way as the
             // equipment cost.
             long cost = num * def.fusionItemNums;
-            obj = panel.GetPrivateField("_costItemLabel");
-            UILabel lbl2 = obj as UILabel;
+            fieldValue = panel.GetPrivateField("_costItemLabel");
+            UILabel lbl2 = fieldValue as UILabel;
             if (haveItemNum >= cost)
                 lbl2.text = Dalnoro.Utils.TextColorUtil.GetWhilte(App.Utils.TextUtil.ShowCostNum(cost));
             else

@@ -56,11 +56,11 @@ namespace Dalnoro.Hotfix
             // Each item loads through its own callback, which writes only while the item is still
             // enabled and still shows this skill, so a slower, older load cannot overwrite the new icon.
             AssetManager.iconLoader.CancelLoad(OnLoadIconComplete);
-            AssetManager.iconLoader.Load("Icon/Skill", _skillDef.iconId, (Texture2D obj) =>
+            AssetManager.iconLoader.Load("Icon/Skill", _skillDef.iconId, (Texture2D texture) =>
             {
                 if (source != null && source.isActiveAndEnabled && ClassPrivateTool.GetPrivateField(source, "_skillDef") == (object)_skillDef)
                 {
-                    icon.mainTexture = obj;
+                    icon.mainTexture = texture;
                 }
             });
 

@@ -32,13 +32,13 @@ namespace Dalnoro.Hotfix
             HeroFilterInfo filterInfo = new HeroFilterInfo();
             filterInfo.campList = new List<byte>() { 0, 1, 2, 3, 4, 5, 6 };
 
-            Action<List<HeroInfo>> onFilterSelect = (List<HeroInfo> list) =>
+            Action<List<HeroInfo>> onFilterSelect = (List<HeroInfo> heroes) =>
             {
                 if (_info.sortComparison != null)
                 {
-                    list.Sort(_info.sortComparison);
+                    heroes.Sort(_info.sortComparison);
                 }
-                _heroListPanel.Init(list);
+                _heroListPanel.Init(heroes);
             };
             _filterContainer.Init(filterInfo, onFilterSelect, info.heroList);
             _heroListPanel.Init(_info.heroList);

@@ -252,9 +252,9 @@ namespace Dalnoro.Hotfix
                 string s;
                 if ((activityInfo.definition.childList[0] as ActivityCardDayDefinition).passHotData.TryGetValue("totalDay", out s))
                 {
-                    var int32 = s.ToInt32();
-                    if (int32 > 0)
-                        totalDays = int32;
+                    var totalDay = s.ToInt32();
+                    if (totalDay > 0)
+                        totalDays = totalDay;
                 }
             }
             catch
@@ -315,9 +315,9 @@ namespace Dalnoro.Hotfix
             // When totalDay is present but not positive, desText is left unset.
             if (cardDayDefinition.passHotData.TryGetValue("totalDay", out s))
             {
-                var int32 = s.ToInt32();
-                if (int32 > 0)
-                    awardPreviewInfo.desText = string.Format(LangDefined.GetText("购买后每日可获得\n【持续{0}天】"), (object) int32);
+                var totalDay = s.ToInt32();
+                if (totalDay > 0)
+                    awardPreviewInfo.desText = string.Format(LangDefined.GetText("购买后每日可获得\n【持续{0}天】"), (object) totalDay);
             }
             else
             {

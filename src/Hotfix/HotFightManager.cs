@@ -78,31 +78,31 @@ namespace Dalnoro.Hotfix
             // the original formatter. Entries without "a" write nothing.
             if (data["a"] != null)
             {
-                byte b2 = data["a"].AsByte();
-                switch (b2)
+                byte code = data["a"].AsByte();
+                switch (code)
                 {
                     case 30:
-                        sb.Append("a_" + b2.ToString() + ":");
+                        sb.Append("a_" + code.ToString() + ":");
                         sb.Append("[空触发-passive触发开始,b.位置,c.skillid,d.passiveId]");
                         HotfixAddFightLog(sb, data);
                         break;
                     case 0x1f:
-                        sb.Append("a_" + b2.ToString() + ":");
+                        sb.Append("a_" + code.ToString() + ":");
                         sb.Append("[空触发-buff激活开始，b.位置，c.buffid,d.Uid]");
                         HotfixAddFightLog(sb, data);
                         break;
                     case 32:
-                        sb.Append("a_" + b2.ToString() + ":");
+                        sb.Append("a_" + code.ToString() + ":");
                         sb.Append("[空触发-buff开始,b.buffId,c.skillid]");
                         HotfixAddFightLog(sb, data);
                         break;
                     case 7:
-                        sb.Append("a_" + b2.ToString() + ":");
+                        sb.Append("a_" + code.ToString() + ":");
                         sb.Append("[血量变化,b.位置, c.变化值,d.来源位置，e.原始伤害值,f.血量上限变成该值,k.护盾减少值]");
                         HotfixAddFightLog(sb, data);
                         break;
                     case 0x17:
-                        sb.Append("a_" + b2.ToString() + ":");
+                        sb.Append("a_" + code.ToString() + ":");
                         sb.Append("[添加BUFF,b.Uid,c.位置,d.coef*100,e.frompos,f.buffId,k.duration]");
                         HotfixAddFightLog(sb, data);
                         break;

@@ -76,14 +76,14 @@ namespace Dalnoro.Hotfix
 					// Wins go through the UI queue with a copied result. Its drops list holds
 					// exDrops first, then the normal drops.
 					OpenModuleQueueMessage openModuleQueueMessage = new OpenModuleQueueMessage(QueueHandleType.QUEUE_HANDLE_TYPE_PRIVATE_SHOW_EVENT);
-					BattleResultInfo battleResultInfo2 = new BattleResultInfo();
-					battleResultInfo2.isWin = battleResultInfo.isWin;
-					battleResultInfo2.GoAnotherScene = battleResultInfo.GoAnotherScene;
-					battleResultInfo2.sceneType = battleResultInfo.sceneType;
-					battleResultInfo2.drops.AddRange(battleResultInfo.exDrops);
+					BattleResultInfo resultCopy = new BattleResultInfo();
+					resultCopy.isWin = battleResultInfo.isWin;
+					resultCopy.GoAnotherScene = battleResultInfo.GoAnotherScene;
+					resultCopy.sceneType = battleResultInfo.sceneType;
+					resultCopy.drops.AddRange(battleResultInfo.exDrops);
 					if (battleResultInfo.drops != null && battleResultInfo.drops.Count > 0)
 					{
-						battleResultInfo2.drops.AddRange(battleResultInfo.drops);
+						resultCopy.drops.AddRange(battleResultInfo.drops);
 					}
 					openModuleQueueMessage.name = "AdventureResultPanel";
 					// Scene type 33 is the same fightWayType that EnterFight uses for dream-path
@@ -92,7 +92,7 @@ namespace Dalnoro.Hotfix
 					{
 						openModuleQueueMessage.isCloseOver = true;
 					}
-					openModuleQueueMessage.data=battleResultInfo2;
+					openModuleQueueMessage.data=resultCopy;
 					openModuleQueueMessage.uiLayer = 2;
 					QueueManager.AddMessage(QueueNotifyLine.QUEUE_NOTIFY_LINE_UI, openModuleQueueMessage);
 				}

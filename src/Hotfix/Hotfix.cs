@@ -579,12 +579,12 @@ namespace Dalnoro.Hotfix
 				break;
 			case 15:
 			{
-				global::Dalnoro.Defined.ClothesDefinition definition2 = global::Dalnoro.Defined.ClothesDefined.GetInstance().GetDefinition(id);
-				if (definition2 == null)
+				global::Dalnoro.Defined.ClothesDefinition clothesDef = global::Dalnoro.Defined.ClothesDefined.GetInstance().GetDefinition(id);
+				if (clothesDef == null)
 				{
 					break;
 				}
-				global::Dalnoro.App.UI.TipsManager.Register(triggerType, global::Dalnoro.Enums.HotfixUITipsSkinType.SkinBookDetailsTipSkin, tipsGo, uiDiret, definition2);
+				global::Dalnoro.App.UI.TipsManager.Register(triggerType, global::Dalnoro.Enums.HotfixUITipsSkinType.SkinBookDetailsTipSkin, tipsGo, uiDiret, clothesDef);
 				break;
 			}
 			case 16:

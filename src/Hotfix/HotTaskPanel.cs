@@ -173,10 +173,7 @@ namespace Dalnoro.Hotfix
                 };
                 // The widget key is "TaskPanel" plus the type, for example TaskPanel10091, so each
                 // tab keeps its own red dot.
-                string str = typeName;
-                string str2 = nameof(TaskPanel);
-                int type2 = notifyInfo.type;
-                UIManager.ShowWidget(str, str2 + type2, notifyInfo);
+                UIManager.ShowWidget(typeName, nameof(TaskPanel) + notifyInfo.type, notifyInfo);
             }
         }
 

@@ -37,7 +37,7 @@ namespace Dalnoro.Hotfix
             float width = 120f;
             float height = 150f;
             int col = 5;
-            if ((UnityEngine.Object) grid != (UnityEngine.Object) null)
+            if (grid != null)
             {
                 width = grid.cellWidth;
                 height = grid.cellHeight;
@@ -182,7 +182,7 @@ namespace Dalnoro.Hotfix
                 var endLabel = timeLabel.transform.Find("EndLabel");
                 // The EndLabel child picks the layout: active cards show the remaining reward
                 // days, the others show the join time.
-                if ((UnityEngine.Object) endLabel != (UnityEngine.Object) null && endLabel.gameObject.activeInHierarchy)
+                if (endLabel != null && endLabel.gameObject.activeInHierarchy)
                 {
                     (source.GetPrivateField("_receiveSign") as GameObject).SetActive(false);
                     if (source.activityInfo.step > 0L)
@@ -274,14 +274,14 @@ namespace Dalnoro.Hotfix
             // two icons go back to the pool.
             var totalValueIcon = GameObjectPoolManager.iconCache.AddOrGetComponent(source.transform.Find("TotalValueGroup/Icon").gameObject, source.GetPrivateField("_totalValueIcon") as CommonIcon);
             var immeIcon = source.GetPrivateField("_immeIcon") as CommonIcon;
-            if ((UnityEngine.Object) immeIcon != (UnityEngine.Object) null)
+            if (immeIcon != null)
             {
                 GameObjectPoolManager.ManualDropToCache(immeIcon);
                 immeIcon = null;
             }
 
             var buyIcon = source.GetPrivateField("_buyIcon") as CommonIcon;
-            if ((UnityEngine.Object) buyIcon != (UnityEngine.Object) null)
+            if (buyIcon != null)
             {
                 GameObjectPoolManager.ManualDropToCache(buyIcon);
                 buyIcon = null;

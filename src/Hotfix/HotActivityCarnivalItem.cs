@@ -45,10 +45,10 @@ namespace Dalnoro.Hotfix
         private static void Refresh(ActivityCarnivalItem item)
         {
             var hotfixItem = item.GetComponent<HotfixItem>();
-            if ((UnityEngine.Object) hotfixItem != (UnityEngine.Object) null)
+            if (hotfixItem != null)
                 (hotfixItem.panel as ActivityCarnivalItemExtend).RefreshFront(item);
             __Hotfix_Refresh.Invoke(item);
-            if (hotfixItem != (UnityEngine.Object) null)
+            if (hotfixItem != null)
                 (hotfixItem.panel as ActivityCarnivalItemExtend).RefreshUI(item);
         }
 

@@ -57,7 +57,7 @@ namespace Dalnoro.Hotfix
         [wxb.ReplaceFunction]
         static void Awake(GachaNewPanel source)
         {
-            __Hotfix_Awake.Invoke((object)source);
+            __Hotfix_Awake.Invoke(source);
             ((UIDynamicLoader)ClassPrivateTool.GetPrivateField(source, "_eggLoader")).offsetOrder = 2;
             // Resetting to -1 lets the first click after Awake through, because the gap from -1 is
             // at least one second.
@@ -79,7 +79,7 @@ namespace Dalnoro.Hotfix
                 return;
             }
             _oneTime = Time.time;
-            __Hotfix_OnClickOnce.Invoke((object)source, (object)go);
+            __Hotfix_OnClickOnce.Invoke(source, go);
         }
 
         [wxb.ReplaceFunction]
@@ -91,7 +91,7 @@ namespace Dalnoro.Hotfix
                 return;
             }
             _tenTime = Time.time;
-            __Hotfix_OnClickTen.Invoke((object)source, (object)go);
+            __Hotfix_OnClickTen.Invoke(source, go);
         }
 
         [wxb.ReplaceFunction]
@@ -100,7 +100,7 @@ namespace Dalnoro.Hotfix
             // FreeTimeTick is called with 0 before the replaced Init runs.
             HotGachaManager.FreeTimeTick(0f);
             Source = source;
-            __Hotfix_Init.Invoke((object)source, obj, (object)isResume);
+            __Hotfix_Init.Invoke(source, obj, isResume);
             // Runs after the replaced Init, which sets up the tabs and fields this method reads.
             UpdateScoreGachaButtonState(source);
             ((Animation)ClassPrivateTool.GetPrivateField(source, "_effectAnimation")).gameObject.SetActive(false);
@@ -151,7 +151,7 @@ namespace Dalnoro.Hotfix
         [wxb.ReplaceFunction]
         public static void OnEnable(GachaNewPanel source)
         {
-            __Hotfix_OnEnable.Invoke((object)source);
+            __Hotfix_OnEnable.Invoke(source);
             // Every handler added here is removed in OnDisable so repeated enables do not stack
             // them.
             UserManager.OnVipExpUpdate += OnVipExpUpdate;
@@ -166,7 +166,7 @@ namespace Dalnoro.Hotfix
         [wxb.ReplaceFunction]
         public static void OnDisable(GachaNewPanel source)
         {
-            __Hotfix_OnDisable.Invoke((object)source);
+            __Hotfix_OnDisable.Invoke(source);
             UserManager.OnVipExpUpdate -= OnVipExpUpdate;
             ActivityManager.OnActivityStateChange -= OnActivityStateChange;
             Transform shopButton = source.transform.Find("GachaShopButton");
@@ -203,7 +203,7 @@ namespace Dalnoro.Hotfix
         [wxb.ReplaceFunction]
         static void OnGachaHeroComplete(GachaNewPanel source, byte type, int times, List<GachaResultItemInfo> getList)
         {
-            __Hotfix_OnGachaHeroComplete.Invoke((object)source, (object)type, (object)times, (object)getList);
+            __Hotfix_OnGachaHeroComplete.Invoke(source, type, times, getList);
             UpdateScoreGachaButtonState(source);
         }
 
@@ -217,7 +217,7 @@ namespace Dalnoro.Hotfix
         [wxb.ReplaceFunction]
         static void RefreshButtons(GachaNewPanel source)
         {
-            __Hotfix_RefreshButtons.Invoke((object)source);
+            __Hotfix_RefreshButtons.Invoke(source);
             ButtonGroup gacha10Btn = ClassPrivateTool.GetPrivateField(source, "_gacha10Btn") as ButtonGroup;
             GachaNewTabIconItem curTab = ClassPrivateTool.GetPrivateField(source, "_curSelectTab") as GachaNewTabIconItem;
             // Applies only to prefabs that have an ActivityFree child. A free draw hides the cost
@@ -354,21 +354,21 @@ namespace Dalnoro.Hotfix
         static void PlayGachaEffect(GachaNewPanel source)
         {
             ((Animation)ClassPrivateTool.GetPrivateField(source, "_effectAnimation")).gameObject.SetActive(true);
-            __Hotfix_PlayGachaEffect.Invoke((object)source);
+            __Hotfix_PlayGachaEffect.Invoke(source);
         }
 
         [wxb.ReplaceFunction]
         public static void OnClickJumpGacha(GachaNewPanel source, GameObject gameObject = null)
         {
             SoundManager.StopPanelAudio();
-            __Hotfix_OnClickJumpGacha.Invoke((object)source, (object)gameObject);
+            __Hotfix_OnClickJumpGacha.Invoke(source, gameObject);
         }
 
         [wxb.ReplaceFunction]
         static void EggAniFinish(GachaNewPanel source)
         {
             SoundManager.StopPanelAudio();
-            __Hotfix_EggAniFinish.Invoke((object)source);
+            __Hotfix_EggAniFinish.Invoke(source);
         }
 
         [wxb.ReplaceFunction]

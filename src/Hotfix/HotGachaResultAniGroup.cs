@@ -31,14 +31,14 @@ namespace Dalnoro.Hotfix
         {
             // The replaced Awake runs first so that _eggLoader exists before its order offset is
             // set.
-            __Hotfix_Awake.Invoke((object)source);
+            __Hotfix_Awake.Invoke(source);
             ((UIDynamicLoader)ClassPrivateTool.GetPrivateField(source, "_eggLoader")).offsetOrder = 2;
         }
 
         [wxb.ReplaceFunction]
         public static void Init(GachaResultAniGroup source, List<GachaResultItemInfo> resultList)
         {
-            __Hotfix_Init.Invoke((object)source, (object)resultList);
+            __Hotfix_Init.Invoke(source, resultList);
             GameObject _skipBtn = (GameObject)ClassPrivateTool.GetPrivateField(source, "_skipBtn");
             // While GachaManager.isSkipClick is set the skip button stays hidden; otherwise it is
             // only turned on for multi-item results, and a single result leaves whatever state the
@@ -59,7 +59,7 @@ namespace Dalnoro.Hotfix
         {
             // The draw sound starts before the animation so both begin together.
             SoundManager.PlayPanelAudio(AssetManager.GetUIBaseAudioClip("Gacha"), false, 0.3f);
-            __Hotfix_AniStart.Invoke((object)source);
+            __Hotfix_AniStart.Invoke(source);
         }
 
         [wxb.ReplaceFunction]
@@ -67,7 +67,7 @@ namespace Dalnoro.Hotfix
         {
             // The draw sound is stopped before skipping so it cannot overlap the result sound.
             SoundManager.StopPanelAudio();
-            __Hotfix_OnClickSkip.Invoke((object)source, (object)go);
+            __Hotfix_OnClickSkip.Invoke(source, go);
         }
 
         [wxb.ReplaceFunction]
@@ -76,7 +76,7 @@ namespace Dalnoro.Hotfix
             // The draw sound stops first, then the result sound plays once the egg step has
             // finished.
             SoundManager.StopPanelAudio();
-            __Hotfix_EggAniFinish.Invoke((object)source);
+            __Hotfix_EggAniFinish.Invoke(source);
             SoundManager.PlayPanelAudio(AssetManager.GetUIBaseAudioClip("GachaResult"), false, 0.3f);
         }
     }

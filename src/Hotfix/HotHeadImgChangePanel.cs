@@ -431,11 +431,11 @@ namespace Dalnoro.Hotfix
                     {
                         // Sub tab 0 lists type 3 skins with parm of 5 or less. Any other sub tab
                         // lists type 4 skins.
-                        def = SkinDefined.GetInstance().list.FindAll(p => ((SkinDefinition)p).type == 3 && ((SkinDefinition)p).parm <= 5);
+                        def = SkinDefined.GetInstance().list.FindAll(p => p.type == 3 && p.parm <= 5);
                     }
                     else
                     {
-                        def = SkinDefined.GetInstance().list.FindAll(p => ((SkinDefinition)p).type == 4);
+                        def = SkinDefined.GetInstance().list.FindAll(p => p.type == 4);
                     }
                     CustomizeShowDefinition _selectDef = _window.RefreshModelList(def);
                     ClassPrivateTool.SetPrivateField(source, "_selectDef", _selectDef);
@@ -664,7 +664,7 @@ namespace Dalnoro.Hotfix
                 if (_type == CustomizeFlagType.HeadBorder)
                 {
                     Dalnoro.Module.HeadImgChangePanel.selectId = UserManager.HeadBorderId;
-                    toShowDefinition = CustomizeShowDefined.GetInstance().GetList(CustomizeShowType.HeadBorder).FindAll(p => !((CustomizeShowDefinition)p).isHide);
+                    toShowDefinition = CustomizeShowDefined.GetInstance().GetList(CustomizeShowType.HeadBorder).FindAll(p => !p.isHide);
                 }
                 else
                 {
@@ -674,17 +674,17 @@ namespace Dalnoro.Hotfix
                     {
                         // On the avatar tab, sub tab 0 shows regular avatars and any other sub tab
                         // shows wing avatars. Hidden entries are always left out.
-                        toShowDefinition = toShowDefinition.FindAll(p => !((CustomizeShowDefinition)p).isHide && p.flagType == (byte)CustomizeFlagType.NoraHeadInfo);
+                        toShowDefinition = toShowDefinition.FindAll(p => !p.isHide && p.flagType == (byte)CustomizeFlagType.NoraHeadInfo);
                     }
                     else
                     {
-                        toShowDefinition = toShowDefinition.FindAll(p => !((CustomizeShowDefinition)p).isHide && p.flagType == (byte)CustomizeFlagType.WingHeadInfo);
+                        toShowDefinition = toShowDefinition.FindAll(p => !p.isHide && p.flagType == (byte)CustomizeFlagType.WingHeadInfo);
                     }
                 }
                 if (toShowDefinition != null)
                 {
                     ClassPrivateTool.CallPrivateMethod(source, "SortList", new object[] { toShowDefinition });
-                    int _choose = toShowDefinition.FindIndex((CustomizeShowDefinition p) => ((CustomizeShowDefinition)p).itemId == Dalnoro.Module.HeadImgChangePanel.selectId);
+                    int _choose = toShowDefinition.FindIndex((CustomizeShowDefinition p) => p.itemId == Dalnoro.Module.HeadImgChangePanel.selectId);
                     // When the current item is not in the list, the first entry is selected and
                     // selectId follows it. With an empty list the index is still 0, and _selectDef
                     // stays null.

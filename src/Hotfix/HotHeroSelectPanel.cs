@@ -50,7 +50,7 @@ namespace Dalnoro.Hotfix
                 var arr = _data.data as object[];
                 // Mode [1, uid]: when no uid is given (zero) and an elite hero is among the
                 // selection, confirmation is required first.
-                if (arr.Length == 2 && arr[0] is int && (int)(object)arr[0] == 1)
+                if (arr.Length == 2 && arr[0] is int && (int)arr[0] == 1)
                 {
                     var uid = (uint)arr[1];
                     var _selectList = source.GetPrivateField("_selectList") as List<Dalnoro.Module.HeroSelectItemData>;
@@ -97,7 +97,7 @@ namespace Dalnoro.Hotfix
         {
             var _data = (source.GetPrivateField("_data")) as Dalnoro.Module.HeroSelectPassData;
             // For JXList_Change the slot limit is recomputed before every selection.
-            if (_data != null && _data.data != null && _data.data is int && (int)(object)_data.data == (int)HeroSelectType.JXList_Change)
+            if (_data != null && _data.data != null && _data.data is int && (int)_data.data == (int)HeroSelectType.JXList_Change)
             {
                 var selectNum = (long)source.CallPrivateMethod("GetSecectNum") ;
                 var _selectList = source.GetPrivateField("_selectList") as List<Dalnoro.Module.HeroSelectItemData>;
@@ -205,7 +205,7 @@ namespace Dalnoro.Hotfix
             // Reset on every Init so a previous JXList_Change session does not leave names shown.
             ShowName = false;
             var data = obj as Dalnoro.Module.HeroSelectPassData;
-            if (data != null && data != null && data.data != null && data.data is int && (int)(object)data.data == (int)HeroSelectType.JXList_Change)
+            if (data != null && data != null && data.data != null && data.data is int && (int)data.data == (int)HeroSelectType.JXList_Change)
             {
                 ShowName = true;
             }
@@ -217,7 +217,7 @@ namespace Dalnoro.Hotfix
             var label = source.transform.Find("SelectNumLabel");
 
             var show = false;
-            if (_data != null && _data.data != null && _data.data is int && (int)(object)_data.data == (int)HeroSelectType.JXList_Change)
+            if (_data != null && _data.data != null && _data.data is int && (int)_data.data == (int)HeroSelectType.JXList_Change)
             {
                 show = true;
                 var selectNum = (long)source.CallPrivateMethod("GetSecectNum");
@@ -249,7 +249,7 @@ namespace Dalnoro.Hotfix
         private static void AddSelect(Dalnoro.Module.HeroSelectPanel source, Dalnoro.Module.HeroSelectItem item, long selectNum, bool isAdd)
         {
             var _data = (source.GetPrivateField("_data")) as Dalnoro.Module.HeroSelectPassData;
-            if (_data != null && _data.data != null && _data.data is int && (int)(object)_data.data == (int)HeroSelectType.JXList_Change)
+            if (_data != null && _data.data != null && _data.data is int && (int)_data.data == (int)HeroSelectType.JXList_Change)
             {
                 // At or above the limit, the tip is shown and the replaced AddSelect is skipped.
                 if (selectNum >= _data.selectNum)

@@ -114,12 +114,12 @@ namespace Hotfix.src.ScriptAssets.Defined
         {
             NewTeamArenaRobotDefinition def = new NewTeamArenaRobotDefinition();
             string value;
-            def.id = (uint)(bS2Info.TryGetValue(node, "id", out value) ? value.ToUInt32() : 0);
-            def.teamId = (uint)(bS2Info.TryGetValue(node, "teamId", out value) ? value.ToUInt32() : 0);
-            def.level = (uint)(bS2Info.TryGetValue(node, "level", out value) ? value.ToUInt32() : 0);
-            def.headImgId = (uint)(bS2Info.TryGetValue(node, "headImg", out value) ? value.ToUInt32() : 0);
-            def.headBorder = (uint)(bS2Info.TryGetValue(node, "headBorder", out value) ? value.ToUInt32() : 0);
-            def.score = (uint)(bS2Info.TryGetValue(node, "score", out value) ? value.ToUInt32() : 0);
+            def.id = bS2Info.TryGetValue(node, "id", out value) ? value.ToUInt32() : 0;
+            def.teamId = bS2Info.TryGetValue(node, "teamId", out value) ? value.ToUInt32() : 0;
+            def.level = bS2Info.TryGetValue(node, "level", out value) ? value.ToUInt32() : 0;
+            def.headImgId = bS2Info.TryGetValue(node, "headImg", out value) ? value.ToUInt32() : 0;
+            def.headBorder = bS2Info.TryGetValue(node, "headBorder", out value) ? value.ToUInt32() : 0;
+            def.score = bS2Info.TryGetValue(node, "score", out value) ? value.ToUInt32() : 0;
             def.name = bS2Info.TryGetValue(node, "name", out value) ? value.ToString() : string.Empty;
             def.teamName = bS2Info.TryGetValue(node, "teamName", out value) ? value.ToString() : string.Empty;
 

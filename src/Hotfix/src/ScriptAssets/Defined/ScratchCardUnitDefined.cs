@@ -82,7 +82,7 @@ namespace Hotfix.src.ScriptAssets.Defined
             string value;
             return new ScratchCardUnitDefinition()
             {
-                campId = (uint)(bS2Info.TryGetValue(node, "subId", out value) ? value.ToUInt32() : 0),
+                campId = bS2Info.TryGetValue(node, "subId", out value) ? value.ToUInt32() : 0,
                 raceType = bS2Info.TryGetValue(node, "raceType", out value) ? value.ToUintArray() : null,
             };
         }

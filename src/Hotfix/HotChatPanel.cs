@@ -283,17 +283,17 @@ namespace Dalnoro.Hotfix
             // private tab) or a chat type as uint.
             if (obj is object[])
             {
-                object[] array = (obj as object[]);
-                if (array != null && array.Length >= 3)
+                object[] args = (obj as object[]);
+                if (args != null && args.Length >= 3)
                 {
-                    if (array[2] is MyFriendInfo)
+                    if (args[2] is MyFriendInfo)
                     {
-                        _friendInfo = array[2] as MyFriendInfo;
+                        _friendInfo = args[2] as MyFriendInfo;
                         type = ChatType.Private;
                     }
-                    else if (array[2] is uint)
+                    else if (args[2] is uint)
                     {
-                        type = (ChatType)((uint)array[2]);
+                        type = (ChatType)((uint)args[2]);
                     }
                 }
             }

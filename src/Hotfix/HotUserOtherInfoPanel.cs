@@ -44,30 +44,30 @@ namespace Dalnoro.Hotfix
                 }
                 else if (obj is object[])
                 {
-                    object[] array = obj as object[];
-                    userOtherInfo = array[0] as UserInfo;
-                    if (array.Length >= 2 && (array[1] is bool))
+                    object[] args = obj as object[];
+                    userOtherInfo = args[0] as UserInfo;
+                    if (args.Length >= 2 && (args[1] is bool))
                     {
-                        isHideGeneral = (bool)array[1];
+                        isHideGeneral = (bool)args[1];
                     }
-                    if (array.Length >= 3)
+                    if (args.Length >= 3)
                     {
-                        if (array[2] is int)
+                        if (args[2] is int)
                         {
-                            lineId = new int[] { (int)array[2] };
+                            lineId = new int[] { (int)args[2] };
                         }
-                        else if (array[2] is int[])
+                        else if (args[2] is int[])
                         {
-                            lineId = array[2] as int[];
+                            lineId = args[2] as int[];
                         }
                     }
-                    if (array.Length >= 4 && (array[3] is byte))
+                    if (args.Length >= 4 && (args[3] is byte))
                     {
-                        lineType = (byte)array[3];
+                        lineType = (byte)args[3];
                     }
-                    if (array.Length >= 5 && (array[4] is byte))
+                    if (args.Length >= 5 && (args[4] is byte))
                     {
-                        openType = (byte)array[4];
+                        openType = (byte)args[4];
                     }
                 }
             }

@@ -188,7 +188,7 @@ namespace Dalnoro.Hotfix
                     if (source.activityInfo.step > 0L)
                     {
                         var leftDay = GetLeftDay(activityInfo);
-                        timeLabel.text = string.Format(LangDefined.GetText("{0}天"), (object) leftDay);
+                        timeLabel.text = string.Format(LangDefined.GetText("{0}天"), leftDay);
                         endLabel.GetComponent<UILabel>().text = LangDefined.GetText("剩余奖励天数:");
                         return;
                     }
@@ -233,7 +233,7 @@ namespace Dalnoro.Hotfix
             // time text overwrite what it set.
             source.transform.Find("ActivitedLabel").gameObject.SetActive(source.activityInfo.step > 0L);
             (source.GetPrivateField("_receiveLabel") as UILabel).text = string.Format(LangDefined.GetText("剩余{0}天"),
-            (object) GetLeftDay(source.activityInfo));
+            GetLeftDay(source.activityInfo));
             OnTime(source);
         }
 
@@ -317,7 +317,7 @@ namespace Dalnoro.Hotfix
             {
                 var totalDay = s.ToInt32();
                 if (totalDay > 0)
-                    awardPreviewInfo.desText = string.Format(LangDefined.GetText("购买后每日可获得\n【持续{0}天】"), (object) totalDay);
+                    awardPreviewInfo.desText = string.Format(LangDefined.GetText("购买后每日可获得\n【持续{0}天】"), totalDay);
             }
             else
             {

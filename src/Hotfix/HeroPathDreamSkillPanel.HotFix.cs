@@ -152,10 +152,10 @@ namespace Dalnoro.Hotfix
       {
         if (iconList[i] == null)
         {
-          var container2 = container.GetChild(i);
-          if (container2 != null)
+          var slot = container.GetChild(i);
+          if (slot != null)
           {
-            var child = container2.Find("Icon");
+            var child = slot.Find("Icon");
             if (child != null)
             {
               iconList[i] = GameObjectPoolManager.iconCache.AddComponent(child.gameObject);

@@ -21,25 +21,25 @@ namespace Dalnoro.Hotfix
         [ReplaceFunction]
         public static void RefreshUI(ActivityCardDayIcon source)
         {
-            var icon1 = source.GetPrivateField("icon") as Dalnoro.App.UI.CommonIcon;
+            var icon = source.GetPrivateField("icon") as Dalnoro.App.UI.CommonIcon;
 
             // The icon is reused from the pool cache, and the result is written back into the
             // private field below.
-            icon1 = GameObjectPoolManager.iconCache.AddOrGetComponent(source.gameObject, icon1);
-            icon1.SetSize(85, 85);
-            if (icon1.GetComponent<UIDragScrollView>() == null)
-                icon1.transform.AddComponent<UIDragScrollView>();
+            icon = GameObjectPoolManager.iconCache.AddOrGetComponent(source.gameObject, icon);
+            icon.SetSize(85, 85);
+            if (icon.GetComponent<UIDragScrollView>() == null)
+                icon.transform.AddComponent<UIDragScrollView>();
             // Day 0 items show their count; day-based items show count 0.
             if (source.Info.def.day == 0)
             {
-                UIUtil.UpdateIconShow(icon1, source.Info.award.id, source.Info.award.type, source.Info.award.count, false, icon1.gameObject, TipsTriggerType.drag, (byte)IconBgSize.size85X85);
+                UIUtil.UpdateIconShow(icon, source.Info.award.id, source.Info.award.type, source.Info.award.count, false, icon.gameObject, TipsTriggerType.drag, (byte)IconBgSize.size85X85);
             }else
             {
-                UIUtil.UpdateIconShow(icon1, source.Info.award.id, source.Info.award.type, 0, false, icon1.gameObject, TipsTriggerType.drag, (byte)IconBgSize.size85X85);
+                UIUtil.UpdateIconShow(icon, source.Info.award.id, source.Info.award.type, 0, false, icon.gameObject, TipsTriggerType.drag, (byte)IconBgSize.size85X85);
             }
             
-            icon1.isTrigger = true;
-            source.SetPrivateField("icon", icon1);
+            icon.isTrigger = true;
+            source.SetPrivateField("icon", icon);
             (source.GetPrivateField("_label") as UILabel).text = string.Format(LangDefined.GetText("累计{0}天获得"), source.Info.def.day);
         }
     }

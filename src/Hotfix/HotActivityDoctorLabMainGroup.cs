@@ -165,11 +165,11 @@ namespace Dalnoro.Hotfix
         static void OnTime(ActivityDoctorLabMainGroup source)
         {
             var info = source.GetPrivateField("_activityInfo") as ActivityInfo;
-            var label2 = source.GetPrivateField("_timeLabel") as UILabel;
+            var timeLabel = source.GetPrivateField("_timeLabel") as UILabel;
 
             if (info.GetActivityOpenState() != ActivityOpenState.Activity)
             {
-                label2.text = TextColorUtil.GetRed(LangDefined.GetText("活动已结束"));
+                timeLabel.text = TextColorUtil.GetRed(LangDefined.GetText("活动已结束"));
             }
             else
             {
@@ -181,11 +181,11 @@ namespace Dalnoro.Hotfix
                 int resultSecond = (int)offsetTime.TotalSeconds;
                 if (resultSecond > 0)
                 {
-                    label2.text = LangDefined.GetText("活动重置剩余时间：") + TimeUtil.GetFullOffsetString(resultSecond);
+                    timeLabel.text = LangDefined.GetText("活动重置剩余时间：") + TimeUtil.GetFullOffsetString(resultSecond);
                 }
                 else
                 {
-                    label2.text = TextColorUtil.GetRed(LangDefined.GetText("活动已结束"));
+                    timeLabel.text = TextColorUtil.GetRed(LangDefined.GetText("活动已结束"));
                 }
             }
 

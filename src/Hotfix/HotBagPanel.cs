@@ -272,11 +272,11 @@ namespace Dalnoro.Hotfix
                 faeriesBag.gameObject.SetActive(true);
                 faeriesBag.Init();
 
-                var tmpGo = panel.transform.Find($"Center/GemReplaceBtn");
-                if (tmpGo != null) tmpGo.gameObject.SetActive(false);
+                var gemReplaceButton = panel.transform.Find($"Center/GemReplaceBtn");
+                if (gemReplaceButton != null) gemReplaceButton.gameObject.SetActive(false);
 
-                var tmpGo2 = panel.transform.Find($"Center/UsedButton");
-                if (tmpGo2 != null) tmpGo2.gameObject.SetActive(false);
+                var usedButton = panel.transform.Find($"Center/UsedButton");
+                if (usedButton != null) usedButton.gameObject.SetActive(false);
             }
             else
             {
@@ -290,21 +290,21 @@ namespace Dalnoro.Hotfix
                 // 宝石页面显示重铸入口
                 if (index == (int)BagPanelFlag.HeroGem)
                 {
-                    var tmpGo = panel.transform.Find($"Center/GemReplaceBtn");
-                    if (tmpGo != null)
+                    var gemReplaceButton = panel.transform.Find($"Center/GemReplaceBtn");
+                    if (gemReplaceButton != null)
                     {
                         // The reforge entry shows on the gem tab only while the GemReplace "main"
                         // activity can be found.
                         if (ActivityManager.GetActivityInfoByteTypeAndSubType((HotfixActivityType.GemReplace), "main", true) != null)
-                            tmpGo.gameObject.SetActive(true);
+                            gemReplaceButton.gameObject.SetActive(true);
                         else
-                            tmpGo.gameObject.SetActive(false);
+                            gemReplaceButton.gameObject.SetActive(false);
                     }
                 }
                 else
                 {
-                    var tmpGo = panel.transform.Find($"Center/GemReplaceBtn");
-                    if (tmpGo != null) tmpGo.gameObject.SetActive(false);
+                    var gemReplaceButton = panel.transform.Find($"Center/GemReplaceBtn");
+                    if (gemReplaceButton != null) gemReplaceButton.gameObject.SetActive(false);
                 }
             }
         }
@@ -312,16 +312,16 @@ namespace Dalnoro.Hotfix
         [ReplaceFunction]
         static void TabSelect(BagPanel panel, int index)
         {
-            var tmpGo = panel.transform.Find($"Center/UsedButton");
+            var usedButton = panel.transform.Find($"Center/UsedButton");
 
             // HotCode：宝石页签切换时，将灰色英雄装备上的宝石合入背包
             if (index == (int)BagPanelFlag.HeroGem)
             {
 
-                if (tmpGo != null)
+                if (usedButton != null)
                 {
-                    tmpGo.gameObject.SetActive(true);
-                    tmpGo.GetComponent<ToggleButton>().selected = HotfixPlayerPrefsUtil.isBagShowGemUsed;
+                    usedButton.gameObject.SetActive(true);
+                    usedButton.GetComponent<ToggleButton>().selected = HotfixPlayerPrefsUtil.isBagShowGemUsed;
                 }
 
                 (panel.GetPrivateField("_switchToggle") as ToggleButton).selected = false;
@@ -390,15 +390,15 @@ namespace Dalnoro.Hotfix
             {
                 if (index == (int)BagPanelFlag.GodWeapon)
                 {
-                    if (tmpGo != null)
+                    if (usedButton != null)
                     {
-                        tmpGo.gameObject.SetActive(true);
-                        tmpGo.GetComponent<ToggleButton>().selected = HotfixPlayerPrefsUtil.isBagShowGodWeaponUsed;
+                        usedButton.gameObject.SetActive(true);
+                        usedButton.GetComponent<ToggleButton>().selected = HotfixPlayerPrefsUtil.isBagShowGodWeaponUsed;
                     }
                 }
                 else
                 {
-                    if (tmpGo != null) tmpGo.gameObject.SetActive(false);
+                    if (usedButton != null) usedButton.gameObject.SetActive(false);
                 }
                 __Hotfix_TabSelect.Invoke(panel, index);
             }
@@ -465,12 +465,12 @@ namespace Dalnoro.Hotfix
             else
             {
                 __Hotfix_OnClickSwitchBtn.Invoke(panel, go);
-                Transform tmpGo = panel.transform.Find($"Center/UsedButton");
-                if (tmpGo != null && _currentFlag == BagPanelFlag.GodWeapon)
+                Transform usedButton = panel.transform.Find($"Center/UsedButton");
+                if (usedButton != null && _currentFlag == BagPanelFlag.GodWeapon)
                 {
                     var _switchToggle = panel.GetPrivateField("_switchToggle") as ToggleButton;
                     // The used-artifact button is visible only while the switch is off.
-                    tmpGo.gameObject.SetActive(!_switchToggle.selected);
+                    usedButton.gameObject.SetActive(!_switchToggle.selected);
                 }
             }
         }
@@ -778,17 +778,17 @@ namespace Dalnoro.Hotfix
             // with a disable, or one click would fire the handler twice.
             __Hotfix_OnEnable.Invoke(panel);
 
-            var tmpGo = panel.transform.Find($"Center/GemReplaceBtn");
-            if (tmpGo != null)
+            var gemReplaceButton = panel.transform.Find($"Center/GemReplaceBtn");
+            if (gemReplaceButton != null)
             {
-                UIEventListener.Get(tmpGo.gameObject).onClick += OnGemReplaceClick;
-                tmpGo.gameObject.SetActive(false);
+                UIEventListener.Get(gemReplaceButton.gameObject).onClick += OnGemReplaceClick;
+                gemReplaceButton.gameObject.SetActive(false);
             }
 
-            var tmpGo2 = panel.transform.Find($"Center/UsedButton");
-            if (tmpGo2 != null)
+            var usedButton = panel.transform.Find($"Center/UsedButton");
+            if (usedButton != null)
             {
-                UIEventListener.Get(tmpGo2.gameObject).onClick += OnUsedSwitchClick;
+                UIEventListener.Get(usedButton.gameObject).onClick += OnUsedSwitchClick;
             }
 
             //HotCode：监控宝石状态改变，从而刷新宝石满级状态
@@ -807,16 +807,16 @@ namespace Dalnoro.Hotfix
             _panel = null;
             __Hotfix_OnDisable.Invoke(panel);
 
-            var tmpGo = panel.transform.Find($"Center/GemReplaceBtn");
-            if (tmpGo != null)
+            var gemReplaceButton = panel.transform.Find($"Center/GemReplaceBtn");
+            if (gemReplaceButton != null)
             {
-                UIEventListener.Get(tmpGo.gameObject).onClick -= OnGemReplaceClick;
+                UIEventListener.Get(gemReplaceButton.gameObject).onClick -= OnGemReplaceClick;
             }
 
-            var tmpGo2 = panel.transform.Find($"Center/UsedButton");
-            if (tmpGo2 != null)
+            var usedButton = panel.transform.Find($"Center/UsedButton");
+            if (usedButton != null)
             {
-                UIEventListener.Get(tmpGo2.gameObject).onClick -= OnUsedSwitchClick;
+                UIEventListener.Get(usedButton.gameObject).onClick -= OnUsedSwitchClick;
             }
 
             GemstoneManager.OnLockGemstone -= OnLockGemstone;

@@ -79,20 +79,20 @@ namespace Dalnoro.Hotfix
         static void OnEnable(EquipSynthesisPanel panel)
         {
             object fieldValue = panel.GetPrivateField("_resultIcon");
-            Dalnoro.App.UI.CommonIcon icon = fieldValue as Dalnoro.App.UI.CommonIcon;
-            if (icon == null)
+            Dalnoro.App.UI.CommonIcon resultIcon = fieldValue as Dalnoro.App.UI.CommonIcon;
+            if (resultIcon == null)
             {
                 // The cost and result icons are created through the pool before the original
                 // OnEnable runs, since that code expects them to exist.
-                icon = Dalnoro.App.Cache.GameObjectPoolManager.iconCache.AddOrGetComponent(panel.transform.Find("EquipSynthesis/resultIcon").gameObject, icon);
-                panel.SetPrivateField("_resultIcon", icon);
+                resultIcon = Dalnoro.App.Cache.GameObjectPoolManager.iconCache.AddOrGetComponent(panel.transform.Find("EquipSynthesis/resultIcon").gameObject, resultIcon);
+                panel.SetPrivateField("_resultIcon", resultIcon);
             }
             fieldValue = panel.GetPrivateField("_costEquipIcon");
-            Dalnoro.App.UI.CommonIcon icon2 = fieldValue as Dalnoro.App.UI.CommonIcon;
-            if (icon2 == null)
+            Dalnoro.App.UI.CommonIcon costEquipIcon = fieldValue as Dalnoro.App.UI.CommonIcon;
+            if (costEquipIcon == null)
             {
-                icon2 = Dalnoro.App.Cache.GameObjectPoolManager.iconCache.AddOrGetComponent(panel.transform.Find("EquipSynthesis/CostEquipIcon").gameObject, icon2);
-                panel.SetPrivateField("_costEquipIcon", icon2);
+                costEquipIcon = Dalnoro.App.Cache.GameObjectPoolManager.iconCache.AddOrGetComponent(panel.transform.Find("EquipSynthesis/CostEquipIcon").gameObject, costEquipIcon);
+                panel.SetPrivateField("_costEquipIcon", costEquipIcon);
             }
             __Hotfix_OnEnable.Invoke(panel);
             // The subscription is paired with the -= in OnDisable. Without the pairing, each
@@ -107,33 +107,33 @@ namespace Dalnoro.Hotfix
         static void OnDisable(EquipSynthesisPanel panel)
         {
             object fieldValue = panel.GetPrivateField("_resultIcon");
-            Dalnoro.App.UI.CommonIcon icon = fieldValue as Dalnoro.App.UI.CommonIcon;
-            if (icon == null)
+            Dalnoro.App.UI.CommonIcon resultIcon = fieldValue as Dalnoro.App.UI.CommonIcon;
+            if (resultIcon == null)
             {
-                icon = Dalnoro.App.Cache.GameObjectPoolManager.iconCache.AddOrGetComponent(panel.transform.Find("EquipSynthesis/resultIcon").gameObject, icon);
-                panel.SetPrivateField("_resultIcon", icon);
+                resultIcon = Dalnoro.App.Cache.GameObjectPoolManager.iconCache.AddOrGetComponent(panel.transform.Find("EquipSynthesis/resultIcon").gameObject, resultIcon);
+                panel.SetPrivateField("_resultIcon", resultIcon);
             }
             fieldValue = panel.GetPrivateField("_costEquipIcon");
-            Dalnoro.App.UI.CommonIcon icon2 = fieldValue as Dalnoro.App.UI.CommonIcon;
-            if (icon2 == null)
+            Dalnoro.App.UI.CommonIcon costEquipIcon = fieldValue as Dalnoro.App.UI.CommonIcon;
+            if (costEquipIcon == null)
             {
-                icon2 = Dalnoro.App.Cache.GameObjectPoolManager.iconCache.AddOrGetComponent(panel.transform.Find("EquipSynthesis/CostEquipIcon").gameObject, icon2);
-                panel.SetPrivateField("_costEquipIcon", icon2);
+                costEquipIcon = Dalnoro.App.Cache.GameObjectPoolManager.iconCache.AddOrGetComponent(panel.transform.Find("EquipSynthesis/CostEquipIcon").gameObject, costEquipIcon);
+                panel.SetPrivateField("_costEquipIcon", costEquipIcon);
             }
             __Hotfix_OnDisable.Invoke(panel);
-            if (icon != null)
+            if (resultIcon != null)
             {
                 // Both icons go back to the pool after the original OnDisable, and the fields are
                 // cleared so OnEnable fetches fresh ones.
-                Dalnoro.App.Cache.GameObjectPoolManager.ManualDropToCache(icon, true);
-                icon = null;
-                panel.SetPrivateField("_resultIcon", icon);
+                Dalnoro.App.Cache.GameObjectPoolManager.ManualDropToCache(resultIcon, true);
+                resultIcon = null;
+                panel.SetPrivateField("_resultIcon", resultIcon);
             }
-            if (icon2 != null)
+            if (costEquipIcon != null)
             {
-                Dalnoro.App.Cache.GameObjectPoolManager.ManualDropToCache(icon2, true);
-                icon2 = null;
-                panel.SetPrivateField("_costEquipIcon", icon2);
+                Dalnoro.App.Cache.GameObjectPoolManager.ManualDropToCache(costEquipIcon, true);
+                costEquipIcon = null;
+                panel.SetPrivateField("_costEquipIcon", costEquipIcon);
             }
             _counter.onChangeBack -= onChangeBack;
             _panel = null;
@@ -190,33 +190,33 @@ namespace Dalnoro.Hotfix
             // _haveNum is below that.
             long needEquipNum = def.fusionNums * num;
             fieldValue = panel.GetPrivateField("_costEquipNumLabel");
-            UILabel lbl = fieldValue as UILabel;
+            UILabel costEquipNumLabel = fieldValue as UILabel;
             if (haveNum >= needEquipNum)
-                lbl.text = Dalnoro.Utils.TextColorUtil.GetWhilte(needEquipNum.ToString());
+                costEquipNumLabel.text = Dalnoro.Utils.TextColorUtil.GetWhilte(needEquipNum.ToString());
             else
-                lbl.text = Dalnoro.Utils.TextColorUtil.GetRed(needEquipNum.ToString());
+                costEquipNumLabel.text = Dalnoro.Utils.TextColorUtil.GetRed(needEquipNum.ToString());
             fieldValue = panel.GetPrivateField("_costEquipIcon");
-            Dalnoro.App.UI.CommonIcon icon = fieldValue as Dalnoro.App.UI.CommonIcon;
+            Dalnoro.App.UI.CommonIcon costEquipIcon = fieldValue as Dalnoro.App.UI.CommonIcon;
             // The cost icon is greyed only when none is owned, not when the amount owned is too
             // low.
             if (haveNum == 0)
             {
-                icon.SetGray(true);
+                costEquipIcon.SetGray(true);
             }
             else
             {
-                icon.SetGray(false);
+                costEquipIcon.SetGray(false);
             }
             long haveItemNum = App.Property.ItemManager.GetItemCount(def.fusionId);
             // The material cost scales linearly with the batch count, in the same way as the
             // equipment cost.
             long cost = num * def.fusionItemNums;
             fieldValue = panel.GetPrivateField("_costItemLabel");
-            UILabel lbl2 = fieldValue as UILabel;
+            UILabel costItemLabel = fieldValue as UILabel;
             if (haveItemNum >= cost)
-                lbl2.text = Dalnoro.Utils.TextColorUtil.GetWhilte(App.Utils.TextUtil.ShowCostNum(cost));
+                costItemLabel.text = Dalnoro.Utils.TextColorUtil.GetWhilte(App.Utils.TextUtil.ShowCostNum(cost));
             else
-                lbl2.text = Dalnoro.Utils.TextColorUtil.GetRed(App.Utils.TextUtil.ShowCostNum(cost));
+                costItemLabel.text = Dalnoro.Utils.TextColorUtil.GetRed(App.Utils.TextUtil.ShowCostNum(cost));
         }
 
         static EquipSynthesisPanel _panel;

@@ -163,10 +163,10 @@ namespace Dalnoro.Hotfix
             }
             else
             {
-                FightUnitInfo unitInfo2 = logInfo.fightUnitList.Find(p => !p.isMember);
-                if (unitInfo2 != null && unitInfo2.heroInfo != null)
+                FightUnitInfo enemyUnitInfo = logInfo.fightUnitList.Find(p => !p.isMember);
+                if (enemyUnitInfo != null && enemyUnitInfo.heroInfo != null)
                 {
-                    logInfo.isWin = unitInfo2.heroInfo.userId != passId;
+                    logInfo.isWin = enemyUnitInfo.heroInfo.userId != passId;
                 }
             }
             if (!logInfo.serverFightOver)

@@ -319,17 +319,17 @@ namespace Dalnoro.Hotfix
             {
                 var json = spObject["AttrJson"].AsString();
                 var attr = new DoubleTable();
-                var json2 = JsonUtil.jsonDecode(json) as Hashtable;
-                if (json2 != null)
+                var jsonTable = JsonUtil.jsonDecode(json) as Hashtable;
+                if (jsonTable != null)
                 {
-                    foreach (var key in json2.Keys)
+                    foreach (var key in jsonTable.Keys)
                     {
                         // Only string keys with double values are kept, and every other entry is
                         // skipped silently. Undecodable JSON still stores an empty table under
                         // Attr.
-                        if (key is string && json2[key] is double)
+                        if (key is string && jsonTable[key] is double)
                         {
-                            attr.AddValue((string)key, (double)json2[key]);
+                            attr.AddValue((string)key, (double)jsonTable[key]);
                         }
                     }
                 }
@@ -349,15 +349,15 @@ namespace Dalnoro.Hotfix
                     var rankUpInfo = new HeroRankUpCostInfo();
                     for (int i = 0; i < rankUpCostList.Length; i++)
                     {
-                        var rankUpInfo2 = rankUpCostList[i];
+                        var rankUpCost = rankUpCostList[i];
                         uint rank = 0;
-                        if (rankUpInfo2["Rank"] != null)
+                        if (rankUpCost["Rank"] != null)
                         {
-                            rank = rankUpInfo2["Rank"].AsUint();
+                            rank = rankUpCost["Rank"].AsUint();
                         }
-                        if (rankUpInfo2["Camp"] != null)
+                        if (rankUpCost["Camp"] != null)
                         {
-                            var costList = rankUpInfo2["Camp"].ToSpObjectArray();
+                            var costList = rankUpCost["Camp"].ToSpObjectArray();
                             for (int j = 0; j < costList.Length; j++)
                             {
                                 // Each camp entry counts one hero. Entries with the same camp and

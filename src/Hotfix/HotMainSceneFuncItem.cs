@@ -411,14 +411,14 @@ namespace Dalnoro.Hotfix
                 }
                 if (func != null && HotTrialPanelDefinedUtil.IsShow(_def))
                 {
-                    var b1 = handler.VerifyServerStartTime(false);
-                    // b2 is true only when the state is neither NONE nor INIT.
-                    var b2 = handler.GetState() != ThroneNewState.NONE && !(handler.GetState() == ThroneNewState.INIT);
+                    var serverStartOk = handler.VerifyServerStartTime(false);
+                    // stateReady is true only when the state is neither NONE nor INIT.
+                    var stateReady = handler.GetState() != ThroneNewState.NONE && !(handler.GetState() == ThroneNewState.INIT);
                     // func is never null here because the enclosing check already required it, so
-                    // only the second clause decides b3; it tests the tips definition's id, which
+                    // only the second clause decides funcOpen; it tests the tips definition's id, which
                     // is 202 in the six-server case.
-                    var b3 = (func == null && LevelOpenVerify.IsOpen((FuncFixedId)_def.funcId, false)) || (func != null && LevelOpenVerify.IsOpen((FuncFixedId)func.id, false));
-                    if (b1 && b2 && b3)
+                    var funcOpen = (func == null && LevelOpenVerify.IsOpen((FuncFixedId)_def.funcId, false)) || (func != null && LevelOpenVerify.IsOpen((FuncFixedId)func.id, false));
+                    if (serverStartOk && stateReady && funcOpen)
                     {
                         RefreshOpen(item, _nameLabel);
                     }

@@ -30,10 +30,10 @@ namespace Dalnoro.Hotfix
                 int[] nodeIndex = info.nodeList[i];
                 TrialPanelDefinition tp = TrialPanelDefinition.Create(info, nodeIndex);
                 
-                FuncOpenTipsDefinition tp2 = FuncOpenTipsDefined.GetInstance().GetDefinition(tp.funcId);
-                if (tp2 != null)
+                FuncOpenTipsDefinition tipsDef = FuncOpenTipsDefined.GetInstance().GetDefinition(tp.funcId);
+                if (tipsDef != null)
                 {
-                    tp.SetSort(tp2.GetSort());
+                    tp.SetSort(tipsDef.GetSort());
                 }
                 //插入排序法
                 int index = 0;

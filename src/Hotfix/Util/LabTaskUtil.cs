@@ -249,14 +249,14 @@ namespace Hotfix.Util
                         }
                     }
                 }
-                List<HeroInfo> heros2 = heroList;
+                List<HeroInfo> heroPool = heroList;
                 // The pool is rebuilt from unused heroes with the chosen rank. If no hero
                 // qualified, rank stays infinite and the pool is empty.
-                for (int i = 0; i < heros2.Count; i++)
+                for (int i = 0; i < heroPool.Count; i++)
                 {
-                    if (!LabManager.IsUsed(heros2[i].uid) && heros2[i].rank == rank)
+                    if (!LabManager.IsUsed(heroPool[i].uid) && heroPool[i].rank == rank)
                     {
-                        heroPools.Add(heros2[i]);
+                        heroPools.Add(heroPool[i]);
                     }
                 }
                 uint v = 0;

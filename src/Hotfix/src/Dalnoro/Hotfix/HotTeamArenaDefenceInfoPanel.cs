@@ -51,23 +51,23 @@ namespace Hotfix.src.Dalnoro.Hotfix
             __Hotfix_UpdateUI.Invoke(source);
             if (source._teamInfo != null)
             {
-                string result;
+                string titleId;
                 // A missing key leaves result null; what ToUInt32 then yields depends on that
                 // extension.
-                source._teamInfo.passHotData.TryGetValue("TitleId", out result);
-                UIUtil.AddTitle(source.transform.Find("TitleShowExtend"), result.ToUInt32(), isShowWindow: false, rankIndex: (byte)2);
-                string result2;
-                source._teamInfo.passHotData.TryGetValue("HonorId", out result2);
-                HotfixUIUtil.AddHonor(source.transform.Find("HonorShowExtend"), result2.ToUInt32());
+                source._teamInfo.passHotData.TryGetValue("TitleId", out titleId);
+                UIUtil.AddTitle(source.transform.Find("TitleShowExtend"), titleId.ToUInt32(), isShowWindow: false, rankIndex: (byte)2);
+                string honorId;
+                source._teamInfo.passHotData.TryGetValue("HonorId", out honorId);
+                HotfixUIUtil.AddHonor(source.transform.Find("HonorShowExtend"), honorId.ToUInt32());
             }
             else if (source._userInfo != null)
             {
-                string result;
-                source._userInfo.passHotData.TryGetValue("TitleId", out result);
-                UIUtil.AddTitle(source.transform.Find("TitleShowExtend"), result.ToUInt32(), isShowWindow: false, rankIndex: (byte)2);
-                string result2;
-                source._userInfo.passHotData.TryGetValue("HonorId", out result2);
-                HotfixUIUtil.AddHonor(source.transform.Find("HonorShowExtend"), result2.ToUInt32());
+                string titleId;
+                source._userInfo.passHotData.TryGetValue("TitleId", out titleId);
+                UIUtil.AddTitle(source.transform.Find("TitleShowExtend"), titleId.ToUInt32(), isShowWindow: false, rankIndex: (byte)2);
+                string honorId;
+                source._userInfo.passHotData.TryGetValue("HonorId", out honorId);
+                HotfixUIUtil.AddHonor(source.transform.Find("HonorShowExtend"), honorId.ToUInt32());
             }
         }
     }

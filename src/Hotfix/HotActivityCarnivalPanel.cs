@@ -132,9 +132,9 @@ namespace Dalnoro.Hotfix
             UITexture _imgTexture = source.GetPrivateField("_imgTexture") as UITexture;
             // These callbacks are declared on the base panel type, so they are looked up there to
             // match the delegates the loads were started with.
-            var act1 = ClassPrivateTool.GetDelegate(typeof(System.Action<Texture2D>), "OnBgImgIdComplete", typeof(Module.BaseActivityPanel), source) as System.Action<Texture2D>;
-            var act2 = ClassPrivateTool.GetDelegate(typeof(System.Action<Texture2D>), "OnTitleImgIdComplete", typeof(Module.BaseActivityPanel), source) as System.Action<Texture2D>;
-            var act3 = ClassPrivateTool.GetDelegate(typeof(System.Action<Texture2D>), "OnImgIdComplete", typeof(Module.BaseActivityPanel), source) as System.Action<Texture2D>;
+            var onBgImgComplete = ClassPrivateTool.GetDelegate(typeof(System.Action<Texture2D>), "OnBgImgIdComplete", typeof(Module.BaseActivityPanel), source) as System.Action<Texture2D>;
+            var onTitleImgComplete = ClassPrivateTool.GetDelegate(typeof(System.Action<Texture2D>), "OnTitleImgIdComplete", typeof(Module.BaseActivityPanel), source) as System.Action<Texture2D>;
+            var onImgComplete = ClassPrivateTool.GetDelegate(typeof(System.Action<Texture2D>), "OnImgIdComplete", typeof(Module.BaseActivityPanel), source) as System.Action<Texture2D>;
             // Pending texture loads are cancelled so their callbacks do not reach a disabled
             // panel.
             if (_bgTexture != null)
@@ -142,15 +142,15 @@ namespace Dalnoro.Hotfix
                 if (_loadCoroutine != null)
                     Tick.StopCoroutineInvoke(_loadCoroutine);
 
-                Dalnoro.App.Loader.AssetManager.PreviewCancelLoad(act1);
+                Dalnoro.App.Loader.AssetManager.PreviewCancelLoad(onBgImgComplete);
             }
             if (_titleTexture != null)
             {
-                Dalnoro.App.Loader.AssetManager.PreviewCancelLoad(act2);
+                Dalnoro.App.Loader.AssetManager.PreviewCancelLoad(onTitleImgComplete);
             }
             if (_imgTexture != null)
             {
-                Dalnoro.App.Loader.AssetManager.PreviewCancelLoad(act3);
+                Dalnoro.App.Loader.AssetManager.PreviewCancelLoad(onImgComplete);
             }
             __Hotfix_OnDisable.Invoke(source);
             HotActivityCarnivalHandler.act -= RefreshUI;

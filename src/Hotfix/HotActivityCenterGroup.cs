@@ -59,10 +59,10 @@ namespace Dalnoro.Hotfix
                         for (int j = 0; j <= group.showPanelList.Count - 1; j++)
                         {
                             App.Activity.ActivityInfo activityInfo = group.showPanelList[j];
-                            string priority1;
+                            string otherPriority;
                             if (activityInfo != null && activityInfo.definition != null &&
-                                activityInfo.definition.passHotData.TryGetValue("priority", out priority1) &&
-                                !string.IsNullOrEmpty(priority1) && priority.ToInt32() < priority1.ToInt32())
+                                activityInfo.definition.passHotData.TryGetValue("priority", out otherPriority) &&
+                                !string.IsNullOrEmpty(otherPriority) && priority.ToInt32() < otherPriority.ToInt32())
                             {
                                 index = j;
                                 break;

@@ -102,12 +102,12 @@ namespace Dalnoro.Hotfix
                 // System and team-invite tabs are read-only, so the send controls are hidden.
                 if (tab.type == ChatType.System || tab.type == ChatType.TeamInvite)
                 {
-                    var inputSender1 = ClassPrivateTool.GetPrivateField(panel, "_sendButton") as UISprite;
-                    var inputerContainer1 = ClassPrivateTool.GetPrivateField(panel, "_inputContainer") as GameObject;
-                    var countenanceButton1 = ClassPrivateTool.GetPrivateField(panel, "_countenanceButton") as UISprite;
-                    inputSender1.gameObject.SetActive(false);
-                    inputerContainer1.SetActive(false);
-                    countenanceButton1.gameObject.SetActive(false);
+                    var inputSender = ClassPrivateTool.GetPrivateField(panel, "_sendButton") as UISprite;
+                    var inputerContainer = ClassPrivateTool.GetPrivateField(panel, "_inputContainer") as GameObject;
+                    var countenanceButton = ClassPrivateTool.GetPrivateField(panel, "_countenanceButton") as UISprite;
+                    inputSender.gameObject.SetActive(false);
+                    inputerContainer.SetActive(false);
+                    countenanceButton.gameObject.SetActive(false);
                 }
             }
         }

@@ -393,8 +393,8 @@ namespace Dalnoro.Hotfix
             TabBar _campTabBar = ClassPrivateTool.GetPrivateField(panel, "_campTabBar") as TabBar;
             UILabel _limitLabel = ClassPrivateTool.GetPrivateField(panel, "_limitLabel") as UILabel;
             GameObject _screeningButton = ClassPrivateTool.GetPrivateField(panel, "_screeningButton") as GameObject;
-            Transform trans = panel.transform.Find("HeroHotGroup");
-            Transform trans1= panel.transform.Find("DragObject/Sprite (5)");
+            Transform hotGroup = panel.transform.Find("HeroHotGroup");
+            Transform dragSprite= panel.transform.Find("DragObject/Sprite (5)");
 
             // Hot tab: hides every list, sort, filter and action control and shows only the
             // HeroHotGroup.
@@ -406,9 +406,9 @@ namespace Dalnoro.Hotfix
                     tempTransform.gameObject.SetActive(false);
                 }
                 _screeningButton.gameObject.SetActive(false);
-                if (trans1!=null)
+                if (dragSprite!=null)
                 {
-                    trans1.gameObject.SetActive(false);
+                    dragSprite.gameObject.SetActive(false);
                 }
                 displayHeroSV.gameObject.SetActive(false);
                 _sort.SetActive(false);
@@ -421,10 +421,10 @@ namespace Dalnoro.Hotfix
                 _limitLabel.gameObject.SetActive(false);
 
                 //热点武将
-                if (trans != null)
+                if (hotGroup != null)
                 {
-                    trans.gameObject.SetActive(true);
-                    HotfixItem hotfixItem = trans.GetComponent<HotfixItem>();
+                    hotGroup.gameObject.SetActive(true);
+                    HotfixItem hotfixItem = hotGroup.GetComponent<HotfixItem>();
                     // The HotfixItem may not have built its panel yet. In that case it is
                     // initialised here before Init is called on it.
                     HeroHotGroup hotPanel = hotfixItem.panel as HeroHotGroup;
@@ -449,16 +449,16 @@ namespace Dalnoro.Hotfix
             }
             else
             {
-                if (trans1!=null)
+                if (dragSprite!=null)
                 {
-                    trans1.gameObject.SetActive(true);
+                    dragSprite.gameObject.SetActive(true);
                 }
                 _screeningButton.gameObject.SetActive(true);
                 _campTabBar.gameObject.SetActive(true);
 
-                if (trans !=null)
+                if (hotGroup !=null)
                 {
-                    trans.gameObject.SetActive(false);
+                    hotGroup.gameObject.SetActive(false);
                 }
 
                 // The list tab shows the fetter toggle and one-tap rank-up. Every other tab shows

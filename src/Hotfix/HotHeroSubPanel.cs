@@ -222,11 +222,11 @@ namespace Dalnoro.Hotfix
 
 
                 // Relies on _uiTex having been set by RefreshPetHead before this runs.
-                var trans0 = _uiTex.transform.Find("PetDependShow");
-                if (trans0 != null)
+                var dependShow = _uiTex.transform.Find("PetDependShow");
+                if (dependShow != null)
                 {
                     // petInfo may be null here when the uid is not found.
-                    HotfixUIUtil.AddPetDependExpend(trans0, petInfo);
+                    HotfixUIUtil.AddPetDependExpend(dependShow, petInfo);
                 }
 
 
@@ -244,10 +244,10 @@ namespace Dalnoro.Hotfix
 
             // Runs even when info is null, so the pet-dependent display is also refreshed with
             // null.
-            var trans0 = _uiTex.transform.Find("PetDependShow");
-            if (trans0 != null)
+            var dependShow = _uiTex.transform.Find("PetDependShow");
+            if (dependShow != null)
             {
-                HotfixUIUtil.AddPetDependExpend(trans0, info);
+                HotfixUIUtil.AddPetDependExpend(dependShow, info);
             }
         }
 

@@ -116,11 +116,11 @@ namespace Dalnoro.Hotfix
 
             for (int i = 0; i < str.Length; i++)
             {
-                int startIndex2 = str.IndexOf("[", index);
+                int nextOpen = str.IndexOf("[", index);
                 int endIndex = str.IndexOf("]", index);
                 // When there is no later '[', or the next ']' comes first, that ']' closes the
                 // value; for "[title=A[b]C]" the result is "A[b]C".
-                if (endIndex < startIndex2 || startIndex2 == -1)
+                if (endIndex < nextOpen || nextOpen == -1)
                 {
                     return str.Substring(startIndex, endIndex - startIndex);
                 }

@@ -29,10 +29,10 @@ namespace Dalnoro.Hotfix
             {
                 if (temp[i] == null)
                 {
-                    var maybeLastHero1 = _fightHeroContainer.transform.Find("Hero" + i);
-                    if (maybeLastHero1 != null)
+                    var heroSlot = _fightHeroContainer.transform.Find("Hero" + i);
+                    if (heroSlot != null)
                     {
-                        temp[i] = GameObjectPoolManager.iconCache.AddComponent(maybeLastHero1.gameObject);
+                        temp[i] = GameObjectPoolManager.iconCache.AddComponent(heroSlot.gameObject);
                     }
                 }
             }

@@ -19,8 +19,8 @@ namespace Dalnoro.Hotfix
         [ReplaceFunction]
         private static void Init(ActivityCardDayPreviewPanel source, object obj, bool isResume)
         {
-            var gameObject = source.transform.Find("ScrollView").gameObject;
-            var hotfixCurrencyLoopScrollView = gameObject.GetComponent<HotfixCurrencyLoopScrollView>();
+            var scrollView = source.transform.Find("ScrollView").gameObject;
+            var hotfixCurrencyLoopScrollView = scrollView.GetComponent<HotfixCurrencyLoopScrollView>();
             // The loop scroll view and its item template are built only on first use, and later
             // calls reuse them.
             if ((Object) hotfixCurrencyLoopScrollView == (Object) null)
@@ -28,7 +28,7 @@ namespace Dalnoro.Hotfix
                 var child = source.transform.GetComponent<Mount.PrefabMount>().GetGameObject("ActivityCardDayPreviewIcon");
                 var currencyLoopBaseItem = child.AddComponent<HotfixCurrencyLoopBaseItem>();
                 currencyLoopBaseItem.hotfixName = typeof (ActivityCardDayPreviewItem).Name;
-                hotfixCurrencyLoopScrollView = gameObject.AddComponent<HotfixCurrencyLoopScrollView>();
+                hotfixCurrencyLoopScrollView = scrollView.AddComponent<HotfixCurrencyLoopScrollView>();
                 hotfixCurrencyLoopScrollView.ConfigScrollView(child, ArrangeDirection.Vertical, 120f, 160f, 0.0f, 6,
                     true);
             }
@@ -38,14 +38,14 @@ namespace Dalnoro.Hotfix
             var childList = info.definition.childList;
             // One icon is made for each award of each child definition, in child order, and each
             // is stored under the "Info" key for the item script.
-            for (var index1 = 0; index1 < childList.Count; ++index1)
+            for (var childIndex = 0; childIndex < childList.Count; ++childIndex)
             {
-                var def = childList[index1] as ActivityCardDayDefinition;
-                for (var index2 = 0; index2 < def.awardList.list.Count; ++index2)
+                var def = childList[childIndex] as ActivityCardDayDefinition;
+                for (var awardIndex = 0; awardIndex < def.awardList.list.Count; ++awardIndex)
                 {
                     var dayIconInfo = new ActivityCardDayIconInfo();
                     dayIconInfo.def = def;
-                    dayIconInfo.award = def.awardList.list[index2];
+                    dayIconInfo.award = def.awardList.list[awardIndex];
                     infoList.Add(new HotfixCurrencyLoopBaseInfo
                     {
                         hotfixExtendedDict = new Dictionary<string, object>

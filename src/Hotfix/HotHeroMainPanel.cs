@@ -836,9 +836,9 @@ namespace Dalnoro.Hotfix
 
             _starSelector.Init(_heroInfo.rank);
             // Tab 0 stays visible; every other tab target is shown only for active heroes.
-            for (int i1 = 1; i1 < _tabBar.items.Count; i1++)
+            for (int tabIndex = 1; tabIndex < _tabBar.items.Count; tabIndex++)
             {
-                _tabBar.items[i1].target.SetActive(_heroInfo.isActive);
+                _tabBar.items[tabIndex].target.SetActive(_heroInfo.isActive);
             }
             _rankTab.SetActive((_heroInfo.rank > ProjectDefined.GetInstance().heroMainHideRank));
             bool isOpenEnergize = _heroInfo.IsOpenEnergize();

@@ -23,7 +23,7 @@ namespace Dalnoro.Hotfix
             var hotfixCurrencyLoopScrollView = scrollView.GetComponent<HotfixCurrencyLoopScrollView>();
             // The loop scroll view and its item template are built only on first use, and later
             // calls reuse them.
-            if ((Object) hotfixCurrencyLoopScrollView == (Object) null)
+            if (hotfixCurrencyLoopScrollView == null)
             {
                 var child = source.transform.GetComponent<Mount.PrefabMount>().GetGameObject("ActivityCardDayPreviewIcon");
                 var currencyLoopBaseItem = child.AddComponent<HotfixCurrencyLoopBaseItem>();

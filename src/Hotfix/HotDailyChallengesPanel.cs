@@ -673,11 +673,11 @@ namespace Dalnoro.Hotfix
                 Dictionary<int, DailyChallengeType> _tabDic = ClassPrivateTool.GetPrivateField(_source, "_tabDic") as Dictionary<int, DailyChallengeType>;
                 foreach (var item in _tabBar.items)
                 {
-                    Transform transform = item.target.transform;
+                    Transform tabTarget = item.target.transform;
                     DailyChallengeType _type = 0;
                     _tabDic.TryGetValue(_tabBar.GetTabIndex(item), out _type);
                     var def = DailyChallengeDefined.GetInstance().GetDefinition((uint)_type);
-                    ClassPrivateTool.CallPrivateMethod(_source, "SetRedPoint", transform, def);
+                    ClassPrivateTool.CallPrivateMethod(_source, "SetRedPoint", tabTarget, def);
                 }
 
                 ReqCount = 0;

@@ -39,25 +39,25 @@ namespace Dalnoro.Hotfix
         [ReplaceFunction]
         private static void Awake(Dalnoro.Module.HeadImgChangePanel source)
         {
-            Transform transform = source.transform;
+            Transform root = source.transform;
             // The base class setup has to run first, before any child lookup or private field here
             // is filled in.
             ClassPrivateTool.CallPrivateMethod(source, typeof(BaseAdaptiveMaskPanel), "BaseAwake");
-            PrefabMount mount = transform.GetComponent<PrefabMount>();
-            Dalnoro.Module.HeadImgChangeList _list = transform.Find("ScrollView").AddComponent<Dalnoro.Module.HeadImgChangeList>();
+            PrefabMount mount = root.GetComponent<PrefabMount>();
+            Dalnoro.Module.HeadImgChangeList _list = root.Find("ScrollView").AddComponent<Dalnoro.Module.HeadImgChangeList>();
             GameObject itemPrefab = mount.GetGameObject("HeadImgChangeItem");
             // This column count of 4 is overwritten further down with the same sizes and 5
             // columns.
             _list.ConfigScrollView(itemPrefab, ArrangeDirection.Vertical, 108f, 118f, 0f, 4, false);
-            PlayerHeadIcon _icon = AssetManager.AddUIComponent<PlayerHeadIcon>((transform.Find("Icon") as Transform).gameObject);
-            TabBar _tabBar = transform.Find("TabBar").AddComponent<TabBar>();
+            PlayerHeadIcon _icon = AssetManager.AddUIComponent<PlayerHeadIcon>((root.Find("Icon") as Transform).gameObject);
+            TabBar _tabBar = root.Find("TabBar").AddComponent<TabBar>();
             _tabBar.Initialize("item");
             // Setting 0 and then -1 leaves the bar with no selection. The first real selection,
             // including 0, then differs from the current one.
             _tabBar.SelectIndex = 0;
-            GameObject _useBtn = transform.Find("BtnGrid/Btn1/UseBtn").gameObject;
-            GameObject _inUse = transform.Find("BtnGrid/Btn1/InUse").gameObject;
-            UILabel _nameLabel = transform.Find("NameLabel").GetComponent<UILabel>();
+            GameObject _useBtn = root.Find("BtnGrid/Btn1/UseBtn").gameObject;
+            GameObject _inUse = root.Find("BtnGrid/Btn1/InUse").gameObject;
+            UILabel _nameLabel = root.Find("NameLabel").GetComponent<UILabel>();
             _tabBar.SelectIndex = -1;
             // These private fields are what the rest of this class reads back by name. The names
             // must match the panel's fields exactly.

@@ -49,10 +49,10 @@ namespace Dalnoro.Hotfix
 			if (info != null)
 			{
 				// Written after the original Init, so this name is the one shown.
-				Transform transform = item.transform.Find("Name/NameLabel");
-				if (transform != null)
+				Transform nameLabel = item.transform.Find("Name/NameLabel");
+				if (nameLabel != null)
 				{
-					transform.GetComponent<UILabel>().text = info.name;
+					nameLabel.GetComponent<UILabel>().text = info.name;
 				}
 			}
 			BoxCollider boxCollider = item.gameObject.GetComponent<BoxCollider>();

@@ -105,22 +105,22 @@ namespace Dalnoro.Hotfix
         [ReplaceFunction]
         public static void CreateGameObject(MainFightSceneHandler mainFight, FightUnitInfo info, uint resId, Vector2 position, bool isFight)
         {
-            GameObject gameObject = null;
+            GameObject unitObject = null;
             var poolInfo = GetPoolInfo(resId);
             if (poolInfo != null && poolInfo.list.Count > 0)
             {
                 // A reused object gets a fresh FightHeroMobile and a reset rotation, then moves
                 // from list to newList so it is not handed out twice.
-                gameObject = poolInfo.list[0];
-                gameObject.SetActive(true);
-                gameObject.transform.localRotation = Quaternion.identity;
-                FightHeroMobile hero = gameObject.AddComponent<FightHeroMobile>();
+                unitObject = poolInfo.list[0];
+                unitObject.SetActive(true);
+                unitObject.transform.localRotation = Quaternion.identity;
+                FightHeroMobile hero = unitObject.AddComponent<FightHeroMobile>();
                 hero.Init(info, position, FightUnitManager.scalingRatio);
 
                 FightUnitManager.AddToFight(hero);
 
                 poolInfo.list.RemoveAt(0);
-                poolInfo.newList.Add(gameObject);
+                poolInfo.newList.Add(unitObject);
             }
             else
             {

@@ -50,27 +50,27 @@ namespace Dalnoro.Hotfix
 
             ClassPrivateTool.CallPrivateMethod(source, typeof(BasePanel), "BaseAwake");
 
-            Transform transform = source.transform;
+            Transform root = source.transform;
 
-            PrefabMount mount = transform.GetComponent<PrefabMount>();
+            PrefabMount mount = root.GetComponent<PrefabMount>();
             ClassPrivateTool.SetPrivateField(source, "_prefabMount", mount);
 
-            UIDynamicLoader uiDynamicLoader = transform.AddComponent<Dalnoro.App.Loader.UIDynamicLoader>();
+            UIDynamicLoader uiDynamicLoader = root.AddComponent<Dalnoro.App.Loader.UIDynamicLoader>();
             ClassPrivateTool.SetPrivateField(source, "_uIDynamic", uiDynamicLoader);
 
-            GameObject closeButton = transform.Find("Title/CloseButton").gameObject;
+            GameObject closeButton = root.Find("Title/CloseButton").gameObject;
             ClassPrivateTool.SetPrivateField(source, "_closeButton", closeButton);
 
-            GameObject helpButton = transform.Find("Title/HelpButton").gameObject;
+            GameObject helpButton = root.Find("Title/HelpButton").gameObject;
             ClassPrivateTool.SetPrivateField(source, "_helpButton", helpButton);
 
-            GameObject fightButton = transform.Find("FightButton").gameObject;
+            GameObject fightButton = root.Find("FightButton").gameObject;
             ClassPrivateTool.SetPrivateField(source, "_fightButton", fightButton);
 
-            UILabel fightLabel = transform.Find("Title/FightLabel").GetComponent<UILabel>();
+            UILabel fightLabel = root.Find("Title/FightLabel").GetComponent<UILabel>();
             ClassPrivateTool.SetPrivateField(source, "_fightLabel", fightLabel);
 
-            UILabel sweepLabel = transform.Find("Title/SweepLabel").GetComponent<UILabel>();
+            UILabel sweepLabel = root.Find("Title/SweepLabel").GetComponent<UILabel>();
             ClassPrivateTool.SetPrivateField(source, "_sweepLabel", sweepLabel);
 
             GameObject fightAddButton = fightLabel.transform.Find("AddButton").gameObject;
@@ -85,14 +85,14 @@ namespace Dalnoro.Hotfix
             ItemIconLoad sweepIcon = sweepLabel.transform.Find("Icon").AddComponent<ItemIconLoad>();
             ClassPrivateTool.SetPrivateField(source, "_sweepIcon", sweepIcon);
 
-            TabBar tabBar = transform.Find("UIPanel/TabBar").AddComponent<TabBar>();
+            TabBar tabBar = root.Find("UIPanel/TabBar").AddComponent<TabBar>();
             ClassPrivateTool.SetPrivateField(source, "_tabBar", tabBar);
             // The tab bar is initialized before the loop so tabBar.items is populated; AddEvent is
             // delayed until after item data is recorded so no selection event fires against
             // half-built lists.
             tabBar.Initialize(0);
 
-            ItemSelector lightSelector = transform.Find("UIPanel/Light").AddComponent<ItemSelector>();
+            ItemSelector lightSelector = root.Find("UIPanel/Light").AddComponent<ItemSelector>();
             ClassPrivateTool.SetPrivateField(source, "_lightSelector", lightSelector);
             lightSelector.Init("Lightitem", 1);
 
@@ -113,26 +113,26 @@ namespace Dalnoro.Hotfix
                 data.index = i;
                 itemData.Add(data);
             }
-            GameObject move = transform.Find("Move").gameObject;
+            GameObject move = root.Find("Move").gameObject;
             ClassPrivateTool.SetPrivateField(source, "_move", move);
             tabBar.AddEvent();
 
-            GameObject rightButton = transform.Find("RightButton").gameObject;
+            GameObject rightButton = root.Find("RightButton").gameObject;
             ClassPrivateTool.SetPrivateField(source, "_rightButton", rightButton);
 
-            GameObject leftButton = transform.Find("LeftButton").gameObject;
+            GameObject leftButton = root.Find("LeftButton").gameObject;
             ClassPrivateTool.SetPrivateField(source, "_leftButton", leftButton);
 
-            GameObject shopButton = transform.Find("ShopButton").gameObject;
+            GameObject shopButton = root.Find("ShopButton").gameObject;
             ClassPrivateTool.SetPrivateField(source, "_shopButton", shopButton);
 
-            Animator animator = transform.GetComponent<Animator>();
+            Animator animator = root.GetComponent<Animator>();
             ClassPrivateTool.SetPrivateField(source, "_animator", animator);
             // The animator stays off until OnCloseBack, so it never overrides tab positions while
             // the panel is open.
             animator.enabled = false;
 
-            SealLandPanel sealLandPanel = transform.Find("SealLand").AddComponent<SealLandPanel>();
+            SealLandPanel sealLandPanel = root.Find("SealLand").AddComponent<SealLandPanel>();
             // Scroll view order 17 sits above the seal land panel at 14, which sits above the base
             // panel at 13; changing one value may hide content behind another layer.
             UIUtil.UpdatePanelOrder(sealLandPanel.transform.Find("ScrollView").GetComponent<UIPanel>(), 17);

@@ -339,19 +339,19 @@ namespace Dalnoro.Hotfix
 		/// </summary>
 		private static global::Dalnoro.Module.UIModelViewExtend GetUIModelViewExtend(global::UIModelView source, bool isAdd)
 		{
-			global::UnityEngine.GameObject gameObject = global::ClassPrivateTool.GetPrivateField(source, "_modelContainer", null) as global::UnityEngine.GameObject;
-			if (gameObject == null)
+			global::UnityEngine.GameObject modelContainer = global::ClassPrivateTool.GetPrivateField(source, "_modelContainer", null) as global::UnityEngine.GameObject;
+			if (modelContainer == null)
 			{
 				return null;
 			}
-			global::Dalnoro.Module.HotfixItem hotfixItem = gameObject.GetComponent<global::Dalnoro.Module.HotfixItem>();
+			global::Dalnoro.Module.HotfixItem hotfixItem = modelContainer.GetComponent<global::Dalnoro.Module.HotfixItem>();
 			if (hotfixItem == null)
 			{
 				if (!isAdd)
 				{
 					return null;
 				}
-				hotfixItem = gameObject.AddComponent<global::Dalnoro.Module.HotfixItem>();
+				hotfixItem = modelContainer.AddComponent<global::Dalnoro.Module.HotfixItem>();
 				hotfixItem.InitWithHotfixName(typeof(global::Dalnoro.Module.UIModelViewExtend).Name);
 			}
 			global::Dalnoro.Module.UIModelViewExtend viewExtend = hotfixItem.panel as global::Dalnoro.Module.UIModelViewExtend;

@@ -157,13 +157,13 @@ namespace Dalnoro.Module
 
             foreach (var type in getTemp)
             {
-                foreach (var item2 in type.Value)
+                foreach (var itemCount in type.Value)
                 {
                     if (_getItems.Count > index)
                     {
                         CommonIcon commonIcon = _getItems[index];
                         commonIcon.SetSize(50, 50, false);
-                        UIUtil.UpdateIconShow(commonIcon, item2.Key, type.Key, item2.Value, false);
+                        UIUtil.UpdateIconShow(commonIcon, itemCount.Key, type.Key, itemCount.Value, false);
                     }
                     else
                     {
@@ -171,7 +171,7 @@ namespace Dalnoro.Module
                         commonIcon.SetSize(50, 50, false);
                         _getItems.Add(commonIcon);
 
-                        UIUtil.UpdateIconShow(commonIcon, item2.Key, type.Key, item2.Value, false);
+                        UIUtil.UpdateIconShow(commonIcon, itemCount.Key, type.Key, itemCount.Value, false);
                     }
                     index += 1;
                 }
@@ -225,9 +225,9 @@ namespace Dalnoro.Module
         private void OnOneKeyClick(GameObject go)
         {
             bool isRefresh = false;
-            foreach (var item1 in DeadlyTrainManager.deadlyShopList)
+            foreach (var shopEntry in DeadlyTrainManager.deadlyShopList)
             {
-                List<DeadlyTrainBusinessInfo> infos = item1.Value;
+                List<DeadlyTrainBusinessInfo> infos = shopEntry.Value;
 
                 for (int i = 0; i < infos.Count; i++)
                 {

@@ -276,10 +276,10 @@ namespace Dalnoro.Module
             _autoPlayToggle = transform.Find("AutoObject/AutoButton").GetComponent<ToggleButton>();
             _logBtn = transform.Find("LogObject/LogButton").gameObject;
            
-            HotfixItem item2 = transform.Find("DialogLogPanel").AddComponent<HotfixItem>();
-            UIUtil.UpdatePanelOrder(item2.gameObject.GetComponent<UIPanel>(), 6);
-            item2.InitWithHotfixName("DialogLogPanel");
-            LogPanel = item2.panel as DialogLogPanel;
+            HotfixItem logItem = transform.Find("DialogLogPanel").AddComponent<HotfixItem>();
+            UIUtil.UpdatePanelOrder(logItem.gameObject.GetComponent<UIPanel>(), 6);
+            logItem.InitWithHotfixName("DialogLogPanel");
+            LogPanel = logItem.panel as DialogLogPanel;
             
             
             LogPanel.gameObject.SetActive(false);
@@ -461,12 +461,12 @@ namespace Dalnoro.Module
             // child is added and wired, then activated.
             if (_debutGroup == null)
             {
-                GameObject obj = transform.Find("DebutGroup").gameObject;
-                obj.SetActive(false);
-                _debutGroup = NGUITools.AddChild(obj, _prefabMount.GetGameObject("DialogHeroDebutGroup")).GetComponent<DialogHeroDebutGroup>();
+                GameObject debutParent = transform.Find("DebutGroup").gameObject;
+                debutParent.SetActive(false);
+                _debutGroup = NGUITools.AddChild(debutParent, _prefabMount.GetGameObject("DialogHeroDebutGroup")).GetComponent<DialogHeroDebutGroup>();
                 _debutGroup.OnBackCall += OnBackCall;
                 _debutGroup.uiPanel = _uiPanel;
-                obj.SetActive(true);
+                debutParent.SetActive(true);
             }
             _debutGroup.gameObject.SetActive(true);
             _debutGroup.showContent = false;

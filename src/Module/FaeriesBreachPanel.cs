@@ -358,12 +358,12 @@ namespace Dalnoro.Module
         {
             if (_nextDef != null)
             {
-                int num = 0;
+                int costCount = 0;
                 if (_nextDef.costItems != null && _nextDef.costNum != null)
                 {
-                    num = Math.Min(_nextDef.costItems.Length, _nextDef.costNum.Length);
+                    costCount = Math.Min(_nextDef.costItems.Length, _nextDef.costNum.Length);
                 }
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < costCount; i++)
                 {
                     var item = GetCostItem(i);
                     item.Init(_nextDef.costItems[i], _nextDef.costNum[i]);
@@ -371,7 +371,7 @@ namespace Dalnoro.Module
 
                 // Cost items beyond the current count are hidden rather than destroyed, so a later
                 // refresh can reuse them.
-                for (int i = num; i < _costList.Count; i++)
+                for (int i = costCount; i < _costList.Count; i++)
                 {
                     _costList[i].gameObject.SetActive(false);
                 }
@@ -594,14 +594,14 @@ namespace Dalnoro.Module
         {
             if (_nextDef != null)
             {
-                int num = 0;
+                int costCount = 0;
                 if (_nextDef.costItems != null && _nextDef.costNum != null)
                 {
-                    num = Math.Min(_nextDef.costItems.Length, _nextDef.costNum.Length);
+                    costCount = Math.Min(_nextDef.costItems.Length, _nextDef.costNum.Length);
                 }
                 // Item costs are checked before the spirit cost, so a shortage of both reports
                 // only the item shortage.
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < costCount; i++)
                 {
                     if (ItemManager.GetItemCount(_nextDef.costItems[i]) < _nextDef.costNum[i])
                     {
@@ -619,7 +619,7 @@ namespace Dalnoro.Module
                         UIManager.ShowFloatTips(LangDefined.GetText("消耗仙灵不足"));
                         return;
                     }
-                    uint num1 = 0;
+                    uint selectedFaeriesNum = 0;
                     // Every entry with rawData > 0 counts toward the spirit requirement, including
                     // the refund item entry. Only entries with faeriesInfo can set the rare or
                     // levelled flags.
@@ -642,11 +642,11 @@ namespace Dalnoro.Module
                                     isBlak = true;
                                 }
                             }
-                            num1 += selInfo.rawData;
+                            selectedFaeriesNum += selInfo.rawData;
                             list.Add(selInfo);
                         }
                     }
-                    if (num1 < _nextDef.costFaeriesNum)
+                    if (selectedFaeriesNum < _nextDef.costFaeriesNum)
                     {
                         UIManager.ShowFloatTips(LangDefined.GetText("消耗仙灵不足"));
                         return;

@@ -115,22 +115,22 @@ namespace Dalnoro.Module
 				_decomposButton.gameObject.SetActive(false);
 				_blakButton.gameObject.SetActive(false);
 				_lockButton.gameObject.SetActive(false);
-				List<FaeriesAdvancedDefinition> list = FaeriesDefined.GetInstance().GetAdvancedDefList(_def.id);
+				List<FaeriesAdvancedDefinition> advancedList = FaeriesDefined.GetInstance().GetAdvancedDefList(_def.id);
 
-				if (list != null && list.Count > 0)
+				if (advancedList != null && advancedList.Count > 0)
 				{
 					// The last advance entry is taken as the top phase for the preview.
-					FaeriesAdvancedDefinition ad = list[list.Count - 1];
+					FaeriesAdvancedDefinition ad = advancedList[advancedList.Count - 1];
 					RefreshSkill(ad);
 
-					List<FaeriesExpDefinition> list2 = FaeriesDefined.GetInstance().GetExpDefList(_def.quality);
+					List<FaeriesExpDefinition> expList = FaeriesDefined.GetInstance().GetExpDefList(_def.quality);
 
-					if (list2 != null && list2.Count > 0)
+					if (expList != null && expList.Count > 0)
 					{
 						// Preview attributes use the last exp entry's level, which is taken as the
 						// maximum for that quality.
-						RefreshAttr(_def, ad, list2[list2.Count - 1].level);
-						_levelLabel.text = "Lv." + list2[list2.Count - 1].level;
+						RefreshAttr(_def, ad, expList[expList.Count - 1].level);
+						_levelLabel.text = "Lv." + expList[expList.Count - 1].level;
 					}
 				}
 			}

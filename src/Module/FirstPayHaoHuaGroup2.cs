@@ -370,11 +370,11 @@ namespace Dalnoro.Module
             ActivityPayPrizeDefinition def = _activityInfo.definition.childList.Find(p => p.subId == curSubId) as ActivityPayPrizeDefinition; ;
             if (def != null && def.passHotData.ContainsKey("tran"))
             {
-                string str2 = def.passHotData["tran"];
-                uint temp2 = 0;
-                if (uint.TryParse(str2, out temp2) && temp2 != 0)
+                string tranValue = def.passHotData["tran"];
+                uint goToId = 0;
+                if (uint.TryParse(tranValue, out goToId) && goToId != 0)
                 {
-                    PanelGoToUtil.GoTo(temp2);
+                    PanelGoToUtil.GoTo(goToId);
                     return;
                 }
             }

@@ -355,32 +355,32 @@ namespace Dalnoro.Module
                 switch (point.type)
                 {
                     case 0:
-                        GearMainItem item0 = GetLoop();
-                        item0.Init(point, null, true);
-                        SetPos(item0, point.boxPos);
-                        item0.SetOneTexture(texMount.GetTexture("Prohibit"));
-                        _fixedList.Add(item0);
+                        GearMainItem prohibitItem = GetLoop();
+                        prohibitItem.Init(point, null, true);
+                        SetPos(prohibitItem, point.boxPos);
+                        prohibitItem.SetOneTexture(texMount.GetTexture("Prohibit"));
+                        _fixedList.Add(prohibitItem);
                         break;
                     case 2:
-                        GearMainItem item2 = GetLoop();
-                        item2.Init(point, null, true);
-                        item2.isTrigger = true;
-                        SetPos(item2, point.boxPos);
-                        item2.SetOneTexture(texMount.GetTexture("Start"));
+                        GearMainItem startItem = GetLoop();
+                        startItem.Init(point, null, true);
+                        startItem.isTrigger = true;
+                        SetPos(startItem, point.boxPos);
+                        startItem.SetOneTexture(texMount.GetTexture("Start"));
                         _pos++;
-                        item2.startPos = _pos;
-                        item2.desLabel = _pos.ToString();
-                        _itemList.Add(item2);
+                        startItem.startPos = _pos;
+                        startItem.desLabel = _pos.ToString();
+                        _itemList.Add(startItem);
                         break;
                     case 3:
-                        GearMainItem item3 = GetLoop();
-                        item3.Init(point, null, true);
-                        item3.isTrigger = true;
+                        GearMainItem patrolItem = GetLoop();
+                        patrolItem.Init(point, null, true);
+                        patrolItem.isTrigger = true;
                         // Patrol cells use sort 1, so they follow team items and precede kits in a
                         // shared cell.
-                        item3.sort = 1;
-                        SetPos(item3, point.boxPos);
-                        _itemList.Add(item3);
+                        patrolItem.sort = 1;
+                        SetPos(patrolItem, point.boxPos);
+                        _itemList.Add(patrolItem);
                         RefreshPatrol(point);
                         break;
                 }
@@ -479,11 +479,11 @@ namespace Dalnoro.Module
                 switch (point.type)
                 {
                     case 0:
-                        GearMainItem item0 = GetLoop();
-                        item0.Init(point, null, true);
-                        SetPos(item0, point.boxPos);
-                        item0.SetOneTexture(texMount.GetTexture("Prohibit"));
-                        _fixedList.Add(item0);
+                        GearMainItem prohibitItem = GetLoop();
+                        prohibitItem.Init(point, null, true);
+                        SetPos(prohibitItem, point.boxPos);
+                        prohibitItem.SetOneTexture(texMount.GetTexture("Prohibit"));
+                        _fixedList.Add(prohibitItem);
                         break;
 
                     case 3:
@@ -510,16 +510,16 @@ namespace Dalnoro.Module
                 var item = GearManager.kitsList[i];
                 if (item.boxId != 0 && item.kitsId != 0)
                 {
-                    GearMainItem item0 = GetLoop();
+                    GearMainItem kitsItem = GetLoop();
                     GearMapPointDefinition point = _map.GetPoint(item.boxId);
                     if(point != null)
                     {
-                        item0.Init(point, null, false);
+                        kitsItem.Init(point, null, false);
                         // Kits use sort 3, so they sort last among items in a shared cell.
-                        item0.sort = 3;
-                        item0.SetKitsTex(item.kitsId, item.param);
-                        SetPos(item0, point.boxPos);
-                        _kitsList.Add(item0);
+                        kitsItem.sort = 3;
+                        kitsItem.SetKitsTex(item.kitsId, item.param);
+                        SetPos(kitsItem, point.boxPos);
+                        _kitsList.Add(kitsItem);
                     }
                 }
             }
@@ -541,34 +541,34 @@ namespace Dalnoro.Module
 
             for (int i = 0; i < _kitsList.Count; i++)
             {
-                GearMainItem item0 = _kitsList[i];
+                GearMainItem kitsItem = _kitsList[i];
                 // The null check forces a lookup for the first item, even when its boxId equals
                 // the initial 0.
-                if(item0.boxId != boxId || itemList == null)
+                if(kitsItem.boxId != boxId || itemList == null)
                 {
-                    boxId = item0.boxId;
+                    boxId = kitsItem.boxId;
                     if (!dict.TryGetValue(boxId, out itemList))
                     {
                         itemList = new List<GearMainItem>();
                         dict[boxId] = itemList;
                     }
                 }
-                itemList.Add(item0);
+                itemList.Add(kitsItem);
             }
 
             for (int i = 0; i < _itemList.Count; i++)
             {
-                GearMainItem item0 = _itemList[i];
-                if (item0.boxId != boxId || itemList == null)
+                GearMainItem unitItem = _itemList[i];
+                if (unitItem.boxId != boxId || itemList == null)
                 {
-                    boxId = item0.boxId;
+                    boxId = unitItem.boxId;
                     if (!dict.TryGetValue(boxId, out itemList))
                     {
                         itemList = new List<GearMainItem>();
                         dict[boxId] = itemList;
                     }
                 }
-                itemList.Add(item0);
+                itemList.Add(unitItem);
             }
 
             RefreshItemOverlap(dict);
@@ -585,19 +585,19 @@ namespace Dalnoro.Module
 
             for (int i = 0; i < _kitsList.Count; i++)
             {
-                GearMainItem item0 = _kitsList[i];
-                if(item0.boxId == boxId)
+                GearMainItem kitsItem = _kitsList[i];
+                if(kitsItem.boxId == boxId)
                 {
-                    itemList.Add(item0);
+                    itemList.Add(kitsItem);
                 }
             }
 
             for (int i = 0; i < _itemList.Count; i++)
             {
-                GearMainItem item0 = _itemList[i];
-                if (item0.boxId == boxId)
+                GearMainItem unitItem = _itemList[i];
+                if (unitItem.boxId == boxId)
                 {
-                    itemList.Add(item0);
+                    itemList.Add(unitItem);
                 }
             }
 
@@ -620,26 +620,26 @@ namespace Dalnoro.Module
 
             for (int i = 0; i < _kitsList.Count; i++)
             {
-                GearMainItem item0 = _kitsList[i];
-                if (item0.boxId != boxId || itemList == null)
+                GearMainItem kitsItem = _kitsList[i];
+                if (kitsItem.boxId != boxId || itemList == null)
                 {
-                    boxId = item0.boxId;
+                    boxId = kitsItem.boxId;
                     if (!dict.TryGetValue(boxId, out itemList))
                     {
                         itemList = new List<GearMainItem>();
                         dict[boxId] = itemList;
                     }
                 }
-                itemList.Add(item0);
+                itemList.Add(kitsItem);
             }
 
             for (int i = 0; i < _itemList.Count; i++)
             {
-                GearMainItem item0 = _itemList[i];
+                GearMainItem unitItem = _itemList[i];
                 // TryGetValue overwrites itemList, but it is not read again after this loop.
-                if(dict.TryGetValue(item0.boxId, out itemList))
+                if(dict.TryGetValue(unitItem.boxId, out itemList))
                 {
-                    itemList.Add(item0);
+                    itemList.Add(unitItem);
                 }
             }
 
@@ -706,9 +706,9 @@ namespace Dalnoro.Module
                     if (list[j].sort > list[j + 1].sort)
                     {
                         isSort = false;
-                        GearMainItem item0 = list[j];
+                        GearMainItem swapItem = list[j];
                         list[j] = list[j + 1];
-                        list[j + 1] = item0;
+                        list[j + 1] = swapItem;
                     }
                 }
                 if (isSort)
@@ -764,9 +764,9 @@ namespace Dalnoro.Module
             {
                 hotfix.InitWithHotfixName(nameof(GearMainItem));
             }
-            GearMainItem item1 = hotfix.panel as GearMainItem;
-            item1.group = this;
-            return item1;
+            GearMainItem newItem = hotfix.panel as GearMainItem;
+            newItem.group = this;
+            return newItem;
         }
 
         public override void OnDestory()
@@ -1125,10 +1125,10 @@ namespace Dalnoro.Module
                         GearFightUnit enemy = AddEnemy(fightBase);
                         if (enemy != null)
                         {
-                            GearMainItem item1 = Find(_itemList, enemy);
-                            if (item1 != null)
+                            GearMainItem enemyItem = Find(_itemList, enemy);
+                            if (enemyItem != null)
                             {
-                                enemy.patrolId = item1.patrolId;
+                                enemy.patrolId = enemyItem.patrolId;
                             }
 
                             // Enemies in round 0 are the initial placement and appear with no
@@ -1138,11 +1138,11 @@ namespace Dalnoro.Module
                             {
                                 BoxItemOverlap(enemy.boxId);
 
-                                if (item1 != null)
+                                if (enemyItem != null)
                                 {
-                                    item1.AddEffect(AddEnemyEffect, false);
+                                    enemyItem.AddEffect(AddEnemyEffect, false);
                                     yield return _wait3;
-                                    item1.RemoveEffect(AddEnemyEffect);
+                                    enemyItem.RemoveEffect(AddEnemyEffect);
                                 }
                             }
                         }
@@ -1172,14 +1172,14 @@ namespace Dalnoro.Module
                             GearFightUnit unit1 = GearFightManager.GetUnit(move.uid);
                             if (unit1 != null)
                             {
-                                GearMainItem item0 = Find(_itemList, unit1);
-                                if (item0 != null)
+                                GearMainItem moveItem = Find(_itemList, unit1);
+                                if (moveItem != null)
                                 {
-                                    Move(item0, point0);
+                                    Move(moveItem, point0);
                                     // The item is reset to the cell centre at full size so it
                                     // slides cleanly. Its new cell is laid out only after the 0.4
                                     // s move.
-                                    item0.SetPos(0, 0, 1);
+                                    moveItem.SetPos(0, 0, 1);
                                     // The old cell is saved before boxId is overwritten, so the
                                     // cell being left can re-spread its remaining items.
                                     uint lastBoxId = unit1.boxId;
@@ -1191,8 +1191,8 @@ namespace Dalnoro.Module
 
                                     // Snaps to the exact cell centre and re-bases the tween once
                                     // the move ends.
-                                    SetPos(item0, point0.boxPos);
-                                    BoxItemOverlap(item0.boxId);
+                                    SetPos(moveItem, point0.boxPos);
+                                    BoxItemOverlap(moveItem.boxId);
                                 }
                             }
                         }
@@ -1394,12 +1394,12 @@ namespace Dalnoro.Module
 
                     case 10:
                         GearFightKitsStart kitsStart = fightBase as GearFightKitsStart;
-                        GearMainItem item4 = FindKits(_kitsList, kitsStart.uid);
+                        GearMainItem startKitsItem = FindKits(_kitsList, kitsStart.uid);
 
                         GearFightAddKits addKits11 = GearFightManager.kitsList.Find(p => p.uid == kitsStart.uid);
                         if (addKits11 != null && addKits11.kitsDef != null)
                         {
-                            item4.SetTips(string.Format(LangDefined.GetText("{0}触发"), addKits11.kitsDef.name));
+                            startKitsItem.SetTips(string.Format(LangDefined.GetText("{0}触发"), addKits11.kitsDef.name));
                             yield return _wait2;
                         }
 
@@ -1407,7 +1407,7 @@ namespace Dalnoro.Module
 
                     case 11:
                         GearFightKitsEnd kitsEnd = fightBase as GearFightKitsEnd;
-                        GearMainItem item5 = FindKits(_kitsList, kitsEnd.uid);
+                        GearMainItem endKitsItem = FindKits(_kitsList, kitsEnd.uid);
 
                         GearFightAddKits addKits1 = GearFightManager.kitsList.Find(p => p.uid == kitsEnd.uid);
                         if (addKits1 != null)
@@ -1417,11 +1417,11 @@ namespace Dalnoro.Module
                             GearFightManager.kitsList.Remove(addKits1);
                         }
 
-                        if (item5 != null)
+                        if (endKitsItem != null)
                         {
-                            ToLoop(item5);
-                            _kitsList.Remove(item5);
-                            BoxItemOverlap(item5.boxId);
+                            ToLoop(endKitsItem);
+                            _kitsList.Remove(endKitsItem);
+                            BoxItemOverlap(endKitsItem.boxId);
                         }
 
                         break;
@@ -1485,13 +1485,13 @@ namespace Dalnoro.Module
             GearMapPointDefinition point = _map.GetPoint(addKits.boxId);
             if (point != null)
             {
-                GearMainItem item0 = GetLoop();
-                item0.Init(point, null, false);
-                item0.sort = 3;
-                item0.SetKitsTex(addKits.kitsId, addKits.param);
-                item0.uid = addKits.uid;
-                SetPos(item0, point.boxPos);
-                _kitsList.Add(item0);
+                GearMainItem kitsItem = GetLoop();
+                kitsItem.Init(point, null, false);
+                kitsItem.sort = 3;
+                kitsItem.SetKitsTex(addKits.kitsId, addKits.param);
+                kitsItem.uid = addKits.uid;
+                SetPos(kitsItem, point.boxPos);
+                _kitsList.Add(kitsItem);
             }
         }
 
@@ -1549,14 +1549,14 @@ namespace Dalnoro.Module
                     unit.direction = point0.param.ToInt32();
                 }
 
-                GearMainItem item0 = GetLoop();
-                item0.Init(point0, unit, true);
-                item0.sort = 0;
-                item0.isTrigger = true;
-                SetPos(item0, point0.boxPos);
-                item0.SetOneTexture(texMount.GetTexture("Start"));
-                item0.desLabel = pos.ToString();
-                _itemList.Add(item0);
+                GearMainItem teamItem = GetLoop();
+                teamItem.Init(point0, unit, true);
+                teamItem.sort = 0;
+                teamItem.isTrigger = true;
+                SetPos(teamItem, point0.boxPos);
+                teamItem.SetOneTexture(texMount.GetTexture("Start"));
+                teamItem.desLabel = pos.ToString();
+                _itemList.Add(teamItem);
                 return unit;
             }
             return null;
@@ -1588,12 +1588,12 @@ namespace Dalnoro.Module
                 unit.type = 3;
                 unit.boxId = boxId;
 
-                GearMainItem item0 = GetLoop();
-                item0.Init(point0, unit, true);
-                item0.sort = 1;
-                item0.isTrigger = true;
-                SetPos(item0, point0.boxPos);
-                _itemList.Add(item0);
+                GearMainItem enemyItem = GetLoop();
+                enemyItem.Init(point0, unit, true);
+                enemyItem.sort = 1;
+                enemyItem.isTrigger = true;
+                SetPos(enemyItem, point0.boxPos);
+                _itemList.Add(enemyItem);
                 return unit;
             }
             return null;

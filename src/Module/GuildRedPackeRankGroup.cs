@@ -34,9 +34,9 @@ namespace Dalnoro.Module
             Transform _item = transform.Find("Frist3Items");
             for (int i = 0; i < _item.childCount; i++)
             {
-                HotfixItem item1 = _item.Find("Item" + i).gameObject.AddComponent<HotfixItem>();
-                item1.InitWithHotfixName(typeof(GuildRedPackeRankItem).Name);
-                _firstThreeItems.Add(item1.panel as GuildRedPackeRankItem);
+                HotfixItem rankItem = _item.Find("Item" + i).gameObject.AddComponent<HotfixItem>();
+                rankItem.InitWithHotfixName(typeof(GuildRedPackeRankItem).Name);
+                _firstThreeItems.Add(rankItem.panel as GuildRedPackeRankItem);
             }
 
             HotfixItem item = transform.Find("SelfItem/item").AddComponent<HotfixItem>();

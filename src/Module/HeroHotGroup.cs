@@ -40,15 +40,15 @@ namespace Dalnoro.Module
             _sv.ConfigScrollView(heroHotPrefab, ArrangeDirection.Vertical, grid.cellWidth, grid.cellHeight, 1, 1);
             // Slot order matches rank order: index 0 holds rank 1, index 1 rank 2, index 2 rank 3.
             firstThreeItem = new HeroHotRankItem[3];
-            var item1 = transform.Find("HeroHotRankItem1").AddComponent<HotfixCurrencyLoopBaseItem>();
-            item1.InitWithHotfixName(typeof(HeroHotRankItem).Name);
-            firstThreeItem[0] = item1.panel as HeroHotRankItem;
-            var item2 = transform.Find("HeroHotRankItem2").AddComponent<HotfixCurrencyLoopBaseItem>();
-            item2.InitWithHotfixName(typeof(HeroHotRankItem).Name);
-            firstThreeItem[1] = item2.panel as HeroHotRankItem;
-            var item3 = transform.Find("HeroHotRankItem3").AddComponent<HotfixCurrencyLoopBaseItem>();
-            item3.InitWithHotfixName(typeof(HeroHotRankItem).Name);
-            firstThreeItem[2] = item3.panel as HeroHotRankItem;
+            var firstItem = transform.Find("HeroHotRankItem1").AddComponent<HotfixCurrencyLoopBaseItem>();
+            firstItem.InitWithHotfixName(typeof(HeroHotRankItem).Name);
+            firstThreeItem[0] = firstItem.panel as HeroHotRankItem;
+            var secondItem = transform.Find("HeroHotRankItem2").AddComponent<HotfixCurrencyLoopBaseItem>();
+            secondItem.InitWithHotfixName(typeof(HeroHotRankItem).Name);
+            firstThreeItem[1] = secondItem.panel as HeroHotRankItem;
+            var thirdItem = transform.Find("HeroHotRankItem3").AddComponent<HotfixCurrencyLoopBaseItem>();
+            thirdItem.InitWithHotfixName(typeof(HeroHotRankItem).Name);
+            firstThreeItem[2] = thirdItem.panel as HeroHotRankItem;
             _emptyLabel = transform.Find("_emptyLabel").GetComponent<UILabel>();
 
         }

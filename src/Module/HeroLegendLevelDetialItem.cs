@@ -124,20 +124,20 @@ namespace Dalnoro.Module
                 }
                 else
                 {
-                    // value1 sums hpMax and value2 sums hp across all enemies, so the bar shows
+                    // hpMaxSum sums hpMax and hpSum sums hp across all enemies, so the bar shows
                     // the group total.
-                    Int64 value1 = 0;
-                    Int64 value2 = 0;
+                    Int64 hpMaxSum = 0;
+                    Int64 hpSum = 0;
                     for (int i = 0; i < nodeData.heroPathPVEEnenmyInfo.Count; i++)
                     {
-                        value1 += nodeData.heroPathPVEEnenmyInfo[i].hpMax;
-                        value2 += nodeData.heroPathPVEEnenmyInfo[i].hp;
+                        hpMaxSum += nodeData.heroPathPVEEnenmyInfo[i].hpMax;
+                        hpSum += nodeData.heroPathPVEEnenmyInfo[i].hp;
                     }
                     // Max(1, ...) avoids dividing by zero when every hpMax is 0. Example: 250 left
                     // of 1000 gives 25.
-                    var vvv = value2 * 100 / Mathf.Max(1, value1);
-                    hpLabel.text = vvv.ToString("#0.0") + "%";
-                    hpbar.value = vvv / 100;
+                    var hpPercent = hpSum * 100 / Mathf.Max(1, hpMaxSum);
+                    hpLabel.text = hpPercent.ToString("#0.0") + "%";
+                    hpbar.value = hpPercent / 100;
                 }
             }
         }

@@ -645,28 +645,28 @@ namespace Dalnoro.Module {
             _type = type;
             _funcId = funcId;
             bool unvisible = false;
-            string str2;
+            string lockDes;
             if (!QuickButlerManager.IsOpen(_type, false)) {
                 _lock.SetActive(true);
                 _selectButton.gameObject.SetActive(false);
                 // str1 and str3 are kept as public fields, so the owner panel can read them when
                 // it builds the request descriptions.
-                _flag = QuickButlerManager.IsCanOne(_type, out str1, out str2, out str3, true, false, false);
-                _desLabel.text = string.Format("[C][D61818]{0}[-][/C]", str2);
+                _flag = QuickButlerManager.IsCanOne(_type, out str1, out lockDes, out str3, true, false, false);
+                _desLabel.text = string.Format("[C][D61818]{0}[-][/C]", lockDes);
                 _nameLabel.text = str1;
             } else {
                 _lock.SetActive(false);
                 _selectButton.gameObject.SetActive(true);
-                string str;
-                _flag = QuickButlerManager.IsCanOne(_type, out str1, out str, out str3, true, false, unvisible);
+                string des;
+                _flag = QuickButlerManager.IsCanOne(_type, out str1, out des, out str3, true, false, unvisible);
                 _selectButton.selected = QuickButlerManager.GetQuickButler(_type);
                 _nameLabel.text = str1;
                 _widget.SetGray(!_flag);
                 _widget1.SetGray(!_flag);
                 if (!_flag) {
-                    _desLabel.text = string.Format("[C][D61818]{0}[-][/C]", str);
+                    _desLabel.text = string.Format("[C][D61818]{0}[-][/C]", des);
                 } else
-                    _desLabel.text = str;
+                    _desLabel.text = des;
             }
 
 

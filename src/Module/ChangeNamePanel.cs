@@ -87,13 +87,13 @@ namespace Dalnoro.Module
 		private void OnOkClick(GameObject go)
 		{
 			// The name is trimmed before checking, so a name of only spaces counts as empty.
-			string text = _inputLabel.value.Trim();
-			if (!LimitHeroName(text))
+			string newName = _inputLabel.value.Trim();
+			if (!LimitHeroName(newName))
 			{
 				return;
 			}
 			// The callback receives the trimmed name. The dialog does not close itself here.
-			_parm.OnClickConfirm?.Invoke(text);
+			_parm.OnClickConfirm?.Invoke(newName);
 		}
 
 		/// <summary>

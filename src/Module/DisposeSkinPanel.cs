@@ -54,9 +54,9 @@ namespace Dalnoro.Module
             _heroListSV = transform.Find("HeroScrollView").AddComponent<HotfixCurrencyLoopScrollView>();
             var grid = _heroListSV.transform.Find("Grid").GetComponent<UIGrid>();
 
-            var obj = _prefabMount.GetGameObject(typeof(DisposeSkinItem).Name);
-            obj.AddComponent<HotfixCurrencyLoopBaseItem>().hotfixName = typeof(DisposeSkinItem).Name;
-            _heroListSV.ConfigScrollView(obj, ArrangeDirection.Down, grid.cellWidth, grid.cellHeight, maxPerLine: grid.maxPerLine, isNoLayout: false);
+            var itemPrefab = _prefabMount.GetGameObject(typeof(DisposeSkinItem).Name);
+            itemPrefab.AddComponent<HotfixCurrencyLoopBaseItem>().hotfixName = typeof(DisposeSkinItem).Name;
+            _heroListSV.ConfigScrollView(itemPrefab, ArrangeDirection.Down, grid.cellWidth, grid.cellHeight, maxPerLine: grid.maxPerLine, isNoLayout: false);
             _heroListSV.isImmediately = true;
             _heroListSV.immediatelyNum = 15;
             _uIDynamicLoader = gameObject.AddComponent<UIDynamicLoader>();
@@ -80,9 +80,9 @@ namespace Dalnoro.Module
             _heroStateList.Clear();
             // Becomes true when any chosen skin has 5 or more stars or is worn (heroUid != 0); it
             // shows the warning label.
-            bool flag = false;
+            bool showWarn = false;
             List<ClothesInfo> clothesInfos = new List<ClothesInfo>();
-            List<ItemGetInfo> list = new List<ItemGetInfo>();
+            List<ItemGetInfo> returnList = new List<ItemGetInfo>();
             for (int i = 0; i < _ids.Count; i++)
             {
                 // Unknown uids are dropped from both the refund total and the shown list but are
@@ -92,7 +92,7 @@ namespace Dalnoro.Module
                 {
                     if (info.definition.star >= 5 || info.heroUid != 0)
                     {
-                        flag = true;
+                        showWarn = true;
                     }
                     // Refund depends on star and level; for example two skins each returning 100
                     // of the same item give one row showing 200.
@@ -107,14 +107,14 @@ namespace Dalnoro.Module
                             {
                                 // Refunds are merged by item id, so every id appears once however
                                 // many skins return it.
-                                var getInfo = list.Find(p => p.id == expDef.returnId[j]);
+                                var getInfo = returnList.Find(p => p.id == expDef.returnId[j]);
                                 if (getInfo == null)
                                 {
                                     getInfo = new ItemGetInfo();
                                     // All refund entries are given type 5.
                                     getInfo.type = 5;
                                     getInfo.id = expDef.returnId[j];
-                                    list.Add(getInfo);
+                                    returnList.Add(getInfo);
                                 }
                                 getInfo.count += expDef.returnNum[j];
                             }
@@ -123,7 +123,7 @@ namespace Dalnoro.Module
                     clothesInfos.Add(info);
                 }
             }
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < returnList.Count; i++)
             {
                 // Rows are reused from _getList by position and new ones are only created when the
                 // refund list is longer; surplus rows are hidden below instead of destroyed.
@@ -143,9 +143,9 @@ namespace Dalnoro.Module
                     item = hotfixItem.panel as DisposeSkinGetItem;
                     _getList.Add(item);
                 }
-                item.Init(list[i]);
+                item.Init(returnList[i]);
             }
-            for (int i = list.Count; i < _getList.Count; i ++)
+            for (int i = returnList.Count; i < _getList.Count; i ++)
             {
                 _getList[i].gameObject.SetActive(false);
             }
@@ -160,7 +160,7 @@ namespace Dalnoro.Module
                 loopInfo.hotfixExtendedDict["info"] = info;
                 _heroStateList.Add(loopInfo);
             }
-            _disposeLabel.SetActive(flag);
+            _disposeLabel.SetActive(showWarn);
             HeroListSVInit();
         }
 

@@ -61,8 +61,8 @@ namespace Dalnoro.Module
             if (!PrefsManager.GetFuncClick(103))
             {
                 var guideGroupDefinition = NewGuideGroupsDefined.GetInstance().GetDefinition(543);
-				string text;
-				if ( guideGroupDefinition != null && guideGroupDefinition.passHotData.TryGetValue("awardId", out text))
+				string awardIdText;
+				if ( guideGroupDefinition != null && guideGroupDefinition.passHotData.TryGetValue("awardId", out awardIdText))
                 {
                     var gainInfoId = guideGroupDefinition.passHotData["awardId"].ToUInt32();
                     if (gainInfoId != 0 && AwardManager.GetTimes(gainInfoId) <= 0)
@@ -74,7 +74,7 @@ namespace Dalnoro.Module
         }
         private void RefreshUI()
         {
-            bool flag = HotHeroMainPanel.IsOtherHero(_heroInfo);
+            bool isOtherHero = HotHeroMainPanel.IsOtherHero(_heroInfo);
             List<EquipGemstoneInfo> gemstoneList = null;
             object equipGemstonesObj;
             if (_heroInfo.emptyHotObject != null && _heroInfo.emptyHotObject.TryGetValue("Gem", out equipGemstonesObj))
@@ -145,7 +145,7 @@ namespace Dalnoro.Module
                 }
                 else
                 {
-                    if (!flag)
+                    if (!isOtherHero)
                     {
                         if (gemstoneList != null && i < gemstoneList.Count)
                         {

@@ -29,14 +29,14 @@ namespace Dalnoro.Module
 				if (selectList == null)
 					return 0;
 
-				uint num = 0;
+				uint total = 0;
 
 				for (int i = 0; i < selectList.Count; i++)
 				{
-					num += selectList[i].selectCount;
+					total += selectList[i].selectCount;
 				}
 
-				return num;
+				return total;
 			}
 		}
 
@@ -47,14 +47,14 @@ namespace Dalnoro.Module
 				if (selectList == null)
 					return 0;
 
-				uint num = 0;
+				uint total = 0;
 
 				for (int i = 0; i < selectList.Count; i++)
 				{
-					num += selectList[i].rawData;
+					total += selectList[i].rawData;
 				}
 
-				return num;
+				return total;
 			}
 		}
 
@@ -195,13 +195,13 @@ namespace Dalnoro.Module
 					{
 						// The values are widened to long so that being over the target gives a
 						// negative result rather than wrapping around as uint.
-						long num = (long)_selectInfo.num - (long)_selectInfo.selectNum;
-						if (num <= 0)
+						long remainNum = (long)_selectInfo.num - (long)_selectInfo.selectNum;
+						if (remainNum <= 0)
 						{
 							UIManager.ShowFloatTips(LangDefined.GetText("选中数量已满足要求!"), 1);
 							return;
 						}
-						cItem.info.selectCount = (uint)Math.Min(num, cItem.info.count);
+						cItem.info.selectCount = (uint)Math.Min(remainNum, cItem.info.count);
 						cItem.RefreshUI();
 						_selectNumLabel.text = _selectInfo.selectNum + "/" + _selectInfo.num;
 					}

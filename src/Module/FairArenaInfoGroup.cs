@@ -190,7 +190,7 @@ namespace Dalnoro.Module
         /// </summary>
         void RefreshList()
         {
-            int num = 0;
+            int shownCount = 0;
             // itemCnts may be shorter than itemIds. Any item without a count gets an empty number
             // label.
             if (_firstPrizeDef != null && _firstPrizeDef.itemIds != null && _firstPrizeDef.itemCnts != null)
@@ -219,13 +219,13 @@ namespace Dalnoro.Module
                         icon.numLabel = TextUtil.ShowGetNum(_firstPrizeDef.itemCnts[i]);
                     else
                         icon.numLabel = string.Empty;
-                    // num ends up equal to the number of items shown, and it marks where hiding
+                    // shownCount ends up equal to the number of items shown, and it marks where hiding
                     // starts below.
-                    num++;
+                    shownCount++;
                 }
             }
 
-            for (int i = num; i < _iconList.Count; i++)
+            for (int i = shownCount; i < _iconList.Count; i++)
             {
                 _iconList[i].gameObject.SetActive(false);
             }

@@ -79,11 +79,11 @@ namespace Dalnoro.Module
                 _matchNameLabel.text = levelDef.describe;
                 _levelIcon.Init(HotfixAssetChildPath.IconTopArena, levelDef.iconId);
 
-                var num = 0;
+                var rankNum = 0;
                 // Shows the cached count straight away (0 if none yet) and asks the server only
                 // when the cache has no valid entry; the answer arrives through OnRankNumBack.
-                var ret = FairArenaManager.IsRankNum(levelDef.rankId, out num);
-                _numLabel.text = string.Format(LangDefined.GetText("人数:{0}"), num);
+                var ret = FairArenaManager.IsRankNum(levelDef.rankId, out rankNum);
+                _numLabel.text = string.Format(LangDefined.GetText("人数:{0}"), rankNum);
                 if (!ret)
                 {
                     FairArenaManager.ReqGetRankNum(levelDef.rankId);
@@ -200,9 +200,9 @@ namespace Dalnoro.Module
                 _matchNameLabel.text = levelDef.describe;
                 _levelIcon.Init(HotfixAssetChildPath.IconTopArena, levelDef.iconId);
 
-                var num = 0;
-                var ret = FairArenaManager.IsRankNum(levelDef.rankId, out num);
-                _numLabel.text = string.Format(LangDefined.GetText("当前段位人数:{0}"), num);
+                var rankNum = 0;
+                var ret = FairArenaManager.IsRankNum(levelDef.rankId, out rankNum);
+                _numLabel.text = string.Format(LangDefined.GetText("当前段位人数:{0}"), rankNum);
                 // A valid cached count waits the normal 60 seconds; otherwise it tries again after
                 // 1 second.
                 if (ret)
@@ -226,8 +226,8 @@ namespace Dalnoro.Module
             var levelDef = FairArenaManager.levelDef;
             if (levelDef != null)
             {
-                var num = 0;
-                var ret = FairArenaManager.IsRankNum(levelDef.rankId, out num);
+                var rankNum = 0;
+                var ret = FairArenaManager.IsRankNum(levelDef.rankId, out rankNum);
                 if (!ret)
                 {
                     FairArenaManager.ReqGetRankNum(levelDef.rankId);

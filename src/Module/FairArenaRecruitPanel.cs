@@ -78,8 +78,8 @@ namespace Dalnoro.Module
                 {
                     // A new row gets its click handler here because OnEnable only binds rows that
                     // already exist when the panel is enabled.
-                    var obj = NGUITools.AddChild(_grid.gameObject, FairArenaRecruitItem);
-                    HotfixItem hotfixItem = obj.GetComponent<HotfixItem>();
+                    var itemObj = NGUITools.AddChild(_grid.gameObject, FairArenaRecruitItem);
+                    HotfixItem hotfixItem = itemObj.GetComponent<HotfixItem>();
                     if (hotfixItem.panel == null)
                     {
                         hotfixItem.InitWithHotfixName(nameof(FairArenaRecruitItem));

@@ -17,17 +17,17 @@ namespace Dalnoro.Module
 
         public override void Awake()
         {
-            var obj = transform.GetComponent<Mount.PrefabMount>().GetGameObject("FairArenaRewardItem");
+            var itemPrefab = transform.GetComponent<Mount.PrefabMount>().GetGameObject("FairArenaRewardItem");
             // Both scroll views share one template, and the loop item on it creates
             // FairArenaRewardItem by its type name, so renaming that class breaks the binding.
-            var baseItem = obj.AddComponent<HotfixCurrencyLoopBaseItem>();
+            var baseItem = itemPrefab.AddComponent<HotfixCurrencyLoopBaseItem>();
             baseItem.hotfixName = typeof(FairArenaRewardItem).Name;
 
             _gradeSV = transform.Find("GradeSV").AddComponent<HotfixCurrencyLoopScrollView>();
-            _gradeSV.ConfigScrollView(obj,ArrangeDirection.Horizontal,200, 120, 0, 1, false);
+            _gradeSV.ConfigScrollView(itemPrefab,ArrangeDirection.Horizontal,200, 120, 0, 1, false);
 
             _firstSV = transform.Find("FightSV").AddComponent<HotfixCurrencyLoopScrollView>();
-            _firstSV.ConfigScrollView(obj, ArrangeDirection.Horizontal, 200, 120, 0, 1, false);
+            _firstSV.ConfigScrollView(itemPrefab, ArrangeDirection.Horizontal, 200, 120, 0, 1, false);
         }
 
         public override void Init(object obj = null, bool isResume = false)

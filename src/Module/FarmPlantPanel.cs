@@ -456,7 +456,7 @@ namespace Dalnoro.Module
                 return;
             }
 
-            bool flag = false;
+            bool hasPlaced = false;
             for (int i = 0; i < defines.Count; i++)
             {
                 var define = defines[i];
@@ -480,7 +480,7 @@ namespace Dalnoro.Module
                             break;
                         }
 
-                        flag = true;
+                        hasPlaced = true;
                         _farmDict[emptyId] = define.itemId;
                         if (selectDict.TryGetValue(define.itemId, out int numA))
                         {
@@ -497,7 +497,7 @@ namespace Dalnoro.Module
 
             // If nothing could be placed, either all plots are full or no seeds are left, and the
             // limit tip is shown.
-            if (flag)
+            if (hasPlaced)
             {
                 RefreshSelectItem();
                 _itemSv.UpdateAllItem();

@@ -71,12 +71,12 @@ namespace Dalnoro.Module
                     // before the group is cast and handed its day-item prefab.
                     item = NGUITools.AddChild(_grid.gameObject, FirstPayGroup).GetComponent<HotfixItem>();
                     item.InitAwake();
-                    var obj = item.panel as FirstPayGroup;
-                    _firstPayList.Add(obj);
+                    var firstPayGroup = item.panel as FirstPayGroup;
+                    _firstPayList.Add(firstPayGroup);
                     // The day-item prefab must be assigned before Init, since the group builds its
                     // day rows from it.
-                    obj.FirstPayDayItem = FirstPayDayItem;
-                    obj.Init(_infos[index]);
+                    firstPayGroup.FirstPayDayItem = FirstPayDayItem;
+                    firstPayGroup.Init(_infos[index]);
                 }
             }
             // Runs even when _infos is null or empty; in that case nothing is hidden.

@@ -622,9 +622,9 @@ namespace Dalnoro.Module
             // The pet power is calculated for this way before the total is read and reset
             // afterwards, so the call must stay between these two.
             Dalnoro.App.Util.NewPetCalculateUtil.CalPetPower(fightWayType);
-            var val = settingHandler.GetAllFightPower();
+            var fightPower = settingHandler.GetAllFightPower();
             Dalnoro.App.Util.NewPetCalculateUtil.ResetPower(fightWayType);
-            return val;
+            return fightPower;
         }
 
         /// <summary>
@@ -710,9 +710,9 @@ namespace Dalnoro.Module
         public override int GetFightPower(int index = 0)
         {
             Dalnoro.App.Util.NewPetCalculateUtil.CalPetPower(fightWayType);
-            var val = settingHandler.GetAllFightPower();
+            var fightPower = settingHandler.GetAllFightPower();
             Dalnoro.App.Util.NewPetCalculateUtil.ResetPower(fightWayType);
-            return val;
+            return fightPower;
         }
 
         /// <summary>

@@ -109,13 +109,13 @@ namespace Dalnoro.Module
             // Sorting puts the leader first and then members by join time, so row order stays
             // stable between refreshes.
             members.Sort(Sort);
-            int num = members.Count;
+            int memberCount = members.Count;
             // Invite and join-request entries show only while the team has fewer than 3 members.
             // The apply entry also needs the viewer to be leader.
-            invite.gameObject.SetActive(num < 3);
-            _applyBtn.SetActive(FriendTeamManager.IsLeader(UserManager.roleId) && num < 3);
+            invite.gameObject.SetActive(memberCount < 3);
+            _applyBtn.SetActive(FriendTeamManager.IsLeader(UserManager.roleId) && memberCount < 3);
             int i;
-            for (i = 0; i < num; i++)
+            for (i = 0; i < memberCount; i++)
             {
                 FriendTeamMemberItem item;
                 if (i < teamMembers.Count)

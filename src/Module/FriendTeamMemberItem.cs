@@ -156,15 +156,15 @@ namespace Dalnoro.Module
             fightPowerLabel.text = info.fightPower.ToString();
             formationGroup.Init(info.heros, 100, -1);
             PetNewInfo temp = null;
-            object obj;
+            object petListObj;
             // The pet list is optional extra data. Only its first entry is shown, and null clears
             // the pet slot.
-            if (info.emptyHotObject != null && info.emptyHotObject.TryGetValue("PetList", out obj))
+            if (info.emptyHotObject != null && info.emptyHotObject.TryGetValue("PetList", out petListObj))
             {
-                var list = obj as System.Collections.Generic.List<PetNewInfo>;
-                if (list != null && list.Count > 0)
+                var petList = petListObj as System.Collections.Generic.List<PetNewInfo>;
+                if (petList != null && petList.Count > 0)
                 {
-                    temp = list[0];
+                    temp = petList[0];
                 }
             }
             pet.Init(temp);

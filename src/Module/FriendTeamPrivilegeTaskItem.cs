@@ -188,16 +188,16 @@ namespace Dalnoro.Module
                     }
                     _icons[i].gameObject.SetActive(true);
                     AwardInfoDefinition award = awardDef.awards[i];
-                    long num = award.count;
+                    long awardCount = award.count;
                     if (awardDef.levelNum != null && awardDef.levelNum.Count > i && awardDef.levelNum[i] > 0)
                     {
                         // Level-scaled rewards grow with the player's level. A count of 100 with a
                         // levelNum of 2 at level 30 shows 160.
-                        num += (long)(awardDef.levelNum[i] * UserManager.level);
+                        awardCount += (long)(awardDef.levelNum[i] * UserManager.level);
                         hasLevelAward = true;
                     }
 
-                    UIUtil.UpdateIconShow(_icons[i], award.id, award.type, num, false, _icons[i].gameObject, TipsTriggerType.Click);
+                    UIUtil.UpdateIconShow(_icons[i], award.id, award.type, awardCount, false, _icons[i].gameObject, TipsTriggerType.Click);
                     _icons[i].SetSize(90, 90);
                 }
                 //没有页签时该道具不显示

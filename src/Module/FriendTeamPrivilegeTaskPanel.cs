@@ -204,7 +204,7 @@ namespace Dalnoro.Module
         void Check(HotfixCurrencyLoopScrollView sv, bool privilege)
         {
             //任务展示列								
-            bool flag = false;
+            bool hasAdded = false;
             List<QuestInfo> showInfos = FriendTeamQuestManager.GetPrivilegeShowList(privilege);
             showInfos.Sort(OnCustomerSort);
             for (int i = 0; i < showInfos.Count; i++)
@@ -218,11 +218,11 @@ namespace Dalnoro.Module
                     data.hotfixExtendedDict = new Dictionary<string, object>();
                     data.hotfixExtendedDict["QuestInfo"] = thisInfo;
                     AddQuestInfo(sv, data);
-                    flag = true;
+                    hasAdded = true;
                 }
             }
             // The redraw runs only when a level-up unlocked at least one new task.
-            if (flag == true)
+            if (hasAdded == true)
             {
                 sv.UpdateAllItem();
             }

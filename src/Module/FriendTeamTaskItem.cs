@@ -187,7 +187,7 @@ namespace Dalnoro.Module {
         /// </summary>
         private void RefreshIcon()
         {
-            bool flag = false;
+            bool hasLevelAward = false;
             AchieveDefinition achieveDefinition = Info.Definition;
             for (int i = 0; i < _icons.Count; i++)
             {
@@ -201,16 +201,16 @@ namespace Dalnoro.Module {
                     }
                     _icons[i].gameObject.SetActive(true);
                     AwardInfoDefinition award = achieveDefinition.awards[i];
-                    long num = award.count;
+                    long awardCount = award.count;
                     // Level scaling applies only where levelNum has a positive entry at the same
                     // index, e.g. count 100 plus levelNum 5 at level 20 gives 200.
                     if (achieveDefinition.levelNum != null && achieveDefinition.levelNum.Count > i && achieveDefinition.levelNum[i] > 0)
                     {
-                        num += (long)(achieveDefinition.levelNum[i] * UserManager.level);
-                        flag = true;
+                        awardCount += (long)(achieveDefinition.levelNum[i] * UserManager.level);
+                        hasLevelAward = true;
                     }
 
-                    UIUtil.UpdateIconShow(_icons[i], award.id, award.type, num, false, _icons[i].gameObject, TipsTriggerType.Tap, 2);
+                    UIUtil.UpdateIconShow(_icons[i], award.id, award.type, awardCount, false, _icons[i].gameObject, TipsTriggerType.Tap, 2);
                     _icons[i].SetSize(90, 90, false);
 
                 }
@@ -226,7 +226,7 @@ namespace Dalnoro.Module {
             // Always unsubscribe first so repeated refreshes never stack handlers; resubscribe
             // only when some reward depends on the player level.
             UserManager.OnLevelUpgrade -= OnLevelUpgrade;
-            if (flag)
+            if (hasLevelAward)
             {
                 UserManager.OnLevelUpgrade += OnLevelUpgrade;
             }

@@ -136,15 +136,15 @@ namespace Dalnoro.Module
             // cell can start out selected.
             _selectItem = null;
 
-            int num = 0;
+            int kitsCount = 0;
             // The card ids and counts are read pairwise, so the shorter array sets the length. For
             // example, 4 ids with 3 counts gives 3 entries.
             if (_levelDef.kitsId != null && _levelDef.kitsNum != null)
             {
-                num = Math.Min(_levelDef.kitsId.Length, _levelDef.kitsNum.Length);
+                kitsCount = Math.Min(_levelDef.kitsId.Length, _levelDef.kitsNum.Length);
             }
             int itemNum = 0;
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < kitsCount; i++)
             {
                 // The card already on this cell is always listed with its saved param, even when
                 // its use count is used up. Its own use is what counts against the limit.
@@ -199,8 +199,8 @@ namespace Dalnoro.Module
                 item.gameObject.SetActive(true);
                 return item;
             }
-            var obj = NGUITools.AddChild(_grid.gameObject, GearKitsSelectItem);
-            HotfixItem hotfixItem = obj.GetComponent<HotfixItem>();
+            var itemObj = NGUITools.AddChild(_grid.gameObject, GearKitsSelectItem);
+            HotfixItem hotfixItem = itemObj.GetComponent<HotfixItem>();
             // Binds the item's script by type name only if the prefab did not already have one
             // bound.
             if (hotfixItem.panel == null)

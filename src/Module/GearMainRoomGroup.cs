@@ -291,10 +291,10 @@ namespace Dalnoro.Module
             var myRoomInfo = GearManager.GetRoomUserInfo(UserManager.roleId);
             if (myRoomInfo != null)
             {
-                string text = myRoomInfo.isLeader ? LangDefined.GetText("是否解散房间?") : LangDefined.GetText("是否退出房间?");
+                string tips = myRoomInfo.isLeader ? LangDefined.GetText("是否解散房间?") : LangDefined.GetText("是否退出房间?");
                 // The same request serves both the leader's disband and a member's leave, and the
                 // prompt text is the only difference.
-                UIManager.ShowAlert("DefaultConfirmAlertPanel", text, (o) =>
+                UIManager.ShowAlert("DefaultConfirmAlertPanel", tips, (o) =>
                 {
                     GearManager.ReqPutRoom();
                 });

@@ -43,13 +43,13 @@ namespace Dalnoro.Module
                 GearSkillDefinition def = list[i];
                 // Items the player holds none of are skipped, so row indices are independent of
                 // positions in the skill list.
-                long num = ItemManager.GetItemCount(def.id);
-                if (num > 0)
+                long itemCount = ItemManager.GetItemCount(def.id);
+                if (itemCount > 0)
                 {
                     GearMainSkillItem skillItem = GetItem(show);
                     show++;
                     skillItem.gameObject.SetActive(true);
-                    skillItem.Init(def, num);
+                    skillItem.Init(def, itemCount);
                 }
             }
 

@@ -161,16 +161,16 @@ namespace Dalnoro.Module
         /// </summary>
         private void RefreshFight()
         {
-            int num = 0;
+            int shownCount = 0;
             for (int i = 0; i < GearManager.formationIds.Count; i++)
             {
-                if (num < _itemList.Count)
+                if (shownCount < _itemList.Count)
                 {
-                    // This uses i while Init uses num. The two are equal in this loop because num
+                    // This uses i while Init uses shownCount. The two are equal in this loop because shownCount
                     // grows with i until the grid is full.
                     _itemList[i].gameObject.SetActive(true);
-                    _itemList[num].Init(UserManager.roleId, GearManager.formationIds[i]);
-                    num++;
+                    _itemList[shownCount].Init(UserManager.roleId, GearManager.formationIds[i]);
+                    shownCount++;
                 }
             }
             if (GearManager.roomInfo != null)
@@ -178,23 +178,23 @@ namespace Dalnoro.Module
                 for (int i = 0; i < GearManager.roomInfo.list.Count; i++)
                 {
                     GearRoomUserInfo userInfo = GearManager.roomInfo.list[i];
-                    if (userInfo.userId != UserManager.roleId && userInfo.fightType != 0 && num < _itemList.Count)
+                    if (userInfo.userId != UserManager.roleId && userInfo.fightType != 0 && shownCount < _itemList.Count)
                     {
-                        _itemList[num].gameObject.SetActive(true);
-                        _itemList[num].Init(userInfo.userId, userInfo.fightType);
-                        num++;
+                        _itemList[shownCount].gameObject.SetActive(true);
+                        _itemList[shownCount].Init(userInfo.userId, userInfo.fightType);
+                        shownCount++;
                     }
                 }
             }
-            for (int i = num; i < _itemList.Count; i++)
+            for (int i = shownCount; i < _itemList.Count; i++)
             {
                 _itemList[i].gameObject.SetActive(false);
             }
             // The grid is repositioned and scrolled back only when the visible count changes, so
             // the scroll position stays put on ordinary refreshes.
-            if (_index != num)
+            if (_index != shownCount)
             {
-                _index = num;
+                _index = shownCount;
                 _grid.Reposition();
                 _sv.ResetPosition();
             }

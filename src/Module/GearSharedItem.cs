@@ -62,16 +62,16 @@ namespace Dalnoro.Module
             GearManager.sharedDict.TryGetValue(gearRoom.userId, out sharedInfo);
             if (sharedInfo != null && levelDef != null)
             {
-                int num = 0;
+                int shownCount = 0;
                 for (int i = 0; i < sharedInfo.list.Count; i++)
                 {
                     GearSharedDataInfo sharedData = sharedInfo.list[i];
                     // Only strategies for the current level are shown, up to the number of
                     // sub-items.
-                    if (num < _itemList.Count && levelDef.id == sharedData.id)
+                    if (shownCount < _itemList.Count && levelDef.id == sharedData.id)
                     {
-                        _itemList[num].Init(gearRoom, sharedData);
-                        num++;
+                        _itemList[shownCount].Init(gearRoom, sharedData);
+                        shownCount++;
                     }
                 }
             }

@@ -101,27 +101,27 @@ namespace Dalnoro.Module
                 userList.AddRange(GearManager.roomInfo.list);
                 userList.Sort(UserSort);
                 GearRoomUserInfo myUser = userList.Find(p => { return p.userId == UserManager.roleId; });
-                int num = 0;
-                if (myUser != null && num < _itemList.Count)
+                int shownCount = 0;
+                if (myUser != null && shownCount < _itemList.Count)
                 {
-                    _itemList[num].gameObject.SetActive(true);
-                    _itemList[num].Init(myUser);
-                    num++;
+                    _itemList[shownCount].gameObject.SetActive(true);
+                    _itemList[shownCount].Init(myUser);
+                    shownCount++;
                 }
 
                 for (int i = 0; i < userList.Count; i++)
                 {
                     // This is a reference comparison, so the player's own entry is skipped here
                     // after being placed first.
-                    if (num < _itemList.Count && userList[i] != myUser)
+                    if (shownCount < _itemList.Count && userList[i] != myUser)
                     {
-                        _itemList[num].gameObject.SetActive(true);
-                        _itemList[num].Init(userList[i]);
-                        num++;
+                        _itemList[shownCount].gameObject.SetActive(true);
+                        _itemList[shownCount].Init(userList[i]);
+                        shownCount++;
                     }
                 }
 
-                for (int i = num; i < _itemList.Count; i++)
+                for (int i = shownCount; i < _itemList.Count; i++)
                 {
                     _itemList[i].gameObject.SetActive(false);
                 }

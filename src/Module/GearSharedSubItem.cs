@@ -54,12 +54,12 @@ namespace Dalnoro.Module
             for (int i = 0; i < _dataInfo.kitsList.Count; i++)
             {
                 var kitsInfo = _dataInfo.kitsList[i];
-                int num = 0;
-                if(!_dict.TryGetValue(kitsInfo.kitsId, out num))
+                int kitsCount = 0;
+                if(!_dict.TryGetValue(kitsInfo.kitsId, out kitsCount))
                 {
                     _tempList.Add(kitsInfo.kitsId);
                 }
-                _dict[kitsInfo.kitsId] = num + 1;
+                _dict[kitsInfo.kitsId] = kitsCount + 1;
             }
             _roundLabel.text = string.Format(LangDefined.GetText("回合数:{0}"), _dataInfo.round);
             _scoreLabel.text = string.Format(LangDefined.GetText("当次积分:{0}"), _dataInfo.score);
@@ -69,11 +69,11 @@ namespace Dalnoro.Module
             _tempList.Sort(IdSort);
             foreach (var id in _tempList)
             {
-                int num = 0;
-                if (_dict.TryGetValue(id, out num))
+                int kitsCount = 0;
+                if (_dict.TryGetValue(id, out kitsCount))
                 {
                     var subItem = GetItem(index);
-                    subItem.Init(id, num);
+                    subItem.Init(id, kitsCount);
                     index++;
                 }
             }

@@ -218,16 +218,16 @@ namespace Dalnoro.Module
                 nameLabel.text = def.typeName;
                 if (camp != 0)
                 {
-                    string text = $"+{AttributeDefined.GetInstance().GetShowValue(def, value)}({UnitCamp.GetName(camp)})";
+                    string valueText = $"+{AttributeDefined.GetInstance().GetShowValue(def, value)}({UnitCamp.GetName(camp)})";
                     // The faction bonus applies only to heroes of that faction, so for others both
                     // name and value are greyed.
                     if (_heroInfo.definition.camp == camp)
                     {
-                        valueLabel.text = text;
+                        valueLabel.text = valueText;
                     }
                     else
                     {
-                        valueLabel.text = GetGray(text);
+                        valueLabel.text = GetGray(valueText);
                         nameLabel.text = GetGray(nameLabel.text);
                     }
                 }

@@ -61,11 +61,11 @@ namespace Dalnoro.Module
             int[] limit = _questInfo.Definition.GetLimit();
             isShow = limitTime != 0;
             int max = limit[0];
-            int num = _questInfo.getTimes;
+            int gotTimes = _questInfo.getTimes;
             if (isShow)
             {
                 // For example, with max 5 and getTimes 7 the label shows 0 rather than -2.
-                int curNum = max - num;
+                int curNum = max - gotTimes;
                 if(curNum<0)
                 {
                     curNum = 0;

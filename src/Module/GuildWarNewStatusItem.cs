@@ -71,15 +71,15 @@ public class GuildWarNewStatusItem : IGameHotFixItemInterface
             // Ceiling means any remainder rounds up, so 1,000,001 shows as 101, never 100. The
             // float keeps about seven significant digits, so large counts can lose precision
             // before rounding.
-            float num = count / 10000.0f;
-            num = (float)Math.Ceiling(num);
-            return string.Format(LangDefined.GetText("{0}万"), num.ToString());
+            float tenThousands = count / 10000.0f;
+            tenThousands = (float)Math.Ceiling(tenThousands);
+            return string.Format(LangDefined.GetText("{0}万"), tenThousands.ToString());
         }
         else
         {
-            float num = count / 100000000.0f;
-            num = (float)Math.Ceiling(num);
-            return string.Format(LangDefined.GetText("{0}亿"), num.ToString());
+            float hundredMillions = count / 100000000.0f;
+            hundredMillions = (float)Math.Ceiling(hundredMillions);
+            return string.Format(LangDefined.GetText("{0}亿"), hundredMillions.ToString());
         }
     }
 

@@ -353,10 +353,10 @@ namespace Dalnoro.Module
 
         private void OnGotoClick(GameObject go)
         {
-            object obj = UIEventListener.Get(go).parameter;
-            if (obj is HelpExplainClickInfo)
+            object clickParam = UIEventListener.Get(go).parameter;
+            if (clickParam is HelpExplainClickInfo)
             {
-                PanelGoToUtil.GoTo((obj as HelpExplainClickInfo).id, (SourceDataDefinition)null);
+                PanelGoToUtil.GoTo((clickParam as HelpExplainClickInfo).id, (SourceDataDefinition)null);
             }
         }
 

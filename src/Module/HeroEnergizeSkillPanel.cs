@@ -66,9 +66,9 @@ namespace Dalnoro.Module
             _alertInfo = obj as AlertInfo;
             if (_alertInfo != null)
             {
-                var array = _alertInfo.extraData as object[];
-                _heroInfo = array[0] as HeroInfo;
-                _index = (int)array[1];
+                var alertData = _alertInfo.extraData as object[];
+                _heroInfo = alertData[0] as HeroInfo;
+                _index = (int)alertData[1];
 
                 // Skills come from the definition for rank + 1, the rank being reached. Example: a
                 // rank 3 hero reads the rank 4 definition.

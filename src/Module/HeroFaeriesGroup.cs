@@ -284,16 +284,16 @@ namespace Dalnoro.Module
             }
 
             FaeriesDefinition fDef = _faeriesInfo.def;
-            int num = 0;
+            int attrCount = 0;
             Dictionary<AttributeDefinition, double> dict = new Dictionary<AttributeDefinition, double>();
             if (fDef.baseAttr != null && fDef.baseAttrValue != null && fDef.baseAttrGrow != null)
             {
                 // Only indices present in all three arrays are used, so arrays of unequal length
                 // are cut to the shortest.
-                num = Math.Min(fDef.baseAttr.Length, fDef.baseAttrValue.Length);
-                num = Math.Min(num, fDef.baseAttrGrow.Length);
+                attrCount = Math.Min(fDef.baseAttr.Length, fDef.baseAttrValue.Length);
+                attrCount = Math.Min(attrCount, fDef.baseAttrGrow.Length);
             }
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < attrCount; i++)
             {
                 AttributeDefinition aDef = AttributeDefined.GetInstance().GetAttributeDefinition(fDef.baseAttr[i]);
                 if (aDef != null)
@@ -303,12 +303,12 @@ namespace Dalnoro.Module
                 }
             }
 
-            num = 0;
+            attrCount = 0;
             if (adDef.addAttr != null && adDef.addAttrValue != null)
             {
-                num = Math.Min(adDef.addAttr.Length, adDef.addAttrValue.Length);
+                attrCount = Math.Min(adDef.addAttr.Length, adDef.addAttrValue.Length);
             }
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < attrCount; i++)
             {
                 AttributeDefinition aDef = AttributeDefined.GetInstance().GetAttributeDefinition(adDef.addAttr[i]);
                 if (aDef != null)
@@ -339,13 +339,13 @@ namespace Dalnoro.Module
             // hero does not meet the condition.
             if (!string.IsNullOrEmpty(exDes))
             {
-                bool flag = HotfixHeroUtil.IsCanFaeriesEx(adDef, _heroInfo);
-                num = 0;
+                bool canEx = HotfixHeroUtil.IsCanFaeriesEx(adDef, _heroInfo);
+                attrCount = 0;
                 if (adDef.exAttr != null && adDef.exAttrValue != null)
                 {
-                    num = Math.Min(adDef.exAttr.Length, adDef.exAttrValue.Length);
+                    attrCount = Math.Min(adDef.exAttr.Length, adDef.exAttrValue.Length);
                 }
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < attrCount; i++)
                 {
                     AttributeDefinition aDef = AttributeDefined.GetInstance().GetAttributeDefinition(adDef.exAttr[i]);
                     if (aDef != null && _attrLabels.Count > nIndex)
@@ -354,7 +354,7 @@ namespace Dalnoro.Module
                         _attrLabels[nIndex].gameObject.SetActive(true);
                         string name = string.Format("{0}({1})", aDef.typeName, exDes);
                         string showValue = AttributeDefined.GetInstance().GetShowValue(aDef, value);
-                        if (flag)
+                        if (canEx)
                         {
                             _attrLabels[nIndex].text = name;
                             _valueLabels[nIndex].text = showValue;

@@ -172,7 +172,7 @@ namespace Dalnoro.Module
         private void OnClickFightCallBack()
         {
             FightSettingInfo info = HotFightSettingHandler.HeroLegendSetting.info;
-            int num = 0;
+            int fightHeroCount = 0;
             for (int j = 0; j < info.list.Count; j++)
             {
                 FightPositionInfo fightPositionInfo = info.list[j];
@@ -181,14 +181,14 @@ namespace Dalnoro.Module
                 {
                     if (HotHeroManager.CheckInFetter(infoByUid))
                     {
-                        bool flag = HeroLegendManager.IsHeroCanFightIn(infoByUid, _def);
+                        bool canFight = HeroLegendManager.IsHeroCanFightIn(infoByUid, _def);
                         bool isCur = HeroLegendManager.IsCurCycle(_def.id);
                         HeroPathHeroInfo hpInfo = HeroLegendManager.GetHeroInfo(fightPositionInfo.uid, isCur);
-                        if (flag)
+                        if (canFight)
                         {
                             if (hpInfo == null || hpInfo.hpRatio > 0)
                             {
-                                num++;
+                                fightHeroCount++;
                             }
                         }
                     }
@@ -197,10 +197,10 @@ namespace Dalnoro.Module
             bool skip = PrefsManager.GetFightFuncSkip(202);
             // With six or more counted heroes, the code goes straight to the fight request at the
             // end.
-            if (num < 6)
+            if (fightHeroCount < 6)
             {
                 // An empty lineup opens the setup panel in save mode instead of fighting.
-                if (num == 0)
+                if (fightHeroCount == 0)
                 {
                     UIManager.ShowFloatTips(LangDefined.GetText("请先设置阵容"), 1f);
                     FightParam fightParam = new FightParam();
@@ -232,17 +232,17 @@ namespace Dalnoro.Module
                 {
                     // The warning appears only when some eligible hero is left out and the player
                     // has not silenced this alert today.
-                    if (num < HeroLegendManager.GetAllCanFightHero(_def).Count &&
+                    if (fightHeroCount < HeroLegendManager.GetAllCanFightHero(_def).Count &&
                         !TimeManager.IsInTodayTimeLocal(PrefsManager.GetNoAlertTime((byte)NoAlertType.HeroLegendFight, (UInt32)0)))
                     {
-                        string text = LangDefined.GetText("队伍中存在尚未出战的英雄，是否确认战斗");
+                        string tips = LangDefined.GetText("队伍中存在尚未出战的英雄，是否确认战斗");
                         // extraData carries the "not again today" option with the same NoAlertType
                         // and key 0 that the check above reads.
                         var alert = new AlertInfo
                         {
                             title = LangDefined.GetText("提示"),
                             extraData = new object[] { LangDefined.GetText("今日不再提示"), (byte)NoAlertType.HeroLegendFight, 0u, true },
-                            message = text,
+                            message = tips,
                             OnConfirm = p =>
                             {
                                 // Confirming sends the same request and closes the same panel as
@@ -317,17 +317,17 @@ namespace Dalnoro.Module
                     }
                 }
                 var itemInfo = new ShowAwardParm();
-                // itemId and num stay parallel: entry m of each describes the same drop.
+                // itemId and itemNum stay parallel: entry m of each describes the same drop.
                 List<uint> itemId = new List<uint>();
-                List<long> num = new List<long>();
+                List<long> itemNum = new List<long>();
                 for (int m = 0; m < allDropList.Count; m++)
                 {
                     DropDefinition dropDefition = allDropList[m];
                     itemId.Add(dropDefition.GetDropDefinitionSpecificData().itemId);
-                    num.Add(dropDefition.GetDropDefinitionSpecificData().number);
+                    itemNum.Add(dropDefition.GetDropDefinitionSpecificData().number);
                 }
                 itemInfo.itemId = itemId.ToArray();
-                itemInfo.itemNum = num.ToArray();
+                itemInfo.itemNum = itemNum.ToArray();
                 itemInfo.title = LangDefined.GetText("奖励预览");
                 itemInfo.des = "";
                 UIManager.ShowModule(HotfixUIModuleName.MonsterIntrudeNormalAwardPanel, itemInfo);

@@ -52,14 +52,14 @@ namespace Dalnoro.Module
                     for (int i = 0; i < HotProjectDefined.mysteryPathPrizeItemId.Length; i++)
                     {
                         var id = HotProjectDefined.mysteryPathPrizeItemId[i];
-                        var num = HotProjectDefined.mysteryPathPrizeItemNum[i];
-                        if (dicBouns.TryGetValue(id, out long value))
+                        var itemCount = HotProjectDefined.mysteryPathPrizeItemNum[i];
+                        if (dicBouns.TryGetValue(id, out long prevCount))
                         {
-                            dicBouns[id] = num + value;
+                            dicBouns[id] = itemCount + prevCount;
                         }
                         else
                         {
-                            dicBouns[id] = num;
+                            dicBouns[id] = itemCount;
                         }
                     }
                 }
@@ -79,14 +79,14 @@ namespace Dalnoro.Module
                             for (int x = 0; x < def.itemId.Length; x++)
                             {
                                 var id = def.itemId[x];
-                                var num = def.itemNum[x];
-                                if (dicBouns.TryGetValue(id, out long value))
+                                var itemCount = def.itemNum[x];
+                                if (dicBouns.TryGetValue(id, out long prevCount))
                                 {
-                                    dicBouns[id] = num + value;
+                                    dicBouns[id] = itemCount + prevCount;
                                 }
                                 else
                                 {
-                                    dicBouns[id] = num;
+                                    dicBouns[id] = itemCount;
                                 }
                             }
                         }

@@ -104,10 +104,10 @@ namespace Dalnoro.Module {
             // because the refresh fills _Icon and _Icon2, which OnEnable takes from the pool.
             if (obj is object[]) {
                 
-                var array = obj as object[];
+                var args = obj as object[];
 
-                _furnitureInfo = array[0] as HomeworldFurnitureInfo;
-                var type = (int)array[1];
+                _furnitureInfo = args[0] as HomeworldFurnitureInfo;
+                var type = (int)args[1];
                 LevelUpGroup.gameObject.SetActive(type == 1);
                 FallbackGroup.gameObject.SetActive(type == 2);
                 if (type == 1)
@@ -253,8 +253,8 @@ namespace Dalnoro.Module {
 
             if (levelUpCostItemList.Count == index)
             {
-                var obj = NGUITools.AddChild(_levelUpCostGrid.gameObject, levelCostItemPrefab);
-                var comp = obj.GetOrAddHComponent<HotfixItem>();
+                var itemObj = NGUITools.AddChild(_levelUpCostGrid.gameObject, levelCostItemPrefab);
+                var comp = itemObj.GetOrAddHComponent<HotfixItem>();
                 comp.InitWithHotfixName(typeof(HomeworldLevelUpCostIcon).Name);
                 levelUpCostItemList.Add(comp.panel as HomeworldLevelUpCostIcon);
                 return levelUpCostItemList[index];
@@ -276,8 +276,8 @@ namespace Dalnoro.Module {
 
             if (returnItemList.Count == index)
             {
-                var obj = NGUITools.AddChild(_returnGrid.gameObject, fallbackReturnItemPrefab);
-                var comp = obj.GetOrAddHComponent<HotfixItem>();
+                var itemObj = NGUITools.AddChild(_returnGrid.gameObject, fallbackReturnItemPrefab);
+                var comp = itemObj.GetOrAddHComponent<HotfixItem>();
                 comp.InitWithHotfixName(typeof(HomeworldFallbackGetIcon).Name);
                 returnItemList.Add(comp.panel as HomeworldFallbackGetIcon);
                 return returnItemList[index];

@@ -720,14 +720,14 @@ namespace Dalnoro.Module
 			Transform parent = transform.Find("Heros");
 			for (int i = 0; i < parent.childCount; i++)
 			{
-				Transform obj = parent.GetChild(i);
-				CommonIcon commonIcon = GameObjectPoolManager.iconCache.AddComponent(obj.gameObject);
+				Transform heroSlot = parent.GetChild(i);
+				CommonIcon commonIcon = GameObjectPoolManager.iconCache.AddComponent(heroSlot.gameObject);
 				heroIconList.Add(commonIcon);
-                lockList.Add(obj.Find("Lock").gameObject);
+                lockList.Add(heroSlot.Find("Lock").gameObject);
 				// The "Hide" child is optional, so thirdHideList can be shorter than lockList.
-				if (obj.Find("Hide") != null)
+				if (heroSlot.Find("Hide") != null)
                 {
-                    thirdHideList.Add(obj.Find("Hide").gameObject);
+                    thirdHideList.Add(heroSlot.Find("Hide").gameObject);
                 }
             }
 			HotfixItem item = transform.Find("Pet/PetChampFormationItem").AddComponent<HotfixItem>();

@@ -443,8 +443,7 @@ namespace Dalnoro.Module
 
         private void ClickSelectBtn(GameObject go)
         {
-            bool result = data.IsGetedAward(def.layer, out int index);
-            if (result)
+            if (data.IsGetedAward(def.layer, out int index))
             {
                 //已领取
                 return;

@@ -587,8 +587,7 @@ namespace Dalnoro.Module
             {
                 if (_faeriesInfo.def.isSenior)
                 {
-                    var text = LangDefined.GetText("此仙灵为稀有仙灵，分解后无法复原，是否继续分解？");
-                    UIManager.ShowAlert("DefaultConfirmAlertPanel", text, (o) =>
+                    UIManager.ShowAlert("DefaultConfirmAlertPanel", LangDefined.GetText("此仙灵为稀有仙灵，分解后无法复原，是否继续分解？"), (o) =>
                     {
                         FaeriesManager.ReqDecompose(new List<FaeriesInfo>(){_faeriesInfo});
                         UIManager.HideModule(HotfixUIModuleName.FaeriesBlackPanel, true);
@@ -626,8 +625,7 @@ namespace Dalnoro.Module
                 
                 if (_faeriesInfo.def.isSenior)
                 {
-                    var text = LangDefined.GetText("此仙灵为稀有仙灵，是否继续回退？");
-                    UIManager.ShowAlert("DefaultConfirmAlertPanel", text, (o) =>
+                    UIManager.ShowAlert("DefaultConfirmAlertPanel", LangDefined.GetText("此仙灵为稀有仙灵，是否继续回退？"), (o) =>
                     {
                         FaeriesManager.ReqBlack(_faeriesInfo);
                         UIManager.HideModule(HotfixUIModuleName.FaeriesBlackPanel, true);

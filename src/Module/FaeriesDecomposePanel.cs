@@ -197,8 +197,7 @@ namespace Dalnoro.Module
             // 有稀有仙灵弹出提示
             if (_fList.Find((p)=>{ return p.def.isSenior; }) != null)
             {
-                var text = Dalnoro.Defined.LangDefined.GetText("当前选中了稀有仙灵，分解后无法复原，是否继续分解？");
-                UIManager.ShowAlert("DefaultConfirmAlertPanel", text, (o) => 
+                UIManager.ShowAlert("DefaultConfirmAlertPanel", Dalnoro.Defined.LangDefined.GetText("当前选中了稀有仙灵，分解后无法复原，是否继续分解？"), (o) => 
                 {
                     FaeriesManager.ReqDecompose(_fList);
                     UIManager.HideModule(HotfixUIModuleName.FaeriesDecomposePanel, true);

@@ -564,8 +564,7 @@ namespace Dalnoro.Module
             {
                 if (hasSenior)
                 {
-                    string tips = LangDefined.GetText("当前选中了高品质宝石或装备，是否确认升级");
-                    UIManager.ShowAlert(HotfixUIModuleName.DefaultConfirmAlertPanel, tips, o =>
+                    UIManager.ShowAlert(HotfixUIModuleName.DefaultConfirmAlertPanel, LangDefined.GetText("当前选中了高品质宝石或装备，是否确认升级"), o =>
                     {
                         // Sends the whole list. Entries with useCount 0 are included.
                         GemstoneManager.ReqUpGemstone(_heroInfo, _part, _index, _gemstoneInfo, _infoList);

@@ -320,8 +320,7 @@ namespace Dalnoro.Module
             {
                 _isFightEnd = false;
                 var nodeData = HeroLegendManager.GetSelectData().LevelDatas.Find(p => p.dupId == _def.dupId);
-                bool isFinish = (nodeData != null && nodeData.isPass) || (HeroLegendManager.GetSelectData().curDiffcut > _def.difficulty);
-                if (isFinish)
+                if ((nodeData != null && nodeData.isPass) || (HeroLegendManager.GetSelectData().curDiffcut > _def.difficulty))
                 {
                     UIManager.HideModule(HotfixUIModuleName.HeroLegendSingleStagePanel, true);
                     return;

@@ -86,13 +86,13 @@ namespace Dalnoro.Module
                 }
                 else if (count < 10000000000)
                 {
-                    float tempNum1 = count / 10000.0f;
-                    return string.Format(LangDefined.GetText("{0}万"), tempNum1.ToString("0.##"));
+                    float tenThousands = count / 10000.0f;
+                    return string.Format(LangDefined.GetText("{0}万"), tenThousands.ToString("0.##"));
                 }
                 else
                 {
-                    float temp = count / 100000000.0f;
-                    return string.Format(LangDefined.GetText("{0}亿"), temp.ToString("0.##"));
+                    float hundredMillions = count / 100000000.0f;
+                    return string.Format(LangDefined.GetText("{0}亿"), hundredMillions.ToString("0.##"));
                 }
             }
             else
@@ -105,13 +105,13 @@ namespace Dalnoro.Module
                 }
                 else if (count < 100000000)
                 {
-                    float tempNum1 = count / 1000.0f;
-                    return string.Format("{0}K", tempNum1.ToString("0.#"));
+                    float thousands = count / 1000.0f;
+                    return string.Format("{0}K", thousands.ToString("0.#"));
                 }
                 else
                 {
-                    float temp = count / 1000000.0f;
-                    return string.Format("{0}M", temp.ToString("0.#"));
+                    float millions = count / 1000000.0f;
+                    return string.Format("{0}M", millions.ToString("0.#"));
                 }
             }
         }

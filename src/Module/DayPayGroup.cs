@@ -409,8 +409,8 @@ namespace Dalnoro.Module
         }
         private void OnTextureComplete(Texture2D tex)
         {
-            var tex1 = transform.Find("TitleTexture").GetComponent<UITexture>();
-            tex1.mainTexture = tex;
+            var titleTexture = transform.Find("TitleTexture").GetComponent<UITexture>();
+            titleTexture.mainTexture = tex;
         }
         public override void Start()
         {

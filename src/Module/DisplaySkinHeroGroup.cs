@@ -109,10 +109,10 @@ namespace Dalnoro.Module
 				_source.Sort(NewSkinManager.SortClothesList);
 				for (int j = 0; j < _source.Count; j++)
 				{
-					var info1 = _source[j];
+					var clothesInfo = _source[j];
 					HotfixCurrencyLoopBaseInfo info = new HotfixCurrencyLoopBaseInfo();
 					info.hotfixExtendedDict = new Dictionary<string, object>();
-					info.hotfixExtendedDict["info"] = info1;
+					info.hotfixExtendedDict["info"] = clothesInfo;
 					_heroStateList.Add(info);
 				}
 			}

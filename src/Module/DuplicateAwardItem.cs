@@ -45,16 +45,16 @@ namespace Dalnoro.Module
             _curDef = null;
             if (info.hotfixExtendedDict != null)
             {
-                object o;
-                if (info.hotfixExtendedDict.TryGetValue("info", out o))
+                object infoObj;
+                if (info.hotfixExtendedDict.TryGetValue("info", out infoObj))
                 {
-                    _info = o as Hotfix.DuplicateBossExAwardSubInfo;
+                    _info = infoObj as Hotfix.DuplicateBossExAwardSubInfo;
                 }
 
-                object o2;
-                if (info.hotfixExtendedDict.TryGetValue("curDef", out o2))
+                object curDefObj;
+                if (info.hotfixExtendedDict.TryGetValue("curDef", out curDefObj))
                 {
-                    _curDef = o2 as Defined.LevelDefinition;
+                    _curDef = curDefObj as Defined.LevelDefinition;
                 }
             }
         }

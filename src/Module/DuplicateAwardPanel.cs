@@ -58,19 +58,19 @@ namespace Dalnoro.Module
             int firstNoGetIndex = -1;
             for (int i = 0; i < info.list.Count; i++)
             {
-                Hotfix.DuplicateBossExAwardInfo temp = info.list[i];
-                for (int k = 0; k < temp.list.Count; k++)
+                Hotfix.DuplicateBossExAwardInfo exAwardInfo = info.list[i];
+                for (int k = 0; k < exAwardInfo.list.Count; k++)
                 {
-                    Hotfix.DuplicateBossExAwardSubInfo temp2 = temp.list[k];
+                    Hotfix.DuplicateBossExAwardSubInfo subInfo = exAwardInfo.list[k];
 
-                    if (!temp2.isGet && firstNoGetIndex == -1)
+                    if (!subInfo.isGet && firstNoGetIndex == -1)
                     {
                         firstNoGetIndex = list.Count;
                     }
 
                     var baseInfo = new HotfixCurrencyLoopBaseInfo();
                     baseInfo.hotfixExtendedDict = new Dictionary<string, object>();
-                    baseInfo.hotfixExtendedDict["info"] = temp2;
+                    baseInfo.hotfixExtendedDict["info"] = subInfo;
                     baseInfo.hotfixExtendedDict["curDef"] = def;
 
                     list.Add(baseInfo);

@@ -176,13 +176,13 @@ namespace Dalnoro.Module
 
                 // Paired arrays are read only up to the shorter length, so a longer id or count
                 // array does not go out of range.
-                var len1 = 0;
+                var len = 0;
                 if (decomposeDef.returnId != null && decomposeDef.returnNum != null)
                 {
-                    len1 = Math.Min(decomposeDef.returnId.Length, decomposeDef.returnNum.Length);
+                    len = Math.Min(decomposeDef.returnId.Length, decomposeDef.returnNum.Length);
                 }
 
-                for (int i = 0; i < len1; i++)
+                for (int i = 0; i < len; i++)
                 {
                     AddItem(5, decomposeDef.returnId[i], decomposeDef.returnNum[i]);
                 }

@@ -72,10 +72,10 @@ namespace Dalnoro.Module
             _skillNextLabel = _skill.transform.Find("NextLabel").GetComponent<UILabel>();
 
             _grid = tran.Find("Grid").GetComponent<UIGrid>();
-            var tran1 = tran.Find("Faeries");
-            _cost = tran1.GetComponent<UISprite>();
-            _numLabel = tran1.Find("NumLabel").GetComponent<UILabel>();
-            _costAdd = tran1.Find("Add").gameObject;
+            var faeriesTran = tran.Find("Faeries");
+            _cost = faeriesTran.GetComponent<UISprite>();
+            _numLabel = faeriesTran.Find("NumLabel").GetComponent<UILabel>();
+            _costAdd = faeriesTran.Find("Add").gameObject;
 
         }
 

@@ -58,14 +58,14 @@ namespace Dalnoro.Module
             }
             else
             {
-                HomeworldFurnitureInfo info1 = new HomeworldFurnitureInfo();
-                info1.id = furnitureId;
+                HomeworldFurnitureInfo furnitureInfo = new HomeworldFurnitureInfo();
+                furnitureInfo.id = furnitureId;
                 // The level is set to the definition's maxLevel, so the attribute values shown are
                 // the ones for maximum level.
-                info1.level = (uint)info1.Def.maxLevel;
-                icon.InitFurniture(info1);
-                nameLabel.text = info1.Def.name;
-                string[] attrValue = Defined.HomeworldDefined.GetInstance().GetAttrShowArray(info1.Def, (int)info1.level);
+                furnitureInfo.level = (uint)furnitureInfo.Def.maxLevel;
+                icon.InitFurniture(furnitureInfo);
+                nameLabel.text = furnitureInfo.Def.name;
+                string[] attrValue = Defined.HomeworldDefined.GetInstance().GetAttrShowArray(furnitureInfo.Def, (int)furnitureInfo.level);
                 if (attrValue != null)
                 {
                     // Extra attributes beyond the number of labels are dropped, and extra labels

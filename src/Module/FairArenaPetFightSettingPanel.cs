@@ -142,11 +142,11 @@ namespace Dalnoro.Module
 					tempTargetList.Clear();
 					if (sourceModel.petInfo != null)
 					{
-						var info1 = new FightPositionInfo();
-						info1.uid = sourceModel.petInfo.uid;
-						info1.unitId = sourceModel.petInfo.petId;
-						info1.cellIndex = 21;
-						tempTargetList.Add(info1);
+						var petPosition = new FightPositionInfo();
+						petPosition.uid = sourceModel.petInfo.uid;
+						petPosition.unitId = sourceModel.petInfo.petId;
+						petPosition.cellIndex = 21;
+						tempTargetList.Add(petPosition);
 					}
 					var tempSourceList = FairArenaManager.tempFormationList[sourceIndex].petList;
 					tempSourceList.Clear();

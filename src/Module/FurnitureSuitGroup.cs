@@ -130,11 +130,11 @@ namespace Dalnoro.Module
                     if (i < suitInfo.effects.Count)
                     {
                         _suitAttrLabels[i].gameObject.SetActive(true);
-                        UILabel x1 = _suitAttrLabels[i].transform.Find("Label").GetComponent<UILabel>();
-                        x1.text = suitInfo.name + "(" + suitInfo.effects[i].suitNum + ")";
+                        UILabel titleLabel = _suitAttrLabels[i].transform.Find("Label").GetComponent<UILabel>();
+                        titleLabel.text = suitInfo.name + "(" + suitInfo.effects[i].suitNum + ")";
                         // A bonus is active once the owned count reaches its piece count, e.g.
                         // suitNum 3 needs haveCount of at least 3.
-                        x1.color = suitInfo.effects[i].suitNum > haveCount ? inactiveColor : activeColor;
+                        titleLabel.color = suitInfo.effects[i].suitNum > haveCount ? inactiveColor : activeColor;
                         _suitAttrLabels[i].text = HomeworldDefined.GetInstance().GetSuitAttrShow(suitInfo, i);
                         _suitAttrLabels[i].color = suitInfo.effects[i].suitNum > haveCount ? inactiveColor : activeColor;
                     }

@@ -174,24 +174,24 @@ namespace Dalnoro.Module
             {
                 if (GearManager.roomInfo != null)
                 {
-                    // index2 counts only other users, so the player's own entry leaves no gap in
+                    // otherIndex counts only other users, so the player's own entry leaves no gap in
                     // the grid.
-                    int index2 = 0;
+                    int otherIndex = 0;
                     for (int i = 0; i < GearManager.roomInfo.list.Count; i++)
                     {
                         GearRoomUserInfo roomUserInfo = GearManager.roomInfo.list[i];
                         if (roomUserInfo.userId != UserManager.roleId)
                         {
-                            if(index2 < _itemList.Count)
+                            if(otherIndex < _itemList.Count)
                             {
-                                _itemList[index2].gameObject.SetActive(true);
-                                _itemList[index2].Init(roomUserInfo.userId, roomUserInfo.fightType);
+                                _itemList[otherIndex].gameObject.SetActive(true);
+                                _itemList[otherIndex].Init(roomUserInfo.userId, roomUserInfo.fightType);
                             }
-                            index2++;
+                            otherIndex++;
                         }
                     }
                     // Hides the leftover items when the room has fewer other users than items.
-                    for (int i = index2; i < _itemList.Count; i++)
+                    for (int i = otherIndex; i < _itemList.Count; i++)
                     {
                         _itemList[i].gameObject.SetActive(false);
                     }

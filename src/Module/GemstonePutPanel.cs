@@ -140,10 +140,10 @@ namespace Dalnoro.Module
                 if (gemExpNum > 0)
                 {
                     index++;
-                    var backIcon1 = GetIcon(index);
-                    backIcon1.Init(BagType.Item, gemExpDef);
-                    TipsManager.RegisterClick("ItemTipsSkin", backIcon1.gameObject, BagType.Item, gemExpDef);
-                    backIcon1.numLabel = TextUtil.ShowGetNum(gemExpNum);
+                    var expIcon = GetIcon(index);
+                    expIcon.Init(BagType.Item, gemExpDef);
+                    TipsManager.RegisterClick("ItemTipsSkin", expIcon.gameObject, BagType.Item, gemExpDef);
+                    expIcon.numLabel = TextUtil.ShowGetNum(gemExpNum);
                 }
                 // index now counts the icons in use; pooled icons beyond it are hidden.
                 index++;

@@ -178,9 +178,9 @@ namespace Dalnoro.Module
                     return def as GemstoneGroupDefinition;
                 }
             }
-            var def1 = GemstoneDefined.GetInstance().GetGemstoneGroupDefinition(itemInfo.itemId);
-            itemInfo.emptyHotObject["Gem"] = def1;
-            return def1;
+            var groupDef = GemstoneDefined.GetInstance().GetGemstoneGroupDefinition(itemInfo.itemId);
+            itemInfo.emptyHotObject["Gem"] = groupDef;
+            return groupDef;
         }
 
         public override void OnClose(GameObject button = null)

@@ -96,8 +96,8 @@ namespace Dalnoro.Module
             _campSprite = _commonShow.transform.Find("CampSprite").GetComponent<UISprite>();
             _proSprite = _commonShow.transform.Find("ProSprite").GetComponent<UISprite>();
 
-            HotfixItem hotfixItem1 = _commonShow.transform.Find("GuildIcon").AddComponent<HotfixItem>().InitWithHotfixName(typeof(GuildIconAttrButton).Name);
-            _attrButton = hotfixItem1.panel as GuildIconAttrButton;
+            HotfixItem attrButtonItem = _commonShow.transform.Find("GuildIcon").AddComponent<HotfixItem>().InitWithHotfixName(typeof(GuildIconAttrButton).Name);
+            _attrButton = attrButtonItem.panel as GuildIconAttrButton;
             _numberLabel = _commonShow.Find("NumberLabel").GetComponent<UILabel>();
             _numberLabel.text = string.Empty;
             _bossInfo = _commonShow.Find("BossInfo");
@@ -119,9 +119,9 @@ namespace Dalnoro.Module
             _mask.addOrder = 3;
             _mask.gameObject.SetActive(false);
 
-            HotfixItem hotfixItem3 = transform.Find("HuntGroup/RankShow").AddComponent<HotfixItem>();
-            hotfixItem3.InitWithHotfixName(typeof(GuildDuplicateBossRank).Name);
-            _bossRank = hotfixItem3.panel as GuildDuplicateBossRank;
+            HotfixItem rankShowItem = transform.Find("HuntGroup/RankShow").AddComponent<HotfixItem>();
+            rankShowItem.InitWithHotfixName(typeof(GuildDuplicateBossRank).Name);
+            _bossRank = rankShowItem.panel as GuildDuplicateBossRank;
 
             _bossRank.GuildDuplicateBossRankItem = _prefabMount.GetGameObject("GuildDuplicateBossRankItem");
             _bossRank.InitSv();

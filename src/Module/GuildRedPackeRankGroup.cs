@@ -116,10 +116,10 @@ namespace Dalnoro.Module
             // rows ranked 4 to 10.
             for (int i = _firstThreeItems.Count; i < list.Count; i++)
             {
-                HotfixCurrencyLoopBaseInfo info2 = new HotfixCurrencyLoopBaseInfo();
-                info2.hotfixExtendedDict = new Dictionary<string, object>();
-                info2.hotfixExtendedDict["info"] = list[i];
-                baseInfos.Add(info2);
+                HotfixCurrencyLoopBaseInfo rowInfo = new HotfixCurrencyLoopBaseInfo();
+                rowInfo.hotfixExtendedDict = new Dictionary<string, object>();
+                rowInfo.hotfixExtendedDict["info"] = list[i];
+                baseInfos.Add(rowInfo);
             }
 
             // The empty label shows whenever nothing goes past the top slots, even if the top

@@ -55,16 +55,16 @@ namespace Dalnoro.Module
                 return;
             }
 
-            var trans1 = gameObj.transform;
-            if (trans1 == null)
+            var itemTran = gameObj.transform;
+            if (itemTran == null)
             {
                 return;
             }
 
-            var hotItem = trans1.GetComponent<HotfixItem>();
+            var hotItem = itemTran.GetComponent<HotfixItem>();
             if (hotItem == null)
             {
-                hotItem = trans1.AddComponent<HotfixItem>();
+                hotItem = itemTran.AddComponent<HotfixItem>();
                 hotItem.InitWithHotfixName(typeof(GuildWarNewSelectUserItem).Name);
             }
             var innerView = hotItem.panel as GuildWarNewSelectUserItem;

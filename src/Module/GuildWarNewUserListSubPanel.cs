@@ -62,18 +62,18 @@ namespace Dalnoro.Module
                 return;
             }
 
-            var trans1 = gameObj.transform;
-            if (trans1 == null)
+            var itemTran = gameObj.transform;
+            if (itemTran == null)
             {
                 return;
             }
 
             // The hotfix item is attached only on the first render of a row, so later renders
             // reuse the same view.
-            var hotItem = trans1.GetComponent<HotfixItem>();
+            var hotItem = itemTran.GetComponent<HotfixItem>();
             if (hotItem == null)
             {
-                hotItem = trans1.AddComponent<HotfixItem>();
+                hotItem = itemTran.AddComponent<HotfixItem>();
                 hotItem.InitWithHotfixName(typeof(GuildWarNewUserListItem).Name);
             }
             var innerView = hotItem.panel as GuildWarNewUserListItem;

@@ -258,14 +258,14 @@ namespace Dalnoro.Module
                             // and a second widget covers the rest at x 0 on the next line.
                             if (str.Length - foundIndex < info.name.Length && n < _clickList.Count)
                             {
-                                var clickWidget2 = _clickList[n];
-                                clickWidget2.gameObject.SetActive(true);
-                                UIEventListener.Get(clickWidget2.gameObject).parameter = info;
-                                UIEventListener.Get(clickWidget2.gameObject).onClick -= OnGotoClick;
-                                UIEventListener.Get(clickWidget2.gameObject).onClick += OnGotoClick;
+                                var wrapWidget = _clickList[n];
+                                wrapWidget.gameObject.SetActive(true);
+                                UIEventListener.Get(wrapWidget.gameObject).parameter = info;
+                                UIEventListener.Get(wrapWidget.gameObject).onClick -= OnGotoClick;
+                                UIEventListener.Get(wrapWidget.gameObject).onClick += OnGotoClick;
                                 n++;
 
-                                float x2 = 0;
+                                float lineRestWidth = 0;
                                 isIng = false;
                                 for (int j = foundIndex; j < str.Length; j++)
                                 {
@@ -279,16 +279,16 @@ namespace Dalnoro.Module
                                     }
                                     else if (!isIng)
                                     {
-                                        x2 += NGUIText.GetGlyphWidth(str[j], 0, 1f) + _desLabel.spacingX;
+                                        lineRestWidth += NGUIText.GetGlyphWidth(str[j], 0, 1f) + _desLabel.spacingX;
                                     }
                                 }
                                 // This resizes the first widget, not the second. Its width becomes
                                 // the width from the link start to the end of the line.
-                                clickWidget.width = (int)x2;
+                                clickWidget.width = (int)lineRestWidth;
 
 
-                                clickWidget2.width = (int)(width - x2);
-                                clickWidget2.transform.localPosition = new Vector3(0,clickWidget.transform.localPosition.y - lineInterval,0);
+                                wrapWidget.width = (int)(width - lineRestWidth);
+                                wrapWidget.transform.localPosition = new Vector3(0,clickWidget.transform.localPosition.y - lineInterval,0);
                             }
                         }
                         idx++;
@@ -429,9 +429,9 @@ namespace Dalnoro.Module
                 var item = _itemList[i];
                 var transObj = item.transform;
                 transObj.position = lastPos;
-                var pos1 = transObj.localPosition;
-                pos1.y += interval;
-                transObj.localPosition = pos1;
+                var itemPos = transObj.localPosition;
+                itemPos.y += interval;
+                transObj.localPosition = itemPos;
                 lastPos = transObj.position;
                 
 
@@ -453,9 +453,9 @@ namespace Dalnoro.Module
                     var transObj = item.transform;
 
                     transObj.position = lastPos;
-                    var pos1 = transObj.localPosition;
-                    pos1.y -= interval;
-                    transObj.localPosition = pos1;
+                    var itemPos = transObj.localPosition;
+                    itemPos.y -= interval;
+                    transObj.localPosition = itemPos;
                     lastPos = transObj.position;
                     interval = item.height;
 
@@ -475,9 +475,9 @@ namespace Dalnoro.Module
                 var item = _itemList[i];
                 var transObj = item.transform;
                 transObj.position = lastPos;
-                var pos1 = transObj.localPosition;
-                pos1.y -= interval;
-                transObj.localPosition = pos1;
+                var itemPos = transObj.localPosition;
+                itemPos.y -= interval;
+                transObj.localPosition = itemPos;
                 lastPos = transObj.position;
                 interval = itemInterval;
                 if (i == _groupDef.dict.Count - 1)

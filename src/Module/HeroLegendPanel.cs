@@ -511,15 +511,15 @@ namespace Dalnoro.Module
                     {
                         for (var j = 0; j < level.preLevel.Count; j++)
                         {
-                            var pos1 = GetLevelNode(i);
+                            var nodeItem = GetLevelNode(i);
                             var preNodeDef = level.preLevel[j];
-                            var pos2 = FindPreNodeItem(preNodeDef);
+                            var preNodeItem = FindPreNodeItem(preNodeDef);
                             var road = GetLevelRoad(roadIndex);
                             road.gameObject.SetActive(true);
                             // The road runs from this node to its predecessor's item and is styled
                             // by whether this node is fightable. It relies on FindPreNodeItem
                             // finding a pooled node whose parm equals the predecessor's dupId.
-                            road.Init(pos1.transform.localPosition, pos2.transform.localPosition, open);
+                            road.Init(nodeItem.transform.localPosition, preNodeItem.transform.localPosition, open);
                             roadIndex++;
                         }
                     }

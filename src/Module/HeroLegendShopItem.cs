@@ -61,10 +61,10 @@ namespace Dalnoro.Module
 
         public override void Init(object obj)
         {
-            var info1 = obj as HotfixCurrencyLoopBaseInfo;
+            var baseInfo = obj as HotfixCurrencyLoopBaseInfo;
             // The render info has to carry the shop entry under the "info" key, as the panel
             // builds it.
-            info = info1.hotfixExtendedDict["info"] as HomeworldShopInfo;
+            info = baseInfo.hotfixExtendedDict["info"] as HomeworldShopInfo;
         }
 
         public override void RefreshUI()

@@ -107,9 +107,9 @@ namespace Dalnoro.Module
                 // the alert's confirm callback only.
                 if (def.type == nowDef.type)
                 {
-                    string name1 = GetBuffName(def);
-                    string name2 = GetBuffName(nowDef);
-                    UIManager.ShowAlert("DefaultConfirmAlertPanel", string.Format(LangDefined.GetText("当前选择的技能{0}会替换已拥有的技能{1}，是否确认？"), name1, name2), (q) =>
+                    string newBuffName = GetBuffName(def);
+                    string ownedBuffName = GetBuffName(nowDef);
+                    UIManager.ShowAlert("DefaultConfirmAlertPanel", string.Format(LangDefined.GetText("当前选择的技能{0}会替换已拥有的技能{1}，是否确认？"), newBuffName, ownedBuffName), (q) =>
                     {
                         HeroPathPVEManager.ReqChooseBuff(_skillId);
                     });

@@ -188,14 +188,14 @@ namespace Dalnoro.Module
                 }
                 else if (curGroup == _data.group - 2) //第8,只有上级已选择
                 {
-                    var node = HeroPathPVEManager.GetNearNode2(true, true, _data.group, 2);
-                    var node2 = HeroPathPVEManager.GetNearNode2(true, false, _data.group, 2);
+                    var upNode = HeroPathPVEManager.GetNearNode2(true, true, _data.group, 2);
+                    var downNode = HeroPathPVEManager.GetNearNode2(true, false, _data.group, 2);
 
                     upLineSelect.SelectItem(1);
                     downLineSelect.SelectItem(1);
 
-                    upLine.gameObject.SetActive(VerifyPos(node, true));
-                    downLine.gameObject.SetActive(VerifyPos(node2, true));
+                    upLine.gameObject.SetActive(VerifyPos(upNode, true));
+                    downLine.gameObject.SetActive(VerifyPos(downNode, true));
                 }
                 else
                 {
@@ -214,14 +214,14 @@ namespace Dalnoro.Module
                 }
                 else if (curGroup == _data.group - 2) //只有上级已选择
                 {
-                    var node = HeroPathPVEManager.GetNearNode(true, true, _data);
-                    var node2 = HeroPathPVEManager.GetNearNode(true, false, _data);
+                    var upNode = HeroPathPVEManager.GetNearNode(true, true, _data);
+                    var downNode = HeroPathPVEManager.GetNearNode(true, false, _data);
 
 
                     upLineSelect.SelectItem(1);
                     downLineSelect.SelectItem(1);
-                    upLine.gameObject.SetActive(VerifyPos(node, true));
-                    downLine.gameObject.SetActive(VerifyPos(node2, true));
+                    upLine.gameObject.SetActive(VerifyPos(upNode, true));
+                    downLine.gameObject.SetActive(VerifyPos(downNode, true));
                 }
                 else //通关之后的确定上级点
                 {
@@ -232,13 +232,13 @@ namespace Dalnoro.Module
 
         public void ShowLineAsUnknow(uint group, uint idx)
         {
-            var node1 = HeroPathPVEManager.GetNearNode2(true, true, group, idx);
-            var node2 = HeroPathPVEManager.GetNearNode2(true, false, group, idx);
+            var upNode = HeroPathPVEManager.GetNearNode2(true, true, group, idx);
+            var downNode = HeroPathPVEManager.GetNearNode2(true, false, group, idx);
 
             upLineSelect.SelectItem(1);
-            upLine.gameObject.SetActive(node1 != null);
+            upLine.gameObject.SetActive(upNode != null);
             downLineSelect.SelectItem(1);
-            downLine.gameObject.SetActive(node2 != null);
+            downLine.gameObject.SetActive(downNode != null);
         }
 
         void ShowIcon()
@@ -805,8 +805,8 @@ namespace Dalnoro.Module
                 }
                 else
                 {
-                    var temp2 = Dalnoro.App.Property.HeroManager.GetInfoByUid(temp.uid);
-                    if (temp2 != null && temp2.level >= ProjectDefined.GetInstance().heroPathHeroLevelLimit)
+                    var accountHero = Dalnoro.App.Property.HeroManager.GetInfoByUid(temp.uid);
+                    if (accountHero != null && accountHero.level >= ProjectDefined.GetInstance().heroPathHeroLevelLimit)
                         lvl1Count++;
                 }
             }

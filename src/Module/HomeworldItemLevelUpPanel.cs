@@ -130,7 +130,7 @@ namespace Dalnoro.Module {
             var nextExpDef = _furnitureInfo.Def.levelDefs.Find(p => p.level == _furnitureInfo.level + 1);
             // The cost to go from the current level to the next is looked up by quality and
             // current level, not in the piece's own level list.
-            var nextExpDef2 = HomeworldDefined.GetInstance().GetExpDef((uint)_furnitureInfo.Def.quality, (uint)_furnitureInfo.level);
+            var levelUpCostDef = HomeworldDefined.GetInstance().GetExpDef((uint)_furnitureInfo.Def.quality, (uint)_furnitureInfo.level);
 
             _nameLabel.text = _furnitureInfo.Def.name;
 
@@ -143,14 +143,14 @@ namespace Dalnoro.Module {
             _attrLabel2.text = HomeworldDefined.GetInstance().GetAttrShow(nextExpDef, true);
 
             // Cost icons are reused from earlier openings; unused ones are hidden below.
-            for (int i = 0; i < nextExpDef2.levelUpCostId.Length; ++i)
+            for (int i = 0; i < levelUpCostDef.levelUpCostId.Length; ++i)
             {
                 var icon = GetCostItem(i);
                 icon.gameObject.SetActive(true);
-                icon.Init(nextExpDef2.levelUpCostId[i], (int)(nextExpDef2.levelUpCostNum[i]));
+                icon.Init(levelUpCostDef.levelUpCostId[i], (int)(levelUpCostDef.levelUpCostNum[i]));
             }
 
-            for (int i = nextExpDef2.levelUpCostId.Length; i < levelUpCostItemList.Count; ++i)
+            for (int i = levelUpCostDef.levelUpCostId.Length; i < levelUpCostItemList.Count; ++i)
             {
                 levelUpCostItemList[i].gameObject.SetActive(false);
             }
@@ -166,7 +166,7 @@ namespace Dalnoro.Module {
             var curExpDef = _furnitureInfo.Def.levelDefs.Find(p => p.level == _furnitureInfo.level);
             // Fallback always targets level 1, so the right side shows the level 1 attributes.
             var nextExpDef = _furnitureInfo.Def.levelDefs.Find(p => p.level == 1);
-            var nextExpDef2 = HomeworldDefined.GetInstance().GetExpDef((uint)_furnitureInfo.Def.quality, _furnitureInfo.level);
+            var returnExpDef = HomeworldDefined.GetInstance().GetExpDef((uint)_furnitureInfo.Def.quality, _furnitureInfo.level);
 
             _nameLabel.text = _furnitureInfo.Def.name;
 
@@ -191,7 +191,7 @@ namespace Dalnoro.Module {
             }
             _costItemIcon2.Init((uint)HotProjectDefined.house_backoffCostId);
 
-            RefreshReturnItems(nextExpDef2);
+            RefreshReturnItems(returnExpDef);
 
             HotCommonIcon.InitFurniture(_Icon, _furnitureInfo, -1);
             HotCommonIcon.InitFurniture(_Icon2, _furnitureInfo, 1);

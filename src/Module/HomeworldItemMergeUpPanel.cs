@@ -224,7 +224,7 @@ namespace Dalnoro.Module
         }
         private void OnClickItem()
         {
-            HomeworldInfo info5 = HomeworldManager.GetSelfInfo();
+            HomeworldInfo selfInfo = HomeworldManager.GetSelfInfo();
             // A new parameter object and list are built on every click; _selectTemp keeps the same
             // list so the confirm step reads the picks made there.
             _selectPanelParm = new FunitureSelectPanelOpenParm();
@@ -233,7 +233,7 @@ namespace Dalnoro.Module
 
             _selectPanelParm.list = new List<FurnitureSelectInfo>();
             _selectTemp = _selectPanelParm.list;
-            foreach (HomeworldFurnitureInfo item in info5._AllFurnitureInfos)
+            foreach (HomeworldFurnitureInfo item in selfInfo._AllFurnitureInfos)
             {
                 // The furniture being upgraded is left out of its own material list even when it
                 // has the material id.

@@ -91,19 +91,19 @@ namespace Dalnoro.Module
         public int heroSort(HeroInfo left, HeroInfo right)
         {
             var selfInfo = HomeworldManager.GetSelfInfo();
-            var temp1 = selfInfo._HeroRoomDic.ContainsKey(left.uid);
-            var temp2 = selfInfo._HeroRoomDic.ContainsKey(right.uid);
-            if (temp1 && !temp2)
+            var leftInRoom = selfInfo._HeroRoomDic.ContainsKey(left.uid);
+            var rightInRoom = selfInfo._HeroRoomDic.ContainsKey(right.uid);
+            if (leftInRoom && !rightInRoom)
             {
                 return -1;
             }
-            else if (!temp1 && temp2)
+            else if (!leftInRoom && rightInRoom)
             {
                 return 1;
             }
             else                                            //都在或者都不在
             {
-                if (temp2 && temp1)
+                if (rightInRoom && leftInRoom)
                 {
                     // A hero in the current room comes first only against a hero outside it, so the
                     // order stays consistent.

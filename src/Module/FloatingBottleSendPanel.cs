@@ -180,29 +180,29 @@ namespace Dalnoro.Module
         /// </summary>
         void OnSendClick(GameObject go)
         {
-            var str = string.Empty;
+            var idsText = string.Empty;
             for(int i = 0;i< _itemList.Count; i++)
             {
                 if(i != 0)
                 {
-                    str += "," + _itemList[i].def.id.ToString();
+                    idsText += "," + _itemList[i].def.id.ToString();
                 }
                 else
                 {
-                    str += _itemList[i].def.id.ToString();
+                    idsText += _itemList[i].def.id.ToString();
                 }
             }
-            if (!string.IsNullOrEmpty(str))
+            if (!string.IsNullOrEmpty(idsText))
             {
                 if(_uiType == SnowZonePanel.ModeType_Snow)
                 {
                  
-                    SnowZoneManager.ReqFloatingSend(str);
+                    SnowZoneManager.ReqFloatingSend(idsText);
 
                 }
                 else
                 {
-                    SandGreenManager.ReqFloatingSend(str);
+                    SandGreenManager.ReqFloatingSend(idsText);
                 }
             }
         }

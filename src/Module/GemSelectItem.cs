@@ -74,8 +74,8 @@ namespace Dalnoro.Module {
 
         public void RefreshSelect() {
             // The highlight depends on this tile's uid, not on the gem id.
-            var flag = GemSelectPanel.IsSelect(baseInfo.uid);
-            _icon.isSelect = flag;
+            var selected = GemSelectPanel.IsSelect(baseInfo.uid);
+            _icon.isSelect = selected;
         }
 
         public override void Start() {

@@ -44,9 +44,9 @@ namespace Dalnoro.Module
                 _def = NewGuideGroupsDefined.GetInstance().GetDefinition(guideId);
                 if (_def != null)
                 {
-                    string str = string.Empty;
-                    _def.passHotData.TryGetValue("text", out str);
-                    this._desLabel.text = str;
+                    string desText = string.Empty;
+                    _def.passHotData.TryGetValue("text", out desText);
+                    this._desLabel.text = desText;
 
                     string bgId;
                     if (_def.passHotData.TryGetValue("bgId", out bgId))

@@ -468,13 +468,13 @@ namespace Dalnoro.Module
                     - (_def.delpHero == 0 || HeroLegendManager.GetAddHeroIsLive(_def, HeroLegendManager.GetSelectData()) ? 0 : 1)
                     && !TimeManager.IsInTodayTimeLocal(PrefsManager.GetNoAlertTime(107)))
                 {
-                    var str = LangDefined.GetText("队伍中存在尚未出战的英雄，是否确认战斗");
+                    var tips = LangDefined.GetText("队伍中存在尚未出战的英雄，是否确认战斗");
                     AlertInfo info = new AlertInfo();
                     info.title = LangDefined.GetText("提示");
                     // The extra data carries the "do not remind today" label and the preference
                     // key 107 it writes to.
                     info.extraData = new object[] { LangDefined.GetText("今日不再提示"), (byte)107, (uint)0, true };
-                    info.message = str;
+                    info.message = tips;
                     info.OnConfirm = (p) =>
                     {
                         

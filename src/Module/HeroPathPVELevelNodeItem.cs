@@ -837,12 +837,12 @@ namespace Dalnoro.Module
                 {
                     if (!TimeManager.IsInTodayTimeLocal(PrefsManager.GetNoAlertTime((byte)(NoPromptAlertType.HeroPathPVE), 0)))//传type值用于查询
                     {
-                        string str = LangDefined.GetText("队伍中存在尚未出战的英雄，是否确认战斗");
+                        string tips = LangDefined.GetText("队伍中存在尚未出战的英雄，是否确认战斗");
 
                         AlertInfo ai = new AlertInfo();
                         ai.title = LangDefined.GetText("提示");
                         ai.extraData = new object[] { LangDefined.GetText("今日不再提示"), (byte)NoPromptAlertType.HeroPathPVE, 0u, true };//extradata：文本、type、参数、是否显示今日不再提示复选框
-                        ai.message = str;
+                        ai.message = tips;
                         // The confirm branch repeats the fight request below, since the alert
                         // returns early here.
                         ai.OnConfirm = delegate (object p)

@@ -15,10 +15,10 @@ namespace Dalnoro.Module {
         BattleInfoPanelHurtAward _hurtAward;
 
         public override void Awake() {
-            HotfixItem temp = base.transform.Find( "HurtBox" ).AddComponent<HotfixItem>();
-            temp.InitWithHotfixName( typeof( BattleInfoPanelHurtAward ).Name );
+            HotfixItem hurtBoxItem = base.transform.Find( "HurtBox" ).AddComponent<HotfixItem>();
+            hurtBoxItem.InitWithHotfixName( typeof( BattleInfoPanelHurtAward ).Name );
             // The child panel is created once here, and every later Init reuses it.
-            _hurtAward = temp.panel as BattleInfoPanelHurtAward;
+            _hurtAward = hurtBoxItem.panel as BattleInfoPanelHurtAward;
         }
 
         public void Init() {
@@ -31,10 +31,10 @@ namespace Dalnoro.Module {
                             // The first related activity of type "pilePrize" drives the bar. Any
                             // later matches are ignored.
                             for( int i = 0 ; i < info.definition.relationIds.Length ; i++ ) {
-                                ActivityInfo temp = ActivityManager.GetActivityInfo( info.definition.relationIds[ i ] );
-                                if( temp.definition.type == "pilePrize" ) {
+                                ActivityInfo relatedInfo = ActivityManager.GetActivityInfo( info.definition.relationIds[ i ] );
+                                if( relatedInfo.definition.type == "pilePrize" ) {
                                     _hurtAward.gameObject.SetActive( true );
-                                    _hurtAward.Init( temp );
+                                    _hurtAward.Init( relatedInfo );
                                     return;
                                 }
                             }

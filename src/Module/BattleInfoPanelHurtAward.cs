@@ -83,15 +83,15 @@ namespace Dalnoro.Module {
                 if( HotfixActivityManager.activityTimeLimitBossHandler.noGetedList.Contains( info.Definition.subId ) ) {
                     for( int j = 0 ; j < info.Definition.getList.list.Count ; j++ ) {
                         AwardInfoDefinition award = info.Definition.getList.list[ j ];
-                        AwardInfoDefinition temp = awards.Find( ( p ) => { return p.type == award.type && p.id == award.id; } );
-                        if( temp == null ) {
-                            temp = new AwardInfoDefinition() {
+                        AwardInfoDefinition mergedAward = awards.Find( ( p ) => { return p.type == award.type && p.id == award.id; } );
+                        if( mergedAward == null ) {
+                            mergedAward = new AwardInfoDefinition() {
                                 id = award.id ,
                                 type = award.type
                             };
-                            awards.Add( temp );
+                            awards.Add( mergedAward );
                         }
-                        temp.count += award.count;
+                        mergedAward.count += award.count;
                     }
                     // Damage that passes every step keeps adding rewards through the last step.
                     if( hurt < info.Definition.stepMax ) {
@@ -131,11 +131,11 @@ namespace Dalnoro.Module {
             }
 
             List<PilePrizeInfo> list = HotfixActivityManager.activityTimeLimitBossHandler.GetPileList( _pilePrize );
-            PilePrizeInfo temp = null;
+            PilePrizeInfo stepInfo = null;
             int haveGetNum = 0;
             for( int i = 0 ; i < list.Count ; i++ ) {
                 PilePrizeInfo info = list[ i ];
-                temp = info;
+                stepInfo = info;
                 if( HotfixActivityManager.activityTimeLimitBossHandler.noGetedList.Contains( info.Definition.subId ) ) {
                     haveGetNum++;
                     if( hurt < info.Definition.stepMax ) {
@@ -144,11 +144,11 @@ namespace Dalnoro.Module {
                 }
             }
 
-            if( null != temp ) {
+            if( null != stepInfo ) {
                 this._boxLabel.text = string.Format( "x{0}" , haveGetNum );
                 // Once damage passes the last step, the value goes above 1.
-                _bar.value = ( hurt ) / ( float ) temp.Definition.stepMax;
-                this._proLabel.text = string.Format( "{0}/{1}" , TextUtil.ShowGetNum( hurt ) , TextUtil.ShowGetNum( temp.Definition.stepMax ) );
+                _bar.value = ( hurt ) / ( float ) stepInfo.Definition.stepMax;
+                this._proLabel.text = string.Format( "{0}/{1}" , TextUtil.ShowGetNum( hurt ) , TextUtil.ShowGetNum( stepInfo.Definition.stepMax ) );
             }
         }
 

@@ -27,10 +27,10 @@ namespace Dalnoro.Module
             _baseInfo = obj as HotfixCurrencyLoopBaseInfo;
             if (_baseInfo.hotfixExtendedDict != null)
             {
-                object o;
-                if (_baseInfo.hotfixExtendedDict.TryGetValue("info", out o))
+                object infoObj;
+                if (_baseInfo.hotfixExtendedDict.TryGetValue("info", out infoObj))
                 {
-                    equipInfo = o as EquipInfo;
+                    equipInfo = infoObj as EquipInfo;
                 }
             }
         }

@@ -132,8 +132,8 @@ namespace Dalnoro.Module
             var rows = new List<UI.HotfixCurrencyLoopBaseInfo> (_taskSvList.datasList);
             for (var i = 0; i < rows.Count; i++) {
                 var baseInfo = rows [i];
-                object o;
-                var questInfo = baseInfo.hotfixExtendedDict.TryGetValue ("QuestInfo", out o) ? o as App.Quest.QuestInfo : null;
+                object questObj;
+                var questInfo = baseInfo.hotfixExtendedDict.TryGetValue ("QuestInfo", out questObj) ? questObj as App.Quest.QuestInfo : null;
                 // Matches by reference, so a row only changes if the manager hands back the same
                 // QuestInfo instances that are in the list.
                 if (obj.IndexOf (questInfo) != -1) {

@@ -43,12 +43,12 @@ namespace Dalnoro.Module
             HotfixCurrencyLoopBaseInfo baseInfo = obj as HotfixCurrencyLoopBaseInfo;
             if (baseInfo != null && baseInfo.hotfixExtendedDict != null)
             {
-                object temp;
+                object infoObj;
                 // Rows without an "info" entry keep their previous _rankInfo, and RefreshUI draws
                 // whatever is stored.
-                if (baseInfo.hotfixExtendedDict.TryGetValue("info", out temp))
+                if (baseInfo.hotfixExtendedDict.TryGetValue("info", out infoObj))
                 {
-                    _rankInfo = temp as GuildRankInfo;
+                    _rankInfo = infoObj as GuildRankInfo;
                 }
             }
         }

@@ -40,10 +40,10 @@ namespace Dalnoro.Module
             _best.SetActive(false);
             if (_baseInfo.hotfixExtendedDict!=null)
             {
-                object temp;
-                if (_baseInfo.hotfixExtendedDict.TryGetValue("info", out temp))
+                object infoObj;
+                if (_baseInfo.hotfixExtendedDict.TryGetValue("info", out infoObj))
                 {
-                    _info = temp as GuildRedPackeUserInfo;
+                    _info = infoObj as GuildRedPackeUserInfo;
                 }
                 object best;
                 // Only the presence of the "best" key matters; its value is never read.

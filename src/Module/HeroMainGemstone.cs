@@ -40,12 +40,12 @@ namespace Dalnoro.Module
             // another refresh.
             HeroManager.OnHeroLevelUpEvent -= OnHeroLevelUpEvent;
             List<EquipGemstoneInfo> gemstoneInfos = null;
-            object o;
-            if (_heroInfo.emptyHotObject != null && _heroInfo.emptyHotObject.TryGetValue("Gem", out o))
+            object gemObj;
+            if (_heroInfo.emptyHotObject != null && _heroInfo.emptyHotObject.TryGetValue("Gem", out gemObj))
             {
                 // Assumes the "Gem" entry is a List<EquipGemstonePartInfo>; any other type makes
                 // the cast null and Find throws.
-                var part = (o as List<EquipGemstonePartInfo>).Find(p => p.part == _part);
+                var part = (gemObj as List<EquipGemstonePartInfo>).Find(p => p.part == _part);
                 if (part != null)
                 {
                     gemstoneInfos = part.list;

@@ -75,9 +75,9 @@ namespace Dalnoro.Module {
         /// </summary>
         public override void Init(object obj) {
             _baseInfo = obj as HotfixCurrencyLoopBaseInfo;
-            object temp;
-            if (_baseInfo.hotfixExtendedDict != null && _baseInfo.hotfixExtendedDict.TryGetValue("def", out temp))
-                _def = temp as CustomizeShowDefinition;
+            object defObj;
+            if (_baseInfo.hotfixExtendedDict != null && _baseInfo.hotfixExtendedDict.TryGetValue("def", out defObj))
+                _def = defObj as CustomizeShowDefinition;
         }
 
         public override void OnDestory() {
@@ -184,9 +184,9 @@ namespace Dalnoro.Module {
 
         public override void Init(object obj) {
             _baseInfo = obj as HotfixCurrencyLoopBaseInfo;
-            object temp;
-            if (_baseInfo.hotfixExtendedDict != null && _baseInfo.hotfixExtendedDict.TryGetValue("def", out temp))
-                _def = temp as CustomizeShowDefinition;
+            object defObj;
+            if (_baseInfo.hotfixExtendedDict != null && _baseInfo.hotfixExtendedDict.TryGetValue("def", out defObj))
+                _def = defObj as CustomizeShowDefinition;
         }
 
         public override void OnDestory() {
@@ -268,9 +268,9 @@ namespace Dalnoro.Module {
 
         public override void Init(object obj) {
             _baseInfo = obj as HotfixCurrencyLoopBaseInfo;
-            object temp;
-            if (_baseInfo.hotfixExtendedDict != null && _baseInfo.hotfixExtendedDict.TryGetValue("def", out temp))
-                _def = temp as SkinDefinition;
+            object defObj;
+            if (_baseInfo.hotfixExtendedDict != null && _baseInfo.hotfixExtendedDict.TryGetValue("def", out defObj))
+                _def = defObj as SkinDefinition;
         }
 
         public override void OnDestory() {
@@ -358,9 +358,9 @@ namespace Dalnoro.Module {
 
         public override void Init(object obj) {
             _baseInfo = obj as HotfixCurrencyLoopBaseInfo;
-            object temp;
-            if (_baseInfo.hotfixExtendedDict != null && _baseInfo.hotfixExtendedDict.TryGetValue("def", out temp))
-                _def = temp as FaeriesDefinition;
+            object defObj;
+            if (_baseInfo.hotfixExtendedDict != null && _baseInfo.hotfixExtendedDict.TryGetValue("def", out defObj))
+                _def = defObj as FaeriesDefinition;
         }
 
         public override void OnDestory() {

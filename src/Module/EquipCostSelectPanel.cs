@@ -71,12 +71,12 @@ namespace Dalnoro.Module
                 // entries so that each one can be picked on its own.
                 if (def.part == (byte)HeroPart.INSCRIPTION)//铭文要单独处理
                 {
-                    List<EquipInfo> temp = new List<EquipInfo>();
-                    temp.AddRange(list);
+                    List<EquipInfo> sourceList = new List<EquipInfo>();
+                    sourceList.AddRange(list);
                     list.Clear();
-                    for (int i = 0; i < temp.Count; i++)
+                    for (int i = 0; i < sourceList.Count; i++)
                     {
-                        EquipInfo info = temp[i];
+                        EquipInfo info = sourceList[i];
                         EquipInscriptionGroupInfo groupInfo = Hotfix.HotEquipInfoUtil.GetEquipInscriptionGroupInfo(info);
                         if (groupInfo != null && groupInfo.dict.Count > 0)
                         {
@@ -121,19 +121,19 @@ namespace Dalnoro.Module
         {
             if (equipInfo.count > groupInfo.dict.Count)
             {
-                EquipInfo temp = EquipInfo.CopyValueOnly(equipInfo);
-                temp.count = equipInfo.count - groupInfo.dict.Count;
-                equipList.Add(temp);
+                EquipInfo copyInfo = EquipInfo.CopyValueOnly(equipInfo);
+                copyInfo.count = equipInfo.count - groupInfo.dict.Count;
+                equipList.Add(copyInfo);
             }
             List<EquipInscriptionInfo> list = groupInfo.GetListAndSort();
             // Shows the sorted inscriptions in reverse order.
             list.Reverse();
             foreach (var item in list)
             {
-                EquipInfo temp = EquipInfo.CopyValueOnly(equipInfo);
-                temp.count = (int)1;
-                Hotfix.HotEquipInfoUtil.SetEquipInscriptionInfo(temp, item);
-                equipList.Add(temp);
+                EquipInfo copyInfo = EquipInfo.CopyValueOnly(equipInfo);
+                copyInfo.count = (int)1;
+                Hotfix.HotEquipInfoUtil.SetEquipInscriptionInfo(copyInfo, item);
+                equipList.Add(copyInfo);
             }
         }
 
@@ -204,12 +204,12 @@ namespace Dalnoro.Module
         /// </summary>
         int SelectAll()
         {
-            int temp = 0;
+            int total = 0;
             for (int i = 0; i < selectList.Count; i++)
             {
-                temp += selectList[i].count;
+                total += selectList[i].count;
             }
-            return temp;
+            return total;
         }
 
         public override void Start()

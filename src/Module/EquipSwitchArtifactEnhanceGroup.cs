@@ -61,21 +61,21 @@ namespace Dalnoro.Module
                 else
                 {
                     _noLabel.gameObject.SetActive(false);
-                    int temp = 0;
+                    int rowIndex = 0;
                     foreach (var item in dict)
                     {
                         // The loop keeps going after the rows run out but only fills up to
                         // _itemList.Count.
-                        if (temp < _itemList.Count)
+                        if (rowIndex < _itemList.Count)
                         {
-                            var panel = _itemList[temp];
+                            var panel = _itemList[rowIndex];
                             panel.gameObject.SetActive(true);
                             panel.Init(item.Key, item.Value);
-                            temp += 1;
+                            rowIndex += 1;
                         }
                     }
 
-                    for (int i = temp; i < _itemList.Count; i++)
+                    for (int i = rowIndex; i < _itemList.Count; i++)
                     {
                         _itemList[i].gameObject.SetActive(false);
                     }

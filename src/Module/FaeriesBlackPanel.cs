@@ -128,9 +128,9 @@ namespace Dalnoro.Module
             }
             else if (obj is object[])
             {
-                var temp = obj as object[];
-                _faeriesInfo = temp[0] as FaeriesInfo;
-                _isDecompos = (bool) temp[1];
+                var args = obj as object[];
+                _faeriesInfo = args[0] as FaeriesInfo;
+                _isDecompos = (bool) args[1];
             }
 
             // AddItem adds to existing entries, so the list must be cleared here or totals from
@@ -200,13 +200,13 @@ namespace Dalnoro.Module
             {
                 return;
             }
-            var temp = _itemList.Find((p) => { return p.type == type && p.id == id; });
-            if (temp == null)
+            var getInfo = _itemList.Find((p) => { return p.type == type && p.id == id; });
+            if (getInfo == null)
             {
-                temp = new ItemGetInfo() {type = type, id = id};
-                _itemList.Add(temp);
+                getInfo = new ItemGetInfo() {type = type, id = id};
+                _itemList.Add(getInfo);
             }
-            temp.count += num;
+            getInfo.count += num;
         }
         
         /// <summary>

@@ -69,9 +69,9 @@ namespace Dalnoro.Module
 			_attrGrid = _info.transform.Find("Attr").GetComponent<UIGrid>();
 			for (int i = 0; i < _attrGrid.transform.childCount; i++)
 			{
-				var temp = _attrGrid.transform.GetChild(i).GetComponent<UILabel>();
-				_attrLabels.Add(temp);
-				_valueLabels.Add(temp.transform.Find("ValueLabel").GetComponent<UILabel>());
+				var attrLabel = _attrGrid.transform.GetChild(i).GetComponent<UILabel>();
+				_attrLabels.Add(attrLabel);
+				_valueLabels.Add(attrLabel.transform.Find("ValueLabel").GetComponent<UILabel>());
 			}
 		}
 

@@ -567,10 +567,10 @@ namespace Dalnoro.Module
             List<HotfixCurrencyLoopBaseInfo> logList = new List<HotfixCurrencyLoopBaseInfo>();
             for (int i = 0; i < _infoList.Count; i++)
             {
-                HotfixCurrencyLoopBaseInfo temp = new HotfixCurrencyLoopBaseInfo();
-                temp.hotfixExtendedDict = new Dictionary<string, object>();
-                temp.hotfixExtendedDict["info"] = _infoList[i];
-                logList.Add(temp);
+                HotfixCurrencyLoopBaseInfo rowInfo = new HotfixCurrencyLoopBaseInfo();
+                rowInfo.hotfixExtendedDict = new Dictionary<string, object>();
+                rowInfo.hotfixExtendedDict["info"] = _infoList[i];
+                logList.Add(rowInfo);
             }
             _svList.Init(logList);
         }

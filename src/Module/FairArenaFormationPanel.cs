@@ -73,20 +73,20 @@ namespace Dalnoro.Module
         /// </summary>
         private void LoadHeroListFromUI()
         {
-            List<FightSettingInfo> temp = FairArenaManager.tempFormationList;
-            temp.Clear();
+            List<FightSettingInfo> formationList = FairArenaManager.tempFormationList;
+            formationList.Clear();
             for (int itemIndex = 0; itemIndex < _items.Count; itemIndex++)
             {
                 List<ArenaChampionFormationHeroIcon> icons = _items[itemIndex].GetIcons();
                 FightSettingInfo fightSettingInfo = null;
-                if (itemIndex < temp.Count)
+                if (itemIndex < formationList.Count)
                 {
-                    fightSettingInfo = temp[itemIndex];
+                    fightSettingInfo = formationList[itemIndex];
                 }
                 else
                 {
                     fightSettingInfo = new FightSettingInfo();
-                    temp.Add(fightSettingInfo);
+                    formationList.Add(fightSettingInfo);
                 }
                 // Team slots use consecutive fight way types from the base. For example, a base of
                 // 10 gives 10, 11 and 12 for teams one to three.
@@ -275,13 +275,13 @@ namespace Dalnoro.Module
                 icon.Init(heroInfo);
             }
 
-            List<FightSettingInfo> temp = FairArenaManager.tempFormationList;
+            List<FightSettingInfo> formationList = FairArenaManager.tempFormationList;
             for (int itemIndex = 0; itemIndex < _items.Count; itemIndex++)
             {
                 FightSettingInfo fightSettingInfo = null;
-                if (itemIndex < temp.Count)
+                if (itemIndex < formationList.Count)
                 {
-                    fightSettingInfo = temp[itemIndex];
+                    fightSettingInfo = formationList[itemIndex];
                     _items[itemIndex].RefreshFight(fightSettingInfo);
                 }
             }
@@ -289,10 +289,10 @@ namespace Dalnoro.Module
 
         private FightPositionInfo GetHeroByIndex(int type, int cellIndex)
         {
-            List<FightSettingInfo> temp = FairArenaManager.tempFormationList;
-            if (type != -1 && type < temp.Count)
+            List<FightSettingInfo> formationList = FairArenaManager.tempFormationList;
+            if (type != -1 && type < formationList.Count)
             {
-                FightSettingInfo fightSettingInfo = temp[type];
+                FightSettingInfo fightSettingInfo = formationList[type];
                 for (int i = 0; i < fightSettingInfo.list.Count; i++)
                 {
                     if (fightSettingInfo.list[i].cellIndex == cellIndex)
@@ -311,12 +311,12 @@ namespace Dalnoro.Module
         /// </summary>
         private FightPositionInfo GetIndexByHeroInfo(HeroInfo info, out int type)
         {
-            List<FightSettingInfo> temp = FairArenaManager.tempFormationList;
+            List<FightSettingInfo> formationList = FairArenaManager.tempFormationList;
             type = -1;
-            for (int itemIndex = 0; itemIndex < temp.Count; itemIndex++)
+            for (int itemIndex = 0; itemIndex < formationList.Count; itemIndex++)
             {
                 type = itemIndex;
-                FightSettingInfo fightSettingInfo = temp[itemIndex];
+                FightSettingInfo fightSettingInfo = formationList[itemIndex];
                 for (int i = 0; i < fightSettingInfo.list.Count; i++)
                 {
                     if (fightSettingInfo.list[i].uid == info.uid)
@@ -334,12 +334,12 @@ namespace Dalnoro.Module
         /// </summary>
         private int GetFreeHeroIndex(out int type)
         {
-            List<FightSettingInfo> temp = FairArenaManager.tempFormationList;
+            List<FightSettingInfo> formationList = FairArenaManager.tempFormationList;
             type = -1;
-            for (int itemIndex = 0; itemIndex < temp.Count; itemIndex++)
+            for (int itemIndex = 0; itemIndex < formationList.Count; itemIndex++)
             {
                 type = itemIndex;
-                FightSettingInfo fightSettingInfo = temp[itemIndex];
+                FightSettingInfo fightSettingInfo = formationList[itemIndex];
                 for (int i = 0; i < fightSettingInfo.list.Count; i++)
                 {
                     if (fightSettingInfo.list[i].uid == 0)
@@ -365,10 +365,10 @@ namespace Dalnoro.Module
                 info.uid = 0;
                 info.unitId = 0;
 
-                List<FightSettingInfo> temp = FairArenaManager.tempFormationList;
-                if (type < temp.Count && type < _items.Count)
+                List<FightSettingInfo> formationList = FairArenaManager.tempFormationList;
+                if (type < formationList.Count && type < _items.Count)
                 {
-                    FightSettingInfo fightSettingInfo = temp[type];
+                    FightSettingInfo fightSettingInfo = formationList[type];
                     _items[type].RefreshFight(fightSettingInfo);
                 }
             }
@@ -664,13 +664,13 @@ namespace Dalnoro.Module
                 target.InitPet(sourceInfo.headIconId);
                 target.SetUid((sourceInfo.uid));
 
-                List<FightSettingInfo> temp = FairArenaManager.tempFormationList;
+                List<FightSettingInfo> formationList = FairArenaManager.tempFormationList;
                 for (int itemIndex = 0; itemIndex < _items.Count; itemIndex++)
                 {
                     FightSettingInfo fightSettingInfo = null;
-                    if (itemIndex < temp.Count)
+                    if (itemIndex < formationList.Count)
                     {
-                        fightSettingInfo = temp[itemIndex];
+                        fightSettingInfo = formationList[itemIndex];
                         _items[itemIndex].RefreshFight(fightSettingInfo);
                     }
                 }

@@ -110,10 +110,10 @@ namespace Dalnoro.Module
             List<HotfixCurrencyLoopBaseInfo> baseInfos = new List<HotfixCurrencyLoopBaseInfo>();
             foreach (var tInfo in infos)
             {
-                HotfixCurrencyLoopBaseInfo temp = new HotfixCurrencyLoopBaseInfo();
-                temp.hotfixExtendedDict = new Dictionary<string, object>();
-                temp.hotfixExtendedDict["info"] = tInfo;
-                baseInfos.Add(temp);
+                HotfixCurrencyLoopBaseInfo rowInfo = new HotfixCurrencyLoopBaseInfo();
+                rowInfo.hotfixExtendedDict = new Dictionary<string, object>();
+                rowInfo.hotfixExtendedDict["info"] = tInfo;
+                baseInfos.Add(rowInfo);
             }
 
             // With no entries, the empty marker is shown.

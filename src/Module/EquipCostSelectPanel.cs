@@ -131,7 +131,7 @@ namespace Dalnoro.Module
             foreach (var item in list)
             {
                 EquipInfo copyInfo = EquipInfo.CopyValueOnly(equipInfo);
-                copyInfo.count = (int)1;
+                copyInfo.count = 1;
                 Hotfix.HotEquipInfoUtil.SetEquipInscriptionInfo(copyInfo, item);
                 equipList.Add(copyInfo);
             }

@@ -229,8 +229,8 @@ namespace Dalnoro.Module
                         NoviceItem item;
                         if (index >= _daylistItem.Count)
                         {
-                            GameObject temp = NGUITools.AddChild(_dayGrid.gameObject, this._dayItem);
-                            _daylistItem.Add(temp);
+                            GameObject dayObj = NGUITools.AddChild(_dayGrid.gameObject, this._dayItem);
+                            _daylistItem.Add(dayObj);
                         }
                         item = _daylistItem[index].GetComponent<NoviceItem>();
                         if (item == null)
@@ -369,33 +369,33 @@ namespace Dalnoro.Module
             {
                 // Box items are pooled. Existing ones are reused by position and new ones created
                 // only when this week has more boxes than the pool.
-                FourteenGroupBoxItem temp = null;
+                FourteenGroupBoxItem boxItem = null;
                 if (_iconList.Count > i)
                 {
-                    temp = _iconList[i];
-                    temp.gameObject.SetActive(true);
+                    boxItem = _iconList[i];
+                    boxItem.gameObject.SetActive(true);
                 }
                 else
                 {
                     var hotFix = NGUITools.AddChild(_bottomIconsParent, _boxPerfab).GetComponent<HotfixItem>();
-                    temp = hotFix.panel as FourteenGroupBoxItem;
-                    if (temp == null)
+                    boxItem = hotFix.panel as FourteenGroupBoxItem;
+                    if (boxItem == null)
                     {
                         // A fresh prefab may not have its hotfix panel bound yet, so it is bound
                         // by class name.
                         hotFix.InitWithHotfixName(typeof(FourteenGroupBoxItem).Name);
-                        temp = hotFix.panel as FourteenGroupBoxItem;
+                        boxItem = hotFix.panel as FourteenGroupBoxItem;
                     }
-                    _iconList.Add(temp);
+                    _iconList.Add(boxItem);
                 }
 
-                temp.Init(boxList[i]);
+                boxItem.Init(boxList[i]);
 
                 if (!_advance)
                     // 位置计算
-                    temp.transform.localPosition = Vector3.right * barLength * ((float)boxList[i].Definition.needScore / sumScore1);
+                    boxItem.transform.localPosition = Vector3.right * barLength * ((float)boxList[i].Definition.needScore / sumScore1);
                 else
-                    temp.transform.localPosition = Vector3.right * barLength * ((boxList[i].Definition.needScore - sumScore1) / (float)(sumScore2 - sumScore1));
+                    boxItem.transform.localPosition = Vector3.right * barLength * ((boxList[i].Definition.needScore - sumScore1) / (float)(sumScore2 - sumScore1));
             }
         }
 
@@ -406,13 +406,13 @@ namespace Dalnoro.Module
             {
                 for (int i = 0; i < currentList.Count; i++)
                 {
-                    NoviceInfo temp = currentList[i];
-                    if (temp.Definition != null) {
+                    NoviceInfo noviceInfo = currentList[i];
+                    if (noviceInfo.Definition != null) {
                         // An out-of-range subIndex yields an empty list, which RefreshTaskItemList
                         // then shows as no tasks.
                         if (_daylist.Count > subIndex) {
-                            if (temp.Definition.day == _daylist[subIndex]) {
-                                _currentList.Add(temp);
+                            if (noviceInfo.Definition.day == _daylist[subIndex]) {
+                                _currentList.Add(noviceInfo);
                             }
                         }
                     }
@@ -441,8 +441,8 @@ namespace Dalnoro.Module
                     ActivityNewNoviceItem item;
                     if (index >= _taskList.Count)
                     {
-                        GameObject temp = NGUITools.AddChild(_taskGrid.gameObject, this._taskItem);
-                        _taskList.Add(temp);
+                        GameObject taskObj = NGUITools.AddChild(_taskGrid.gameObject, this._taskItem);
+                        _taskList.Add(taskObj);
                     }
                     // Indexing by i works because index and i always advance together.
                     item = _taskList[i].GetComponent<ActivityNewNoviceItem>();

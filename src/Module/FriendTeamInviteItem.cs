@@ -51,12 +51,12 @@ namespace Dalnoro.Module
             // The leader badge panel is raised one order above the row, so it draws on top when
             // rows are pooled in a loop list.
             UIUtil.UpdatePanelOrder(leaderPanel, 1);
-            var temp = obj as HotfixCurrencyLoopBaseInfo;
-            if (temp != null)
+            var baseInfo = obj as HotfixCurrencyLoopBaseInfo;
+            if (baseInfo != null)
             {
                 // Data comes through the loop list's extended dictionary under "Info". If obj is
                 // not that base type, the previous info is kept.
-                info = temp.hotfixExtendedDict["Info"] as FriendTeamInviteInfo;
+                info = baseInfo.hotfixExtendedDict["Info"] as FriendTeamInviteInfo;
             }
         }
 

@@ -155,7 +155,7 @@ namespace Dalnoro.Module
         {
             fightPowerLabel.text = info.fightPower.ToString();
             formationGroup.Init(info.heros, 100, -1);
-            PetNewInfo temp = null;
+            PetNewInfo petInfo = null;
             object petListObj;
             // The pet list is optional extra data. Only its first entry is shown, and null clears
             // the pet slot.
@@ -164,20 +164,20 @@ namespace Dalnoro.Module
                 var petList = petListObj as System.Collections.Generic.List<PetNewInfo>;
                 if (petList != null && petList.Count > 0)
                 {
-                    temp = petList[0];
+                    petInfo = petList[0];
                 }
             }
-            pet.Init(temp);
+            pet.Init(petInfo);
         }
 
         void RefreshSelfFormation(FightSettingInfo info)
         {
             int fightPower = 0;
-            PetNewInfo temp = null;
+            PetNewInfo petInfo = null;
             uint uid = 0;
             if (info.petList != null && info.petList.Count > 0)
             {
-                temp = PetNewManager.GetPetInfoByUid(info.petList[0].uid);
+                petInfo = PetNewManager.GetPetInfoByUid(info.petList[0].uid);
                 uid = info.petList[0].uid;
             }
             System.Collections.Generic.List<HeroInfo> heroInfos = new System.Collections.Generic.List<HeroInfo>();
@@ -198,7 +198,7 @@ namespace Dalnoro.Module
             }
             fightPowerLabel.text = fightPower.ToString();
             formationGroup.Init(heroInfos, 100, -1);
-            pet.Init(temp);
+            pet.Init(petInfo);
         }
 
         void ClearForamtion()

@@ -134,13 +134,13 @@ namespace Dalnoro.Module
             var s = source as PetNewPositionItem;
             var t = target as PetNewPositionItem;
             // Dropping onto an empty slot leaves the data as it is.
-            PetNewInfo temp = t.petInfo;
-            if (temp != null)
+            PetNewInfo targetPet = t.petInfo;
+            if (targetPet != null)
             {
                 int indexA = _petSubPanel.GetIndexByItem(s);
                 int indexB = _petSubPanel.GetIndexByItem(t);
                 GearManager.tempPetInfo[indexB] = s.petInfo;
-                GearManager.tempPetInfo[indexA] = temp;
+                GearManager.tempPetInfo[indexA] = targetPet;
             }
             return 0;
         }

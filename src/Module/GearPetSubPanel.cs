@@ -156,9 +156,9 @@ namespace Dalnoro.Module
                 // Listeners swap the GearManager data before the views are swapped, so both stay
                 // in the same order.
                 DispatchDragReplacing(itemSource, itemTarget);
-                PetNewInfo temp = itemTarget.petInfo;
+                PetNewInfo targetPet = itemTarget.petInfo;
                 itemTarget.Init(itemSource.petInfo);
-                itemSource.Init(temp);
+                itemSource.Init(targetPet);
                 // The dragged model was moved by the drag deltas, so both models are reset to the
                 // centre of their slots.
                 itemTarget.GetModel().transform.localPosition = Vector3.zero;

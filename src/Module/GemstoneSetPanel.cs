@@ -89,28 +89,28 @@ namespace Dalnoro.Module
 		{
 			_nameLabel.text = _itemInfo.definition.name;
 			_icon.Init(_itemInfo);
-			GemstoneDefinition temp;
+			GemstoneDefinition gemDef;
 			// Fair-arena heroes are shown the stats of the gem's highest level. Other heroes see
 			// level 1.
 			if (_heroInfo.passHotData.ContainsKey("FairArena"))
 			{
 				var max = GemstoneDefined.GetInstance().GetGemstoneMax(_itemInfo.itemId);
-				temp=GemstoneDefined.GetInstance().GetGemstoneDefinition(_itemInfo.itemId, max);
+				gemDef=GemstoneDefined.GetInstance().GetGemstoneDefinition(_itemInfo.itemId, max);
 			}
 			else
             {
-				temp = GemstoneDefined.GetInstance().GetGemstoneDefinition(_itemInfo.itemId, 1);
+				gemDef = GemstoneDefined.GetInstance().GetGemstoneDefinition(_itemInfo.itemId, 1);
 			}
 			
-			if (temp != null)
+			if (gemDef != null)
 			{
 				if (_nameList.Count > 0)
 				{
-					SetAttr(_nameList[0], _valueList[0], temp.baseAttr, temp.baseValue);
+					SetAttr(_nameList[0], _valueList[0], gemDef.baseAttr, gemDef.baseValue);
 				}
 				if (_nameList.Count > 1)
 				{
-					SetAttr(_nameList[1], _valueList[1], temp.exCampAttr, temp.exCampValue, temp.exCamp);
+					SetAttr(_nameList[1], _valueList[1], gemDef.exCampAttr, gemDef.exCampValue, gemDef.exCamp);
 				}
 				// Only the first two attribute rows are used: base and camp bonus. Extra rows in
 				// the prefab stay hidden.
@@ -119,7 +119,7 @@ namespace Dalnoro.Module
 					_nameList[i].gameObject.SetActive(false);
 				}
 				// Greying is only visual. OnSetClick repeats the same-type check.
-				_setButton.GetComponent<UIWidget>()?.SetGray(typeListTemp.Contains(temp.type));
+				_setButton.GetComponent<UIWidget>()?.SetGray(typeListTemp.Contains(gemDef.type));
 			}
 		}
 
@@ -139,14 +139,14 @@ namespace Dalnoro.Module
 				// hero's camp is shown greyed, with its name greyed as well.
 				if (camp != 0)
 				{
-					var temp = string.Format("+{0}({1})", AttributeDefined.GetInstance().GetShowValue(attrDefinition, value), UnitCamp.GetName(camp));
+					var valueText = string.Format("+{0}({1})", AttributeDefined.GetInstance().GetShowValue(attrDefinition, value), UnitCamp.GetName(camp));
 					if (_heroInfo.definition.camp == camp)
 					{
-						valueLabel.text = temp;
+						valueLabel.text = valueText;
 					}
 					else
 					{
-						valueLabel.text = GetGray(temp);
+						valueLabel.text = GetGray(valueText);
 						nameLabel.text = GetGray(nameLabel.text);
 					}
 				}
@@ -205,25 +205,25 @@ namespace Dalnoro.Module
 
 		private void OnSetClick(GameObject go)
 		{
-			GemstoneDefinition temp;
+			GemstoneDefinition gemDef;
 
 			if (_heroInfo.passHotData.ContainsKey("FairArena"))
             {
 				// The check uses the level-1 definition in both flows. GetGemstoneDefinition must
-				// not return null here, because temp.type is read without a check.
-				temp = GemstoneDefined.GetInstance().GetGemstoneDefinition(_itemInfo.itemId, 1);
-				if (typeListTemp.Contains(temp.type))
+				// not return null here, because gemDef.type is read without a check.
+				gemDef = GemstoneDefined.GetInstance().GetGemstoneDefinition(_itemInfo.itemId, 1);
+				if (typeListTemp.Contains(gemDef.type))
 				{
 					UIManager.ShowFloatTips("不能镶嵌相同类型的宝石");
 					return;
 				}
 				// Fair-arena heroes send the gem id and slot index, not the item.
-				FairArenaManager.SetHeroGemStone(_heroInfo, _part, (uint)_index, temp.gemId);
+				FairArenaManager.SetHeroGemStone(_heroInfo, _part, (uint)_index, gemDef.gemId);
 			}
 			else
             {
-				temp = GemstoneDefined.GetInstance().GetGemstoneDefinition(_itemInfo.itemId, 1);
-				if (typeListTemp.Contains(temp.type))
+				gemDef = GemstoneDefined.GetInstance().GetGemstoneDefinition(_itemInfo.itemId, 1);
+				if (typeListTemp.Contains(gemDef.type))
 				{
 					UIManager.ShowFloatTips("不能镶嵌相同类型的宝石");
 					return;

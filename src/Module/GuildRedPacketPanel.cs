@@ -41,9 +41,9 @@ namespace Dalnoro.Module
             _listGroup.GuildRedPacketListItem = _prefabMount.GetGameObject("GuildRedPacketListItem");
             _listGroup.InitSv();
 
-            HotfixItem temp = transform.Find("LogGroup").AddComponent<HotfixItem>();
-            temp.InitWithHotfixName(typeof(GuildRedPacketLogGroup).Name);
-            _logGroup = temp.panel as GuildRedPacketLogGroup;
+            HotfixItem logItem = transform.Find("LogGroup").AddComponent<HotfixItem>();
+            logItem.InitWithHotfixName(typeof(GuildRedPacketLogGroup).Name);
+            _logGroup = logItem.panel as GuildRedPacketLogGroup;
             _logGroup.GuildRedPacketLogItem = _prefabMount.GetGameObject("GuildRedPacketLogItem");
             _logGroup.InitSv();
 

@@ -478,17 +478,17 @@ namespace Dalnoro.Module
                     // Waits out whatever remains of the interval since the press began, clamped to
                     // between 0.001 and _continuityInterval. Pressed 0.05 s ago with a 0.2 s
                     // interval gives 0.15 s.
-                    float temp = Time.time - _continuityTime;
-                    temp = _continuityInterval - temp;
-                    if (temp <= 0)
+                    float delay = Time.time - _continuityTime;
+                    delay = _continuityInterval - delay;
+                    if (delay <= 0)
                     {
-                        temp = 0.001f;
+                        delay = 0.001f;
                     }
-                    else if (temp > _continuityInterval)
+                    else if (delay > _continuityInterval)
                     {
-                        temp = _continuityInterval;
+                        delay = _continuityInterval;
                     }
-                    Tick.AddTimeoutInvoke(ContinuityToUp, temp);
+                    Tick.AddTimeoutInvoke(ContinuityToUp, delay);
                 }
                 _basics.RefreshResearchItems();
                 GuildResearchLevelInfo info = _curSelectItem.info;

@@ -81,13 +81,13 @@ namespace Dalnoro.Module
             var tParamList = new List<HotfixSortUtilInfo>();
             for (int i = 0; i < li.Count; i++)
             {
-                AttributeDefinition temp = li[i];
+                AttributeDefinition attrDef = li[i];
 
-                if (temp.passHotData.ContainsKey("des"))
+                if (attrDef.passHotData.ContainsKey("des"))
                 {
                     var info = new HotfixSortUtilInfo();
                     string sortIdStr;
-                    if(temp.passHotData.TryGetValue("sortId",out sortIdStr))
+                    if(attrDef.passHotData.TryGetValue("sortId",out sortIdStr))
                     {
                         // parameter5 is the sort key; attributes without sortId get Int64.MaxValue
                         // so they sort last.
@@ -98,7 +98,7 @@ namespace Dalnoro.Module
                         info.parameter5 = Int64.MaxValue;
                     }
 
-                    info.obj = temp;
+                    info.obj = attrDef;
                     tParamList.Add(info);
                 }
             }

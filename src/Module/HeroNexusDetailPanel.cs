@@ -76,10 +76,10 @@ namespace Dalnoro.Module
             if (heroIcons == null)
             {
                 heroIcons = new List<HeroNexusDetailHeroIcon>();
-                var temp = transform.Find("HeroGrid");
-                for (int i = 0; i < temp.childCount; i++)
+                var heroGrid = transform.Find("HeroGrid");
+                for (int i = 0; i < heroGrid.childCount; i++)
                 {
-                    var attrItem = temp.GetChild(i).GetOrAddHotfixItemComponent<HeroNexusDetailHeroIcon>();
+                    var attrItem = heroGrid.GetChild(i).GetOrAddHotfixItemComponent<HeroNexusDetailHeroIcon>();
                     heroIcons.Add(attrItem);
                 }
             }

@@ -60,14 +60,14 @@ namespace Dalnoro.Module
             if (data != null && data is HeroInfo)
             {
                 info = data as HeroInfo;
-                var temp = HotfixHeroUtil.CanOneClickLevelUp(info);
-                if (temp.canLevelUp)
+                var levelUpResult = HotfixHeroUtil.CanOneClickLevelUp(info);
+                if (levelUpResult.canLevelUp)
                 {
-                    canLevelUp = temp.canLevelUp;
-                    target = temp.target;
-                    Resources = temp.awardInfos;
-                    type = temp.type;
-                    levelup = temp.levelUp;
+                    canLevelUp = levelUpResult.canLevelUp;
+                    target = levelUpResult.target;
+                    Resources = levelUpResult.awardInfos;
+                    type = levelUpResult.type;
+                    levelup = levelUpResult.levelUp;
                 }
             }
             else 

@@ -64,25 +64,25 @@ namespace Dalnoro.Module
 
         private void RefreshUI()
         {
-            List<HeroInfo> temp = new List<HeroInfo>();
+            List<HeroInfo> showList = new List<HeroInfo>();
             if (_tab.SelectIndex == 0)
             {
-                temp.AddRange(_heroList);
+                showList.AddRange(_heroList);
             }
             else
             {
                 // Tab indices other than 0 are matched directly against definition.camp, so tab
                 // order must follow the camp numbers.
-                temp.AddRange(_heroList.FindAll(p => p.definition.camp == _tab.SelectIndex));
+                showList.AddRange(_heroList.FindAll(p => p.definition.camp == _tab.SelectIndex));
             }
             List<HotfixCurrencyLoopBaseInfo> heroList = new List<HotfixCurrencyLoopBaseInfo>();
             // Sorted by level, rank, camp, id and uid, giving a fixed order on every refresh.
-            temp.Sort(UnitSortUtil.HeroSort_Lv_Rank_Camp_Id_Uid);
-            for (int i = 0; i < temp.Count; i++)
+            showList.Sort(UnitSortUtil.HeroSort_Lv_Rank_Camp_Id_Uid);
+            for (int i = 0; i < showList.Count; i++)
             {
                 HotfixCurrencyLoopBaseInfo shopInfo = new HotfixCurrencyLoopBaseInfo();
                 shopInfo.hotfixExtendedDict = new System.Collections.Generic.Dictionary<string, object>();
-                shopInfo.hotfixExtendedDict["hero"] = temp[i];
+                shopInfo.hotfixExtendedDict["hero"] = showList[i];
                 heroList.Add(shopInfo);
             }
             // The empty notice shows when the current filter leaves no hero.

@@ -741,17 +741,17 @@ namespace Dalnoro.Module
                 for (int i = 0;i < heros.Count; i++)
                 {
                     var item = heros[i];
-                    var temp = HeroPathPVEManager.heros.Find(p => p.info.uid == item.uid);
-                    if (temp != null)
+                    var pathHero = HeroPathPVEManager.heros.Find(p => p.info.uid == item.uid);
+                    if (pathHero != null)
                     {
-                        list.Add(temp);
+                        list.Add(pathHero);
                     }
                     else
                     {
-                        temp = new HeroPathHeroInfo();
-                        temp.info = item;
-                        temp.hpRatio = 1;
-                        list.Add(temp);
+                        pathHero = new HeroPathHeroInfo();
+                        pathHero.info = item;
+                        pathHero.hpRatio = 1;
+                        list.Add(pathHero);
                     }
                 }
                 UIManager.ShowModule(HotfixUIModuleName.HeroRevivePanel,
@@ -796,8 +796,8 @@ namespace Dalnoro.Module
             // hero meets the limit.
             for (int i = 0; i < info.list.Count; i++)
             {
-                var temp = info.list[i];
-                var hero = HeroPathPVEManager.GetHeroInfo(temp.uid);
+                var posInfo = info.list[i];
+                var hero = HeroPathPVEManager.GetHeroInfo(posInfo.uid);
                 if (hero != null && hero.info != null && (!hero.isDie))
                 {
                     if (hero.info.level >= ProjectDefined.GetInstance().heroPathHeroLevelLimit || hero.info.uid > HeroPathPVEManager.UidAdd)
@@ -805,7 +805,7 @@ namespace Dalnoro.Module
                 }
                 else
                 {
-                    var accountHero = Dalnoro.App.Property.HeroManager.GetInfoByUid(temp.uid);
+                    var accountHero = Dalnoro.App.Property.HeroManager.GetInfoByUid(posInfo.uid);
                     if (accountHero != null && accountHero.level >= ProjectDefined.GetInstance().heroPathHeroLevelLimit)
                         lvl1Count++;
                 }

@@ -50,17 +50,17 @@ namespace Dalnoro.Module
             // components twice.
             if (_list.Count == 0)
             {
-                Transform temp;
+                Transform iconTran;
                 for (int i = 0; i < _grid.transform.childCount; i++)
                 {
                     // The last two grid children get no icon, so the icon count is childCount - 2.
                     if (i < _grid.transform.childCount - 2)
                     {
-                        temp = _grid.transform.GetChild(i).Find("CommonIcon");
-                        var icon = temp.GetComponent<CommonIcon>();
+                        iconTran = _grid.transform.GetChild(i).Find("CommonIcon");
+                        var icon = iconTran.GetComponent<CommonIcon>();
                         if (icon == null)
                         {
-                            icon = temp.AddComponent<CommonIcon>();
+                            icon = iconTran.AddComponent<CommonIcon>();
                         }
 
                         // Removing the handler before adding it keeps a repeat run from firing the
@@ -101,11 +101,11 @@ namespace Dalnoro.Module
         public override void Init(object obj)
         {
             Init();
-            var temp = obj as HotfixCurrencyLoopBaseInfo;
-            object tmpobj;
-            if (temp != null && temp.hotfixExtendedDict.TryGetValue("info", out tmpobj))
+            var baseInfo = obj as HotfixCurrencyLoopBaseInfo;
+            object infoObj;
+            if (baseInfo != null && baseInfo.hotfixExtendedDict.TryGetValue("info", out infoObj))
             {
-                _info = tmpobj as HeroSelectInfo;
+                _info = infoObj as HeroSelectInfo;
             }
             Refresh();
         }

@@ -42,17 +42,17 @@ namespace Dalnoro.Module
         public void RefreshFriendList()
         {
             var myFriendInfos = FriendsManager.myFriendsList;
-            List<MyFriendInfo> temp = new List<MyFriendInfo>();
+            List<MyFriendInfo> friendList = new List<MyFriendInfo>();
             foreach (var item in myFriendInfos)
             {
-                temp.Add(item);
+                friendList.Add(item);
             }
 
-            temp.Sort(SortFirend);
+            friendList.Sort(SortFirend);
 
             List<HotfixCurrencyLoopBaseInfo> datas = new List<HotfixCurrencyLoopBaseInfo>();
 
-            foreach (var item in temp)
+            foreach (var item in friendList)
             {
                 var info = new HotfixCurrencyLoopBaseInfo();
                 info.hotfixExtendedDict = new Dictionary<string, object>();

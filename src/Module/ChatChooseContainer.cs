@@ -90,9 +90,9 @@ namespace Dalnoro.Module {
 
         ChatChooseDesItem GetItem( int i ) {
             if( i < _itemList.Count ) {
-                ChatChooseDesItem temp =  _itemList[ i ];
-                temp.gameObject.SetActive( true );
-                return temp;
+                ChatChooseDesItem desItem =  _itemList[ i ];
+                desItem.gameObject.SetActive( true );
+                return desItem;
             }
                 // New rows are built from the mounted prefab. The hotfix panel is created only if
                 // the prefab lacks one.
@@ -125,12 +125,12 @@ namespace Dalnoro.Module {
         void OnItemClick( GameObject go ) {
             HotfixItem item = go.GetComponent<HotfixItem>();
             if( null != item && item.panel is ChatChooseDesItem ) {
-                ChatChooseDesItem temp = item.panel as ChatChooseDesItem;
-                if( temp != _selectItem ) {
+                ChatChooseDesItem clickedItem = item.panel as ChatChooseDesItem;
+                if( clickedItem != _selectItem ) {
                     if( null != _selectItem ) {
                         _selectItem.Select( false );
                     }
-                    _selectItem = temp;
+                    _selectItem = clickedItem;
                     _selectItem.Select( true );
                     // With isSelect off, the list acts as a one-shot picker and closes on the
                     // first new choice. Clicking the row that is already selected does nothing.

@@ -146,8 +146,8 @@ namespace Dalnoro.Module
                     FightLogInfo fight = _fightLogHandler.logList[i];
                     if (fight != FightManager.statisticsHandler.fightLogInfo)
                     {
-                        var temp = HotFightStatisticsHandler.GetOtherhandler(fight);
-                        if (temp == null)
+                        var otherHandler = HotFightStatisticsHandler.GetOtherhandler(fight);
+                        if (otherHandler == null)
                         {
                             HotFightStatisticsHandler.AddOther(fight);
                         }
@@ -253,10 +253,10 @@ namespace Dalnoro.Module
                 UnitFightStatistics tempStatistics = null;
                 for (int i = 0; i < this._eList.Count; i++)
                 {
-                    var temp = this._eList[i];
-                    if (temp != null && temp.heroInfo != null && temp.heroInfo.monsterId != 0)
+                    var unitInfo = this._eList[i];
+                    if (unitInfo != null && unitInfo.heroInfo != null && unitInfo.heroInfo.monsterId != 0)
                     {
-                        var tMonster = MonsterDefined.GetInstance().GetMonsterDefinition(temp.heroInfo.monsterId);
+                        var tMonster = MonsterDefined.GetInstance().GetMonsterDefinition(unitInfo.heroInfo.monsterId);
                         if (tMonster != null && tMonster.isBoss)
                         {
                             tempDef = tMonster;
@@ -264,9 +264,9 @@ namespace Dalnoro.Module
                         }
 
 
-                        if (tempStatistics == null || tempStatistics.damage < temp.damage)
+                        if (tempStatistics == null || tempStatistics.damage < unitInfo.damage)
                         {
-                            tempStatistics = temp;
+                            tempStatistics = unitInfo;
                         }
                     }
                 }
@@ -306,23 +306,23 @@ namespace Dalnoro.Module
             var list = new List<UnitFightStatistics>();
             if (dic != null)
             {
-                foreach (var temp in dic)
+                foreach (var pair in dic)
                 {
-                    list.Add(temp.Value);
-                    if (temp.Value.damage > _topDamage)
+                    list.Add(pair.Value);
+                    if (pair.Value.damage > _topDamage)
                     {
-                        _topDamage = temp.Value.damage;
+                        _topDamage = pair.Value.damage;
                     }
 
-                    long exCure = temp.Value.shieldCure;
-                    if (temp.Value.cure + exCure > _topCure)
+                    long exCure = pair.Value.shieldCure;
+                    if (pair.Value.cure + exCure > _topCure)
                     {
-                        _topCure = temp.Value.cure + exCure;
+                        _topCure = pair.Value.cure + exCure;
                     }
 
-                    if (temp.Value.takeDamage > _takeDamage)
+                    if (pair.Value.takeDamage > _takeDamage)
                     {
-                        _takeDamage = temp.Value.takeDamage;
+                        _takeDamage = pair.Value.takeDamage;
                     }
                 }
             }

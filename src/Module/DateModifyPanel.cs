@@ -109,8 +109,8 @@ namespace Dalnoro.Module
             }
             else
             {
-                GameObject temp = NGUITools.AddChild(_chooseGrid.transform, _itemPerfab);
-                DateModifyDropMenuItem item = HotfixUIUtil.GetOrAddHotfixItemComponent<DateModifyDropMenuItem>(temp.transform);
+                GameObject itemObj = NGUITools.AddChild(_chooseGrid.transform, _itemPerfab);
+                DateModifyDropMenuItem item = HotfixUIUtil.GetOrAddHotfixItemComponent<DateModifyDropMenuItem>(itemObj.transform);
                 _items.Add(item);
                 return item;
 

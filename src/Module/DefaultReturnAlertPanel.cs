@@ -124,11 +124,11 @@ namespace Dalnoro.Module
                     }
                     else
                     {
-                        var tmp = new AwardInfoDefinition();
-                        tmp.id = award.id;
-                        tmp.type = award.type;
-                        tmp.count = award.count;
-                        newList.Add(tmp);
+                        var newAward = new AwardInfoDefinition();
+                        newAward.id = award.id;
+                        newAward.type = award.type;
+                        newAward.count = award.count;
+                        newList.Add(newAward);
                     }
                 }
 

@@ -121,17 +121,17 @@ namespace Dalnoro.Module
             int i = 0;
             for (; i < _defs.Count; i++)
             {
-                GameObject t;
+                GameObject itemObj;
                 DialogLogItem dialogLogItem;
                 // A new row is created only when the pool is shorter than the log. Rows left over
                 // from a longer earlier log are hidden below.
                 if (i >= dialogLogItems.Count)
                 {
-                    t = UnityEngine.Object.Instantiate(ItemPrefab, _grid.transform);
-                    HotfixItem hotfixItem = t.GetComponent<HotfixItem>();
+                    itemObj = UnityEngine.Object.Instantiate(ItemPrefab, _grid.transform);
+                    HotfixItem hotfixItem = itemObj.GetComponent<HotfixItem>();
                     if(hotfixItem==null)
                     {
-                        hotfixItem = t.AddComponent<HotfixItem>();
+                        hotfixItem = itemObj.AddComponent<HotfixItem>();
 
                     }
                     hotfixItem.InitWithHotfixName("DialogLogItem");

@@ -49,10 +49,10 @@ namespace Dalnoro.Module
             var attrTransform = _gemstone.transform.Find("Attr");
             for (int i = 0; i < attrTransform.childCount; i++)
             {
-                var t = attrTransform.GetChild(i);
-                var n = t.GetComponent<UILabel>();
-                _nameList.Add(n);
-                _valueList.Add(n.transform.Find("ValueLabel").GetComponent<UILabel>());
+                var attrTran = attrTransform.GetChild(i);
+                var nameLabel = attrTran.GetComponent<UILabel>();
+                _nameList.Add(nameLabel);
+                _valueList.Add(nameLabel.transform.Find("ValueLabel").GetComponent<UILabel>());
             }
             _grid = _gemstone.transform.Find("Grid").GetComponent<UIGrid>();
             _upButton = _grid.transform.Find("UpButton").gameObject;

@@ -116,10 +116,10 @@ namespace Dalnoro.Module
                     // ahead of all spirits.
                     if ((byte)item.definition.panelFlag == 8)
                     {
-                        HotfixCurrencyLoopBaseInfo t = new HotfixCurrencyLoopBaseInfo();
-                        t.hotfixExtendedDict = new Dictionary<string, object>();
-                        t.hotfixExtendedDict["ItemInfo"] = item;
-                        list.Add(t);
+                        HotfixCurrencyLoopBaseInfo rowInfo = new HotfixCurrencyLoopBaseInfo();
+                        rowInfo.hotfixExtendedDict = new Dictionary<string, object>();
+                        rowInfo.hotfixExtendedDict["ItemInfo"] = item;
+                        list.Add(rowInfo);
                     }
                 }
 
@@ -137,10 +137,10 @@ namespace Dalnoro.Module
                 faeriesList.Sort(FaeriesSort);
                 for (int i = 0; i < faeriesList.Count; i++)
                 {
-                    HotfixCurrencyLoopBaseInfo t = new HotfixCurrencyLoopBaseInfo();
-                    t.hotfixExtendedDict = new Dictionary<string, object>();
-                    t.hotfixExtendedDict["info"] = faeriesList[i];
-                    list.Add(t);
+                    HotfixCurrencyLoopBaseInfo rowInfo = new HotfixCurrencyLoopBaseInfo();
+                    rowInfo.hotfixExtendedDict = new Dictionary<string, object>();
+                    rowInfo.hotfixExtendedDict["info"] = faeriesList[i];
+                    list.Add(rowInfo);
                 }
 
 
@@ -162,10 +162,10 @@ namespace Dalnoro.Module
                 List<HotfixCurrencyLoopBaseInfo> list = new List<HotfixCurrencyLoopBaseInfo>();
                 for (int i = 0; i < faeriesList.Count; i++)
                 {
-                    HotfixCurrencyLoopBaseInfo t = new HotfixCurrencyLoopBaseInfo();
-                    t.hotfixExtendedDict = new Dictionary<string, object>();
-                    t.hotfixExtendedDict["def"] = faeriesList[i];
-                    list.Add(t);
+                    HotfixCurrencyLoopBaseInfo rowInfo = new HotfixCurrencyLoopBaseInfo();
+                    rowInfo.hotfixExtendedDict = new Dictionary<string, object>();
+                    rowInfo.hotfixExtendedDict["def"] = faeriesList[i];
+                    list.Add(rowInfo);
                 }
 
 

@@ -258,14 +258,14 @@ namespace Dalnoro.Module
 
 			// Dictionary order decides the row order. Merged entries take the slot of their first
 			// insertion.
-			foreach (var v in dict)
+			foreach (var pair in dict)
 			{
 				if (_attrLabels.Count > index)
 				{
 					_attrLabels[index].gameObject.SetActive(true);
-					_attrLabels[index].text = v.Key.typeName;
-					_valueLabels[index].text = AttributeDefined.GetInstance().GetShowValue(v.Key,
-						string.IsNullOrEmpty(v.Key.baseType) ? v.Value : v.Value - 1);
+					_attrLabels[index].text = pair.Key.typeName;
+					_valueLabels[index].text = AttributeDefined.GetInstance().GetShowValue(pair.Key,
+						string.IsNullOrEmpty(pair.Key.baseType) ? pair.Value : pair.Value - 1);
 					index++;
 				}
 			}

@@ -43,10 +43,10 @@ namespace Dalnoro.Module
         void OnListItemClick(GameObject go, bool arg2)
         {
             var item = go.GetComponent<HotfixCurrencyLoopBaseItem>();
-            var t = item.panel as FairArenaPetFightSettingListItem;
-            if (t != null)
+            var listItem = item.panel as FairArenaPetFightSettingListItem;
+            if (listItem != null)
             {
-                SelectItem(t.Info, !t.isSelect);
+                SelectItem(listItem.Info, !listItem.isSelect);
             }
         }
 
@@ -72,10 +72,10 @@ namespace Dalnoro.Module
             DispatchPetSelect(info);
             if (item != null)
             {
-                var t = item.panel as FairArenaPetFightSettingListItem;
-                if (t != null)
+                var listItem = item.panel as FairArenaPetFightSettingListItem;
+                if (listItem != null)
                 {
-                    t.RefreshUI();
+                    listItem.RefreshUI();
                 }
             }
         }

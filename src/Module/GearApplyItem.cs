@@ -51,12 +51,12 @@ namespace Dalnoro.Module
             _baseInfo = obj as HotfixCurrencyLoopBaseInfo;
 
             _info = null;
-            object v;
+            object infoObj;
             // _info stays null when the entry is missing, and RefreshUI then leaves the old name
             // and head in place.
-            if (_baseInfo.hotfixExtendedDict != null && _baseInfo.hotfixExtendedDict.TryGetValue("info", out v))
+            if (_baseInfo.hotfixExtendedDict != null && _baseInfo.hotfixExtendedDict.TryGetValue("info", out infoObj))
             {
-                _info = v as GearRoomUserInfo;
+                _info = infoObj as GearRoomUserInfo;
             }
         }
 

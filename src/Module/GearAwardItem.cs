@@ -41,10 +41,10 @@ namespace Dalnoro.Module
         {
             _def = null;
             baseInfo = obj as HotfixCurrencyLoopBaseInfo;
-            object v;
-            if (baseInfo.hotfixExtendedDict != null && baseInfo.hotfixExtendedDict.TryGetValue("def", out v))
+            object defObj;
+            if (baseInfo.hotfixExtendedDict != null && baseInfo.hotfixExtendedDict.TryGetValue("def", out defObj))
             {
-                _def = v as GearPrizeDefinition;
+                _def = defObj as GearPrizeDefinition;
             }
         }
 

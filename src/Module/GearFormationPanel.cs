@@ -453,12 +453,12 @@ namespace Dalnoro.Module
         /// </summary>
         private int OnCustomSort(Transform x, Transform y)
         {
-            var a = x.GetComponent<HotfixItem>().panel as GearFormationItem;
-            var b = y.GetComponent<HotfixItem>().panel as GearFormationItem;
-            if (a != null && b != null)
+            var itemA = x.GetComponent<HotfixItem>().panel as GearFormationItem;
+            var itemB = y.GetComponent<HotfixItem>().panel as GearFormationItem;
+            if (itemA != null && itemB != null)
             {
-                int indexA = _items.IndexOf(a);
-                int indexB = _items.IndexOf(b);
+                int indexA = _items.IndexOf(itemA);
+                int indexB = _items.IndexOf(itemB);
                 if (indexA < indexB)
                 {
                     return -1;

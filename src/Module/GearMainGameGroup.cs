@@ -182,11 +182,11 @@ namespace Dalnoro.Module
         {
             for (int i = 0; i < _effectList.Count; i++)
             {
-                GameObject tmp = _effectList[i];
-                if (tmp.name == str)
+                GameObject effectObj = _effectList[i];
+                if (effectObj.name == str)
                 {
                     _effectList.RemoveAt(i);
-                    return tmp;
+                    return effectObj;
                 }
             }
 

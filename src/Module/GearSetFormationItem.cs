@@ -65,8 +65,8 @@ namespace Dalnoro.Module
             int j = 0;
             for (int i = 0; i < heros.Count; i++)
             {
-                var t = heros[i];
-                int index = HotfixUIUtil.GetUIIndexByCellIndex(t.cellIndex);
+                var heroPos = heros[i];
+                int index = HotfixUIUtil.GetUIIndexByCellIndex(heroPos.cellIndex);
                 // A hero whose slot index falls outside the list is skipped. Slots between the
                 // last filled slot and this one are cleared.
                 if (index < _heroList.Count)
@@ -75,7 +75,7 @@ namespace Dalnoro.Module
                     {
                         _heroList[k].Clear();
                     }
-                    _heroList[index].Init(t);
+                    _heroList[index].Init(heroPos);
                     // If two heroes share a slot index, the later one overwrites the slot; j only
                     // ever moves forward.
                     j = index + 1;

@@ -52,18 +52,18 @@ namespace Dalnoro.Module
             }
             else
             {
-                Transform t = gameObj.transform;
-                if (t == null)
+                Transform itemTran = gameObj.transform;
+                if (itemTran == null)
                 {
                     return;
                 }
 
-                HotfixItem item = t.GetComponent<HotfixItem>();
+                HotfixItem item = itemTran.GetComponent<HotfixItem>();
                 // The row's hotfix component is attached once on first render and reused when the
                 // row is recycled.
                 if (item == null)
                 {
-                    item = t.AddComponent<HotfixItem>();
+                    item = itemTran.AddComponent<HotfixItem>();
                     item.InitWithHotfixName(typeof(GuildWarNewLogItem).Name);
                 }
                 GuildWarNewLogItem cell = item.panel as GuildWarNewLogItem;

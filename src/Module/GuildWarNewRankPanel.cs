@@ -91,7 +91,7 @@ namespace Dalnoro.Module
 
             RankInfo my = null;
             uint myRank = 0;
-            var tmpInfolist = new List<HotfixCurrencyLoopBaseInfo>();
+            var baseInfos = new List<HotfixCurrencyLoopBaseInfo>();
 
             // Runs before the loop, so every entry copied into the item infos has already been
             // through this processing.
@@ -135,16 +135,16 @@ namespace Dalnoro.Module
                     myRank = (uint)baseInfo.hotfixExtendedDict["Rank"];
                 }
 
-                tmpInfolist.Add(baseInfo);
+                baseInfos.Add(baseInfo);
             }
 
             // Fills the top three slots in rank order; slots with no entry are cleared, so an
             // empty list clears all three.
             for (int i = 0; i < _items.Count; i++)
             {
-                if (i < tmpInfolist.Count)
+                if (i < baseInfos.Count)
                 {
-                    _items[i].Init(tmpInfolist[i]);
+                    _items[i].Init(baseInfos[i]);
                     _items[i].RefreshUI();
                 }
                 else
@@ -153,13 +153,13 @@ namespace Dalnoro.Module
                 }
             }
 
-            if (tmpInfolist.Count > 3)
+            if (baseInfos.Count > 3)
             {
                 sv.gameObject.SetActive(true);
 
                 // Entries from the fourth onward go to the scroll view; with 10 entries that is
                 // GetRange(3, 7).
-                sv.Init(tmpInfolist.GetRange(3, rankInfo.list.Count - 3));
+                sv.Init(baseInfos.GetRange(3, rankInfo.list.Count - 3));
             }
             else
             {

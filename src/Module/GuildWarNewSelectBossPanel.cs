@@ -30,12 +30,12 @@ namespace Dalnoro.Module
         public override void Init(object obj = null, bool isResume = false)
         {
             _defs.Clear();
-            var s = HotProjectDefined.guildWarBossLevelId;
-            for (int i = 0; i < s.Length; i++)
+            var levelIds = HotProjectDefined.guildWarBossLevelId;
+            for (int i = 0; i < levelIds.Length; i++)
             {
                 // Level ids with no definition are skipped, so slot order follows the remaining
                 // valid ids.
-                var def = DuplicateDefined.GetInstance().GetLevelDefinition(HotProjectDefined.guildWarBossSectionId, s[i]);
+                var def = DuplicateDefined.GetInstance().GetLevelDefinition(HotProjectDefined.guildWarBossSectionId, levelIds[i]);
                 if (def != null)
                 {
                     _defs.Add(def);

@@ -330,11 +330,11 @@ namespace Dalnoro.Module
             if (time >= 86400)
             {
                 long day = time / 86400;
-                long tmpValue = time % 86400;
+                long restSeconds = time % 86400;
                 // Only this path runs the format string through LangDefined.GetText. The name
                 // argument is passed as is, except for id 23, where the caller has already
                 // localized it.
-                _timeLabel.text = string.Format(LangDefined.GetText("{0}天{1}{2}"), day, TimeUtil.Format((uint)tmpValue, true, true), name);
+                _timeLabel.text = string.Format(LangDefined.GetText("{0}天{1}{2}"), day, TimeUtil.Format((uint)restSeconds, true, true), name);
             }
             else
             {

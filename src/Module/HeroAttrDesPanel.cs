@@ -73,15 +73,15 @@ namespace Dalnoro.Module
             {
                 return;
             }
-            var li = AttributeDefined.GetInstance().list;
-            if (li == null || li.Count <= 0)
+            var attrList = AttributeDefined.GetInstance().list;
+            if (attrList == null || attrList.Count <= 0)
             {
                 return;
             }
             var tParamList = new List<HotfixSortUtilInfo>();
-            for (int i = 0; i < li.Count; i++)
+            for (int i = 0; i < attrList.Count; i++)
             {
-                AttributeDefinition attrDef = li[i];
+                AttributeDefinition attrDef = attrList[i];
 
                 if (attrDef.passHotData.ContainsKey("des"))
                 {

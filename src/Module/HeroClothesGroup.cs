@@ -208,10 +208,10 @@ namespace Dalnoro.Module
 				ClothesDefinition definition = definitons[i];
 				if (definition.skinDefinition.chara == info.unitId)
                 {
-					ClothesInfo tmpClothesInfo = new ClothesInfo(definition.id);
-					tmpClothesInfo.isActive = false;
-					tmpClothesInfo.level = 1;
-					clothesInfos.Add(tmpClothesInfo);
+					ClothesInfo newClothesInfo = new ClothesInfo(definition.id);
+					newClothesInfo.isActive = false;
+					newClothesInfo.level = 1;
+					clothesInfos.Add(newClothesInfo);
 				}
             }
 			return clothesInfos;

@@ -40,8 +40,8 @@ namespace Dalnoro.Module
             _noHeroLabel = transform.Find("NoHeroLabel").GetComponent<UILabel>();
             _svList = transform.Find("ScrollView").AddComponent<HotfixCurrencyLoopScrollView>();
             _prefabMount = transform.GetComponent<PrefabMount>();
-            GameObject tmpPrefab = _prefabMount.GetGameObject("HeroLegendHeroListItem");
-            _svList.ConfigScrollView(tmpPrefab, ArrangeDirection.TopLeft, 125, 125, 0f, 7, false);
+            GameObject itemPrefab = _prefabMount.GetGameObject("HeroLegendHeroListItem");
+            _svList.ConfigScrollView(itemPrefab, ArrangeDirection.TopLeft, 125, 125, 0f, 7, false);
             _tab = transform.Find("CampTabBar/Grid").AddComponent<TabBar>();
             _tab.Initialize(0);
             _recoverBtn = transform.Find("RecoverBtn").gameObject;

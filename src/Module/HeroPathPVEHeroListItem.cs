@@ -40,10 +40,10 @@ namespace Dalnoro.Module
             _baseInfo = obj as HotfixCurrencyLoopBaseInfo;
             if (_baseInfo.hotfixExtendedDict != null)
             {
-                object tmp;
-                if (_baseInfo.hotfixExtendedDict.TryGetValue("hero", out tmp))
+                object heroObj;
+                if (_baseInfo.hotfixExtendedDict.TryGetValue("hero", out heroObj))
                 {
-                    _heroInfo = tmp as HeroInfo;
+                    _heroInfo = heroObj as HeroInfo;
                 }
             }
         }

@@ -404,20 +404,20 @@ namespace Dalnoro.Module
                 GearMainArrow arrow = null;
                 for (int i = 0; i < routeList.Count; i++)
                 {
-                    GearMapPointDefinition p1 = routeList[i];
-                    GearMapPointDefinition p2;
+                    GearMapPointDefinition fromPoint = routeList[i];
+                    GearMapPointDefinition toPoint;
 
-                    Vector3 pos1 = new Vector3((p1.boxPos[1] - 1) * interval + radius, -(p1.boxPos[0] - 1) * interval - radius, 0);
+                    Vector3 fromPos = new Vector3((fromPoint.boxPos[1] - 1) * interval + radius, -(fromPoint.boxPos[0] - 1) * interval - radius, 0);
                     if (i == routeList.Count - 1)
                     {
-                        p2 = routeList[0];
+                        toPoint = routeList[0];
                     }
                     else
                     {
-                        p2 = routeList[i + 1];
+                        toPoint = routeList[i + 1];
                     }
 
-                    Vector3 pos = new Vector3((p2.boxPos[1] - 1) * interval + radius, -(p2.boxPos[0] - 1) * interval - radius, 0) - pos1;
+                    Vector3 pos = new Vector3((toPoint.boxPos[1] - 1) * interval + radius, -(toPoint.boxPos[0] - 1) * interval - radius, 0) - fromPos;
                     Vector3 nor = pos.normalized;
 
                     // A segment with the same direction as the previous one extends that arrow
@@ -444,7 +444,7 @@ namespace Dalnoro.Module
 
                         // The patrol id is stored so the arrows can be hidden when the patrolling
                         // unit dies.
-                        arrow.SetArrow(pos1, nor, (int)pos.magnitude, p1.patrolId);
+                        arrow.SetArrow(fromPos, nor, (int)pos.magnitude, fromPoint.patrolId);
                         _arrowCount++;
                     }
                 }
@@ -1166,24 +1166,24 @@ namespace Dalnoro.Module
 
                     case 5:
                         GearFightMove move = fightBase as GearFightMove;
-                        GearMapPointDefinition point0 = _map.GetPoint(move.boxId);
-                        if (point0 != null)
+                        GearMapPointDefinition movePoint = _map.GetPoint(move.boxId);
+                        if (movePoint != null)
                         {
-                            GearFightUnit unit1 = GearFightManager.GetUnit(move.uid);
-                            if (unit1 != null)
+                            GearFightUnit movedUnit = GearFightManager.GetUnit(move.uid);
+                            if (movedUnit != null)
                             {
-                                GearMainItem moveItem = Find(_itemList, unit1);
+                                GearMainItem moveItem = Find(_itemList, movedUnit);
                                 if (moveItem != null)
                                 {
-                                    Move(moveItem, point0);
+                                    Move(moveItem, movePoint);
                                     // The item is reset to the cell centre at full size so it
                                     // slides cleanly. Its new cell is laid out only after the 0.4
                                     // s move.
                                     moveItem.SetPos(0, 0, 1);
                                     // The old cell is saved before boxId is overwritten, so the
                                     // cell being left can re-spread its remaining items.
-                                    uint lastBoxId = unit1.boxId;
-                                    unit1.boxId = move.boxId;
+                                    uint lastBoxId = movedUnit.boxId;
+                                    movedUnit.boxId = move.boxId;
 
 
                                     BoxItemOverlap(lastBoxId);
@@ -1191,7 +1191,7 @@ namespace Dalnoro.Module
 
                                     // Snaps to the exact cell centre and re-bases the tween once
                                     // the move ends.
-                                    SetPos(moveItem, point0.boxPos);
+                                    SetPos(moveItem, movePoint.boxPos);
                                     BoxItemOverlap(moveItem.boxId);
                                 }
                             }
@@ -1286,10 +1286,10 @@ namespace Dalnoro.Module
                         // just apply HP.
                         if (hpChange.vcrId != 0 && GearFightManager.vcrId != hpChange.vcrId)
                         {
-                            GearFightUnit unit1 = GearFightManager.GetUnit(hpChange.uid);
-                            if(unit1 != null)
+                            GearFightUnit hitUnit = GearFightManager.GetUnit(hpChange.uid);
+                            if(hitUnit != null)
                             {
-                                GearMainItem item = Find(_itemList, unit1);
+                                GearMainItem item = Find(_itemList, hitUnit);
                                 if(item != null)
                                 {
                                     item.AddEffect(FightEffect, true);
@@ -1316,16 +1316,16 @@ namespace Dalnoro.Module
                                 // Looks one entry ahead. A skipped fight counts as won only if the
                                 // very next entry is the death of an enemy unit (type 3) from the
                                 // same vcrId.
-                                int index1 = GearFightManager.index + 1;
-                                if (index1 < GearFightManager.logList.Count)
+                                int nextIndex = GearFightManager.index + 1;
+                                if (nextIndex < GearFightManager.logList.Count)
                                 {
-                                    GearFightBase fightBase1 = GearFightManager.logList[index1];
-                                    if (fightBase1.type == 6)
+                                    GearFightBase nextLog = GearFightManager.logList[nextIndex];
+                                    if (nextLog.type == 6)
                                     {
-                                        GearFightDeath death1 = fightBase1 as GearFightDeath;
-                                        GearFightUnit deathUnit = GearFightManager.GetUnit(death1.uid);
+                                        GearFightDeath nextDeath = nextLog as GearFightDeath;
+                                        GearFightUnit deathUnit = GearFightManager.GetUnit(nextDeath.uid);
                                         if (deathUnit != null
-                                            && GearFightManager.vcrId == death1.vcrId
+                                            && GearFightManager.vcrId == nextDeath.vcrId
                                             && deathUnit.type == 3)
                                         {
                                             isWin = true;
@@ -1347,16 +1347,16 @@ namespace Dalnoro.Module
                         break;
                     case 8:
                         GearFightAddBuff addBuff = fightBase as GearFightAddBuff;
-                        GearFightUnit unit2 = GearFightManager.GetUnit(addBuff.unitUid);
-                        if (unit2 != null)
+                        GearFightUnit addBuffUnit = GearFightManager.GetUnit(addBuff.unitUid);
+                        if (addBuffUnit != null)
                         {
-                            unit2.AddBuff(addBuff);
+                            addBuffUnit.AddBuff(addBuff);
 
                             // Buff tips and effects show only for units whose definition has a
                             // non-zero sectionId.
-                            if (unit2.unitDef != null && unit2.unitDef.sectionId != 0)
+                            if (addBuffUnit.unitDef != null && addBuffUnit.unitDef.sectionId != 0)
                             {
-                                GearMainItem item = Find(_itemList, unit2);
+                                GearMainItem item = Find(_itemList, addBuffUnit);
                                 if (item != null)
                                 {
                                     if (addBuff.buffDef != null
@@ -1373,22 +1373,22 @@ namespace Dalnoro.Module
 
                     case 9:
                         GearFightRemoveBuff removeBuff = fightBase as GearFightRemoveBuff;
-                        GearFightUnit unit3 = GearFightManager.GetUnit(removeBuff.unitUid);
-                        if (unit3 != null)
+                        GearFightUnit removeBuffUnit = GearFightManager.GetUnit(removeBuff.unitUid);
+                        if (removeBuffUnit != null)
                         {
-                            GearMainItem item = Find(_itemList, unit3);
+                            GearMainItem item = Find(_itemList, removeBuffUnit);
                             if (item != null)
                             {
                                 // The invisibility effect stays while the unit is still invisible,
                                 // for example from another buff.
                                 if (removeBuff.buffDef != null
                                     && removeBuff.buffDef.type == GearBuffDefinition.Invisible
-                                    && !unit3.isInvisible)
+                                    && !removeBuffUnit.isInvisible)
                                 {
                                     item.RemoveEffect(InvisibleEffect);
                                 }
                             }
-                            unit3.RemoveBuff(removeBuff.uid);
+                            removeBuffUnit.RemoveBuff(removeBuff.uid);
                         }
                         break;
 
@@ -1396,10 +1396,10 @@ namespace Dalnoro.Module
                         GearFightKitsStart kitsStart = fightBase as GearFightKitsStart;
                         GearMainItem startKitsItem = FindKits(_kitsList, kitsStart.uid);
 
-                        GearFightAddKits addKits11 = GearFightManager.kitsList.Find(p => p.uid == kitsStart.uid);
-                        if (addKits11 != null && addKits11.kitsDef != null)
+                        GearFightAddKits startedKits = GearFightManager.kitsList.Find(p => p.uid == kitsStart.uid);
+                        if (startedKits != null && startedKits.kitsDef != null)
                         {
-                            startKitsItem.SetTips(string.Format(LangDefined.GetText("{0}触发"), addKits11.kitsDef.name));
+                            startKitsItem.SetTips(string.Format(LangDefined.GetText("{0}触发"), startedKits.kitsDef.name));
                             yield return _wait2;
                         }
 
@@ -1409,12 +1409,12 @@ namespace Dalnoro.Module
                         GearFightKitsEnd kitsEnd = fightBase as GearFightKitsEnd;
                         GearMainItem endKitsItem = FindKits(_kitsList, kitsEnd.uid);
 
-                        GearFightAddKits addKits1 = GearFightManager.kitsList.Find(p => p.uid == kitsEnd.uid);
-                        if (addKits1 != null)
+                        GearFightAddKits endedKits = GearFightManager.kitsList.Find(p => p.uid == kitsEnd.uid);
+                        if (endedKits != null)
                         {
                             // Expired kits leave the fight manager too, so they are not rebuilt on
                             // resume.
-                            GearFightManager.kitsList.Remove(addKits1);
+                            GearFightManager.kitsList.Remove(endedKits);
                         }
 
                         if (endKitsItem != null)
@@ -1427,13 +1427,13 @@ namespace Dalnoro.Module
                         break;
                     case 12:
                         GearFightDirection dir = fightBase as GearFightDirection;
-                        GearFightUnit unit11 = GearFightManager.GetUnit(dir.uid);
-                        if (unit11 != null)
+                        GearFightUnit dirUnit = GearFightManager.GetUnit(dir.uid);
+                        if (dirUnit != null)
                         {
                             // The unit's direction changes, and its item re-reads it to pick a
                             // texture.
-                            unit11.direction = dir.param;
-                            GearMainItem item = Find(_itemList, unit11);
+                            dirUnit.direction = dir.param;
+                            GearMainItem item = Find(_itemList, dirUnit);
                             if (item != null)
                             {
                                 item.SetTexture();
@@ -1442,10 +1442,10 @@ namespace Dalnoro.Module
                         break;
                     case 14:
                         GearFightSkillStart skillStart = fightBase as GearFightSkillStart;
-                        GearFightUnit unit12 = GearFightManager.GetUnit(skillStart.uid);
-                        if(unit12 != null)
+                        GearFightUnit skillUnit = GearFightManager.GetUnit(skillStart.uid);
+                        if(skillUnit != null)
                         {
-                            GearMainItem item = Find(_itemList, unit12);
+                            GearMainItem item = Find(_itemList, skillUnit);
                             if(item != null && skillStart.skillDef != null)
                             {
                                 item.SetTips(skillStart.skillDef.name);
@@ -1532,8 +1532,8 @@ namespace Dalnoro.Module
         /// </summary>
         private GearFightUnit AddTeam(uint boxId, uint uid, uint userId, int fightType, int pos)
         {
-            GearMapPointDefinition point0 = _map.GetPoint(boxId);
-            if (point0 != null)
+            GearMapPointDefinition point = _map.GetPoint(boxId);
+            if (point != null)
             {
                 GearFightUnit unit = GearFightManager.AddUint(uid);
                 unit.unitId = userId;
@@ -1546,14 +1546,14 @@ namespace Dalnoro.Module
                 // resumed unit keeps the direction it has in the log.
                 if (unit.direction == 0)
                 {
-                    unit.direction = point0.param.ToInt32();
+                    unit.direction = point.param.ToInt32();
                 }
 
                 GearMainItem teamItem = GetLoop();
-                teamItem.Init(point0, unit, true);
+                teamItem.Init(point, unit, true);
                 teamItem.sort = 0;
                 teamItem.isTrigger = true;
-                SetPos(teamItem, point0.boxPos);
+                SetPos(teamItem, point.boxPos);
                 teamItem.SetOneTexture(texMount.GetTexture("Start"));
                 teamItem.desLabel = pos.ToString();
                 _itemList.Add(teamItem);
@@ -1580,8 +1580,8 @@ namespace Dalnoro.Module
         /// </summary>
         private GearFightUnit AddEnemy(uint boxId, uint uid, uint unitId)
         {
-            GearMapPointDefinition point0 = _map.GetPoint(boxId);
-            if (point0 != null)
+            GearMapPointDefinition point = _map.GetPoint(boxId);
+            if (point != null)
             {
                 GearFightUnit unit = GearFightManager.AddUint(uid);
                 unit.unitId = unitId;
@@ -1589,10 +1589,10 @@ namespace Dalnoro.Module
                 unit.boxId = boxId;
 
                 GearMainItem enemyItem = GetLoop();
-                enemyItem.Init(point0, unit, true);
+                enemyItem.Init(point, unit, true);
                 enemyItem.sort = 1;
                 enemyItem.isTrigger = true;
-                SetPos(enemyItem, point0.boxPos);
+                SetPos(enemyItem, point.boxPos);
                 _itemList.Add(enemyItem);
                 return unit;
             }

@@ -233,16 +233,16 @@ namespace Dalnoro.Module
 
             // Each side's name is looked up with the other side's server fight type; the order of
             // these arguments matters.
-            var tempName = FightLogInfoUserInfo.GetName(firstInfo, secondServerFightType, HotFightBaseDecode.fightWayType);
-            if (!String.IsNullOrEmpty(tempName))
+            var attackName = FightLogInfoUserInfo.GetName(firstInfo, secondServerFightType, HotFightBaseDecode.fightWayType);
+            if (!String.IsNullOrEmpty(attackName))
             {
-                this._attackLabel.text = tempName;
+                this._attackLabel.text = attackName;
             }
 
-            var tempName1 = FightLogInfoUserInfo.GetName(secondInfo, firstServerFightType, HotFightBaseDecode.fightWayType);
-            if (!String.IsNullOrEmpty(tempName1))
+            var defenseName = FightLogInfoUserInfo.GetName(secondInfo, firstServerFightType, HotFightBaseDecode.fightWayType);
+            if (!String.IsNullOrEmpty(defenseName))
             {
-                this._defenseLabel.text = tempName1;
+                this._defenseLabel.text = defenseName;
             }
             else
             {

@@ -53,13 +53,13 @@ namespace Dalnoro.Module
                 // anything other than exactly three leaves the description unchanged.
                 if(textIds != null && textIds.Length == 3)
                 {
-                    var def = SnowZoneDefined.GetInstance().GetTextDef(textIds[0]);
+                    var firstDef = SnowZoneDefined.GetInstance().GetTextDef(textIds[0]);
                     // Definitions are looked up again only when an id differs from one already
                     // fetched, e.g. "5,5,7" performs two lookups.
-                    var def2 = textIds[0] == textIds[1] ? def : SnowZoneDefined.GetInstance().GetTextDef(textIds[1]);
-                    var def3 = textIds[0] == textIds[2] ? def : (textIds[1] == textIds[2] ? def2 : SnowZoneDefined.GetInstance().GetTextDef(textIds[2]));
+                    var secondDef = textIds[0] == textIds[1] ? firstDef : SnowZoneDefined.GetInstance().GetTextDef(textIds[1]);
+                    var thirdDef = textIds[0] == textIds[2] ? firstDef : (textIds[1] == textIds[2] ? secondDef : SnowZoneDefined.GetInstance().GetTextDef(textIds[2]));
                     _desLabel.text = string.Format(LangDefined.GetText("[714028][c]吾自[4ca108][c]{0}[714028][c]来,\n[714028][c]增您[4ca108][c]{1}[714028][c]念力!\n[714028][c]愿萌主今日[4ca108][c]{2}[714028][c]!"),
-                        def.des1, def2.des2, def3.des3);
+                        firstDef.des1, secondDef.des2, thirdDef.des3);
                 }
                 _userLabel.text = _info.userName;
                 // A user id of 0 has no sender to befriend, so the add button stays hidden.

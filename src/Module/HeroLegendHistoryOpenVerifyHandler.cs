@@ -53,21 +53,21 @@ namespace Dalnoro.Module
             {
                 uint parm = openParm[parmOffset];
                 parmOffset++;
-                uint parm2 = openParm[parmOffset];
+                uint needDiffcut = openParm[parmOffset];
                 parmOffset++;
                 HeroLegendData data = HeroLegendManager.GetDataById(parm);
                 // A period never played counts as not reaching the difficulty. If no def matches
                 // parm, def.name throws.
-                if (data==null||data.curDiffcut < parm2)
+                if (data==null||data.curDiffcut < needDiffcut)
                 {
                     HeroLegendTimeDefintion def = HeroLegendTimeDefined.GetInstance().defs.Find(p => p.id == parm);
                     if (des.Length == 0)
                     {
-                        des.Append(string.Format(LangDefined.GetText("需要{0}到达难度{1}"), def.name, parm2));
+                        des.Append(string.Format(LangDefined.GetText("需要{0}到达难度{1}"), def.name, needDiffcut));
                     }
                     else
                     {
-                        des.Append(string.Format(LangDefined.GetText(",且需要需要{0}到达难度{1}"), def.name, parm2));
+                        des.Append(string.Format(LangDefined.GetText(",且需要需要{0}到达难度{1}"), def.name, needDiffcut));
                     }
                     return false;
                 }

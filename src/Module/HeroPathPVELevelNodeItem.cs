@@ -678,8 +678,8 @@ namespace Dalnoro.Module
             else if (_data.NodeType == HeroPathPVENodeType.Revive)
             {
                 //复活
-                string tip1 = "";
-                string tip2 = "";
+                string reviveTip = "";
+                string healTip = "";
                 string desText = LangDefined.GetText("复活");
                 List<HeroPathHeroInfo> list = new List<HeroPathHeroInfo>();
                 foreach (var info in HeroPathPVEManager.heros)
@@ -694,11 +694,11 @@ namespace Dalnoro.Module
                 }
                 if (list.Count > 0)
                 {
-                    tip1 = LangDefined.GetText("将随机从已阵亡的英雄中复活一名");
+                    reviveTip = LangDefined.GetText("将随机从已阵亡的英雄中复活一名");
                 }
                 else
                 {
-                    tip2 = string.Format(LangDefined.GetText("无英雄阵亡，将回复血量百分比最低英雄{0}的血量"), "100%");
+                    healTip = string.Format(LangDefined.GetText("无英雄阵亡，将回复血量百分比最低英雄{0}的血量"), "100%");
                 }
 
                 if (list.Count > 0)
@@ -709,7 +709,7 @@ namespace Dalnoro.Module
                                          _data,
                                          list,
                                          desText,
-                                         tip1,
+                                         reviveTip,
                                          "",
                                          "",
                                          LangDefined.GetText("复活") });
@@ -724,15 +724,15 @@ namespace Dalnoro.Module
                                          desText,
                                          "",
                                          "",
-                                         tip2,
+                                         healTip,
                                          LangDefined.GetText("复活") });
                 }
             }
             else if (_data.NodeType == HeroPathPVENodeType.Heal)
             {
                 //回复血量
-                string tip1 = "";
-                tip1 = string.Format(LangDefined.GetText("是否回复所有存活英雄{0}的血量"), "30%");
+                string healTip = "";
+                healTip = string.Format(LangDefined.GetText("是否回复所有存活英雄{0}的血量"), "30%");
                 string desText = LangDefined.GetText("回复");
                 List<HeroPathHeroInfo> list = new List<HeroPathHeroInfo>();
                 // Every lineup hero gets an entry. Heroes without path state default to full

@@ -146,8 +146,7 @@ namespace Dalnoro.Module
                     FightLogInfo fight = _fightLogHandler.logList[i];
                     if (fight != FightManager.statisticsHandler.fightLogInfo)
                     {
-                        var otherHandler = HotFightStatisticsHandler.GetOtherhandler(fight);
-                        if (otherHandler == null)
+                        if (HotFightStatisticsHandler.GetOtherhandler(fight) == null)
                         {
                             HotFightStatisticsHandler.AddOther(fight);
                         }

@@ -265,11 +265,10 @@ namespace Dalnoro.Module
             for (int i = 0; i < 12; i++)
             {
                 //获取item
-                DateModifyDropMenuItem dropItem = GetDropItem(i);
                 // Rows are not activated here; only rows 12 and above are hidden. Rows that a day
                 // menu left active are reused, while a row that was never activated stays as it
                 // was.
-                dropItem.Init((uint)(i + 1), OnClickMonthItem);
+                GetDropItem(i).Init((uint)(i + 1), OnClickMonthItem);
             }
 
             //隐藏其他的item

@@ -356,8 +356,7 @@ namespace Dalnoro.Module
             }
             // The confirmation is skipped only if "don't remind" was set earlier today in local
             // time; a stored time from any other day shows the alert again.
-            bool isToday = App.TimeDate.TimeManager.IsInTodayTimeLocal(App.Prefs.PrefsManager.GetNoAlertTime(NEXT_LAYER_NO_ALERT_TYPE, 0));
-            if (!isToday)
+            if (!App.TimeDate.TimeManager.IsInTodayTimeLocal(App.Prefs.PrefsManager.GetNoAlertTime(NEXT_LAYER_NO_ALERT_TYPE, 0)))
             {
                 //提示
                 App.UI.AlertInfo info = new App.UI.AlertInfo();

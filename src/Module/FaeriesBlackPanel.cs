@@ -225,8 +225,7 @@ namespace Dalnoro.Module
 
                 for (int i = 0; i < len; i++)
                 {
-                    var item = GetCostItem(i);
-                    item.Init(decomposeDef.backCostId[i], decomposeDef.backCostNum[i]);
+                    GetCostItem(i).Init(decomposeDef.backCostId[i], decomposeDef.backCostNum[i]);
                 }
 
                 // Cost cells are reused between openings. Ones past the current count are hidden,

@@ -365,8 +365,7 @@ namespace Dalnoro.Module
                 }
                 for (int i = 0; i < costCount; i++)
                 {
-                    var item = GetCostItem(i);
-                    item.Init(_nextDef.costItems[i], _nextDef.costNum[i]);
+                    GetCostItem(i).Init(_nextDef.costItems[i], _nextDef.costNum[i]);
                 }
 
                 // Cost items beyond the current count are hidden rather than destroyed, so a later

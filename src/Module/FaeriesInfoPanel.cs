@@ -170,8 +170,7 @@ namespace Dalnoro.Module
 			}
 			else
 			{
-				FaeriesExpDefinition expDef = FaeriesDefined.GetInstance().GetExpDef(def.quality, _faeriesInfo.level + 1);
-				if (expDef != null)
+				if (FaeriesDefined.GetInstance().GetExpDef(def.quality, _faeriesInfo.level + 1) != null)
 				{
 					_upButton.SetActive(true);
 					_upLabel.text = LangDefined.GetText("升 级");
@@ -500,9 +499,8 @@ namespace Dalnoro.Module
 			}
 			else
 			{
-				FaeriesExpDefinition expDef = FaeriesDefined.GetInstance().GetExpDef(def.quality, _faeriesInfo.level + 1);
 
-				if (expDef != null)
+				if (FaeriesDefined.GetInstance().GetExpDef(def.quality, _faeriesInfo.level + 1) != null)
 				{
 					UIManager.ShowModule(HotfixUIModuleName.FaeriesUpPanel, _faeriesInfo);
 				}

@@ -172,8 +172,7 @@ namespace Dalnoro.Module
                 int index = 0;
                 foreach (var pair in costCountDict)
                 {
-                    FaeriesUpCost cost = GetCostItem(index);
-                    cost.Init(pair.Key, pair.Value);
+                    GetCostItem(index).Init(pair.Key, pair.Value);
                     index++;
                 }
                 // Cost widgets left over from a larger earlier preview are cleared and hidden, so

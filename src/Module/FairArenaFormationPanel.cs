@@ -271,8 +271,7 @@ namespace Dalnoro.Module
 
             if (needRefresh)
             {
-                ArenaChampionFormationHeroIcon icon = GetFormationHeroIcon(type, cellIndex);
-                icon.Init(heroInfo);
+                GetFormationHeroIcon(type, cellIndex).Init(heroInfo);
             }
 
             List<FightSettingInfo> formationList = FairArenaManager.tempFormationList;
@@ -359,8 +358,7 @@ namespace Dalnoro.Module
             // Cells with uid 0 are skipped, so an empty hero cannot clear the first empty slot.
             if (info != null && info.uid != 0)
             {
-                ArenaChampionFormationHeroIcon iconChange = GetFormationHeroIcon(type, info.cellIndex);
-                iconChange.Init(null);
+                GetFormationHeroIcon(type, info.cellIndex).Init(null);
 
                 info.uid = 0;
                 info.unitId = 0;

@@ -244,8 +244,7 @@ namespace Dalnoro.Module
                 }
                 else
                 {
-                    FaeriesExpDefinition exDef = FaeriesDefined.GetInstance().GetExpDef(_faeriesInfo.def.quality, _faeriesInfo.level + 1);
-                    if (exDef != null)
+                    if (FaeriesDefined.GetInstance().GetExpDef(_faeriesInfo.def.quality, _faeriesInfo.level + 1) != null)
                     {
                         _upButton.SetActive(true);
                         _upLabel.text = LangDefined.GetText("升 级");

@@ -70,8 +70,7 @@ namespace Dalnoro.Module
             System.Collections.Generic.List<CommonIcon> list = _iconList.GetList();
             for (int i = 0; i < list.Count; i++)
             {
-                CommonIcon item = list[i];
-                if (item == null)
+                if (list[i] == null)
                 {
                     Transform childTran = tran.GetChild(i);
                     if (childTran != null)

@@ -227,8 +227,7 @@ namespace Dalnoro.Module
             if (levelDef != null)
             {
                 var rankNum = 0;
-                var ret = FairArenaManager.IsRankNum(levelDef.rankId, out rankNum);
-                if (!ret)
+                if (!FairArenaManager.IsRankNum(levelDef.rankId, out rankNum))
                 {
                     FairArenaManager.ReqGetRankNum(levelDef.rankId);
                 }

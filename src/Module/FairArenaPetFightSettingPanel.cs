@@ -58,8 +58,7 @@ namespace Dalnoro.Module
 			// there yet.
 			if (petListItemObj.GetComponent<HotfixCurrencyLoopBaseItem>() == null)
 			{
-				var item = petListItemObj.AddComponent<HotfixCurrencyLoopBaseItem>();
-				item.hotfixName = typeof(FairArenaPetFightSettingListItem).Name;
+				petListItemObj.AddComponent<HotfixCurrencyLoopBaseItem>().hotfixName = typeof(FairArenaPetFightSettingListItem).Name;
 			}
 
 			_petListPanel.itemObject = petListItemObj;

@@ -282,8 +282,7 @@ namespace Dalnoro.Module
 						}
 					}
 				}
-				var item = GetItemByIndex(index);
-				item.Clear();
+				GetItemByIndex(index).Clear();
 			}
 		}
 		
@@ -305,8 +304,7 @@ namespace Dalnoro.Module
 					petList.Add(fightPetInfo);
 				}
 			}
-			var item = GetItemByIndex(index);
-			item.Init(info);
+			GetItemByIndex(index).Init(info);
 		}
 
 		/// <summary>

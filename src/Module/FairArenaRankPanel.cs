@@ -32,8 +32,7 @@ namespace Dalnoro.Module
 			_prefabMount = this.transform.GetComponent<PrefabMount>();
 			_rankSv = transform.Find("RankSv").AddComponent<HotfixCurrencyLoopScrollView>();
 			var prefab = _prefabMount.GetGameObject("FairArenaRankItem");
-			var item = prefab.AddComponent<HotfixCurrencyLoopBaseItem>();
-			item.hotfixName = "FairArenaRankItem";
+			prefab.AddComponent<HotfixCurrencyLoopBaseItem>().hotfixName = "FairArenaRankItem";
 			var grid = _rankSv.transform.Find("Grid").GetComponent<UIGrid>();
 			// Falls back to 100 by 120 cells when the prefab has no UIGrid to size from.
 			if (grid == null)

@@ -20,8 +20,7 @@ namespace Dalnoro.Module
             var itemPrefab = transform.GetComponent<Mount.PrefabMount>().GetGameObject("FairArenaRewardItem");
             // Both scroll views share one template, and the loop item on it creates
             // FairArenaRewardItem by its type name, so renaming that class breaks the binding.
-            var baseItem = itemPrefab.AddComponent<HotfixCurrencyLoopBaseItem>();
-            baseItem.hotfixName = typeof(FairArenaRewardItem).Name;
+            itemPrefab.AddComponent<HotfixCurrencyLoopBaseItem>().hotfixName = typeof(FairArenaRewardItem).Name;
 
             _gradeSV = transform.Find("GradeSV").AddComponent<HotfixCurrencyLoopScrollView>();
             _gradeSV.ConfigScrollView(itemPrefab,ArrangeDirection.Horizontal,200, 120, 0, 1, false);

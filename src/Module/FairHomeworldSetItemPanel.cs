@@ -236,8 +236,7 @@ namespace Dalnoro.Module
             HomeworldManager.GetSelfInfo();
             for (int i = 0; i < _tabBar.transform.childCount; i++)
             {
-                var tempTransform = _tabBar.transform.GetChild(i);
-                tempTransform.Find("LockSprite").gameObject.SetActive(false);
+                _tabBar.transform.GetChild(i).Find("LockSprite").gameObject.SetActive(false);
             }
         }
     }

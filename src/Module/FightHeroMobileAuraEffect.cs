@@ -93,8 +93,7 @@ namespace Dalnoro.Module
                         continue;
                     }
                     var id = item.name.ToUInt32();
-                    var index = _idList.IndexOf(id);
-                    if (index == -1)
+                    if (_idList.IndexOf(id) == -1)
                     {
                         GameObject.Destroy(item);
                         _list.RemoveAt(i);

@@ -92,8 +92,7 @@ namespace Dalnoro.Module {
 
         public void OnClickGet(GameObject btn)
         {
-            ActivityOpenState state = ActivityManager.GetActivityOpenState(_info.Definition.id);
-            if (state != ActivityOpenState.Open)
+            if (ActivityManager.GetActivityOpenState(_info.Definition.id) != ActivityOpenState.Open)
             {
                 UIManager.ShowFloatTips(LangDefined.GetText("活动已结束"));
                 return;

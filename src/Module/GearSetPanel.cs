@@ -386,8 +386,7 @@ namespace Dalnoro.Module
         {
             if (_tabBar.SelectIndex >= 0 && _tabBar.SelectIndex < GearManager.temporaryList.Count)
             {
-                GearTeamInfo teamInfo = GearManager.temporaryList[_tabBar.SelectIndex];
-                teamInfo.skillId = 0;
+                GearManager.temporaryList[_tabBar.SelectIndex].skillId = 0;
             }
             ClearSkill();
         }

@@ -72,8 +72,7 @@ namespace Dalnoro.Module
                 int kitsCount = 0;
                 if (_dict.TryGetValue(id, out kitsCount))
                 {
-                    var subItem = GetItem(index);
-                    subItem.Init(id, kitsCount);
+                    GetItem(index).Init(id, kitsCount);
                     index++;
                 }
             }

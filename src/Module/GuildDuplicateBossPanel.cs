@@ -81,8 +81,7 @@ namespace Dalnoro.Module
             _prefabMount = transform.GetComponent<PrefabMount>();
             _scrollView = transform.Find("Tween/ScrollView").AddComponent<HotfixCurrencyLoopScrollView>();
             var item = _prefabMount.GetGameObject("GuildDuplicateBoss");
-            HotfixCurrencyLoopBaseItem hcCenterLoopBaseItem = item.AddComponent<HotfixCurrencyLoopBaseItem>();
-            hcCenterLoopBaseItem.hotfixName = "GuildDuplicateBoss";
+            item.AddComponent<HotfixCurrencyLoopBaseItem>().hotfixName = "GuildDuplicateBoss";
             _scrollView.ConfigScrollView(item, ArrangeDirection.VERTICAL, 100, 86, 0, 1, false);
             _scrollView.immediatelyNum = 5;
             _scrollView.isImmediately = true;

@@ -183,14 +183,12 @@ namespace Dalnoro.Module
 
         public override void OnDisable()
         {
-            UIEventListener listener = UIEventListener.Get(_resetBtn);
-            listener.onClick -= OnResetClick;
+            UIEventListener.Get(_resetBtn).onClick -= OnResetClick;
         }
 
         public override void OnEnable()
         {
-            UIEventListener listener = UIEventListener.Get(_resetBtn);
-            listener.onClick += OnResetClick;
+            UIEventListener.Get(_resetBtn).onClick += OnResetClick;
         }
 
 

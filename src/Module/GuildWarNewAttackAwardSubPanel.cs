@@ -66,11 +66,10 @@ namespace Dalnoro.Module
                 hotItem = itemTran.AddComponent<HotfixItem>();
                 hotItem.InitWithHotfixName(typeof(GuildWarNewShowScoreAwardItem).Name);
             }
-            var innerView = hotItem.panel as GuildWarNewShowScoreAwardItem;
 
             // _currentIndex is one-based, so data index _currentIndex - 1 is the row marked as
             // current.
-            innerView.Init(_list[index], index == _currentIndex - 1);
+            (hotItem.panel as GuildWarNewShowScoreAwardItem).Init(_list[index], index == _currentIndex - 1);
         }
 
         public override void OnDestory()

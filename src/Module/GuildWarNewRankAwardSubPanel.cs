@@ -60,10 +60,9 @@ namespace Dalnoro.Module
                 hotItem = itemTran.AddComponent<HotfixItem>();
                 hotItem.InitWithHotfixName(typeof(GuildWarNewShowRankAwardItem).Name);
             }
-            var innerView = hotItem.panel as GuildWarNewShowRankAwardItem;
 
 
-            innerView.Init(_list[index]);
+            (hotItem.panel as GuildWarNewShowRankAwardItem).Init(_list[index]);
         }
 
         public override void OnDestory()

@@ -330,8 +330,7 @@ namespace Dalnoro.Module
                 int n = 0;
                 foreach (var kvp in _groupDef.dict)
                 {
-                    var item = GetHelpDesItem(n);
-                    item.Init(kvp.Value);
+                    GetHelpDesItem(n).Init(kvp.Value);
                     n++;
 
                     if (_selectDef == null)
@@ -373,8 +372,7 @@ namespace Dalnoro.Module
                 {
                     for (int i = 0; i < _selectDef.subList.Count; i++)
                     {
-                        var item = GetHelpDesSub1(n);
-                        item.Init(_selectDef.subList[i]);
+                        GetHelpDesSub1(n).Init(_selectDef.subList[i]);
                         n++;
                     }
                 }
@@ -393,8 +391,7 @@ namespace Dalnoro.Module
                 {
                     for (int i = 0; i < _selectDef.subList.Count; i++)
                     {
-                        var item = GetHelpDesSub2(n);
-                        item.Init(_selectDef.subList[i]);
+                        GetHelpDesSub2(n).Init(_selectDef.subList[i]);
                         n++;
                     }
                 }

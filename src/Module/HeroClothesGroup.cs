@@ -414,8 +414,7 @@ namespace Dalnoro.Module
         /// </summary>
         private void OnWearDownButtonClick(UnityEngine.GameObject go)
         {
-			ClothesInfo info = GetSelectInfo();
-			if (info != null)
+			if (GetSelectInfo() != null)
 			{
 				if (_tabBar.SelectIndex == 1)
 				{

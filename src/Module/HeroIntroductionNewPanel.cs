@@ -66,8 +66,7 @@ namespace Dalnoro.Module
         {
             if(index==0)
             {
-                var defintion = HeroStrategyDefined.GetInstance().GetDefintion(_unitId);
-                if (defintion == null)
+                if (HeroStrategyDefined.GetInstance().GetDefintion(_unitId) == null)
                 {
                     UIManager.ShowFloatTips(LangDefined.GetText("该英雄暂无攻略信息"), 1f);
                     return false;
@@ -91,8 +90,7 @@ namespace Dalnoro.Module
             if (obj is uint)
             {
                 _unitId = (uint) obj;
-                var defintion = HeroStrategyDefined.GetInstance().GetDefintion(_unitId);
-                if (defintion == null)
+                if (HeroStrategyDefined.GetInstance().GetDefintion(_unitId) == null)
                 {
                      // Without strategy data the panel opens on comments and tab 0 is hidden. The
                      // grid is then repositioned to close the gap.

@@ -41,8 +41,7 @@ namespace Dalnoro.Module
             // below.
             for (int i = 0; i < randomBuff.Count; i++)
             {
-                HeroPathPVEBuffSelectItem item = GetBuffSelectItem(i);
-                item.Init(randomBuff[i]);
+                GetBuffSelectItem(i).Init(randomBuff[i]);
             }
             for (int i = randomBuff.Count; i < _itemList.Count; i++)
             {

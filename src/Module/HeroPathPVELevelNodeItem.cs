@@ -447,8 +447,7 @@ namespace Dalnoro.Module
             _selectBg.gameObject.SetActive(false);
             unknowMask.SetActive(false);
             _enemyModel.Clear();
-            var data = HeroPathPVEManager.GetCurrentNode();
-            if (data == null)
+            if (HeroPathPVEManager.GetCurrentNode() == null)
             {
                 _roleModel.gameObject.SetActive(true);
                 // The player model stands on the start point only before any node has been
@@ -557,8 +556,7 @@ namespace Dalnoro.Module
             }
             // The icon field is read by reflection, so this breaks if it is renamed. A null result
             // would throw here.
-            var icon = ClassPrivateTool.GetPrivateField(item, "_icon", null) as CommonIcon;
-            icon.nameLabel = "";
+            (ClassPrivateTool.GetPrivateField(item, "_icon", null) as CommonIcon).nameLabel = "";
         }
 
         public bool IsNextNextNode()

@@ -58,8 +58,7 @@ namespace Dalnoro.Module
             // The row prefab is tagged with HeroReviveItem so each loop row is driven by that
             // class.
             _sv = _HeroScrollViewSv.gameObject.AddComponent<HotfixCurrencyLoopScrollView>();
-            var baseItem = _heroReviveItem.AddComponent<HotfixCurrencyLoopBaseItem>();
-            baseItem.hotfixName = typeof(HeroReviveItem).Name;
+            _heroReviveItem.AddComponent<HotfixCurrencyLoopBaseItem>().hotfixName = typeof(HeroReviveItem).Name;
             // The loop view takes its cell size and items per line from the grid in the prefab.
             _sv.ConfigScrollView(_heroReviveItem,ArrangeDirection.VERTICAL, _HeroScrollViewGrid.cellWidth, _HeroScrollViewGrid.cellHeight, 1f, _HeroScrollViewGrid.maxPerLine, true);
 

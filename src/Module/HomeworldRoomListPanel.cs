@@ -46,8 +46,7 @@ namespace Dalnoro.Module
             _sv.ConfigScrollView(_homeworldRoomItem, ArrangeDirection.Vertical, _roomScrollViewGrid.cellWidth, _roomScrollViewGrid.cellHeight, 0f, 2, false);
             // The loop view creates each row through HotfixCurrencyLoopBaseItem, bound by name to
             // HomeworldRoomListItem.
-            HotfixCurrencyLoopBaseItem item = _homeworldRoomItem.AddComponent<HotfixCurrencyLoopBaseItem>();
-            item.hotfixName = "HomeworldRoomListItem";
+            _homeworldRoomItem.AddComponent<HotfixCurrencyLoopBaseItem>().hotfixName = "HomeworldRoomListItem";
         }
 
         public override void Init(System.Object obj = null, bool isResume = false)

@@ -461,8 +461,7 @@ namespace Dalnoro.Module {
             // Rows are filled in dictionary order. Rows are never hidden here, so if typeDict
             // shrinks, rows past its count keep their old content.
             foreach (var item in QuickButlerManager.typeDict) {
-                var helpExplainQuickButlerItem = GetItem(index);
-                helpExplainQuickButlerItem.Init(item.Key, item.Value);
+                GetItem(index).Init(item.Key, item.Value);
                 index++;
             }
             _grid.Reposition();
@@ -535,8 +534,7 @@ namespace Dalnoro.Module {
             QuickButlerManager.ClearCost();
             int index = 0;
             foreach (var item in QuickButlerManager.typeDict) {
-                var helpExplainQuickButlerItem = GetItem(index);
-                helpExplainQuickButlerItem.Init(item.Key, item.Value);
+                GetItem(index).Init(item.Key, item.Value);
                 index++;
             }
         }

@@ -23,8 +23,7 @@ namespace Dalnoro.Module
         public override void Awake()
         {
             Transform grid = transform.Find("ScrollView/Grid");
-            UIPanel panel = transform.Find("ScrollView").GetComponent<UIPanel>();
-            UIUtil.UpdatePanelOrder(panel, 2);
+            UIUtil.UpdatePanelOrder(transform.Find("ScrollView").GetComponent<UIPanel>(), 2);
             for (int i = 0; i < grid.childCount; i++)
             {
                 FairArenaFurnitureItem item = HotfixUIUtil.GetOrAddHotfixItemComponent<FairArenaFurnitureItem>(grid.GetChild(i));

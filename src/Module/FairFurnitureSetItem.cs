@@ -43,8 +43,7 @@ namespace Dalnoro.Module
 
         public override void Init(object obj)
         {
-            var tInfo = (HomeworldFurnitureInfo)((obj as HotfixCurrencyLoopBaseInfo).hotfixExtendedDict["info"]);
-            _curInfo = tInfo;
+            _curInfo = (HomeworldFurnitureInfo)((obj as HotfixCurrencyLoopBaseInfo).hotfixExtendedDict["info"]);
         }
 
         public override void RefreshUI()

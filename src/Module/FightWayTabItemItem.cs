@@ -30,9 +30,8 @@ namespace Dalnoro.Module
         {
             // The argument must be a HotfixCurrencyLoopBaseInfo whose extended dictionary holds a
             // FormationShowInfo under the key "info".
-            FormationShowInfo info = (((System.Collections.Generic.Dictionary<string, object>)(obj as HotfixCurrencyLoopBaseInfo).hotfixExtendedDict)["info"] as FormationShowInfo);
 
-            _info = info;
+            _info = (((System.Collections.Generic.Dictionary<string, object>)(obj as HotfixCurrencyLoopBaseInfo).hotfixExtendedDict)["info"] as FormationShowInfo);
         }
 
         public void SetSelect(bool bo)

@@ -34,8 +34,7 @@ namespace  Dalnoro.Module{
         {
             // Expects a HotfixCurrencyLoopBaseInfo whose extended dictionary holds the definition
             // under "Def". Any other argument or a missing key throws here.
-            var def = (HomeworldFurnitureDefintion)(obj as HotfixCurrencyLoopBaseInfo).hotfixExtendedDict["Def"];
-            _def = def;
+            _def = (HomeworldFurnitureDefintion)(obj as HotfixCurrencyLoopBaseInfo).hotfixExtendedDict["Def"];
         }
 
         public override void RefreshUI()

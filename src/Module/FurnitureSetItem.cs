@@ -49,8 +49,7 @@ namespace Dalnoro.Module
         {
             // The item must be a HotfixCurrencyLoopBaseInfo whose "info" key holds a
             // HomeworldFurnitureInfo, as RefreshSv builds it.
-            var info = (HomeworldFurnitureInfo)((obj as HotfixCurrencyLoopBaseInfo).hotfixExtendedDict["info"]);
-            _curInfo = info;
+            _curInfo = (HomeworldFurnitureInfo)((obj as HotfixCurrencyLoopBaseInfo).hotfixExtendedDict["info"]);
         }
 
         public override void RefreshUI()

@@ -120,8 +120,7 @@ namespace Dalnoro.Module
         {
             for (int i = 0; i < _items.Count; i++)
             {
-                GameObject tf = _items[i].gameObject;
-                UIEventListener.Get(tf).onClick -= OnItemClick;
+                UIEventListener.Get(_items[i].gameObject).onClick -= OnItemClick;
             }
             GuildWarNewManager.OnRequestMember -= OnRequestMember;
             GuildWarNewManager.OnMirrorRes -= OnMirrorResBack;
@@ -137,8 +136,7 @@ namespace Dalnoro.Module
         {
             for (int i = 0; i < _items.Count; i++)
             {
-                GameObject tf = _items[i].gameObject;
-                UIEventListener.Get(tf).onClick += OnItemClick;
+                UIEventListener.Get(_items[i].gameObject).onClick += OnItemClick;
             }
             GuildWarNewManager.OnRequestMember += OnRequestMember;
             GuildWarNewManager.OnMirrorRes += OnMirrorResBack;

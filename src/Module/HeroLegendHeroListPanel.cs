@@ -55,8 +55,7 @@ namespace Dalnoro.Module
         public override void Init(object obj = null, bool isResume = false)
         {
             //数据处理
-            var id = Convert.ToUInt32(obj);
-            timeDefId = id;
+            timeDefId = Convert.ToUInt32(obj);
             // Each time the panel opens it goes back to the all-camps tab.
             _tab.SelectIndex = 0;
 

@@ -21,8 +21,7 @@ namespace Dalnoro.Module
 
         public override void Init(object obj)
         {
-            var info = obj as HotfixCurrencyLoopBaseInfo;
-            _info = info;
+            _info = obj as HotfixCurrencyLoopBaseInfo;
         }
 
         /// <summary>

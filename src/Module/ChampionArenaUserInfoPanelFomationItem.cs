@@ -87,16 +87,16 @@ namespace Dalnoro.Module
 		public void SetList()
         {
 			var heroTrans = transform.Find("Heros");
-			var list = heroIconList.GetList();
+			var heroIcons = heroIconList.GetList();
 
-			for (int i = 0; i < list.Count; i++)
+			for (int i = 0; i < heroIcons.Count; i++)
             {
-				if(list[i] == null)
+				if(heroIcons[i] == null)
                 {
 					var child = heroTrans.GetChild(i);
 					if(child != null)
                     {
-						list[i] = GameObjectPoolManager.iconCache.AddComponent(child.gameObject);
+						heroIcons[i] = GameObjectPoolManager.iconCache.AddComponent(child.gameObject);
 					}
 				}
 			}

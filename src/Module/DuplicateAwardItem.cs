@@ -166,12 +166,12 @@ namespace Dalnoro.Module
                 // A claimed reward draws every icon as selected.
                 icon.isSelect = _info.isGet;
             }
-            var list = _iconList.GetList();
-            for (int i = _info.def.exList.list.Count; i < list.Count; i++)
+            var pooledIcons = _iconList.GetList();
+            for (int i = _info.def.exList.list.Count; i < pooledIcons.Count; i++)
             {
-                if (list[i] != null)
+                if (pooledIcons[i] != null)
                 {
-                    list[i].gameObject.SetActive(false);
+                    pooledIcons[i].gameObject.SetActive(false);
                 }
             }
 

@@ -49,7 +49,7 @@ namespace Dalnoro.Module
             // under "curDef".
             LevelDefinition def = Hotfix.HotAdventureHandler.GetPassCurDef();
 
-            List<HotfixCurrencyLoopBaseInfo> list = new List<HotfixCurrencyLoopBaseInfo>();
+            List<HotfixCurrencyLoopBaseInfo> baseInfos = new List<HotfixCurrencyLoopBaseInfo>();
 
 
             Hotfix.DuplicateBossExAward info = Hotfix.HotAdventureHandler.bossExAward;
@@ -65,7 +65,7 @@ namespace Dalnoro.Module
 
                     if (!subInfo.isGet && firstNoGetIndex == -1)
                     {
-                        firstNoGetIndex = list.Count;
+                        firstNoGetIndex = baseInfos.Count;
                     }
 
                     var baseInfo = new HotfixCurrencyLoopBaseInfo();
@@ -73,18 +73,18 @@ namespace Dalnoro.Module
                     baseInfo.hotfixExtendedDict["info"] = subInfo;
                     baseInfo.hotfixExtendedDict["curDef"] = def;
 
-                    list.Add(baseInfo);
+                    baseInfos.Add(baseInfo);
                 }
             }
             // If every reward is claimed, the list opens at the last row. With an empty list this
             // passes -1.
             if (firstNoGetIndex == -1)
             {
-                _sv.Init(list, list.Count - 1);
+                _sv.Init(baseInfos, baseInfos.Count - 1);
             }
             else
             {
-                _sv.Init(list, firstNoGetIndex);
+                _sv.Init(baseInfos, firstNoGetIndex);
             }
         }
 

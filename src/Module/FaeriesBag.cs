@@ -105,7 +105,7 @@ namespace Dalnoro.Module
             selectList.Clear();
             if (_panelType != Exhibition)
             {
-                List<HotfixCurrencyLoopBaseInfo> list = new List<HotfixCurrencyLoopBaseInfo>();
+                List<HotfixCurrencyLoopBaseInfo> baseInfos = new List<HotfixCurrencyLoopBaseInfo>();
 
                 //道具
                 List<ItemInfo> itemList = ItemManager.list;
@@ -119,7 +119,7 @@ namespace Dalnoro.Module
                         HotfixCurrencyLoopBaseInfo rowInfo = new HotfixCurrencyLoopBaseInfo();
                         rowInfo.hotfixExtendedDict = new Dictionary<string, object>();
                         rowInfo.hotfixExtendedDict["ItemInfo"] = item;
-                        list.Add(rowInfo);
+                        baseInfos.Add(rowInfo);
                     }
                 }
 
@@ -140,12 +140,12 @@ namespace Dalnoro.Module
                     HotfixCurrencyLoopBaseInfo rowInfo = new HotfixCurrencyLoopBaseInfo();
                     rowInfo.hotfixExtendedDict = new Dictionary<string, object>();
                     rowInfo.hotfixExtendedDict["info"] = faeriesList[i];
-                    list.Add(rowInfo);
+                    baseInfos.Add(rowInfo);
                 }
 
 
-                _sv.Init(list, -1, false);
-                _noLabel.gameObject.SetActive(list.Count <= 0);
+                _sv.Init(baseInfos, -1, false);
+                _noLabel.gameObject.SetActive(baseInfos.Count <= 0);
                 _userdButton.gameObject.SetActive(true);
             }
             else
@@ -159,18 +159,18 @@ namespace Dalnoro.Module
                 // Sorts the shared definition list in place, so its order changes for every other
                 // reader of FaeriesDefined.
                 faeriesList.Sort(DefSort);
-                List<HotfixCurrencyLoopBaseInfo> list = new List<HotfixCurrencyLoopBaseInfo>();
+                List<HotfixCurrencyLoopBaseInfo> baseInfos = new List<HotfixCurrencyLoopBaseInfo>();
                 for (int i = 0; i < faeriesList.Count; i++)
                 {
                     HotfixCurrencyLoopBaseInfo rowInfo = new HotfixCurrencyLoopBaseInfo();
                     rowInfo.hotfixExtendedDict = new Dictionary<string, object>();
                     rowInfo.hotfixExtendedDict["def"] = faeriesList[i];
-                    list.Add(rowInfo);
+                    baseInfos.Add(rowInfo);
                 }
 
 
-                _sv.Init(list, -1, false);
-                _noLabel.gameObject.SetActive(list.Count <= 0);
+                _sv.Init(baseInfos, -1, false);
+                _noLabel.gameObject.SetActive(baseInfos.Count <= 0);
                 _userdButton.gameObject.SetActive(false);
             }
         }

@@ -122,8 +122,8 @@ namespace Dalnoro.Module
             var def = FaeriesDefined.GetInstance().GetAdvancedDef(_faeriesInfo.faeriesId, (byte)(_faeriesInfo.phase + 2));//下一个突破
             if (def == null)
             {
-                var list = FaeriesDefined.GetInstance().GetExpDefList(_faeriesInfo.def.quality);
-                return list[list.Count - 1].level;
+                var expList = FaeriesDefined.GetInstance().GetExpDefList(_faeriesInfo.def.quality);
+                return expList[expList.Count - 1].level;
             }
             return def.advanceLevel;//突破等级限制
         }

@@ -89,8 +89,8 @@ namespace Dalnoro.Module
             FaeriesAdvancedDefinition nextDef = FaeriesDefined.GetInstance().GetAdvancedDef(_faeriesInfo.faeriesId, (byte)(_faeriesInfo.phase + 1));
             if (nextDef == null)
             {
-                List<FaeriesExpDefinition> list = FaeriesDefined.GetInstance().GetExpDefList(_faeriesInfo.def.quality);
-                return list[list.Count - 1].level;
+                List<FaeriesExpDefinition> expList = FaeriesDefined.GetInstance().GetExpDefList(_faeriesInfo.def.quality);
+                return expList[expList.Count - 1].level;
             }
             return nextDef.advanceLevel;
         }

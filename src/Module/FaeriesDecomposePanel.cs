@@ -161,15 +161,15 @@ namespace Dalnoro.Module
         {
             // Each row is wrapped in a new dictionary under the "info" key that
             // FaeriesDecomposeItem reads.
-            var list = new List<HotfixCurrencyLoopBaseInfo>();
+            var baseInfos = new List<HotfixCurrencyLoopBaseInfo>();
             for (int i = 0; i < _itemList.Count; i++)
             {
                 var info = new HotfixCurrencyLoopBaseInfo();
                 info.hotfixExtendedDict = new Dictionary<string, object>();
                 info.hotfixExtendedDict["info"] = _itemList[i];
-                list.Add(info);
+                baseInfos.Add(info);
             }
-            _sv.Init(list, -1, false);
+            _sv.Init(baseInfos, -1, false);
         }
 
         public override void OnClose(GameObject button = null)

@@ -138,17 +138,17 @@ namespace Dalnoro.Module
 				_selectNumLabel.text = _selectInfo.selectNum + "/" + _selectInfo.num;
 				_noLabel.gameObject.SetActive(false);
 
-				List<HotfixCurrencyLoopBaseInfo> list = new List<HotfixCurrencyLoopBaseInfo>();
+				List<HotfixCurrencyLoopBaseInfo> baseInfos = new List<HotfixCurrencyLoopBaseInfo>();
 
 				for (int i = 0; i < _selectInfo.selectList.Count; i++)
 				{
 					HotfixCurrencyLoopBaseInfo cInfo = new HotfixCurrencyLoopBaseInfo();
 					cInfo.hotfixExtendedDict = new Dictionary<string, object>();
 					cInfo.hotfixExtendedDict["info"] = _selectInfo.selectList[i];
-					list.Add(cInfo);
+					baseInfos.Add(cInfo);
 				}
 
-				_sv.Init(list);
+				_sv.Init(baseInfos);
 			}
 		}
 

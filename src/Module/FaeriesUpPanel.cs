@@ -113,8 +113,8 @@ namespace Dalnoro.Module
             }
             else
             {
-                List<FaeriesExpDefinition> list = FaeriesDefined.GetInstance().GetExpDefList(_faeriesInfo.def.quality);
-                _maxLevel = list[list.Count - 1].level;//最后一条是上限
+                List<FaeriesExpDefinition> expList = FaeriesDefined.GetInstance().GetExpDefList(_faeriesInfo.def.quality);
+                _maxLevel = expList[expList.Count - 1].level;//最后一条是上限
             }
             // Static flag that other code can read. RefreshExp later resets it to match the
             // previewed level.
@@ -143,10 +143,10 @@ namespace Dalnoro.Module
             if (next > lv)
             {
                 Dictionary<uint, long> costCountDict = new Dictionary<uint, long>();
-                List<FaeriesExpDefinition> list = FaeriesDefined.GetInstance().GetExpDefList(_faeriesInfo.def.quality);
-                for (int i = 0; i < list.Count; i++)
+                List<FaeriesExpDefinition> expList = FaeriesDefined.GetInstance().GetExpDefList(_faeriesInfo.def.quality);
+                for (int i = 0; i < expList.Count; i++)
                 {
-                    FaeriesExpDefinition def = list[i];
+                    FaeriesExpDefinition def = expList[i];
                     // Sums the costs of every level crossed: rows with lv < level <= next. Ids
                     // that repeat across levels have their amounts merged into a single entry.
                     if (def.level > lv && def.level <= next)
@@ -238,12 +238,12 @@ namespace Dalnoro.Module
             // The label shows only the exp added by the selection. The spirit's own exp is added
             // after it, so the comparisons below run against the cumulative exp in the table.
             addCount += _faeriesInfo.exp;
-            List<FaeriesExpDefinition> list = FaeriesDefined.GetInstance().GetExpDefList(_faeriesInfo.def.quality);
+            List<FaeriesExpDefinition> expList = FaeriesDefined.GetInstance().GetExpDefList(_faeriesInfo.def.quality);
             FaeriesExpDefinition nextDef = null;//下级
             FaeriesExpDefinition curDef = null;//当前等级
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < expList.Count; i++)
             {
-                FaeriesExpDefinition def = list[i];
+                FaeriesExpDefinition def = expList[i];
                 // Rows at or below the current level are never targets. This loop relies on the
                 // list being in ascending level order with exp rising alongside it.
                 if (def.level > _faeriesInfo.level)
@@ -255,7 +255,7 @@ namespace Dalnoro.Module
                         nextDef = def;
                         if (i > 0)
                         {
-                            curDef = list[i - 1];
+                            curDef = expList[i - 1];
                         }
                         break;
                     }
@@ -267,10 +267,10 @@ namespace Dalnoro.Module
                         {
                             if (i > 0)
                             {
-                                nextDef = list[i - 1];
+                                nextDef = expList[i - 1];
                                 if (i > 1)
                                 {
-                                    curDef = list[i - 2];
+                                    curDef = expList[i - 2];
                                 }
                             }
                             break;
@@ -280,10 +280,10 @@ namespace Dalnoro.Module
             }
             if (nextDef == null)
             {
-                nextDef = list[list.Count - 1];
+                nextDef = expList[expList.Count - 1];
                 // Reached when every row above the current level has exp at or below the total, so
                 // the bar pins to the last row and the one before it.
-                curDef = list[list.Count - 2];//上个节点一定会存在
+                curDef = expList[expList.Count - 2];//上个节点一定会存在
             }
             if (curDef == null)
             {

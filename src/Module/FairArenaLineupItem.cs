@@ -67,15 +67,15 @@ namespace Dalnoro.Module
         public void SetList()
         {
             Transform tran = transform.Find("Heros");
-            System.Collections.Generic.List<CommonIcon> list = _iconList.GetList();
-            for (int i = 0; i < list.Count; i++)
+            System.Collections.Generic.List<CommonIcon> icons = _iconList.GetList();
+            for (int i = 0; i < icons.Count; i++)
             {
-                if (list[i] == null)
+                if (icons[i] == null)
                 {
                     Transform childTran = tran.GetChild(i);
                     if (childTran != null)
                     {
-                        list[i] = GameObjectPoolManager.iconCache.AddComponent(childTran.gameObject);
+                        icons[i] = GameObjectPoolManager.iconCache.AddComponent(childTran.gameObject);
                     }
                 }
             }

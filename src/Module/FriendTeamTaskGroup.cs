@@ -66,14 +66,14 @@ namespace Dalnoro.Module
             // place by the award or level handlers are replaced here.
             var showList = App.Quest.FriendTeamQuestManager.GetShowList (HotfixAchieveShowType.FriendTeam);
             showList.Sort (OnCustomerSort);
-            var list = new List<UI.HotfixCurrencyLoopBaseInfo> ();
+            var baseInfos = new List<UI.HotfixCurrencyLoopBaseInfo> ();
             for (var i = 0; i < showList.Count; i++) {
                 var info = new UI.HotfixCurrencyLoopBaseInfo ();
                 info.hotfixExtendedDict = new Dictionary<string, object> ();
                 info.hotfixExtendedDict.Add ("QuestInfo", showList [i]);
-                list.Add (info);
+                baseInfos.Add (info);
             }
-            _taskSvList.Init (list, 0, true);
+            _taskSvList.Init (baseInfos, 0, true);
             livenessGroup.RefreshUI ();
             RefreshPrivilege ();
         }
@@ -208,9 +208,9 @@ namespace Dalnoro.Module
         private void AddQuestInfo (UI.HotfixCurrencyLoopScrollView loop, UI.HotfixCurrencyLoopBaseInfo info)
         {
             if (loop.datasList == null || loop.datasList.Count == 0) {
-                var list = new List<UI.HotfixCurrencyLoopBaseInfo> ();
-                list.Add (info);
-                loop.Init (list, -1, false);
+                var baseInfos = new List<UI.HotfixCurrencyLoopBaseInfo> ();
+                baseInfos.Add (info);
+                loop.Init (baseInfos, -1, false);
                 return;
             }
             for (var i = 0; i < loop.datasList.Count; i++) {

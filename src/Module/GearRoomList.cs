@@ -121,7 +121,7 @@ namespace Dalnoro.Module
                 _noLabel.gameObject.SetActive(false);
             }
 
-            List<HotfixCurrencyLoopBaseInfo> list = new List<HotfixCurrencyLoopBaseInfo>();
+            List<HotfixCurrencyLoopBaseInfo> baseInfos = new List<HotfixCurrencyLoopBaseInfo>();
             for (int i = 0; i < roomList.Count; i++)
             {
                 HotfixCurrencyLoopBaseInfo item = new HotfixCurrencyLoopBaseInfo();
@@ -129,10 +129,10 @@ namespace Dalnoro.Module
                 // Each row reads its room from the "info" key, so this key must match what the
                 // GearRoomAddItem item looks up.
                 item.hotfixExtendedDict["info"] = roomList[i];
-                list.Add(item);
+                baseInfos.Add(item);
             }
 
-            _svList.Init(list);
+            _svList.Init(baseInfos);
         }
 
         private void SecondsInvoke()

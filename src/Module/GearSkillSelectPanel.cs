@@ -46,7 +46,7 @@ namespace Dalnoro.Module {
             _info = obj as GearTeamInfo;
             // A pick left over from an earlier opening must not carry into this team.
             selectId = 0;
-            List<HotfixCurrencyLoopBaseInfo> list = new List<HotfixCurrencyLoopBaseInfo>();
+            List<HotfixCurrencyLoopBaseInfo> baseInfos = new List<HotfixCurrencyLoopBaseInfo>();
             var skillList = GearDefined.GetInstance().skillList;
             for (int i = 0; i < skillList.Count; i++) {
                 GearSkillDefinition def = skillList[i];
@@ -60,9 +60,9 @@ namespace Dalnoro.Module {
                 HotfixCurrencyLoopBaseInfo baseInfo = new HotfixCurrencyLoopBaseInfo();
                 baseInfo.hotfixExtendedDict = new Dictionary<string, object>();
                 baseInfo.hotfixExtendedDict["def"] = def;
-                list.Add(baseInfo);
+                baseInfos.Add(baseInfo);
             }
-            _svList.Init(list, -1, false);
+            _svList.Init(baseInfos, -1, false);
         }
 
         /// <summary>

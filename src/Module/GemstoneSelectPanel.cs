@@ -100,7 +100,7 @@ namespace Dalnoro.Module
             gemList.Sort(GemSort);
 
 
-            var list = new List<HotfixCurrencyLoopBaseInfo>();
+            var baseInfos = new List<HotfixCurrencyLoopBaseInfo>();
             for (int i = 0; i < gemList.Count; i++)
             {
                 var itemInfo = gemList[i];
@@ -116,11 +116,11 @@ namespace Dalnoro.Module
                     // 1 marks a type already socketed in this part; the item greys itself from
                     // this value.
                     info.hotfixExtendedDict["repeat"] = typeListTemp.Contains((uint)def.type) ? 1 : 0;
-                    list.Add(info);
+                    baseInfos.Add(info);
                 }
             }
-            _noLabel.SetActive(list.Count <= 0);
-            _svList.Init(list);
+            _noLabel.SetActive(baseInfos.Count <= 0);
+            _svList.Init(baseInfos);
         }
         List<ItemInfo> fairGemListAll;
         /// <summary>

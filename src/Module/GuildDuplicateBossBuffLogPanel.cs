@@ -45,7 +45,7 @@ namespace Dalnoro.Module
         public override void Init(object obj = null, bool isResume = false)
         {
             List<GuildDuplicateBuffLogInfo> _bufflogs = HotfixGuildManager.duplicateBossHandler._bufflogs;
-            List<HotfixCurrencyLoopBaseInfo> list = new List<HotfixCurrencyLoopBaseInfo>();
+            List<HotfixCurrencyLoopBaseInfo> baseInfos = new List<HotfixCurrencyLoopBaseInfo>();
             // An empty log shows the placeholder, and the loop view is still initialised with an
             // empty list.
             _emptyGo.SetActive(_bufflogs.Count==0);
@@ -56,9 +56,9 @@ namespace Dalnoro.Module
                 HotfixCurrencyLoopBaseInfo baseInfo = new HotfixCurrencyLoopBaseInfo();
                 baseInfo.hotfixExtendedDict = new Dictionary<string, object>();
                 baseInfo.hotfixExtendedDict["info"] = _bufflogs[i];
-                list.Add(baseInfo);
+                baseInfos.Add(baseInfo);
             }
-            loopSv.Init(list, -1, false);
+            loopSv.Init(baseInfos, -1, false);
         }
 
         public override void OnClose(GameObject button = null)

@@ -58,19 +58,19 @@ namespace Dalnoro.Module
         /// </summary>
         public void RefreshRank() 
         {
-            List<HotfixCurrencyLoopBaseInfo> list = new List<HotfixCurrencyLoopBaseInfo>();
+            List<HotfixCurrencyLoopBaseInfo> baseInfos = new List<HotfixCurrencyLoopBaseInfo>();
             List<GuildScoreRankInfo> rankList = HotfixGuildManager.guildRankList;
             for (int i = 0; i < rankList.Count; i++)
             {
                 HotfixCurrencyLoopBaseInfo info = new HotfixCurrencyLoopBaseInfo();
                 info.hotfixExtendedDict = new Dictionary<string, object>();
                 info.hotfixExtendedDict["info"] = rankList[i];
-                list.Add(info);
+                baseInfos.Add(info);
             }
-            if (list.Count > 0)
+            if (baseInfos.Count > 0)
             {
                 emptyLabel.SetActive(false);
-                _rankSv.Init(list);
+                _rankSv.Init(baseInfos);
             }
             else
             {

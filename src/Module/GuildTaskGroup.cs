@@ -61,15 +61,15 @@ namespace Dalnoro.Module
             {
                 List<QuestInfo> questInfos = GuildQuestManager.GetListByGuildLevel(HotfixGuildManager.GetGuildTaskLevel());
                 questInfos.Sort(OnCustomerSort);
-                List<HotfixCurrencyLoopBaseInfo> list = new List<HotfixCurrencyLoopBaseInfo>();
+                List<HotfixCurrencyLoopBaseInfo> baseInfos = new List<HotfixCurrencyLoopBaseInfo>();
                 for (int i = 0; i < questInfos.Count; i++)
                 {
                     HotfixCurrencyLoopBaseInfo baseInfo = new HotfixCurrencyLoopBaseInfo();
                     baseInfo.hotfixExtendedDict = new Dictionary<string, object>();
                     baseInfo.hotfixExtendedDict.Add("QuestInfo",questInfos[i]);
-                    list.Add(baseInfo);
+                    baseInfos.Add(baseInfo);
                 }
-                _taskSvList.Init(list, 0, true);
+                _taskSvList.Init(baseInfos, 0, true);
                 livenessGroup.RefreshUI();
             }
         }
@@ -187,9 +187,9 @@ namespace Dalnoro.Module
         {
             if (loop.datasList == null || loop.datasList.Count == 0)
             {
-                var list = new List<HotfixCurrencyLoopBaseInfo>();
-                list.Add(info);
-                loop.Init(list);
+                var baseInfos = new List<HotfixCurrencyLoopBaseInfo>();
+                baseInfos.Add(info);
+                loop.Init(baseInfos);
                 return;
             }
             for (int i = 0; i < loop.datasList.Count; i++)

@@ -320,11 +320,11 @@ namespace Dalnoro.Module
         {
             // Single-select hero picker; the current helper comes already marked as selected.
             HeroSelectPassData passData = new HeroSelectPassData(this.OnHeroSelect, 1, null, 0, null);
-            var list = HeroManager.GetList();
+            var heroes = HeroManager.GetList();
             passData.IsSortLock = false;
             selectList.Clear();
             sortList.Clear();
-            sortList.AddRange(list);
+            sortList.AddRange(heroes);
             sortList.Sort(UnitSortUtil.HeroSort_Rank_Lv_Camp_Id_Uid);
             for(int i = 0; i < sortList.Count; i++)
             {

@@ -492,10 +492,10 @@ namespace Dalnoro.Module
                 }
 
                 this.info.sourceData = new List<HeroNexusSelectHeroInfo>();
-                var list = HeroManager.GetList();
+                var allHeroes = HeroManager.GetList();
                 // Only owned heroes whose unitId and rank match a required slot are listed. The
                 // break adds each hero at most once, even when several slots need it.
-                foreach (var _info in list)
+                foreach (var _info in allHeroes)
                 {
                     for (int i = 0; i < this.info.needList.Count; i++)
                     {

@@ -116,13 +116,13 @@ namespace Dalnoro.Module
                 UIUtil.UpdateIconShow(icon, pair.Key, IconLodingType.hotItem, pair.Value, false, icon.gameObject, TipsTriggerType.OnPressT, (byte)TipsStyle.SuperBrief);
                 index++;
             }
-            var list = _iconList.GetList();
+            var pooledIcons = _iconList.GetList();
             // Hide icons left over from an earlier, longer reward list.
-            for (int i = index; i < list.Count; i++)
+            for (int i = index; i < pooledIcons.Count; i++)
             {
-                if (list[i] != null && list[i].gameObject != null)
+                if (pooledIcons[i] != null && pooledIcons[i].gameObject != null)
                 {
-                    list[i].gameObject.SetActive(false);
+                    pooledIcons[i].gameObject.SetActive(false);
                 }
             }
             // Re-lay the grid after changing which icons are active, then scroll back to the

@@ -84,17 +84,17 @@ namespace Dalnoro.Module
 		{
 			if (data.Count > 0)
 			{
-				List<HotfixCurrencyLoopBaseInfo> list = new List<HotfixCurrencyLoopBaseInfo>();
+				List<HotfixCurrencyLoopBaseInfo> baseInfos = new List<HotfixCurrencyLoopBaseInfo>();
 				for (int i = 0; i < data.Count; i++)
 				{
                     var info = new HotfixCurrencyLoopBaseInfo();
                     info.hotfixExtendedDict = new Dictionary<string, object>(1);
                     info.hotfixExtendedDict["info"] = data[i];
-                    list.Add(info);
+                    baseInfos.Add(info);
 				}
 				_NoHeroLabel.gameObject.SetActive(false);
 				_sv.gameObject.SetActive(true);
-                _sv.Init(list, -1, false);
+                _sv.Init(baseInfos, -1, false);
 			}
 			else
 			{

@@ -131,17 +131,17 @@ namespace Dalnoro.Module
 			// A null or empty list hides the scroll view entirely.
 			if(data != null && data.Count>0)
 			{
-				var list = new List<HotfixCurrencyLoopBaseInfo>();
+				var baseInfos = new List<HotfixCurrencyLoopBaseInfo>();
 				for (var i = 0; i < data.Count; i++)
 				{
 					HotfixCurrencyLoopBaseInfo heroData = new HotfixCurrencyLoopBaseInfo();
 					// "info" is the key HeroReviveItem.Init reads.
 					heroData.hotfixExtendedDict = new System.Collections.Generic.Dictionary<string, object>(1);
                     heroData.hotfixExtendedDict["info"] = data[i];
-					list.Add(heroData);
+					baseInfos.Add(heroData);
 				}
 				_sv.gameObject.SetActive(true);
-				_sv.Init(list, -1, false);
+				_sv.Init(baseInfos, -1, false);
 			}
             else
             {

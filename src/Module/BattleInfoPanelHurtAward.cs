@@ -65,7 +65,7 @@ namespace Dalnoro.Module {
         }
 
         AwardPreviewInfo GetPreviewInfo() {
-            List<PilePrizeInfo> list = HotfixActivityManager.activityTimeLimitBossHandler.GetPileList( _pilePrize );
+            List<PilePrizeInfo> pileList = HotfixActivityManager.activityTimeLimitBossHandler.GetPileList( _pilePrize );
             // Healing above the stored max would make damage negative, so it is clamped to zero.
             long hurt = _hpMax - _moblie.hp;
             if( hurt <= 0 ) {
@@ -77,8 +77,8 @@ namespace Dalnoro.Module {
             // equal type and id. It stops after the first unclaimed step that damage has not yet
             // reached. For example, with steps at 100 and 200 and damage of 150, both steps are
             // counted.
-            for( int i = 0 ; i < list.Count ; i++ ) {
-                PilePrizeInfo info = list[ i ];
+            for( int i = 0 ; i < pileList.Count ; i++ ) {
+                PilePrizeInfo info = pileList[ i ];
                 pilePrizeInfo = info;
                 if( HotfixActivityManager.activityTimeLimitBossHandler.noGetedList.Contains( info.Definition.subId ) ) {
                     for( int j = 0 ; j < info.Definition.getList.list.Count ; j++ ) {
@@ -130,11 +130,11 @@ namespace Dalnoro.Module {
                 }
             }
 
-            List<PilePrizeInfo> list = HotfixActivityManager.activityTimeLimitBossHandler.GetPileList( _pilePrize );
+            List<PilePrizeInfo> pileList = HotfixActivityManager.activityTimeLimitBossHandler.GetPileList( _pilePrize );
             PilePrizeInfo stepInfo = null;
             int haveGetNum = 0;
-            for( int i = 0 ; i < list.Count ; i++ ) {
-                PilePrizeInfo info = list[ i ];
+            for( int i = 0 ; i < pileList.Count ; i++ ) {
+                PilePrizeInfo info = pileList[ i ];
                 stepInfo = info;
                 if( HotfixActivityManager.activityTimeLimitBossHandler.noGetedList.Contains( info.Definition.subId ) ) {
                     haveGetNum++;

@@ -302,12 +302,12 @@ namespace Dalnoro.Module
                 dic = HotFightStatisticsHandler.GetOtherStatistics(tag, fightLogInfo);
             }
 
-            var list = new List<UnitFightStatistics>();
+            var statisticsList = new List<UnitFightStatistics>();
             if (dic != null)
             {
                 foreach (var pair in dic)
                 {
-                    list.Add(pair.Value);
+                    statisticsList.Add(pair.Value);
                     if (pair.Value.damage > _topDamage)
                     {
                         _topDamage = pair.Value.damage;
@@ -327,8 +327,8 @@ namespace Dalnoro.Module
             }
 
             // Rows are ordered by cellIndex in ascending order.
-            list.Sort(UnitSort);
-            return list;
+            statisticsList.Sort(UnitSort);
+            return statisticsList;
         }
 
         /// <summary>

@@ -71,15 +71,15 @@ namespace Dalnoro.Module
 			{
 				// A copy, so the filtering and sorting below never reorder the shared definition
 				// list.
-				List<ClothesDefinition> list = new List<ClothesDefinition>(ClothesDefined.GetInstance().newSkinList);
+				List<ClothesDefinition> skinDefs = new List<ClothesDefinition>(ClothesDefined.GetInstance().newSkinList);
 				if (_campTabBar.SelectIndex != 0)
 				{
-					list = list.FindAll((p) => { return p.camp == _campTabBar.SelectIndex; });
+					skinDefs = skinDefs.FindAll((p) => { return p.camp == _campTabBar.SelectIndex; });
 				}
-				list.Sort(NewSkinManager.SortClothesBook);
-				for (int i = 0; i < list.Count; i++)
+				skinDefs.Sort(NewSkinManager.SortClothesBook);
+				for (int i = 0; i < skinDefs.Count; i++)
 				{
-					var def = list[i];
+					var def = skinDefs[i];
 					HotfixCurrencyLoopBaseInfo info = new HotfixCurrencyLoopBaseInfo();
 					info.hotfixExtendedDict = new Dictionary<string, object>();
 					info.hotfixExtendedDict["def"] = def;

@@ -304,12 +304,12 @@ namespace Dalnoro.Module
 						_lockButton.gameObject.SetActive(false);
 						IsSelect(false);
 						_mask2.SetActive(!PetSkinManager.IsActive(def.id));
-						var list = PetSkinDefined.GetInstance().GetAttrList(def.id);
-						if (list!=null)
+						var attrList = PetSkinDefined.GetInstance().GetAttrList(def.id);
+						if (attrList!=null)
 						{
 							// For catalogue pet skins the label shows how many attribute entries
 							// the skin has, not a level.
-							_levelLabel.text = list.Count.ToString();
+							_levelLabel.text = attrList.Count.ToString();
 						}
 					}
 				}

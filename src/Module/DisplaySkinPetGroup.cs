@@ -189,17 +189,17 @@ namespace Dalnoro.Module
             else
             {
                 _attrButton.gameObject.SetActive(true);
-                var list = PetSkinManager.list;
+                var petSkins = PetSkinManager.list;
                 if (_tabBar.SelectIndex != 0)
                 {
                     // FindAll returns a new list; without a season filter, the Sort below reorders
                     // the shared PetSkinManager.list in place.
-                    list = list.FindAll(p => IsInSeason(_tabBar.SelectIndex, p.def));
+                    petSkins = petSkins.FindAll(p => IsInSeason(_tabBar.SelectIndex, p.def));
                 }
-                list.Sort(SortClothesList);
-                for (int i = 0; i < list.Count; i++)
+                petSkins.Sort(SortClothesList);
+                for (int i = 0; i < petSkins.Count; i++)
                 {
-                    PetSkinInfo item = list[i];
+                    PetSkinInfo item = petSkins[i];
                     var info = new HotfixCurrencyLoopBaseInfo();
                     info.type = 1;
                     info.hotfixExtendedDict = new Dictionary<string, object>();

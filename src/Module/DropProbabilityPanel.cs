@@ -41,10 +41,10 @@ namespace Dalnoro.Module
                 uint dropId = (uint)obj;
                 var loopList = new List<HotfixCurrencyLoopBaseInfo>();
                 var definitionList = new List<DropDefinition>();
-                var list = DropDefined.GetInstance().GetDropDefinitionList(dropId);
-                if (list != null && list.Count > 0)
+                var dropDefs = DropDefined.GetInstance().GetDropDefinitionList(dropId);
+                if (dropDefs != null && dropDefs.Count > 0)
                 {
-                    definitionList.AddRange(list);
+                    definitionList.AddRange(dropDefs);
                 }
                 var disGroupDict = new Dictionary<uint, int>();
                 // Weights are summed for every entry, including the blank ones removed here, so

@@ -64,38 +64,38 @@ namespace Dalnoro.Module
             {
                 return;
             }
-            List<EquipInfo> list = EquipManager.list.FindAll(p => p.equipId == _equipId);
-            if (list.Count > 0)
+            List<EquipInfo> sameEquips = EquipManager.list.FindAll(p => p.equipId == _equipId);
+            if (sameEquips.Count > 0)
             {
                 // An inscription piece that carries inscription data is split into separate
                 // entries so that each one can be picked on its own.
                 if (def.part == (byte)HeroPart.INSCRIPTION)//铭文要单独处理
                 {
                     List<EquipInfo> sourceList = new List<EquipInfo>();
-                    sourceList.AddRange(list);
-                    list.Clear();
+                    sourceList.AddRange(sameEquips);
+                    sameEquips.Clear();
                     for (int i = 0; i < sourceList.Count; i++)
                     {
                         EquipInfo info = sourceList[i];
                         EquipInscriptionGroupInfo groupInfo = Hotfix.HotEquipInfoUtil.GetEquipInscriptionGroupInfo(info);
                         if (groupInfo != null && groupInfo.dict.Count > 0)
                         {
-                            AddInscriptionArtifact(list, info, groupInfo);
+                            AddInscriptionArtifact(sameEquips, info, groupInfo);
                         }
                         else
                         {
-                            list.Add(info);
+                            sameEquips.Add(info);
                         }
                     }
                 }
 
                 var infoList = new List<HotfixCurrencyLoopBaseInfo>();
 
-                for (int i = 0; i < list.Count; i++)
+                for (int i = 0; i < sameEquips.Count; i++)
                 {
                     var baseInfo = new HotfixCurrencyLoopBaseInfo();
                     baseInfo.hotfixExtendedDict = new Dictionary<string, object>();
-                    baseInfo.hotfixExtendedDict["info"] = list[i];
+                    baseInfo.hotfixExtendedDict["info"] = sameEquips[i];
                     infoList.Add(baseInfo);
                 }
 
@@ -125,10 +125,10 @@ namespace Dalnoro.Module
                 copyInfo.count = equipInfo.count - groupInfo.dict.Count;
                 equipList.Add(copyInfo);
             }
-            List<EquipInscriptionInfo> list = groupInfo.GetListAndSort();
+            List<EquipInscriptionInfo> inscriptionList = groupInfo.GetListAndSort();
             // Shows the sorted inscriptions in reverse order.
-            list.Reverse();
-            foreach (var item in list)
+            inscriptionList.Reverse();
+            foreach (var item in inscriptionList)
             {
                 EquipInfo copyInfo = EquipInfo.CopyValueOnly(equipInfo);
                 copyInfo.count = 1;

@@ -478,11 +478,11 @@ namespace Dalnoro.Module
                 }
                 // Candidates must be off any hero, unlocked, not the spirit being upgraded, and of
                 // the same quality.
-                var list = FaeriesManager.list.FindAll(p => p.heroUid == 0 && p.isLock == false && p.uid != _faeriesInfo.uid && p.def.quality == _faeriesInfo.def.quality);
-                list.Sort(FaeriesSort);
-                for (int i = 0; i < list.Count; i++)
+                var costFaeries = FaeriesManager.list.FindAll(p => p.heroUid == 0 && p.isLock == false && p.uid != _faeriesInfo.uid && p.def.quality == _faeriesInfo.def.quality);
+                costFaeries.Sort(FaeriesSort);
+                for (int i = 0; i < costFaeries.Count; i++)
                 {
-                    var info = new FaeriesSelectItemInfo(list[i]);
+                    var info = new FaeriesSelectItemInfo(costFaeries[i]);
                     info.sort = _selectInfo.selectList.Count;
                     _selectInfo.selectList.Add(info);
                 }

@@ -144,11 +144,11 @@ namespace Dalnoro.Module
 
         void RefreshRank()
         {
-            var list = RankManager.GetRankList<RankInfo>(Enums.RankType.FairArena);
-            if (list != null && list.list.Count > 0)
+            var rankList = RankManager.GetRankList<RankInfo>(Enums.RankType.FairArena);
+            if (rankList != null && rankList.list.Count > 0)
             {
                 _rank.SetActive(true);
-                var role = list.list[0];
+                var role = rankList.list[0];
                 _nameLabel.text = role.name;
                 _scoreLabel.text = role.score.ToString();
                 _player.Init(role.headImgId, role.headBorder, role.headPath);

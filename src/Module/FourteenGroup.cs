@@ -161,12 +161,12 @@ namespace Dalnoro.Module
         {
             currentList.Clear();
             _boxInfoList.Clear();
-            List<NoviceInfo> list = ActivityManager.activityNoviceHandler.GetListByDay(_info);
-            if (list != null && list.Count > 0)
+            List<NoviceInfo> noviceList = ActivityManager.activityNoviceHandler.GetListByDay(_info);
+            if (noviceList != null && noviceList.Count > 0)
             {
-                for (int i = 0; i < list.Count; i++)
+                for (int i = 0; i < noviceList.Count; i++)
                 {
-                    var noviceInfo = list[i];
+                    var noviceInfo = noviceList[i];
                     if (noviceInfo.Definition.activityType == index)
                     {
                         currentList.Add(noviceInfo);

@@ -116,10 +116,10 @@ namespace Dalnoro.Module
                 _teamNameLabel.text = _info.Name;
                 _numberLabel.text = _info.num.ToString() + "/" + 3.ToString();
 
-                List<FriendTeamMemberInfo> list = _info.GetMembers();
+                List<FriendTeamMemberInfo> members = _info.GetMembers();
                 // Head icons are reused by position and new ones are added only as needed; extra
                 // icons are hidden below.
-                for (int i = 0; i < list.Count; i++)
+                for (int i = 0; i < members.Count; i++)
                 {
                     PlayerHeadIcon icon = null;
                     if (i < _iconList.Count)
@@ -137,11 +137,11 @@ namespace Dalnoro.Module
                         UIEventListener.Get(icon.gameObject).onClick -= OnPlayerClick;
                         UIEventListener.Get(icon.gameObject).onClick += OnPlayerClick;
                     }
-                    FriendTeamMemberInfo friend = list[i];
+                    FriendTeamMemberInfo friend = members[i];
                     icon.Init(friend.HeadImgId, friend.HeadBorder, string.Empty, 1);
                     icon.levelLabel = friend.Level.ToString();
                 }
-                for (int i = list.Count; i < _iconList.Count; i++)
+                for (int i = members.Count; i < _iconList.Count; i++)
                 {
                     _iconList[i].gameObject.SetActive(false);
                 }
@@ -163,12 +163,12 @@ namespace Dalnoro.Module
                 {
                     PlayerHeadIcon icon = go.GetComponent<PlayerHeadIcon>();
                     int index = _iconList.IndexOf(icon);
-                    List<FriendTeamMemberInfo> list = _info.GetMembers();
+                    List<FriendTeamMemberInfo> members = _info.GetMembers();
                     // Only the first two member heads open a profile; other clicks do nothing.
-                    if (index >= 0 && index < list.Count && index < 2)
+                    if (index >= 0 && index < members.Count && index < 2)
                     {
                         UserManager.OnUserInfoResult += OnUserInfoResult;
-                        _userId = list[index].userId;
+                        _userId = members[index].userId;
                         UserManager.RequestUserInfo(_userId);
                     }
                 }

@@ -144,10 +144,10 @@ namespace Dalnoro.Module
         /// </summary>
         private void SetActivity()
         {
-            var list = ActivityManager.GetActivityListByType(Enums.HotfixActivityType.Guarantee);
-            for (var i = 0; i < list.Count; i++)
+            var guaranteeActivities = ActivityManager.GetActivityListByType(Enums.HotfixActivityType.Guarantee);
+            for (var i = 0; i < guaranteeActivities.Count; i++)
             {
-                var activityInfo = list[i];
+                var activityInfo = guaranteeActivities[i];
                 if (activityInfo.definition.childList.Count > 0)
                 {
                     var def = activityInfo.definition.childList[0] as ActivityGuaranteeDefintion;

@@ -52,8 +52,8 @@ namespace Dalnoro.Module
             int count = 0;
             for (int i = 0; i < _levelDef.prizeId.Length; i++)
             {
-                var list = GearPrizeDefined.GetInstance().GetListById(_levelDef.prizeId[i]);
-                if (list != null && list.Count > 0 && count < _tab.items.Count)
+                var prizeList = GearPrizeDefined.GetInstance().GetListById(_levelDef.prizeId[i]);
+                if (prizeList != null && prizeList.Count > 0 && count < _tab.items.Count)
                 {
                     var item = _tab.items[count];
                     item.target.gameObject.SetActive(true);
@@ -62,7 +62,7 @@ namespace Dalnoro.Module
                     {
                         // The tab caption comes from the first entry's type, so every entry in one
                         // list is taken to share a type.
-                        var name = GearPrizeDefined.GetPrizeTypeName(list[0].type);
+                        var name = GearPrizeDefined.GetPrizeTypeName(prizeList[0].type);
                         for (int j = 0; j < labels.Length; j++)
                         {
                             labels[j].text = name;
@@ -112,8 +112,8 @@ namespace Dalnoro.Module
             if (obj >= _tabPrizeIdx.Count)
                 return;
 
-            var list = GearPrizeDefined.GetInstance().GetListById(_levelDef.prizeId[_tabPrizeIdx[obj]]);
-            if (list == null)
+            var prizeList = GearPrizeDefined.GetInstance().GetListById(_levelDef.prizeId[_tabPrizeIdx[obj]]);
+            if (prizeList == null)
             {
                 // A missing list empties the scroll view rather than leaving the previous tab's
                 // rows.
@@ -122,12 +122,12 @@ namespace Dalnoro.Module
             }
 
             var infoList = new List<HotfixCurrencyLoopBaseInfo>();
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < prizeList.Count; i++)
             {
                 var baseInfo = new HotfixCurrencyLoopBaseInfo();
                 baseInfo.hotfixExtendedDict = new Dictionary<string, object>();
                 // Rows read their definition back from the "def" key.
-                baseInfo.hotfixExtendedDict["def"] = list[i];
+                baseInfo.hotfixExtendedDict["def"] = prizeList[i];
                 infoList.Add(baseInfo);
             }
 

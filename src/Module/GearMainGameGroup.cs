@@ -655,38 +655,38 @@ namespace Dalnoro.Module
         {
             foreach (var kv in dict)
             {
-                List<GearMainItem> list = kv.Value;
-                if (list.Count == 1)
+                List<GearMainItem> cellItems = kv.Value;
+                if (cellItems.Count == 1)
                 {
-                    list[0].SetPos(0, 0, 1);
+                    cellItems[0].SetPos(0, 0, 1);
                     continue;
                 }
 
-                ItemSort(list);
+                ItemSort(cellItems);
 
                 int fix = 0;
                 // With 2 or 4 items, the layout is rotated by 45. Example: 4 items get angles 45,
                 // 135, 225 and 315.
-                if (list.Count == 2 || list.Count == 4)
+                if (cellItems.Count == 2 || cellItems.Count == 4)
                 {
                     fix = 45;
                 }
 
-                float size = GetOverlapSize(list.Count);
+                float size = GetOverlapSize(cellItems.Count);
 
                 // Counts above 6 reuse the values for 6 (y 80, scale 0.32).
-                if (!overlapY.TryGetValue(list.Count, out int y))
+                if (!overlapY.TryGetValue(cellItems.Count, out int y))
                 {
                     y = 80;
                 }
 
                 // This is integer division before the float conversion. Example: 7 items step by
                 // 51, not 51.43, so the spread does not close evenly.
-                float x = 360 / list.Count;
-                for (int i = 0; i < list.Count; i++)
+                float x = 360 / cellItems.Count;
+                for (int i = 0; i < cellItems.Count; i++)
                 {
                     // Example: 3 items get (0, 50, 0.5), (120, 50, 0.5) and (240, 50, 0.5).
-                    list[i].SetPos((int)(fix + x * i), y, size);
+                    cellItems[i].SetPos((int)(fix + x * i), y, size);
                 }
             }
         }

@@ -198,10 +198,10 @@ namespace Dalnoro.Module
         private bool PetListPanel_OnItemSelecting(PetNewInfo info, bool needAlert)
         {
             int index = -1;
-            List<PetNewInfo> list = GearManager.tempPetInfo;
-            if (list != null)
+            List<PetNewInfo> tempPets = GearManager.tempPetInfo;
+            if (tempPets != null)
             {
-                index = list.IndexOf(info);
+                index = tempPets.IndexOf(info);
             }
             if (index != -1)
             {

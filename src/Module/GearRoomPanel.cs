@@ -28,9 +28,9 @@ namespace Dalnoro.Module
             var create = transform.Find("Create").AddComponent<HotfixItem>();
             create.InitWithHotfixName(typeof(GearRoomCreate).Name);
             _create = create.panel as GearRoomCreate;
-            var list = transform.Find("List").AddComponent<HotfixItem>();
-            list.InitWithHotfixName(typeof(GearRoomList).Name);
-            _list = list.panel as GearRoomList;
+            var roomListItem = transform.Find("List").AddComponent<HotfixItem>();
+            roomListItem.InitWithHotfixName(typeof(GearRoomList).Name);
+            _list = roomListItem.panel as GearRoomList;
             // The row prefab must be set before the list's Init runs, because ConfigScrollView
             // receives it on the first Init.
             _list.GearRoomAddItem = _mount.GetGameObject("GearRoomAddItem");

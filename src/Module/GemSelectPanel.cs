@@ -110,11 +110,11 @@ namespace Dalnoro.Module {
         }
 
         private void OnSelectChanged(int obj) {
-            List<GemSelectInfo> list = _gemSelectData.list;
+            List<GemSelectInfo> selectInfos = _gemSelectData.list;
 
             // The last tab shows the whole list unfiltered.
             if (obj != _tabs.Count-1) {
-                list = _gemSelectData.list.FindAll(p => {
+                selectInfos = _gemSelectData.list.FindAll(p => {
                     return p.camp == obj;
                 });
             }
@@ -123,8 +123,8 @@ namespace Dalnoro.Module {
             List<uint> selectListInfo = new List<uint>();
             selectListInfo.AddRange(_gemSelectData.selectList);
 
-            for (int i = 0; i < list.Count; i++) {
-                GemSelectInfo info = list[i];
+            for (int i = 0; i < selectInfos.Count; i++) {
+                GemSelectInfo info = selectInfos[i];
                 // Each owned unit gets its own tile. For example, a gem with count 3 produces
                 // three tiles that all share one GemSelectInfo.
                 for (int j = 0; j < info.count; j++) {

@@ -35,19 +35,19 @@ namespace Dalnoro.Module
         {
             if (_currentDef != null)
             {
-                var list = GuildDuplicateDefined.GetInstance().GetRewardList(_currentDef.levelId);
-                if (list != null)
+                var rewardList = GuildDuplicateDefined.GetInstance().GetRewardList(_currentDef.levelId);
+                if (rewardList != null)
                 {
-                    for (int i = 0; i < list.Count; i++)
+                    for (int i = 0; i < rewardList.Count; i++)
                     {
                         if (i >= _awardList.Count)
                         {
                             _awardList.Add(NGUITools.AddChild(_awardGrid.gameObject, GuildHuntAwardItem).GetComponent<GuildHuntAwardItem>());
                         }
                         _awardList[i].gameObject.SetActive(true);
-                        _awardList[i].Init(list[i]);
+                        _awardList[i].Init(rewardList[i]);
                     }
-                    for (int i = list.Count; i < _awardList.Count; i++)
+                    for (int i = rewardList.Count; i < _awardList.Count; i++)
                     {
                         _awardList[i].gameObject.SetActive(false);
                     }

@@ -91,28 +91,28 @@ namespace Dalnoro.Module
         /// </summary>
         public void RefreshResearchItems()
         {
-            List<GuildResearchLevelInfo> list = GuildManager.researchHandler.GetLevelInfoList(_pro);
+            List<GuildResearchLevelInfo> levelInfos = GuildManager.researchHandler.GetLevelInfoList(_pro);
             GuildResearchLevelInfo lastInfo = null;
             // lastInfo carries the previous entry across both loops. The first research item is
             // therefore checked against the last fixed item.
             for (int i = 0; i < _itemCommonList.Count; i++)
             {
-                _itemCommonList[i].Init(list[i]);
+                _itemCommonList[i].Init(levelInfos[i]);
                 if (lastInfo != null)
                 {
                     CheckItemLock(_itemCommonList[i], lastInfo);
                 }
-                lastInfo = list[i];
+                lastInfo = levelInfos[i];
             }
 
             for (int i = 0; i < _itemList.Count; i++)
             {
-                _itemList[i].Init(list[i + _itemCommonList.Count]);
+                _itemList[i].Init(levelInfos[i + _itemCommonList.Count]);
                 if (lastInfo != null)
                 {
                     CheckItemLock(_itemList[i], lastInfo);
                 }
-                lastInfo = list[i + _itemCommonList.Count];
+                lastInfo = levelInfos[i + _itemCommonList.Count];
             }
 
             // The first fixed item has no predecessor, so it is always un-greyed after the pass.

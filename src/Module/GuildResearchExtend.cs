@@ -81,17 +81,17 @@ namespace Dalnoro.Module
         /// </summary>
         void RefreshResearchItems()
         {
-            List<GuildResearchLevelInfo> list = ResearchExtendManager.GetLevelInfoList(_pro);
+            List<GuildResearchLevelInfo> levelInfos = ResearchExtendManager.GetLevelInfoList(_pro);
             int index = 0;
             // Starts at uint.MaxValue so the first item always becomes the initial minimum.
             uint level = uint.MaxValue;
             GuildResearchItem selectItem = null;
-            if (list != null)
+            if (levelInfos != null)
             {
                 // The list must have at least as many entries as there are items.
                 for (int i = 0; i < _itemList.Count; i++)
                 {
-                    GuildResearchLevelInfo info = list[i];
+                    GuildResearchLevelInfo info = levelInfos[i];
                     _itemList[i].Init(info);
                     _itemList[i].SetGray(false);
                     if (info.level < level)

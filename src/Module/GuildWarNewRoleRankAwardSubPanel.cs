@@ -113,10 +113,10 @@ namespace Dalnoro.Module
         /// </summary>
         public void refreshUpRightBtnShow()
         {
-            List<uint> list = GuildWarRoleRankAwardDefined.GetInstance().scoreGroupList;
+            List<uint> scoreGroups = GuildWarRoleRankAwardDefined.GetInstance().scoreGroupList;
 
-            leftBtn.SetActive(list[0] != _socreGroup);
-            rightBtn.SetActive(list[list.Count - 1] != _socreGroup);
+            leftBtn.SetActive(scoreGroups[0] != _socreGroup);
+            rightBtn.SetActive(scoreGroups[scoreGroups.Count - 1] != _socreGroup);
         }
 
         public override void OnDestory()
@@ -143,12 +143,12 @@ namespace Dalnoro.Module
         /// </summary>
         public void OnClickLeftBtn(GameObject btn)
         {
-            var list = GuildWarRoleRankAwardDefined.GetInstance().scoreGroupList;
-            for (int i = list.Count-1; i >=0 ; i--)
+            var scoreGroups = GuildWarRoleRankAwardDefined.GetInstance().scoreGroupList;
+            for (int i = scoreGroups.Count-1; i >=0 ; i--)
             {
-                if(list[i] < _socreGroup)
+                if(scoreGroups[i] < _socreGroup)
                 {
-                    _socreGroup = list[i];
+                    _socreGroup = scoreGroups[i];
                     RefreshSv(_socreGroup);
                     refreshUpRightBtnShow();
                     return;
@@ -161,12 +161,12 @@ namespace Dalnoro.Module
         /// </summary>
         public void OnClickRightBtn(GameObject btn)
         {
-            var list = GuildWarRoleRankAwardDefined.GetInstance().scoreGroupList;
-            for (int i = 0; i < list.Count; i++)
+            var scoreGroups = GuildWarRoleRankAwardDefined.GetInstance().scoreGroupList;
+            for (int i = 0; i < scoreGroups.Count; i++)
             {
-                if (list[i] > _socreGroup)
+                if (scoreGroups[i] > _socreGroup)
                 {
-                    _socreGroup = list[i];
+                    _socreGroup = scoreGroups[i];
                     RefreshSv(_socreGroup);
                     refreshUpRightBtnShow();
                     return;

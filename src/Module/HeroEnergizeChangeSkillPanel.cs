@@ -70,8 +70,8 @@ namespace Dalnoro.Module
             _infoList = new List<HeroEnergizeChangeInfo>();
             // Only ranks at or above EnergizeStar make rows, matching the level numbering in
             // HeroEnergizeChangeItem.
-            List<HeroRankUpDefinition> list = HeroUpgradeDefined.GetInstance().GetRankUpDefiendList(_heroInfo.unitId);
-            foreach (HeroRankUpDefinition rankDef in list)
+            List<HeroRankUpDefinition> rankUpDefs = HeroUpgradeDefined.GetInstance().GetRankUpDefiendList(_heroInfo.unitId);
+            foreach (HeroRankUpDefinition rankDef in rankUpDefs)
             {
                 if (rankDef.rank >= HeroStar.EnergizeStar)
                 {

@@ -112,17 +112,17 @@ namespace Dalnoro.Module
             _faeriesInfo = null;
             selectUid = 0;
 
-            var list = FaeriesManager.list;
+            var allFaeries = FaeriesManager.list;
             // The shared manager list is sorted in place, so the new order is also seen by any
             // other code that reads it.
-            list.Sort(FaeriesSort);
+            allFaeries.Sort(FaeriesSort);
 
             var nlist = new List<HotfixCurrencyLoopBaseInfo>();
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < allFaeries.Count; i++)
             {
                 HotfixCurrencyLoopBaseInfo info = new HotfixCurrencyLoopBaseInfo();
                 info.hotfixExtendedDict = new Dictionary<string, object>();
-                var faerie = list[i];
+                var faerie = allFaeries[i];
                 info.hotfixExtendedDict["info"] = faerie;
                 info.uid = faerie.uid;
 
@@ -160,15 +160,15 @@ namespace Dalnoro.Module
 
         void RefreshList()
         {
-            var list = FaeriesManager.list;
-            list.Sort(FaeriesSort);
+            var allFaeries = FaeriesManager.list;
+            allFaeries.Sort(FaeriesSort);
 
             var nlist = new List<HotfixCurrencyLoopBaseInfo>();
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < allFaeries.Count; i++)
             {
                 HotfixCurrencyLoopBaseInfo info = new HotfixCurrencyLoopBaseInfo();
                 info.hotfixExtendedDict = new Dictionary<string, object>();
-                var faerie = list[i];
+                var faerie = allFaeries[i];
                 info.hotfixExtendedDict["info"] = faerie;
                 info.uid = faerie.uid;
 

@@ -89,8 +89,8 @@ namespace Dalnoro.Module
 		public void RefreshList()
 		{
 			sortList.Clear();
-			var list = HeroFetterDefined.GetInstance().GetAllDefs();
-			sortList.AddRange(list);
+			var fetterDefs = HeroFetterDefined.GetInstance().GetAllDefs();
+			sortList.AddRange(fetterDefs);
 			var shoLlist = new List<HotfixCurrencyLoopBaseInfo>();
 			HomeworldFarmInfo other = null;
 			if (roleId != 0 && roleId != UserManager.roleId)

@@ -32,10 +32,10 @@ namespace Dalnoro.Module
 
         public void Init()
         {
-            var list = HeroPathManager.GetSkillTimesList();
-            list = list.FindAll((info) => { return info.skillId != 1 && info.active; });
+            var skillTimesList = HeroPathManager.GetSkillTimesList();
+            skillTimesList = skillTimesList.FindAll((info) => { return info.skillId != 1 && info.active; });
             // Skills beyond the slot count are not shown. Slots beyond the skill count are hidden.
-            int count = Math.Min(iconList.Count, list.Count);
+            int count = Math.Min(iconList.Count, skillTimesList.Count);
             for (int i = 0; i < iconList.Count; i++)
             {
                 if (i < count)
@@ -43,7 +43,7 @@ namespace Dalnoro.Module
                     string id;
                     // A skill without an icon entry, or with icon id 0, leaves its slot exactly as
                     // it was.
-                    if(list[i].def.passHotData.TryGetValue("icon", out id))
+                    if(skillTimesList[i].def.passHotData.TryGetValue("icon", out id))
                     {
                         var iId = id.ToUInt32();
                         if(iId!=0)
@@ -51,7 +51,7 @@ namespace Dalnoro.Module
                             iconList[i].gameObject.SetActive(true);
                             iconList[i].Init(HotfixAssetChildPath.IconPathSkill, iId);
                             TipsManager.RegisterClick(HotfixUITipsSkinType.HeroPathSkillTipsSkin, iconList[i].gameObject,
-                                (byte)HeroPathSkillTipsSkin.TipsTriggerType.TYPE_HERO_SKILL, list[i].def);
+                                (byte)HeroPathSkillTipsSkin.TipsTriggerType.TYPE_HERO_SKILL, skillTimesList[i].def);
                         }
 
                     }

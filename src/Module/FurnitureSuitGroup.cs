@@ -108,9 +108,9 @@ namespace Dalnoro.Module
                         suitNameLabels[i].text = suitItems[i].name;
                         // Ownership is fixed at -1 here, so every member shows as not owned and
                         // haveCount stays 0.
-                        int me1 = -1;
-                        suitNameLabels[i].color = me1 == -1 ? inactiveColor : activeColor;
-                        if (me1 != -1)
+                        int ownedIndex = -1;
+                        suitNameLabels[i].color = ownedIndex == -1 ? inactiveColor : activeColor;
+                        if (ownedIndex != -1)
                         {
                             haveCount++;
                         }

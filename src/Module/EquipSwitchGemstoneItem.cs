@@ -157,14 +157,14 @@ namespace Dalnoro.Module
                 // shown grayed out.
                 if (camp != 0)
                 {
-                    string str = string.Format("+{0}({1})", AttributeDefined.GetInstance().GetShowValue(attributeDefinition, value), UnitCamp.GetName(camp));
+                    string valueText = string.Format("+{0}({1})", AttributeDefined.GetInstance().GetShowValue(attributeDefinition, value), UnitCamp.GetName(camp));
                     if (_heroInfo.definition.camp == camp)
                     {
-                        valueLabel.text = str;
+                        valueLabel.text = valueText;
                     }
                     else
                     {
-                        valueLabel.text = GetGray(str);
+                        valueLabel.text = GetGray(valueText);
                         nameLabel.text = GetGray(nameLabel.text);
                     }
                 }

@@ -142,18 +142,18 @@ namespace Dalnoro.Module
                 {
                     for (int i = 0; i < splitArr.Length; i++)
                     {
-                        string str = splitArr[i];
-                        if (str.Contains("[/u]"))
+                        string segment = splitArr[i];
+                        if (segment.Contains("[/u]"))
                         {
-                            int indexOfOfLeft = str.IndexOf(']');
+                            int indexOfOfLeft = segment.IndexOf(']');
                             // If the id is missing, not numeric or zero, the whole piece is
                             // dropped from the output, not just the tag. A piece without "[/u]" is
                             // kept as plain text.
-                            if (indexOfOfLeft > 0 && uint.TryParse(str.Substring(0, indexOfOfLeft), out uint id) && id > 0)
+                            if (indexOfOfLeft > 0 && uint.TryParse(segment.Substring(0, indexOfOfLeft), out uint id) && id > 0)
                             {
-                                str = str.Substring(indexOfOfLeft + 1, str.Length - indexOfOfLeft - 1);
-                                int indexOfLeft = str.IndexOf("[/u]");
-                                string name = "[u]" + str.Substring(0, indexOfLeft);
+                                segment = segment.Substring(indexOfOfLeft + 1, segment.Length - indexOfOfLeft - 1);
+                                int indexOfLeft = segment.IndexOf("[/u]");
+                                string name = "[u]" + segment.Substring(0, indexOfLeft);
                                 _clickInfoDict[_clickInfoDict.Count + 1] = new HelpExplainClickInfo()
                                 {
                                     name = name,
@@ -163,12 +163,12 @@ namespace Dalnoro.Module
                                 // The id is removed and "[u]" is put back, so the label renders
                                 // NGUI underline markup while the id stays only in _clickInfoDict.
                                 desStr.Append("[u]");
-                                desStr.Append(str);
+                                desStr.Append(segment);
                             }
                         }
                         else
                         {
-                            desStr.Append(str);
+                            desStr.Append(segment);
                         }
                     }
                 }
@@ -189,18 +189,18 @@ namespace Dalnoro.Module
 
                 for (int line = 0; line < midLineTextArr.Length; line++)
                 {
-                    string str = midLineTextArr[line];
+                    string lineText = midLineTextArr[line];
                     int index = 0;
-                    for (int i = 0; i < str.Length; i++)
+                    for (int i = 0; i < lineText.Length; i++)
                     {
-                        int foundIndex = str.IndexOf("[u]", index);
+                        int foundIndex = lineText.IndexOf("[u]", index);
                         if (foundIndex == -1)
                         {
                             break;
                         }
 
                         // Searching resumes one character past the last match, so every "[u]" on
-                        // the line is counted once. The loop bound over str.Length only limits the
+                        // the line is counted once. The loop bound over lineText.Length only limits the
                         // number of searches.
                         index = foundIndex + 1;
                         if (_clickInfoDict.TryGetValue(idx, out HelpExplainClickInfo info) && n < _clickList.Count)
@@ -220,17 +220,17 @@ namespace Dalnoro.Module
                             // skipped.
                             for (int j = 0; j < foundIndex; j++)
                             {
-                                if (str[j] == '[')
+                                if (lineText[j] == '[')
                                 {
                                     isIng = true;
                                 }
-                                else if (str[j] == ']')
+                                else if (lineText[j] == ']')
                                 {
                                     isIng = false;
                                 }
                                 else if (!isIng)
                                 {
-                                    x += NGUIText.GetGlyphWidth(str[j], 0, 1f) + _desLabel.spacingX;
+                                    x += NGUIText.GetGlyphWidth(lineText[j], 0, 1f) + _desLabel.spacingX;
                                 }
                             }
                             isIng = false;
@@ -256,7 +256,7 @@ namespace Dalnoro.Module
                             // If fewer characters remain on this line than the link name has, the
                             // link wrapped. The first widget is shrunk to the part on this line,
                             // and a second widget covers the rest at x 0 on the next line.
-                            if (str.Length - foundIndex < info.name.Length && n < _clickList.Count)
+                            if (lineText.Length - foundIndex < info.name.Length && n < _clickList.Count)
                             {
                                 var wrapWidget = _clickList[n];
                                 wrapWidget.gameObject.SetActive(true);
@@ -267,19 +267,19 @@ namespace Dalnoro.Module
 
                                 float lineRestWidth = 0;
                                 isIng = false;
-                                for (int j = foundIndex; j < str.Length; j++)
+                                for (int j = foundIndex; j < lineText.Length; j++)
                                 {
-                                    if (str[j] == '[')
+                                    if (lineText[j] == '[')
                                     {
                                         isIng = true;
                                     }
-                                    else if (str[j] == ']')
+                                    else if (lineText[j] == ']')
                                     {
                                         isIng = false;
                                     }
                                     else if (!isIng)
                                     {
-                                        lineRestWidth += NGUIText.GetGlyphWidth(str[j], 0, 1f) + _desLabel.spacingX;
+                                        lineRestWidth += NGUIText.GetGlyphWidth(lineText[j], 0, 1f) + _desLabel.spacingX;
                                     }
                                 }
                                 // This resizes the first widget, not the second. Its width becomes

@@ -315,7 +315,7 @@ namespace Dalnoro.Module
         {
             if (_info != null && _def != null)
             {
-                if (ActivityManager.GetActivityOpenState(_info) == ActivityOpenState.Normal)
+                if (ActivityManager.GetActivityOpenState(_info) == ActivityOpenState.InActivity)
                 {
                     var shopInfo = HotfixActivityManager.activityDailyShopHandler.GetDailyShopInfo(_info);
                     var loop = shopInfo.loop;

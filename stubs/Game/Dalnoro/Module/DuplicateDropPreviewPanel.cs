@@ -22,6 +22,12 @@ namespace Dalnoro.Module
         {
         }
 
+        // Opened, it shows the preview.
+        public override void Init(object obj = null, bool isResume = false)
+        {
+            RefreshUI();
+        }
+
         // The preview is of the level being fought.
         public void RefreshUI()
         {

@@ -123,6 +123,7 @@ namespace Dalnoro.Hotfix
             {
                 dropListTemp.Add(storedDrops[i]);
             }
+            hasGotDropList.InitListWithCache(dropListTemp);
 
             //收集数量增加
             List<IconLabel> _iconLabels = (List<IconLabel>)source.GetPrivateField("_iconLabels");

@@ -106,15 +106,13 @@ namespace Dalnoro.Module
                     RefreshIcon(awardDefinition.reward, _grid1, _iconList1);
 
                     // Shifts the daily block right of the one-time rewards. With 3 rewards and a
-                    // cell width of 100, offsetX is 400; the position is only set when the value
-                    // is clamped up to 150, which happens only for an empty reward list with cell
-                    // width 0 or for a cell width under 50.
+                    // cell width of 100, offsetX is 400; it is at least 150.
                     float offsetX = awardDefinition.reward.Count * _grid1.cellWidth + 100;
                     if (offsetX < 150)
                     {
                         offsetX = 150;
-                        _day.transform.localPosition = new Vector3(offsetX, 0);
                     }
+                    _day.transform.localPosition = new Vector3(offsetX, 0);
                 }
             }
 

@@ -67,6 +67,16 @@ namespace Hotfix.Tests
         }
 
         [Fact]
+        public void TheDailyRewardsOfACardStandRightOfItsTwoOneTimeRewards()
+        {
+            UIManager.ShowModule("ActivityCardDayPanel2", ActivityManager.GetActivityInfo(CardDay));
+
+            // Two one-time rewards in cells 200 wide, and 100 more: the daily block starts at 500.
+            Transform day = UIManager.GetModule("ActivityCardDayPanel2").transform.Find("ScrollView").Find("Group/Day");
+            Assert.Equal(500f, day.localPosition.x);
+        }
+
+        [Fact]
         public void TheIdleRewardPanelShowsTheDropsOfTheVipCappedTimeAndTheStoredOnes()
         {
             // The player idled two hours on level 3 and has one stored drop.

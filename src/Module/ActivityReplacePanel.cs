@@ -713,13 +713,13 @@ namespace Dalnoro.Module
 
         private void OnHeroItemClick(GameObject go)
         {
-            _selectItem = null;
             HotfixItem hItem = go.GetComponent<HotfixItem>();
             if (hItem.panel is ActivityReplaceCostItem)
             {
                 ActivityReplaceCostItem item = hItem.panel as ActivityReplaceCostItem;
                 if (item != _selectHero)
                 {
+                    _selectItem = null;
                     if (_selectHero != null)
                     {
                         _selectHero.Select(false);

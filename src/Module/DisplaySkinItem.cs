@@ -78,6 +78,7 @@ namespace Dalnoro.Module
 			NewSkinManager.OnNewSkinLock -= OnSkinLock;
 			NewSkinManager.OnNewSkinLevelUp -= OnSkinLevelUp;
 			PetSkinManager.OnSkinUp -= OnSkinUp;
+			PetSkinManager.OnSkinLock -= OnSkinUp;
 		}
 		public override void OnEnable()
 		{
@@ -85,11 +86,12 @@ namespace Dalnoro.Module
 			NewSkinManager.OnNewSkinLock += OnSkinLock;
 			NewSkinManager.OnNewSkinLevelUp += OnSkinLevelUp;
 			PetSkinManager.OnSkinUp += OnSkinUp;
+			PetSkinManager.OnSkinLock += OnSkinUp;
 		}
 
 		private void OnSkinUp(PetSkinInfo info)
 		{
-			// Only refreshes when the event concerns this cell's own pet skin.
+			// Only refreshes when the event (an upgrade or a lock) concerns this cell's own pet skin.
 			if (_petInfo!=null && _petInfo.uid==info.uid)
 			{
 				RefreshUI();
@@ -118,6 +120,12 @@ namespace Dalnoro.Module
 
 		private void OnLockButtonClick(GameObject go)
 		{
+			// A pet-skin row locks through the pet-skin request; its toggle follows on the lock event.
+			if (_petInfo != null)
+			{
+				PetSkinManager.ReqLock(_petInfo);
+				return;
+			}
 			var info = GetInfo();
 			// An outfit chosen for disposal cannot be locked until it is deselected. This keeps
 			// the rule that selected outfits are always unlocked.

@@ -138,7 +138,6 @@ namespace Dalnoro.Module
         {
             // Resets to the first tab on every open, even when resumed.
             _bgDynamic.Init("Dynamic/Bg", DynamicBgFixedId.HeroMain);
-            _heroInfo = null;
             _tabBar.SelectIndex = 0;
 
             var param = obj as object[];

@@ -78,7 +78,7 @@ namespace Dalnoro.Module
         }
         void OnClickAgree(GameObject go)
         {
-            PrefsManager.GetBool("App.UserAgreement2", true);
+            PrefsManager.SetBool("App.UserAgreement2", true);
         }
         /// <summary>
         /// Declining first shows a confirm alert; cancel is the decline path, confirm the agree
@@ -93,7 +93,7 @@ namespace Dalnoro.Module
             alertInfo.confirmLabel = LangDefined.GetText("同意");
             alertInfo.OnCancel = (o) =>
             {
-                PrefsManager.GetBool("App.UserAgreement2",false);
+                PrefsManager.SetBool("App.UserAgreement2",false);
             };
             UIManager.ShowAlert("DefaultConfirmAlertPanel", alertInfo);
         }

@@ -32,6 +32,8 @@ namespace Dalnoro.Module
             _fightPowerLabel = transform.Find("FightPower/Label").GetComponent<UILabel>();
             _win = transform.Find("Win").gameObject;
             _fail = transform.Find("Fail").gameObject;
+            title = transform.Find("TitleShowExtend");
+            _honorShow = transform.Find("HonorShowExtend");
         }
         public void SetWin(bool isWin)
         {

@@ -673,15 +673,15 @@ namespace Dalnoro.Hotfix
             _callback = (SpRpcResult result) =>
                 {
                     HomeworldFurnitureInfo furnitureInfo = GetFurnitureInfo(furnitureUid);
+                    // Leveling changes flourish and so the rate. Coins earned so far are frozen
+                    // first.
+                    RefreshHomeCoin();
                     // The level is raised by the requested amount only once the server confirms.
                     furnitureInfo.level += (uint)level;
                     if(furnitureInfo.roomIdx>0)
                     {
                         CheckRoomTypeEx(GetRoom(furnitureInfo.roomIdx, info));
                     }
-                    // Leveling changes flourish and so the rate. Coins earned so far are frozen
-                    // first.
-                    RefreshHomeCoin();
                     DispatchFurnitureLevelUp(furnitureUid);
                 };
             SocketConnection.SendAsyncDiscRetry("c4268", table, _callback);

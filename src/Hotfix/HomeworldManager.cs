@@ -822,12 +822,13 @@ namespace Dalnoro.Hotfix
             _callback = (SpRpcResult result) =>
                 {
                     HomeworldFurnitureInfo info = GetFurnitureInfo(mainUid);
+                    // Merging changes flourish and so the rate: coins earned so far are frozen first.
+                    RefreshHomeCoin();
                     // nextQualityId is read from the current level's entry before the level is
                     // reset, so it must be read first. The main piece becomes that id at level 1.
                     uint nextQuality = info.Def.levelDefs[(int)info.level - 1].nextQualityId;
                     info.id = nextQuality;
                     info.level = 1;
-                    RefreshHomeCoin();
                     DispatchFurnitureMergeUp(mainUid);
                 };
             SocketConnection.SendAsyncDiscRetry("c4350", table, _callback);

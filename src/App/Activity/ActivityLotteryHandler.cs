@@ -96,7 +96,6 @@ namespace Dalnoro.App.Activity
             {
                 return;
             }
-            _chatTryTime = dateTime;
             foreach (var item in this._dict)
             {
                 var lotteryInfo = item.Value;
@@ -104,6 +103,7 @@ namespace Dalnoro.App.Activity
                 // (starts at 4), so a lottery is polled at most four times before giving up.
                 if (ActivityManager.GetActivityOpenState(lotteryInfo.id) == ActivityOpenState.Open && lotteryInfo.lotteryTime != -1 && IsTryAwaed(dateTime, lotteryInfo.lotteryTime) && lotteryInfo.getWinTimes > 0 && !lotteryInfo.isAwarded)
                 {
+                    _chatTryTime = dateTime;
                     lotteryInfo.getWinTimes--;
                     lotteryInfo.isTryPlay = true;
                     ActivityManager.ReqPublicInfo(lotteryInfo.id);

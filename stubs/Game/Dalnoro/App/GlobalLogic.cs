@@ -165,6 +165,9 @@ namespace Dalnoro.App
             DefinitionColumns.ReadGroups(GuideControllerDefined.Table, GuideControllerDefined.GetInstance().dict, def => def.groupId);
             DefinitionColumns.ReadTable(HomeworldDefined.LevelTable, HomeworldDefined.GetInstance().levelList);
             DefinitionColumns.ReadTable(HomeworldDefined.FurnitureTable, HomeworldDefined.GetInstance().furnitureList);
+            DefinitionColumns.ReadTable<HomeworldFurnitureLevelDefinton>(HomeworldDefined.FurnitureLevelTable,
+                () => HomeworldDefined.GetInstance().furnitureList.ForEach(def => def.levelDefs.Clear()),
+                def => HomeworldDefined.GetInstance().GetFurnitureDef(def.furnitureId)?.levelDefs.Add(def));
             DefinitionColumns.ReadGroups(HomeworldDefined.ExpTable, HomeworldDefined.GetInstance().expDict,
                 def => (uint)def.quality);
             DefinitionColumns.ReadTable(PayDefined.Table, PayDefined.GetInstance().payList);

@@ -1,6 +1,6 @@
 // Stand-in for the client's HomeworldDefined: the home furniture, suits and levels. The config file names of the level,
-// furniture and furniture experience tables appear nowhere in src: LevelTable, FurnitureTable and ExpTable are the
-// stand-in's own.
+// furniture, furniture level and furniture experience tables appear nowhere in src: LevelTable, FurnitureTable,
+// FurnitureLevelTable and ExpTable are the stand-in's own.
 using System.Collections.Generic;
 
 namespace Dalnoro.Defined
@@ -9,6 +9,8 @@ namespace Dalnoro.Defined
     {
         public const string LevelTable = "homeLevel";
         public const string FurnitureTable = "homeFurniture";
+        // A furniture's levels (its levelDefs): the rows of its furnitureId in level order.
+        public const string FurnitureLevelTable = "homeFurnitureLevel";
         public const string ExpTable = "homeFurnitureExp";
 
         private static HomeworldDefined _instance;

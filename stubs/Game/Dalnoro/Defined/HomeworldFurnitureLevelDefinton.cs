@@ -1,4 +1,5 @@
-// Stand-in for the client's HomeworldFurnitureLevelDefinton: holds the fields the hot-fix reads.
+// Stand-in for the client's HomeworldFurnitureLevelDefinton: holds the fields the hot-fix reads, and the furniture the row
+// belongs to (the client's HomeworldDefined reads it).
 using System.Collections.Generic;
 
 namespace Dalnoro.Defined
@@ -15,5 +16,6 @@ namespace Dalnoro.Defined
         public int flourish;
         public uint level;
         public uint img;
+        public uint furnitureId;
     }
 }

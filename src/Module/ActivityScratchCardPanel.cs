@@ -341,11 +341,11 @@ namespace Dalnoro.Module
                 return;
             }
             uint subId = subIds[0];
-            isLastHaveGet = false;
-            guaguaLeTestGroup.Reset();
             RefreshUI();
             if (activityId == activityInfo.id)
             {
+                isLastHaveGet = false;
+                guaguaLeTestGroup.Reset();
                 ResetAnimatorToStart();
                 ShowHero(subId);
                 foreach (var cd in activityInfo.definition.childList)

@@ -118,11 +118,11 @@ namespace Dalnoro.Module
                 if (def.type == ActivityTreasuryDefinition.Box)
                 {
                     // Box definitions are grouped by group id, one box per group, with one list
-                    // per key in _hashtable. The group compared here is the one from the previous
-                    // definition. At the first Box definition list is null and group is still 0,
-                    // so that first list is stored under key 0.
+                    // per key in _hashtable. A group that returns after another group's entries
+                    // goes back into its own list.
                     if (def.group != group || list == null)
                     {
+                        group = def.group;
                         if (_hashtable.ContainsKey(group))
                         {
                             list = _hashtable[group] as List<ActivityTreasuryDefinition>;
@@ -132,8 +132,6 @@ namespace Dalnoro.Module
                             list = new List<ActivityTreasuryDefinition>();
                             _hashtable[group] = list;
                         }
-
-                        group = def.group;
                     }
 
                     list.Add(def);

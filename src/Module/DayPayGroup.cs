@@ -439,9 +439,8 @@ namespace Dalnoro.Module
             _allPayInfo = ActivityPayInfoList.TryPay(_allPayInfo, _allBuyAwardDef.id, _allBuyAwardDef.subId);
         }
         /// <summary>
-        /// Greys out the buy-all button when any single item is used up and writes both prices.
-        /// This reads _allBuyAwardDef and awardDef without null checks, so a shop without a BuyAll
-        /// entry throws here.
+        /// Greys out the buy-all button when any single item is used up and writes both prices;
+        /// without a BuyAll entry the prices are left as they are.
         /// </summary>
         private void RefreshAllButton()
         {
@@ -460,8 +459,8 @@ namespace Dalnoro.Module
             _CanBuyAllSprite.SetActive(canBuy);
             _CantBuyAllSprite.SetActive(!canBuy);
 
-            AwardDefinition awardDef = AwardDefined.GetInstance().GetAwardDefinition(_allBuyAwardDef.awardId);
-            PayDefinition payDef = PayDefined.GetInstance().GetPayDefinitionByAwardId(_allBuyAwardDef.awardId);
+            AwardDefinition awardDef = _allBuyAwardDef == null ? null : AwardDefined.GetInstance().GetAwardDefinition(_allBuyAwardDef.awardId);
+            PayDefinition payDef = _allBuyAwardDef == null ? null : PayDefined.GetInstance().GetPayDefinitionByAwardId(_allBuyAwardDef.awardId);
 
 
             if (payDef != null && awardDef.cost.Count > 0)

@@ -191,7 +191,7 @@ namespace Dalnoro.Module
         {
             selectIndex = index;
 
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < Info.def.awards.Count; i++)
             {
                 list[i].SetSelect(index == i);
             }

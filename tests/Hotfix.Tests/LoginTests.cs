@@ -40,6 +40,9 @@ namespace Hotfix.Tests
 
         public void Dispose()
         {
+            // Back to the login scene while the hot-fix is loaded, so that the main city's bars turn off through its patches.
+            SceneManager.GotoLogin();
+            EngineLoop.Step(0f);
             foreach (string module in new[] { "PlayerSettingPanel", "EnterLoginPanel", "LoginBar", "ServerListPanel", "DefaultConfirmAlertPanel", "DefaultAlertPanel" })
             {
                 UIManager.HideModule(module);

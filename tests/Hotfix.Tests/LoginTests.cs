@@ -40,13 +40,10 @@ namespace Hotfix.Tests
 
         public void Dispose()
         {
-            // Back to the login scene while the hot-fix is loaded, so that the main city's bars turn off through its patches.
+            // Back to the login scene while the hot-fix is loaded: every screen closes, and the main city's bars turn off through
+            // their patches.
             SceneManager.GotoLogin();
             EngineLoop.Step(0f);
-            foreach (string module in new[] { "PlayerSettingPanel", "EnterLoginPanel", "LoginBar", "ServerListPanel", "DefaultConfirmAlertPanel", "DefaultAlertPanel" })
-            {
-                UIManager.HideModule(module);
-            }
             SocketConnection.Pending.Clear();
             PrefsManager.SetBool("App.AllowAutoLogin", oldAutoLogin);
             LoginManager.loginInfo = null;

@@ -137,8 +137,8 @@ namespace Dalnoro.Module
         }
 
         /// <summary>
-        /// Sets up the slot from a saved line-up. A null info clears the heroes, power label and
-        /// aura. The share toggle is shown only while a room exists, and it is selected when this
+        /// Sets up the slot from a saved line-up. A null info clears the heroes, power label, aura
+        /// and pet. The share toggle is shown only while a room exists, and it is selected when this
         /// slot's fightType equals the panel-wide shareType.
         /// </summary>
         public void Init(FightSettingInfo info, int index, FightParam fightParam,int fightType)
@@ -173,7 +173,7 @@ namespace Dalnoro.Module
                 ClearHeroList();
                 _fightLabel.text = ("");
                 _auraItem.Init(null);
-                
+                _petInfo = null;
             }
             if (_petInfo != null)
             {

@@ -1,11 +1,14 @@
 // Stand-in for the client's PetUpgradeDefined: a definition table; holds the rows the client loads into it.
-// The pet advance table's config file name (AdvanceTable) appears nowhere in src: the stand-in's own.
+// The config file names of the pet table (Table) and the pet advance table (AdvanceTable) appear nowhere in src: the
+// stand-in's own.
 using System.Collections.Generic;
 
 namespace Dalnoro.Defined
 {
     public class PetUpgradeDefined
     {
+        // The pets (newPetDefinitionList), a row each.
+        public const string Table = "newPet";
         public const string AdvanceTable = "newPetAdvance";
 
         public List<NewPetDefinition> newPetDefinitionList = new List<NewPetDefinition>();
@@ -59,9 +62,10 @@ namespace Dalnoro.Defined
         {
             return newPetDefinitionList.Find(d => Equals(d.cultivateUids, cultivateUids) && d.quality == quality);
         }
-        // The client's loading of the advance table: each row among those of its pet (its id).
+        // The client's loading of the pet table (a row a pet) and of the advance table (each row among those of its pet, its id).
         public void Load()
         {
+            DefinitionColumns.ReadTable(Table, newPetDefinitionList);
             DefinitionColumns.ReadGroups(AdvanceTable, _newPetdvancedDict, def => def.id);
         }
 

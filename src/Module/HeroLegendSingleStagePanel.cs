@@ -89,14 +89,13 @@ namespace Dalnoro.Module
             }
 
             addHeroGroup.gameObject.SetActive(true);
-            // The icon is built once and kept; reopening the panel for a stage with a different
-            // delpHero keeps showing the first helper hero's icon.
+            // The icon is built once and kept; each opening shows this stage's helper hero in it.
             if (AddheroIcon == null)
             {
                 AddheroIcon = GameObjectPoolManager.iconCache.AddComponent(iconPos.gameObject);
-                HeroInfo info = HeroLegendManager.GetMonsterHero(_def.delpHero);
-                AddheroIcon.Init(info);
             }
+            HeroInfo info = HeroLegendManager.GetMonsterHero(_def.delpHero);
+            AddheroIcon.Init(info);
         }
 
         private void RefreshUI()

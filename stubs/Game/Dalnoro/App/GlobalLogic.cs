@@ -147,8 +147,16 @@ namespace Dalnoro.App
             DefinitionColumns.ReadMap(DailyChallengeDefined.Table, DailyChallengeDefined.GetInstance().dict, def => def.sectionId);
             DefinitionColumns.ReadMap(DailyChallengeDefined.LevelTable, DailyChallengesManager.levelDefs, def => (def.sectionId, def.levelId));
             DuplicateListDefined duplicates = DuplicateListDefined.GetInstance();
-            DefinitionColumns.ReadTable<DuplicateListDefinition>(DuplicateListDefined.Table, duplicates.sectionNames.Clear,
-                def => duplicates.sectionNames[def.sectionId] = def.duplicateName);
+            DefinitionColumns.ReadTable<DuplicateListDefinition>(DuplicateListDefined.Table,
+                () => { duplicates.sectionNames.Clear(); duplicates.monsterNames.Clear(); },
+                def =>
+                {
+                    duplicates.sectionNames[def.sectionId] = def.duplicateName;
+                    foreach (uint monsterId in def.monsterIds)
+                    {
+                        duplicates.monsterNames[monsterId] = def.monsterName;
+                    }
+                });
             DialogPlaybackDefined.GetInstance().Load();
             DefinitionColumns.ReadTable(EquipDefined.Table, EquipDefined.GetInstance().list);
             DefinitionColumns.ReadTable(GemstoneDefined.GroupTable, GemstoneDefined.GetInstance().groupList);

@@ -1,6 +1,6 @@
 // Stand-in for the client's DuplicateListDefined: the copy list and its monsters.
-// Its config file name (Table "duplicateList": each row a section and the copy table holding its levels) is the
-// stand-in's own; the client reads it at its start (GlobalLogic.ReadTables).
+// Its config file name (Table "duplicateList": each row a section and the copy table holding its levels, and the monster
+// table holding its monsters) is the stand-in's own; the client reads it at its start (GlobalLogic.ReadTables).
 using System.Collections.Generic;
 
 namespace Dalnoro.Defined

@@ -1,4 +1,5 @@
-// Stand-in for the client's DuplicateListDefinition: a copy and the monster counts it allows (sectionId: stand-in's own).
+// Stand-in for the client's DuplicateListDefinition: a copy and the monster counts it allows (sectionId: stand-in's own), and
+// the monsters whose rows its monster table (monsterName) holds (monsterIds: stand-in's own).
 using System.Collections.Generic;
 
 namespace Dalnoro.Defined
@@ -15,6 +16,7 @@ namespace Dalnoro.Defined
         public uint sectionId;
         public string duplicateName;
         public string monsterName;
+        public uint[] monsterIds = new uint[0];
         public List<MonsterLimit> list = new List<MonsterLimit>();
 
         public bool IsMonster(uint monsterId)

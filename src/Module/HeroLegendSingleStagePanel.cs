@@ -210,6 +210,7 @@ namespace Dalnoro.Module
             for (int i = 0; i < param.itemId.Length; i++)
             {
                 CommonIcon icon = GetItem(i);
+                icon.gameObject.SetActive(true);
                 icon.transform.GetOrAddHComponent<UIDragScrollView>();
                 UIUtil.UpdateIconShow(
                     icon,

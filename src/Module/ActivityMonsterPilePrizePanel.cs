@@ -64,8 +64,7 @@ namespace Dalnoro.Module
         {
             var tmpInfoList = new List<HotfixCurrencyLoopBaseInfo>();
             List<PilePrizeInfo> objList = new List<PilePrizeInfo>();
-            // The list for the main activity comes first, so a subId lookup below finds its entry
-            // before any of the same subId from a linked activity.
+            // The list for the main activity comes first, then those of its linked activities.
             var lilList = ActivityManager.activityPilePrizeHandler.GetListById(activityInfo);
             if (lilList != null && lilList.Count > 0)
             {
@@ -127,9 +126,9 @@ namespace Dalnoro.Module
                     // a linked activity.
                     activityItemInfo.activityInfo = activityInfo;
                     activityItemInfo.activityDef = definition;
-                    // Find returns the first entry with this subId, so if two merged activities
-                    // share a subId, both rows show the first one's progress.
-                    activityItemInfo.pInfo = objList.Find(p => p.subId == activityItemInfo.activityDef.subId);
+                    // Uses this entry's own progress, so repeated subIds across merged activities
+                    // stay apart.
+                    activityItemInfo.pInfo = objList[i];
                     if (activityItemInfo.pInfo != null)
                     {
                         tmpInfoList.Add(info);

@@ -133,6 +133,7 @@ namespace Dalnoro.App
             activity.ReadChildren<ActivityRouletteDefinition>(ActivityDefined.RouletteTable);
             activity.ReadChildren<ActivityShopDefinition>(ActivityDefined.ShopTable);
             activity.ReadChildren<ActivitySupplyDefinition>(ActivityDefined.SupplyTable);
+            activity.ReadChildren(ActivityDefined.PilePrizeTable, ActivityPilePrizeDefinition.Create);
             DefinitionColumns.ReadTable(AchieveDefined.Table, AchieveDefined.GetInstance().list);
             DefinitionColumns.ReadTable(GachaDefined.Table, GachaDefined.GetInstance().list);
             DefinitionColumns.ReadMap(ItemDefined.Table, ItemDefined.GetInstance().itemMap, def => def.id);

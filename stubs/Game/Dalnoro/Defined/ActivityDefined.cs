@@ -16,7 +16,7 @@ namespace Dalnoro.Defined
         public const string CardDayTable = "activity_cardDay", CarnivalTable = "activity_carnival", DoctorLabTable = "activity_doctor",
             FundLevelTable = "activity_fundLevel", GachaTable = "activity_gacha", LoginDayTable = "activity_loginDay",
             NoviceTable = "activity_novice", PayPrizeTable = "activity_payPrize", RouletteTable = "activity_roulette",
-            ShopTable = "activity_shop", SupplyTable = "activity_supply";
+            ShopTable = "activity_shop", SupplyTable = "activity_supply", PilePrizeTable = "activity_pilePrize";
 
         public Dictionary<uint, ActivityDefinition> activityMap = new Dictionary<uint, ActivityDefinition>();
 
@@ -74,15 +74,24 @@ namespace Dalnoro.Defined
 
         // A child table of the client's own activity kinds: each row read as every child row is (the common columns, its own,
         // then its extra columns), and the rows of one activity handed to it as its child list.
-        public void ReadChildren<T>(string name) where T : BaseChildActivityDefinition, new()
+        // A kind whose rows the client makes through its definition's Create is handed that Create.
+        public void ReadChildren<T>(string name, Func<BS2Info, int[], T> create = null) where T : BaseChildActivityDefinition, new()
         {
             Dictionary<uint, List<BaseChildActivityDefinition>> lists = new Dictionary<uint, List<BaseChildActivityDefinition>>();
             DefinedManager.ReadRows(name, (info, node) =>
             {
-                T def = new T();
-                PhaseChildCommonXml(def, info, node);
-                PhaseChildColumns(def, info, node);
-                def.ParseExtend(info, node);
+                T def;
+                if (create != null)
+                {
+                    def = create(info, node);
+                }
+                else
+                {
+                    def = new T();
+                    PhaseChildCommonXml(def, info, node);
+                    PhaseChildColumns(def, info, node);
+                    def.ParseExtend(info, node);
+                }
                 List<BaseChildActivityDefinition> list;
                 if (!lists.TryGetValue(def.id, out list))
                 {

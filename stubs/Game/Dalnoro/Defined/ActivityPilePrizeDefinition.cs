@@ -1,4 +1,5 @@
 // Stand-in for the client's activity child definition ActivityPilePrizeDefinition: kept to what the hot-fix uses.
+// Create reads a row of the client's pilePrize table (ActivityDefined.PilePrizeTable) and of src's tables that hold one.
 using System;
 using System.Collections.Generic;
 using Qingame.Utils;
@@ -22,6 +23,7 @@ namespace Dalnoro.Defined
         {
             ActivityPilePrizeDefinition def = new ActivityPilePrizeDefinition();
             ActivityDefined.GetInstance().PhaseChildCommonXml(def, bS2Info, node);
+            ActivityDefined.GetInstance().PhaseChildColumns(def, bS2Info, node);
             def.ParseExtend(bS2Info, node);
             return def;
         }

@@ -26,22 +26,8 @@ namespace Dalnoro.App.Activity
             List<PilePrizeInfo> list;
             if (!pilePrizeDict.TryGetValue(activityInfo.id, out list))
             {
-                list = new List<PilePrizeInfo>();
-                foreach (BaseChildActivityDefinition child in activityInfo.definition.childList)
-                {
-                    ActivityPilePrizeDefinition def = child as ActivityPilePrizeDefinition;
-                    if (def == null)
-                    {
-                        continue;
-                    }
-                    PilePrizeInfo info = new PilePrizeInfo(activityInfo, def);
-                    int times;
-                    activityInfo.getAwardDict.TryGetValue(def.subId, out times);
-                    info.getTimes = times;
-                    info.hasGetAward = times > 0;
-                    list.Add(info);
-                }
-                pilePrizeDict[activityInfo.id] = list;
+                Initialize(activityInfo);
+                list = pilePrizeDict[activityInfo.id];
             }
             return list;
         }
@@ -122,9 +108,26 @@ namespace Dalnoro.App.Activity
             return 10069;
         }
 
+        // The activity's tiers, made anew from its definition and what the server sent (its step, its claims); src's
+        // GetListById reads them from pilePrizeDict after calling this.
         public override void Initialize(ActivityInfo activityInfo)
         {
-            pilePrizeDict.Remove(activityInfo.id);
+            List<PilePrizeInfo> list = new List<PilePrizeInfo>();
+            foreach (BaseChildActivityDefinition child in activityInfo.definition.childList)
+            {
+                ActivityPilePrizeDefinition def = child as ActivityPilePrizeDefinition;
+                if (def == null)
+                {
+                    continue;
+                }
+                PilePrizeInfo info = new PilePrizeInfo(activityInfo, def);
+                int times;
+                activityInfo.getAwardDict.TryGetValue(def.subId, out times);
+                info.getTimes = times;
+                info.hasGetAward = times > 0;
+                list.Add(info);
+            }
+            pilePrizeDict[activityInfo.id] = list;
         }
 
         public override void OnLoginOut()

@@ -255,7 +255,7 @@ namespace Dalnoro.Hotfix
             if (item != null)
             {
                 var isGet = (bool)item.CallPrivateMethod("IsGetAward", new object[] { });
-                if (ActivityManager.GetActivityOpenState(item.Info.activityInfo) != ActivityOpenState.Opening)
+                if (ActivityManager.GetActivityOpenState(item.Info.activityInfo) != ActivityOpenState.Activity)
                 {
                     UIManager.ShowFloatTips(LangDefined.GetText("活动不在开启时间"));
                     return;

@@ -84,7 +84,7 @@ namespace Dalnoro.Module
                         var activity = ActivityManager.GetActivityInfo(relationId);
                         if (activity != null)
                         {
-                            if (ActivityManager.GetActivityOpenState(activity) == ActivityOpenState.Open)
+                            if (ActivityManager.GetActivityOpenState(activity) == ActivityOpenState.Activity)
                             {
                                 if (activity.definition.type == "pilePrize")
                                 {
